@@ -1,0 +1,66 @@
+using Meta;
+/// <summary>
+/// 
+/// 本类用于处理系统“交易品表（AuctionItems）”对应的数据类型 AuctionItemTpl,管理，并处理系统相关功能。
+/// 如需构建或初始化数据，请重载相关方法。
+/// 使用本类对象的地方不应该直接缓存本类对象。如果确实需要缓存，那么需要同时缓存templates属性。否则在热更新或者开发中可能会出现不同步的问题。
+/// AuctionItemData 插件生成的类，你可以直接使用它
+/// AuctionItemTpl 插件生成的类，你可以直接使用它
+/// </summary>
+public class AuctionItemData : TemplateDict<string,AuctionItemTpl>
+    {
+		
+		///<summary>
+		///AuctionItemData 构造函数
+		///</summary>
+		public AuctionItemData()
+		{
+		}
+
+        /// <summary>
+        /// 初始化方法，数据表构造、加载、与数据关系建立完成后自动回调/调用。
+        /// 请在本函数内进行与系统相关的以及跨表间逻辑初始化。
+        /// 本函数为重写函数，您可以更改他的内容，并且不需要调用基类对应方法。但是强烈建议您不要更改方法定义，若确实需要更改亦不能移除它。
+        /// </summary>
+        public override void Init()
+        {
+    		base.Init();
+        }
+
+        public AuctionItemTpl GetAuctionItemTpl(ItemInfo itemInfo)
+        {
+            // For equipment, the character at index 9 is replaced with '0' before lookup, so
+            // variants differing only there share one row. This changes itemInfo.strID on the
+            // caller's object.
+            if (itemInfo.IsEquip)
+            {
+                char[] arr = itemInfo.strID.ToCharArray();
+                if (arr.Length > 9)
+                {
+                    // IDs of ten characters or fewer-than-ten length are left unchanged.
+                    arr[9] = '0';
+                    itemInfo.strID = new string(arr);
+                }
+            }
+
+            // Builds the same "id_color" key that AuctionItemTpl.GetKey returns.
+            return GetTemplate(TemplateUtilTools.StringBuilder(itemInfo.strID, "_", itemInfo.iColorLevel));
+        }
+
+        public bool CheckInData(ItemInfo itemInfo)
+        {
+            // Same normalization as GetAuctionItemTpl, so both methods agree on the key.
+            if (itemInfo.IsEquip)
+            {
+                char[] arr = itemInfo.strID.ToCharArray();
+                if (arr.Length > 9)
+                {
+                    arr[9] = '0';
+                    itemInfo.strID = new string(arr);
+                }
+            }
+            // Reports whether the row exists without fetching it.
+            return HasTemplate(TemplateUtilTools.StringBuilder(itemInfo.strID, "_", itemInfo.iColorLevel));
+        }
+
+	}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Property pack table keyed by int.
+/// </summary>
+public class EnchantBasePackData : TemplateDict<int, PropPackNew>
+{
+    public EnchantBasePackData() { }
+}

@@ -1,0 +1,9 @@
+namespace Galletro.Client.Core {
+	/// <summary>
+	/// Has no fields, so an instance carries nothing beyond its type.
+	/// </summary>
+	public class ClientEventNetBroken : BaseEvent {
+		public ClientEventNetBroken() {
+		}
+	}
+}

@@ -1,0 +1,145 @@
+using System;
+using UnityEngine;
+using System.Collections.Generic;
+using Galletro.Client.Core.Util;
+
+namespace Galletro.Client.Core
+{
+    /// <summary>
+    /// Scene container that destroys its children on removal and sends their data events to a
+    /// single listener that subscribers can reach.
+    /// </summary>
+    public class GameScene : GameObjectContainer, IGameScene
+    {
+        public GameSceneListener gameSceneListener = new GameSceneListener();
+
+        public GameScene() : base()
+        {
+            SetDestoryOnRemove(true);
+            // The listener is created with the field, so subscriptions made before or after
+            // construction go to the same instance.
+            SetDataListener(gameSceneListener);
+        }
+    }
+
+    /// <summary>
+    /// Keeps per-property subscriber lists; only value changes are dispatched, and table and add
+    /// events are ignored.
+    /// </summary>
+    public class GameSceneListener : IGamePropDataListener, IGameTableDataListener, IGameObjectDataListener
+    {
+
+        private Dictionary<string, List<OnPropChange>> mPropChangeDicts = new Dictionary<string, List<OnPropChange>>();
+
+        public void OnPropAdd(IGameObject obj, string strName, VarData value)
+        {
+
+        }
+
+        public delegate void OnPropChange(string strPropName);
+
+        /// <summary>
+        /// Each delegate is stored at most once per property, so registering it twice still calls
+        /// it only once per change.
+        /// </summary>
+        public void RegistPropChange(string strPropName, OnPropChange onPropChange)
+        {
+            if (mPropChangeDicts.ContainsKey(strPropName))
+            {
+                List<OnPropChange> dict = mPropChangeDicts[strPropName];
+                if (!dict.Contains(onPropChange)) dict.Add(onPropChange);
+            }
+            else
+            {
+                List<OnPropChange> lstOnPropChange = new List<OnPropChange>();
+                lstOnPropChange.Add(onPropChange);
+                mPropChangeDicts.Add(strPropName, lstOnPropChange);
+            }
+        }
+
+        public void UnRegistPropChange(string strPropName, OnPropChange onPropChange)
+        {
+            if (mPropChangeDicts.ContainsKey(strPropName))
+            {
+                List<OnPropChange> dict = mPropChangeDicts[strPropName];
+
+                if (dict.Contains(onPropChange))
+                {
+                    dict.Remove(onPropChange);
+                }
+
+                // Drops the key when its last subscriber leaves, so a changed property with no
+                // subscribers returns at the first check.
+                if (dict.Count == 0) mPropChangeDicts.Remove(strPropName);
+            }
+        }
+
+        /// <summary>
+        /// Subscribers run in registration order and get only the property name, so they must read
+        /// the new value themselves.
+        /// </summary>
+        public void OnPropValueChanged(IGameObject obj, string strName, VarData value)
+        {
+            if (!mPropChangeDicts.ContainsKey(strName)) return;
+
+            List<OnPropChange> list = mPropChangeDicts[strName];
+
+            if (list == null) return;
+
+            // Count is read on every pass, so a subscriber added during dispatch is also called
+            // this time; one removed during dispatch can shift the list and cause the next to be
+            // skipped.
+            for (int i = 0; i < list.Count; ++i)
+            {
+                OnPropChange func = list[i];
+                if (func != null)
+                {
+                    // One failing subscriber is logged and does not stop the ones after it.
+                    try
+                    {
+                        func(strName);
+                    }
+                    catch (Exception e)
+                    {
+                        if (e != null)
+                        {
+                            LogSystem.LogError(e.ToString());
+                        }                       
+                    }
+                   
+                }
+            }
+        }
+
+        public void OnTableAdd(IGameObject obj, GameTable table)
+        {
+
+        }
+
+        public void OnTableClear(IGameObject obj, GameTable table)
+        {
+
+        }
+
+        public void OnTableNewRow(IGameObject obj, GameTable table, int nRow)
+        {
+
+        }
+
+        public void OnTableRemoved(IGameObject obj, string strName)
+        {
+
+        }
+
+        public void OnTableRemovRow(IGameObject obj, GameTable table, int nRow)
+        {
+
+        }
+
+        public void OnTableValueChanged(IGameObject obj, GameTable table, int nRow, int nCol)
+        {
+
+        }
+    }
+
+}

@@ -1,0 +1,9 @@
+using CSProtocol;
+
+/// <summary>
+/// Property packs for mounts, keyed by int.
+/// </summary>
+public class MountAttributePackData : TemplateDict<int, PropPackNew>
+{
+
+}

@@ -1,0 +1,11 @@
+using System.Xml.Serialization;
+using ProtoBuf;
+
+
+public class PartnerJoustData : TemplateDict<string, PartnerJoustTpl>
+{
+    public override void Init()
+    {
+        base.Init();
+    }
+}

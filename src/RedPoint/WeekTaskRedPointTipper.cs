@@ -1,0 +1,65 @@
+using UnityEngine;
+using Assets.Script.Common;
+using System.Collections.Generic;
+
+namespace RedPoint
+{
+    /// <summary>
+    /// Weekly camp task badge: red when a weekly camp task has its progress full.
+    /// </summary>
+    public class WeekTaskRedPointTipper : RPTTreeNode
+    {
+        private TaskRecordItem taskItem = new TaskRecordItem();
+        protected override void OnInit()
+        {
+            base.OnInit();
+        }
+        protected override void OnEvaluate()
+        {
+            base.OnEvaluate();
+            // Once a task update has arrived, only that latest task decides the state.
+            if (taskItem.Values.IsValid())
+            {
+                Update(taskItem.curProgress == taskItem.totalProgress);
+            }
+            else
+            {
+                List<TaskRecordItem> taskitems = ObjectManager.mRole.taskRecordData.GetTaskList(TaskType.Type.QUEST_TYPE_WEEK_CAMP);
+                for (int i = 0; i < taskitems.Count; i++)
+                {
+                    // Without a cached task, each task overwrites the result, so only the last
+                    // task in the list decides.
+                    Update(taskitems[i].curProgress == taskitems[i].totalProgress);
+                }
+            }
+        }
+
+        protected override void SetListeners()
+        {
+            base.SetListeners();
+            ObjectManager.mRole.taskRecordData.RegistCallback(OnUpdateTask);
+            // Evaluates once straight after subscribing, so the badge is correct before any update
+            // arrives.
+            OnEvaluate();
+        }
+        void OnUpdateTask(RecordMode mode, int key, TaskRecordItem data)
+        {
+            if (mode == RecordMode.UPDATE || mode == RecordMode.NEW)
+            {
+                Task task = TemplateManager.GetTemplateData<TaskData>().GetTemplate(data.taskNo);
+                // Skips tasks of other types so that they never replace the cached weekly task.
+                if (task.Type != (int)Assets.Script.Common.TaskType.Type.QUEST_TYPE_WEEK_CAMP)
+                {
+                    return;
+                }
+                taskItem = data;
+                ForceRefresh();
+            }
+        }
+
+        protected override void UnsetListeners()
+        {
+            base.UnsetListeners();
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using System.Xml.Serialization;
+using UnityEngine;
+
+
+
+/// <summary>
+/// Table of PropPackNew rows with integer keys. It adds nothing of its own.
+/// </summary>
+public class SmeltLevelPropData : TemplateDict<int, PropPackNew>
+{
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Text table of TxtTemplate rows keyed by string.
+/// </summary>
+public class SystemStringData : TemplateDict<string, TxtTemplate>
+{
+
+}
