@@ -2,6 +2,7 @@ using DG.Tweening;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
+using Logic;
 
 /// <summary>
 /// One acupoint node in the meridian panel; its look depends on whether the prerequisite passive

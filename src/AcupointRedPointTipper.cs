@@ -1,5 +1,6 @@
 using RedPoint;
 using System.Collections.Generic;
+using Logic;
 
 public class AcupointRedPointTipper : RPTTreeNode
 {

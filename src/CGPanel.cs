@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using GameDefine;
 using System.Collections.Generic;
-using Galletro.GameObject;
+//using Galletro.GameObject;
 using Galletro.Client.Core;
 using DG.Tweening;
 

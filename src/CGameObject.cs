@@ -41,7 +41,7 @@ public class CGameObject :
     // 是否死亡 1死亡 0活着
     public int mDead = 0;
     public int mCamp = -1;
-    public MessageDefine.ENationOfficialType mOfficial = MessageDefine.ENationOfficialType.OFFICIAL_NONE;
+    public MessageDefine.ENationOfficialType mOfficial = MessageDefine.ENationOfficialType.NATION_OFFICIAL_None;
 
     protected string mCurBuffDisplayID = string.Empty;
     public string activeMarkID;

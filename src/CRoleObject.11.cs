@@ -1162,5 +1162,257 @@ public partial class CRoleObject : CGameObject
             proPack.SetPropValue("HPAdd", tempValue);
         }
     }
- 
+
+    /// <summary>
+    /// Star ratio of a partner: StarFightRatio scales its own stats (self), StarAddRatio the stats
+    /// it adds to the role. 1 when the star has no row or no ratio.
+    /// </summary>
+    private float GetPartnerStarRatio(string partnerID, int star, bool self)
+    {
+        PartnerStarTpl starTpl = TemplateManager.GetTemplateData<PartnerStarData>().GetStarInfoByIDAndStarLevel(partnerID, star);
+        float ratio = starTpl == null ? 0f : (self ? starTpl.ThisAPRadio : starTpl.FightAPRadio);
+        return ratio > 0f ? ratio : 1f;
+    }
+
+    private static void AddSelfPackage(PropPackNew pack, PartnerFightPackageTpl tpl, float ratio)
+    {
+        if (tpl == null)
+        {
+            return;
+        }
+        pack.HPAdd += (int)(tpl.MaxHP * ratio);
+        pack.MinAttackAdd += (int)(tpl.MinAttack * ratio);
+        pack.MaxAttackAdd += (int)(tpl.MaxAttack * ratio);
+        pack.DefendAdd += (int)(tpl.Defend * ratio);
+        pack.HitAdd += (int)(tpl.Hit * ratio);
+        pack.MissAdd += (int)(tpl.Miss * ratio);
+        pack.CritAdd += (int)(tpl.Crit * ratio);
+        pack.TougAdd += (int)(tpl.Toug * ratio);
+        pack.BreakDefendRate += tpl.BreakDefendRate;
+    }
+
+    /// <summary>
+    /// A partner's own stats: its level and step packages scaled by the star's StarFightRatio and,
+    /// with PartnerAwakePropAdd.Add, the awakened weapon's stats at awakeLevel (its PlayerPropAdd
+    /// entries, named after PropPackNew properties). A negative awakeLevel reads the own partner
+    /// skill level; a level below 1 adds nothing.
+    /// </summary>
+    public PropPackNew GetSelfPackageByPartnerInfo(PartnerDataViewObjectServerItem partnerData, PartnerAwakePropAdd awakeAdd, int awakeLevel = -1)
+    {
+        PropPackNew pack = new PropPackNew();
+        float ratio = GetPartnerStarRatio(partnerData.partnerID, partnerData.starLevel, true);
+        AddSelfPackage(pack, GetLevelSelfPackage(partnerData.partnerID, partnerData.level), ratio);
+        AddSelfPackage(pack, GetStepSelfPackage(partnerData.partnerID, partnerData.stepLevel), ratio);
+
+        PartnerMainTpl mainTpl = TemplateManager.GetTemplateData<PartnerMainData>().GetPartnerDataByID(partnerData.partnerID);
+        if (awakeAdd == PartnerAwakePropAdd.Add && mainTpl != null && !string.IsNullOrEmpty(mainTpl.AwakenWeapon))
+        {
+            if (awakeLevel < 0)
+            {
+                awakeLevel = Instance.Get<PartnerSkillDataView>().GetPartnerSkillLevel(mainTpl.AwakenWeapon);
+            }
+            PassiveSkillLvUpTemplate awakeInfo = awakeLevel > 0 ? TemplateManager.GetTemplateData<PassiveSkillLvUpData>().GetPassivitySkillGradeInfo(UtilTools.IntParse(mainTpl.AwakenWeapon), awakeLevel) : null;
+            for (int i = 0; awakeInfo != null && i < awakeInfo.attrNames.Count && i < awakeInfo.attrValues.Count; i++)
+            {
+                System.Reflection.PropertyInfo prop = typeof(PropPackNew).GetProperty(awakeInfo.attrNames[i]);
+                if (prop != null && prop.PropertyType == typeof(int))
+                {
+                    prop.SetValue(pack, (int)prop.GetValue(pack) + awakeInfo.attrValues[i]);
+                }
+            }
+        }
+        return pack;
+    }
+
+    /// <summary>
+    /// A partner's power: the battle ability of its own stats (GetSelfPackageByPartnerInfo).
+    /// </summary>
+    public int GetFightValueByPetInfo(PartnerDataViewObjectServerItem partnerData, PartnerAwakePropAdd awakeAdd)
+    {
+        return UtilsProp.GetBattleAbility(GetSelfPackageByPartnerInfo(partnerData, awakeAdd));
+    }
+
+    /// <summary>
+    /// What a fighting partner adds to the role: its level and step fight packages scaled by the
+    /// star's StarAddRatio. Non-zero totals go into proPack as ints.
+    /// </summary>
+    public void GetFightAddPackageByPartnerInfo(PartnerDataViewObjectItem partnerData, ref PropPack proPack)
+    {
+        PropPackNew pack = new PropPackNew();
+        PropPackNew levelPack = GetLevelFightPackage(partnerData.partnerID, partnerData.level);
+        PropPackNew stepPack = GetStepFightPackage(partnerData.partnerID, partnerData.stepLevel);
+        if (levelPack != null)
+        {
+            pack = pack.CombinePack(levelPack);
+        }
+        if (stepPack != null)
+        {
+            pack = pack.CombinePack(stepPack);
+        }
+        float ratio = GetPartnerStarRatio(partnerData.partnerID, partnerData.starLevel, false);
+        foreach (KeyValuePair<string, float> prop in pack.GetPropsList())
+        {
+            int value = (int)(prop.Value * ratio);
+            if (value != 0)
+            {
+                proPack.SetPropValue(prop.Key, value);
+            }
+        }
+    }
+
+    /// <summary>
+    /// The bonus for owning count partners: the PartnerRecruit row of the highest partner count
+    /// not above count names a PartnerAddPackage, whose non-zero stats go into proPack as ints.
+    /// </summary>
+    public void GetPartnerCountPackage(int count, ref PropPack proPack)
+    {
+        PartnerRecruitData recruitData = TemplateManager.GetTemplateData<PartnerRecruitData>();
+        for (int n = count; n > 0; n--)
+        {
+            if (recruitData.HasTemplate(n))
+            {
+                PropPackNew pack = TemplateManager.GetTemplateData<PartnerAddPackageData>().GetTemplate(recruitData.GetTemplate(n).MasterPackage);
+                if (pack != null)
+                {
+                    foreach (KeyValuePair<string, float> prop in pack.GetPropsList())
+                    {
+                        proPack.SetPropValue(prop.Key, (int)prop.Value);
+                    }
+                }
+                return;
+            }
+        }
+    }
+
+    /// <summary>
+    /// Total power of the owned partners (the sum of their server scores).
+    /// </summary>
+    public int GetTotalRoleRatio()
+    {
+        int total = 0;
+        foreach (PartnerDataViewObjectItem item in Instance.Get<PartnerDataView>().dicPartnerDataViewObject.Values)
+        {
+            total += item.score;
+        }
+        return total;
+    }
+
+    /// <summary>
+    /// Awaken skill of the fighting partner once it is learnt (level 1 or more), else empty.
+    /// </summary>
+    public string GetFightPartnerAwakeSkill()
+    {
+        PartnerDataViewObjectItem partner = OnFightPartnerVo;
+        PartnerMainTpl tpl = partner == null ? null : partner.GetPetMainTpl();
+        if (tpl == null || string.IsNullOrEmpty(tpl.AwakenSkill))
+        {
+            return string.Empty;
+        }
+        return Instance.Get<PartnerSkillDataView>().GetPartnerSkillLevel(tpl.AwakenSkill) > 0 ? tpl.AwakenSkill : string.Empty;
+    }
+
+    /// <summary>
+    /// Rich-text colour of a partner's name: the quality colour of its activation item.
+    /// </summary>
+    public string GetPartnerColorName(string partnerID)
+    {
+        PartnerMainTpl tpl = string.IsNullOrEmpty(partnerID) ? null : TemplateManager.GetTemplateData<PartnerMainData>().GetPartnerDataByID(partnerID);
+        ItemInfo itemInfo = tpl == null ? null : UtilsProp.GetItemInfo(tpl.activeItemID);
+        return UtilsProp.GetItemColor(itemInfo == null ? 0 : itemInfo.iColorLevel);
+    }
+
+    /// <summary>
+    /// A partner's name in its quality colour; empty for an unknown partner.
+    /// </summary>
+    public string GetPartnerColorNameStr(string partnerID)
+    {
+        PartnerMainTpl tpl = string.IsNullOrEmpty(partnerID) ? null : TemplateManager.GetTemplateData<PartnerMainData>().GetPartnerDataByID(partnerID);
+        if (tpl == null)
+        {
+            return string.Empty;
+        }
+        return string.Format("<color={0}>{1}</color>", GetPartnerColorName(partnerID), TextManager.GetNameString(tpl.partnerName));
+    }
+
+    /// <summary>
+    /// The bonus of a bond level as "name+value" entries; empty when the level has no row.
+    /// </summary>
+    public string ShowBondAddDesc(string bondID, int level)
+    {
+        PartnerBondLevelTpl tpl = TemplateManager.GetTemplateData<PartnerBondLevelData>().GetBondLevelDataByBondIDAndLevel(bondID, level);
+        if (tpl == null)
+        {
+            return string.Empty;
+        }
+        List<PartnerBondAddProperty> props = GetBondPackageAddValue(tpl.packageID);
+        StringBuilder desc = new StringBuilder();
+        for (int i = 0; i < props.Count; i++)
+        {
+            desc.Append(i > 0 ? "  " : string.Empty).Append(props[i].propertyName).Append('+').Append(props[i].propertyValue);
+        }
+        return desc.ToString();
+    }
+
+    public string ShowBondDesc(string bondID, int level)
+    {
+        return ShowBondDesc(bondID, (int)BondStateEnum.NotGet, level);
+    }
+
+    /// <summary>
+    /// A bond level's condition (a UI string key) and, on the next line, its bonus; level 0 shows
+    /// level 1, the first one a bond reaches. Green once the bond is active (BondStateEnum.Get).
+    /// </summary>
+    public string ShowBondDesc(string bondID, int state, int level)
+    {
+        PartnerBondLevelTpl tpl = TemplateManager.GetTemplateData<PartnerBondLevelData>().GetBondLevelDataByBondIDAndLevel(bondID, Math.Max(level, 1));
+        if (tpl == null)
+        {
+            return string.Empty;
+        }
+        string desc = UtilTools.StringBuilder(TextManager.GetUIString(tpl.Condition), "\n", ShowBondAddDesc(bondID, tpl.bondLevel));
+        return state == (int)BondStateEnum.Get ? LabelTool.GreenString(desc) : desc;
+    }
+
+    /// <summary>
+    /// Opens the partner panel from a link: on the partner that itemID activates (or that itemID
+    /// names) when it is set, otherwise on tab index tab.
+    /// </summary>
+    public void CreatePartnerPanel4TianGe(string itemID, int tab)
+    {
+        if (!string.IsNullOrEmpty(itemID))
+        {
+            string partnerID = TemplateManager.GetTemplateData<PartnerMainData>().GetPartnerIDByItemID(itemID);
+            UIManager.CreatePanel<PartnerPanel>(true, string.IsNullOrEmpty(partnerID) ? itemID : partnerID);
+        }
+        else
+        {
+            UIManager.CreatePanel<PartnerPanel>(true, tab);
+        }
+    }
+
+    /// <summary>
+    /// A talent roll came back (partner id, comma-separated talent ids): the partner panel's
+    /// baptize part shows it on its right side.
+    /// </summary>
+    public void OnGiftBaptizeSuccess(string partnerID, string gifts)
+    {
+        PartnerPanel panel = UIManager.GetPanelScript<PartnerPanel>();
+        if (panel != null)
+        {
+            panel.OpenSubPanel(PartnerPanel.SubPanelType.Baptize, partnerID, gifts);
+        }
+    }
+
+    /// <summary>
+    /// The rolled talents were saved: the baptize part shows the new current talents.
+    /// </summary>
+    public void OnSuccessSaveGift()
+    {
+        PartnerPanel panel = UIManager.GetPanelScript<PartnerPanel>();
+        SubPartnerBaptize baptize = panel == null ? null : panel.GetSubUI<SubPartnerBaptize>(PartnerPanel.SubPanelType.Baptize);
+        if (baptize != null)
+        {
+            baptize.OnSaveGiftSuccess();
+        }
+    }
 }

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using Galletro.Client.Core.Util;
-using Game.UI;
+//using Game.UI;
 
 public partial class CRoleObject : CGameObject
 {
@@ -505,6 +505,21 @@ public partial class CRoleObject : CGameObject
     public void OnLineDayChange(string strPropName)
     {
         mDataObject.QueryPropInt64("RoleCreateTime", ref this.OnLineDay);
+    }
+
+    /// <summary>
+    /// Day of the role since it was created, on the server's clock (the creation day is day 1).
+    /// </summary>
+    public int OnCreateDay
+    {
+        get
+        {
+            if (OnLineDay <= 0)
+            {
+                return 1;
+            }
+            return (int)(UtilTools.GetLocalDataTime().Date - UtilTools.ConvertSecsToDateTime(OnLineDay).Date).TotalDays + 1;
+        }
     }
 
 

@@ -3,7 +3,7 @@ using Client.Tutorial.Action;
 using Client.Tutorial.Event;
 using DG.Tweening;
 using LoginSystem;
-using MessageDefine;
+using static MessageDefine;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -353,7 +353,7 @@ public partial class CRoleObject : CGameObject
         // toward sprint.
         pressDelayNum = 0;
         DownMount(true);
-        BreakCaiJi();
+        BreakCaiJi(false);
         frameEvt.SetEffect(this);
     }
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Galletro.Client;
 using Galletro.Client.Core;
 using Galletro.Client.Core.Util;
+using Logic;
 
 public partial class CRoleObject : CGameObject
 {
@@ -682,7 +683,7 @@ public partial class CRoleObject : CGameObject
     public void OnMsgOrderCallBack(Galletro.Client.Core.Util.VarList args, int index)
     {
         MessageDefine.EmPayOrderResult payRet = (MessageDefine.EmPayOrderResult)args.GetInt32(index++);
-        if (payRet == MessageDefine.EmPayOrderResult.EM_PAY_ORDER_RESULT_NEW)
+        if (payRet == MessageDefine.EmPayOrderResult.EM_PAY_ORDER_RESULT_SUCEED)
         {
             Debug.Log("game server pay order establish");
             string transId = args.GetString(index++);

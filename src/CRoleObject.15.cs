@@ -66,6 +66,22 @@ public partial class CRoleObject : CGameObject
 		return null;
 	}
 
+	/// <summary>
+	/// Fills a skill description's {0}, {1}... with the pack's values in key order (the order
+	/// PropPack.Sort leaves, as in the skill panel). Without values the text is returned as it is.
+	/// </summary>
+	public string ShowSkillDes(string desc, PropPack pack)
+	{
+		if (pack == null || pack.mProps == null || pack.mProps.Count == 0)
+		{
+			return desc;
+		}
+		pack.Sort();
+		object[] args = new object[pack.mProps.Count];
+		pack.mProps.Values.CopyTo(args, 0);
+		return string.Format(desc, args);
+	}
+
     public void OnSnatchTreasureAward(VarList args, int index)
 	{
 		string str = args.GetString(index++, string.Empty);
@@ -335,6 +351,42 @@ public partial class CRoleObject : CGameObject
 					}
 				}
 			}
+			break;
+		default:
+			break;
+		}
+	}
+
+	/// <summary>
+	/// Prisoner messages for the treat panel. The first int is the sub id, matching the requests
+	/// sent with CLIENT_CUSTOMMSG_PRISONER: 0 the prisoner list, 1 a plead succeeded (name, seconds
+	/// taken off), 2 an insult succeeded (name), 3 a prisoner left (name), which closes the panel
+	/// when it shows him. Ignored while the panel is not open.
+	/// </summary>
+	public void OnProsonerMsgReceive(int nid, VarList args, object context)
+	{
+		TreatPanel panel = UIManager.GetPanelScript<TreatPanel>();
+		if (panel == null)
+		{
+			return;
+		}
+		int index = 0;
+		switch (args.GetInt32(index++))
+		{
+		case 0:
+			panel.OnPrisonersDataReceive(index, args);
+			break;
+		case 1:
+			{
+				string name = args.GetWideStr(index++);
+				panel.PleadSuccess(name, args.GetInt32(index++));
+			}
+			break;
+		case 2:
+			panel.InsultSuccess(args.GetWideStr(index++));
+			break;
+		case 3:
+			panel.CheckClose(args.GetWideStr(index++));
 			break;
 		default:
 			break;

@@ -54,7 +54,7 @@ public partial class CRoleObject : CGameObject
 			}
 			// The scene id is an expression. Formatting with "F0" turns its float result into a
 			// whole-number string, e.g. 1001.0 becomes "1001".
-			FindRoadTool.FindPath (Expression.Express (target.SceneID).ToString ("F0"), target.position, targetDistance: 4f, 
+			FindRoadTool.FindPath (Expression.Express (target.SceneID).ToString ("F0"), target.position, distance: 4f, 
 				callBack:()=>
 				{
                     // The intro CG plays only when the GroupID query leaves this at -1 and the
@@ -120,7 +120,7 @@ public partial class CRoleObject : CGameObject
 			if (target == null) {
 				return;
 			}
-			FindRoadTool.FindPath (Expression.Express (target.SceneID).ToString ("F0"), target.position, targetDistance: 4f, 
+			FindRoadTool.FindPath (Expression.Express (target.SceneID).ToString ("F0"), target.position, distance: 4f, 
 				callBack:()=>
 				{
                     HangUpManager.SetHangUp();//当寻路到达目的地后进入挂机
@@ -218,7 +218,7 @@ public partial class CRoleObject : CGameObject
             {
                 return;
             }
-            FindRoadTool.FindPath(Expression.Express(target.SceneID).ToString("F0"), target.position, targetDistance: 4f,
+            FindRoadTool.FindPath(Expression.Express(target.SceneID).ToString("F0"), target.position, distance: 4f,
                 callBack: () =>
                 {
                     // The check runs on arrival, so a task finished during the walk does not fire
@@ -291,7 +291,7 @@ public partial class CRoleObject : CGameObject
                 {
                     return;
                 }
-                FindRoadTool.FindPath(Expression.Express(target.SceneID).ToString("F0"), target.position, targetDistance: 4f,
+                FindRoadTool.FindPath(Expression.Express(target.SceneID).ToString("F0"), target.position, distance: 4f,
                     callBack: () =>
                     {
                         // The secret-location listener is registered on arrival, so later location
@@ -446,7 +446,7 @@ public partial class CRoleObject : CGameObject
             {
                 return;
             }
-            FindRoadTool.FindPath(Expression.Express(target.SceneID).ToString("F0"), target.position, targetDistance: 4f,
+            FindRoadTool.FindPath(Expression.Express(target.SceneID).ToString("F0"), target.position, distance: 4f,
                 callBack: () =>
                 {
                     MessageHandler.OnLogicStartAnswer(taskitem.ID);
@@ -493,7 +493,7 @@ public partial class CRoleObject : CGameObject
             tempPos.x = UtilTools.FloatParse(tArr[1]);
             tempPos.y = UtilTools.FloatParse(tArr[2]);
             tempPos.z = UtilTools.FloatParse(tArr[3]);
-            FindRoadTool.FindPath(sceneId, tempPos, targetDistance: 4f,
+            FindRoadTool.FindPath(sceneId, tempPos, distance: 4f,
                 callBack: () =>
                 {
                     switch (actType)

@@ -452,6 +452,9 @@ public partial class CRoleObject : CGameObject
         }
     }
 
+    /// <summary>Keys of callbackList that the wanted panel registers on.</summary>
+    public enum Callback_WantedResult { CallbackWantedListFinish = 2, CallbackMyWanted = 4, CallbackMyReward = 5 }
+
     /// <summary>
     /// The same delegate is never queued twice under one id. Lists are created on first use and
     /// emptied, not removed, after they fire.
@@ -486,15 +489,6 @@ public partial class CRoleObject : CGameObject
         /// Position in the pool as sent by the server. It is kept separately from the list order.
         /// </summary>
         public int index;//在池子中的位置
-    }
-    public enum WishAwardLv
-    {
-        White = 0,
-        Green = 1,
-        Blue = 2,
-        Purple = 3,
-        Orange = 4,
-        Red = 5,
     }
     /// <summary>
     /// 当开启祈愿状态时获取服务端发来的祈愿信息

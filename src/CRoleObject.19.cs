@@ -6,7 +6,7 @@ using UnityEngine;
 using DG.Tweening;
 using AI;
 using Galletro.Client.ProfileAssistant.Framework;
-using Galletro.Client.LogSystem;
+//using Galletro.Client.LogSystem;
 using Galletro.Client.Common.Framework;
 using Galletro.Client.ProfileAssistant.Sliver;
 using Galletro.Client.Common.LogSystem;
@@ -456,14 +456,6 @@ public partial class CRoleObject : CGameObject
         WAL_GOOD = 1,
         WAL_BEST = 2,
     }
-
-    public class WishAwardItemInfo
-    {
-        public string itemId;
-        public int num;
-        public WishAwardLv lv;
-        public int index;
-    }
     
     public delegate void PackDataUpdataCallBack(UpdataType updataType, string obj_index = null, string name = null);
 
@@ -476,6 +468,28 @@ public partial class CRoleObject : CGameObject
         HangUpLock = 1,
         EscortLock = 2,
         Max = 3,
+    }
+
+    /// <summary>
+    /// The equipment functions in the order of their red-point slots; End counts them, and each
+    /// equipment index owns End slots (EquipRedPointTipper).
+    /// </summary>
+    public enum EquipBtnType
+    {
+        Streng = 0,
+        Gem = 1,
+        Cast = 2,
+        Refine = 3,
+        Elf = 4,
+        End = 5,
+    }
+
+    /// <summary>
+    /// Values of the role's "Appearance" property; SoulAppearance shows the soul weapon and cloth.
+    /// </summary>
+    public enum Appearance
+    {
+        SoulAppearance = 1,
     }
     #endregion
 }

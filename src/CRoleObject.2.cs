@@ -2,15 +2,15 @@ using UnityEngine;
 using Galletro.Client.Core.Util;
 using System.Collections.Generic;
 using System;
-using MessageDefine;
+using static MessageDefine;
 using System.Runtime.InteropServices;
 using Galletro.Scene;
 using Galletro.MessageDefine;
 using Galletro.Client;
-using Galletro.Client.Config;
+//using Galletro.Client.Config;
 using Galletro.Client.Core.UMove;
 using Galletro.Client.Core;
-using Galletro.Client.Core.Config;
+//using Galletro.Client.Core.Config;
 using Galletro.Client.Core.UMove.Net;
 using Galletro.Client.Core.Scene;
 using Galletro.Client.Receiver.Event.CreateEntity;
@@ -27,6 +27,7 @@ using Galletro.Skill;
 using Galletro.Event;
 
 using AISystem;
+using Galletro.Client.Logic.Data;
 
 public partial class CRoleObject : CGameObject
 {

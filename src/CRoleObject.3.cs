@@ -51,15 +51,15 @@ public partial class CRoleObject : CGameObject
                     // CharacterMainPanel expects its tab as the EquipPanelTab enum, not a plain
                     // int, so the index is cast here.
                     if (panelName == "CharacterMainPanel")
-                        UIManager.CreatePanel(panelName, isStack: true, param: (CharacterMainPanel.EquipPanelTab)index); //特殊处理
+                        UIManager.CreatePanel(panelName, true, (CharacterMainPanel.EquipPanelTab)index); //特殊处理
                     else if(panelName == "AuctionPanel")
                         OpenAuctionPanel(index);
                     else
-                        UIManager.CreatePanel(panelName, isStack: true, param: index);
+                        UIManager.CreatePanel(panelName, true, index);
                 }
                 else
                 {
-                    UIManager.CreatePanel(panelName, isStack: true);
+                    UIManager.CreatePanel(panelName, true);
                 }
                 
             }
@@ -71,7 +71,7 @@ public partial class CRoleObject : CGameObject
 
                 // The three-part form hands both indices to the panel as one object array, ordered
                 // last list index then current show index.
-                UIManager.CreatePanel(panelName, isStack: true, param: new object[2] { lastListIndex, currShowIndex });
+                UIManager.CreatePanel(panelName, true, new object[2] { lastListIndex, currShowIndex });
             }
         }
         else if (type == 2)
@@ -507,7 +507,7 @@ public partial class CRoleObject : CGameObject
         }
     }
 
-    public void StartAvtivityTimeDown(ATDSDefine type, long lefttime, ATDState state, UnityAction timerEnd, UnityAction timerClick)
+    public void StartAvtivityTimeDown(ATDSDefine type, long lefttime, ATDState state, UnityAction timerEnd = null, UnityAction timerClick = null)
     {
         // Until the corrected time callback has run, left times cannot be computed reliably, so
         // the push is buffered. It is replayed in InitActivityTimeDown.

@@ -54,7 +54,7 @@ public partial class CRoleObject : CGameObject
         {
             // The call's result is ignored. It is made for its recharge side effect when trade
             // silver is lacking.
-            if (ObjectManager.mRole.HaveEnoughMoney(MoneyRecordData.CapitalType.CAPITAL_TRADE_SILVER, -1f, recharge: true))
+            if (ObjectManager.mRole.HaveEnoughMoney(MoneyRecordData.CapitalType.CAPITAL_TRADE_SILVER, -1f, jumpTo: true))
             {
             }
         }
@@ -577,7 +577,7 @@ public partial class CRoleObject : CGameObject
             SystemPrompt.ShowMsgBox(string.Empty, TextManager.GetString("BorderJZGFZTransfer"), PromptType.Style.CANCEL_OK, (args) =>
             {
                 MessageHandler.Transfer(borderSceneId);
-            }, onSure: "BorderJZGFZTransferSure");
+            }, sureText: "BorderJZGFZTransferSure");
         }
     }
 
@@ -952,7 +952,7 @@ public partial class CRoleObject : CGameObject
                 campBattleFlagInfo[idx] = mapInfo;
             }
 
-            ChangeFlagColor(idx);
+            ChangeFlagColor(idx, false);
 
 
         }

@@ -102,7 +102,7 @@ public partial class CRoleObject : CGameObject {
 
         FirstPersonCameraControl firstControl = Instance.Get<FirstPersonCameraControl>();
         if (firstControl != null) {
-            firstControl.ZoomOutCamera();
+            firstControl.ZoomOutCamera(0.5f, 0f);
         }
 
         base.DownMount(immediately);

@@ -652,7 +652,7 @@ public partial class CRoleObject : CGameObject
 
     public int GetTaskReleaseCost(MoneyRecordData.CapitalType type)
     {
-        if (type == MoneyRecordData.CapitalType.CAPITAL_Copper)
+        if (type == MoneyRecordData.CapitalType.CAPITAL_COPPER)
         {
             return UtilTools.IntParse(GameConfigManager.GetConfigDataById("CopperTask"), 0);
         }

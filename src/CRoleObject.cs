@@ -1,15 +1,15 @@
-using GameCore.EncryptTypes;
+//using GameCore.EncryptTypes;
 using ProtoBuf;
 using System;
 using System.Collections.Generic;
 using DG.Tweening;
-using GameCore;
-using GameCore.Bubble;
-using GameCore.Quest;
+//using GameCore;
+//using GameCore.Bubble;
+//using GameCore.Quest;
 using UnityEngine;
 using UnityEngine.UI;
-using GameCore.Item;
-using GameCore.Action;
+//using GameCore.Item;
+//using GameCore.Action;
 
 public partial class CRoleObject : CGameObject
 {
@@ -97,7 +97,7 @@ public partial class CRoleObject : CGameObject
     /// The starting state matches mbInCampBattle being false. When one of these changes, the other
     /// should be kept in step.
     /// </summary>
-    public MessageDefine.BattleState campBattleState = MessageDefine.BattleState.NotInCampBattle;
+    public MessageDefine.BattleState campBattleState = MessageDefine.BattleState.BATTLE_STATE_NONE;
 
     /// <summary>
     /// This starts at 1.0f rather than zero, so a reader that never gets an update sees the full
@@ -117,7 +117,7 @@ public partial class CRoleObject : CGameObject
 
     private bool bReciveTransportMsg;
 
-    public MessageDefine.ENationOfficialState officialState = MessageDefine.ENationOfficialState.None;
+    public MessageDefine.ENationOfficialState officialState = MessageDefine.ENationOfficialState.NATION_OFFICIAL_init;
 
     /// <summary>
     /// This float and the int counter below start at zero and are per-instance, so a new role

@@ -1,8 +1,8 @@
 using Galletro.Client.Core;
 using Galletro.Client.Profile;
-using Galletro.Client.Core.Config;
+//using Galletro.Client.Core.Config;
 using Galletro.Client.Core.Csv;
-using Galletro.Client.LogSystem;
+//using Galletro.Client.LogSystem;
 using Galletro.Client.Core.Model;
 using Galletro.Client.Core.Office;
 using Client.Framework;

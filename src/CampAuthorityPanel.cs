@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using MessageDefine;
+using static MessageDefine;
 
 /// <summary>
 /// Sub-panel where officials' permission bits are granted or revoked and sent back as one batch on

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using MessageDefine;
+using static MessageDefine;
 
 /// <summary>
 /// Lets a new player join one of two nations; after the choice it shows which nation was joined and

@@ -98,7 +98,7 @@ public class CampSelectionPanel : PanelLogic
     /// visible is forced off unless the role is in the apply state; bApply true shows the
     /// already-applied label with no click handler.
     /// </summary>
-    public void SetApplyBtn(bool visible, bool bApply)
+    public void SetApplyBtn(bool visible, bool bApply = false)
     {
         if (ObjectManager.mRole.officialState != ENationOfficialState.NATION_OFFICIAL_apply)
             visible = false;
@@ -187,7 +187,7 @@ public class CampSelectionPanel : PanelLogic
                       // The applicant name goes through the prompt's okParam and is converted back
                       // from it, so this callback never reads mApplyers.
                       MessageHandler.OnLogicVoteSelection(WideStr.Make((string)data.okParam));
-                  }, param: mApplyers[index].name);
+                  }, argsOk: mApplyers[index].name);
         }, UIBase.ButtonAniType.none);
 
         BindButton(LookBtn, delegate ()

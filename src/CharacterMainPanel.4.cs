@@ -6,7 +6,7 @@ using UnityEngine.Events;
 using UnityEngine;
 using Logic;
 using UnityEngine.EventSystems;
-using LogSystem;
+using static LogSystem;
 using DataCenter;
 
 public partial class CharacterMainPanel : PanelLogic

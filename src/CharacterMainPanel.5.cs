@@ -1,5 +1,5 @@
 using System;
-using LogSystem;
+using static LogSystem;
 using UnityEngine;
 using UnityEngine.UI;
 using Galletro.Client.Core.Util;
@@ -718,11 +718,11 @@ public partial class CharacterMainPanel : PanelLogic
 
         //刷新两种消耗
         ClearRefineCostItems();
-        gaoJiCopperInfo = new EquipRefineConsume(refineCopperID, _mRefineLeftItemCost2);
-        gaoJiCopperInfo.OnRefresh(mRefineNum, strengthLv, ChooseRefineType.GaoJi, RefineConsumeType.GaoJiCopper, (int)ObjectManager.mRole.moneyData.MCopper, lockConsumeRate);
+        gaoJiCopperInfo = new EquipRefineConsume(refineCopperID, _mRefineLeftItemCost2, false);
+        gaoJiCopperInfo.OnRefresh(mRefineNum, strengthLv, ChooseRefineType.GaoJi, RefineConsumeType.GaoJiCopper, (int)ObjectManager.mRole.moneyData.MCopper, lockConsumeRate, false);
 
-        zhiZunYuanbaoInfo = new EquipRefineConsume(refineYuanBaoID, _mRefineRightCost);
-        zhiZunYuanbaoInfo.OnRefresh(mRefineNum, strengthLv, ChooseRefineType.ZhiZun, RefineConsumeType.ZhiZunYuanBao, (int)ObjectManager.mRole.moneyData.MGold, lockConsumeRate);
+        zhiZunYuanbaoInfo = new EquipRefineConsume(refineYuanBaoID, _mRefineRightCost, false);
+        zhiZunYuanbaoInfo.OnRefresh(mRefineNum, strengthLv, ChooseRefineType.ZhiZun, RefineConsumeType.ZhiZunYuanBao, (int)ObjectManager.mRole.moneyData.MGold, lockConsumeRate, false);
     }
 
     /// <summary>

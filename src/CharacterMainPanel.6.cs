@@ -470,11 +470,11 @@ public partial class CharacterMainPanel : PanelLogic
 		{
 			// Each missing resource is offered in turn through its own purchase prompt, coins
 			// first and then stones, and the request goes out only after the last prompt succeeds.
-			ObjectManager.mRole.HaveEnoughMoney(MoneyRecordData.CapitalType.CAPITAL_COPPER, curReqMoneyCount, bBuyUseGold: true, delegate
+			ObjectManager.mRole.HaveEnoughMoney(MoneyRecordData.CapitalType.CAPITAL_COPPER, curReqMoneyCount, jumpTo: true, delegate
 			{
 				if (b_stoneRequired)
 				{
-					ObjectManager.mRole.HaveEnoughItem("Item2010001", curReqStoneCount, bCheckUseGold: true, delegate
+					ObjectManager.mRole.HaveEnoughItem("Item2010001", curReqStoneCount, jumpTo: true, delegate
 					{
 						StrengthenRequest((int)type);
 					});
@@ -487,7 +487,7 @@ public partial class CharacterMainPanel : PanelLogic
 		}
 		else if (b_stoneRequired)
 		{
-			ObjectManager.mRole.HaveEnoughItem("Item2010001", curReqStoneCount, bCheckUseGold: true, delegate
+			ObjectManager.mRole.HaveEnoughItem("Item2010001", curReqStoneCount, jumpTo: true, delegate
 			{
 				StrengthenRequest((int)type);
 			});

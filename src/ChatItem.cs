@@ -57,7 +57,7 @@ public class ChatItem : UIBase
                                                                             && chatdata.name != TextManager.GetUIString("Chat_BtnSystem"));
         // The VIP badge is only ever hidden here, never reactivated, so a reused item that hid it
         // once keeps it hidden.
-        if ((chatdata.type == ChatType.System) || (chatdata.type == ChatType.NoneType) || (chatdata.type == ChatType.Guild_System) || (chatdata.type == ChatType.Team_System) || (chatdata.vip <= 0))
+        if ((chatdata.type == ChatType.System) || (chatdata.type == ChatType.None) || (chatdata.type == ChatType.Guild_System) || (chatdata.type == ChatType.Team_System) || (chatdata.vip <= 0))
         {
             mVipLevel.transform.parent.gameObject.SetActive(false);
         }

@@ -117,7 +117,7 @@ public class ChatModule
     #endregion
     private static List<string> expressionCode = null;
     public static void AddSpeechInfos(ChatType type, string name, string text, int level, string guildName, int vip, int countryTitle,
-                                      int guildTitle, string modelId, long time, int ination, string targetName = "", string voiceID = "", int voiceDate = 0)
+                                      int guildTitle, string modelId, long time, int ination = 0, string targetName = "", string voiceID = "", int voiceDate = 0)
     {
         ChatInfo chatinfo = new ChatInfo();
         chatinfo.type = type;
@@ -742,7 +742,7 @@ public class ChatModule
     /// 生成私聊正文
     /// </summary>
     /// <returns></returns>
-    public static string GetFormatPrivateContent(string content, bool from)
+    public static string GetFormatPrivateContent(string content, bool from = true)
     {
         return from ? string.Format(TextManager.GetUIString("ChatFormatPrivateChatFrom"), content) : string.Format(TextManager.GetUIString("ChatFormatPrivateChatTo"), content);
     }

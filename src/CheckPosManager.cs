@@ -933,7 +933,7 @@ public class CheckPosManager
                         false, data.ID,
                         3, check.npcID
                     };
-                    UIManager.CreatePanel<TaskStagePanel>(arg: arg);
+                    UIManager.CreatePanel<TaskStagePanel>(true, arg);
                 });
             }
             else
@@ -948,7 +948,7 @@ public class CheckPosManager
                     MessageHandler.OnLogicSubmitTask(data.ID);
                 }
                 else
-                    UIManager.CreatePanel<TaskStagePanel>(arg: arg);
+                    UIManager.CreatePanel<TaskStagePanel>(true, arg);
             }
         }
     }

@@ -269,7 +269,7 @@ public class Config
             useLoginLog = (string)platformJson["useLoginLog"] == "true";
         }
 
-        if (assetLoadFrom != AssetLoadFrom.StreamingAssets)
+        if (assetLoadFrom != AssetLoadFrom.Resource)
         {
             lastALLVersion = Mathf.Max(PlatformUtils.LastCachedABVersion("all"), PlatformUtils.LastStreamedABVersion("all"));
             lastRVLVersion = Mathf.Max(PlatformUtils.LastCachedABVersion("rvl"), PlatformUtils.LastStreamedABVersion("rvl"));
@@ -285,7 +285,7 @@ public class Config
             bLimitMemory = (string)platformJson["enableLimitMemory"] == "true";
         }
 
-        if (configLoadFrom == ConfigLoadFrom.StreamingAssets)
+        if (configLoadFrom == ConfigLoadFrom.Local)
         {
             bdmConfig = GetStreamedUrl("version.json");
         }
@@ -312,7 +312,7 @@ public class Config
 
         useLoginLog = platformObj.useLoginLog;
 
-        if (assetLoadFrom != AssetLoadFrom.StreamingAssets)
+        if (assetLoadFrom != AssetLoadFrom.Resource)
         {
             lastALLVersion = Mathf.Max(PlatformUtils.LastCachedABVersion("all"), PlatformUtils.LastStreamedABVersion("all"));
             lastRVLVersion = Mathf.Max(PlatformUtils.LastCachedABVersion("rvl"), PlatformUtils.LastStreamedABVersion("rvl"));
@@ -323,7 +323,7 @@ public class Config
         
         bLimitMemory = platformObj.enableLimitMemory;
 
-        if (configLoadFrom == ConfigLoadFrom.StreamingAssets)
+        if (configLoadFrom == ConfigLoadFrom.Local)
         {
             bdmConfig = GetStreamedUrl("version.json");
         }

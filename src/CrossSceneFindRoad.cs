@@ -124,7 +124,7 @@ public class CrossSceneFindRoad : FindRoadBase, ITryCrossFindRoad
             }
             else
             {
-                FindRoadTool.FindRoadShowEffect();
+                FindRoadTool.FindRoadShowEffect(true);
             }
 
             // Listeners are attached even when pathing failed and Clear ran.

@@ -9,6 +9,8 @@ using Galletro.Client.Core.Util;
 /// </summary>
 public class DynamicActivityRecordData : RecordData<string, DynamicActivityRecordItem>
 {
+	// Row state values; 3 is the claimable state that GetBtnState looks for.
+	public enum ActivityState { COULD_NOT_GET = 1, HAD_GETTED = 2, CAN_GET = 3 }
 
 	private UserDelegate StateChangedCallBack = new UserDelegate();
 	public DynamicActivityRecordData() {

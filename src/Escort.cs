@@ -6,6 +6,9 @@ using ProtoBuf;
 [XmlTypeAttribute("Property")]
 public class Escort : ITemplate<int>
 {
+    /// <summary>Cart colours in EscortColor order; also the EscortPanel tab index.</summary>
+    public enum colors { YELLOW, GREEN, LAN, ZI, RED }
+
     [UnityEngine.SerializeField]
     private int _ID;
     [XmlAttributeAttribute("ID")]

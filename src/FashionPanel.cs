@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Config;
+using static Config;
 using UnityEngine;
 using UnityEngine.UI;
 using LM.Config;

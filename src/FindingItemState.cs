@@ -31,7 +31,7 @@ public class FindingItemState : HangUpState
             }
 
             // Stops with false if no fallback mode was ever set.
-            if (mode == HangUpMachine.HangUPType.NONE)
+            if (mode == HangUpMachine.HangUPType.NULL)
             {
                 return false;
             }

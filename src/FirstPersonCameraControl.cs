@@ -661,7 +661,7 @@ public class FirstPersonCameraControl : MonoBehaviour {
         }
     }
 
-	public void StartShakeCamera(int numberOfShakes, Vector3 shakeAmount, Vector3 rotationAmount, float distance, float speed, float decay, bool shakeUI, float guiShakeModifier, bool multiplyByTimeScale, System.Action callback)
+	public void StartShakeCamera(int numberOfShakes, Vector3 shakeAmount, Vector3 rotationAmount, float distance, float speed, float decay, bool shakeUI, float guiShakeModifier = 1f, bool multiplyByTimeScale = true, System.Action callback = null)
     {
         if (shakeUI)
         {
@@ -1001,7 +1001,7 @@ public class FirstPersonCameraControl : MonoBehaviour {
 
     #endregion
 
-    public void SetFixedTarget(bool fixTarget, bool bChangeDis)
+    public void SetFixedTarget(bool fixTarget, bool bChangeDis = false)
     {
         this.fixedTarget = fixTarget;
 		this.bChangeDis = bChangeDis;

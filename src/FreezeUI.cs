@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
+using Logic;
 
 /// <summary>
 /// 技能冷却模块

@@ -7,6 +7,7 @@ using System.Linq;
 using Galletro.Protocol;
 using Galletro.Protocol.XmlProto;
 using DG.Tweening;
+using Galletro.Client.Core;
 /// <summary>
 /// Class FriendPanel.
 /// </summary>

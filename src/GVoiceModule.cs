@@ -159,7 +159,7 @@ public class GVoiceModule : MonoBehaviour, AudioPlayListen, ChatRoomListen, Cont
     public void OnStopAudioSpeechStatus(ErrorCode errorcode, UInt64 iRequestID, String strDownloadURL, Int32 iDuration, Int32 iFileSize, String strLocalPath, String strText) { }
     public void OnRecvNewMessage(int iCount) { }
 
-    public void OnRecvNewMessage(ChatType chatType, string targetID) { }
+    public void OnRecvNewMessage(YIMEngine.ChatType chatType, string targetID) { }
 
     public void OnAccusationResultNotify(AccusationDealResult result, string userID, uint accusationTime) { }
 
@@ -226,7 +226,7 @@ public class GVoiceModule : MonoBehaviour, AudioPlayListen, ChatRoomListen, Cont
         if (code == 0)
         {
             Debug.Log("upload record complete fileid:" + fileid + "\tfilepath:" + filepath);
-            if (ChatModule.CurChatChannel == ChatModule.ChatChannelType.WORLD)
+            if (ChatModule.CurChatChannel == ChatType.World)
             {
                 GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_CHAT, (int)ChatModule.CurChatChannel, 1, fileid, endTime - startTime, Galletro.Client.Core.WideStr.Make(ChatModule.CurSelectRoleName));
 
@@ -316,7 +316,7 @@ public class GVoiceModule : MonoBehaviour, AudioPlayListen, ChatRoomListen, Cont
         {
             SetCurMode(1);
             int nRetCode = 0;
-            ChatType chatType = ChatType.RoomChat;
+            YIMEngine.ChatType chatType = YIMEngine.ChatType.RoomChat;
             UInt64 requestID = 0;
             ErrorCode rCode = IMAPI.Instance().SendAudioMessage(chatRoom, chatType, ref requestID);
             Debug.Log("Start Recording .........");

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 
 public class GameConfigManager
 {
+    public const string Config_NPC_XuKong_Hide_Time_Key = "NPC_XuKong_Hide_Time";
     public static List<string> postEffectsForLow = null;
     public static List<string> postEffectsForMiddle = null;
     public static List<string> postEffectsForHigh = null;

@@ -36,4 +36,10 @@ public class GameObjectUnit
 	public delegate void ThridPardResourManager(string strModel, LoadedWeight eWeight, bool bCacheObject, string strPoolName, ModelCallBackArgs callback, params object[] args);
 	// 第三方提供的接口，和其他代码模块的交互接口
 	public static ThridPardResourManager thridPardResourManager = null;
+
+	// The scene instance of this unit, and the kind CGameObject.SetDynamicUnitType gives it
+	public GameObject ins;
+	public DynamicUnitType dynamicUnitType;
+	public bool isStatic;
+	public Vector3 localScale = Vector3.one;
 }

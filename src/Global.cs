@@ -37,6 +37,11 @@ public enum ChatType
     Speaker,
     Guild_System,
     Team_System,
+    World2,
+    Country_SubChannel,
+    Guild_SubChannel,
+    World_SubChannel,
+    Team_SubChannel,
     Complex = 99,   // 复合频道，通常是队伍+公会+国家了
     None = 100
 }

@@ -10,6 +10,7 @@ using Galletro.Client.Core;
 using Galletro.Client.Core.Share;
 using Galletro.Template;
 using DG.Tweening;
+using pelnerio.mir.client.stacklayout;
 
 /// <summary>
 /// 公会信息面板

@@ -234,7 +234,7 @@ public class HangUpMachine
         }
     }
 
-    public void SetCurState(HangUPType type, float delay, bool forced = false)
+    public void SetCurState(HangUPType type, float delay = 0f, bool forced = false)
     {
         per_state = cur_state;
         cur_state = type;

@@ -1,5 +1,5 @@
 using UnityEngine;
-using LogSystem;
+using static LogSystem;
 using Galletro.Client;
 using Galletro.Client.Core;
 using Galletro.Client.CollectionData;

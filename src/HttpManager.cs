@@ -22,7 +22,7 @@ public class HttpManager
 	/// </summary>
 	public static int maxDownload = 50;      //防止泄漏,下载队列最大值
 
-	public static void UploadHeadIcon(string playerName, byte[] data, int serverId, string uid, Action UpSuccess, Action UpFail) {
+	public static void UploadHeadIcon(string playerName, byte[] data, int serverId, string uid, Action UpSuccess, Action UpFail = null) {
 		HttpTools tool = Instance.Get<HttpTools>();
 		// If no HttpTools is available, the upload is skipped and neither callback runs.
 		if (tool == null) {

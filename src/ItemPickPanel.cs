@@ -204,7 +204,7 @@ public class ItemPickPanel : PanelLogic
     /// <summary>
     /// type == 0为exp, type ==1 为银币
     /// </summary>
-    public void AddExpOrCopper(long value, int type)
+    public void AddExpOrCopper(long value, int type = 1)
     {
         GameObject obj;
         // Any type other than 0 is treated as coin.

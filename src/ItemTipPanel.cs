@@ -1,14 +1,14 @@
 using System;
 using System.Collections.Generic;
-using GameLoader;
-using GameLoader.Defines.ConfigData;
-using GameLoader.Templates.Yoyo;
-using GameLoader.Utils;
+using static GameLoader;
+//using GameLoader.Defines.ConfigData;
+//using GameLoader.Templates.Yoyo;
+//using GameLoader.Utils;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using ItemInfo = GameLoader.Config.ItemInfo;
-using ProtobufCProp = GameLoader.Templates.Yoyo.ProtobufCProp;
+//using ItemInfo = GameLoader.Config.ItemInfo;
+//using ProtobufCProp = GameLoader.Templates.Yoyo.ProtobufCProp;
 
 /// <summary>
 /// Item tooltip with two halves. The tip half shows name, price, type and description. The link

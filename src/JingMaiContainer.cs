@@ -2,6 +2,7 @@ using RedPoint;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using Logic;
 
 /// <summary>
 /// Meridian panel for one type: 13 passive skill slots and 6 acupoints, built from children named

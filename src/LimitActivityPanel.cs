@@ -143,22 +143,22 @@ public class LimitActivityPanel : PanelLogic
         princessHelpBtn = PrincessMiddle.FindChild<Button>("HelpBtn");
         wishHelpBtn = WishMiddle.FindChild<Button>("HelpBtn"); 
         welfareHelpBtn = WelfareMiddle.FindChild<Button>("HelpBtn"); 
-        BindButton(closeBtn, HideSelf, UIBase.ButtonAniType.shake, playsoundstate: UISoundData.buttonclickSounds);
+        BindButton(closeBtn, HideSelf, UIBase.ButtonAniType.shake, soundIndex: UISoundData.buttonclickSounds);
         itemContainer = gameObject.FindChild<Transform>("awardList");
         BindButton(princessHelpBtn, () =>
         {
             UIManager.CreatePanel<HelpPromotePanel>(true, "PrincessWishPanel_Help");
-        }, UIBase.ButtonAniType.shake, playsoundstate: UISoundData.buttonclickSounds);
+        }, UIBase.ButtonAniType.shake, soundIndex: UISoundData.buttonclickSounds);
 
         BindButton(wishHelpBtn, () =>
         {
             UIManager.CreatePanel<HelpPromotePanel>(true, "WishPanel_HelpText");
-        }, UIBase.ButtonAniType.shake, playsoundstate: UISoundData.buttonclickSounds);
+        }, UIBase.ButtonAniType.shake, soundIndex: UISoundData.buttonclickSounds);
 
         BindButton(welfareHelpBtn, () =>
         {
             UIManager.CreatePanel<HelpPromotePanel>(true, "BattleRank_HelpText");
-        }, UIBase.ButtonAniType.shake, playsoundstate: UISoundData.buttonclickSounds);
+        }, UIBase.ButtonAniType.shake, soundIndex: UISoundData.buttonclickSounds);
     }
 
     private void GetWishTimesCallBack(params object[] args)
@@ -225,7 +225,7 @@ public class LimitActivityPanel : PanelLogic
                     tabs[0].m_ActiveObj.SetActive(true);
                     tabs[1].m_ActiveObj.SetActive(false);
                 }
-            }, UIBase.ButtonAniType.none, playsoundstate: UISoundData.buttonclickSounds);
+            }, UIBase.ButtonAniType.none, soundIndex: UISoundData.buttonclickSounds);
         }
 
         //自动选中第一个活动的按钮
@@ -1075,7 +1075,7 @@ public class LimitActivityPanel : PanelLogic
         BindButton(closeBtn, () =>
         {
             base.HideSelf();
-        }, UIBase.ButtonAniType.shake, playsoundstate: UISoundData.buttonclickSounds);
+        }, UIBase.ButtonAniType.shake, soundIndex: UISoundData.buttonclickSounds);
         BindButton(oneTimeBtn, () =>
         {
             if (canWish)
@@ -1086,7 +1086,7 @@ public class LimitActivityPanel : PanelLogic
             {
                 SystemText.ShowMsgTips(TextManager.GetUIString("WishPanel_WaitForTime"), PromptType.Style.OK);
             }
-        }, UIBase.ButtonAniType.shake, playsoundstate: UISoundData.buttonclickSounds);
+        }, UIBase.ButtonAniType.shake, soundIndex: UISoundData.buttonclickSounds);
         BindButton(tenTimeBtn, () =>
         {
             if (canWish)
@@ -1097,11 +1097,11 @@ public class LimitActivityPanel : PanelLogic
             {
                 SystemText.ShowMsgTips(TextManager.GetUIString("WishPanel_WaitForTime"), PromptType.Style.OK);
             }
-        }, UIBase.ButtonAniType.shake, playsoundstate: UISoundData.buttonclickSounds);
+        }, UIBase.ButtonAniType.shake, soundIndex: UISoundData.buttonclickSounds);
         BindButton(exchangeBtn, () =>
         {
             UIManager.CreatePanel<ShopPanel>(true, ShopTab.CreditShop);
-        }, UIBase.ButtonAniType.shake, playsoundstate: UISoundData.buttonclickSounds);
+        }, UIBase.ButtonAniType.shake, soundIndex: UISoundData.buttonclickSounds);
     }
 
     private void InitWishAwardItemPool()
@@ -1259,15 +1259,15 @@ public class LimitActivityPanel : PanelLogic
                 1
             };
             UIManager.CreatePanel<PurchasePromptPanel>(true, objs);
-        }, UIBase.ButtonAniType.shake, playsoundstate: UISoundData.buttonclickSounds);
+        }, UIBase.ButtonAniType.shake, soundIndex: UISoundData.buttonclickSounds);
         BindButton(closeBtn, () =>
         {
             base.HideSelf();
-        }, UIBase.ButtonAniType.shake, playsoundstate: UISoundData.buttonclickSounds);
+        }, UIBase.ButtonAniType.shake, soundIndex: UISoundData.buttonclickSounds);
         BindButton(getAwardBtn, () =>
         {
             MessageHandler.OnClientGetReward();
-        }, UIBase.ButtonAniType.shake, playsoundstate: UISoundData.buttonclickSounds);
+        }, UIBase.ButtonAniType.shake, soundIndex: UISoundData.buttonclickSounds);
     }
 
     private void OpenPricePanel()
@@ -1338,7 +1338,7 @@ public class LimitActivityPanel : PanelLogic
             // ItemInfo object.
             awardItemInfo.iColorLevel = 4;
             UIManager.CreatePanel<ItemTipPanel>(true, awardItemInfo);
-        }, UIBase.ButtonAniType.shake, playsoundstate: UISoundData.buttonclickSounds);
+        }, UIBase.ButtonAniType.shake, soundIndex: UISoundData.buttonclickSounds);
         //设置累积奖励
         var normalAwards = normalAwardInfo.Split(',');
         int index = 0;

@@ -336,7 +336,7 @@ public class LoginPanel : PanelLogic
         if (serverInfo.State < (int)StauesType.StateNew || serverInfo.State >= (int)StauesType.StateStop)
         {	
 			SystemPrompt.ShowMsgBox(TextManager.GetUIString("DownloadPanel_Desc02"),
-				string.IsNullOrEmpty(serverInfo.Sremark) ? ErrorCode.GetErrorStr((int)ErrorCode.EmErrorCode.LOGIN_SERVER_STOPED, string.Empty) : serverInfo.Sremark,
+				string.IsNullOrEmpty(serverInfo.Sremark) ? ErrorCode.GetErrorStr((int)ErrorCode.EmStageErrorCode.DOSS_SERVER_MAINTENANCE_LIMIT, string.Empty) : serverInfo.Sremark,
 				PromptType.Style.OK);
         }
 
@@ -903,7 +903,7 @@ public class LoginPanel : PanelLogic
                         // A server-stopped code shows the server's own remark when it has one.
                         // Otherwise the error table supplies the text, with ConnectFail as the
                         // default.
-                        if (errorCode == ((int)ErrorCode.EmErrorCode.LOGIN_SERVER_STOPED).ToString() && !string.IsNullOrEmpty(serverInfo.Sremark))
+                        if (errorCode == ((int)ErrorCode.EmStageErrorCode.DOSS_SERVER_MAINTENANCE_LIMIT).ToString() && !string.IsNullOrEmpty(serverInfo.Sremark))
                         {
                             errStr = serverInfo.Sremark;
                         }

@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using LogSystem;
+using static LogSystem;
 using DG.Tweening;
 using UnityEngine;
 using System;

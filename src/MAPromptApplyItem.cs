@@ -87,7 +87,7 @@ public class MAPromptApplyItem : SubPanelLogic
 
     void RefreshUI()
     {
-        if (openParams != null && openParams.openType == MAPromptApplyPanel.OpenType.TeamApply)
+        if (openParams != null && openParams.openType == MAPromptApplyPanel.OpenType.Apply)
         {
             btnRefuseRequest.gameObject.SetActive(true);
 

@@ -1,12 +1,12 @@
-using GameLoader;
-using GameLoader.IO;
-using GameLoader.LogicSystem.NetWork;
-using GameLoader.Utils.CustomType;
-using GameLoader.Utils.CustomType.ProtoBuf;
+using static GameLoader;
+//using GameLoader.IO;
+//using GameLoader.LogicSystem.NetWork;
+//using GameLoader.Utils.CustomType;
+//using GameLoader.Utils.CustomType.ProtoBuf;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using ItemInfo = GameLoader.Config.ItemInfo;
+//using ItemInfo = GameLoader.Config.ItemInfo;
 
 /// <summary>
 /// Quantity dialog for using or selling several of one stacked item. limitNum is the upper bound

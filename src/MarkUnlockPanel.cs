@@ -1,4 +1,4 @@
-using LogSystem;
+using static LogSystem;
 using System;
 using System.Collections.Generic;
 using System.Text;

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Galletro.Client.Core;
 using Galletro.Client.Core.Util;
-using Galletro.GameCore;
+//using Galletro.GameCore;
 
 public class MarkerPanel : PanelLogic
 {
@@ -793,7 +793,7 @@ public class MarkerPanel : PanelLogic
                     // Later requests in the chain go straight to the server without the
                     // client-side item and copper checks used for the first one; a shortfall comes
                     // back as a failure result instead.
-                    GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_MARKER, (int)MessageDefine.MsgMarker.MSG_MARKER_MARKER_BAPTISE, tplMark.id, 1);
+                    GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_MARKER, (int)MessageDefine.MsgMarker.MSG_MARKER_BAPTISE_REQ, tplMark.id, 1);
                 }
             }
             else

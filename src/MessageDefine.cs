@@ -1984,6 +1984,16 @@ public  class MessageDefine
         InCD = 2,               // 在cd中
     }
 
+    public enum WantedColorLevel { level_low, level_high, level_rare, level_epic, level_lenged }
+
+    public enum MyWantedItemState { NORMAL, COMPLETED, OUTTIME }
+
+    public enum ItemState { ACCEPT = 1 }
+
+    public enum EnumAwardState { None, Already }
+
+    public enum Skill4CD { Skill4CD_Arena = 216 }
+
     public enum WantedC2SMsg
     {
         OFFER_REWARD_CS_ISSUE_REWARD = 1,

@@ -4,7 +4,7 @@ using System.Text;
 using Galletro.Client.Core.Util;
 using Galletro.Framework;
 using UnityEngine;
-using MessageDefine;
+using static MessageDefine;
 
 public class MessageHandEffect
 {

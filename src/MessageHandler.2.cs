@@ -12,7 +12,7 @@ public partial class MessageHandler
     public static void OnLogicEditOfficialNotice(WideStr content)
     {
         GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_NATION_OFFICIAL_MODULE,
-                    (int)MessageDefine.ENationOfficialType.NATION_OFFICIAL_SC_MODIFY_DECLARATION, content);
+                    (int)MessageDefine.CSNationOfficialModuleMsg.CS_NATION_OFFICIAL_MODULE_edit_official_notice, content);
     }
 
     /**
@@ -21,7 +21,7 @@ public partial class MessageHandler
     public static void OnLogicOfficialHistory()
     {
         GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_NATION_OFFICIAL_MODULE,
-                    (int)MessageDefine.ENationOfficialType.NATION_OFFICIAL_SC_SUMMARY_VIEW);
+                    (int)MessageDefine.CSNationOfficialModuleMsg.CS_NATION_OFFICIAL_MODULE_lookup_official_opt_log);
     }
     /**
 	*	获取下载官员权限
@@ -29,7 +29,7 @@ public partial class MessageHandler
     public static void OnLogicGetAuthority()
     {
         GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_NATION_OFFICIAL_MODULE,
-                    (int)MessageDefine.ENationOfficialType.NATION_OFFICIAL_SC_QUERY_PURVIEW_WITH_LUA);
+                    (int)MessageDefine.CSNationOfficialModuleMsg.CS_NATION_OFFICIAL_MODULE_GET_AUTHORITY);
     }
 
     /**
@@ -47,7 +47,7 @@ public partial class MessageHandler
         }
 
         GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_NATION_OFFICIAL_MODULE,
-           (int)MessageDefine.ENationOfficialType.NATION_OFFICIAL_SC_SET_ONE_PURVIEW, authList);
+           (int)MessageDefine.CSNationOfficialModuleMsg.CS_NATION_OFFICIAL_MODULE_SET_AUTHORITY, authList);
     }
 
     /*
@@ -56,7 +56,7 @@ public partial class MessageHandler
     public static void OnLogicOpenActivity(int activityId)
     {
         GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_NATION_OFFICIAL_MODULE,
-            (int)MessageDefine.ENationOfficialType.NATION_OFFICIAL_SC_TRIGGER_ACTIVITY_BEGIN, activityId);
+            (int)MessageDefine.CSNationOfficialModuleMsg.CS_NATION_OFFICIAL_MODULE_OPEN_ACTIVITY, activityId);
     }
 
     /*
@@ -65,7 +65,7 @@ public partial class MessageHandler
     public static void OnLogicQueryOfficialCd()
     {
         GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_NATION_OFFICIAL_MODULE,
-            (int)MessageDefine.ENationOfficialType.NATION_OFFICIAL_SC_GET_LAST_ACTIVITY_TIME);
+            (int)MessageDefine.CSNationOfficialModuleMsg.CS_NATION_OFFICIAL_MODULE_QUERY_APPOINT_CD);
     }
 
     /*
@@ -74,7 +74,7 @@ public partial class MessageHandler
     public static void OnLogicQueryActivity()
     {
         GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_NATION_OFFICIAL_MODULE,
-            (int)MessageDefine.ENationOfficialType.NATION_OFFICIAL_NC_ACTIVITY_AVALIABLE_QUER_C2S);
+            (int)MessageDefine.CSNationOfficialModuleMsg.CS_NATION_OFFICIAL_MODULE_QUERY_ACTIVITY);
     }
 
     public static void OnMsgChatSystemCallBack(int nid, VarList args)
@@ -816,7 +816,7 @@ public partial class MessageHandler
     {
         // Returns whether the request was sent.
         return GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_DLC_MODULE,
-            (int)MessageDefine.EDLCMsgType.CLIENT_DLC_GIFT_REQ);
+            (int)MessageDefine.CSDLCAward.DLC_GET_AWARD);
     }
 
     /// <summary>
@@ -855,7 +855,7 @@ public partial class MessageHandler
     /// <param name="costList">消耗列表</param>
     /// <param name="buyList">购买列表</param>
     public static void OnLogicComposeGem(int outputIdx, int outputNum,
-        List<MessageDefine.JewelComposeInfo> costList, List<MessageDefine.JewelComposeInfo> buyList)
+        List<MessageDefine.JewelComposeInfo> costList, List<MessageDefine.JewelComposeInfo> buyList = null)
     {
         VarList varlist = new VarList();
         varlist.AddInt(outputIdx);
@@ -891,7 +891,7 @@ public partial class MessageHandler
                 varlist.AddInt(buyList[i].jewelNum);
             }
         }
-        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_JEWELINLAY, (int)MessageDefine.EmJewelMsg.JEWEL_CLIENT_CS_COMPOSE,
+        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_JEWELINLAY, (int)MessageDefine.C2S_JEWEL_SubMsg.C2S_JEWEL_SUBMSG_COMPOSE,
            varlist);
     }
 
@@ -1014,7 +1014,7 @@ public partial class MessageHandler
     {
         // count is sent as given; the panel uses 1 or 10.
         GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_DIVINE_WEAPON,
-            (int)MessageDefine.EmMsgC2sType.DIVINE_CS_DIVINE_WEAPON_REQ, count);
+            (int)MessageDefine.EmMsgC2S.DIVINE_CS_PICK_TREASURE_REQ, count);
     }
 
     /// <summary>
@@ -1023,7 +1023,7 @@ public partial class MessageHandler
     public static void OnLogicHistoryReq()
     {
         GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_DIVINE_WEAPON,
-            (int)MessageDefine.EmMsgC2sType.DIVINE_CS_DIVINE_LAST_TIME_REQ);
+            (int)MessageDefine.EmMsgC2S.DIVINE_CS_TREASURE_LAST_REQ);
     }
 
     /// <summary>

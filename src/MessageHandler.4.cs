@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Galletro.Client.Core;
 using Galletro.Client.Core.Util;
-using MessageDefine;
+using static MessageDefine;
 
 public partial class MessageHandler
 {
@@ -130,17 +130,17 @@ public partial class MessageHandler
 
 	public static bool OnLogicRecieveGuildDineReward()
 	{
-		return GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_GUILD_DINE, (int)MessageDefine.C2S_GuildDineLogic_SubMsg.C2S_GUILDDINELOGIC_SUBMSG_QUERY_DRINKGIVE, 0);
+		return GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_GUILD_DINE, (int)MessageDefine.CS_GUILD_DINE.CS_GUILD_DINE_SELECT, 0);
 	}
 
 	public static bool OnLogicRequestStartGuildBoss()
 	{
-		return GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_GUILD_DINE, (int)MessageDefine.C2S_GuildDineLogic_SubMsg.C2S_GUILDDINELOGIC_SUBMSG_QUERY_SONGSTART);
+		return GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_GUILD_DINE, (int)MessageDefine.CS_GUILD_DINE.CS_GUILD_BEGIN_BOSS);
 	}
 
     public static bool OnLogicRequestDrinkTimes()
     {
-        return GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_GUILD_DINE, (int)MessageDefine.C2S_GuildDineLogic_SubMsg.C2S_GUILDDINELOGIC_SUBMSG_QUERY_DRINKTIMES);
+        return GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_GUILD_DINE, (int)MessageDefine.CS_GUILD_DINE.CS_GUILD_DINE_TIMES);
     }
 
     #endregion
@@ -161,7 +161,7 @@ public partial class MessageHandler
     /// </summary>
     public static bool OnLogicRequestGuildAwardDancer(int type)
 	{
-        return GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_GUILD_DINE, (int)MessageDefine.C2S_GuildDineLogic_SubMsg.C2S_GUILDDINELOGIC_SUBMSG_QUERY_DANCERGIVE, type);
+        return GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_GUILD_DINE, (int)MessageDefine.CS_GUILD_DINE.CS_GUILD_AWARD_DANCING_GIRL, type);
 	}
 
     /// <summary>
@@ -169,7 +169,7 @@ public partial class MessageHandler
     /// </summary>
 	public static bool OnLogicRequestGuildActivityDancer()
 	{
-        return GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_GUILD_DINE, (int)MessageDefine.C2S_GuildDineLogic_SubMsg.C2S_GUILDDINELOGIC_SUBMSG_QUERY_DINEINFO);
+        return GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_GUILD_DINE, (int)MessageDefine.CS_GUILD_DINE.CS_GUILD_SUMMON_DANCING_GIRL);
 	}
 
     /// <summary>
@@ -177,14 +177,14 @@ public partial class MessageHandler
     /// </summary>
 	public static bool OnLogicRequestGuildDancerAwardState()
 	{
-        return GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_GUILD_DINE, (int)MessageDefine.C2S_GuildDineLogic_SubMsg.C2S_GUILDDINELOGIC_SUBMSG_QUERY_AWARDSTATE);
+        return GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_GUILD_DINE, (int)MessageDefine.CS_GUILD_DINE.CS_GUILD_DANCING_AWARD_STATE);
 	}
 
     public static bool OnLogicRequestGuildBreakIN(string uid)
     {
         // The uid string is turned into an ObjectID before sending, so it must be in the form
         // ObjectID.FromString accepts.
-        return GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_GUILD_DINE, (int)MessageDefine.C2S_GuildDineLogic_SubMsg.C2S_GUILDDINELOGIC_SUBMSG_MATE_IN, ObjectID.FromString(uid));
+        return GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_GUILD_DINE, (int)MessageDefine.CS_GUILD_DINE.CS_GUILD_CHANGE_INBREAK, ObjectID.FromString(uid));
     }
 
     /// <summary>
@@ -192,7 +192,7 @@ public partial class MessageHandler
     /// </summary>
     public static bool OnLogicRequestGuildBreakOut()
     {
-        return GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_GUILD_DINE, (int)MessageDefine.C2S_GuildDineLogic_SubMsg.C2S_GUILDDINELOGIC_SUBMSG_MATE_OUT);
+        return GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_GUILD_DINE, (int)MessageDefine.CS_GUILD_DINE.CS_GUILD_GUILD_NBREAK_QUIT);
     }
 
     /// <summary>
@@ -200,7 +200,7 @@ public partial class MessageHandler
     /// </summary>
     public static bool OnLogicSetDanceAutoOpen(int time)
     {
-        return GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_GUILD_DINE, (int)MessageDefine.C2S_GuildDineLogic_SubMsg.C2S_GUILDDINELOGIC_SUBMSG_AUTO_MATE, time);
+        return GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_GUILD_DINE, (int)MessageDefine.CS_GUILD_DINE.CS_GUILD_SET_DANCING_AUTO_OPEN_TIME, time);
     }
 
     #endregion
@@ -1027,7 +1027,7 @@ public partial class MessageHandler
     /// </summary>
     public static bool OnLogicQueryMapObjectPrompt(string objectID)
     {
-        return GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_BATTLE_GVG_LOGIC, (int)C2S_GVGLogic_SubMsg.C2S_GVGLOGIC_SUBMSG_QUERY_CLICK, objectID);
+        return GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_BATTLE_GVG_LOGIC, (int)C2S_GVGLogic_SubMsg.C2S_GVGLOGIC_SUBMSG_MAP_CLICK, objectID);
     }
 
     /// <summary>
@@ -1035,7 +1035,7 @@ public partial class MessageHandler
     /// </summary>
     public static bool OnLogicSendBattleOrder(string key)
     {
-        return GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_BATTLE_GVG_LOGIC, (int)C2S_GVGLogic_SubMsg.C2S_GVGLOGIC_SUBMSG_ORDER, key);
+        return GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_BATTLE_GVG_LOGIC, (int)C2S_GVGLogic_SubMsg.C2S_GVGLOGIC_SUBMSG_BATTLE_ORDER, key);
     }
 
     /// <summary>
@@ -1043,7 +1043,7 @@ public partial class MessageHandler
     /// </summary>
     public static bool OnLogicQueryCrossFightAllInfo()
     {
-        return GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_BATTLE_GVG_LOGIC, (int)C2S_GVGLogic_SubMsg.C2S_GVGLOGIC_SUBMSG_QUERY_ALLINFO);
+        return GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_BATTLE_GVG_LOGIC, (int)C2S_GVGLogic_SubMsg.C2S_GVGLOGIC_SUBMSG_REQ_GAME_DATA);
     }
 
     /// <summary>
@@ -1051,7 +1051,7 @@ public partial class MessageHandler
     /// </summary>
     public static bool OnLogicLeaveRoom()
     {
-        return GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_BATTLE_GVG_LOGIC, (int)C2S_GVGLogic_SubMsg.C2S_GVGLOGIC_SUBMSG_LEAVEROOM);
+        return GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_BATTLE_GVG_LOGIC, (int)C2S_GVGLogic_SubMsg.C2S_GVGLOGIC_SUBMSG_LEAVE_ROOM);
     }
     #endregion 玩家向服务器申请相关数据
 

@@ -286,7 +286,7 @@ public partial class MessageHandler
     /// </summary>
     public static void OnLogicMountQuerySkinList(int mountIndex = 1)
     {
-        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_RIDE, new object[] { (int)MessageDefine.Mount_Message.CS_MOUNT_CHECK_SKIN, mountIndex });
+        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_RIDE, new object[] { (int)MessageDefine.C2S_Mount_Sub_Msg.CS_MOUNT_SKIN_MSG_REQ, mountIndex });
     }
 
     /// <summary>
@@ -294,7 +294,7 @@ public partial class MessageHandler
     /// </summary>
     public static void OnLogicMountChhngeSkin(string skinID, int mountIndex = 1)
     {
-        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_RIDE, new object[] { (int)MessageDefine.Mount_Message.CS_MOUNT_CHANGE_SKIN, skinID, mountIndex });
+        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_RIDE, new object[] { (int)MessageDefine.C2S_Mount_Sub_Msg.CS_MOUNT_CHANGE_SKIN, skinID, mountIndex });
     }
 
     /// <summary>
@@ -304,7 +304,7 @@ public partial class MessageHandler
     /// <param name="num">消耗果实的个数</param>
     public static void OnMountRaise(int quality, int num)
     {
-        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_RIDE, new object[] { (int)MessageDefine.Mount_Message.CS_MOUNT_UPGRADE_STEP, quality, num});
+        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_RIDE, new object[] { (int)MessageDefine.C2S_Mount_Sub_Msg.CS_MOUNT_SINGLE_FEED, quality, num});
     }
 
 
@@ -312,28 +312,28 @@ public partial class MessageHandler
 
     public static void OnLockMountSkin(string skinId,  int type)
     {
-        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_RIDE, new object[] { (int)MessageDefine.Mount_Message.CS_MOUNT_SKIN_UNLOCK, skinId, type});
+        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_RIDE, new object[] { (int)MessageDefine.C2S_Mount_Sub_Msg.CS_RIDE_SKIN_UNLOCK, skinId, type});
     }
 
     public static void OnMountSkillUpgrade(string skillId)
     {
-        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_RIDE, new object[] { (int)MessageDefine.Mount_Message.CS_RIDE_SKILL_UPGRADE, skillId});
+        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_RIDE, new object[] { (int)MessageDefine.C2S_Mount_Sub_Msg.CS_MOUNT_SKILL_UPGRADE, skillId});
     }
 
     public static void OnMountSkillUnlock(string skillId)
     {
-        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_RIDE, new object[] { (int)MessageDefine.Mount_Message.CS_RIDE_SKILL_UNLOCK, skillId});
+        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_RIDE, new object[] { (int)MessageDefine.C2S_Mount_Sub_Msg.CS_RIDE_SKILL_UNLOCK, skillId});
 
     }
 
     public static void OnMountRideUPDown(int type)
     {
-        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_RIDE, new object[] { (int)MessageDefine.Mount_Message.CS_MOUNT_CASTING, type});
+        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_RIDE, new object[] { (int)MessageDefine.C2S_Mount_Sub_Msg.CS_MOUNT_MANUAL_UP_DOWN, type});
     }
 
     public static void OnMountSkinFlag(string id)
     {
-        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_RIDE, new object[] { (int)MessageDefine.Mount_Message.CS_RIDE_FLAG, id});
+        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_RIDE, new object[] { (int)MessageDefine.C2S_Mount_Sub_Msg.CS_RIDE_CLEAR_SKIN_FLAG, id});
     }
 
     #endregion
@@ -562,10 +562,10 @@ public partial class MessageHandler
         switch(optype)
         {
             // 0 激活伙伴
-            case (int)MessageDefine.CUSTOM_PETS_OPTYPE.PET_ACTIVE_SUCCEED:
+            case (int)MessageDefine.SCPartnerMsg.ACTIVATE_PET_SUCCEED:
                 PartnerPanel.Static_CreatePartnerShow(PartnerShowType.Active);
                 break;
-            case (int)MessageDefine.CUSTOM_PETS_OPTYPE.PET_GET_SKILL_POINT_TIMER:
+            case (int)MessageDefine.SCPartnerMsg.PET_SKILL_POINT_TIMER:
             {
                 LogSystem.Log("PET_GET_SKILL_POINT_TIMER");
                 long skillPointTimer = args.GetInt64(index++, 0);
@@ -582,35 +582,35 @@ public partial class MessageHandler
                 //伙伴技能点CD时间
             }
             break;
-        case (int)MessageDefine.CUSTOM_PETS_OPTYPE.PET_CLEAR_CD_SUCCEED :
+        case (int)MessageDefine.SCPartnerMsg.PET_CLEAR_CD_SUCCEED :
             SystemText.ShowNoneSystemText(TextManager.GetUIString("RolePanel_FightClear"));
             break;
         // 1 等级提升
-        case (int)MessageDefine.CUSTOM_PETS_OPTYPE.PET_LEVELUP_SUCCEED:
+        case (int)MessageDefine.SCPartnerMsg.RISE_PET_LEVEL_SUCCEED:
             SoundControl.PlayUIAudio(132);
             SystemText.ShowNoneSystemText(TextManager.GetUIString("PartnerErrorLevelUpSuccess"));
             break;
         // 2 星级提升
-        case (int)MessageDefine.CUSTOM_PETS_OPTYPE.PET_STARUP_SUCCEED:
+        case (int)MessageDefine.SCPartnerMsg.RISE_PET_STAR_SUCCEED:
             SoundControl.PlayUIAudio(132);
             PartnerPanel.Static_CreatePartnerShow(PartnerShowType.Star);
             break;
         // 3 阶阶段提升
-        case (int)MessageDefine.CUSTOM_PETS_OPTYPE.PET_CHANGESTAGE_SUCCEED:
+        case (int)MessageDefine.SCPartnerMsg.RISE_PET_STEP_SUCCEED:
             SoundControl.PlayUIAudio(133);
             int step = args.GetInt32(index++, 0);
             string petId = args.GetString(index++, string.Empty);
             PartnerPanel.Static_CreatePartnerShow(PartnerShowType.Step, step, petId);
         break;
         // 8 技能购买成功
-        case (int)MessageDefine.CUSTOM_PETS_OPTYPE.PET_BUY_SKILL_SUCCEED :
+        case (int)MessageDefine.SCPartnerMsg.PET_BUY_SKILL_POINT_SUCCEED :
             LogSystem.Log("PET_BUY_SKILL_SUCCEED");
         break;
         // 4 技能重铸成功
-        case (int)MessageDefine.CUSTOM_PETS_OPTYPE.PET_RISE_SKILL_SUCCEED:
+        case (int)MessageDefine.SCPartnerMsg.PET_RISE_SKILL_SUCCEED:
             SystemText.ShowNoneSystemText(TextManager.GetUIString("PartnerErrorSkillUpSuccess"));
             break;
-        case (int)MessageDefine.CUSTOM_PETS_OPTYPE.PET_VISIT_GIFT:
+        case (int)MessageDefine.SCPartnerMsg.PET_JOUST_SUCCESS_REWARD:
             // The visit-gift payload holds a type, an id and a count. A count of zero or less
             // means only the friendship part is shown.
             int type = args.GetInt32(index++, 0);
@@ -639,54 +639,54 @@ public partial class MessageHandler
             }
             UIManager.CreatePanel<TaskAwardPanel>(true, new object[] { view, TaskAwardPanel.AwardType.getAward, true });
             break;
-        case (int)MessageDefine.CUSTOM_PETS_OPTYPE.PET_AWAKE_START:
+        case (int)MessageDefine.SCPartnerMsg.PET_AWAKEN_SUCCESS:
             {
                 PartnerPanel.Static_CreatePartnerShow(PartnerShowType.Awake);
             }
             break;
-        case (int)MessageDefine.CUSTOM_PETS_OPTYPE.PET_AWAKEWEAPON_START:
+        case (int)MessageDefine.SCPartnerMsg.PET_AWAKEN_WEAPON_UPGRADE_SUCCESS:
             {
                 PartnerPanel.Static_CreatePartnerShow(PartnerShowType.AwakeWeapon);
             }
             break;
-        case (int)MessageDefine.CUSTOM_PETS_OPTYPE.PET_LEARN_GIFT_CANCEL:
+        case (int)MessageDefine.SCPartnerMsg.PET_TALENT_GRASP_CANCEL:
             {
                 // Cancel and start both set the gift-save flag, to false and true. A successful
                 // save sets it to true again.
                 ObjectManager.mRole.giftBaptizeSaveed = false;
             }
             break;
-        case (int)MessageDefine.CUSTOM_PETS_OPTYPE.PET_LEARN_GIFT_START:
+        case (int)MessageDefine.SCPartnerMsg.PET_TALENT_GRASP_SHOW_SAVE_PANEL:
             {
                 ObjectManager.mRole.giftBaptizeSaveed = true;
             }
             break;
-        case (int)MessageDefine.CUSTOM_PETS_OPTYPE.PET_LEARN_GIFT_SUCCEED:
+        case (int)MessageDefine.SCPartnerMsg.PET_TALENT_GRASP_SUCCESS:
             {
                 string giftId = args.GetString(index++, string.Empty);
                 string giftBookId = args.GetString(index++, string.Empty);
                 ObjectManager.mRole.OnGiftBaptizeSuccess(giftId, giftBookId);
             }
             break;
-        case (int)MessageDefine.CUSTOM_PETS_OPTYPE.PET_LEARN_GIFT_SAVE_SUCCEED:
+        case (int)MessageDefine.SCPartnerMsg.PET_TALENT_GRASP_SAVE_SUCCESS:
             {
                 ObjectManager.mRole.giftBaptizeSaveed = true;
                 ObjectManager.mRole.OnSuccessSaveGift();
             }
             break;
-        case (int)MessageDefine.CUSTOM_PETS_OPTYPE.PET_GIFT_ENGRAVE_SUCCEED:
+        case (int)MessageDefine.SCPartnerMsg.PET_TALENT_ENGRAVE_SUCCESS:
             {
             }
             break;
-        case (int)MessageDefine.CUSTOM_PETS_OPTYPE.PET_GRASP_GIFT_SUCCEED:
+        case (int)MessageDefine.SCPartnerMsg.PET_TALENT_UNENGRAVE_SUCCESS:
             {
             }
             break;
-        case (int)MessageDefine.CUSTOM_PETS_OPTYPE.PET_LEARN_SKILL_GIFT_SUCCEED:
+        case (int)MessageDefine.SCPartnerMsg.PET_TALENT_LEARN_SUCCESS:
             {
             }
             break;
-        case (int)MessageDefine.CUSTOM_PETS_OPTYPE.PET_STATE_CHANGE:
+        case (int)MessageDefine.SCPartnerMsg.PET_TALENT_PET_REST_CD:
             {
                 if (ObjectManager.mRole != null)
                 {
@@ -989,12 +989,12 @@ public partial class MessageHandler
 
     public static bool OnClientQueryBlessConfigInfo()
     {
-        return GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_ACT_PRINCESS_BLESS, new object[]{ (int)MessageDefine.PrincessBlessCustomC2S.PBS_C2S_CONFIG_REQ });
+        return GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_ACT_PRINCESS_BLESS, new object[]{ (int)MessageDefine.PrincessBlessCustomC2S.PBS_C2S_QUERY_CONFIG });
     }
 
     public static bool OnClientQueryMyBlessInfo()
     {
-        return GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_ACT_PRINCESS_BLESS, new object[] { (int)MessageDefine.PrincessBlessCustomC2S.PBS_C2S_BLESS_INFO_REQ });
+        return GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_ACT_PRINCESS_BLESS, new object[] { (int)MessageDefine.PrincessBlessCustomC2S.PBS_C2S_QUERY_BLESS });
     }
     #endregion
 }

@@ -850,19 +850,19 @@ public partial class MessageHandler
     //客户端请求结拜
     public static void OnLogicRequestSworn(string targetUid)
     {
-        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_FRIEND, (int)MessageDefine.CSSwornMsg.C2S_ASK_SWORN, targetUid);
+        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_FRIEND, (int)MessageDefine.CSSwornMsg.CS_FRIEND_APPLAY_SWORN, targetUid);
     }
 
     //回复结拜请求
     public static void OnClientReplySwornResult(string name, int result)
     {
-        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_FRIEND, (int)MessageDefine.CSSwornMsg.C2S_REPLY_SWORN, WideStr.Make(name), result);
+        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_FRIEND, (int)MessageDefine.CSSwornMsg.CS_FRIEND_APPLAY_SWORN_REPLY, WideStr.Make(name), result);
     }
 
     //答应帮助
     public static void OnClientAgreeHelp(string name)
     {
-        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_FRIEND, (int)MessageDefine.CSSwornMsg.C2S_HELP_SWORN, WideStr.Make(name));
+        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_FRIEND, (int)MessageDefine.CSSwornMsg.CS_FRIEND_AID, WideStr.Make(name));
     }
 
     //客户端求助
@@ -870,23 +870,23 @@ public partial class MessageHandler
     {
         if (string.IsNullOrEmpty(name))
         {
-            GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_FRIEND, (int)MessageDefine.CSSwornMsg.C2S_SEEK_AID);
+            GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_FRIEND, (int)MessageDefine.CSSwornMsg.CS_FRIEND_SEEK_AID);
         }
         else
         {
-            GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_FRIEND, (int)MessageDefine.CSSwornMsg.C2S_SEEK_AID, WideStr.Make(name));
+            GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_FRIEND, (int)MessageDefine.CSSwornMsg.CS_FRIEND_SEEK_AID, WideStr.Make(name));
         }
     }
 
     //请求取消金兰
     public static void OnLogicRemoveSworn(string name)
     {
-        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_FRIEND, (int)MessageDefine.CSSwornMsg.C2S_REMOVE_SWORN, WideStr.Make(name));
+        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_FRIEND, (int)MessageDefine.CSSwornMsg.CS_FRIEND_DEL_SWORN, WideStr.Make(name));
     }
 
     public static void OnSwornModifyAppellation(string name, string newName)
     {
-        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_FRIEND, (int)MessageDefine.CSSwornMsg.cs_modify_appellation, WideStr.Make(name), WideStr.Make(newName));
+        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_FRIEND, (int)MessageDefine.CSSwornMsg.CS_FRIEND_CHANGE_FRIEND_TITILE, WideStr.Make(name), WideStr.Make(newName));
     }
 
     //收到结拜消息

@@ -38,7 +38,7 @@ public partial class MessageHandler
         {
             case MessageDefine.PrizeNetMsgSC.EM_PRIZE_NET_SC_PRIZE_RES:
                 MessageDefine.PrizeResult prizeResult = (MessageDefine.PrizeResult)args.GetInt32(index++);
-                if (prizeResult == MessageDefine.PrizeResult.EM_PRIZE_RET_OK)
+                if (prizeResult == MessageDefine.PrizeResult.EM_PRIZE_RESULT_SUCCEED)
                 {
                     // The reply is read strictly in sequence: type, times, the normal prize count
                     // followed by that many id/num pairs, then the lucky prize count followed by
@@ -226,26 +226,26 @@ public partial class MessageHandler
     public static void OnLogicShopping(string shopId, int num)
     {
         GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_SHOP, 
-        (int)MessageDefine.ActivityMessage.CS_SHOP_PLUS_ITEM_BUY, shopId, num);
+        (int)MessageDefine.ActivitType.CS_SHOP_BUY_PLUS_ITEM, shopId, num);
     }
 
     public static void OnQueryShops()
     {
         // The role's current pay shop version is sent with the query.
         GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_SHOP, 
-        (int)MessageDefine.ActivityMessage.CS_SHOP_PLUS_ITEM_QUERY, ObjectManager.mRole.payShopVersion);
+        (int)MessageDefine.ActivitType.CS_SHOP_REQUEST_PLUS_ITEM, ObjectManager.mRole.payShopVersion);
     }
         
     public static void OnQueryLeveling()
     {
         GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_SHOP, 
-        (int)MessageDefine.ActivityMessage.CS_SHOP_REQ_LEVELING_LIST);
+        (int)MessageDefine.ActivitType.CS_SHOP_LEVELING_LIST);
     }
 
     public static void OnFirstPayAward()
     {
         GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_SHOP, 
-        (int)MessageDefine.ActivityMessage.CS_SHOP_REQ_PAYED_REWARD);
+        (int)MessageDefine.ActivitType.CS_SHOP_PEEK_PAYED_REWARD);
     }
 
     public static void OnReceiveLeveling(int lv)
@@ -254,26 +254,26 @@ public partial class MessageHandler
         // handler can see which level was picked.
         ObjectManager.mRole.curLevelingValue = lv;
         GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_SHOP, 
-        (int)MessageDefine.ActivityMessage.CS_SHOP_REQ_LEVELING_PICK, lv);
+        (int)MessageDefine.ActivitType.CS_SHOP_LEVELING_PICK, lv);
     }
 
     //请求commerce
     public static void OnCommerceList(int page)
     {
         GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_SHOP, 
-        (int)MessageDefine.ActivityMessage.CS_SHOP_COMMERCE_LIST_QUERY, page);
+        (int)MessageDefine.ActivitType.CS_SHOP_COMMERCE_LIST, page);
     }
     //购买commerce
     public static void OnCommerceBuy(string Id, int count)
     {
         GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_SHOP, 
-        (int)MessageDefine.ActivityMessage.CS_SHOP_COMMERCE_BUY_REQ, Id, count);
+        (int)MessageDefine.ActivitType.CS_SHOP_COMMERCE_BUY, Id, count);
     }
     //出售commerce
     public static void OnCommerceSell(string UId, int count)
     {
         GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_SHOP, 
-        (int)MessageDefine.ActivityMessage.CS_SHOP_COMMERCE_SELL_REQ, UId, count);
+        (int)MessageDefine.ActivitType.CS_SHOP_COMMERCE_SELL, UId, count);
     }
 
     #region 充值
@@ -281,7 +281,7 @@ public partial class MessageHandler
     {
         UnityEngine.Debug.Log("Request Shop info");
         GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_SHOP, 
-        (int)MessageDefine.ActivityMessage.CS_SHOP_PAY_PRODUCTS_REQ);
+        (int)MessageDefine.ActivitType.CS_SHOP_PAY_PRODUCTS_REQ);
     }
 
     public static void OnLogicShopOrder(string shopId)
@@ -305,7 +305,7 @@ public partial class MessageHandler
         );
         // The order request carries the shop id together with the pay token held by PayManager.
         GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_SHOP, 
-        (int)MessageDefine.ActivityMessage.CS_SHOP_PAY_PRODUCT_ORDER_REQ, shopId, PayManager.mToken);
+        (int)MessageDefine.ActivitType.CS_SHOP_PAY_PRODUCT_ORDER_REQ, shopId, PayManager.mToken);
     }
     #endregion
     #endregion
@@ -327,13 +327,13 @@ public partial class MessageHandler
     public static void GetArenaInfo()
     {
         GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_ARENA_MSG, 
-        (int)MessageDefine.ArenaMsg.CS_ARENA_QUERY_INFO);
+        (int)MessageDefine.ArenaC2SMsg.ARENA_C2S_QUERY_SELF_INFO);
     }
 
     public static void GetChallengeObjInfos()
     {
         GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_ARENA_MSG, 
-        (int)MessageDefine.ArenaMsg.CS_ARENA_QUERY_CHALLENGE_OBJ);
+        (int)MessageDefine.ArenaC2SMsg.ARENA_C2S_GET_CANDIDATE);
     }
 
     public static void ChallengeSomeone(string objName)
@@ -348,7 +348,7 @@ public partial class MessageHandler
             case MessageDefine.ArenaErrorType.Success:
                 // The opponent name is sent as a wide string.
                 GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_ARENA_MSG, 
-                (int)MessageDefine.ArenaMsg.CS_ARENA_FIGHT_REQUEST, Galletro.Client.Core.WideStr.Make(objName));
+                (int)MessageDefine.ArenaC2SMsg.ARENA_C2S_CHALLENGE_SOMEONE, Galletro.Client.Core.WideStr.Make(objName));
                 break;
             case MessageDefine.ArenaErrorType.InCD:
                 SystemText.ShowNoneSystemText(TextManager.GetSysString("sys_info_arena_109"), true);
@@ -362,19 +362,19 @@ public partial class MessageHandler
     public static void GiveUpArena()
     {
         GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_ARENA_MSG, 
-        (int)MessageDefine.ArenaMsg.CS_ARENA_GIVE_UP);
+        (int)MessageDefine.ArenaC2SMsg.ARENA_C2S_GIVE_UP);
     }
 
     public static void ClearArenaCD()
     {
         GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_ARENA_MSG, 
-        (int)MessageDefine.ArenaMsg.CS_ARENA_CLEAR_CD);
+        (int)MessageDefine.ArenaC2SMsg.ARENA_C2S_CHALLENGE_CLEAR_CD);
     }
 
     public static void GetFightResultData()
     {
         GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_ARENA_MSG, 
-        (int)MessageDefine.ArenaMsg.CS_ARENA_REQUEST_RESULT_DATA);
+        (int)MessageDefine.ArenaC2SMsg.ARENA_C2S_REQUEST_FIGHT_RESULT);
     }
 
     /// <summary>
@@ -402,28 +402,28 @@ public partial class MessageHandler
         switch (arenaMsgType)
         {
 
-            case (int)MessageDefine.ArenaMsg.SC_ARENA_QUERY_INFO:
+            case (int)MessageDefine.ArenaS2CMsg.ARENA_S2C_REV_SELF_INFO:
                 ObjectManager.mRole.OnGetArenaInfo(args, index);
                 break;
-            case (int)MessageDefine.ArenaMsg.SC_ARENA_QUERY_CHALLENGE_OBJ:
+            case (int)MessageDefine.ArenaS2CMsg.ARENA_S2C_REV_CANDIDATE_INFO:
                 ObjectManager.mRole.OnGetArenaChallengeObjInfo(args, index);
                 break;
-            case (int)MessageDefine.ArenaMsg.SC_ARENA_FIGHT_AGREE:
+            case (int)MessageDefine.ArenaS2CMsg.ARENA_S2C_COUNTDOWN_BEFORE_FIGHT:
                 ObjectManager.mRole.OnArenaFightReady(args, index);
                 break;
-            case (int)MessageDefine.ArenaMsg.SC_ARENA_FIGHT_NOTIFY:
+            case (int)MessageDefine.ArenaS2CMsg.ARENA_S2C_FIGHT:
                 ObjectManager.mRole.OnArenaFight(args, index);
                 break;
-            case (int)MessageDefine.ArenaMsg.SC_ARENA_FIGHT_FINISH:
+            case (int)MessageDefine.ArenaS2CMsg.ARENA_S2C_CHALLENGE_END:
                 ObjectManager.mRole.OnArenaFightEnd(args, index);
                 break;
-            case (int)MessageDefine.ArenaMsg.SC_ARENA_INFO_CHANGE_REFRESH_CHALLENGE_NUM:
+            case (int)MessageDefine.ArenaS2CMsg.ARENA_S2C_BUY_CHANCE_SUCCESS:
                 ObjectManager.mRole.OnRefreshChallengeNum(args, index);
                 break;
-            case (int)MessageDefine.ArenaMsg.SC_ARENA_RESULT_DATA:
+            case (int)MessageDefine.ArenaS2CMsg.ARENA_S2C_REV_FIGHT_RESULT_DATA:
                 ObjectManager.mRole.OnGetFightResultData(args, index);
                 break;
-            case (int)MessageDefine.ArenaMsg.SC_ARENA_RESULT_DATA_CHANGE_TIP:
+            case (int)MessageDefine.ArenaS2CMsg.ARENA_S2C_FIGHT_RESULT_CHANGE_TIP:
                 ObjectManager.mRole.OnFightResultDataChangeTip(args, index);
                 break;
 
@@ -654,7 +654,7 @@ public partial class MessageHandler
     public static void OnLogicJoinBattle()
     {
         GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_CAMP_BATTLE, 
-        (int)MessageDefine.C2S_Bat_Sub_Msg.C2S_BAT_SUB_MSG_ENTER);
+        (int)MessageDefine.C2S_Bat_Sub_Msg.C2S_BAT_SUB_MSG_JOIN);
     }
 
     /// <summary>
@@ -663,7 +663,7 @@ public partial class MessageHandler
     public static void OnLogicLeaveBattle()
     {
         GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_CAMP_BATTLE, 
-        (int)MessageDefine.C2S_Bat_Sub_Msg.C2S_BAT_SUB_MSG_CHOICE);
+        (int)MessageDefine.C2S_Bat_Sub_Msg.C2S_BAT_SUB_MSG_LEAVE);
     }
 
     /// <summary>
@@ -672,7 +672,7 @@ public partial class MessageHandler
     public static void OnLogicQueryBattleInfo()
     {
         GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_CAMP_BATTLE, 
-        (int)MessageDefine.C2S_Bat_Sub_Msg.C2S_BAT_SUB_MSG_ATT_REWARD);
+        (int)MessageDefine.C2S_Bat_Sub_Msg.C2S_BAT_SUB_MSG_ACTIVITY_INFO);
     }
 
     /// <summary>
@@ -681,13 +681,13 @@ public partial class MessageHandler
     public static void OnLogicQueryAwardRedPoint()
     {
         GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_CAMP_BATTLE, 
-        (int)MessageDefine.C2S_Bat_Sub_Msg.C2S_BAT_SUB_MSG_CHECK);
+        (int)MessageDefine.C2S_Bat_Sub_Msg.C2S_BAT_SUB_MSG_REWARD_INFO);
     }
 
     public static void OnLogicBattleAward()
     {
         GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_CAMP_BATTLE, 
-        (int)MessageDefine.C2S_Bat_Sub_Msg.C2S_BAT_SUB_MSG_CAMPDATA);
+        (int)MessageDefine.C2S_Bat_Sub_Msg.C2S_BAT_SUB_MSG_RECEIVE_REWARD);
     }
 
     /// <summary>
@@ -697,13 +697,13 @@ public partial class MessageHandler
     public static void OnLogicBattleAward(int buildingID, int command)
     {
         GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_CAMP_BATTLE_LOGIC, 
-        (int)MessageDefine.C2S_Bat_Logic_Sub_Msg.C2S_LOGIC_BAT_SUB_MSG_DEVELOPMENT_BUFF, buildingID, command);
+        (int)MessageDefine.C2S_Bat_Logic_Sub_Msg.C2S_BAT_LOGIC_SUB_MSG_BATTLE_ORDER, buildingID, command);
     }
 
     public static void OnLogicScan()
     {
         GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_CAMP_BATTLE_LOGIC, 
-        (int)MessageDefine.C2S_Bat_Logic_Sub_Msg.C2S_LOGIC_BAT_SUB_MSG_SCAN_LOCATION);
+        (int)MessageDefine.C2S_Bat_Logic_Sub_Msg.C2S_BAT_LOGIC_SUB_MSG_MAP_SCAN);
     }
     #endregion
 
@@ -830,81 +830,81 @@ public partial class MessageHandler
     public static void OnLogicLookupApply()
     {
         GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_NATION_OFFICIAL_MODULE,
-        (int)MessageDefine.CSNationOfficialMsg.CS_NATION_OFFICIAL_MODULE_apply_info);
+        (int)MessageDefine.CSNationOfficialModuleMsg.CS_NATION_OFFICIAL_MODULE_lookup_apply);
     }
 
     //　竞选
     public static void OnLogicApply()
     {
         GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_NATION_OFFICIAL_MODULE,
-        (int)MessageDefine.CSNationOfficialMsg.CS_NATION_OFFICIAL_MODULE_apply);
+        (int)MessageDefine.CSNationOfficialModuleMsg.CS_NATION_OFFICIAL_MODULE_apply);
     }
 
     public static void OnLogicVoteSelection(Galletro.Client.Core.WideStr name)
     {
         GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_NATION_OFFICIAL_MODULE,
-        (int)MessageDefine.CSNationOfficialMsg.CS_NATION_OFFICIAL_MODULE_vote, name);
+        (int)MessageDefine.CSNationOfficialModuleMsg.CS_NATION_OFFICIAL_MODULE_vote, name);
     }
 
     public static void OnLogicLookupOfficial()
     {
         GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_NATION_OFFICIAL_MODULE,
-        (int)MessageDefine.CSNationOfficialMsg.CS_NATION_OFFICIAL_MODULE_appoint_info);
+        (int)MessageDefine.CSNationOfficialModuleMsg.CS_NATION_OFFICIAL_MODULE_lookup_appoint);
     }
 
     public static void OnLogicAppointOfficial(Galletro.Client.Core.WideStr name, int officialType)
     {
         GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_NATION_OFFICIAL_MODULE,
-        (int)MessageDefine.CSNationOfficialMsg.CS_NATION_OFFICIAL_MODULE_appoint, name, officialType);
+        (int)MessageDefine.CSNationOfficialModuleMsg.CS_NATION_OFFICIAL_MODULE_appoint, name, officialType);
     }
 
     public static void OnLogicKingSkill1()
     {
         GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_NATION_OFFICIAL_MODULE,
-        (int)MessageDefine.CSNationOfficialMsg.CS_NATION_OFFICIAL_MODULE_replace_officiers);
+        (int)MessageDefine.CSNationOfficialModuleMsg.CS_NATION_OFFICIAL_MODULE_king_grant);
     }
 
     public static void OnLogicLoopupCampInfo()
     {
         GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_NATION_OFFICIAL_MODULE,
-        (int)MessageDefine.CSNationOfficialMsg.CS_NATION_OFFICIAL_MODULE_state_info);
+        (int)MessageDefine.CSNationOfficialModuleMsg.CS_NATION_OFFICIAL_MODULE_lookup_state);
     }
 
     public static void OnLogicRemoveOfficial(Galletro.Client.Core.WideStr name)
     {
 
         GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_NATION_OFFICIAL_MODULE,
-        (int)MessageDefine.CSNationOfficialMsg.CS_NATION_OFFICIAL_MODULE_disappoint, name);
+        (int)MessageDefine.CSNationOfficialModuleMsg.CS_NATION_OFFICIAL_MODULE_remove_appoint, name);
     }
 
     public static void OnLogicLoopupKingSkill1State()
     {
         GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_NATION_OFFICIAL_MODULE,
-        (int)MessageDefine.CSNationOfficialMsg.CS_NATION_OFFICIAL_MODULE_self_apply_state);
+        (int)MessageDefine.CSNationOfficialModuleMsg.CS_NATION_OFFICIAL_MODULE_lookup_grant_state);
     }
 
     public static void OnLogicLoopupApplyState()
     {
         GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_NATION_OFFICIAL_MODULE,
-        (int)MessageDefine.CSNationOfficialMsg.CS_NATION_OFFICIAL_MODULE_get_self_apply_state);
+        (int)MessageDefine.CSNationOfficialModuleMsg.CS_NATION_OFFICIAL_MODULE_lookup_self_apply_state);
     }
 
     public static void OnLogicKingSkill2()
     {
         GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_NATION_OFFICIAL_MODULE,
-        (int)MessageDefine.CSNationOfficialMsg.CS_NATION_OFFICIAL_MODULE_king_skill_disappoint);
+        (int)MessageDefine.CSNationOfficialModuleMsg.CS_NATION_OFFICIAL_MODULE_start_country_fate);
     }
 
     public static void OnLogicLoopupKingSkill2State()
     {
         GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_NATION_OFFICIAL_MODULE,
-        (int)MessageDefine.CSNationOfficialMsg.CS_NATION_OFFICIAL_MODULE_self_disappoint_state);
+        (int)MessageDefine.CSNationOfficialModuleMsg.CS_NATION_OFFICIAL_MODULE_lookup_country_fate_state);
     }
 
     public static void OnLogicLoopupOfficialNotice()
     {
         GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_NATION_OFFICIAL_MODULE,
-        (int)MessageDefine.CSNationOfficialMsg.CS_NATION_OFFICIAL_MODULE_notice);
+        (int)MessageDefine.CSNationOfficialModuleMsg.CS_NATION_OFFICIAL_MODULE_lookup_official_notice);
     }
 
     #endregion

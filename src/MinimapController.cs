@@ -492,7 +492,7 @@ public class MinimapController
                     if (cgo is CNpcObject)
                     {
                         CNpcObject npcObj = cgo as CNpcObject;
-                        if (npcObj.mstrScript.Equals(CNpcObject.Tag_Pet))
+                        if (npcObj.mstrScript.Equals(ObjPropDefine.ScriptPetNpc))
                         {
                             continue;
                         }
@@ -728,7 +728,7 @@ public class MinimapController
         }
         go.transform.AttachTo(m_mapTrans.transform, true);
         go.name = cgo.mstrIdent;
-        if (cgo is CNpcObject && (cgo as CNpcObject).mNpcInfo.Script.Equals(CNpcObject.Tag_Elite))
+        if (cgo is CNpcObject && (cgo as CNpcObject).mNpcInfo.Script.Equals(ObjPropDefine.ScriptEliteNpc))
         {
             Rect rt = go.GetComponent<RectTransform>().rect;
             go.GetComponent<RectTransform>().rect.Set(rt.x, rt.y, 34f, 34f);
@@ -823,7 +823,7 @@ public class MinimapController
             {
                 spriteName = "enemyrole";
             }
-            else if (cgo is CNpcObject && (cgo as CNpcObject).mNpcInfo.Script.Equals(CNpcObject.Tag_Elite))
+            else if (cgo is CNpcObject && (cgo as CNpcObject).mNpcInfo.Script.Equals(ObjPropDefine.ScriptEliteNpc))
             {
                 spriteName = "unit_red";
             }
@@ -848,7 +848,7 @@ public class MinimapController
                 spriteName = "unit_blue";
             }
         }
-        else if (cgo is CNpcObject && (cgo as CNpcObject).mNpcInfo.Script == CNpcObject.Tag_PickUp)
+        else if (cgo is CNpcObject && (cgo as CNpcObject).mNpcInfo.Script == ObjPropDefine.ScriptPickUpBoxNpc)
         {
             spriteName = "Map_Chest";
         }

@@ -16,15 +16,6 @@ public struct ButtonGroup
     public UnityEngine.UI.Text text;
 }
 
-/// <summary>
-/// Copies share one effects list, and a default instance holds null.
-/// </summary>
-public struct CacheEffectObj
-{
-    public string effectName;
-    public List<UnityEngine.GameObject> effects;
-}
-
 public enum DetailRenderMode
 {
     kDetailBillboard,

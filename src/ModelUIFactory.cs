@@ -301,7 +301,9 @@ public class ModelUIFactory
     /// <summary>
     /// create role model with render texture
     /// </summary>
-	public static void CreateUIModel(string sceneModelName, GameObject modelParent, GameObject mouseSpinParent, RoleModel modelInfo, bool isChangeCamera, UIModelInfo lastInfo, Action<UIModelInfo> callback = null, ModelRenderType type = ModelRenderType.RenderTexture, float offset = 0,Vector3 camPos = default(Vector3), Vector3 camRotate = default(Vector3), bool Presenets = true)
+    /// <param name="mInitTrans">The model's local transform is always reset when it is attached
+    /// (AssembleRoleModel), which is what true asks for; false is not honoured.</param>
+	public static void CreateUIModel(string sceneModelName, GameObject modelParent, GameObject mouseSpinParent, RoleModel modelInfo, bool isChangeCamera, UIModelInfo lastInfo, Action<UIModelInfo> callback = null, ModelRenderType type = ModelRenderType.RenderTexture, float offset = 0,Vector3 camPos = default(Vector3), Vector3 camRotate = default(Vector3), bool Presenets = true, bool mInitTrans = true)
     {
         if (modelParent == null)
         {
@@ -770,7 +772,7 @@ public class ModelUIFactory
     /// <summary>
     /// create ui model render texture
     /// </summary>
-    public static void CreateUIModelWithRT<T>(string strFileName, Action<T> callback, float rtWidth, float rtheight, bool isChangeCamera, Vector3 vCameraPos, Vector3 vCameraRot) where T : UIModelInfo
+    public static void CreateUIModelWithRT<T>(string strFileName, Action<T> callback, float rtWidth, float rtheight, bool isChangeCamera = false, Vector3 vCameraPos = default(Vector3), Vector3 vCameraRot = default(Vector3)) where T : UIModelInfo
     {
         GameObject goRoot = null;
         ResourceManagerEx.LoadRes(strFileName, (args) =>

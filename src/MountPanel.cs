@@ -5,6 +5,7 @@ using System.Linq;
 using System.Text;
 using System.Collections.Generic;
 using MuGame;
+using Logic;
 
 
 /// <summary>
@@ -668,7 +669,7 @@ public class MountPanel : PanelLogic
                     break;
             }
 
-            UIManager.CreatePanel<PayShoppingPanel>(isShowMode: true, structs: shopTab);
+            UIManager.CreatePanel<PayShoppingPanel>(true, shopTab);
         }
     }
 

@@ -1,4 +1,4 @@
-using LogSystem;
+using static LogSystem;
 using System.Xml.Serialization;
 using UnityEngine;
 

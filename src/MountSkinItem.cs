@@ -3,6 +3,7 @@ using Games.LogicObj;
 using Games.RedPoint;
 using UnityEngine;
 using UnityEngine.UI;
+using RedPoint;
 
 /// <summary>
 /// One entry in the mount skin list, showing whether the skin is in use, owned or not yet obtained,

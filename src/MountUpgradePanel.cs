@@ -4,6 +4,7 @@ using System.Linq;
 using Games.RedPoint;
 using UnityEngine;
 using UnityEngine.UI;
+using RedPoint;
 
 /// <summary>
 /// The feeding panel. It uses feed items to fill the mount's feed bar, lights stars for the current
@@ -345,7 +346,7 @@ public class MountUpgradePanel : PanelLogic
                 feedVal.text = currentValue + "/" + maxValue;
             }
 
-            MountStepConfig config = TemplateManager.GetTemplateData<MountStepConfigData>().GetMountStepConfig(remoteMount.stepLevel);
+            MountStepConfigTpl config = TemplateManager.GetTemplateData<MountStepConfigData>().GetMountStepConfig(remoteMount.stepLevel);
             // Only the first NeedStar grey star slots are shown. The arrays hold 10, so a higher
             // value shows all 10.
             var maxLevel = config.NeedStar;

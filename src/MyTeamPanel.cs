@@ -1,6 +1,6 @@
 using Galletro.Client.Logic.Role;
 using System.Collections.Generic;
-using Galletro.Client.Core.Config;
+//using Galletro.Client.Core.Config;
 using Galletro.Client.Logic.UI;
 
 using System;
@@ -168,31 +168,31 @@ public class MyTeamPanel : PanelLogic
         BindButton(backBtn, HideSelf, ButtonAniType.shake);
         BindButton(leaveTeamBtn, () =>
         {
-            GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, TeamPanel.SubMessageId.CLIENT_CUSTOMMSG_TEAM_LEAVE);
+            GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, TeamPanel.SubMessageId.LeaveTeam);
         }, ButtonAniType.shake);
         BindButton(dismissTeamBtn, () =>
         {
-            GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, TeamPanel.SubMessageId.CLIENT_CUSTOMMSG_TEAM_DISMISS);
+            GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, TeamPanel.SubMessageId.DestoryTeam);
         }, ButtonAniType.shake);
         BindButton(isAutoAgree, () =>
         {
             // Sends the inverse of the cached state. The visible state only changes once the
             // server's team info reply updates isAutogree.
-            GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, TeamPanel.SubMessageId.CLIENT_CUSTOMMSG_TEAM_SET_AUTOMATE, isAutogree ? 0 : 1);
+            GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, TeamPanel.SubMessageId.CLIENT_CUSTOMMSG_TEAM_SET_AUTO_JOIN, isAutogree ? 0 : 1);
         }, ButtonAniType.shake);
         BindButton(openToggle, () =>
         {
-            GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, TeamPanel.SubMessageId.CLIENT_CUSTOMMSG_TEAM_SET_AUTOMATE, isOpen ? 0 : 1);
+            GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, TeamPanel.SubMessageId.SetTeamIsOpen, isOpen ? 0 : 1);
         }, ButtonAniType.shake);
         BindButton(teamMatchBtn, () =>
         {
             // 1 starts matching and 0 cancels it. Both carry the currently selected target id.
-            GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, TeamPanel.SubMessageId.CLIENT_CUSTOMMSG_TEAM_AUTOMATCH_WITH_CONDITION, 1, currentSelectBtnID);
+            GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, TeamPanel.SubMessageId.CLIENT_CUSTOMMSG_TEAM_AUTO_MATCH, 1, currentSelectBtnID);
         }, ButtonAniType.shake);
 
         BindButton(teamCancelMatchBtn, () =>
         {
-            GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, TeamPanel.SubMessageId.CLIENT_CUSTOMMSG_TEAM_AUTOMATCH_WITH_CONDITION, 0, currentSelectBtnID);
+            GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, TeamPanel.SubMessageId.CLIENT_CUSTOMMSG_TEAM_AUTO_MATCH, 0, currentSelectBtnID);
         }, ButtonAniType.shake);
 
         BindButton(teamConditionBtn, () =>
@@ -223,9 +223,9 @@ public class MyTeamPanel : PanelLogic
             RecycleTeamConditionSubBtn();
             // Sends the target, then the level range, then the auto-match flag together with the
             // same target id.
-            GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, TeamPanel.SubMessageId.CLIENT_CUSTOMMSG_TEAM_SETEDIT, currentSelectBtnID);
-            GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, TeamPanel.SubMessageId.CLIENT_CUSTOMMSG_TEAM_SETEDIT_LEVEL, lowerLevel, higherLevel);
-            GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, TeamPanel.SubMessageId.CLIENT_CUSTOMMSG_TEAM_AUTOMATCH_WITH_CONDITION, isAutoMatch ? 1 : 0, currentSelectBtnID);
+            GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, TeamPanel.SubMessageId.CLIENT_CUSTOMMSG_TEAM_SET_TEAM_OBJECT_ID, currentSelectBtnID);
+            GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, TeamPanel.SubMessageId.CLIENT_CUSTOMMSG_TEAM_SET_TEAM_LIMIT_LEVEL, lowerLevel, higherLevel);
+            GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, TeamPanel.SubMessageId.CLIENT_CUSTOMMSG_TEAM_AUTO_MATCH, isAutoMatch ? 1 : 0, currentSelectBtnID);
 
         }, ButtonAniType.shake);
 
@@ -805,7 +805,7 @@ public class MyTeamPanel : PanelLogic
         data.style = PromptType.Style.CANCEL_OK;
         data.callback_ok = (prompt) => 
         {
-            GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, TeamPanel.SubMessageId.CLIENT_CUSTOMMSG_TEAM_APPOINT, Galletro.Client.Core.WideStr.Make(item.memName));
+            GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, TeamPanel.SubMessageId.ChangeLeader, Galletro.Client.Core.WideStr.Make(item.memName));
         };
 
         playerInfoPanel.UpdateContent(data);
@@ -831,7 +831,7 @@ public class MyTeamPanel : PanelLogic
         data.style = PromptType.Style.CANCEL_OK;
         data.callback_ok = (prompt) => 
         {
-            GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, TeamPanel.SubMessageId.CLIENT_CUSTOMMSG_TEAM_REMOVE, Galletro.Client.Core.WideStr.Make(item.memName));
+            GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, TeamPanel.SubMessageId.KickOffMember, Galletro.Client.Core.WideStr.Make(item.memName));
         };
 
         playerInfoPanel.UpdateContent(data);
@@ -849,7 +849,7 @@ public class MyTeamPanel : PanelLogic
 
     public static void Transfer(object o)
     {
-        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, TeamPanel.SubMessageId.CLIENT_CUSTOMMSG_TEAM_TRANSMIT);
+        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, TeamPanel.SubMessageId.CLIENT_CUSTOMMSG_TEAM_TRANSFER_CAPTAIN_SITE);
     }
 
 

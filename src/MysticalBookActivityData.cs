@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using LogSystem;
+using static LogSystem;
 using System.Xml.Serialization;
 using UnityEngine;
 

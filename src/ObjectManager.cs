@@ -56,7 +56,7 @@ public class ObjectManager
 			// removed object.
 			if (value == null)
 			{
-				FirstPersonCameraControl firstPersonCameraControl = Game.Instance.Get<FirstPersonCameraControl>();
+				FirstPersonCameraControl firstPersonCameraControl = Instance.Get<FirstPersonCameraControl>();
 				if (firstPersonCameraControl != null)
 				{
 					firstPersonCameraControl.target = null;
@@ -282,7 +282,7 @@ public class ObjectManager
 
 	public static void OnAddObject(SysEventServerAddObject obj)
 	{
-		Game game = Game.Instance.Get<Game>();
+		Game game = Instance.Get<Game>();
 		if (game == null || game.GetCore() == null)
 		{
 			return;
@@ -326,7 +326,7 @@ public class ObjectManager
 	{
 		try
 		{
-			Game game = Game.Instance.Get<Game>();
+			Game game = Instance.Get<Game>();
 			if (game == null || game.GetCore() == null)
 			{
 				return;

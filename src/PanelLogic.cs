@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using DG.Tweening;
+using JaltaVan;
 
 /// <summary>
 /// Base for panels; subclasses fill in the On* hooks while this class handles layer, sorting order,

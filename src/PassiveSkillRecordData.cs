@@ -2,40 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Galletro.Client.Core;
 using Galletro.Client.Core.Util;
-
-public struct PassiveSkillRecordItem
-{
-	public RecordItem Values;
-
-	public int source
-	{
-		get
-		{
-			return Values.m_pValues.GetInt32(0);
-		}
-	}
-
-	public string passiveSkillID
-	{
-		get
-		{
-			return Values.m_pValues.GetString(1);
-		}
-	}
-
-	public int level
-	{
-		get
-		{
-			return Values.m_pValues.GetInt32(2);
-		}
-	}
-
-	public static int GetFieldCount()
-	{
-		return 3;
-	}
-}
+using Logic;
 
 public sealed class PassiveSkillRecordData : RecordData<int, PassiveSkillRecordItem>
 {

@@ -1314,7 +1314,7 @@ public class PayShoppingPanel : PanelLogic
     {
         GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_SHOP,
                 new object[] {
-                    (int)CustomHeader.CLIENT_CUSTOMMSG_SHOP_ASKFORCARD, (int)cardType });
+                    (int)MessageDefine.ActivitType.CS_SHOP_PICK_WELFARE_CARD, (int)cardType });
 
     }
 
@@ -2199,7 +2199,7 @@ public class PayShoppingPanel : PanelLogic
 		});
 		BindButton(vipGetItemBtn,
 		()=>{
-            GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_SHOP, new object[] { (int)CustomHeader.CLIENT_CUSTOMMSG_SHOP_VIP, showVipLevel });
+            GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_SHOP, new object[] { (int)MessageDefine.ActivitType.CS_SHOP_PICK_VIP_GIFT, showVipLevel });
 		});
 		BindButton(vipBuyItemBtn,
 		()=>{ 
@@ -2210,7 +2210,7 @@ public class PayShoppingPanel : PanelLogic
 			}
 			else
 			{
-                GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_SHOP, new object[] { (int)CustomHeader.CLIENT_CUSTOMMSG_SHOP_CARD });
+                GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_SHOP, new object[] { (int)MessageDefine.ActivitType.CS_SHOP_PICK_VIP_DAY_AWARD });
 			}
 		});
 

@@ -152,22 +152,22 @@ public class PerfusionPanel : PanelLogic
 
     private void BindButtons()
     {
-        BindButton(btnClosed, HideSelf, UIBase.ButtonAniType.shake, isCD: true, CDMilliSecond: 118);
+        BindButton(btnClosed, HideSelf, UIBase.ButtonAniType.shake, coolTime: 0.118f);
         BindButton(btnConfirm, () =>
         {
             enchantObj.SetActive(true);
             perfusionObj.SetActive(false);
 
             ShowSelectedPerfusion();
-        }, UIBase.ButtonAniType.shake, isCD: true, CDMilliSecond: 118);
-        BindButton(btnFastPerfuse, OnFastPerfuse, UIBase.ButtonAniType.shake, isCD: true, CDMilliSecond: 118);
-        BindButton(btnPerfuse, OnPerfuse, UIBase.ButtonAniType.shake, isCD: true, CDMilliSecond: 118);
+        }, UIBase.ButtonAniType.shake, coolTime: 0.118f);
+        BindButton(btnFastPerfuse, OnFastPerfuse, UIBase.ButtonAniType.shake, coolTime: 0.118f);
+        BindButton(btnPerfuse, OnPerfuse, UIBase.ButtonAniType.shake, coolTime: 0.118f);
         for (int ii = 0; ii < perfusionList.Length; ++ii)
         {
             BindButton(perfusionList[ii].transform.GetComponent<Button>(), () =>
             {
                 OnClickSelect(true);
-            }, UIBase.ButtonAniType.shake, isCD: true, CDMilliSecond: 118);
+            }, UIBase.ButtonAniType.shake, coolTime: 0.118f);
         }
 
         BindButton(btnBack, () =>
@@ -180,7 +180,7 @@ public class PerfusionPanel : PanelLogic
 
             ShowSelectedPerfusion();
 
-        }, UIBase.ButtonAniType.shake, isCD: true, CDMilliSecond: 118);
+        }, UIBase.ButtonAniType.shake, coolTime: 0.118f);
 
         BindButton(btnUpgrade, () =>
         {
@@ -193,7 +193,7 @@ public class PerfusionPanel : PanelLogic
             {
                 MessageHandler.OnLogicUpEnchant(selectedEquipIndex);
             }
-        }, UIBase.ButtonAniType.shake, isCD: true, CDMilliSecond: 118);
+        }, UIBase.ButtonAniType.shake, coolTime: 0.118f);
     }
 
     /// <summary>
@@ -500,7 +500,7 @@ public class PerfusionPanel : PanelLogic
                      SystemText.ShowNoneSystemText(TextManager.GetUIString("EnchantPanel_Warning3"));
                  }
              }
-         }, UIBase.ButtonAniType.shake, isCD: true, CDMilliSecond: 118);
+         }, UIBase.ButtonAniType.shake, coolTime: 0.118f);
     }
 
     private void OnFastPerfuse()

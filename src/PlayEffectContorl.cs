@@ -28,7 +28,7 @@ public class PlayEffectContorl
     }
 
     // 全局特效： 摄像机自动拉近拉远
-    public static void AutoZoomInAndZoomOutCamera(float zoomInTime, float zoomWaitTime, float zoomOutTime, float zoomDist, float angle)
+    public static void AutoZoomInAndZoomOutCamera(float zoomInTime, float zoomWaitTime, float zoomOutTime, float zoomDist, float angle = 0)
     {
         FirstPersonCameraControl fpcControl = Instance.Get<FirstPersonCameraControl>();
         if (null != fpcControl)
@@ -80,7 +80,7 @@ public class PlayEffectContorl
     /// Returns silently when the ID is empty or unknown. Otherwise obj must not be null, because it
     /// is used without a check.
     /// </summary>
-    public void PlayEffect(string effectID, CGameObject obj, CGameObject target, Vector3 dest = default(Vector3),SkillInfo skillInfo = null)
+    public void PlayEffect(string effectID, CGameObject obj, CGameObject target = null, Vector3 dest = default(Vector3),SkillInfo skillInfo = null)
 	{
 		// 获取配置的特效数据
         PlayEffectInfo info = GetEffectInfo(effectID);

@@ -13,7 +13,7 @@ using Galletro.Client.Protocol;
 using Galletro.Client.Core.Util;
 using Galletro.Client.Core.Net;
 
-using GameConfig;
+using static GameConfig;
 
 /// <summary>
 /// 场景界面上的主ui
@@ -724,7 +724,7 @@ public partial class PlayerMainPanel : PanelLogic
     /// </summary>
     /// <param name="itemId"></param>
     /// <param name="callFunc"></param>
-    public void TaskUseItem(string itemId, CheckPosManager.TaskUseItemFunc callFunc, int taskId, string name, float distance, Vector3 targetPoint, bool barvisible = false, bool labvisible = false, bool namevisible = false)
+    public void TaskUseItem(string itemId, CheckPosManager.TaskUseItemFunc callFunc, int taskId, string name, float distance, Vector3 targetPoint, bool barvisible = false, bool labvisible = false, bool namevisible = false, bool visibleTaskuseBtn = true, bool isDestroy = true)
     {
         var taskdata = ObjectManager.mRole.taskRecordData.GetTaskById(taskId);
         // Nothing happens unless the role holds a valid record for this task and its template
@@ -747,7 +747,9 @@ public partial class PlayerMainPanel : PanelLogic
         {
             collectImage.spriteName = taskvo.CollectImage;
         }
-        collectImage.transform.parent.parent.gameObject.SetActive(true);
+        // visibleTaskuseBtn false hides the button; autoCollection below can still start
+        // the collection. isDestroy is accepted for the callers that pass it and changes nothing.
+        collectImage.transform.parent.parent.gameObject.SetActive(visibleTaskuseBtn);
 
         collectdistance = distance;
         collectTargetpos = targetPoint;

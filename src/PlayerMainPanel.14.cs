@@ -61,7 +61,7 @@ public partial class PlayerMainPanel : PanelLogic
 
         BindButton(bag, () =>
         {
-            UIManager.CreatePanel<CharacterMainPanel>(param1: CharacterTab.BagTab);
+            UIManager.CreatePanel<CharacterMainPanel>(true, CharacterTab.BagTab);
         });
 
         BindButton(btnBagTip, () =>
@@ -123,7 +123,7 @@ public partial class PlayerMainPanel : PanelLogic
         });
         BindButton(payBtn, () =>
         {
-            UIManager.CreatePanel<PayShoppingPanel>(param1: ShopPanelTab.Charge);
+            UIManager.CreatePanel<PayShoppingPanel>(true, ShopPanelTab.Charge);
         });
         BindButton(mallBtn, () =>
         {

@@ -24,7 +24,7 @@ using Core.Interface.FrameSync.CommandImp;
 using Core.Interface.FrameSync;
 using Galletro.Client.Core.FrameSync.CommandImp;
 using Galletro.Client.Core.Util.Math;
-using Game.Scripts.Battle;
+//using Game.Scripts.Battle;
 
 public partial class PlayerMainPanel : PanelLogic {
 

@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using Galletro.Client.Core.Util;
 using DG.Tweening;
-using LogSystem;
+using static LogSystem;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Random = UnityEngine.Random;
@@ -151,6 +151,7 @@ public partial class PlayerMainPanel : PanelLogic
         BossInvade,
         PracticeBoss,
         WorldBoss,
+        SecretRepository, GeniusRanking, Broadcast, BoboHome, GuildFunction, Mailbox, GuestInvite,
         None,
     }
 

@@ -11,7 +11,7 @@ using Galletro.Client.Core.Util;
 
 using DG.Tweening;
 
-using MessageDefine;
+using static MessageDefine;
 
 public partial class PlayerMainPanel : PanelLogic
 {

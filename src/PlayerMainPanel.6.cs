@@ -702,7 +702,7 @@ public partial class PlayerMainPanel : PanelLogic
                     }
                     else
                     {
-                        takePhotoPanel.HidePanel();
+                        takePhotoPanel.HidePanel(false);
                     }
                 }
             }), LoadedWeight.Low, TYPERES.ETE_PREFAB);
@@ -715,7 +715,7 @@ public partial class PlayerMainPanel : PanelLogic
             }
             else
             {
-                takePhotoPanel.HidePanel();
+                takePhotoPanel.HidePanel(false);
             }
         }
 

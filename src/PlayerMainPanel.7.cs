@@ -9,7 +9,7 @@ using System.Linq;
 using Galletro.Paperport;
 using Galletro.Common;
 using Galletro.Client;
-using Galletro.Client.LitJson;
+//using Galletro.Client.LitJson;
 using Galletro.Client.Schedule;
 using Galletro.Client.Core;
 
@@ -186,8 +186,6 @@ public partial class PlayerMainPanel : PanelLogic
         btnGuideBoss.gameObject.SetActive(false);
         btnGuideDancer.gameObject.SetActive(false);
     }
-
-    public enum EnumLeftFunc { SecretRepository, GeniusRanking, Broadcast, BoboHome, GuildFunction, Mailbox, GuestInvite, None }
 
     public void OpenGuildStationPanel()
     {

@@ -793,7 +793,7 @@ public partial class PlayerMainPanel    {
             
             // Outside a guild daily task, a click while in the guild station only offers to leave
             // the station, with a 2 second transfer slider. The task itself does not start.
-            if (task.Type != (int)TaskType.Type.GUILD_DAILY && GameSceneManager.bStationScene)
+            if (task.Type != (int)TaskType.Type.QUEST_TYPE_GUILD && GameSceneManager.bStationScene)
             {
                 SystemPrompt.ShowMsgBox("UI_Tips", TextManager.GetString("GUildInfoPanel_LeaveStation"), PromptType.Style.CANCEL_OK, (data) =>
                 {
@@ -860,7 +860,7 @@ public partial class PlayerMainPanel    {
                         }
                     }
                 }
-                if (this.task.Type == (int)TaskType.Type.GUILD_DAILY)
+                if (this.task.Type == (int)TaskType.Type.QUEST_TYPE_GUILD)
                 {
                     //帮会日常任务
                     if (url.Contains("{2}"))
@@ -872,7 +872,7 @@ public partial class PlayerMainPanel    {
                         this.text.text = string.Format(UtilTools.RemoveUrl(url), title, this.guildDailyCount).Replace("\\n", "\n");
                     }
                 }
-                else if(this.task.Type == (int)TaskType.Type.DAILY)
+                else if(this.task.Type == (int)TaskType.Type.QUEST_TYPE_DAILY)
                 {
                     //日常任务
                     if (url.Contains("{2}"))
@@ -884,7 +884,7 @@ public partial class PlayerMainPanel    {
                         this.text.text = string.Format(UtilTools.RemoveUrl(url), title, this.dailyCount).Replace("\\n", "\n");      
                     }
                 }
-                else if(this.task.Type == (int)TaskType.Type.TRADE)
+                else if(this.task.Type == (int)TaskType.Type.QUEST_TYPE_OFFER)
                 {
                     //商会任务
                     if (url.Contains("{2}"))

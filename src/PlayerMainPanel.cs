@@ -7,7 +7,7 @@ using DarkTonic.MasterAudio;
 using MarchingBytes;
 using UGUI = UnityEngine.UI;
 using UI = UnityEngine.UI;
-using MessageDefine;
+using static MessageDefine;
 
 public partial class PlayerMainPanel : PanelLogic
 {

@@ -75,47 +75,47 @@ public partial class PlayerMainPanel : PanelLogic
     {
         BindButton(showJiangHuRank,
             delegate {
-                tabActions[(int)CampType.Wulin].Invoke();
+                tabActions[(int)CampType.None].Invoke();
             },
-            UIBase.ButtonAniType.shake, true, onClickSound : SoundInGame.effectUI_1);
+            UIBase.ButtonAniType.shake, true, soundIndex: SoundInGame.effectUI_1);
         
         BindButton(showChaotingRank,
             delegate {
-                tabActions[(int)CampType.Wulin].Invoke();
+                tabActions[(int)CampType.None].Invoke();
             },
-            UIBase.ButtonAniType.shake, true, onClickSound : SoundInGame.effectUI_1);
+            UIBase.ButtonAniType.shake, true, soundIndex: SoundInGame.effectUI_1);
         
         BindButton(showAllRank, delegate {
-            tabActions[(int)CampType.Wulin].Invoke();
-        }, UIBase.ButtonAniType.shake, true, onClickSound : SoundInGame.effectUI_1);
+            tabActions[(int)CampType.None].Invoke();
+        }, UIBase.ButtonAniType.shake, true, soundIndex: SoundInGame.effectUI_1);
         
         BindButton("CloseRank", delegate {
             borderRankPanel.SetActive(false);
             UIManager.SetJoyStickState(true);
-        }, UIBase.ButtonAniType.shake ,onClickSound : SoundInGame.effectUI_1);
+        }, UIBase.ButtonAniType.shake ,soundIndex: SoundInGame.effectUI_1);
         BindButton("CloseRank2", delegate {
             borderRankPanel.SetActive(false);
             UIManager.SetJoyStickState(true);
-        }, UIBase.ButtonAniType.shake ,onClickSound : SoundInGame.effectUI_1);
+        }, UIBase.ButtonAniType.shake ,soundIndex: SoundInGame.effectUI_1);
         BindButton(checkMyReaward, delegate {
             ShowMyReaward();
-        },UIBase.ButtonAniType.shake, true, onClickSound : SoundInGame.effectUI_1);
+        },UIBase.ButtonAniType.shake, true, soundIndex: SoundInGame.effectUI_1);
         BindButton("OpenBorderHelp", delegate {
             UIManager.CreatePanel<BorderHelpPanel>();
             
-        }, UIBase.ButtonAniType.shake,onClickSound : SoundInGame.effectUI_1);
+        }, UIBase.ButtonAniType.shake,soundIndex: SoundInGame.effectUI_1);
         BindButton(closeBorderHelp, delegate {
             closeBorderHelp.gameObject.SetActive(false);
             
         }, UIBase.ButtonAniType.none, true);
         
         BindButton(borderTask, delegate {
-            UIManager.CreatePanel<CampPanel>(_args: CampPanel.CampTab.Border);
-        }, UIBase.ButtonAniType.shake, true, onClickSound : SoundInGame.effectUI_1);
+            UIManager.CreatePanel<CampPanel>(true, CampPanel.CampTab.Border);
+        }, UIBase.ButtonAniType.shake, true, soundIndex: SoundInGame.effectUI_1);
 
         BindButton("TimeInfo", delegate {
             ShowMyReaward();
-        }, UIBase.ButtonAniType.shake, onClickSound : SoundInGame.effectUI_1);
+        }, UIBase.ButtonAniType.shake, soundIndex: SoundInGame.effectUI_1);
         BindButton("DFJT", delegate {
             PathFinding(GameConfigManager.GetConfigDataById("DFJT"));
 
@@ -127,30 +127,30 @@ public partial class PlayerMainPanel : PanelLogic
         BindButton("CloseTowerGoto", delegate {
             towerGoTo.SetActive(false);
 
-        }, UIBase.ButtonAniType.shake,onClickSound : SoundInGame.effectUI_1);
+        }, UIBase.ButtonAniType.shake,soundIndex: SoundInGame.effectUI_1);
         BindButton("TowerInfo", delegate {
             towerGoTo.SetActive(true);
         
-        }, UIBase.ButtonAniType.shake,onClickSound : SoundInGame.effectUI_1);
+        }, UIBase.ButtonAniType.shake,soundIndex: SoundInGame.effectUI_1);
         
         BindButton("CTTower1", delegate {
             GotoTower("BorderCTTower1");
-        }, UIBase.ButtonAniType.shake,onClickSound : SoundInGame.effectUI_1);
+        }, UIBase.ButtonAniType.shake,soundIndex: SoundInGame.effectUI_1);
         BindButton("CTTower2", delegate {
             GotoTower("BorderCTTower2");
-        }, UIBase.ButtonAniType.shake,onClickSound : SoundInGame.effectUI_1);
+        }, UIBase.ButtonAniType.shake,soundIndex: SoundInGame.effectUI_1);
         BindButton("CTTower3", delegate {
             GotoTower("BorderCTTower3");
-        }, UIBase.ButtonAniType.shake,onClickSound : SoundInGame.effectUI_1);
+        }, UIBase.ButtonAniType.shake,soundIndex: SoundInGame.effectUI_1);
         BindButton("JHTower1", delegate {
             GotoTower("BorderJHTower1");
-        }, UIBase.ButtonAniType.shake,onClickSound : SoundInGame.effectUI_1);
+        }, UIBase.ButtonAniType.shake,soundIndex: SoundInGame.effectUI_1);
         BindButton("JHTower2", delegate {
             GotoTower("BorderJHTower2");
-        }, UIBase.ButtonAniType.shake,onClickSound : SoundInGame.effectUI_1);
+        }, UIBase.ButtonAniType.shake,soundIndex: SoundInGame.effectUI_1);
         BindButton("JHTower3", delegate {
             GotoTower("BorderJHTower3");
-        }, UIBase.ButtonAniType.shake,onClickSound : SoundInGame.effectUI_1);
+        }, UIBase.ButtonAniType.shake,soundIndex: SoundInGame.effectUI_1);
 
         
         BindButton("JHBoss", delegate {
@@ -274,7 +274,7 @@ public partial class PlayerMainPanel : PanelLogic
         {
             panelScript.HideSelf();
         }
-        UIManager.CreatePanel<BossPopPanel>(_args: bossID);
+        UIManager.CreatePanel<BossPopPanel>(true, bossID);
     }
 
     public void OnEnterBorderScene()
@@ -288,8 +288,8 @@ public partial class PlayerMainPanel : PanelLogic
         // next fire only on later changes.
         OnFrontierScoreForJHChange("FrontierScoreForJH");
         OnFrontierScoreForCTChange("FrontierScoreForCT");
-        ((GameScene)Instance.Get<Game>().GetCore().GetCurrentScene()).gameSceneListener.RegistPropChange("FrontierScoreForJH", OnFrontierScoreForJHChange);
-        ((GameScene)Instance.Get<Game>().GetCore().GetCurrentScene()).gameSceneListener.RegistPropChange("FrontierScoreForCT", OnFrontierScoreForCTChange);
+        ((Galletro.Client.Core.GameScene)Instance.Get<Game>().GetCore().GetCurrentScene()).gameSceneListener.RegistPropChange("FrontierScoreForJH", OnFrontierScoreForJHChange);
+        ((Galletro.Client.Core.GameScene)Instance.Get<Game>().GetCore().GetCurrentScene()).gameSceneListener.RegistPropChange("FrontierScoreForCT", OnFrontierScoreForCTChange);
         ObjectManager.mRole.onAltarNationChange.AppendCalls(SetBorderState);
         ObjectManager.mRole.onExcutedStateChange.AppendCalls(SetExcutedState);
         // Shrine and boss state is asked for only after SetBorderState is appended to the
@@ -626,7 +626,7 @@ public partial class PlayerMainPanel : PanelLogic
 
     private void SelectRank(CampType campType)
     {
-        if (campType == CampType.Wulin)
+        if (campType == CampType.None)
         {
             RankInfo info = TemplateManager.GetTemplateData<RankInfoData>().GetTemplate("1008");
             // Rank rows are asked for from Index + 1 for Count rows. The second query asks for the

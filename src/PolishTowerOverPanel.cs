@@ -7,7 +7,7 @@ using Galletro.Client.Core;
 using Galletro.Client.Core.Util;
 using Galletro.Protocol;
 using Galletro.RunTime.Client;
-using LogSystem;
+using static LogSystem;
 
 /// <summary>
 /// Tower floor result screen. The win frame shows time, rewards and a next-floor button. The fail

@@ -82,7 +82,7 @@ public class PolishTowerPanel : PanelLogic
             SystemPrompt.ShowMsgBox(string.Empty, TextManager.GetUIString("TowerResetHint"), PromptType.Style.CANCEL_OK, (PromptType data) =>
                 {
                     GameCommand.SendCustom(Galletro.ServerDefine.CustomHeader.CLIENT_CUSTOMMSG_WORLD_TOWER, 1);
-                }, excuteParam: PromptType.LimitTimeType.Sure);
+                }, limitType: PromptType.LimitTimeType.Sure);
         });
         BindButton(sweepBtn, () =>
             {

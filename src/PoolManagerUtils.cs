@@ -477,7 +477,7 @@ public class PoolManagerUtils
     /// null prefab is ignored. If the pool already holds a prefab named key, this returns before
     /// touching the given object, so the first template wins and the second one stays where it was.
     /// </summary>
-    protected static void CreatePrefabPool(string key, GameObject prefab, bool destory, int amount, int cullAbove)
+    protected static void CreatePrefabPool(string key, GameObject prefab, bool destory, int amount, int cullAbove, bool createNow = false)
     {
         if (prefab == null)
         {
@@ -513,8 +513,8 @@ public class PoolManagerUtils
         prefabPool.limitInstances = true;
         prefabPool.limitAmount = amount;
         prefabPool.limitFIFO = true;
-        // Nothing is instantiated until the first spawn.
-        prefabPool.preloadAmount = 0;
+        // Nothing is instantiated until the first spawn, unless the caller asks for one now.
+        prefabPool.preloadAmount = createNow ? 1 : 0;
 
         // When the total passes cullAbove, despawned instances are destroyed after cullDelay
         // seconds. Example: a head-info pool can grow to 150 in a fight, then shrinks back toward
@@ -533,7 +533,7 @@ public class PoolManagerUtils
     /// Takes limits from the tables Init fills. Example: Prefab_NormalItem gets limit 500 and cull
     /// 20. Prefab_CardItem is in neither table, so it gets 20 and 9.
     /// </summary>
-    public static void CreatePrefabPool(string key, GameObject prefab, bool destory)
+    public static void CreatePrefabPool(string key, GameObject prefab, bool destory = false, bool createNow = false)
     {
 
         int limit;
@@ -548,7 +548,7 @@ public class PoolManagerUtils
             cullAbove = 9;
         }
 
-        CreatePrefabPool(key, prefab, destory, limit,cullAbove);
+        CreatePrefabPool(key, prefab, destory, limit,cullAbove, createNow);
     }
 
     /// <summary>

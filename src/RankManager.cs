@@ -12,6 +12,8 @@ using Galletro.Utility;
 /// </summary>
 public class RankManager
 {
+    // customID of QueryRankProp: 1 the server list, 2 the querying player's own row
+    public enum RankType { Server = 1, Self = 2 }
     
     // 排行榜人数上限
     public const int GLOBALRANK_MAX_SHOW_ROWS = 50;
@@ -21,8 +23,11 @@ public class RankManager
     /// </summary>
     public delegate void OnRank(VarList args, int row, int col, int index, int startIndex);
 
-    static string simple_url = "http://10.13.0.160/";
-    public static string global_rank_addr { set { simple_url = "http://"+value+"/"; }}        // 排行榜地址注入
+    // The cross-server rank server's base URL (ending in "/") is the "RankUrl" entry of the http
+    // settings (Config.SetHttpInfo); global_rank_addr, when set, overrides it.
+    static string rank_url;
+    static string simple_url { get { return rank_url ?? Config.GetStringHttpVal("RankUrl"); } }
+    public static string global_rank_addr { set { rank_url = "http://"+value+"/"; }}        // 排行榜地址注入
     
 	// 排行榜回调缓存
     static Dictionary<int,Dictionary<string,OnRank>> on_rank_callbacks = new Dictionary<int, Dictionary<string, OnRank>>();

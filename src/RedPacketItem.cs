@@ -57,7 +57,7 @@ public class RedPacketItem : SubPanelLogic
             if (rpInfo != null)
             {
                 RefreshUI((bool)args[0],false);
-                UI.SystemText system = UIManager.GetPanelScript<UI.SystemText>();
+                SystemText system = UIManager.GetPanelScript<SystemText>();
                 if (system != null)
                 {
                     system.AddEffect("EUI_Gifts05", new Vector3(0f, -160f, 0f));
@@ -69,7 +69,7 @@ public class RedPacketItem : SubPanelLogic
             if (rpInfo != null)
             {
                 RefreshUI((bool)args[0], (bool)args[1]);
-                UI.SystemText system = UIManager.GetPanelScript<UI.SystemText>();
+                SystemText system = UIManager.GetPanelScript<SystemText>();
                 if (system != null)
                 {
                     system.AddEffect("EUI_Gifts05", new Vector3(0f, -160f, 0f));

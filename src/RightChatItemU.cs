@@ -11,7 +11,7 @@ public class RightChatItemU : ChatItem
     public override void SetContent(ChatInfo chatdata)
     {
         string nameStr = chatdata.name;
-        if (chatdata.type == ChatType.CT_Private)
+        if (chatdata.type == ChatType.Private)
         {
             // Private rows show the target's name rather than the sender's name.
             nameStr = ChatModule.GetFormatPrivateContent(chatdata.targetName, false);

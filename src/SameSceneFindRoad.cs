@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using Mono.Game;
+//using Mono.Game;
 
 /// <summary>
 /// Walks directly to a point in the current scene and reports each path point to the server.

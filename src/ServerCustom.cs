@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using System.Xml.Serialization;
-using LogSystem;
+using static LogSystem;
 using System.Collections.Generic;
 using System.Text;
 using Galletro.Vocation;
@@ -34,7 +34,7 @@ using Galletro.ResDefine;
 using Galletro.HappyNewYear;
 using Galletro.Quest;
 using Galletro.Arena;
-using Galletro.Array;
+//using Galletro.Array;
 using Galletro.Promote;
 using Galletro.Evolve;
 using Galletro.MiniGame;
@@ -1035,7 +1035,7 @@ public class ServerCustom
                 {
                     foreach (var i in txts)
                     {
-                        if (i.itemInfo.itemType == Galletro.Item.ItemInfoType.Capital)
+                        if (i.itemInfo.itemType == ItemInfoType.Capital)
                         {
                             continue;
                         }

@@ -448,7 +448,7 @@ public class SevenDayPanel : SubPanelLogic
         ObjectManager.mRole.moneyData.UnRegistCallback(MoneyCallBack);
         Instance.Get<Game>().GetCore().RemoveMainCustomListener((int)CustomHeader.CLIENT_CUSTOMMSG_SEVEN_DAY_OBJ, SeverToCustomCallBack);
 
-        ObjectManager.mRole.UnbindProp("SevenDayObjStarNum", TotalStarsChanged);
+        ObjectManager.mRole.UnBindProp("SevenDayObjStarNum", TotalStarsChanged);
         ObjectManager.mRole.sevenDayRecordData.StateChangedCallBack.RemoveCalls(StateCallBack);
         RecycleSevenDayItem();
         isOpened = false;

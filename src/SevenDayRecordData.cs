@@ -9,6 +9,9 @@ public struct SevenDayRecordItem
 {
     public RecordItem Values;
 
+    // Column indexes of a row, as the properties below read them
+    public enum SevenDayRecordIndex { IndexDay = 0, ID = 1, CurValue = 2, State = 3 }
+
     /// <summary>
     /// 索引（比如第几天）
     /// </summary>

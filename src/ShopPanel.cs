@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using MessageDefine;
+using static MessageDefine;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

@@ -8,6 +8,7 @@ using UnityEngine.UI;
 using DG.Tweening;
 using System.Linq;
 using Galletro.Client.Logic;
+using Logic;
 
 public class SkillPanel:PanelLogic
 {

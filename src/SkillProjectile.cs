@@ -181,7 +181,7 @@ public class SkillProjectile : MonoBehaviour
                 };
             }
         }
-        else if (bezier == BezierT.Linear)
+        else if (bezier == BezierT.LinearBezier)
         {
             float pathTime = Vector3.Distance(_tr.position, targetLocation) / moveSpeed;
             LTDescr descr = LeanTween.move(this.gameObject, targetLocation, pathTime);

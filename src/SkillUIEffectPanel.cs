@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Galletro.Types;
-using LogSystem;
+using static LogSystem;
 using Galletro.CommonValueType;
 
 /// <summary>

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using Galletro.Types;
-using LogSystem;
+using static LogSystem;
 using Galletro.CommonValueType;
 using Galletro.Client.Core;
 

@@ -70,7 +70,7 @@ public class SubMAPopMenu : SubPanelLogic
         {
             BindText(textBtn3, TextManager.GetUIString("FriendPanel_ApprenticeKick"));
         }
-        else if (type == MasterApprenticeItem.MAItemType.Teacher)
+        else if (type == MasterApprenticeItem.MAItemType.Master)
         {
             BindText(textBtn3, TextManager.GetUIString("FriendPanel_ApprenticeLeave"));
         }
@@ -91,7 +91,7 @@ public class SubMAPopMenu : SubPanelLogic
             {
                 btn3.gameObject.SetActive(false);
             }
-            if (type == MasterApprenticeItem.MAItemType.Teacher)
+            if (type == MasterApprenticeItem.MAItemType.Master)
             {
                 btn2.gameObject.SetActive(false);
                 btn4.gameObject.SetActive(false);

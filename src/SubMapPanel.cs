@@ -187,7 +187,7 @@ public class SubMapPanel : SubPanelLogic
             }
             TimerManager.AddTimerCount("CrossMapContainersTimeDown", lastTime, RefreshCountDown);
         }
-        else if (lastTime - 1 > 0 && (int)roomState == (int)MessageDefine.RoomState.ROOM_STATE_WAITING)
+        else if (lastTime - 1 > 0 && (int)roomState == (int)MessageDefine.RoomState.ROOM_STATE_PREPARE_ING)
         {
             CountDownPanel countDownPanel = UIManager.GetPanelScript<CountDownPanel>();
             if (countDownPanel != null)

@@ -485,7 +485,7 @@ public class SubPartnerAffection : PartnerPanelLogic
     private void OnClickVisitBtn()
     {
         PartnerRecordItem curSelectPartnerData = partnerPublicData.CurSelectPartnerData;
-        if (curSelectPartnerData != null && ObjectManager.mRole.HaveEnoughItem(curSelectPartnerData.GetTpl().activeItemID, 1) && ObjectManager.mRole.HaveEnoughMoney(MoneyRecordData.CapitalType.CAPITAL_COPPER, GameConfigManager.GetIntVal("PartnerVisitConsume"), showSystemMessage: true, delegate
+        if (curSelectPartnerData != null && ObjectManager.mRole.HaveEnoughItem(curSelectPartnerData.GetTpl().activeItemID, 1) && ObjectManager.mRole.HaveEnoughMoney(MoneyRecordData.CapitalType.CAPITAL_COPPER, GameConfigManager.GetIntVal("PartnerVisitConsume"), jumpTo: true, delegate
         {
             SetVisitBtnState(!MessageHandler.OnLogicRequestPartnerVisit(1, partnerPublicData.CurSelectPartnerData.id, tempTimes));
         }))
@@ -501,7 +501,7 @@ public class SubPartnerAffection : PartnerPanelLogic
     private void OnClickAcerVisitBtn()
     {
         PartnerRecordItem curSelectPartnerData = partnerPublicData.CurSelectPartnerData;
-        if (curSelectPartnerData != null && ObjectManager.mRole.HaveEnoughMoney(MoneyRecordData.CapitalType.CAPITAL_COPPER, GameConfigManager.GetIntVal("PartnerVisitVipConsume"), showSystemMessage: true, delegate
+        if (curSelectPartnerData != null && ObjectManager.mRole.HaveEnoughMoney(MoneyRecordData.CapitalType.CAPITAL_COPPER, GameConfigManager.GetIntVal("PartnerVisitVipConsume"), jumpTo: true, delegate
         {
             SetVisitBtnState(!MessageHandler.OnLogicRequestPartnerVisit(2, partnerPublicData.CurSelectPartnerData.id, 1));
         }))

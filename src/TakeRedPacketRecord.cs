@@ -13,7 +13,7 @@ public struct TakeRedPacketRecordItem
     }
 }
 //领取红包记录    每次切换场景增加 否则太大
-public class TakeRedPacketRecord : Galletro.Client.Core.RecordData<string, TakeRedPacketRecordItem>
+public class TakeRedPacketRecord : RecordData<string, TakeRedPacketRecordItem>
 {
     public TakeRedPacketRecord()
     {

@@ -31,7 +31,12 @@ public class TaskType
         QUEST_TYPE_WEEK_CAMP = 16,          //=周常大战
         QUEST_TYPE_DARK_CITY = 17,          //=暗市
         QUEST_TYPE_CAMP_BATTLE = 18,       //阵营战
-        QUEST_TYPE_TOTAL = 19,
+        QUEST_TYPE_CYCLE = 19,
+        QUEST_TYPE_LOOP = 20,
+        QUEST_TYPE_PROFESSIONCHANGE = 21,
+        QUEST_TYPE_PETACTIVATE = 22,
+        QUEST_TYPE_PETTRANSFER = 23,
+        QUEST_TYPE_TOTAL = 24,
     }
 
     /// <summary>

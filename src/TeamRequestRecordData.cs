@@ -7,7 +7,7 @@ using System.Linq;
 /// </summary>
 public struct TeamRequestRecordItem
 {
-    public Galletro.Client.Core.RecordItem Values;
+    public RecordItem Values;
 
     public int index
     {
@@ -71,7 +71,7 @@ public struct TeamRequestRecordItem
 /// Mirrors the team request table keyed by requester name and notifies listeners on add, remove and
 /// clear.
 /// </summary>
-public class TeamRequestRecordData : Galletro.Client.Core.RecordData<string, TeamRequestRecordItem>
+public class TeamRequestRecordData : RecordData<string, TeamRequestRecordItem>
 {
     private Galletro.Client.Core.UserDelegate RequestChangeCallBack = new Galletro.Client.Core.UserDelegate();
     private Galletro.Client.Core.UserDelegate RequestRemoveCallBack = new Galletro.Client.Core.UserDelegate();
@@ -108,7 +108,7 @@ public class TeamRequestRecordData : Galletro.Client.Core.RecordData<string, Tea
         }
     }
 
-    public override void OnRecordNewRow(Galletro.Client.Core.CGameObject obj, Galletro.Client.Core.GameTable table, int nRow)
+    public override void OnRecordNewRow(CGameObject obj, Galletro.Client.Core.GameTable table, int nRow)
     {
         base.OnRecordNewRow(obj, table, nRow);
 
@@ -121,7 +121,7 @@ public class TeamRequestRecordData : Galletro.Client.Core.RecordData<string, Tea
         }
     }
 
-    public override void OnRecordRemovRow(Galletro.Client.Core.CGameObject obj, Galletro.Client.Core.GameTable table, int nRow)
+    public override void OnRecordRemovRow(CGameObject obj, Galletro.Client.Core.GameTable table, int nRow)
     {
         base.OnRecordRemovRow(obj, table, nRow);
 
@@ -131,12 +131,12 @@ public class TeamRequestRecordData : Galletro.Client.Core.RecordData<string, Tea
         this.RequestRemoveCallBack.ExecuteCalls();
     }
 
-    public override void OnRecordValueChanged(Galletro.Client.Core.CGameObject obj, Galletro.Client.Core.GameTable table, int nRow, int nCol)
+    public override void OnRecordValueChanged(CGameObject obj, Galletro.Client.Core.GameTable table, int nRow, int nCol)
     {
         base.OnRecordValueChanged(obj, table, nRow, nCol);
     }
 
-    public override void OnRecordClear(Galletro.Client.Core.CGameObject obj, Galletro.Client.Core.GameTable table)
+    public override void OnRecordClear(CGameObject obj, Galletro.Client.Core.GameTable table)
     {
         base.OnRecordClear(obj, table);
         RequestChangeCallBack.ExecuteCalls();

@@ -2,7 +2,7 @@ using MathCore.Vector;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Mono.Game;
+//using Mono.Game;
 
 
 /// <summary>

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 using Galletro.Client.Core.net;
 using Galletro.Client.Core.Util;
-using MessageDefine;
+using static MessageDefine;
 
 public class ThirdRolePanel : PanelLogic
 {
@@ -220,7 +220,7 @@ public class ThirdRolePanel : PanelLogic
 
     private void RefreshBaseInfo()
     {
-        HttpManager.SetPlayerHeadIcon(baseInfo.mRoleInfo.name, baseInfo.mRoleInfo.job, baseInfo.mRoleModel.gender);
+        HttpManager.SetPlayerHeadIcon(baseInfo.mRoleInfo.name, baseInfo.mRoleInfo.job, baseInfo.mRoleModel.gender, null);
         querying.gameObject.SetActive(false);
         mainInfo.SetActive(true);
         nation1.SetActive(baseInfo.mRoleInfo.nation == 1);

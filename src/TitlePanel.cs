@@ -7,7 +7,7 @@ using Galletro.Client;
 using Galletro.Client.Core;
 using Galletro.Client.Core.Util;
 using Galletro.RunTime.Client;
-using LogSystem;
+using static LogSystem;
 using Galletro.Protocol;
 
 /// <summary>

@@ -6,7 +6,7 @@ using Galletro.Client.Core.Util;
 /// </summary>
 public struct TitleRecordItem
 {
-    public Galletro.Client.Core.RecordItem Values;
+    public RecordItem Values;
     //称号ID
     public int titleId
     {

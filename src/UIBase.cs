@@ -23,11 +23,17 @@ IPointerDownHandler, IPointerExitHandler, IPointerClickHandler,IDeselectHandler
     }
     protected List<Image> materialMap;
     public void BindButton(Button btn_component, UnityAction action,ButtonAniType type = ButtonAniType.shake,
-        bool isClear = true,float coolTime = 0f,int soundIndex = 118)
+        bool isClear = true,float coolTime = 0f,int soundIndex = 118, bool isSound = true, bool isInner = true, bool bResetScale = false)
     {
         if (btn_component == null)
         {
             return;
+        }
+        // bResetScale puts a button that is rebound while its click pulse runs back to full size.
+        // isInner is accepted for the callers that pass it; nothing here depends on it.
+        if (bResetScale)
+        {
+            btn_component.transform.localScale = Vector3.one;
         }
         // Without clearing, rebinding the same button stacks another action, sound and pulse, so
         // one click fires them all again.
@@ -38,10 +44,13 @@ IPointerDownHandler, IPointerExitHandler, IPointerClickHandler,IDeselectHandler
         // Listeners run in the order added: the caller's action first, then the sound, the scale
         // pulse, and last the cooldown lock.
         btn_component.onClick.AddListener(action);
-        btn_component.onClick.AddListener(delegate
+        if (isSound)
         {
-            SoundControl.PlayUIAudio(soundIndex);
-        });
+            btn_component.onClick.AddListener(delegate
+            {
+                SoundControl.PlayUIAudio(soundIndex);
+            });
+        }
         btn_component.onClick.AddListener(delegate {
             ScaleButton(btn_component, type);
         });
@@ -82,7 +91,7 @@ IPointerDownHandler, IPointerExitHandler, IPointerClickHandler,IDeselectHandler
     }
 
     public void BindButton(string name, UnityEngine.Events.UnityAction action, 
-        ButtonAniType aniType = ButtonAniType.shake, bool isPath = false,bool isClear = false, int soundIndex = 118)
+        ButtonAniType aniType = ButtonAniType.shake, bool isPath = false,bool isClear = false, int soundIndex = 118, bool isSound = true, bool isInner = true)
     {
         GameObject buttonObj = gameObject.FindRecursively(name,isPath);
         if (buttonObj == null)
@@ -97,7 +106,7 @@ IPointerDownHandler, IPointerExitHandler, IPointerClickHandler,IDeselectHandler
         }
         // The string overload always passes a cooldown of 0, so buttons bound by name never get a
         // cooldown.
-        BindButton(btn_component,action, aniType,isClear,0,soundIndex);
+        BindButton(btn_component,action, aniType,isClear,0,soundIndex, isSound, isInner);
     }
 
     public void ScaleButton(Button btn, ButtonAniType type)

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using System;
+using JaltaVan;
 
 public sealed class UIManager : MonoBehaviour {
     private static UIManager mInstance;

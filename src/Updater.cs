@@ -78,7 +78,7 @@ public class Updater : MonoBehaviour
         configUpdater = null;
         var guideUi = Instance.Get<GuideUI>();
         guideUi.ShowInfo(Config.GetUdpateLangage("CheckABUpdate"));
-        if (Config.assetLoadFrom == AssetLoadFrom.Resources || Config.resourceUpdateMethod != global::ResourceUpdateMethod.Launch)
+        if (Config.assetLoadFrom == AssetLoadFrom.Resource || Config.resourceUpdateMethod != global::ResourceUpdateMethod.Launch)
         {
             OnABUpdateCallback(true);
             return;

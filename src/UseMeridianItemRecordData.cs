@@ -6,7 +6,7 @@ using Galletro.Client.Core.Util;
 /// </summary>
 public struct MeridianUseItem
 {
-    public Galletro.Client.Core.RecordItem Values;
+    public RecordItem Values;
 
     public string itemId
     {

@@ -87,7 +87,7 @@ public class VersionUpdater : MonoBehaviour
         Config.mstrHeadUploadPicUrl = config.headUploadPicUrl;
         Config.mstrHeadDownloadPicUrl = config.headDownloadPicUrl;
         Config.mstrHeadReportPicUrl = config.headReportPicUrl;
-        if (Config.configLoadFrom == global::ConfigLoadFrom.StreamingFolder)
+        if (Config.configLoadFrom == global::ConfigLoadFrom.Local)
         {
             Config.mstrNoticeUrl = Config.GetStreamedUrl("Config/Notice.json");
             Config.mstrServersUrl = Config.GetStreamedUrl("Config/Server.json");

@@ -4,7 +4,8 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Galletro.Client.Core.Util;
-using TaskType = MessageDefine.TaskType;
+using Galletro.Client.Logic.Data;
+//using TaskType = MessageDefine.TaskType;
 
 /// <summary>
 /// Bounty board panel. It switches between the open bounty list, the player's own posted and
@@ -361,16 +362,16 @@ public class WantedPanel : PanelLogic
 	{
 		int offset = 0;
 		int mType = args.GetInt32(offset++, 0);
-		switch((ObjectManager.Callback_WantedResult)mType)
+		switch((MessageDefine.OfferRewardS2CMsg)mType)
 		{
-		case ObjectManager.Callback_WantedResult.CallbackUnUsueWorldWanted:
+		case MessageDefine.OfferRewardS2CMsg.OFFER_REWARD_SC_GIVE_UP_TASK_SUC:
 			if(curActivePanel == SubPanel.MyReward)
 			{
 				ObjectManager.mRole.RegistCallback((int)CRoleObject.Callback_WantedResult.CallbackMyReward, CallbackMyReward);
 				MessageHandler.OnLogicWantedRequestMyRewardList();
 			}
 			break;
-		case ObjectManager.Callback_WantedResult.CallbackMyWanted:
+		case MessageDefine.OfferRewardS2CMsg.OFFER_REWARD_SC_ISSUE_TASK_SUC:
 			if(curActivePanel == SubPanel.MyWanted)
 			{
 				ObjectManager.mRole.RegistCallback((int)CRoleObject.Callback_WantedResult.CallbackMyWanted, CallbackMyWanted);
@@ -378,7 +379,7 @@ public class WantedPanel : PanelLogic
 			}
 			break;
 		// The only remaining field is the uid of the accepted bounty to drop from the local list.
-		case ObjectManager.Callback_WantedResult.CallbackMyRewardDel:
+		case MessageDefine.OfferRewardS2CMsg.OFFER_REWARD_SC_TASK_COMPLETE:
 			string uid = args.GetString(offset, string.Empty);
 			if(ObjectManager.mRole.myRewardItemList != null)
 			{
@@ -398,7 +399,7 @@ public class WantedPanel : PanelLogic
 		// A reward was added to one of the player's posted bounties. The amount is added to the
 		// cached entry rather than refetching the list. The rows are redrawn only while that sub
 		// panel is showing.
-		case ObjectManager.Callback_WantedResult.CallbackMyWantedAddReward:
+		case MessageDefine.OfferRewardS2CMsg.OFFER_REWARD_SC_ADD_TASK_REWARD_SUC:
 			if(curActivePanel == SubPanel.MyWanted && ObjectManager.mRole.myWantedItemList != null)
 			{
 				uid = args.GetString(offset++, string.Empty);
@@ -414,7 +415,7 @@ public class WantedPanel : PanelLogic
 				CallbackMyWanted(ObjectManager.mRole.myWantedItemList.Count);
 			}
 			break;
-		case ObjectManager.Callback_WantedResult.CallbackAddRewardReq:
+		case MessageDefine.OfferRewardS2CMsg.OFFER_REWARD_SC_TAKE_TASK_SUC:
 			switch(curActivePanel)
 			{
 			case SubPanel.MyReward:
@@ -440,7 +441,7 @@ public class WantedPanel : PanelLogic
 				break;
 			}
 			break;
-		case ObjectManager.Callback_WantedResult.CallbackMyWantedSetFinish:
+		case MessageDefine.OfferRewardS2CMsg.OFFER_REWARD_SC_NOTICE_ISSUER_TASK_SUC:
 			CallbackMyWanted(ObjectManager.mRole.myWantedItemList.Count);
 			break;
 		default:

@@ -1206,7 +1206,7 @@ public class YMoveControl
         return true;
     }
 
-    public void StopMineFixedUpdate(bool real)
+    public void StopMineFixedUpdate(bool real = true)
     {
         isFixedUpdate = !real;
     }

@@ -56,7 +56,7 @@ namespace RedPoint
         {
             MoneyRecordData.CapitalType type = (MoneyRecordData.CapitalType)itemKey;
             // Only copper changes affect this badge.
-            if (type == MoneyRecordData.CapitalType.Copper)
+            if (type == MoneyRecordData.CapitalType.CAPITAL_COPPER)
             {
                 ForceRefresh();
             }

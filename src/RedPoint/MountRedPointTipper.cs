@@ -59,11 +59,11 @@ namespace RedPoint
         {
             // Slot indices 0, 1 and 2 map to prop, skill and skin; the panel must read them in
             // that order.
-            if (__ActionUpdateByState != null)
+            if (ara != null)
             {
-                __ActionUpdateByState(0, PropRed);
-                __ActionUpdateByState(1, SkillRed);
-                __ActionUpdateByState(2, SkinRed);
+                ara(0, PropRed);
+                ara(1, SkillRed);
+                ara(2, SkinRed);
             }
         }
 

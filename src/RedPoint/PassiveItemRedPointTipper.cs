@@ -1,4 +1,5 @@
 using UnityEngine;
+using Logic;
 
 namespace RedPoint
 {
@@ -18,7 +19,7 @@ namespace RedPoint
         private void RefreshMoneyData(RecordMode mode, int itemKey, MoneyRecordData.MoneyRecordItem ItemData)
         {
             MoneyRecordData.CapitalType capitalType = (MoneyRecordData.CapitalType)itemKey;
-            if (capitalType == MoneyRecordData.CapitalType.COPPER)
+            if (capitalType == MoneyRecordData.CapitalType.CAPITAL_COPPER)
             {
                 this.ForceRefresh();
             }

@@ -109,7 +109,7 @@ namespace RedPoint
             OnEffectByChild(childIndex);
         }
 
-        public void SetPanelAction(Action<int, bool> panelAction)//_set_on_panel_fresh_
+        public void SetPanelAction(Action<int, bool> panelAction = null)//_set_on_panel_fresh_
         {
             ara = panelAction;
         }

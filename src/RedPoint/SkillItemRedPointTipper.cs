@@ -22,7 +22,7 @@ namespace RedPoint
         private void RefreshMoneyData(RecordMode mode, int itemKey, MoneyRecordData.MoneyRecordItem ItemData)
         {
             MoneyRecordData.CapitalType capitalType = (MoneyRecordData.CapitalType)itemKey;
-            if (capitalType == MoneyRecordData.CapitalType.COPPER)
+            if (capitalType == MoneyRecordData.CapitalType.CAPITAL_COPPER)
             {
                 this.ForceRefresh();
             }

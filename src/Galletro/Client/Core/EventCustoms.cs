@@ -6,18 +6,6 @@ using Galletro.Client.Core.Protocol;
 namespace Galletro.Client.Core
 {
 	#region 自定义事件
-	public class SysEventServerDelView : BaseEvent
-	{
-		public uint ViewId;
-	}
-
-	public class SysEventUnHandleMsg : BaseEvent
-	{
-		public int NetId;
-		public int MsgId;
-		public IMessage Msg;
-	}
-
 	public class SysEventPing: BaseEvent
     {
 		/// <summary>

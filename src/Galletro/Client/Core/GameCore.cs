@@ -792,6 +792,7 @@ namespace Galletro.Client.Core
 			//创建新场景
 			m_Scene = new GameScene();
 			m_strMyIdent = player_ident;
+			m_Scene.playerIdent = player_ident;
 			return m_Scene;
 		}
 
@@ -925,6 +926,16 @@ namespace Galletro.Client.Core
 		public void GetViewList(ref VarList retList)
 		{
 			m_views.GetObjectKeys(ref retList);
+		}
+
+		/// <summary>
+		/// 统计: writes the scene object and view counts to file_name
+		/// </summary>
+		public bool DumpStat(string file_name)
+		{
+			int sceneObjects = (m_Scene == null) ? 0 : m_Scene.ObjectCount();
+			System.IO.File.WriteAllText(file_name, string.Format("scene objects: {0}\nviews: {1}\n", sceneObjects, m_views.ObjectCount()));
+			return true;
 		}
 
 		/// <summary>

@@ -20,6 +20,52 @@ namespace Galletro.Client.Core
             // construction go to the same instance.
             SetDataListener(gameSceneListener);
         }
+
+        // Ident of the player's own object, set by GameCore.NewScene.
+        public string playerIdent = string.Empty;
+        private float m_fCenterX;
+        private float m_fCenterY;
+
+        public void GetCenter(ref float x, ref float y)
+        {
+            x = m_fCenterX;
+            y = m_fCenterY;
+        }
+
+        public void SetCenter(float x, float y)
+        {
+            m_fCenterX = x;
+            m_fCenterY = y;
+        }
+
+        public IGameView GetView(string view_ident)
+        {
+            return GetObject(view_ident) as IGameView;
+        }
+
+        public IGameViewObject GetViewObject(string view_ident, string item_ident)
+        {
+            IGameView view = GetView(view_ident);
+            return view == null ? null : view.GetObject(item_ident) as IGameViewObject;
+        }
+
+        public IGameSceneObject GetCurrentPlayer()
+        {
+            return GetObject(playerIdent) as IGameSceneObject;
+        }
+
+        public IGameView OpenView(uint nViewId, int nRows)
+        {
+            GameView view = new GameView();
+            view.SetCapacity(nRows);
+            AddObject(nViewId.ToString(), view);
+            return view;
+        }
+
+        public void CloeseView(uint nViewId)
+        {
+            RemoveObject(nViewId.ToString());
+        }
     }
 
     /// <summary>

@@ -237,7 +237,7 @@ namespace Galletro.Client.Core
             VarType type = GetColType(nCol);
             // Column types outside the open range between VT_EMPTY and VT_END are refused before
             // the loop, so the switch below only sees real data types.
-            if (type <= VarType.VT_EMPTY || type >= VarType.VT_END)
+            if (type <= VarType.VT_NONE || type >= VarType.VT_COUNT)
             {
                 SysLogHelper.OnLog((int)LogLevelDef.emLogLevel_Warning, string.Format("param nCol type error[table:{0} type:{1} param col:{2}]",
                                                                                                     GetName(), (int)type, nCol));

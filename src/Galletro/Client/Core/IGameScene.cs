@@ -19,6 +19,28 @@ namespace Galletro.Client.Core
         UInt32 GetIndex();
         int GetIndexX();
         int GetIndexY();
+
+        float GetPosiX();
+        float GetPosiY();
+        float GetPosiZ();
+        float GetOrient();
+        void SetLocation(float x, float y, float z, float orient);
+        void SetLocation(int gridIndex, float orient);
+
+        // 目标与移动
+        float GetDestX();
+        float GetDestY();
+        float GetDestZZ();
+        float GetDestOrient();
+        float GetMoveSpeed();
+        void SetDestination(float x, float y, float z, float orient, float moveSpeed, float rotateSpeed, float jumpSpeed, float gravity);
+        void SetDestination(int gridIndex, float orient, float moveSpeed);
+        int GetMode();
+        void SetMode(int mode);
+
+        // 跳转
+        void SetLinkIdent(string ident);
+        void SetLinkPos(float x, float y, float z, float orient);
     }
 
     public interface IGameScene : 
@@ -27,6 +49,8 @@ namespace Galletro.Client.Core
 	    void GetCenter(ref float x, ref float y);
 	    void SetCenter(float x, float y);
 
+        bool AddObject(string ident, IGameObject obj);
+        bool RemoveObject(string ident);
         IGameObject GetObject(string ident);
         int ObjectCount();
 

@@ -305,7 +305,7 @@ namespace Galletro.Client.Core
 
         public bool SetPropInt(string strName, int iValue)
         {
-            VarData val = new VarData(VarType.VT_INT, iValue);
+            VarData val = new VarData(VarType.VT_INT32, iValue);
             return SetProp(strName, val);
         }
 
@@ -317,13 +317,13 @@ namespace Galletro.Client.Core
 
         public bool SetPropFloat(string strName, float fValue)
         {
-            VarData val = new VarData(VarType.VT_FLOAT, fValue);
+            VarData val = new VarData(VarType.VT_F32, fValue);
             return SetProp(strName, val);
         }
 
         public bool SetPropDouble(string strName, double dValue)
         {
-            VarData val = new VarData(VarType.VT_DOUBLE, dValue);
+            VarData val = new VarData(VarType.VT_F64, dValue);
             return SetProp(strName, val);
         }
 

@@ -22,7 +22,7 @@ namespace Galletro.Client.Core
         /// <summary>
         /// Duplicates are not checked, so a callback registered twice is called twice per dispatch.
         /// </summary>
-        public void RegistListener(int nid, FnCallBack callback, object context) 
+        public void RegistListener(int nid, FnCallBack callback, object context = null) 
         {
             List<CallbackInfo> infos = null;
             if (!m_callbackInfos.TryGetValue(nid, out infos))

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using LogSystem;
+using static LogSystem;
 using Galletro.Client.Core;
 using Galletro.Client.Core.Util;
 using Galletro.Client.Core.Net;
@@ -177,7 +177,7 @@ namespace Galletro.Client.Logic
             m_eConnectState = EmConnectState.EM_CONNECT_STATE_IDLE;
             
 
-            if(eResult == EmListServerResult.EM_RESULT_OK) {    
+            if(eResult == EmListServerResult.EM_RESULT_SUCCESS) {    
                 if(!ConnectGameServer(strMemberAddr, nMemberPort)) {
                     GetAppGame().GameEndTip(PropmtTipText.PROPMT_TIP_UI_TITLE, PropmtTipText.PROPMT_TIP_CONN_FAILED_END, true);
                 }
@@ -386,7 +386,7 @@ namespace Galletro.Client.Logic
 
                 // A normal close while the logic reports another login offers a manual reconnect.
                 // Any answer other than confirm logs the player out.
-                if(reason == EmSocketReason.EM_SOCKET_CLOSE_NORMAL && m_logic.IsAnotherLogin) {
+                if(reason == EmSocketReason.EM_SOCKET_CLOSE_PEER && m_logic.IsAnotherLogin) {
                     GetAppGame().TraceLog(LogSystem.EM_LOG_LEVEL.WARNING, "login by another place");
 
                     GetAppGame().ShowMessageBox(PropmtTipText.PROPMT_TIP_UI_TITLE, PropmtTipText.PROPMT_TIP_LOGIN_ANOTHER, 12,

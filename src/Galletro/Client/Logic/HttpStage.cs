@@ -20,7 +20,7 @@ namespace Galletro.Client.Logic
 		}
 
 		//发送http请求
-		protected bool HttpRequest(string url, Dictionary<string, string> argsList, string method)
+		protected bool HttpRequest(string url, Dictionary<string, string> argsList = null, string method = "GET")
 		{
 			return HttpRequest(url, argsList, method, null);
 		}

@@ -1,0 +1,5 @@
+/// <summary>Animator layers by index.</summary>
+public enum AnimatorStateLayerName
+{
+    BaseLayer = 0,
+}

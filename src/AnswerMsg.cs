@@ -1,0 +1,7 @@
+/// <summary>
+/// Sub-ids of the answer activity server message.
+/// </summary>
+public enum AnswerMsg
+{
+    ANSWER_MSG_COUNTDOWN = 1,
+}

@@ -1,0 +1,5 @@
+/// <summary>Sub-commands of the container custom message.</summary>
+public enum ContainerCommand
+{
+    CLEAR = 1,
+}

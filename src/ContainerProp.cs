@@ -1,0 +1,5 @@
+/// <summary>Containers of the player.</summary>
+public enum ContainerProp
+{
+    Bag = 1,
+}

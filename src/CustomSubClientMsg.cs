@@ -1,0 +1,6 @@
+/// <summary>Sub-commands of the tool box custom message.</summary>
+public enum CustomSubClientMsg
+{
+    USE_TOOL = 1,
+    REMOVE_TOOL = 2,
+}

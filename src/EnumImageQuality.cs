@@ -1,0 +1,5 @@
+/// <summary>Image quality levels by their short names.</summary>
+public static class EnumImageQuality
+{
+    public const GameQuality middle = GameQuality.MIDDLE;
+}

@@ -1,0 +1,7 @@
+/// <summary>Whom a skill targets.</summary>
+public enum EnumTargetType
+{
+    None = 0,
+    Enemy,
+    Friend,
+}

@@ -1,0 +1,9 @@
+/// <summary>Escort cart colours (escort template EscortColor).</summary>
+public enum EscortTeamType
+{
+    White = 1,
+    Green,
+    Blue,
+    Purple,
+    Orange,
+}

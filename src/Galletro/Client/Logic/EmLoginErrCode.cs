@@ -1,0 +1,53 @@
+namespace Galletro.Client.Logic
+{
+    /// <summary>
+    /// The int of the server's ErrorCode message (id 3); AccountHandler turns each into a prompt.
+    /// </summary>
+    public enum EmLoginErrCode
+    {
+        OUTER_ERR_UNEXPECT = 1,
+
+        MGS_ERR_NO_CONNECT = 100,
+        MGS_ERR_TIME_OUT,
+        MGS_ERR_VALIDATE_FAILED,
+        MGS_ERR_ACCOUNT_INVALID,
+        MGS_ERR_ACCOUNT_LOGGED,
+        MGS_ERR_ACCOUNT_IN_GAME,
+        MGS_ERR_REPEAT_LOGIN,
+        MGS_ERR_BLOCK_MOMENT,
+        MGS_ERR_PLAYER_FULL,
+        MGS_ERR_QUEUE_FULL,
+        MGS_ERR_GET_ROLES_FAILED,
+        MGS_ERR_CREATE_ROLE_FAILED,
+        MGS_ERR_DELETE_ROLE_FAILED,
+        MGS_ERR_LOAD_ROLE_FAILED,
+        MGS_ERR_ROLE_DUPLICATE,
+        MGS_ERR_CHAREGE_FAILED,
+        MGS_ERR_SUPERVISOR_KICK_OUT,
+        MGS_ERR_SUPERVISOR_LOGGED,
+
+        MSG_ERR_LINEUP = 200,
+        MSG_ERR_KICK_ASSEMBLY_LINE,
+        MSG_ERR_ZENIT,
+        MSG_ERR_LOGIN_PASSWORD_ERROR,
+        MSG_ERR_CHARGE_LOGIN_FAILED,
+        APP_VERSION_TOO_LOWER,
+
+        CAS_ERR_NO_ACCOUNT = 300,
+        CAS_ERR_ACCOUNT_PSWD,
+        CAS_ERR_ACCOUNT_BLOCK,
+        CAS_ERR_ACCOUNT_LOGGED,
+        CAS_ERR_ACCOUNT_DISTRICT_LOGGED,
+        CAS_ERR_ACCOUNT_ONLY,
+        CAS_ERR_ACCOUNT_NOT_DYNAMIC_PSWD,
+        CAS_ERR_DYNAMIC_PSWD_ERROR,
+        CAS_ERR_DYNAMIC_PSWD_PROTECT,
+        CAS_ERR_GAME_NOT_EXIST,
+        CAS_ERR_GAME_NOT_ACTIVATE,
+        CAS_ERR_GAME_DISTRICT_NOT_EXIST,
+        CAS_ERR_ILLEGAL_GM,
+        CAS_ERR_LOGIN_LIMITED,
+        CAS_ERR_SERVER_FORBID,
+        CAS_ERR_VALIDATE_FAILED,
+    }
+}

@@ -1,0 +1,7 @@
+namespace Galletro.Client.Logic
+{
+    /// <summary>Arguments of a visual behaviour (e.g. VisualBehaviorStateChange).</summary>
+    public interface IGameBehaviorArgs
+    {
+    }
+}

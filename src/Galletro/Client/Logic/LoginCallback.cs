@@ -1,0 +1,4 @@
+namespace Galletro.Client.Logic
+{
+    public delegate void LoginCallback(EmLoginResult result, string errorCode);
+}

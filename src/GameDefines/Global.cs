@@ -1,0 +1,7 @@
+namespace GameDefines
+{
+    /// <summary>Global game definitions (named only by a using alias).</summary>
+    public static class Global
+    {
+    }
+}

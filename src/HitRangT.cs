@@ -1,0 +1,7 @@
+/// <summary>Shapes of a skill hit range.</summary>
+public enum HitRangT
+{
+    ForCircular = 0,
+    ForCircleRadius,
+    ForRectRange,
+}

@@ -1,0 +1,4 @@
+/// <summary>A pooled data object (see PoolManagerUtils).</summary>
+public interface IObject
+{
+}

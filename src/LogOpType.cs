@@ -1,0 +1,6 @@
+/// <summary>Operation kinds sent with item use for the server log.</summary>
+public enum LogOpType
+{
+    None = 0,
+    ItemUse = 1,
+}

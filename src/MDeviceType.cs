@@ -1,0 +1,9 @@
+/// <summary>Screen shapes ResolutionConstrain.CheckMDeviceType tells apart.</summary>
+public enum MDeviceType
+{
+    NORMAL_IPHONE = 0,
+    IPHONE_X,
+    NOTCH,
+    PSP,
+    PMP,
+}

@@ -1,0 +1,4 @@
+using UnityEngine;
+
+/// <summary>Called by ModelFrameEvent when the current skill animation ends.</summary>
+public delegate void OnSkillExit(AnimationEvent evt);

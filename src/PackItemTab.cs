@@ -1,0 +1,8 @@
+/// <summary>Bag tabs of the character panel.</summary>
+public enum PackItemTab
+{
+    All = 0,
+    Equipment,
+    Material,
+    Other,
+}

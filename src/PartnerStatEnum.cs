@@ -1,0 +1,7 @@
+/// <summary>Partner view properties; the name is the property key.</summary>
+public enum PartnerStatEnum
+{
+    PetScore,
+    Work,
+    WorkCD,
+}

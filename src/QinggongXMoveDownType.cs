@@ -1,0 +1,7 @@
+/// <summary>How a qinggong stage moves forward while falling.</summary>
+public enum QinggongXMoveDownType
+{
+    None = 0,
+    Normal,
+    Auto,
+}

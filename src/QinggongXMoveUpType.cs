@@ -1,0 +1,7 @@
+/// <summary>How a qinggong stage moves forward while rising.</summary>
+public enum QinggongXMoveUpType
+{
+    None = 0,
+    Normal,
+    Auto,
+}

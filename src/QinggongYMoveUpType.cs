@@ -1,0 +1,7 @@
+/// <summary>How a qinggong stage rises.</summary>
+public enum QinggongYMoveUpType
+{
+    None = 0,
+    Jump,
+    Fly,
+}

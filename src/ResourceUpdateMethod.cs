@@ -1,0 +1,5 @@
+/// <summary>When game resources are updated (platform setting "resourceUpdateMethod"): Launch = at start.</summary>
+public enum ResourceUpdateMethod
+{
+    Launch = 0,
+}

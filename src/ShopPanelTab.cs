@@ -1,0 +1,9 @@
+/// <summary>Tabs of PayShoppingPanel.</summary>
+public enum ShopPanelTab
+{
+    Charge = 0,
+    VIP,
+    Shop,
+    Commerce,
+    Months,
+}

@@ -1,0 +1,6 @@
+/// <summary>Skill kinds.</summary>
+public enum SkillT
+{
+    NormalAttack = 0,
+    Skill,
+}

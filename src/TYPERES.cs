@@ -1,0 +1,25 @@
+/// <summary>Kind of an asset to load, by its file type.</summary>
+public enum TYPERES
+{
+    ETE_UNDEFINE = 0,
+    ETE_PREFAB,
+    ETE_MAT,
+    ETE_ACTION,
+    ETE_ANIM,
+    ETE_ANIMCON,
+    ETE_MESH,
+    ETE_FLARE,
+    ETE_SCENE,
+    ETE_LUA,
+    ETE_CONFIG_BYTES,
+    ETE_CONFIG_XML,
+    ETE_CONFIG_INI,
+    ETE_CONFIG_TXT,
+    ETE_TEXTURE2D_PNG,
+    ETE_TEXTURE2D_JPG,
+    ETE_TEXTURE2D_TGA,
+    ETE_TEXTURE2D_BMP,
+    ETE_MUSIC_OGG,
+    ETE_MUSIC_MP3,
+    ETE_MUSIC_WAV,
+}

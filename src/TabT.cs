@@ -1,0 +1,7 @@
+/// <summary>Tabs of MountPanel.</summary>
+public enum TabT
+{
+    Prop = 0,
+    Skin,
+    Skill,
+}

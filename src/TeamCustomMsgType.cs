@@ -1,0 +1,7 @@
+/// <summary>
+/// Sub-commands of the team custom message, client to server.
+/// </summary>
+public enum TeamCustomMsgType
+{
+    Kickout = 1,
+}

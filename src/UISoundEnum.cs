@@ -1,0 +1,5 @@
+/// <summary>UI sound ids.</summary>
+public enum UISoundEnum
+{
+    MAIL_RECEIVED_TIP = 1,
+}

@@ -1,0 +1,7 @@
+/// <summary>Vertical movement stage of YMoveControl.</summary>
+public enum YMoveStage
+{
+    Normal = 0,
+    Qinggong,
+    AttackDown,
+}

@@ -1,0 +1,259 @@
+// Stand-in for the Unity engine: Resources, AssetBundle and JsonUtility reading plain files under Headless.Host.ResourcesPath.
+//
+// Files looked up for an asset path P (relative to Host.ResourcesPath, e.g. <run>/Resources):
+//   TextAsset        P itself if it names a file, else P.txt / .bytes / .json / .xml / .csv / .lua / .html / .yaml
+//   ScriptableObject P.asset.json (or P.json): a JSON object whose members set the asset's public and
+//                    [SerializeField] fields by name (numbers, strings, bools, enums by name or number,
+//                    arrays/lists, nested [Serializable] classes, Vector2/3/4, Color as {"x":..} / {"r":..}).
+//   Texture2D/Sprite P.png / .jpg (size read from the header); otherwise a blank 4x4 one.
+// Missing art: when nothing is on disk, a GameObject (or plain Object) request gets a blank placeholder
+// prefab named after the last path part (see GameObject.m_placeholder); other asset types get a blank
+// instance; TextAsset gets null, as in Unity. Loaded assets are cached per path and type.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+    public static class Resources
+    {
+        static readonly Dictionary<string, Object> s_cache = new Dictionary<string, Object>();
+        static readonly string[] s_textExts = { ".txt", ".bytes", ".json", ".xml", ".csv", ".lua", ".html", ".htm", ".yaml" };
+        static readonly HashSet<string> s_textExtSet = new HashSet<string>(s_textExts, StringComparer.OrdinalIgnoreCase);
+
+        public static Object Load(string path) => Load(path, typeof(Object));
+        public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
+        public static Object Load(string path, Type systemTypeInstance)
+        {
+            if (string.IsNullOrEmpty(path)) return null;
+            var type = systemTypeInstance ?? typeof(Object);
+            string key = type.FullName + "|" + path;
+            if (s_cache.TryGetValue(key, out var hit) && hit) return hit;
+            var o = LoadUncached(path, type);
+            if (o != null) s_cache[key] = o;
+            return o;
+        }
+        public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
+        public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
+        public static ResourceRequest LoadAsync(string path, Type type)
+        {
+            var r = new ResourceRequest { m_asset = Load(path, type) };
+            r.Complete();
+            return r;
+        }
+        public static T[] LoadAll<T>(string path) where T : Object => new T[0];
+        public static Object[] LoadAll(string path) => new Object[0];
+        public static void UnloadAsset(Object assetToUnload)
+        {
+            if (assetToUnload == null) return;
+            foreach (var kv in new List<KeyValuePair<string, Object>>(s_cache))
+                if (ReferenceEquals(kv.Value, assetToUnload) && !(assetToUnload is GameObject)) s_cache.Remove(kv.Key);
+        }
+        public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); return op; }
+        internal static void ClearCache() => s_cache.Clear();
+
+        static string Full(string path) => Path.Combine(Headless.Host.ResourcesPath, path.Replace('\\', '/').TrimStart('/'));
+        static string FindFile(string path, IEnumerable<string> exts)
+        {
+            string full = Full(path);
+            if (Path.HasExtension(path) && File.Exists(full)) return full;
+            foreach (var e in exts) if (File.Exists(full + e)) return full + e;
+            return null;
+        }
+        static string LastPart(string path) => Path.GetFileNameWithoutExtension(path.TrimEnd('/'));
+
+        internal static Object LoadUncached(string path, Type type)
+        {
+            string name = LastPart(path);
+            bool textPath = s_textExtSet.Contains(Path.GetExtension(path));
+            if (type == typeof(TextAsset) || (type == typeof(Object) && textPath) || (type == typeof(Object) && FindFile(path, s_textExts) != null))
+            {
+                string f = FindFile(path, s_textExts);
+                return f != null ? new TextAsset(File.ReadAllBytes(f), name) : null;
+            }
+            if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract)
+            {
+                var so = ScriptableObject.CreateInstance(type);
+                so.name = name;
+                string f = FindFile(path, new[] { ".asset.json", ".json" });
+                if (f != null) JsonUtility.FromJsonOverwrite(File.ReadAllText(f), so);
+                return so;
+            }
+            if (type == typeof(Texture2D) || type == typeof(Texture) || type == typeof(Sprite))
+            {
+                string f = FindFile(path, new[] { ".png", ".jpg", ".jpeg" });
+                var tex = new Texture2D(4, 4) { name = name };
+                if (f != null) tex.LoadImage(File.ReadAllBytes(f));
+                if (type != typeof(Sprite)) return tex;
+                var s = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
+                s.name = name;
+                return s;
+            }
+            if (type == typeof(GameObject) || type == typeof(Object))
+                return new GameObject(name, true, true);
+            if (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
+                return new GameObject(name, true, true).GetComponent(type);
+            return Blank(type, name);
+        }
+        /// <summary>A blank instance of a plain asset type (Material, AudioClip, Font...), or null when it has no usable constructor.</summary>
+        internal static Object Blank(Type type, string name)
+        {
+            if (type.IsAbstract || !typeof(Object).IsAssignableFrom(type)) return null;
+            Object o = null;
+            if (type == typeof(Material)) o = new Material(Shader.Find("Standard"));
+            else if (type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+                o = (Object)Activator.CreateInstance(type, true);
+            if (o != null) o.name = name;
+            return o;
+        }
+    }
+
+    /// <summary>Art bundles are not on disk: a bundle always opens and its assets come from Resources (placeholders when missing).</summary>
+    public class AssetBundle : Object
+    {
+        static readonly Dictionary<string, AssetBundle> s_loaded = new Dictionary<string, AssetBundle>();
+        string m_path;
+
+        public static AssetBundle LoadFromFile(string path) => LoadFromFile(path, 0, 0);
+        public static AssetBundle LoadFromFile(string path, uint crc) => LoadFromFile(path, crc, 0);
+        public static AssetBundle LoadFromFile(string path, uint crc, ulong offset)
+        {
+            if (path == null) return null;
+            if (s_loaded.TryGetValue(path, out var ab) && ab) return ab;
+            ab = new AssetBundle { m_path = path, name = Path.GetFileName(path) };
+            s_loaded[path] = ab;
+            return ab;
+        }
+        public static AssetBundleCreateRequest LoadFromFileAsync(string path) => LoadFromFileAsync(path, 0, 0);
+        public static AssetBundleCreateRequest LoadFromFileAsync(string path, uint crc) => LoadFromFileAsync(path, crc, 0);
+        public static AssetBundleCreateRequest LoadFromFileAsync(string path, uint crc, ulong offset)
+        {
+            var r = new AssetBundleCreateRequest { m_bundle = LoadFromFile(path, crc, offset) };
+            r.Complete();
+            return r;
+        }
+        public static AssetBundle LoadFromMemory(byte[] binary) => new AssetBundle { name = "memory" };
+
+        /// <summary>The asset path with any "Assets/" or ".../Resources/" prefix removed, looked up with Resources.</summary>
+        static string ResourcePath(string assetPath)
+        {
+            string p = (assetPath ?? "").Replace('\\', '/');
+            int i = p.LastIndexOf("/Resources/", StringComparison.OrdinalIgnoreCase);
+            if (i >= 0) p = p.Substring(i + 11);
+            else if (p.StartsWith("Assets/", StringComparison.OrdinalIgnoreCase)) p = p.Substring(7);
+            string ext = Path.GetExtension(p).ToLowerInvariant();
+            if (ext == ".prefab" || ext == ".asset" || ext == ".mat" || ext == ".png" || ext == ".jpg" || ext == ".controller" || ext == ".anim")
+                p = p.Substring(0, p.Length - ext.Length);
+            return p;
+        }
+        public Object LoadAsset(string name) => LoadAsset(name, typeof(Object));
+        public T LoadAsset<T>(string name) where T : Object => LoadAsset(name, typeof(T)) as T;
+        public Object LoadAsset(string name, Type type) => m_destroyed ? null : Resources.Load(ResourcePath(name), type);
+        public AssetBundleRequest LoadAssetAsync(string name) => LoadAssetAsync(name, typeof(Object));
+        public AssetBundleRequest LoadAssetAsync<T>(string name) => LoadAssetAsync(name, typeof(T));
+        public AssetBundleRequest LoadAssetAsync(string name, Type type)
+        {
+            var r = new AssetBundleRequest { m_asset = LoadAsset(name, type) };
+            r.Complete();
+            return r;
+        }
+        public bool Contains(string name) => true;
+        public string[] GetAllAssetNames() => new string[0];
+        public void Unload(bool unloadAllLoadedObjects)
+        {
+            if (m_path != null) s_loaded.Remove(m_path);
+            m_destroyed = true;
+        }
+    }
+    public class AssetBundleCreateRequest : AsyncOperation
+    {
+        internal AssetBundle m_bundle;
+        public AssetBundle assetBundle => m_bundle;
+    }
+    public class AssetBundleRequest : AsyncOperation
+    {
+        internal Object m_asset;
+        public Object asset => m_asset;
+        public Object[] allAssets => m_asset != null ? new[] { m_asset } : new Object[0];
+    }
+
+    /// <summary>JSON onto public and [SerializeField] fields, as Unity's JsonUtility does (System.Text.Json underneath).</summary>
+    public static class JsonUtility
+    {
+        public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
+        public static object FromJson(string json, Type type)
+        {
+            if (string.IsNullOrEmpty(json)) return null;
+            if (typeof(Object).IsAssignableFrom(type)) throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
+            object o = Activator.CreateInstance(type, true);
+            using (var doc = JsonDocument.Parse(json)) return Fill(doc.RootElement, o);
+        }
+        public static void FromJsonOverwrite(string json, object objectToOverwrite)
+        {
+            if (string.IsNullOrEmpty(json) || objectToOverwrite == null) return;
+            using (var doc = JsonDocument.Parse(json)) Fill(doc.RootElement, objectToOverwrite);
+        }
+        public static string ToJson(object obj) => ToJson(obj, false);
+        public static string ToJson(object obj, bool prettyPrint)
+        {
+            if (obj == null) return "";
+            var d = ToPlain(obj);
+            return JsonSerializer.Serialize(d, new JsonSerializerOptions { WriteIndented = prettyPrint });
+        }
+
+        static IEnumerable<FieldInfo> SerializedFields(Type t)
+        {
+            for (var x = t; x != null && x != typeof(object) && x != typeof(Object) && x != typeof(ScriptableObject) && x != typeof(MonoBehaviour); x = x.BaseType)
+                foreach (var f in x.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (!f.IsNotSerialized && !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), false))) yield return f;
+        }
+        static object Fill(JsonElement e, object o)
+        {
+            if (e.ValueKind != JsonValueKind.Object) return o;
+            foreach (var f in SerializedFields(o.GetType()))
+                if (e.TryGetProperty(f.Name, out var v)) f.SetValue(o, Convert(v, f.FieldType, f.GetValue(o)));
+            return o;
+        }
+        static object Convert(JsonElement v, Type t, object existing)
+        {
+            if (v.ValueKind == JsonValueKind.Null) return t.IsValueType ? Activator.CreateInstance(t) : null;
+            if (t == typeof(string)) return v.ValueKind == JsonValueKind.String ? v.GetString() : v.GetRawText();
+            if (t == typeof(bool)) return v.ValueKind == JsonValueKind.True || (v.ValueKind == JsonValueKind.Number && v.GetDouble() != 0);
+            if (t.IsEnum) return v.ValueKind == JsonValueKind.String ? Enum.Parse(t, v.GetString(), true) : Enum.ToObject(t, v.GetInt64());
+            if (t.IsPrimitive || t == typeof(decimal))
+                return System.Convert.ChangeType(v.ValueKind == JsonValueKind.String ? (object)v.GetString() : v.GetDouble(), t, System.Globalization.CultureInfo.InvariantCulture);
+            if (t.IsArray)
+            {
+                var et = t.GetElementType();
+                var a = Array.CreateInstance(et, v.GetArrayLength());
+                int i = 0;
+                foreach (var x in v.EnumerateArray()) a.SetValue(Convert(x, et, null), i++);
+                return a;
+            }
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                var et = t.GetGenericArguments()[0];
+                var l = (IList)Activator.CreateInstance(t);
+                foreach (var x in v.EnumerateArray()) l.Add(Convert(x, et, null));
+                return l;
+            }
+            if (typeof(Object).IsAssignableFrom(t)) return null;
+            return Fill(v, existing ?? Activator.CreateInstance(t, true));
+        }
+        static object ToPlain(object o)
+        {
+            if (o == null) return null;
+            var t = o.GetType();
+            if (t.IsPrimitive || o is string || o is decimal) return o;
+            if (t.IsEnum) return System.Convert.ToInt64(o);
+            if (o is Object) return null;
+            if (o is IList list) { var r = new List<object>(); foreach (var x in list) r.Add(ToPlain(x)); return r; }
+            var d = new Dictionary<string, object>();
+            foreach (var f in SerializedFields(t)) d[f.Name] = ToPlain(f.GetValue(o));
+            return d;
+        }
+    }
+}

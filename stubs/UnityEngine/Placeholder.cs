@@ -1,2 +1,0 @@
-// Stand-in for the Unity engine: namespace placeholder until the engine types are written.
-namespace UnityEngine { }
