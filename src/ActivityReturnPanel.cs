@@ -166,7 +166,7 @@ public class ActivityReturnPanel : PanelLogic
                 param.num = (exp * num);
                 param.btnAction = () =>
                 {
-                    Game.GetInstance().Get<ShowTip>().ShowItemTip(UtilsProp.GetItemInfo("Exp"), ShowTip.OpenType.Others);
+                    Instance.Get<ShowTip>().ShowItemTip(UtilsProp.GetItemInfo("Exp"), ShowTip.OpenType.Others);
                 };
                 info.itemList.Add(param);
             }
@@ -178,7 +178,7 @@ public class ActivityReturnPanel : PanelLogic
                 param.num = (capitalCopper * num);
                 param.btnAction = () =>
                 {
-                    Game.GetInstance().Get<ShowTip>().ShowItemTip(param.itemInfo, ShowTip.OpenType.Others);
+                    Instance.Get<ShowTip>().ShowItemTip(param.itemInfo, ShowTip.OpenType.Others);
                 };
                 info.itemList.Add(param);
             }
@@ -195,7 +195,7 @@ public class ActivityReturnPanel : PanelLogic
                 // item.
                 param.btnAction = () =>
                     {
-                        Game.GetInstance().Get<ShowTip>().ShowItemTip(param.itemInfo, ShowTip.OpenType.Others);
+                        Instance.Get<ShowTip>().ShowItemTip(param.itemInfo, ShowTip.OpenType.Others);
                     };
                 param.num = (num1 * num);
                 info.itemList.Add(param);
@@ -295,7 +295,7 @@ public class ActivityReturnPanel : PanelLogic
                 param.num = (exp * num);
                 param.btnAction = () =>
                 {
-                    Game.GetInstance().Get<ShowTip>().ShowItemTip(UtilsProp.GetItemInfo("Exp"), ShowTip.OpenType.Others);
+                    Instance.Get<ShowTip>().ShowItemTip(UtilsProp.GetItemInfo("Exp"), ShowTip.OpenType.Others);
                 };
                 info.itemList.Add(param);
             }
@@ -307,7 +307,7 @@ public class ActivityReturnPanel : PanelLogic
                 param.num = (capitalCopper * num);
                 param.btnAction = () =>
                 {
-                    Game.GetInstance().Get<ShowTip>().ShowItemTip(param.itemInfo, ShowTip.OpenType.Others);
+                    Instance.Get<ShowTip>().ShowItemTip(param.itemInfo, ShowTip.OpenType.Others);
                 };
                 info.itemList.Add(param);
             }
@@ -321,7 +321,7 @@ public class ActivityReturnPanel : PanelLogic
                 param.itemInfo = UtilsProp.GetItemInfo(itemID);
                 param.btnAction = () =>
                 {
-                    Game.GetInstance().Get<ShowTip>().ShowItemTip(param.itemInfo, ShowTip.OpenType.Others);
+                    Instance.Get<ShowTip>().ShowItemTip(param.itemInfo, ShowTip.OpenType.Others);
                 };
                 param.num = (num1 * num);
                 info.itemList.Add(param);

@@ -20,7 +20,7 @@ public class AnswerManager
 
         bool[] loadStatus = new bool[1];
         int index = 0;
-        ResourceManagerEx.LoadRes(UtilTools.StringBuilder(ResourceDefine.LanguagePath, "AnswerString"), (UnityEngine.Object[] param) =>
+        ResourceManagerEx.LoadRes(UtilTools.StringBuilder(ResourceDefine.LanguagePath, "AnswerString"), (object[] param) =>
         {
             if (param != null)
             {

@@ -10,7 +10,7 @@ public class AppUpdater : MonoBehaviour
 {
     public void CheckAppVersion(Action onFinish)
     {
-        int local = Config.packageInfo != null ? Config.packageInfo.versionCode : 0;
+        int local = Config.packageInfo.versionCode;
         if (local >= Config.remotedAppVersionCode)
         {
             if (onFinish != null)

@@ -645,11 +645,11 @@ public partial class CRoleObject : CGameObject
         switch (iRet)
         {
             case 0:
-                SoundControl.PlayUIAudio(UIAudioType.upgrade_fail);
+                SoundControl.PlayUIAudio((int)UIAudioType.upgrade_fail);
                 SystemText.ShowMsgTips(TextManager.GetUIString("MountPanel_UpgradeLevel_01"), PromptType.Style.FAILED);
                 break;
             case 1:
-                SoundControl.PlayUIAudio(UIAudioType.upgrade_success);
+                SoundControl.PlayUIAudio((int)UIAudioType.upgrade_success);
                 SystemText.ShowMsgTips(TextManager.GetUIString("MountPanel_UpgradeLevel_02"), PromptType.Style.SUCCESS);
                 break;
         }
@@ -669,7 +669,7 @@ public partial class CRoleObject : CGameObject
                 SystemText.ShowMsgTips(TextManager.GetUIString("MountPanel_UpgradeStep_01"), PromptType.Style.FAILED);
                 break;
             case 1:
-                SoundControl.PlayUIAudio(UIAudioType.upgrade_step_success);
+                SoundControl.PlayUIAudio((int)UIAudioType.upgrade_step_success);
                 SystemText.ShowMsgTips(TextManager.GetUIString("MountPanel_UpgradeStep_02"), PromptType.Style.SUCCESS);
                 break;
         }
@@ -1065,7 +1065,7 @@ public partial class CRoleObject : CGameObject
             // Equipment suggestions need the role equipment view. Until that view exists,
             // equipment items are skipped entirely, including the box, soul and must-use checks
             // below.
-            if (Instance.Get<Galletro.Client.Logic.Game>().GetCore().GetView(((int)GameViewId.RoleEquipmentInfo).ToString()) == null)
+            if (Instance.Get<Galletro.Client.Logic.Game>().GetCore().GetView(((int)ViewType.VIEW_PLAYER_EQUIP).ToString()) == null)
                 return;
             CheckEquipBetter(itemInfo);
             show = true;

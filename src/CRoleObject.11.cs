@@ -1225,6 +1225,40 @@ public partial class CRoleObject : CGameObject
     }
 
     /// <summary>
+    /// Writes a partner's own stats as "name:value" rows into curList (as it is now) and lastList
+    /// (before the change that showType names: one level, step, star or awakening lower; Active has
+    /// no earlier state, so both show the present stats). Rows past the last stat are cleared.
+    /// </summary>
+    public void RefreshPropertyTextList(PartnerShowType showType, PartnerDataViewObjectServerItem partner, ref List<UnityEngine.UI.Text> lastList, ref List<UnityEngine.UI.Text> curList)
+    {
+        if (partner == null)
+            return;
+        PartnerDataViewObjectServerItem last = new PartnerDataViewObjectServerItem
+        {
+            partnerID = partner.partnerID,
+            level = partner.level - (showType == PartnerShowType.PowerUp ? 1 : 0),
+            stepLevel = partner.stepLevel - (showType == PartnerShowType.Step ? 1 : 0),
+            starLevel = partner.starLevel - (showType == PartnerShowType.Star ? 1 : 0),
+        };
+        PartnerMainTpl mainTpl = TemplateManager.GetTemplateData<PartnerMainData>().GetPartnerDataByID(partner.partnerID);
+        int awakeLevel = mainTpl != null && !string.IsNullOrEmpty(mainTpl.AwakenWeapon) ? Instance.Get<PartnerSkillDataView>().GetPartnerSkillLevel(mainTpl.AwakenWeapon) : 0;
+        bool awakened = showType == PartnerShowType.Awake || showType == PartnerShowType.AwakeWeapon;
+        WritePropertyTexts(lastList, GetSelfPackageByPartnerInfo(last, PartnerAwakePropAdd.Add, awakened ? Math.Max(0, awakeLevel - 1) : awakeLevel));
+        WritePropertyTexts(curList, GetSelfPackageByPartnerInfo(partner, PartnerAwakePropAdd.Add, awakeLevel));
+    }
+
+    private static void WritePropertyTexts(List<UnityEngine.UI.Text> texts, PropPackNew pack)
+    {
+        List<object> props = UtilsProp.GetPropPack(pack);
+        for (int i = 0; texts != null && i < texts.Count; i++)
+        {
+            BasePackInfo info = i < props.Count ? props[i] as BasePackInfo : null;
+            if (texts[i] != null)
+                texts[i].text = info == null ? string.Empty : string.Format("{0}:{1}", TextManager.GetUIString(info.ValueName), info.ValueNum);
+        }
+    }
+
+    /// <summary>
     /// A partner's power: the battle ability of its own stats (GetSelfPackageByPartnerInfo).
     /// </summary>
     public int GetFightValueByPetInfo(PartnerDataViewObjectServerItem partnerData, PartnerAwakePropAdd awakeAdd)

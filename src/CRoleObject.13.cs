@@ -68,7 +68,7 @@ public partial class CRoleObject : CGameObject
             if (this.pressDelayNum > 10)
             {
                 BreakOffOtherEffect();
-                ActionParam sprintEnterParam = yMoveControl.ForceToState(QinggongStage.Sprint, this);
+                QinggongInfo sprintEnterParam = yMoveControl.ForceToState(QinggongStage.Sprint, this);
                 EnterQinggongState(new object[]{ QinggongCallbackType.EnterStageCallback, sprintEnterParam });
                 return true;
             }

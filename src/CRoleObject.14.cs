@@ -60,6 +60,17 @@ public partial class CRoleObject : CGameObject
             return flag;
         }
     }
+
+    /// <summary>Fund flags: bit 0 is set once the fund is bought, bit n once fund item n is claimed.</summary>
+    public int PlayerFundFlag
+    {
+        get
+        {
+            int flag = 0;
+            mDataObject.QueryPropInt("PlayerFundFlag", ref flag);
+            return flag;
+        }
+    }
     
     public int sevenConChargeProFalg
     {

@@ -498,7 +498,7 @@ public partial class CRoleObject : CGameObject
                 {
                     switch (actType)
                     {
-                        case SubType.CRITERIA_TYPE_ESCORT:
+                        case TaskType.SubType.CRITERIA_TYPE_ESCORT:
                             // The action runs only for escort activities, so escort callers must
                             // pass one.
                             action();
@@ -605,7 +605,7 @@ public partial class CRoleObject : CGameObject
             }
         }
 
-        if (task.CriteriaType == (int)SubType.CRITERIA_TYPE_SPY)
+        if (task.CriteriaType == (int)TaskType.SubType.CRITERIA_TYPE_STEAL_INFO)
         {
             string npcStr = UtilTools.GetUrlValue(TaskManager.GetString(task.SimpleDesc));
             string[] npcArr = npcStr.Split(',');
@@ -683,7 +683,7 @@ public partial class CRoleObject : CGameObject
             }
         }
         // Ended spy tasks keep their target here. OnCompleteMainTask clears it instead.
-        if (task.CriteriaType == (int)SubType.CRITERIA_TYPE_SPY && data.status != (int)TaskNetStatus.ENDED)
+        if (task.CriteriaType == (int)TaskType.SubType.CRITERIA_TYPE_STEAL_INFO && data.status != (int)TaskNetStatus.ENDED)
         {
             string npcStr = UtilTools.GetUrlValue(TaskManager.GetString(task.SimpleDesc));
             string[] npcArr = npcStr.Split(',');
@@ -738,7 +738,7 @@ public partial class CRoleObject : CGameObject
                 }
                 collectItem.Remove(task._taskItem);
             }
-            if (task.CriteriaType == (int)SubType.CRITERIA_TYPE_SPY)
+            if (task.CriteriaType == (int)TaskType.SubType.CRITERIA_TYPE_STEAL_INFO)
             {
                 SetStealTarget(null);
             }
@@ -961,9 +961,9 @@ public partial class CRoleObject : CGameObject
         string objid = "";
         // Brand tasks aim at the first quest item, battle tasks at the first listed NPC. Other
         // types leave the id empty.
-        if (task.CriteriaType == (int)SubType.CRITERIA_TYPE_BRAND)
+        if (task.CriteriaType == (int)TaskType.SubType.CRITERIA_TYPE_BRAND)
             objid = task.QuestItem.Split(',')[0];
-        else if (task.CriteriaType == (int)SubType.CRITERIA_TYPE_BATTLE)
+        else if (task.CriteriaType == (int)TaskType.SubType.CRITERIA_TYPE_BATTLE)
             objid = task.NpcList.Split(',')[0];
         // Without a found target nothing is thrown beyond the animation, and the callback never
         // runs.

@@ -54,7 +54,7 @@ public partial class CRoleObject : CGameObject
         {
             // The call's result is ignored. It is made for its recharge side effect when trade
             // silver is lacking.
-            if (ObjectManager.mRole.HaveEnoughMoney(MoneyRecordData.CapitalType.CAPITAL_TRADE_SILVER, -1f, jumpTo: true))
+            if (ObjectManager.mRole.HaveEnoughMoney(MoneyRecordData.CapitalType.CAPITAL_TRADE_SILVER, -1, jumpTo: true))
             {
             }
         }
@@ -797,7 +797,7 @@ public partial class CRoleObject : CGameObject
         var rewardData = TemplateManager.GetTemplateData<BattleRewardData>();
         Reward reward = rewardData.GetTemplate(args.GetString(index));
         // The reward template is not checked for null here, unlike in OnMsgBattleAward.
-        UIManager.CreatePanel<TaskAwardPanel>(objects: new object[] { AwardManager.ConvertToList(ObjectManager.mRole.GetReward(reward)), TaskAwardPanel.AwardType.getAward, true});
+        UIManager.CreatePanel<TaskAwardPanel>(showParams: new object[] { AwardManager.ConvertToList(ObjectManager.mRole.GetReward(reward)), TaskAwardPanel.AwardType.getAward, true});
     }
 
     public void OnMsgOpenDeadPromptPanel(VarList args, int index)

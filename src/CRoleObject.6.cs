@@ -131,12 +131,12 @@ public partial class CRoleObject : CGameObject {
 
             if (mMoveState) {
                 if (ap != null) {
-                    ap.PlayAnim(ActionName.AC_RunT, AnimatorControllerParameterType.Int, runT);
+                    ap.PlayAnim(ActionName.AC_RunT, AnimatorControllerParameterType.Int, (int)runT);
                 }
             }
             else {
-                if (ap != null && ap.GetInt(ActionName.AC_IdleT) != idleT) {
-                    ap.PlayAnim(ActionName.AC_IdleT, AnimatorControllerParameterType.Int, idleT);
+                if (ap != null && ap.GetInt(ActionName.AC_IdleT) != (int)idleT) {
+                    ap.PlayAnim(ActionName.AC_IdleT, AnimatorControllerParameterType.Int, (int)idleT);
                 }
             }
         }

@@ -335,7 +335,7 @@ public class ComposePanel : PanelLogic
         GameObject price2 = obj.FindChild("Consume");
         Text lblPrice = obj.FindChild<Text>("Consume/Num");
         
-        NormalItem item = UIManager.CreateNormalItem(itemInfo,false);
+        NormalItem item = UIManager.CreateNormalItem(itemInfo, tip: false);
         item.transform.AttachTo(pos);
         fastNormalList.Add(item.gameObject);
         lblName.text = ObjectManager.mRole.GetColorName(itemInfo);

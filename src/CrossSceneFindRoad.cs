@@ -131,7 +131,7 @@ public class CrossSceneFindRoad : FindRoadBase, ITryCrossFindRoad
             ObjectManager.mRole.mDynamicUnit.pathEndListener = PathEndListener;
             ObjectManager.mRole.mDynamicUnit.pathInterruptedListener = PathInterruptedListener;
             ObjectManager.mRole.mDynamicUnit.pathNextPointListener = PathNextPointListener;
-            ObjectManager.mRole.ChangeFindRoadState(ERoadState.eSceneRoad);
+            ObjectManager.mRole.ChangeFindRoadState((int)ERoadState.eSceneRoad);
             
         }
         else
@@ -161,7 +161,7 @@ public class CrossSceneFindRoad : FindRoadBase, ITryCrossFindRoad
             // the road state.
             if (mCurPos != NullVector.NULL_VECTOR3 && tempSceneTargetPos != NullVector.NULL_VECTOR3 && MathUtils.Distance2DLessEqual(mCurPos, tempSceneTargetPos, 2))
             {
-                ObjectManager.mRole.ChangeFindRoadState(ERoadState.eNone);
+                ObjectManager.mRole.ChangeFindRoadState((int)ERoadState.eNone);
             }
         }
     }
@@ -188,7 +188,7 @@ public class CrossSceneFindRoad : FindRoadBase, ITryCrossFindRoad
             Clear();
         }
         // Unlike the branches above, this dereferences mRole without a null check.
-        ObjectManager.mRole.ChangeFindRoadState(ERoadState.eNone);
+        ObjectManager.mRole.ChangeFindRoadState((int)ERoadState.eNone);
     }
 
     protected void PathStopListener(bool result)
@@ -242,7 +242,7 @@ public class CrossSceneFindRoad : FindRoadBase, ITryCrossFindRoad
         if (ObjectManager.mRole != null && ObjectManager.mRole.mDynamicUnit != null)
         {
             FindRoadTool.FindRoadShowEffect(false);
-            ObjectManager.mRole.ChangeFindRoadState(ERoadState.eNone);
+            ObjectManager.mRole.ChangeFindRoadState((int)ERoadState.eNone);
             ObjectManager.mRole.mDynamicUnit.Stop();
             GameCommand.RequstStop(ObjectManager.mRole.mVisualTrans.position.x, ObjectManager.mRole.mVisualTrans.position.y, ObjectManager.mRole.mVisualTrans.position.z, MathUtils.Rad3Deg(ObjectManager.mRole.mVisualTrans.rotation.eulerAngles.y));
         }

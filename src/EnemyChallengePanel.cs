@@ -11,6 +11,7 @@ using System.Linq;
 /// </summary>
 public class EnemyChallengePanel : PanelLogic
 {
+    public enum EnemyChallengeType { FriendPanel = 1 }
 
     #region Initialized Attribute
 
@@ -439,7 +440,7 @@ public class EnemyChallengePanel : PanelLogic
             // A fresh info object is made so parsed data from the previous enemy does not carry
             // over.
             baseInfo = new ThirdRoleBaseInfo();
-            GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_SNS_DATA, data: new object[] { 9, WideStr.Make(name) });
+            GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_SNS_DATA, args: new object[] { 9, WideStr.Make(name) });
         }
     }
 
@@ -464,12 +465,12 @@ public class EnemyChallengePanel : PanelLogic
         {
             if (ObjectManager.mRole.HaveEnoughMoney(MoneyRecordData.CapitalType.CAPITAL_TRADE_SILVER, config.GetTemplate(1).MoneyNum))
             {
-                GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_DIG_TREASURE, data: new object[] { 0, WideStr.Make(_enemyName) });
+                GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_DIG_TREASURE, args: new object[] { 0, WideStr.Make(_enemyName) });
             }
         }
         else
         {
-            GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_DIG_TREASURE, data: new object[] { 0, WideStr.Make(_enemyName) });
+            GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_DIG_TREASURE, args: new object[] { 0, WideStr.Make(_enemyName) });
         }
 
     }

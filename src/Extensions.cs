@@ -1,6 +1,9 @@
+using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
+using Object = UnityEngine.Object;
 
 /// <summary>
 /// The game's helpers on engine objects: finding children by path or name, attaching to a
@@ -19,46 +22,48 @@ public static class Extensions
         return t.GetComponent(typeof(T)) as T;
     }
 
-    /// <summary>The T (component, Transform or GameObject) of the child at path, or null.</summary>
-    public static T FindChild<T>(this GameObject go, string path) where T : class
+    /// <summary>The T (component, Transform or GameObject) of the child at path under parent (or under go when parent is null), or null.</summary>
+    public static T FindChild<T>(this GameObject go, string path, GameObject parent = null) where T : class
     {
+        if (parent != null)
+            go = parent;
         return go == null ? null : As<T>(go.transform.Find(path));
     }
 
-    public static T FindChild<T>(this Component c, string path) where T : class
+    public static T FindChild<T>(this Component c, string path, GameObject parent = null) where T : class
     {
-        return c == null ? null : As<T>(c.transform.Find(path));
+        return FindChild<T>(c == null ? null : c.gameObject, path, parent);
     }
 
-    /// <summary>The child GameObject at path, or null.</summary>
-    public static GameObject FindChild(this GameObject go, string path)
+    /// <summary>The child GameObject at path under parent (or under go when parent is null), or null.</summary>
+    public static GameObject FindChild(this GameObject go, string path, GameObject parent = null)
     {
-        return FindChild<GameObject>(go, path);
+        return FindChild<GameObject>(go, path, parent);
     }
 
-    public static GameObject FindChild(this Component c, string path)
+    public static GameObject FindChild(this Component c, string path, GameObject parent = null)
     {
-        return FindChild<GameObject>(c, path);
+        return FindChild<GameObject>(c, path, parent);
     }
 
-    /// <summary>The child at path under parent (or under go when parent is null).</summary>
-    public static GameObject FindChild(this GameObject go, string path, GameObject parent)
-    {
-        return FindChild<GameObject>(parent != null ? parent : go, path);
-    }
-
-    /// <summary>Puts t under parent (keeping its local values); toZero also resets position, rotation and scale.</summary>
-    public static void AttachTo(this Transform t, Transform parent, bool toZero = false)
+    /// <summary>Puts t under parent (keeping its local values, or its world place with worldPositionStays); toZero also resets position, rotation and scale.</summary>
+    public static void AttachTo(this Transform t, Transform parent, bool toZero = false, bool worldPositionStays = false)
     {
         if (t == null)
             return;
-        t.SetParent(parent, false);
+        t.SetParent(parent, worldPositionStays);
         if (toZero)
         {
             t.localPosition = Vector3.zero;
             t.localRotation = Quaternion.identity;
             t.localScale = Vector3.one;
         }
+    }
+
+    public static void AttachTo(this GameObject go, Transform parent, bool toZero = false)
+    {
+        if (go != null)
+            AttachTo(go.transform, parent, toZero);
     }
 
     /// <summary>Sets the layer of go and its children (with includeInactive false, inactive children are left out).</summary>
@@ -111,9 +116,10 @@ public static class Extensions
         return null;
     }
 
-    public static Transform FindRecursively(this GameObject go, string name, bool isPath = false)
+    public static GameObject FindRecursively(this GameObject go, string name, bool isPath = false)
     {
-        return go == null ? null : FindRecursively(go.transform, name, isPath);
+        Transform t = go == null ? null : FindRecursively(go.transform, name, isPath);
+        return t != null ? t.gameObject : null;
     }
 
     /// <summary>The first descendant whose name contains part.</summary>
@@ -157,8 +163,22 @@ public static class Extensions
     /// <summary>The first descendant GameObject named name, or null.</summary>
     public static GameObject FindFirstChildWithName(this GameObject go, string name)
     {
-        Transform t = FindRecursively(go, name);
-        return t != null ? t.gameObject : null;
+        return FindRecursively(go, name);
+    }
+
+    /// <summary>The first descendant whose tag is tag, depth first, or null.</summary>
+    public static Transform FindTag(this Transform t, string tag)
+    {
+        for (int i = 0; t != null && i < t.childCount; i++)
+        {
+            Transform child = t.GetChild(i);
+            if (child.CompareTag(tag))
+                return child;
+            Transform deep = FindTag(child, tag);
+            if (deep != null)
+                return deep;
+        }
+        return null;
     }
 
     public static T GetOrAddComponent<T>(this GameObject go) where T : Component
@@ -183,5 +203,92 @@ public static class Extensions
     public static void GameDestory(this Object obj, bool bCacheObject = false, string poolName = null)
     {
         DestroyUtils.GameDestory(obj, bCacheObject, poolName);
+    }
+
+    /// <summary>
+    /// UIBase.BindButton for a button: replaces the click listeners with the action, then the
+    /// click sound, the scale pulse and, with coolTime above 0, a lock of coolTime seconds.
+    /// </summary>
+    public static void BindButton(this Button btn, UnityAction action, UIBase.ButtonAniType type = UIBase.ButtonAniType.shake, float coolTime = 0f)
+    {
+        if (btn == null)
+            return;
+        btn.onClick.RemoveAllListeners();
+        btn.onClick.AddListener(action);
+        btn.onClick.AddListener(delegate { SoundControl.PlayUIAudio(118); });
+        btn.onClick.AddListener(delegate { UIBase.ScaleButton(btn, type); });
+        if (coolTime > 0)
+        {
+            string timerName = "CoolButtonExt_" + (++ms_CoolButtonIndex);
+            btn.onClick.AddListener(delegate
+            {
+                btn.interactable = false;
+                TimerManager.AddDelayTimer(timerName, coolTime, args => { if (btn != null) btn.interactable = true; });
+            });
+        }
+    }
+
+    private static int ms_CoolButtonIndex;
+
+    public static void BindToggle(this Toggle toggle, UnityAction<bool> action, bool isClear = true)
+    {
+        if (isClear)
+            toggle.onValueChanged.RemoveAllListeners();
+        toggle.onValueChanged.AddListener(action);
+    }
+
+    public static bool BindProp(this CGameObject obj, string prop, BindCallBackDelelage callback, bool FirstCall = true)
+    {
+        return BindPropManager.BindProp(obj, prop, callback, FirstCall);
+    }
+
+    public static bool UnBindProp(this CGameObject obj, string prop, BindCallBackDelelage callback)
+    {
+        return BindPropManager.UnBindProp(obj, prop, callback);
+    }
+
+    public static int IntParse(this string text, int defValue = 0)
+    {
+        return UtilTools.IntParse(text, defValue);
+    }
+
+    public static string RedString(this string str)
+    {
+        return LabelTool.RedString(str);
+    }
+
+    public static string GreenString(this string str)
+    {
+        return LabelTool.GreenString(str);
+    }
+
+    public static string BlueString(this string str)
+    {
+        return LabelTool.BlueString(str);
+    }
+
+    public static string GetBigNum(this int num)
+    {
+        return UtilsProp.GetBigNum(num);
+    }
+
+    public static DateTime ConvertSecsToDateTime(this long seconds)
+    {
+        return UtilTools.ConvertSecsToDateTime(seconds);
+    }
+
+    public static string ConvertSecsToMinute(this int seconds)
+    {
+        return UtilTools.ConvertSecsToMinute(seconds);
+    }
+
+    public static bool FloatEqual(this float v1, float v2)
+    {
+        return Galletro.Client.Core.Util.Tools.FloatEqual(v1, v2);
+    }
+
+    public static bool DoubleEqual(this double v1, double v2)
+    {
+        return Galletro.Client.Core.Util.Tools.DoubleEqual(v1, v2);
     }
 }

@@ -10,7 +10,7 @@ public class FilterManager
 
     public static void Init(Action completeCallback)
     {
-        ResourceManagerEx.LoadRes(UtilTools.StringBuilder(ResourceDefine.LanguagePath, "filter"), (UnityEngine.Object[] args) =>
+        ResourceManagerEx.LoadRes(UtilTools.StringBuilder(ResourceDefine.LanguagePath, "filter"), (object[] args) =>
         {
             // Unlike AnswerManager, a null args here would throw.
             TemplateDict<string, TxtTemplate> loadTemplateData = args[0] as TemplateDict<string, TxtTemplate>;

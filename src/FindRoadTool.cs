@@ -95,7 +95,7 @@ public class FindRoadTool
     /// repeating timer instead of being dropped; in that retry the path-found callback is not
     /// carried over.
     /// </summary>
-    public static void FindPath(string sceneId, Vector3 pos, float distance = 2, Action pathEndCallback = null, Action<bool> pathFindOKCallback = null, float offset = 0f, bool bTransfer = true)
+    public static void FindPath(string sceneId, Vector3 pos, float distance = 2, Action callBack = null, Action<bool> pathFindOKCallback = null, float offset = 0f, bool bTransfer = true)
     {
         var role = ObjectManager.mRole;
         if (role == null || role.mDead == 1)
@@ -105,11 +105,11 @@ public class FindRoadTool
 
         if (CheckRoleMove() && CheckFindPath())
         {
-            StartFindPath(FindType.Normal, sceneId, pos, bTransfer, distance, offset, pathEndCallback, pathFindOKCallback);
+            StartFindPath(FindType.Normal, sceneId, pos, bTransfer, distance, offset, callBack, pathFindOKCallback);
         }
         else
         {
-            StartDelayMove(FindType.Normal, sceneId, pos, distance, offset, pathEndCallback, bTransfer);
+            StartDelayMove(FindType.Normal, sceneId, pos, distance, offset, callBack, bTransfer);
         }
     }
 

@@ -13,7 +13,7 @@ public class FuncActivityPanel : PanelLogic
     /// The numeric values double as indexes into the bool array of SetFuncActivityPanelState, so
     /// PrePanel must stay 0 and SuccessPanel 1.
     /// </summary>
-    enum FuncActivityPanelType
+    public enum FuncActivityPanelType
     {
         PrePanel,
         SuccessPanel,

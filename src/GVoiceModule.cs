@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Galletro.GameData;
 using YIMEngine;
+using ErrorCode = YIMEngine.ErrorCode;
 using Galletro.Client.Logic;
 using Galletro.Client.Core;
 using System;

@@ -209,8 +209,8 @@ public class GameScene
             unit.SetCustomCollision(on);
         }
 
-        /// <summary>Finds a way from <paramref name="from"/> to <paramref name="to"/>; on an open scene it is the straight line.</summary>
-        public void RequestPaths(Vector3 from, Vector3 to, int searchRange, Action<List<Vector3>> callback)
+        /// <summary>Finds a way from <paramref name="from"/> to <paramref name="to"/>; on an open scene it is the straight line, so the node limit is never reached.</summary>
+        public void RequestPaths(Vector3 from, Vector3 to, int searchRange, Action<List<Vector3>> callback, int maxNodes = 0)
         {
             pathFindResult = true;
             if (callback != null) callback(new List<Vector3> { from, to });

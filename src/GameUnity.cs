@@ -569,7 +569,7 @@ public class GameUnity : MonoBehaviour {
                 bUpdateFps = true;
                 if (count <= 0 && panel != null)
                 {
-                    if (bReduceFps && SystemSetting.ImageQuality != ImageQuality.Normal && SystemSetting.CheckFps)
+                    if (bReduceFps && SystemSetting.ImageQuality != GameQuality.SUPER_LOW && SystemSetting.CheckFps)
                     {
                         panel.downFrameObj.SetActive(true);                        
                     }

@@ -247,10 +247,10 @@ public class HangUpFinding
                             }
                         }
                         else
-                            LogSystem.LogSystem.LogWarning("FindDropItem PackageDataManager FreePackBoxCount <= 0,type:", item.mPickUpData.iInfo.strScript);
+                            LogSystem.LogWarning("FindDropItem PackageDataManager FreePackBoxCount <= 0,type:", item.mPickUpData.iInfo.strScript);
                     }
                     else
-                        LogSystem.LogSystem.LogWarning("FindDropItem PackageDataManager GetPackageItemDataByType failed,type:", item.mPickUpData.iInfo.strScript);
+                        LogSystem.LogWarning("FindDropItem PackageDataManager GetPackageItemDataByType failed,type:", item.mPickUpData.iInfo.strScript);
                 }
             }
         }

@@ -187,7 +187,7 @@ public class HangUpMachine
             NULLCount++;
             if(NULLCount > 5)
             {
-                LogSystem.LogSystem.LogWarning("HangUpMachine---ObjectManager.mRole == null count over Five!!!");
+                LogSystem.LogWarning("HangUpMachine---ObjectManager.mRole == null count over Five!!!");
                 HangUpManager.CloseHangup();
                 return;
             }

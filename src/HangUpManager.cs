@@ -26,7 +26,7 @@ public class HangUpManager
         private set
         {
             if (null == skill)
-            { LogSystem.LogSystem.LogErrorFormat("Hangup logic error, skill is null"); return; }
+            { LogSystem.LogErrorFormat("Hangup logic error, skill is null"); return; }
 
             hangup = value;
             if (value)

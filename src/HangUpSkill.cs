@@ -93,19 +93,19 @@ public class HangUpSkill
         }
         if (ObjectManager.mRole.currentData == null)
         {
-            LogSystem.LogSystem.LogWarning("HangUpSkill --- > SkillBaseData.currentData == null");
+            LogSystem.LogWarning("HangUpSkill --- > SkillBaseData.currentData == null");
             return false;
         }
         if (ObjectManager.mRole.hangUpSetting.hangUpList.Count <= 0)
         {
-            LogSystem.LogSystem.LogWarning("HangUpSkill --- > SkillBaseData.currentData.hangupSkillBaseDatas.Count <= 0");
+            LogSystem.LogWarning("HangUpSkill --- > SkillBaseData.currentData.hangupSkillBaseDatas.Count <= 0");
             if (LoadDefaultSkill())
             {
                 return true;
             }
             else
             {
-                LogSystem.LogSystem.LogWarning("HangUpSkill --- > LoadDefaultSkill Fail");
+                LogSystem.LogWarning("HangUpSkill --- > LoadDefaultSkill Fail");
                 return false;
             }
         }
@@ -181,7 +181,7 @@ public class HangUpSkill
         // id is an index into currentHangUpSkillList, not a skill id.
         if (id >= currentHangUpSkillList.Count)
         {
-            LogSystem.LogSystem.LogErrorFormat("Array Index Exception:{0},The Array Length:{1}", id, currentHangUpSkillList.Count);
+            LogSystem.LogErrorFormat("Array Index Exception:{0},The Array Length:{1}", id, currentHangUpSkillList.Count);
             return;
         }
         if (currentHangUpSkillList[id] == null)
@@ -284,10 +284,10 @@ public class HangUpSkill
                     return comboSkills[0].id;
                 }
                 else
-                    LogSystem.LogSystem.LogWarningFormat("The Normal Attack MaxAttackDistance:{0} < distance:{1}", comboSkills[0].MaxAttackDis, distance);
+                    LogSystem.LogWarningFormat("The Normal Attack MaxAttackDistance:{0} < distance:{1}", comboSkills[0].MaxAttackDis, distance);
             }
             else
-                LogSystem.LogSystem.LogWarning("HangUpSkill.GetSimpleNor_Skill --> comboSkills[0] == null !!");
+                LogSystem.LogWarning("HangUpSkill.GetSimpleNor_Skill --> comboSkills[0] == null !!");
         }
 
         return GetNor_Skill(distance, false);

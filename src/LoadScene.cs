@@ -145,7 +145,7 @@ public class LoadScene : MonoBehaviour
     /// </summary>
     private void LoadABData()
     {
-        GameObjectUnit.thridPardResourManager = ResourceManagerEx.LoadRes;
+        GameObjectUnit.thridPardResourManager = ResourceManagerEx.LoadModel;
         finishInit = false;
 
         string strCacheBundle = ResourceDefine.XMLPath + "CacheAsset";

@@ -191,7 +191,7 @@ public class MarkUnlockPanel : PanelLogic
             {
                 // Sub-command 8 on the marker channel, with the mark ID and skin ID. The client
                 // sends it only when all shown conditions are met.
-                GameCommand.SendCustom(Galletro.Client.Core.Util.CustomHeader.CLIENT_CUSTOMMSG_MARKER, 8, data.MarkID, data.SkinID);
+                GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_MARKER, 8, data.MarkID, data.SkinID);
             }
             else if (type == 1)
             {

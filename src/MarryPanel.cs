@@ -73,7 +73,7 @@ public class MarryPanel : PanelLogic
         List<ItemInfo> itemInfoList = new List<ItemInfo>();
         // Several template rows can grant the same item, so items are gathered into one list and
         // each ItemInfo is shown once.
-        WRTemplate.MarryStruct[] marrydatas = WRTemplate.TemplateManager.GetTemplateData<WRTemplate.MarryData>().GetAll();
+        MarryStruct[] marrydatas = TemplateManager.GetTemplateData<MarryData>().GetAll();
         foreach (var marry in marrydatas)
         {       
             Dictionary<ItemInfo, int> dicItem = new Dictionary<ItemInfo, int>();

@@ -36,9 +36,9 @@ public static class MathUtils
         return degrees * Mathf.Deg2Rad;
     }
 
-    public static bool FloatEquals(float a, float b)
+    public static bool FloatEquals(float a, float b, float epsilon = 0.0001f)
     {
-        return Mathf.Abs(a - b) < 0.0001f;
+        return Mathf.Abs(a - b) < epsilon;
     }
 
     /// <summary>Unit direction on the ground plane from start to end.</summary>

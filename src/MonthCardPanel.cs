@@ -126,8 +126,8 @@ public class MonthCardPanel : PanelLogic
             
         }
         //ui数据绑定
-        BindProp("MonthCardEndDate", ChangeChargeBtnState);
-        BindProp("CardPickedFlag", ChangeChargeBtnState);
+        BindPropManager.BindProp(ObjectManager.mRole, "MonthCardEndDate", ChangeChargeBtnState);
+        BindPropManager.BindProp(ObjectManager.mRole, "CardPickedFlag", ChangeChargeBtnState);
 
         if (CRoleObject.HaveMonthCard())
         {            
@@ -220,7 +220,7 @@ public class MonthCardPanel : PanelLogic
         // Awards are created on every open and returned to the pool in OnClose, so each open
         // starts with an empty list.
         Dictionary<ItemInfo, int> keyValuePairs = new Dictionary<ItemInfo, int>();
-        if (UtilsProp.GetItemInfoByStr(monthCardClient.Awards, out keyValuePairs))
+        if (UtilsProp.GetItemInfoByStr(monthCardClient.Awards, ref keyValuePairs))
         {
             foreach (KeyValuePair<ItemInfo, int> keyValue in keyValuePairs)
             {

@@ -266,7 +266,7 @@ public class MountUpgradePanel : PanelLogic
     {
         // Only items listed under the MountUpgradeItem config are handled. Others are ignored even
         // if they are in itemDic.
-        string[] items = GameConfigManager.GetConfigDataById("MountUpgradeItem");
+        string[] items = GameConfigManager.GetConfigDataById("MountUpgradeItem").Split(',');
         if (!items.Contains(info.itemInfo.strID))
         {
             return;

@@ -15,7 +15,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Galletro.Client.Core.Util;
 using Galletro.Client.Core;
-using Animation = Galletro.Client.Logic.Animation;
+using Animation = UnityEngine.Animation;
 using Galletro.Client.Core.Res;
 using Galletro.Client.Core.Game.Manager;
 using Galletro.Core.Log;
@@ -799,7 +799,7 @@ public class MyTeamPanel : PanelLogic
         SystemPrompt playerInfoPanel = view as SystemPrompt;
         // The prompt data comes from a pool and is filled here before UpdateContent is called.
         var data = PoolManagerUtils.PopObject<PromptType>(PoolManagerUtils.PoolKey.Object_PromptType);
-        data.layer = UILayer.High;
+        data.layer = (int)UILayer.High;
         data.title = TextManager.GetString("TeamPanel_Title");
         data.content = string.Format(TextManager.GetUIString("TeamPanel_SetLeader"), item.memName);
         data.style = PromptType.Style.CANCEL_OK;
@@ -825,7 +825,7 @@ public class MyTeamPanel : PanelLogic
         TeamMemeberRecordItem item = args[0] as TeamMemeberRecordItem;
         SystemPrompt playerInfoPanel = view as SystemPrompt;
         var data = PoolManagerUtils.PopObject<PromptType>(PoolManagerUtils.PoolKey.Object_PromptType);
-        data.layer = UILayer.High;
+        data.layer = (int)UILayer.High;
         data.title = TextManager.GetString("TeamPanel_Title");
         data.content = string.Format(TextManager.GetUIString("TeamPanel_RemoveMember"), item.memName);
         data.style = PromptType.Style.CANCEL_OK;

@@ -4,6 +4,7 @@ namespace AI { }
 namespace AISystem { }
 namespace AnimationOrTween { }
 namespace Apgm { }
+namespace Assets.Script.Common { }
 namespace Assets.Scripts.UI.Panel { }
 namespace Att { }
 namespace BaseData { }
@@ -49,9 +50,9 @@ namespace DataStructDef { }
 namespace DataTable { }
 namespace DataTableDefine { }
 namespace DeathGod { }
+namespace DG.Tweening.Plugins.Options { }
 namespace DoozyUI { }
 namespace EnumDef { }
-namespace Eppy { }
 namespace Excel { }
 namespace FastMapNamespace { }
 namespace FENVETEC.Framework { }
@@ -208,6 +209,7 @@ namespace Galletro.GUIPropControl { }
 namespace Galletro.HappyNewYear { }
 namespace Galletro.HMI.Security { }
 namespace Galletro.Io { }
+namespace Galletro.Item { }
 namespace Galletro.KickOff { }
 namespace Galletro.Lang { }
 namespace Galletro.Location { }
@@ -268,6 +270,7 @@ namespace Galletro.Scene { }
 namespace Galletro.SceneHost { }
 namespace Galletro.Security { }
 namespace Galletro.Server { }
+namespace Galletro.ServerDefine { }
 namespace Galletro.ServerHandler { }
 namespace Galletro.Skill { }
 namespace Galletro.Sound { }
@@ -326,6 +329,7 @@ namespace LOE.FrameWork.ResManager { }
 namespace Logic.View { }
 namespace LoginProtocol { }
 namespace LoginSystem { }
+namespace logproto { }
 namespace LuaInterface { }
 namespace LW { }
 namespace Main { }
@@ -371,7 +375,7 @@ namespace UnityEngine.UI.Fancy { }
 namespace UnityStandardAssets.ImageEffects { }
 namespace UnityUtil { }
 namespace Utility { }
+namespace WRTemplate { }
 namespace xc { }
-namespace YIMEngine { }
 namespace ZenmeLin { }
 namespace ZenneLia.UI { }

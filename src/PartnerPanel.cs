@@ -1007,7 +1007,7 @@ public class PartnerPanel : PanelLogic
         tabAffectionRP = this.FindChild("Root/PanelShow/Top/BtnSearch/RedPoint");
         helpRP = this.FindChild("Root/PanelShow/Left/BtnHelp/RedPoint");
 
-        partnerRedPointTipper = Instance.Get<RedPoint.RedPointTiperManager>().
+        partnerRedPointTipper = Instance.Get<RedPointTiperManager>().
           GetRedPointTipper(RedPointTiperManager.RedPointTippperKind.PartnerRedPointTipper)as PartnerRedPointTipper;
         if (partnerRedPointTipper != null)
         {
@@ -1015,7 +1015,7 @@ public class PartnerPanel : PanelLogic
             partnerRedPointTipper.GetRedPointsState();
         }
 
-        partnerStarRedPointTipper = Instance.Get<RedPoint.RedPointTiperManager>().
+        partnerStarRedPointTipper = Instance.Get<RedPointTiperManager>().
           GetRedPointTipper(RedPointTiperManager.RedPointTippperKind.PartnerStarRedPointTipper) as PartnerStarRedPointTipper;
         if (partnerStarRedPointTipper != null)
         {
@@ -1023,7 +1023,7 @@ public class PartnerPanel : PanelLogic
             partnerStarRedPointTipper.GetRedPointsState();
         }
 
-        partnerLevelRedPointTipper = Instance.Get<RedPoint.RedPointTiperManager>().
+        partnerLevelRedPointTipper = Instance.Get<RedPointTiperManager>().
           GetRedPointTipper(RedPointTiperManager.RedPointTippperKind.PartnerLevelRedPointTipper)as PartnerLevelRedPointTipper;
         if (partnerLevelRedPointTipper != null)
         {
@@ -1031,7 +1031,7 @@ public class PartnerPanel : PanelLogic
             partnerLevelRedPointTipper.GetRedPointsState();
         }
 
-        partnerHelpRedPointTipper = Instance.Get<RedPoint.RedPointTiperManager>().
+        partnerHelpRedPointTipper = Instance.Get<RedPointTiperManager>().
            GetRedPointTipper(RedPointTiperManager.RedPointTippperKind.PartnerHelpRedPointTipper) as PartnerHelpRedPointTipper;
         if (partnerHelpRedPointTipper != null)
         {
@@ -1039,7 +1039,7 @@ public class PartnerPanel : PanelLogic
             partnerHelpRedPointTipper.GetRedPointsState();
         }
 
-        partnerVipVisitRedPoint = Instance.Get<RedPoint.RedPointTiperManager>().
+        partnerVipVisitRedPoint = Instance.Get<RedPointTiperManager>().
            GetRedPointTipper(RedPointTiperManager.RedPointTippperKind.PartnerVipRedPointTipper) as PartnerVipVisitRedPointTipper;
         if (partnerVipVisitRedPoint != null)
         {

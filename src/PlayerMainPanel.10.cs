@@ -644,7 +644,7 @@ public partial class PlayerMainPanel : PanelLogic
         Dictionary<string, SkillDataViewObjectItem> skillInfoDic = Instance.Get<SkillDataView>().skillInfoDic;
         foreach (KeyValuePair<string, SkillDataViewObjectItem> item in skillInfoDic)
         {
-            UnLockSkill(item.Value);
+            UnLockSkill(new object[] { item.Value });
         }
         //监听解锁
         Instance.Get<SkillDataView>().RegistSkillUnLockCallBack(UnLockSkill);

@@ -591,7 +591,7 @@ public partial class PlayerMainPanel : PanelLogic
         leftTabs[1].m_TabBtn.interactable = true;
         leftTabs[0].m_TabBtn.gameObject.SetActive(true);
         //聊天恢复，如果当前不是公会消息就切换回去
-        if (selected != ChatTabState.Guild)
+        if (selected != EnumLeftFunc.Guild)
         {
             leftTabFunc[0]();
         }

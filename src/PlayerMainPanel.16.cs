@@ -51,7 +51,7 @@ public partial class PlayerMainPanel : PanelLogic
             }
             // A bounty entry going away also ends the wanted-task state on the main panel. This
             // runs for main and non-main rows alike.
-            if (task.Type == (int)eTaskType.TYPE_WANTED)
+            if (task.Type == (int)TaskType.Type.QUEST_TYPE_OFFER)
             {
                 ObjectManager.mRole.mPlayerMainPanel.EndWantedTask();
             }
@@ -104,7 +104,7 @@ public partial class PlayerMainPanel : PanelLogic
             // must match the packet: type, then count and max.
             int index = (int)args[1];
             int taskType = taskInfos.GetInt32(index++, 0);
-            if (taskType == (int)eTaskType.TYPE_CHAPTER_FB)
+            if (taskType == (int)TaskType.Type.QUEST_TYPE_DAILY)
             {
                 // 日常任务			
                 int nCount = taskInfos.GetInt32(index++, 0);
@@ -112,7 +112,7 @@ public partial class PlayerMainPanel : PanelLogic
                 dailyCount = UtilTools.StringBuilder(nCount, "/", nMaxCount);
                 OnRefresh(_taskRecordNo);
             }// 帮派精英
-            else if (taskType == (int)eTaskType.TYPE_GUILD_CHALLENGE)
+            else if (taskType == (int)TaskType.Type.QUEST_TYPE_GUILD)
             {
                 // 日常任务			
                 int nCount = taskInfos.GetInt32(index++, 0);
@@ -120,7 +120,7 @@ public partial class PlayerMainPanel : PanelLogic
                 guildDailyCount = UtilTools.StringBuilder(nCount, "/", nMaxCount);
                 OnRefresh(_taskRecordNo);
             }// 悬赏任务			
-            else if (taskType == (int)eTaskType.TYPE_OFFER)
+            else if (taskType == (int)TaskType.Type.QUEST_TYPE_OFFER)
             {
                 // The bounty count is wrapped by the configured total. For example, 13 with a
                 // total of 10 shows "3/10". A total of zero would throw here.

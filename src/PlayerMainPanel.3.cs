@@ -334,7 +334,7 @@ public partial class PlayerMainPanel : PanelLogic
     private void SerPersonalBossState(int floor)
     {
         List<BossClient> infos =
-            TemplateManager.GetTemplateData<BossClientData>().GetFloorBossList((int) BossType.soloBoss, floor);
+            TemplateManager.GetTemplateData<BossClientData>().GetFloorBossList((int) BossClientData.BossType.Personal, floor);
         // Only the first solo-boss entry of the floor drives this button. It hides once that
         // entry's task is complete, and the floor must have at least one entry.
         personalBoss.SetActive(!ObjectManager.mRole.questRepeatRecordData.TaskIsComplete(infos[0].TaskID));
@@ -379,7 +379,7 @@ public partial class PlayerMainPanel : PanelLogic
                 kv.Value.SetActive(false);
             }
             List<BossClient> infos =
-                TemplateManager.GetTemplateData<BossClientData>().GetFloorBossList((int) BossType.soloBoss,
+                TemplateManager.GetTemplateData<BossClientData>().GetFloorBossList((int) BossClientData.BossType.Personal,
                     floorCount + 1);
             for (int i = 0; i < infos.Count; i++)
             {
@@ -435,7 +435,7 @@ public partial class PlayerMainPanel : PanelLogic
     private string GetSoloBossID()
     {
         List<BossClient> infos =
-                TemplateManager.GetTemplateData<BossClientData>().GetFloorBossList((int)BossType.soloBoss,
+                TemplateManager.GetTemplateData<BossClientData>().GetFloorBossList((int)BossClientData.BossType.Personal,
                     floorCount + 1);
         return infos[0].Name;
     }
@@ -516,7 +516,7 @@ public partial class PlayerMainPanel : PanelLogic
         BossClient template = TemplateManager.GetTemplateData<BossClientData>().GetTemplate(npcId);
         // Solo bosses never get a countdown row here. Their rows are built only in
         // OnGroupIDChange.
-        if (template != null && template.Type == (int) BossType.soloBoss)
+        if (template != null && template.Type == (int) BossClientData.BossType.Personal)
         {
             return;
         }

@@ -30,11 +30,11 @@ public partial class PlayerMainPanel : PanelLogic
 
     public void BossInvadeEnd()
     {
-        leftTabs[(int)(ControlMode.BossInvade)].m_TabBtn.gameObject.SetActive(false);
-        leftTabs[(int)(ControlMode.BossInvade)].m_TabPanel.gameObject.SetActive(false);
-        if (selected != ControlMode.ManualControl)
+        leftTabs[(int)(EnumLeftFunc.BossInvade)].m_TabBtn.gameObject.SetActive(false);
+        leftTabs[(int)(EnumLeftFunc.BossInvade)].m_TabPanel.gameObject.SetActive(false);
+        if (selected != EnumLeftFunc.Task)
         {
-            leftTabFunc[(int)PlayerMainPanel.ControlMode.ManualControl]();
+            leftTabFunc[(int)EnumLeftFunc.Task]();
         }
         fightTimeRoot.SetActive(false);
         ShowFuncActivityPreBtn(true);
@@ -392,9 +392,9 @@ public partial class PlayerMainPanel : PanelLogic
     {
         // This pool has to exist before InitLeftFlag pops flag items from it.
         PoolManagerUtils.CreatePrefabPool(PoolManagerUtils.PoolKey.Prefab_CampBattleLeft, battleBaseItem, true);
-        leftTabs[(int)ControlMode.ManualControl].m_TabBtn.gameObject.SetActive(false);
-        leftTabs[(int)ControlMode.CampBattle].m_TabBtn.gameObject.SetActive(true);
-        leftTabFunc[(int)ControlMode.CampBattle]();
+        leftTabs[(int)EnumLeftFunc.Task].m_TabBtn.gameObject.SetActive(false);
+        leftTabs[(int)EnumLeftFunc.CampBattle].m_TabBtn.gameObject.SetActive(true);
+        leftTabFunc[(int)EnumLeftFunc.CampBattle]();
         RightTopElem.gameObject.SetActive(false);
         btnFollowRole.gameObject.SetActive(false);
         ObjectManager.mRole.campBattleFlags.Clear();

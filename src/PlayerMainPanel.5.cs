@@ -616,7 +616,7 @@ public partial class PlayerMainPanel : PanelLogic
         // button. InitVipInfo above runs first, so the sprite has normally been updated already.
         if (mbtnSkillAttacks[7].FindChild<UGUISprite>("Skill6").spriteName != image)
         {
-            UIManager.CreatePanel<FuncActivityPanel>(true, (int)FuncType.mbtnSkill7Icon, image, TextManager.GetUIString(image));
+            UIManager.CreatePanel<FuncActivityPanel>(true, (int)FuncActivityPanel.FuncActivityPanelType.HPSkill, image, TextManager.GetUIString(image));
         }
     }
     void InitVipInfo()

@@ -332,7 +332,7 @@ public partial class PlayerMainPanel : PanelLogic
         rankData = null;
 
         // The tab goes back to the first one unless the hangup panel is already selected.
-        if (selected != SubPanel.Panel_Hangup)
+        if (selected != EnumLeftFunc.Task)
         {
             leftTabFunc[0].Invoke();
         }
@@ -504,7 +504,7 @@ public partial class PlayerMainPanel : PanelLogic
                 textJZGFZ.gameObject.SetActive(false);
                 TimerManager.Destroy("BorderJZGFZCountDown");
             }
-            else if (state == Border_ACTIV_STATE.FROTIER_TOWER_BEGIN && ObjectManager.mRole.Nation != (int)ENationType.NationType_Neutral)
+            else if (state == Border_ACTIV_STATE.FROTIER_TOWER_BEGIN && ObjectManager.mRole.Nation != (int)ENationType.NationType_None)
             {
                 SystemPrompt.ShowMsgBox(string.Empty, TextManager.GetString("BorderJZGHZOpenTip"));
             }

@@ -522,7 +522,7 @@ public partial class PlayerMainPanel : PanelLogic
             SystemPrompt.ShowMsgBox(TextManager.GetUIString("GuildBreakTipTitle"), TextManager.GetUIString("GuildBreakTipContent"),
                                     PromptType.Style.CANCEL_OK, (type) =>
                                     {
-                                        UIManager.CreatePanel<TeamPanel>(true, TeamPanel.ShowType.teamGuildBreakIn);
+                                        UIManager.CreatePanel<TeamPanel>(true, (int)TeamPanel.TeamType.TeamGuild);
                                     }, null, null, null, TextManager.GetUIString("GuildBreakTipBtn"));
         }
         else

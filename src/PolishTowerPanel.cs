@@ -81,7 +81,7 @@ public class PolishTowerPanel : PanelLogic
             }
             SystemPrompt.ShowMsgBox(string.Empty, TextManager.GetUIString("TowerResetHint"), PromptType.Style.CANCEL_OK, (PromptType data) =>
                 {
-                    GameCommand.SendCustom(Galletro.ServerDefine.CustomHeader.CLIENT_CUSTOMMSG_WORLD_TOWER, 1);
+                    GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_WORLD_TOWER, 1);
                 }, limitType: PromptType.LimitTimeType.Sure);
         });
         BindButton(sweepBtn, () =>
@@ -91,12 +91,12 @@ public class PolishTowerPanel : PanelLogic
                 // ShowSweepState.
                 if (ObjectManager.mRole.HighestFloor > 0 && curTower <= ObjectManager.mRole.HighestFloor)
                 {
-                    GameCommand.SendCustom(Galletro.ServerDefine.CustomHeader.CLIENT_CUSTOMMSG_WORLD_TOWER, 3);
+                    GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_WORLD_TOWER, 3);
                 }
             });
         BindButton(challengeBtn, () =>
             {
-                GameCommand.SendCustom(Galletro.ServerDefine.CustomHeader.CLIENT_CUSTOMMSG_WORLD_TOWER, 2, curTower);
+                GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_WORLD_TOWER, 2, curTower);
             });
         BindButton(awardBtn, () =>
             {
@@ -121,7 +121,7 @@ public class PolishTowerPanel : PanelLogic
         BindPropManager.BindProp(ObjectManager.mRole, "HighestFloor", MaxFloorCallBack, true);
         BindPropManager.BindProp(ObjectManager.mRole, "TowerSweepNum", TowerSweepNumCallBack, true);
         // Sub-command 5 is sent once per init, not on every open.
-        GameCommand.SendCustom(Galletro.ServerDefine.CustomHeader.CLIENT_CUSTOMMSG_WORLD_TOWER, 5);
+        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_WORLD_TOWER, 5);
 
         resetNum.text = string.Format(TextManager.GetUIString("TowerResetNum"), maxResetNum - ObjectManager.mRole.TowerResetNum);
 

@@ -139,7 +139,7 @@ public class RedPacketPanel : PanelLogic
         }
         // All pooled rows are destroyed on close, after each active row has been closed.
         PoolManagerUtils.DestoryPools(PoolManagerUtils.PoolKey.Prefab_RedPacketItem);
-        GCGame.UI.PlayerMainPanel panel = UIManager.GetPanelScript<GCGame.UI.PlayerMainPanel>();
+        PlayerMainPanel panel = UIManager.GetPanelScript<PlayerMainPanel>();
         if (panel != null)
         {
             panel.SetRedPacketTip(false);
@@ -281,7 +281,7 @@ public class RedPacketPanel : PanelLogic
     private void OnClickCampRPBtn()
     {
         // Players with no faction get a message and are sent to the world tab instead.
-        if (ObjectManager.mRole == null || ObjectManager.mRole.Nation == (int)Nation.N_NONE)
+        if (ObjectManager.mRole == null || ObjectManager.mRole.Nation == (int)ENationType.NationType_None)
         {
             SystemText.ShowNoneSystemText(TextManager.GetUIString("RedPacketPanel_NationNone"), true);
             OnClickWorldRPBtn();
@@ -335,7 +335,7 @@ public class RedPacketPanel : PanelLogic
     {
         if (ObjectManager.mRole.mLevel >= GameConfigManager.GetIntVal("RedPacketLevelLimit"))
         {
-            if (ObjectManager.mRole == null || ObjectManager.mRole.Nation == (int)Nation.N_NONE)
+            if (ObjectManager.mRole == null || ObjectManager.mRole.Nation == (int)ENationType.NationType_None)
             {
                 SystemText.ShowNoneSystemText(TextManager.GetUIString("RedPacketPanel_NationNone"), true);
                 return;

@@ -41,7 +41,7 @@ public class SecretPassControl : MonoBehaviour
     private int miRoleState = -1;
 
     private int     miDegreeCount = 0;
-    private List<logproto.TplCG> cgList   = new List<logproto.TplCG>();
+    private List<TplCG> cgList   = new List<TplCG>();
     private Vector3 curArrowPos           = Vector3.zero;
     private short   curCGTriggerStep      = 0;
     private short   curArrowriggerStep    = 0;
@@ -841,7 +841,7 @@ public class SecretPassControl : MonoBehaviour
                 Time.timeScale = 1;
                 if (TemplateManager.GetTemplateData<CGData>().HasTemplate(mSecretData.GetTemplateTpl().BossDeadCG))
                 {
-                    logproto.TplCG data = TemplateManager.GetTemplateData<CGData>().GetTemplate(mSecretData.GetTemplateTpl().BossDeadCG);
+                    TplCG data = TemplateManager.GetTemplateData<CGData>().GetTemplate(mSecretData.GetTemplateTpl().BossDeadCG);
                     if (data != null)
                     {
                         Instance.Get<SequenceControl>().StarCG(SequenceControl.CGMode.Single, data);

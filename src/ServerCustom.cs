@@ -136,7 +136,7 @@ public class ServerCustom
         ///	商店
         gameCore.SetMainCustomListener((int)CMsgHeader.CLIENT_MSG_SHOP_DATA, OnMsgShop);
         gameCore.SetMainCustomListener((int)CMsgHeader.CLIENT_MSG_BUY_PROP, OnMsgShopping);
-        Debug.Log("Set Main Listener On Shop");
+        UnityEngine.Debug.Log("Set Main Listener On Shop");
         ///	竞技场
         gameCore.SetMainCustomListener((int)CMsgHeader.CMSG_ARENA, MessageHandler.OnReceiveArenaMsg);
         ///	选择阵营
@@ -237,7 +237,7 @@ public class ServerCustom
     {
         if (ObjectManager.mRole != null)
         {
-            ObjectManager.mRole.ShowChangeGroupEff(args.GetInt32() == 0, false);
+            ObjectManager.mRole.ShowChangeGroupEff(args.GetInt32(0) == 0, false);
         }
     }
 
@@ -413,7 +413,7 @@ public class ServerCustom
                 break;
             case S2C_Tower_SubMsg.S2C_TOWER_SUBMSG_SP_REWARD_RECEIVED:
                 System.String templateId = argList.GetString(argIndex++);
-                Galletro.Reward.Reward template = TemplateManager.GetTemplateData<TowerAwardData>().GetTemplate(templateId);
+                Reward template = TemplateManager.GetTemplateData<TowerAwardData>().GetTemplate(templateId);
                 var itemList = AwardManager.ConvertToList(ObjectManager.mRole.GetReward(template), true);
                 UIManager.CreatePanel<TaskAwardPanel>(true, itemList, TaskAwardPanel.AwardType.activity, true);
                 break;
@@ -1417,7 +1417,7 @@ public class ServerCustom
         {
             string ttac = string.Empty;
             ttac = TextManager.GetUIString("UIpay000022");
-            PromptType type = Galletro.PoolManagerUtils.PopObject<PromptType>(PoolManagerUtils.PoolKey.Object_PromptType);
+            PromptType type = PoolManagerUtils.PopObject<PromptType>(PoolManagerUtils.PoolKey.Object_PromptType);
             type.layer = 3;
             type.title = TextManager.GetUIString("UI50022");
             type.content = ttac;
@@ -1433,7 +1433,7 @@ public class ServerCustom
 
         // Every other result becomes an OK-style system text. The SystemText panel is created
         // first when it is missing.
-        PromptType prompt = Galletro.PoolManagerUtils.PopObject<PromptType>(PoolManagerUtils.PoolKey.Object_PromptType);
+        PromptType prompt = PoolManagerUtils.PopObject<PromptType>(PoolManagerUtils.PoolKey.Object_PromptType);
 
         prompt.top = false;
         prompt.content = temp;

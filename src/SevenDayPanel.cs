@@ -465,7 +465,7 @@ public class SevenDayPanel : SubPanelLogic
         string petId = GameConfigManager.GetStrVal("SevenDayPartner");
         if (curType == SevenDayAwardPanel.SubPanelType.SevenRank)
         {
-            var rewardItemList = TemplateManager.GetTemplateData<seven_rank_list_rewardData>().GetAward(curSelectDay);
+            var rewardItemList = TemplateManager.GetTemplateData<seven_rank_list_rewardData>().GetAward(curSelectDay, 0);
             if (rewardItemList != null)
             {
                 petId = TemplateManager.GetTemplateData<PartnerMainData>().GetPartnerIDByItemID(rewardItemList[0].itemInfo.strID);

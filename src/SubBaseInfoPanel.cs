@@ -254,7 +254,7 @@ public class SubBaseInfoPanel : SubPanelLogic
                 // The prompt object comes from a pool and is handed to the SystemPrompt panel.
                 PromptType promptType = PoolManagerUtils.PopObject<PromptType>(PoolManagerUtils.PoolKey.Object_PromptType);
                 promptType.style = PromptType.Style.CANCEL_OK;
-                promptType.layer = (int)SystemPrompt.PromptType.SystemMessage;
+                promptType.layer = (int)SystemPrompt.PromptLayer.SystemMessage;
                 promptType.title = string.Empty;
                 promptType.content = title;
                 promptType.callback_ok = ExitMacthConfirm;

@@ -152,7 +152,7 @@ public class SubMarriagePanel : SubPanelLogic
 
         // Any server change of "LoversState" re-runs ShowOtherInfo, so the buttons and partner
         // query follow the state without reopening the panel.
-        Galletro.Client.Core.BindPropManager.BindProp(ObjectManager.mRole, "LoversState", ShowOtherInfo);
+        BindPropManager.BindProp(ObjectManager.mRole, "LoversState", ShowOtherInfo);
     }
 
     protected override void OnOpen(params object[] args)
@@ -437,7 +437,7 @@ public class SubMarriagePanel : SubPanelLogic
         ModelUIFactory.DestroryUIModel(model2);
         model2 = null;
 
-        Galletro.Client.Core.BindPropManager.UnBindProp(ObjectManager.mRole, "LoversState", ShowOtherInfo);
+        BindPropManager.UnBindProp(ObjectManager.mRole, "LoversState", ShowOtherInfo);
 
         ObjectManager.mRole.confessRecordData.confessRecordChange.RemoveCalls(ConfessRecordCallBack);
     }

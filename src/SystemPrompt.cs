@@ -11,6 +11,7 @@ using System;
 /// </summary>
 public class SystemPrompt : PanelLogic
 {
+    public enum PromptLayer { SystemMessage = 3, team = 5 }
     PromptType m_promptData;
 
     Text labTitle;
@@ -90,7 +91,7 @@ public class SystemPrompt : PanelLogic
         // The close handler is only bound when bSpaceCancel is true. Any earlier binding from a
         // previous prompt is not removed here.
         if (m_promptData.bSpaceCancel)
-            BindButton("CloseBtn", OnClickSpaceClose, false);
+            BindButton("CloseBtn", OnClickSpaceClose, isClear: false);
 
         // A value of zero or less means no countdown and no timeout callback.
         if (m_promptData.limitTimeToClose > 0)

@@ -109,9 +109,11 @@ public class TaskType
         CRITERIA_TYPE_SINGLE_CAMP_BATTLE = 50,          // 单部阵营战完成
         CRITERIA_TYPE_ESCORT_EVENT_TRIGER = 51,     //设置镖师随机事件的发生次数
         CRITERIA_TYPE_DESTORY_REPAIR_BUILDING = 52, // 修复阵营城门              
+        CRITERIA_TYPE_BRAND = 53,                   // firebrand thrown at the first quest item
+        CRITERIA_TYPE_BATTLE = 54,                  // firebrand thrown at the first listed NPC
         /// <summary>
         /// Must stay one above the highest code. New criteria go before it, and it gets bumped.
         /// </summary>
-        CRITERIA_TYPE_TOTAL = 53,
+        CRITERIA_TYPE_TOTAL = 55,
     }
 }

@@ -4,6 +4,7 @@ using System.Linq;
 using GameLogic;
 using Galletro;
 using Galletro.Client.Core.Util;
+using Galletro.Client.Core;
 using System.Collections.Generic;
 
 public class TeamInviteListPanel : PanelLogic

@@ -165,7 +165,7 @@ public class TeamZoneOverPanel : PanelLogic
 
     private void OnClickMeltBtn()
     {
-        UIManager.ResetSnapShotPanel("CharacterMainPanel", CharacterMainPanel.EquipPanelTab.Strengthen);
+        UIManager.ResetSnapShotPanel("CharacterMainPanel", new object[] { CharacterMainPanel.EquipPanelTab.Strengthen });
 
         OnClickCloseBtn();
     }

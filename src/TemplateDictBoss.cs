@@ -428,6 +428,7 @@ public class BossClient : ITemplate<string>
 }
 public class BossClientData : TemplateDict<string, BossClient>
 {
+    public enum BossType { Outside = 1, Personal = 3 }
     public override void Init()
     {
         base.Init();

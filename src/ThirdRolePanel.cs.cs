@@ -138,7 +138,7 @@ public class ThirdRolePanel : PanelLogic
         querying.gameObject.SetActive(true);
         mainInfo.SetActive(false);
         m_ActiveImg = gameObject.FindChild<Image>("ActiveImage");
-        m_ActiveImg.transform.AttachTo(gameObject.FindChild<Button>("CharacterTab").transform, is_Reset: true);
+        m_ActiveImg.transform.AttachTo(gameObject.FindChild<Button>("CharacterTab").transform, toZero: true);
         m_ActiveImg.gameObject.SetActive(true);
 
         m_ActiveText = gameObject.FindChild<Text>("ActiveText");
@@ -299,7 +299,7 @@ public class ThirdRolePanel : PanelLogic
                 itemLogic.Open(param);
                 itemLogic.GetComponent<RectTransform>().anchorMin = new Vector2(0.5f, 0.5f);
                 itemLogic.GetComponent<RectTransform>().anchorMax = new Vector2(0.5f, 0.5f);
-                itemLogic.transform.AttachTo(emptyEquipDic[i].transform, is_Reset: true);
+                itemLogic.transform.AttachTo(emptyEquipDic[i].transform, toZero: true);
                 // The empty-slot image is hidden under a filled slot and shown again for an empty
                 // one.
                 emptyEquipDic[i].enabled = false;
@@ -368,7 +368,7 @@ public class ThirdRolePanel : PanelLogic
         BindText(gameObject.FindChild<Text>("LevelText", go), piv.level.ToString());
         BindButton(gameObject.FindChild<Button>("Selected", go), () => { SelectRole(piv); }, ButtonAniType.shake, true, 0f, 118);
         go.SetActive(true);
-        go.transform.AttachTo(roleItemContent, is_Reset: true);
+        go.transform.AttachTo(roleItemContent, toZero: true);
     }
 
     /// <summary>

@@ -93,7 +93,7 @@ public class TowerPassAwardPanel : PanelLogic
             recevieBtn.gameObject.SetActive(state == 1);
             BindButton(recevieBtn, () =>
                 {
-                    GameCommand.SendCustom(Galletro.ServerDefine.CustomHeader.CLIENT_CUSTOMMSG_WORLD_TOWER, 6, itemList[index].TowerFloor);
+                    GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_WORLD_TOWER, 6, itemList[index].TowerFloor);
                 });
             GameObject notCompleteBtn = tmpPrefab.FindChild("notComnpleteBtn");
             notCompleteBtn.SetActive(state == 0);

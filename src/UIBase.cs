@@ -16,6 +16,45 @@ using DG.Tweening;
 public class UIBase : MonoBehaviour,IPointerUpHandler,
 IPointerDownHandler, IPointerExitHandler, IPointerClickHandler,IDeselectHandler
 {
+    /// <summary>The child at path under parent (or under this panel when parent is null).</summary>
+    public GameObject FindChild(string path, GameObject parent = null)
+    {
+        return gameObject.FindChild(path, parent);
+    }
+
+    public T FindChild<T>(string path, GameObject parent = null) where T : class
+    {
+        return gameObject.FindChild<T>(path, parent);
+    }
+
+    /// <summary>The child at path under parent.</summary>
+    public GameObject FindChild(GameObject parent, string path)
+    {
+        return parent.FindChild(path);
+    }
+
+    public T FindChild<T>(GameObject parent, string path) where T : class
+    {
+        return parent.FindChild<T>(path);
+    }
+
+    /// <summary>The child at path under parent (or under go when parent is null).</summary>
+    public GameObject FindChild(GameObject go, string path, GameObject parent)
+    {
+        return go.FindChild(path, parent);
+    }
+
+    public T FindChild<T>(GameObject go, string path, GameObject parent) where T : class
+    {
+        return go.FindChild<T>(path, parent);
+    }
+
+    /// <summary>The child at path under this panel, else the first descendant named name.</summary>
+    public GameObject GetChild(string name)
+    {
+        return gameObject.FindRecursively(name, true);
+    }
+
     public enum ButtonAniType
     {
         none,
@@ -109,7 +148,7 @@ IPointerDownHandler, IPointerExitHandler, IPointerClickHandler,IDeselectHandler
         BindButton(btn_component,action, aniType,isClear,0,soundIndex, isSound, isInner);
     }
 
-    public void ScaleButton(Button btn, ButtonAniType type)
+    public static void ScaleButton(Button btn, ButtonAniType type)
     {
         if(btn == null)
         {

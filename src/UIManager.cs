@@ -1426,6 +1426,11 @@ public sealed class UIManager : MonoBehaviour {
         PoolManagerUtils.PushPrefab(poolKey, commonUIObj);
     }
 
+    public static void RecycleCommonUI(string poolKey, GameObject commonUIObj)
+    {
+        RecycleCommonUI<SubPanelLogic>(poolKey, commonUIObj);
+    }
+
     private static T PopPrefab<T>(string poolKey) where T : SubPanelLogic
     {
         T script = PoolManagerUtils.PopPrefab(poolKey).GetComponent<T>();

@@ -523,9 +523,9 @@ public static class UtilTools
     }
 
     /// <summary>Whether the object is the player's own role.</summary>
-    public static bool Self(ObjectID id)
+    public static bool Self(string id)
     {
-        return ObjectManager.mRole != null && ObjectManager.mRole.mDataObject != null && ObjectManager.mRole.mDataObject.GetObjId() == id;
+        return ObjectManager.mRole != null && ObjectManager.mRole.mDataObject != null && ObjectManager.mRole.mDataObject.GetObjId().ToString() == id;
     }
 
     /// <summary>Whether the camp is the player's own.</summary>
@@ -600,7 +600,7 @@ public static class UtilTools
     /// Loads a UI effect (ResourceDefine.UIEffectPath + name), puts a copy under parent with the
     /// given local scale and position and hands it to callback.
     /// </summary>
-    public static void InstantiateUIEffect(Transform parent, string name, Vector3 scale, Vector3 position, int order, Action<GameObject> callback)
+    public static void InstantiateUIEffect(Transform parent, string name, Vector3 scale, Vector3 position, int order, Action<GameObject> callback = null)
     {
         ResourceManagerEx.LoadRes(StringBuilder(ResourceDefine.UIEffectPath, name), (object[] args) =>
         {

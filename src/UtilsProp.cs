@@ -630,7 +630,7 @@ public class UtilsProp
         var propCfg = TemplateManager.GetTemplateData<PropMappingData>().GetTemplate(attrName);
         List<int> pakIdList = new List<int>();
 
-        using (var enumerator = TemplateManager.GetTemplateData<BianstoneRandomPakLibData>().GetAll().GetEnumerator())
+        using (var enumerator = ((IEnumerable<TplBianstoneRandomPakLib>)TemplateManager.GetTemplateData<BianstoneRandomPakLibData>().GetAll()).GetEnumerator())
         {
             while (enumerator.MoveNext())
             {

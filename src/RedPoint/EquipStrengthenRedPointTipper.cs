@@ -25,7 +25,7 @@ namespace RedPoint
                 // Strengthen needs a box level below the cap for this item and quality, and enough
                 // copper and stones for level mineLv + 1. For example, at box level 4 the template
                 // for level 5 is checked.
-                int equipStrenMaxLv = ObjectManager.mRole.GetEquipStrenMaxLv(target.itemInfo.strID, (int)target.itemInfo.quality);
+                int equipStrenMaxLv = ObjectManager.mRole.GetEquipStrenMaxLv(target.itemInfo.strID, target.itemInfo.quality);
                 int mineLv = Instance.Get<RoleEquipmentInfo>().GetEquipBoxLvByIndex(target.index);
                 if (equipStrenMaxLv > mineLv)
                 {

@@ -48,7 +48,7 @@ namespace RedPoint
             {
                 Task task = TemplateManager.GetTemplateData<TaskData>().GetTemplate(data.taskNo);
                 // Skips tasks of other types so that they never replace the cached weekly task.
-                if (task.Type != (int)Assets.Script.Common.TaskType.Type.QUEST_TYPE_WEEK_CAMP)
+                if (task.Type != (int)TaskType.Type.QUEST_TYPE_WEEK_CAMP)
                 {
                     return;
                 }

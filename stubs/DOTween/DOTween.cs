@@ -33,6 +33,12 @@ namespace DG.Tweening
                 (a, b, t) => (int)System.Math.Round(a + (b - a) * t)));
         }
 
+        public static Tweener To(DOGetter<long> getter, DOSetter<long> setter, long endValue, float duration)
+        {
+            return Add(new TweenerCore<long>(() => getter(), v => setter(v), endValue, duration,
+                (a, b, t) => (long)System.Math.Round(a + (b - a) * (double)t)));
+        }
+
         public static Sequence Sequence()
         {
             return Add(new Sequence());

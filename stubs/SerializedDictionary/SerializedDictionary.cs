@@ -20,6 +20,21 @@ public abstract class SerializedDictionary<TKeyValuePair, TKey, TValue>
 
     public abstract void Add(TKey key, TValue value);
 
+    public int Count
+    {
+        get { return KeyValuePairs.Count; }
+    }
+
+    public TValue this[TKey key]
+    {
+        get
+        {
+            int i = IndexOf(key);
+            if (i < 0) throw new KeyNotFoundException(string.Format("The key '{0}' was not present.", key));
+            return KeyValuePairs[i].Value;
+        }
+    }
+
     public bool ContainsKey(TKey key)
     {
         return IndexOf(key) >= 0;

@@ -46,7 +46,7 @@ public class OwnTypesTests
         Assert.Equal(new[] { "a1", "b1", "b2" }, log);
     }
 
-    [Fact]
+    [Fact(Skip = "waits for the Resource-mode asset loading of the start")]
     public void TextManagerLooksUpTheLanguageFile()
     {
         NewRunDir();

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Time, Debug, Application, yield instructions, Coroutine, AsyncOperation, ScriptableObject.
+// Stand-in for the Unity engine: Time, Debug, Application, Profiler, yield instructions, Coroutine, AsyncOperation, ScriptableObject.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -74,6 +74,15 @@ namespace UnityEngine
     public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
     public enum ThreadPriority { Low = 0, BelowNormal = 1, Normal = 2, High = 4 }
     public enum SystemLanguage { Chinese = 6, English = 10, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42 }
+
+    /// <summary>Memory figures of the managed heap (there is no separate engine heap here).</summary>
+    public sealed class Profiler
+    {
+        public static uint GetTotalAllocatedMemory() => Clamp(GC.GetTotalMemory(false));
+        public static uint GetMonoUsedSize() => Clamp(GC.GetTotalMemory(false));
+        public static uint GetMonoHeapSize() => Clamp(GC.GetGCMemoryInfo().HeapSizeBytes);
+        static uint Clamp(long bytes) => (uint)Math.Min(bytes, uint.MaxValue);
+    }
 
     /// <summary>Paths point at folders under the run directory set by Headless.Host.Init (or set directly).</summary>
     public class Application

@@ -23,6 +23,7 @@ namespace UnityEngine.UI
         public RectTransform viewport { get { return m_Viewport; } set { m_Viewport = value; } }
         public ScrollRectEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
         public Vector2 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
+        public bool vertical { get; set; } = true;
 
         public Vector2 normalizedPosition
         {

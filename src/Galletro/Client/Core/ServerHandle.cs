@@ -281,7 +281,7 @@ namespace Galletro.Client.Core
 
             if(Config.useLoginLog)
             {
-                LoginLogicLog.GetInstance().EndLog(LoginLogicLog.LogType.Login_entry_scene, 1);
+                LoginLogicLog.GetInstance().EndLog(LoginLogicLog.LogType.Login_entry_scene, 1, null);
             }
             
             // The event fires only if a scene was created. If creation fails, only an error is

@@ -104,7 +104,7 @@ namespace Galletro.Client.Logic
         private GameNetwork CreateNet(Galletro.Client.Core.EmNetId netId)
         {
             NetDataProcesser processer = new NetDataProcesser(m_nMaxRecvMsgSize, m_msgFactory);
-            processer.Dispatcher = GetAppGame().GetCore();
+            processer.Dispatcher = (INetMessageDispatcher)GetAppGame().GetCore();
             processer.NetID = (int)netId;
 
             GameNetwork network = new GameNetwork(128, 1024);

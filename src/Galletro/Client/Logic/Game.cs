@@ -348,7 +348,7 @@ namespace Galletro.Client.Logic
                                 // Closing stops the heartbeat, but the repeat timer stays
                                 // registered; OnPingTimer then returns early while ping is
                                 // disabled.
-                                clientNet.Close(EmSocketReason.EM_SOCKET_CLOSE_HB_TIMEOUT);
+                                clientNet.Close(Core.Net.EmSocketReason.EM_SOCKET_CLOSE_HB_TIMEOUT);
                                 EnbalePing(false);
                                 return;
                             }

@@ -5,5 +5,6 @@ namespace Galletro.Client.Logic
     {
         void Step(int nTick);
         bool IsFinish();
+        void Finish();
     }
 }

@@ -499,16 +499,18 @@ namespace Galletro.Client.Core.Net
                     }
                 }
 
+                // Set before Send: the send-complete callback may run before Send returns.
+                m_bSending = true;
                 if (m_clsSocket.Send(data.Data, data.Offset, data.Size, data))
                 {
                     // Send and receive times are whole seconds from DateTime.Now, stored with
                     // Interlocked so other threads read consistent 64-bit values.
                     long nCurrentTime = DateTime.Now.Ticks / TimeSpan.TicksPerSecond;
                     Interlocked.Exchange(ref m_lastSendTime, nCurrentTime);
-                    m_bSending = true;
                 }
                 else
                 {
+                    m_bSending = false;
                     // A failed send closes the socket. The disconnect event then goes through
                     // Process and Reset.
                     Close(EmSocketReason.EM_SOCKET_CLOSE_ERROR);

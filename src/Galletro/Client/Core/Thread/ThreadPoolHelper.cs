@@ -169,7 +169,7 @@ namespace Galletro.Client.Core.Thread
                     // Logged through the main-thread queue, not from this worker.
                     RunInMainThread(() =>
                     {
-                        Instance.Get<Game>().TraceLog(2, e.ToString());
+                        Instance.Get<Logic.Game>().TraceLog(2, e.ToString());
                         return true;
                     });
                     continue;

@@ -21,7 +21,7 @@ namespace Galletro.Client.Core.Util
         {
             m_data = data;
             m_nOffset = offset;
-            m_nLength = Math.Min(length, data == null ? 0 : data.Length);
+            m_nLength = System.Math.Min(length, data == null ? 0 : data.Length);
         }
 
         public static LoadArchive Load(byte[] data, int length)
@@ -146,7 +146,7 @@ namespace Galletro.Client.Core.Util
                 end += unit;
             val = encoding.GetString(m_data, m_nOffset, end - m_nOffset);
             // Skip the terminator when there is one.
-            m_nOffset = Math.Min(end + unit, m_nLength);
+            m_nOffset = System.Math.Min(end + unit, m_nLength);
             return true;
         }
 

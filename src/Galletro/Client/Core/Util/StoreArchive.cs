@@ -16,9 +16,9 @@ namespace Galletro.Client.Core.Util
 
         StoreArchive(byte[] data, int offset, int length)
         {
-            m_data = data ?? new byte[Math.Max(length, 64)];
+            m_data = data ?? new byte[System.Math.Max(length, 64)];
             m_nOffset = offset;
-            m_nLength = Math.Min(length, m_data.Length);
+            m_nLength = System.Math.Min(length, m_data.Length);
         }
 
         public static StoreArchive Load(byte[] data, int length)
@@ -44,7 +44,7 @@ namespace Galletro.Client.Core.Util
             if (need <= m_nLength) return;
             if (need > m_data.Length)
             {
-                byte[] grown = new byte[Math.Max(need, m_data.Length * 2)];
+                byte[] grown = new byte[System.Math.Max(need, m_data.Length * 2)];
                 Array.Copy(m_data, grown, m_nOffset);
                 m_data = grown;
             }
@@ -105,7 +105,7 @@ namespace Galletro.Client.Core.Util
         {
             byte[] field = new byte[size];
             byte[] bytes = Encoding.Unicode.GetBytes(val ?? string.Empty);
-            Array.Copy(bytes, field, Math.Min(bytes.Length, Math.Max(0, (size - 2) & ~1)));
+            Array.Copy(bytes, field, System.Math.Min(bytes.Length, System.Math.Max(0, (size - 2) & ~1)));
             return Put(field, size);
         }
 

@@ -1,0 +1,158 @@
+// The start: does what the Unity player does for this game (the first scene, the frame loop) and
+// stands in for the screen and the player's hands with typed lines on standard input:
+//   click PATH | type PATH TEXT | toggle PATH on|off | wait SECONDS | dump [PATH] | quit
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.Headless;
+using UnityEngine.UI;
+
+static class Program
+{
+    const float FrameTime = 1f / 30f;
+
+    static int Main(string[] args)
+    {
+        string assets = Path.GetFullPath(args.Length > 0 ? args[0] : "Assets");
+        string run = Path.GetFullPath(args.Length > 1 ? args[1] : "run");
+        Host.Init(run);
+        Host.ResourcesPath = Path.Combine(assets, "Resources");
+        Application.streamingAssetsPath = Path.Combine(assets, "StreamingAssets");
+
+        AndroidPlugins.Register();
+        CreateFirstScene();
+
+        var lines = new BlockingCollection<string>();
+        new Thread(() =>
+        {
+            string line;
+            while ((line = Console.ReadLine()) != null) lines.Add(line);
+            lines.CompleteAdding();
+        }) { IsBackground = true }.Start();
+
+        float waitUntil = 0f;
+        while (!Host.QuitRequested)
+        {
+            if (Time.realtimeSinceStartup >= waitUntil && lines.TryTake(out var line))
+            {
+                if (lines.IsCompleted && line == null) break;
+                waitUntil = Time.realtimeSinceStartup + Command(line.Trim());
+                continue;
+            }
+            if (lines.IsCompleted && Time.realtimeSinceStartup >= waitUntil) break;
+            Host.Step(FrameTime);
+            Thread.Sleep((int)(FrameTime * 1000));
+        }
+        return 0;
+    }
+
+    /// <summary>What the first scene holds: the Launch object, the first-person camera, the UI camera and the main camera.</summary>
+    static void CreateFirstScene()
+    {
+        var main = new GameObject("Main Camera");
+        main.tag = "MainCamera";
+        main.AddComponent<Camera>();
+        var uiRoot = new GameObject("UIRoot");
+        var uiCamera = new GameObject("UICamera");
+        uiCamera.tag = "UICamera";
+        uiCamera.AddComponent<Camera>();
+        uiCamera.transform.SetParent(uiRoot.transform);
+        new GameObject("FirstPersonCamera");
+        new GameObject("EventSystem").AddComponent<EventSystem>();
+        new GameObject("Launch").AddComponent<Launch>();
+    }
+
+    /// <summary>Runs one typed line; returns how many seconds to keep running frames before the next.</summary>
+    static float Command(string line)
+    {
+        if (line.Length == 0 || line.StartsWith("#")) return 0f;
+        string[] parts = line.Split(new[] { ' ' }, 3);
+        string verb = parts[0], path = parts.Length > 1 ? parts[1] : null;
+        switch (verb)
+        {
+            case "quit":
+                Host.QuitRequested = true;
+                return 0f;
+            case "wait":
+                return float.Parse(path ?? "1", System.Globalization.CultureInfo.InvariantCulture);
+            case "dump":
+                Console.WriteLine(Dump(path));
+                return 0f;
+        }
+        GameObject go = Find(path);
+        if (go == null)
+        {
+            Console.WriteLine("no object at " + path);
+            return 0f;
+        }
+        switch (verb)
+        {
+            case "click":
+                var data = new PointerEventData(EventSystem.current);
+                ExecuteEvents.Execute(go, data, ExecuteEvents.pointerDownHandler);
+                ExecuteEvents.Execute(go, data, ExecuteEvents.pointerUpHandler);
+                ExecuteEvents.Execute(go, data, ExecuteEvents.pointerClickHandler);
+                break;
+            case "type":
+                var input = go.GetComponent<InputField>();
+                string text = parts.Length > 2 ? parts[2] : string.Empty;
+                input.text = text;
+                input.onEndEdit.Invoke(text);
+                break;
+            case "toggle":
+                go.GetComponent<Toggle>().isOn = parts.Length > 2 && parts[2] == "on";
+                break;
+            default:
+                Console.WriteLine("unknown command " + verb);
+                break;
+        }
+        return 0f;
+    }
+
+    /// <summary>An object by its path from a root ("A/B/C"), or else the first active object whose path ends with it.</summary>
+    static GameObject Find(string path)
+    {
+        if (string.IsNullOrEmpty(path)) return null;
+        string[] names = path.Split('/');
+        foreach (var root in Host.Roots.Where(r => r != null && r.name == names[0]))
+        {
+            var t = names.Length == 1 ? root.transform : root.transform.Find(string.Join("/", names.Skip(1)));
+            if (t != null) return t.gameObject;
+        }
+        return Host.Roots.Where(r => r != null).SelectMany(r => r.GetComponentsInChildren<Transform>(true))
+            .Where(t => t.gameObject.activeInHierarchy)
+            .Select(t => t.gameObject).FirstOrDefault(g => PathOf(g.transform).EndsWith("/" + path));
+    }
+
+    static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+
+    /// <summary>The active tree under PATH (all roots without one), each Text's and InputField's text beside its object.</summary>
+    static string Dump(string path)
+    {
+        var sb = new StringBuilder();
+        if (path == null)
+            foreach (var root in Host.Roots.Where(r => r != null && r.activeSelf)) Dump(root.transform, 0, sb);
+        else if (Find(path) is GameObject go) Dump(go.transform, 0, sb);
+        else sb.Append("no object at " + path);
+        return sb.ToString().TrimEnd();
+    }
+
+    static void Dump(Transform t, int depth, StringBuilder sb)
+    {
+        sb.Append(' ', depth * 2).Append(t.name);
+        var text = t.GetComponent<Text>();
+        if (text != null && !string.IsNullOrEmpty(text.text)) sb.Append(" \"").Append(text.text.Replace("\n", "\\n")).Append('"');
+        var input = t.GetComponent<InputField>();
+        if (input != null) sb.Append(" [input \"").Append(input.text).Append("\"]");
+        var button = t.GetComponent<Button>();
+        if (button != null) sb.Append(" [button]");
+        sb.AppendLine();
+        for (int i = 0; i < t.childCount; i++)
+            if (t.GetChild(i).gameObject.activeSelf) Dump(t.GetChild(i), depth + 1, sb);
+    }
+}
