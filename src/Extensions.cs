@@ -118,7 +118,7 @@ public static class Extensions
 
     public static GameObject FindRecursively(this GameObject go, string name, bool isPath = false)
     {
-        Transform t = go == null ? null : FindRecursively(go.transform, name, isPath);
+        Transform t = go == null ? null : FindRecursively(go.transform, name, isPath) ?? go.transform.Find(name); // Find: a missing prefab's blank tree makes the child
         return t != null ? t.gameObject : null;
     }
 

@@ -7,7 +7,7 @@ using UnityEngine;
 /// (static scenery and dynamic units) placed in it. Its data comes from Scenes/&lt;id&gt;/Scene.bytes
 /// through <see cref="Read"/>. That file is engine art that is not shipped, so every scene reads
 /// as an empty, flat one: height 0 on floor 0, walkable everywhere, paths are straight lines.
-/// Once read, the next <see cref="UpdateView"/> raises <see cref="sceneLoadCompleListener"/>.
+/// Once read, it streams in over one <see cref="UpdateView"/> and the next one raises <see cref="sceneLoadCompleListener"/>.
 /// </summary>
 public class GameScene
 {
@@ -52,13 +52,14 @@ public class GameScene
     public void Read(byte[] bytes)
     {
         mRead = true;
-        loadProgress = 1f;
+        loadProgress = 0f;
     }
 
     /// <summary>Called every frame with the viewer's position; reports the finished load once.</summary>
     public void UpdateView(Vector3 viewPos)
     {
         if (mDestroyed || !mRead || mLoadReported) return;
+        if (loadProgress < 1f) { loadProgress = 1f; return; } // the (empty) scene streams in over one frame
         mLoadReported = true;
         if (sceneLoadCompleListener != null) sceneLoadCompleListener();
     }

@@ -56,7 +56,7 @@ public class LocalResourceLoader : MonoBehaviour
     private static void LoadAsset(LocalResourceInfo tempInfo)
     {
         string fullPath = UtilTools.StringBuilder(AssetDefine.AssetDataLoadPrefix, tempInfo.resourcePath);
-        Object asset = null;
+        Object asset = Resources.Load(tempInfo.resourcePath);
         if (asset != null)
             CacheObjects.PushCache(tempInfo.resourcePath, asset);
         else
@@ -76,7 +76,7 @@ public class LocalResourceLoader : MonoBehaviour
     private static void LoadAsset(string resourcePath, AssetCallBack callback)
     {
         string fullPath = UtilTools.StringBuilder(AssetDefine.AssetDataLoadPrefix, resourcePath);
-        Object asset = null;
+        Object asset = Resources.Load(resourcePath);
         if (asset != null)
             CacheObjects.PushCache(resourcePath, asset);
         else

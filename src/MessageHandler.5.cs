@@ -231,6 +231,11 @@ public partial class MessageHandler
             handlers.Add(MessageDefine.S2C_Mount_Sub_Msg.SC_MOUNT_UPGRADE_STEP, role.OnMsgMountStepUp);
         }
 
+        if (handlers.ContainsKey(MessageDefine.S2C_Mount_Sub_Msg.SC_RIDE_SHOW_OR_HIDE) == false)
+        {
+            handlers.Add(MessageDefine.S2C_Mount_Sub_Msg.SC_RIDE_SHOW_OR_HIDE, role.OnMsgMountShowAction);
+        }
+
         if (handlers.ContainsKey(MessageDefine.S2C_Mount_Sub_Msg.SC_RIDE_FEED_RESULT) == false)
         {
             // FEED_RESULT is routed to OnMsgMountOneKeyFeedRate, and SINGLE_FEED_RATE below is

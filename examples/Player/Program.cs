@@ -51,18 +51,20 @@ static class Program
         return 0;
     }
 
-    /// <summary>What the first scene holds: the Launch object, the first-person camera, the UI camera and the main camera.</summary>
+    /// <summary>What the first scene holds: the Launch object, the first-person camera holding the main camera, the UI camera.</summary>
     static void CreateFirstScene()
     {
+        var firstPerson = new GameObject("FirstPersonCamera");
         var main = new GameObject("Main Camera");
         main.tag = "MainCamera";
         main.AddComponent<Camera>();
+        main.AddComponent<AudioListener>();
+        main.transform.SetParent(firstPerson.transform); // the code moves the main camera through its parent
         var uiRoot = new GameObject("UIRoot");
         var uiCamera = new GameObject("UICamera");
         uiCamera.tag = "UICamera";
         uiCamera.AddComponent<Camera>();
         uiCamera.transform.SetParent(uiRoot.transform);
-        new GameObject("FirstPersonCamera");
         new GameObject("EventSystem").AddComponent<EventSystem>();
         new GameObject("Launch").AddComponent<Launch>();
     }
@@ -145,11 +147,11 @@ static class Program
     static void Dump(Transform t, int depth, StringBuilder sb)
     {
         sb.Append(' ', depth * 2).Append(t.name);
-        var text = t.GetComponent<Text>();
+        var text = t.gameObject.GetComponents<Text>().FirstOrDefault(); // GetComponents: reading must not add widgets to a blank tree
         if (text != null && !string.IsNullOrEmpty(text.text)) sb.Append(" \"").Append(text.text.Replace("\n", "\\n")).Append('"');
-        var input = t.GetComponent<InputField>();
+        var input = t.gameObject.GetComponents<InputField>().FirstOrDefault();
         if (input != null) sb.Append(" [input \"").Append(input.text).Append("\"]");
-        var button = t.GetComponent<Button>();
+        var button = t.gameObject.GetComponents<Button>().FirstOrDefault();
         if (button != null) sb.Append(" [button]");
         sb.AppendLine();
         for (int i = 0; i < t.childCount; i++)

@@ -46,13 +46,16 @@ public class OwnTypesTests
         Assert.Equal(new[] { "a1", "b1", "b2" }, log);
     }
 
-    [Fact(Skip = "waits for the Resource-mode asset loading of the start")]
+    [Fact]
     public void TextManagerLooksUpTheLanguageFile()
     {
         NewRunDir();
-        string lang = Path.Combine(Host.ResourcesPath, ResourceDefine.LanguagePath);
+        // Resource mode: the loader asks Resources for "<language path>uistring.asset" (lower case), a UiStringData asset.
+        string lang = Path.Combine(Host.ResourcesPath, ResourceDefine.LanguagePath.ToLower());
         Directory.CreateDirectory(lang);
-        File.WriteAllText(Path.Combine(lang, "UIString.txt"), "LoginPanel_Title=Welcome\r\nNoServer=No server\r\n");
+        File.WriteAllText(Path.Combine(lang, "uistring.asset.json"),
+            "{\"m_Script\":\"UiStringData\",\"data\":[{\"_Key\":\"LoginPanel_Title\",\"_Value\":\"Welcome\"},{\"_Key\":\"NoServer\",\"_Value\":\"No server\"}]}");
+        new UnityEngine.GameObject("GameLoader").AddComponent<LocalResourceLoader>();
         bool done = false;
         TextManager.Init(() => done = true);
         for (int i = 0; i < 60 && !done; i++)

@@ -2,8 +2,10 @@
 //
 // Files looked up for an asset path P (relative to Host.ResourcesPath, e.g. <run>/Resources):
 //   TextAsset        P itself if it names a file, else P.txt / .bytes / .json / .xml / .csv / .lua / .html / .yaml
+//                    (never for a ".asset" path: that is a ScriptableObject, below)
 //   ScriptableObject P.asset.json (or P.json): a JSON object whose members set the asset's public and
-//                    [SerializeField] fields by name (numbers, strings, bools, enums by name or number,
+//                    [SerializeField] fields by name (its "m_Script" names the class when the caller asks for a base
+//                    type, as a Unity .asset names its script) (numbers, strings, bools, enums by name or number,
 //                    arrays/lists, nested [Serializable] classes, Vector2/3/4, Color as {"x":..} / {"r":..}).
 //   Texture2D/Sprite P.png / .jpg (size read from the header); otherwise a blank 4x4 one.
 // Missing art: when nothing is on disk, a GameObject (or plain Object) request gets a blank placeholder
@@ -69,11 +71,13 @@ namespace UnityEngine
         {
             string name = LastPart(path);
             bool textPath = s_textExtSet.Contains(Path.GetExtension(path));
-            if (type == typeof(TextAsset) || (type == typeof(Object) && textPath) || (type == typeof(Object) && FindFile(path, s_textExts) != null))
+            if (type == typeof(TextAsset) || (type == typeof(Object) && textPath) || (type == typeof(Object) && Path.GetExtension(path) != ".asset" && FindFile(path, s_textExts) != null))
             {
                 string f = FindFile(path, s_textExts);
                 return f != null ? new TextAsset(File.ReadAllBytes(f), name) : null;
             }
+            if (!typeof(ScriptableObject).IsAssignableFrom(type) || type.IsAbstract)
+                type = ScriptOf(FindFile(path, new[] { ".asset.json", ".json" })) ?? type;
             if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract)
             {
                 var so = ScriptableObject.CreateInstance(type);
@@ -92,12 +96,31 @@ namespace UnityEngine
                 s.name = name;
                 return s;
             }
+            if (type == typeof(Object) && Path.GetExtension(path) == ".asset")
+                return null; // a data asset that is not on disk: its class is unknown, so nothing, as in Unity
             if (type == typeof(GameObject) || type == typeof(Object))
                 return new GameObject(name, true, true);
             if (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
                 return new GameObject(name, true, true).GetComponent(type);
             return Blank(type, name);
         }
+        /// <summary>The ScriptableObject class that an asset file names in "m_Script", as a Unity .asset names its script.</summary>
+        static Type ScriptOf(string file)
+        {
+            if (file == null) return null;
+            using (var doc = JsonDocument.Parse(File.ReadAllText(file)))
+            {
+                if (doc.RootElement.ValueKind != JsonValueKind.Object || !doc.RootElement.TryGetProperty("m_Script", out var script)) return null;
+                string name = script.GetString();
+                foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
+                {
+                    var t = asm.GetType(name, false);
+                    if (t != null && typeof(ScriptableObject).IsAssignableFrom(t)) return t;
+                }
+                return null;
+            }
+        }
+
         /// <summary>A blank instance of a plain asset type (Material, AudioClip, Font...), or null when it has no usable constructor.</summary>
         internal static Object Blank(Type type, string name)
         {
