@@ -779,6 +779,7 @@ public partial class CRoleObject : CGameObject
         UnRegistTableChange();
 
         UnRegistViewListeners();
+        if (mPlayerMainPanel != null) mPlayerMainPanel.OnSceneExit(); // mirror of OnRoleEnter (OnCallPlayerMainViewPanel)
         ServerCustom.UnRegistRoleCallBack();
         CheckPosManager.Clear();
 

@@ -170,7 +170,7 @@ public class FuncActivityPanel : PanelLogic
 
         // Simulates a tap after 5 seconds so the panel runs its normal close path; skipped once
         // the player has tapped, which stops the close logic from running twice.
-        TimerManager.AddDelayTimer("AutoCloseFuncActivityPanel", 5, (args) =>
+        TimerManager.AddDelayTimer("FuncActivityCountDown", 5, (args) =>
         {
             if (btnMask != null&& !isBtnMaskClick)
             {
@@ -196,8 +196,7 @@ public class FuncActivityPanel : PanelLogic
         funcActivityPrePanel = null;
         funcActivitySuccessPanel = null;
 
-        // Only "FuncActivityCountDown" is destroyed here; the auto-close timer added in OnOpen
-        // goes by another name.
+        // "FuncActivityCountDown" is the auto-close timer added in OnOpen.
         TimerManager.Destroy("FuncActivityCountDown");
     }
 

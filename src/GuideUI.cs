@@ -134,8 +134,8 @@ public class GuideUI : MonoBehaviour
     {
         CreateBackPanel();
         mMsgContent.text = content ?? string.Empty;
-        mBtn1.GetComponentInChildren<Text>().text = btn1 ?? string.Empty;
-        mBtn2.GetComponentInChildren<Text>().text = btn2 ?? string.Empty;
+        mBtn1.GetComponentInChildren<Text>(true).text = btn1 ?? string.Empty;
+        mBtn2.GetComponentInChildren<Text>(true).text = btn2 ?? string.Empty;
         mBtn2.gameObject.SetActive(type == BoxType.DoubleBtn);
         mOnBtn1 = onBtn1;
         mOnBtn2 = onBtn2;

@@ -112,6 +112,7 @@ public class HangUpMachine
         hangupList[HangUPType.PICKUP] = new FindingItemState(this);
         hangupList[HangUPType.SKILL] = new SkillState(this);
         hangupList[HangUPType.FIGHTING] = new FightState(this);
+        hangupList[HangUPType.FIGHTMOVE] = new FightMoveState(this);
         hangupList[HangUPType.IDLE] = new IdleState(this);
         hangupList[HangUPType.MOVE] = new MoveState(this);
         hangupList[HangUPType.SPE_MOVE] = new SpeMoveState(this);

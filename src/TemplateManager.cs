@@ -249,9 +249,11 @@ public class TemplateManager
         loader.AddData("BossGrow");
         loader.AddData("PartnerRecruit");
         loader.AddData("PartnerJoust");
+        loader.AddData("PetActivityReward");
         loader.AddData("CG");
         loader.AddData("BorderHelp");
         loader.AddData("PushTime");
+        loader.AddData("PowerTip");
         loader.AddData("ActivityCalendar");
         loader.AddData("JewelUsePos");
         loader.AddData("GuildDineLevel");

@@ -123,7 +123,8 @@ static class Program
         string[] names = path.Split('/');
         foreach (var root in Host.Roots.Where(r => r != null && r.name == names[0]))
         {
-            var t = names.Length == 1 ? root.transform : root.transform.Find(string.Join("/", names.Skip(1)));
+            var t = root.transform;
+            for (int i = 1; i < names.Length && t != null; i++) t = t.Find(names[i]); // step by step: under a placeholder, Find creates the blank child
             if (t != null) return t.gameObject;
         }
         return Host.Roots.Where(r => r != null).SelectMany(r => r.GetComponentsInChildren<Transform>(true))

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: GameObject (components, active state, tags, Find, placeholders for missing art).
 using System;
+using System.Linq;
 using System.Collections.Generic;
 using System.Reflection;
 
@@ -18,6 +19,8 @@ namespace UnityEngine
         internal bool m_isAsset;
         /// <summary>Stands in for missing art: Find of a path creates it, GetComponent adds the component.</summary>
         internal bool m_placeholder;
+        /// <summary>Script classes (by name) that this placeholder's art does not carry, the code adding them itself: GetComponent does not add these.</summary>
+        internal HashSet<string> m_absent;
         string m_tag = "Untagged";
 
         public GameObject() : this("New Game Object") { }
@@ -76,11 +79,21 @@ namespace UnityEngine
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
                 foreach (var t in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
                     if (t != null && GetComponentRaw(t) == null && !t.IsAbstract) AddComponent(t);
-            var c = (Component)Activator.CreateInstance(type, true);
+            var c = (Component)Construct(type);
             c.m_GameObject = this;
             m_components.Add(c);
             Engine.ComponentAdded(c);
             return c;
+        }
+
+        /// <summary>Unity makes a script even when its class declares only constructors with parameters
+        /// (the game's panels take a name): the one with fewest parameters is called with default values.</summary>
+        static object Construct(Type type)
+        {
+            var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+            if (type.GetConstructor(flags, null, Type.EmptyTypes, null) != null) return Activator.CreateInstance(type, true);
+            var ctor = type.GetConstructors(flags).OrderBy(k => k.GetParameters().Length).First();
+            return ctor.Invoke(ctor.GetParameters().Select(p => p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : null).ToArray());
         }
 
         internal RectTransform MakeRectTransform()
@@ -101,13 +114,21 @@ namespace UnityEngine
                 if (!c.m_destroyed && type.IsInstanceOfType(c)) return c;
             return null;
         }
+        /// <summary>The component as the missing art would carry it: a text has a font.</summary>
+        Component AddForArt(Type type)
+        {
+            var c = AddComponent(type);
+            if (c is UI.Text text && text.font == null) text.font = Font.ArtDefault;
+            return c;
+        }
+        bool AutoAdds(Type t) => m_placeholder && !m_destroyed && Addable(t) && (m_absent == null || !m_absent.Contains(t.Name));
         static bool Addable(Type t) => typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface && !t.ContainsGenericParameters;
 
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public Component GetComponent(Type type)
         {
             var c = GetComponentRaw(type);
-            if (c == null && m_placeholder && !m_destroyed && Addable(type)) c = AddComponent(type);
+            if (c == null && AutoAdds(type)) c = AddForArt(type);
             return c;
         }
         public Component GetComponent(string type)
@@ -134,7 +155,7 @@ namespace UnityEngine
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
             var c = FindInChildren(m_transform, type, includeInactive);
-            if (c == null && m_placeholder && !m_destroyed && Addable(type)) c = AddComponent(type);
+            if (c == null && AutoAdds(type)) c = AddForArt(type);
             return c;
         }
         static Component FindInChildren(Transform t, Type type, bool includeInactive)

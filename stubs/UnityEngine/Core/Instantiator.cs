@@ -56,6 +56,7 @@ namespace UnityEngine
             var sg = src.m_GameObject;
             var go = new GameObject(sg.name, true, sg.m_placeholder);
             go.m_activeSelf = sg.m_activeSelf; go.tag = sg.tag; go.layer = sg.layer; go.isStatic = sg.isStatic;
+            go.m_absent = sg.m_absent;
             map[sg] = go;
             Transform t = go.m_transform;
             if (src is RectTransform srt)

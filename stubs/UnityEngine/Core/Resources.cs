@@ -9,7 +9,10 @@
 //                    arrays/lists, nested [Serializable] classes, Vector2/3/4, Color as {"x":..} / {"r":..}).
 //   Texture2D/Sprite P.png / .jpg (size read from the header); otherwise a blank 4x4 one.
 // Missing art: when nothing is on disk, a GameObject (or plain Object) request gets a blank placeholder
-// prefab named after the last path part (see GameObject.m_placeholder); other asset types get a blank
+// prefab named after the last path part (see GameObject.m_placeholder), holding the child paths and carrying
+// the components (with their serialized fields) that P.prefab.json lists ({"children": ["a/b", {"path":
+// "c", "absent": ["Script"]}], "components": [{"m_Script": "Class", ...}]}; a child's "absent" scripts are
+// ones its art does not carry, so GetComponent does not add them); other asset types get a blank
 // instance; TextAsset gets null, as in Unity. Loaded assets are cached per path and type.
 using System;
 using System.Collections;
@@ -71,7 +74,7 @@ namespace UnityEngine
         {
             string name = LastPart(path);
             bool textPath = s_textExtSet.Contains(Path.GetExtension(path));
-            if (type == typeof(TextAsset) || (type == typeof(Object) && textPath) || (type == typeof(Object) && Path.GetExtension(path) != ".asset" && FindFile(path, s_textExts) != null))
+            if (type == typeof(TextAsset) || (type == typeof(Object) && textPath) || (type == typeof(Object) && Path.GetExtension(path) != ".asset" && Path.GetExtension(path) != ".prefab" && FindFile(path, s_textExts) != null))
             {
                 string f = FindFile(path, s_textExts);
                 return f != null ? new TextAsset(File.ReadAllBytes(f), name) : null;
@@ -99,10 +102,35 @@ namespace UnityEngine
             if (type == typeof(Object) && Path.GetExtension(path) == ".asset")
                 return null; // a data asset that is not on disk: its class is unknown, so nothing, as in Unity
             if (type == typeof(GameObject) || type == typeof(Object))
-                return new GameObject(name, true, true);
+                return Prefab(FindFile(path.EndsWith(".prefab") ? path.Substring(0, path.Length - 7) : path, new[] { ".prefab.json" }), name);
             if (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
                 return new GameObject(name, true, true).GetComponent(type);
             return Blank(type, name);
+        }
+        /// <summary>A placeholder prefab; its file (if any) lists the child paths the prefab holds and the components it carries with their serialized fields: {"children": ["a/b", {"path": "c", "absent": ["Script"]}], "components": [{"m_Script": "Class", ...}]}; "absent" names scripts that child does not carry.</summary>
+        static GameObject Prefab(string file, string name)
+        {
+            var go = new GameObject(name, true, true);
+            if (file == null) return go;
+            using (var doc = JsonDocument.Parse(File.ReadAllText(file)))
+            {
+                if (doc.RootElement.TryGetProperty("children", out var children))
+                    foreach (var c in children.EnumerateArray())
+                    {
+                        var child = go.transform.Find(c.ValueKind == JsonValueKind.String ? c.GetString() : c.GetProperty("path").GetString()).gameObject;
+                        if (c.ValueKind == JsonValueKind.Object && c.TryGetProperty("absent", out var absent))
+                            foreach (var a in absent.EnumerateArray()) (child.m_absent ??= new HashSet<string>()).Add(a.GetString());
+                    }
+                if (doc.RootElement.TryGetProperty("components", out var components))
+                    foreach (var c in components.EnumerateArray())
+                        foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
+                            if (asm.GetType(c.GetProperty("m_Script").GetString(), false) is Type t && typeof(Component).IsAssignableFrom(t))
+                            {
+                                JsonUtility.FromJsonOverwrite(c.GetRawText(), go.GetComponent(t) ?? go.AddComponent(t));
+                                break;
+                            }
+            }
+            return go;
         }
         /// <summary>The ScriptableObject class that an asset file names in "m_Script", as a Unity .asset names its script.</summary>
         static Type ScriptOf(string file)

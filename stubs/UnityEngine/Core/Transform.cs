@@ -97,6 +97,8 @@ namespace UnityEngine
         public int childCount => m_children.Count;
         public Transform GetChild(int index)
         {
+            // On a placeholder tree (missing art) the children asked for by index are blank ones, as Find makes paths.
+            while (m_GameObject.m_placeholder && index >= m_children.Count && index >= 0) FindPath("Child" + m_children.Count, true);
             if (index < 0 || index >= m_children.Count) throw new UnityException("Transform child out of bounds");
             return m_children[index];
         }

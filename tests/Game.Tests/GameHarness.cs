@@ -1,0 +1,236 @@
+// The game as the Player runs it, for tests: the first scene on the frame loop, the game server
+// stand-in on free ports, and the player's hands (Click, Type) on the real panels.
+// The game cannot be started twice in one process (UIManager.Init, PoolManagerUtils.Init and
+// the Instance locator keep static state that Host.Reset does not clear), so GameHarness.Shared
+// starts it ONCE per test run and every test shares it: tests that use it go in
+// [Collection(GameHarness.Collection)]; that collection runs first (GameFirstOrderer), on a
+// clean process, and at its end the net, the server and the scene are shut down.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using Galletro.Client.Logic;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.Headless;
+using UnityEngine.UI;
+using Xunit;
+using Xunit.Abstractions;
+
+[assembly: TestCollectionOrderer("GameFirstOrderer", "Game.Tests")]
+
+public sealed class GameHarness
+{
+    public const string Collection = "Game";
+    const float FrameTime = 1f / 30f;
+    static readonly Lazy<GameHarness> s_shared = new Lazy<GameHarness>(() => new GameHarness());
+
+    /// <summary>The running game with LoginPanel open (started on first use).</summary>
+    public static GameHarness Shared => s_shared.Value;
+
+    public readonly GameServer.Server Server;
+    readonly ServerLogWriter m_log;
+
+    GameHarness()
+    {
+        m_log = new ServerLogWriter(Console.Out);
+        Console.SetOut(m_log);
+        Server = StartServer();
+        StartPlayer();
+    }
+
+    /// <summary>Lines the server stand-in logged (one per message each way).</summary>
+    public IList<string> ServerLog { get { lock (m_log.Lines) return m_log.Lines.ToList(); } }
+
+    static string Repo(string sub)
+    {
+        for (string dir = AppContext.BaseDirectory; dir != null; dir = Path.GetDirectoryName(dir))
+            if (Directory.Exists(Path.Combine(dir, "Assets/StreamingAssets")))
+                return Path.Combine(dir, sub);
+        throw new DirectoryNotFoundException("repo root");
+    }
+
+    static GameServer.Server StartServer()
+    {
+        var server = new GameServer.Server(GameServer.Settings.Load(new[] {
+            "--listPort", "0", "--gamePort", "0", "--world", Repo("stubs/GameServer/world.json") }));
+        server.Start();
+        return server;
+    }
+
+    /// <summary>What the Player does: run folder, data folders, plug-ins, the first scene; then frames until LoginPanel is open, with the loaded server list pointed at the stand-in.</summary>
+    void StartPlayer()
+    {
+        Host.Reset();
+        Host.Init(Path.Combine(Path.GetTempPath(), "harness_" + Guid.NewGuid().ToString("N")));
+        Host.ResourcesPath = Repo("Assets/Resources");
+        Application.streamingAssetsPath = Repo("Assets/StreamingAssets");
+        AndroidPlugins.Register();
+
+        var firstPerson = new GameObject("FirstPersonCamera");
+        var main = new GameObject("Main Camera");
+        main.tag = "MainCamera";
+        main.AddComponent<Camera>();
+        main.AddComponent<AudioListener>();
+        main.transform.SetParent(firstPerson.transform);
+        var uiCamera = new GameObject("UICamera");
+        uiCamera.tag = "UICamera";
+        uiCamera.AddComponent<Camera>();
+        uiCamera.transform.SetParent(new GameObject("UIRoot").transform);
+        new GameObject("EventSystem").AddComponent<EventSystem>();
+        new GameObject("Launch").AddComponent<Launch>();
+
+        Require(() => IsOpen<LoginPanel>(), 30, 1, "LoginPanel open");
+        foreach (ServerInfo info in Config.mDictServerList)
+            info.Port = Server.Settings.ListPort;
+    }
+
+    /// <summary>Steps frames (dt 1/30) until done, at most `seconds` of wall time; sleepMs per frame while a socket is awaited.</summary>
+    public static bool StepUntil(Func<bool> done, double seconds, int sleepMs = 0)
+    {
+        var clock = Stopwatch.StartNew();
+        while (!done())
+        {
+            if (clock.Elapsed.TotalSeconds > seconds) return false;
+            Host.Step(FrameTime);
+            if (sleepMs > 0) Thread.Sleep(sleepMs);
+        }
+        return true;
+    }
+
+    static void Require(Func<bool> done, double seconds, int sleepMs, string what)
+    {
+        Assert.True(StepUntil(done, seconds, sleepMs), "timed out waiting for: " + what);
+    }
+
+    public static bool IsOpen<T>() where T : PanelLogic
+        => UIManager.HasPanel<T>() && UIManager.GetPanelScript<T>().gameObject.activeInHierarchy;
+
+    /// <summary>The object at a path from its root ("UIRoot/UICamera/LoginPanel/..."); under a placeholder, Find creates it, as for the Player.</summary>
+    public static GameObject Find(string path)
+    {
+        string[] names = path.Split('/');
+        foreach (GameObject root in Host.Roots.Where(r => r != null && r.name == names[0]))
+        {
+            Transform t = root.transform;
+            for (int i = 1; i < names.Length && t != null; i++) t = t.Find(names[i]);
+            if (t != null) return t.gameObject;
+        }
+        throw new ArgumentException("no object at " + path);
+    }
+
+    public static void Click(string path)
+    {
+        GameObject go = Find(path);
+        var data = new PointerEventData(EventSystem.current);
+        ExecuteEvents.Execute(go, data, ExecuteEvents.pointerDownHandler);
+        ExecuteEvents.Execute(go, data, ExecuteEvents.pointerUpHandler);
+        ExecuteEvents.Execute(go, data, ExecuteEvents.pointerClickHandler);
+    }
+
+    public static void Type(string path, string text)
+    {
+        InputField input = Find(path).GetComponent<InputField>();
+        input.text = text;
+        input.onEndEdit.Invoke(text);
+    }
+
+    public static string TextAt(string path) => Find(path).GetComponent<Text>().text;
+
+    const string UI = "UIRoot/UICamera/";
+
+    /// <summary>Logs in through LoginPanel's own buttons and fields (once: later calls return); leaves the role list's panel (CreateRolePanel or ChooseRolePanel) open.</summary>
+    public void LogIn(string user, string password)
+    {
+        if (Instance.Get<Game>().GetCore().GetMainNet() != null) return;
+        Click(UI + "LoginPanel/Group1/AccuntBtn");
+        Click(UI + "LoginPanel/AccuntPanelMask/MainPanel/AccLoginInBtn");
+        Type(UI + "LoginPanel/AccuntPanelMask/AccuntPanel/UserName", user);
+        Type(UI + "LoginPanel/AccuntPanelMask/AccuntPanel/PassWord", password);
+        // OnClickLoginBtn rereads the panel's own "UserName"/"PassWord" fields.
+        Type(UI + "LoginPanel/UserName", user);
+        Type(UI + "LoginPanel/PassWord", password);
+        Click(UI + "LoginPanel/AccuntPanelMask/AccuntPanel/AccLoginInBtn");
+        Require(() => IsOpen<CreateRolePanel>() || IsOpen<ChooseRolePanel>() || IsOpen<PlayerMainPanel>(), 10, 5, "the role list's panel");
+    }
+
+    /// <summary>Creates a role through CreateRolePanel (logging in first if needed) and steps until the HUD (PlayerMainPanel) shows its name; later calls return.</summary>
+    public void CreateRoleAndEnter(string name, string user = "harness", string password = "secret")
+    {
+        LogIn(user, password);
+        if (IsOpen<PlayerMainPanel>()) return;
+        Require(() => IsOpen<CreateRolePanel>(), 10, 5, "CreateRolePanel");
+        Type(UI + "CreateRolePanel/Step1/RightPanel/Name", name);
+        Click(UI + "CreateRolePanel/Step1/DownPanel/BtnCreateRole");
+        Require(() => IsOpen<PlayerMainPanel>() && TextAt(UI + "PlayerMainPanel/roleName") == name, 10, 5, "PlayerMainPanel with the role");
+        // Settled: the role is ready and the clock synced (the server answered the time request).
+        Require(() => ServerLog.Any(l => l.Contains("-> Custom(56) CLIENT_MSG_TIME_SERVICE")), 5, 5, "the server time");
+        StepUntil(() => false, 0.2, 5);
+    }
+
+    /// <summary>Ends the session for the tests that follow in this process: the game's own end of a
+    /// session (TerminateGame: panels closed, managers released, back to login), then GameUnity's and
+    /// the managers' listeners off the game's events (GameUnity.InitGame and ReleaseManager's lists),
+    /// the connection closed, the server stopped, the scene cleared.</summary>
+    internal static void Shutdown()
+    {
+        if (!s_shared.IsValueCreated) return;
+        Game game = Instance.Get<Game>();
+        game.TerminateGame();
+        StepUntil(() => false, 0.2, 5);
+        GameUnity unity = UnityEngine.Object.FindObjectOfType<GameUnity>();
+        if (unity != null)
+        {
+            Detach<GameEventTerminate>(unity, "OnGameTerminate");
+            Detach<Galletro.Client.Core.SysEventServerErrorCode>(unity, "OnEventServerErrorCode");
+            Detach<GameEventLoginSucceed>(unity, "OnLoginSuccessed");
+            Detach<GameEventLoginContinuing>(unity, "OnLoginContinuing");
+        }
+        GameSceneManager.Release();
+        ObjectManager.Release();
+        Instance.Get<ViewSystem>().Release();
+        var net = game.GetCore().GetMainNet();
+        if (net != null) net.Close(Galletro.Client.Core.Net.EmSocketReason.EM_SOCKET_CLOSE_SELF, true);
+        s_shared.Value.Server.Stop();
+        Console.SetOut(s_shared.Value.m_log.Inner);
+        Host.Reset();
+    }
+
+    static void Detach<T>(object target, string method) where T : Galletro.Client.Core.BaseEvent
+        => Galletro.Client.Core.Events<T>.RemoveListener((Action<T>)Delegate.CreateDelegate(typeof(Action<T>), target, method));
+
+    /// <summary>Console as before, keeping the server stand-in's lines ("[list]", "[game n]").</summary>
+    sealed class ServerLogWriter : TextWriter
+    {
+        public readonly TextWriter Inner;
+        public readonly List<string> Lines = new List<string>();
+        public ServerLogWriter(TextWriter inner) { Inner = inner; }
+        public override Encoding Encoding => Inner.Encoding;
+        public override void Write(char value) => Inner.Write(value);
+        public override void WriteLine(string value)
+        {
+            if (value != null && (value.Contains("[game ") || value.Contains("[list]")))
+                lock (Lines) Lines.Add(value);
+            Inner.WriteLine(value);
+        }
+    }
+}
+
+[CollectionDefinition(GameHarness.Collection)]
+public class GameCollection : ICollectionFixture<GameCollection.ShutdownAtEnd>
+{
+    public sealed class ShutdownAtEnd : IDisposable
+    {
+        public void Dispose() => GameHarness.Shutdown();
+    }
+}
+
+/// <summary>The game's collection first, while the process's statics are clean.</summary>
+public class GameFirstOrderer : ITestCollectionOrderer
+{
+    public IEnumerable<ITestCollection> OrderTestCollections(IEnumerable<ITestCollection> collections)
+        => collections.OrderBy(c => c.DisplayName == GameHarness.Collection ? 0 : 1).ToList();
+}
