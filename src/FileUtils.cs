@@ -5,17 +5,10 @@ using System.Text;
 /// <summary>File and URL helpers of the download and cache code.</summary>
 public static class FileUtils
 {
-    [ThreadStatic] private static StringBuilder ms_Builder;
-
     /// <summary>Concatenates the parts (null parts are skipped).</summary>
     public static string StringBuilder(params object[] parts)
     {
-        if (ms_Builder == null) ms_Builder = new StringBuilder(256);
-        ms_Builder.Length = 0;
-        if (parts != null)
-            for (int i = 0; i < parts.Length; i++)
-                if (parts[i] != null) ms_Builder.Append(parts[i]);
-        return ms_Builder.ToString();
+        return TemplateUtilTools.StringBuilder(parts);
     }
 
     /// <summary>A local file path as a URL that WWW can load ("file://" + path).</summary>

@@ -777,7 +777,7 @@ public class MyTeamPanel : PanelLogic
     private void ShowMemberInfo(object o)
     {
         TeamMemeberRecordItem item = o as TeamMemeberRecordItem;
-        UIManager.CreatePanel<ThirdRolePanel>(true,item.memName);
+        ThirdRolePanel.Show(item.memName);
         // Hides this panel while the member info panel is shown.
         HideSelf(true);
         

@@ -14,17 +14,10 @@ using UnityEngine;
 public static class UtilTools
 {
     #region strings and parsing
-    [ThreadStatic] private static StringBuilder ms_Builder;
-
     /// <summary>Concatenates the parts (null parts are skipped).</summary>
     public static string StringBuilder(params object[] parts)
     {
-        if (ms_Builder == null) ms_Builder = new StringBuilder(256);
-        ms_Builder.Length = 0;
-        if (parts != null)
-            for (int i = 0; i < parts.Length; i++)
-                if (parts[i] != null) ms_Builder.Append(parts[i]);
-        return ms_Builder.ToString();
+        return TemplateUtilTools.StringBuilder(parts);
     }
 
     public static int IntParse(string text, int defValue = 0)

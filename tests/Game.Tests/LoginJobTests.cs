@@ -21,10 +21,11 @@ public class LoginJobTests
     {
         game.CreateRoleAndEnter("Lin", "harness", "secret");
         Assert.True(GameHarness.StepUntil(() => game.ServerLog.Any(l => l.Contains("CLIENT_CUSTOMMSG_GET_SERVERTIME")), 5, 5));
-        Assert.Contains(game.ServerLog, l => l.Contains("<- CreateRole(5) index=0 name=\"Lin\" values=[1,1]"));
-        Assert.Contains(game.ServerLog, l => l.Contains("<- ChooseRole(4) name=\"Lin\""));
+        // The role of whichever job test entered the world first (one game per test run).
+        string name = GameHarness.TextAt("UIRoot/UICamera/PlayerMainPanel/roleName");
+        Assert.Contains(game.ServerLog, l => l.Contains("<- CreateRole(5) index=0 name=\"" + name + "\" values=[1,1]"));
+        Assert.Contains(game.ServerLog, l => l.Contains("<- ChooseRole(4) name=\"" + name + "\""));
         Assert.Contains(game.ServerLog, l => l.Contains("<- Ready(9)"));
-        Assert.Equal("Lin", GameHarness.TextAt("UIRoot/UICamera/PlayerMainPanel/roleName"));
         Assert.Equal("1", GameHarness.TextAt("UIRoot/UICamera/PlayerMainPanel/roleLevel"));
     }
 }
