@@ -22,12 +22,21 @@ public static class Extensions
         return t.GetComponent(typeof(T)) as T;
     }
 
-    /// <summary>The T (component, Transform or GameObject) of the child at path under parent (or under go when parent is null), or null.</summary>
+    /// <summary>The T (component, Transform or GameObject) of the child at path (see Child) under parent (or under go when parent is null), or null.</summary>
     public static T FindChild<T>(this GameObject go, string path, GameObject parent = null) where T : class
     {
         if (parent != null)
             go = parent;
-        return go == null ? null : As<T>(go.transform.Find(path));
+        return go == null ? null : As<T>(Child(go.transform, path));
+    }
+
+    /// <summary>The child at path, else the descendant so named at any depth (the panels name deep art by its name alone: "FunctionBtns", "CollectBtn"), else what Find gives.</summary>
+    static Transform Child(Transform t, string path)
+    {
+        for (int i = 0; i < t.childCount; i++)
+            if (t.GetChild(i).name == path)
+                return t.GetChild(i);
+        return FindRecursively(t, path) ?? t.Find(path);
     }
 
     public static T FindChild<T>(this Component c, string path, GameObject parent = null) where T : class

@@ -615,6 +615,7 @@ public class PlayerHeadPanel : PanelLogic
     protected override void OnClose(bool pushSelf)
     {
         base.OnClose(pushSelf);
+        GameSceneManager.mSceneChanged.RemoveCalls(OnSceneChangeHeadPanel);
 
         // Pools are destroyed on close, so any head prefab still outside a pool is not returned to
         // it.

@@ -392,6 +392,12 @@ namespace GameServer
             {
                 SendCustoms("onReady", World.Vars(m_role, m_strAccount));
             }
+            else if (header == (int)CustomHeader.CLIENT_CUSTOMMSG_CHECKED_SELECTROLE)
+            {
+                // Exit role (LogicLogin.ExitRole): the role leaves the world, the account's role list goes out again.
+                m_role = null;
+                SendLoginSucceed();
+            }
         }
 
         static string ReadArg(LoadArchive la, int tag)

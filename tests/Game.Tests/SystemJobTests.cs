@@ -1,5 +1,7 @@
 // The non-UI jobs (JOBS.md 3.12) in the running game on GameHarness: the tables the start loaded,
-// and the image quality setting, through the game's own classes.
+// the image quality setting and path-finding on the flat scene, through the game's own classes.
+using System.Globalization;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -45,5 +47,23 @@ public class SystemJobTests
         Assert.Equal(2, QualitySettings.GetQualityLevel());
         Assert.True(GameHarness.IsOpen<PlayerMainPanel>());
         SystemSetting.ImageQuality = original;
+    }
+
+    [Fact]
+    public void PathFindingWalksTheRoleToThePointSendsTheStopAndLeavesTheUiOn()
+    {
+        Vector3 target = ObjectManager.mRole.mDynamicUnit.position + new Vector3(5, 0, 0);
+        int seen = game.ServerLog.Count;
+        bool arrived = false;
+        FindRoadTool.FindPath("1001", target, 2, () => arrived = true);
+        Assert.True(GameHarness.StepUntil(() => arrived && !FindRoadTool.isAutoMoving, 5, 5));
+        Assert.Equal(target.x, ObjectManager.mRole.mDynamicUnit.position.x, 1);
+        // The stop (x, y, z, orient) at the point reached.
+        string stop = game.ServerLog.Skip(seen).Last(l => l.Contains("<- RequestMove(11)"));
+        float[] v = stop.Substring(stop.LastIndexOf('[') + 1).TrimEnd(']').Split(", ").Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray();
+        Assert.Equal(4, v.Length);
+        Assert.Equal(target.x, v[0], 1);
+        // The HUD's collect button hides when the role walks off, and only that: the UI stays on.
+        Assert.True(GameHarness.Find("UIRoot/UICamera").activeSelf && GameHarness.IsOpen<PlayerMainPanel>());
     }
 }
