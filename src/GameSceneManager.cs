@@ -71,6 +71,7 @@ public static class GameSceneManager
         bool sameScene = scene != null && newId == sceneID;
         lastSceneId = sceneID;
         sceneID = newId;
+        ItemPickUp.SetPickupDistance(sceneID);
         mstrSceneID = id;
         IsFirstEntryScene = !sameScene;
         miNation = 0;

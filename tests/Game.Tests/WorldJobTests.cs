@@ -22,6 +22,7 @@ public class WorldJobTests
             else if (a is long l) list.AddInt64(l);
             else if (a is float f) list.AddFloat(f);
             else if (a is Wide w) list.AddWideStr(w.Text);
+            else if (a is ObjectID o) list.AddObject(o);
             else list.AddString((string)a);
         ((GameCore)Instance.Get<Game>().GetCore()).GetNetInfo(0).Customer.Dispatch((int)header, list);
         list.Collect();
