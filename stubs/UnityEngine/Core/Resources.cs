@@ -12,7 +12,8 @@
 // prefab named after the last path part (see GameObject.m_placeholder), holding the child paths and carrying
 // the components (with their serialized fields) that P.prefab.json lists ({"children": ["a/b", {"path":
 // "c", "absent": ["Script"]}], "components": [{"m_Script": "Class", ...}]}; a child's "absent" scripts are
-// ones its art does not carry, so GetComponent does not add them); other asset types get a blank
+// ones its art does not carry, so GetComponent does not add them); a sound path asked as a plain Object gets a
+// blank AudioClip and an image path a Texture2D; other asset types get a blank
 // instance; TextAsset gets null, as in Unity. Loaded assets are cached per path and type.
 using System;
 using System.Collections;
@@ -27,6 +28,8 @@ namespace UnityEngine
     {
         static readonly Dictionary<string, Object> s_cache = new Dictionary<string, Object>();
         static readonly string[] s_textExts = { ".txt", ".bytes", ".json", ".xml", ".csv", ".lua", ".html", ".htm", ".yaml" };
+        static readonly HashSet<string> s_audioExts = new HashSet<string>(new[] { ".ogg", ".wav", ".mp3" }, StringComparer.OrdinalIgnoreCase);
+        static readonly HashSet<string> s_imageExts = new HashSet<string>(new[] { ".png", ".jpg", ".jpeg", ".tga" }, StringComparer.OrdinalIgnoreCase);
         static readonly HashSet<string> s_textExtSet = new HashSet<string>(s_textExts, StringComparer.OrdinalIgnoreCase);
 
         public static Object Load(string path) => Load(path, typeof(Object));
@@ -101,6 +104,10 @@ namespace UnityEngine
             }
             if (type == typeof(Object) && Path.GetExtension(path) == ".asset")
                 return null; // a data asset that is not on disk: its class is unknown, so nothing, as in Unity
+            if (type == typeof(Object) && s_audioExts.Contains(Path.GetExtension(path)))
+                return Blank(typeof(AudioClip), name); // sound is art: a blank clip (nothing is heard)
+            if (type == typeof(Object) && s_imageExts.Contains(Path.GetExtension(path)))
+                return LoadUncached(path, typeof(Texture2D));
             if (type == typeof(GameObject) || type == typeof(Object))
                 return Prefab(FindFile(path.EndsWith(".prefab") ? path.Substring(0, path.Length - 7) : path, new[] { ".prefab.json" }), name);
             if (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
