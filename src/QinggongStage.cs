@@ -3,11 +3,11 @@ public enum QinggongStage
 {
     NONE = -1,
     Normal = 0,
-    GetReady,
     FirstUp,
     SecondUp,
     ThirdUp,
     FourUp,
+    GetReady,
     SpeFirstUp,
     SpeSecondUp,
     SpeThirdUp,

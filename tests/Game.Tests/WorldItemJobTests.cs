@@ -17,7 +17,7 @@ public class WorldItemJobTests
     public WorldItemJobTests() { game.CreateRoleAndEnter("WItJob"); }
 
     /// <summary>The server's ViewAdd (SM_VIEW_ADD_OBJECT) as it arrives: its bytes (props as world.json writes them) through ServerHandle's dispatcher.</summary>
-    static void ReceiveViewAdd(GameHarness game, int view, int index, string props)
+    internal static void ReceiveViewAdd(GameHarness game, int view, int index, string props)
     {
         StoreArchive ar = StoreArchive.Load(new byte[1024], 1024);
         ar.WriteUInt16((uint)view);
