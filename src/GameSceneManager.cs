@@ -60,6 +60,9 @@ public static class GameSceneManager
 
     static void OnEntryScene(SysEventServerEntryScene evt)
     {
+        // The core's new scene replaced the old one's objects (a reconnect re-enters the same scene): their client objects go too.
+        ObjectManager.RemovePlayerAll();
+        ObjectManager.mRole = null;
         Game game = Instance.Get<Game>();
         mScene = game != null && game.GetCore() != null ? game.GetCore().GetCurrentScene() : null;
         if (mScene == null) return;

@@ -1,4 +1,4 @@
-// The account and entry jobs (JOBS.md 3.1: choose a role, switch/exit role, server choice, SDK login off) through the game's own panels, on GameHarness.
+// The account and entry jobs (JOBS.md 3.1: choose a role, switch/exit role, reconnect, server choice, SDK login off) through the game's own panels, on GameHarness.
 using System.Linq;
 using Galletro.Client.Logic;
 using Xunit;
@@ -48,8 +48,16 @@ public class EntryJobTests
         int n = game.ServerLog.Count;
         GameHarness.Click(UI + "ChooseRolePanel/Root/BasePart/DownPanel/EnterGameBtn");
         Assert.True(Logged(n, "<- ChooseRole(4) name=\"" + role + "\""));
+        BackInTheWorld(n);
+    }
+
+    /// <summary>The HUD shows the role, the role is ready, and settled: its countdowns are set from the server time.</summary>
+    void BackInTheWorld(int from)
+    {
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<PlayerMainPanel>() && GameHarness.TextAt(UI + "PlayerMainPanel/roleName") == role, 10, 5));
-        Assert.True(Logged(n, "<- Ready(9)"));
+        Assert.True(Logged(from, "<- Ready(9)"));
+        Assert.True(Logged(from, "-> Custom(56) CLIENT_MSG_TIME_SERVICE"));
+        GameHarness.StepUntil(() => false, 0.2, 5);
     }
 
     [Fact]
@@ -59,6 +67,17 @@ public class EntryJobTests
         Login.ExitRole(); // what ServerHandle does when a world may not be entered: back to the role list
         Assert.True(Logged(n, "-> LoginSucceed(4) roles="));
         Enter();
+    }
+
+    [Fact]
+    public void ADroppedConnectionLogsTheRoleBackIntoTheWorld()
+    {
+        GameHarness.StepUntil(() => false, 1.1, 5); // a drop within 1 s of connecting asks the player instead
+        int n = game.ServerLog.Count;
+        Instance.Get<Game>().GetCore().GetMainNet().Close(Galletro.Client.Core.Net.EmSocketReason.EM_SOCKET_CLOSE_HB_TIMEOUT);
+        // ConnectHandler retries; the account logs in again as a reconnect (type 100) naming the role, which is entered again
+        Assert.True(GameHarness.StepUntil(() => game.ServerLog.Skip(n).Any(l => l.Contains("<- Login(2) account=\"harness\" type=100") && l.Contains(" role=\"" + role + "\"")), 10, 5));
+        BackInTheWorld(n);
     }
 
     [Fact]
