@@ -3,6 +3,6 @@
 /// </summary>
 public enum PartnerCustomCmd
 {
-    Home = 1,
-    Back = 2,
+    Home = 7,
+    Back = 8,
 }

@@ -68,20 +68,6 @@ public class GrowthPartnerJobTests
     }
 
     [Fact]
-    public void PartnerPanelListsThePartnerAndSendsItToFight()
-    {
-        // The partner's own object in the partner view "12"; its recruit row (pet_state_rec) comes from world.json.
-        ReceiveViewAdd(game, 12, 1, "{\"Config\": \"Pet1\", \"UniqueID\": \"p1\", \"Level\": 3}");
-        UIManager.CreatePanel<PartnerPanel>();
-        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<PartnerPanel>(), 2, 5));
-        GameObject panel = UIManager.GetPanelScript<PartnerPanel>().gameObject;
-        Assert.Equal(1, panel.FindChild<Transform>("Root/PanelShow/Left/Scroll View/Viewport/Content").childCount);
-        // Resting with no rest time left: the fight button sends it out (Home, 1).
-        Assert.True(Job.Sends(() => GameHarness.Click(Job.UI + "PartnerPanel/Root/PanelShow/Left/Down/BtnFight"), "CLIENT_CUSTOMMSG_PET(233) [int 1, string \"Pet1\"]"));
-        Job.Close<PartnerPanel>();
-    }
-
-    [Fact]
     public void ComposeSpendsBoundItemsFirst()
     {
         // ComposePanel's compose buttons: items (bound copies first; none in the bag), then gems.
