@@ -114,11 +114,15 @@ namespace UnityEngine
                 if (!c.m_destroyed && type.IsInstanceOfType(c)) return c;
             return null;
         }
-        /// <summary>The component as the missing art would carry it: a text has a font.</summary>
+        /// <summary>The component as the missing art would carry it: a scroll view has its Viewport/Content, as Unity's Scroll View.</summary>
         Component AddForArt(Type type)
         {
             var c = AddComponent(type);
-            if (c is UI.Text text && text.font == null) text.font = Font.ArtDefault;
+            if (c is UI.ScrollRect scroll && scroll.content == null)
+            {
+                scroll.viewport = m_transform.Find("Viewport") as RectTransform;
+                scroll.content = m_transform.Find("Viewport/Content") as RectTransform;
+            }
             return c;
         }
         bool AutoAdds(Type t) => m_placeholder && !m_destroyed && Addable(t) && (m_absent == null || !m_absent.Contains(t.Name));

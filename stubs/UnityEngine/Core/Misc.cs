@@ -1,6 +1,7 @@
-// Stand-in for the Unity engine: Input (no touches, no keys), SystemInfo, Physics (no hits), colliders, layers and small value types.
+// Stand-in for the Unity engine: Input (no touches; axes and keys as the host holds them), SystemInfo, Physics (no hits), colliders, layers and small value types.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 
@@ -30,9 +31,25 @@ namespace UnityEngine
         public TouchPhase phase { get; set; }
     }
 
-    /// <summary>Nobody touches the screen: no touches, keys or buttons; the mouse rests at the screen centre.</summary>
+    /// <summary>No touches; the mouse rests at the screen centre; axes and keys are what the host holds (Host.SetAxis, Host.SetKey).</summary>
     public sealed class Input
     {
+        static readonly Dictionary<string, float> s_axes = new Dictionary<string, float>();
+        static readonly HashSet<KeyCode> s_held = new HashSet<KeyCode>();
+        static readonly Dictionary<KeyCode, int> s_downFrame = new Dictionary<KeyCode, int>(), s_upFrame = new Dictionary<KeyCode, int>();
+        /// <summary>A key pressed or released between frames is down or up during the next frame.</summary>
+        internal static void SetKey(KeyCode key, bool held)
+        {
+            if (held ? !s_held.Add(key) : !s_held.Remove(key)) return;
+            (held ? s_downFrame : s_upFrame)[key] = Time.frameCount + 1;
+        }
+        internal static void SetAxis(string name, float value) => s_axes[name] = Mathf.Clamp(value, -1f, 1f);
+        static KeyCode Key(string name) => Enum.TryParse(name.Replace(" ", ""), true, out KeyCode k) ? k : KeyCode.None;
+        static bool At(Dictionary<KeyCode, int> frames, KeyCode key) => frames.TryGetValue(key, out int f) && f == Time.frameCount;
+        /// <summary>Unity's default axes: a set value, else the arrow and WASD keys.</summary>
+        static float Axis(string name, KeyCode minus, KeyCode plus, KeyCode minus2, KeyCode plus2)
+            => s_axes.TryGetValue(name, out float v) && v != 0f ? v : (GetKey(plus) || GetKey(plus2) ? 1f : 0f) - (GetKey(minus) || GetKey(minus2) ? 1f : 0f);
+
         public static int touchCount => 0;
         public static Touch[] touches => new Touch[0];
         public static Touch GetTouch(int index) => throw new ArgumentException("Index out of bounds.");
@@ -41,22 +58,24 @@ namespace UnityEngine
         public static Vector3 mousePosition { get; set; } = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
         public static Vector2 mouseScrollDelta => Vector2.zero;
         public static DeviceOrientation deviceOrientation { get; set; } = DeviceOrientation.LandscapeLeft;
-        public static bool anyKey => false;
-        public static bool anyKeyDown => false;
+        public static bool anyKey => s_held.Count > 0;
+        public static bool anyKeyDown => s_downFrame.Values.Contains(Time.frameCount);
         public static string inputString => "";
-        public static bool GetKey(KeyCode key) => false;
-        public static bool GetKey(string name) => false;
-        public static bool GetKeyDown(KeyCode key) => false;
-        public static bool GetKeyDown(string name) => false;
-        public static bool GetKeyUp(KeyCode key) => false;
-        public static bool GetKeyUp(string name) => false;
-        public static bool GetMouseButton(int button) => false;
-        public static bool GetMouseButtonDown(int button) => false;
-        public static bool GetMouseButtonUp(int button) => false;
+        public static bool GetKey(KeyCode key) => s_held.Contains(key);
+        public static bool GetKey(string name) => GetKey(Key(name));
+        public static bool GetKeyDown(KeyCode key) => At(s_downFrame, key);
+        public static bool GetKeyDown(string name) => GetKeyDown(Key(name));
+        public static bool GetKeyUp(KeyCode key) => At(s_upFrame, key);
+        public static bool GetKeyUp(string name) => GetKeyUp(Key(name));
+        public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
+        public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
+        public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
         public static bool GetButton(string name) => false;
         public static bool GetButtonDown(string name) => false;
-        public static float GetAxis(string axisName) => 0f;
-        public static float GetAxisRaw(string axisName) => 0f;
+        public static float GetAxis(string axisName) => axisName == "Horizontal" ? Axis(axisName, KeyCode.LeftArrow, KeyCode.RightArrow, KeyCode.A, KeyCode.D)
+            : axisName == "Vertical" ? Axis(axisName, KeyCode.DownArrow, KeyCode.UpArrow, KeyCode.S, KeyCode.W)
+            : s_axes.TryGetValue(axisName, out float v) ? v : 0f;
+        public static float GetAxisRaw(string axisName) => GetAxis(axisName);
         public static Vector3 acceleration => Vector3.zero;
     }
 

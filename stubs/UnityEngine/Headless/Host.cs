@@ -64,6 +64,11 @@ namespace UnityEngine.Headless
             return true;
         }
 
+        /// <summary>The player's hands on the keyboard and stick: an axis ("Horizontal", "Vertical", ...) held at -1..1 (0 lets go).</summary>
+        public static void SetAxis(string name, float value) => Input.SetAxis(name, value);
+        /// <summary>A key (or mouse button, KeyCode.Mouse0..) held down or let go: GetKeyDown/GetKeyUp see it during the next frame.</summary>
+        public static void SetKey(KeyCode key, bool held) => Input.SetKey(key, held);
+
         public static bool IsDontDestroyOnLoad(GameObject go) => go != null && go.transform.root.gameObject.m_dontDestroy;
         public static bool IsPlaceholder(GameObject go) => go != null && go.m_placeholder;
 

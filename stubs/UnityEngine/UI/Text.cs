@@ -4,7 +4,7 @@ namespace UnityEngine.UI
     public class Text : MaskableGraphic
     {
         [SerializeField] protected string m_Text = string.Empty;
-        [SerializeField] Font m_Font;
+        [SerializeField] Font m_Font = Font.ArtDefault; // as Unity gives a new Text: its built-in Arial
         [SerializeField] int m_FontSize = 14;
 
         public virtual string text
