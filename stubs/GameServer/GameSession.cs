@@ -119,6 +119,12 @@ namespace GameServer
                 case 10: OnCustom(la); break;
                 case 11: OnRequestMove(la); break;
                 case 26: OnTracert(la); break;
+                case 9:
+                    Server.Log(m_strTag + "<- Ready(9)");
+                    // The client is ready (the HUD exists): the customs that need it go out now.
+                    if (m_role != null)
+                        SendCustoms("onReady", World.Vars(m_role, m_strAccount));
+                    break;
                 default: Server.Log(m_strTag + "<- " + Describe(id, la)); break;
             }
         }
@@ -153,7 +159,6 @@ namespace GameServer
                 case 8:
                     la.ReadWideStrNoLen(ref text);
                     return "Speech(8) \"" + text + "\"";
-                case 9: return "Ready(9)";
                 case 25: return "Heartbeat(25)";
                 default: return "Message(" + id + ") " + (la.GetLength() - la.GetOffset()) + " bytes";
             }
@@ -296,6 +301,23 @@ namespace GameServer
             ar.WriteInt32(0);
             m_world.WriteProps(ar, m_world.Section("player"), vars);
             Send(ar, "AddObject(13) player=" + player + " name=\"" + m_role.Name + "\"");
+
+            // The scene's other objects (NPCs, monsters, other players) after the player.
+            foreach (JsonElement obj in m_world.Section("objects", "[]").EnumerateArray())
+            {
+                JsonElement id = obj.GetProperty("id"), at;
+                ObjectID objId = new ObjectID(id[0].GetUInt32(), id[1].GetUInt32());
+                float[] p = new float[4];
+                if (obj.TryGetProperty("position", out at))
+                    for (int i = 0; i < 4; i++) p[i] = at[i].GetSingle();
+                ar = Begin(MessageType.SM_ADD_OBJECT);
+                ar.WriteObject(objId);
+                foreach (float f in new[] { p[0], p[1], p[2], p[3], p[0], p[1], p[2], p[3], 0f, 0f, 0f, 0f })
+                    ar.WriteFloat(f);
+                ar.WriteInt32(0);
+                m_world.WriteProps(ar, obj.GetProperty("props"), vars);
+                Send(ar, "AddObject(13) object=" + objId);
+            }
 
             foreach (JsonElement view in m_world.Section("views", "[]").EnumerateArray())
             {

@@ -50,8 +50,10 @@ namespace GameServer
     /// <summary>
     /// world.json: "properties" [[name, type]...] and "records" [[name, [type...]]...] are the two
     /// tables (types byte, word, dword, qword, float, double, string, widestr, object); "player",
-    /// "scene", view and item props are {name: value}; "rows" {record: [[cell...]...]}; "onEnter"
-    /// and "onReady" are customs {"id": CMsgHeader name or number, "args": [[type, value]...]}
+    /// "scene", view and item props are {name: value}; "objects" [{"id": [ident, serial],
+    /// "position": [x, y, z, orient], "props": {...}}...] are the scene's other objects (NPCs,
+    /// monsters, players), added after the player; "rows" {record: [[cell...]...]}; "onEnter"
+    /// (sent on entering) and "onReady" (sent on Ready and on a reconnect's continue) are customs {"id": CMsgHeader name or number, "args": [[type, value]...]}
     /// (types int, int64, float, double, string, widestr, object). String values may hold {name},
     /// {job}, {sex}, {index} and {account} of the chosen role.
     /// </summary>

@@ -2,6 +2,7 @@
 // and src/Galletro/Client/Logic/** in the build.
 using System;
 using System.IO;
+using System.Text.Json.Nodes;
 using System.Threading;
 using Galletro.Client.Core;
 using Galletro.Client.Core.Net;
@@ -12,13 +13,19 @@ using Xunit;
 
 public class GameServerTests
 {
-    static GameServer.Server StartServer()
+    static string WorldFile()
     {
         // world.json comes with the GameServer project's output; else the one in the source tree.
         string world = Path.Combine(AppContext.BaseDirectory, "world.json");
         for (string dir = AppContext.BaseDirectory; !File.Exists(world) && dir != null; dir = Path.GetDirectoryName(dir))
             world = Path.Combine(dir, "stubs/GameServer/world.json");
         Assert.True(File.Exists(world));
+        return world;
+    }
+
+    static GameServer.Server StartServer(string world = null)
+    {
+        world = world ?? WorldFile();
         GameServer.Server server = new GameServer.Server(GameServer.Settings.Load(new[] {
             "--listPort", "0", "--gamePort", "0", "--world", world }));
         server.Start();
@@ -145,6 +152,69 @@ public class GameServerTests
             Events<SysEventServerMsgTracert>.RemoveListener(onTrace);
             net.Close(EmSocketReason.EM_SOCKET_CLOSE_SELF, true);
             server.Stop();
+        }
+    }
+
+    [Fact]
+    public void ServerAddsTheSceneObjectsAndSendsTheReadyCustomsOnReady()
+    {
+        // The default world with one custom pushed at onReady.
+        JsonNode root = JsonNode.Parse(File.ReadAllText(WorldFile()));
+        root["onReady"] = JsonNode.Parse("[{\"id\": 416, \"args\": [[\"int\", 7]]}]");
+        string world = Path.Combine(Path.GetTempPath(), "world_" + Guid.NewGuid().ToString("N") + ".json");
+        File.WriteAllText(world, root.ToJsonString());
+        GameServer.Server server = StartServer(world);
+        GameCore core = new GameCore();
+        NetDataProcesser processer = new NetDataProcesser(65536, new ServerMsgFactory());
+        processer.Dispatcher = core;
+        GameNetwork net = new GameNetwork(128, 1024);
+        net.SetProcesser(processer);
+        core.SetMainNet(net);
+        Requester req = core.GetMainRequester();
+        int added = 0, pushed = 0;
+        Action<SysEventServerMsgVersion> onVersion = e => req.OnLogin("acc3", "pw", "0", "dev", 0);
+        Action<SysEventServerLoginSucceed> onLogin = e =>
+        {
+            if (e.RoleNum == 0) req.OnCreateRole(0, "Hero3", 1, 1, 0);
+            else req.OnChooseRole(core.GetRole(0).Name);
+        };
+        Action<SysEventServerAddObject> onAdd = e => added++;
+        Events<SysEventServerMsgVersion>.AddListener(onVersion);
+        Events<SysEventServerLoginSucceed>.AddListener(onLogin);
+        Events<SysEventServerAddObject>.AddListener(onAdd);
+        core.SetMainCustomListener(416, (id, args, ctx) => pushed = args.GetInt32(0));
+        try
+        {
+            Assert.True(net.Connect("127.0.0.1", server.Settings.GamePort));
+            for (int i = 0; i < 300 && added < 4; i++) { core.Update(); Thread.Sleep(10); }
+            // The player, then an NPC, a monster (both NPC type 4, with their NpcClient config) and another player.
+            Assert.Equal(4, added);
+            string[] seen = new string[3];
+            for (int i = 0; i < 3; i++)
+            {
+                IGameSceneObject obj = core.GetSceneObject(new ObjectID((uint)i + 2, 1).ToString());
+                int type = 0;
+                string config = string.Empty, name = string.Empty;
+                obj.QueryPropInt("Type", ref type);
+                obj.QueryPropString("Config", ref config);
+                obj.QueryPropWideStr("Name", ref name);
+                seen[i] = type + " " + config + " " + name;
+            }
+            Assert.Equal(new[] { "4 Npc1001 Npc1001", "4 Monster1001 Monster1001", "2  Other1" }, seen);
+            for (int i = 0; i < 20; i++) { core.Update(); Thread.Sleep(10); }
+            Assert.Equal(0, pushed);
+            req.OnReady();
+            for (int i = 0; i < 100 && pushed == 0; i++) { core.Update(); Thread.Sleep(10); }
+            Assert.Equal(7, pushed);
+        }
+        finally
+        {
+            Events<SysEventServerMsgVersion>.RemoveListener(onVersion);
+            Events<SysEventServerLoginSucceed>.RemoveListener(onLogin);
+            Events<SysEventServerAddObject>.RemoveListener(onAdd);
+            net.Close(EmSocketReason.EM_SOCKET_CLOSE_SELF, true);
+            server.Stop();
+            File.Delete(world);
         }
     }
 }
