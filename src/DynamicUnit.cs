@@ -76,6 +76,7 @@ public class DynamicUnit : GameObjectUnit
     float mWantedYaw;
     bool mTurning;
     bool mOnPath;
+    bool mPathPointPending;
     bool mLoadStarted;
     bool mDestroyed;
     bool mCustomCollision;
@@ -260,7 +261,8 @@ public class DynamicUnit : GameObjectUnit
         }
         StartMove(end, moveSpeed, true);
         mOnPath = true;
-        if (pathNextPointListener != null) pathNextPointListener(end);
+        // Reported on the walk's first frame, as a path search answers after the caller has set its listeners.
+        mPathPointPending = true;
     }
 
     /// <summary>
@@ -405,6 +407,11 @@ public class DynamicUnit : GameObjectUnit
         }
 
         Vector3 pos = mPosition;
+        if (mPathPointPending && mOnPath)
+        {
+            mPathPointPending = false;
+            if (pathNextPointListener != null) pathNextPointListener(target);
+        }
         if (moving && !Dead)
         {
             Vector3 d = target - pos;

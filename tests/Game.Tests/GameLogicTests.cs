@@ -162,8 +162,9 @@ public class GameLogicTests
         unit.pathFindOkListener = ok => found = ok;
         unit.FindPathMove(new Vector3(7, 0, 9), 5f, true, 30);
         Assert.True(found);
-        Assert.Equal(new Vector3(7, 0, 9), reported);
         Host.RunFor(1f);
+        // The next point is reported on the walk's first frame, once the caller has set its listeners.
+        Assert.Equal(new Vector3(7, 0, 9), reported);
         Assert.Equal(0, ends);
         Assert.True(unit.moving);
         Host.RunFor(2f);

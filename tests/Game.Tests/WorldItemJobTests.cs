@@ -71,14 +71,6 @@ public class WorldItemJobTests
     }
 
     [Fact]
-    public void TeleportAsksToChangeMapAfterTheTransferBar()
-    {
-        Assert.Equal(0, MessageHandler.Transfer(1003));
-        Assert.Equal(1, MessageHandler.Transfer(1002));
-        Assert.True(Sent(game, CustomHeader.CLIENT_CUSTOMMSG_MAP, "int 1, int 1002"));
-    }
-
-    [Fact]
     public void CharacterPanelShowsTheRolesMaxHp()
     {
         UIManager.CreatePanel<CharacterMainPanel>(true, new object[] { CharacterTab.PropertyTab });

@@ -6,7 +6,8 @@
 //   ScriptableObject P.asset.json (or P.json): a JSON object whose members set the asset's public and
 //                    [SerializeField] fields by name (its "m_Script" names the class when the caller asks for a base
 //                    type, as a Unity .asset names its script) (numbers, strings, bools, enums by name or number,
-//                    arrays/lists, nested [Serializable] classes, Vector2/3/4, Color as {"x":..} / {"r":..}).
+//                    arrays/lists, nested [Serializable] classes, Vector2/3/4, Color as {"x":..} / {"r":..}; a
+//                    ScriptableObject member written as a JSON object is a sub-asset of the same file).
 //   Texture2D/Sprite P.png / .jpg (size read from the header); otherwise a blank 4x4 one.
 // Missing art: when nothing is on disk, a GameObject (or plain Object) request gets a blank placeholder
 // prefab named after the last path part (see GameObject.m_placeholder), holding the child paths and carrying
@@ -89,7 +90,7 @@ namespace UnityEngine
                 var so = ScriptableObject.CreateInstance(type);
                 so.name = name;
                 string f = FindFile(path, new[] { ".asset.json", ".json" });
-                if (f != null) JsonUtility.FromJsonOverwrite(File.ReadAllText(f), so);
+                if (f != null) JsonUtility.FillAsset(File.ReadAllText(f), so);
                 return so;
             }
             if (type == typeof(Texture2D) || type == typeof(Texture) || type == typeof(Sprite))
@@ -254,6 +255,14 @@ namespace UnityEngine
             if (string.IsNullOrEmpty(json) || objectToOverwrite == null) return;
             using (var doc = JsonDocument.Parse(json)) Fill(doc.RootElement, objectToOverwrite);
         }
+        /// <summary>An asset file onto its object: a ScriptableObject member written out as a JSON object is a sub-asset of the file (Unity keeps those in the same .asset).</summary>
+        internal static void FillAsset(string json, ScriptableObject asset)
+        {
+            s_subAssets = true;
+            try { FromJsonOverwrite(json, asset); }
+            finally { s_subAssets = false; }
+        }
+        [ThreadStatic] static bool s_subAssets;
         public static string ToJson(object obj) => ToJson(obj, false);
         public static string ToJson(object obj, bool prettyPrint)
         {
@@ -298,6 +307,8 @@ namespace UnityEngine
                 foreach (var x in v.EnumerateArray()) l.Add(Convert(x, et, null));
                 return l;
             }
+            if (s_subAssets && typeof(ScriptableObject).IsAssignableFrom(t) && !t.IsAbstract && v.ValueKind == JsonValueKind.Object)
+                return Fill(v, ScriptableObject.CreateInstance(t));
             if (typeof(Object).IsAssignableFrom(t)) return null;
             return Fill(v, existing ?? Activator.CreateInstance(t, true));
         }
