@@ -83,6 +83,12 @@ public abstract class VCAnalogJoystickBase : MonoBehaviour
         return instances.TryGetValue(name, out VCAnalogJoystickBase joy) && joy != null ? joy : null;
     }
 
+    /// <summary>Known by its name from the start, even when its panel hides it before its first frame.</summary>
+    protected virtual void Awake()
+    {
+        instances[vcName] = this;
+    }
+
     protected virtual void Start()
     {
         if (!Init()) enabled = false;

@@ -114,7 +114,7 @@ namespace UnityEngine
                 return new GameObject(name, true, true).GetComponent(type);
             return Blank(type, name);
         }
-        /// <summary>A placeholder prefab; its file (if any) lists the child paths the prefab holds and the components it carries with their serialized fields: {"children": ["a/b", {"path": "c", "absent": ["Script"]}], "components": [{"m_Script": "Class", ...}]}; "absent" names scripts that child does not carry.</summary>
+        /// <summary>A placeholder prefab; its file (if any) lists the child paths the prefab holds and the components it (or a child) carries with their serialized fields: {"children": ["a/b", {"path": "c", "absent": ["Script"], "components": [...]}], "components": [{"m_Script": "Class", ...}]}; "absent" names scripts that child does not carry; a reference field names its object by its path in the prefab.</summary>
         static GameObject Prefab(string file, string name)
         {
             var go = new GameObject(name, true, true);
@@ -127,17 +127,28 @@ namespace UnityEngine
                         var child = go.transform.Find(c.ValueKind == JsonValueKind.String ? c.GetString() : c.GetProperty("path").GetString()).gameObject;
                         if (c.ValueKind == JsonValueKind.Object && c.TryGetProperty("absent", out var absent))
                             foreach (var a in absent.EnumerateArray()) (child.m_absent ??= new HashSet<string>()).Add(a.GetString());
+                        if (c.ValueKind == JsonValueKind.Object && c.TryGetProperty("components", out var childComponents))
+                            AddComponents(go, child, childComponents);
                     }
                 if (doc.RootElement.TryGetProperty("components", out var components))
-                    foreach (var c in components.EnumerateArray())
-                        foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
-                            if (asm.GetType(c.GetProperty("m_Script").GetString(), false) is Type t && typeof(Component).IsAssignableFrom(t))
-                            {
-                                JsonUtility.FromJsonOverwrite(c.GetRawText(), go.GetComponent(t) ?? go.AddComponent(t));
-                                break;
-                            }
+                    AddComponents(go, go, components);
             }
             return go;
+        }
+        static void AddComponents(GameObject prefab, GameObject go, JsonElement components)
+        {
+            foreach (var c in components.EnumerateArray())
+                foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
+                    if (asm.GetType(c.GetProperty("m_Script").GetString(), false) is Type t && typeof(Component).IsAssignableFrom(t))
+                    {
+                        var component = go.GetComponent(t) ?? go.AddComponent(t);
+                        JsonUtility.FromJsonOverwrite(c.GetRawText(), component);
+                        foreach (var p in c.EnumerateObject())
+                            if (p.Value.ValueKind == JsonValueKind.String && t.GetField(p.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) is FieldInfo f
+                                && typeof(Object).IsAssignableFrom(f.FieldType) && prefab.transform.Find(p.Value.GetString()) is Transform r)
+                                f.SetValue(component, f.FieldType == typeof(GameObject) ? r.gameObject : f.FieldType.IsInstanceOfType(r) ? r : r.GetComponent(f.FieldType));
+                        break;
+                    }
         }
         /// <summary>The ScriptableObject class that an asset file names in "m_Script", as a Unity .asset names its script.</summary>
         static Type ScriptOf(string file)
