@@ -1,6 +1,7 @@
 // The start: does what the Unity player does for this game (the first scene, the frame loop) and
 // stands in for the screen and the player's hands with typed lines on standard input:
-//   click PATH | type PATH TEXT | toggle PATH on|off | wait SECONDS | dump [PATH] | quit
+//   click PATH [X Y] | press PATH [X Y] | release | type PATH TEXT | toggle PATH on|off | axis NAME VALUE
+//   | key NAME down|up | wait SECONDS | dump [PATH] | quit
 using System;
 using System.Collections.Concurrent;
 using System.IO;
@@ -81,9 +82,19 @@ static class Program
                 Host.QuitRequested = true;
                 return 0f;
             case "wait":
-                return float.Parse(path ?? "1", System.Globalization.CultureInfo.InvariantCulture);
+                return Number(path ?? "1");
             case "dump":
                 Console.WriteLine(Dump(path));
+                return 0f;
+            case "release":
+                Pointer.Release();
+                return 0f;
+            case "axis":
+                Host.SetAxis(path, parts.Length > 2 ? Number(parts[2]) : 0f);
+                return 0f;
+            case "key":
+                if (Enum.TryParse(path, true, out KeyCode key)) Host.SetKey(key, parts.Length > 2 && parts[2] == "down");
+                else Console.WriteLine("unknown key " + path);
                 return 0f;
         }
         GameObject go = Find(path);
@@ -95,10 +106,10 @@ static class Program
         switch (verb)
         {
             case "click":
-                var data = new PointerEventData(EventSystem.current);
-                ExecuteEvents.Execute(go, data, ExecuteEvents.pointerDownHandler);
-                ExecuteEvents.Execute(go, data, ExecuteEvents.pointerUpHandler);
-                ExecuteEvents.Execute(go, data, ExecuteEvents.pointerClickHandler);
+            case "press":
+                string[] xy = parts.Length > 2 ? parts[2].Split(' ') : new[] { "0", "0" };
+                Pointer.Press(go, new Vector2(Number(xy[0]), Number(xy[1]))); // a point of the object's rect, from its pivot
+                if (verb == "click") Pointer.Release();
                 break;
             case "type":
                 var input = go.GetComponent<InputField>();
@@ -115,6 +126,8 @@ static class Program
         }
         return 0f;
     }
+
+    static float Number(string s) => float.Parse(s, System.Globalization.CultureInfo.InvariantCulture);
 
     /// <summary>An object by its path from a root ("A/B/C"), or else the first active object whose path ends with it.</summary>
     static GameObject Find(string path)
@@ -134,7 +147,7 @@ static class Program
 
     static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
 
-    /// <summary>The active tree under PATH (all roots without one), each Text's and InputField's text beside its object.</summary>
+    /// <summary>The active tree under PATH (all roots without one), each Text's and InputField's text, each Toggle's state and Slider's value beside its object.</summary>
     static string Dump(string path)
     {
         var sb = new StringBuilder();
@@ -154,6 +167,10 @@ static class Program
         if (input != null) sb.Append(" [input \"").Append(input.text).Append("\"]");
         var button = t.gameObject.GetComponents<Button>().FirstOrDefault();
         if (button != null) sb.Append(" [button]");
+        var toggle = t.gameObject.GetComponents<Toggle>().FirstOrDefault();
+        if (toggle != null) sb.Append(toggle.isOn ? " [toggle on]" : " [toggle off]");
+        var slider = t.gameObject.GetComponents<Slider>().FirstOrDefault();
+        if (slider != null) sb.Append(" [slider ").Append(slider.value.ToString(System.Globalization.CultureInfo.InvariantCulture)).Append(']');
         sb.AppendLine();
         for (int i = 0; i < t.childCount; i++)
             if (t.GetChild(i).gameObject.activeSelf) Dump(t.GetChild(i), depth + 1, sb);
