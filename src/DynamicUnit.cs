@@ -76,6 +76,7 @@ public class DynamicUnit : GameObjectUnit
     float mWantedYaw;
     bool mTurning;
     bool mOnPath;
+    bool mPathUseOffset;
     bool mLoadStarted;
     bool mDestroyed;
     bool mCustomCollision;
@@ -251,13 +252,8 @@ public class DynamicUnit : GameObjectUnit
             if (pathInterruptedListener != null) pathInterruptedListener(mPosition);
             return;
         }
-        if (useOffset && pathFindOffset > 0f)
-        {
-            Vector3 d = end - mPosition;
-            d.y = 0f;
-            float len = d.magnitude;
-            end = len > pathFindOffset ? mPosition + d * ((len - pathFindOffset) / len) : mPosition;
-        }
+        // The callers set pathFindOffset after this call, so the walk reads it as it goes (Tick).
+        mPathUseOffset = useOffset;
         StartMove(end, moveSpeed, true);
         mOnPath = true;
         if (pathNextPointListener != null) pathNextPointListener(end);
@@ -411,10 +407,16 @@ public class DynamicUnit : GameObjectUnit
             d.y = 0f;
             float len = d.magnitude;
             float stepLen = speed * dt;
-            if (len <= stepLen || len < 0.0001f)
+            Vector3 left = pathFindTarget - pos;
+            left.y = 0f;
+            bool offsetReached = mOnPath && mPathUseOffset && pathFindOffset > 0f && left.magnitude <= pathFindOffset;
+            if (offsetReached || len <= stepLen || len < 0.0001f)
             {
-                pos.x = target.x;
-                pos.z = target.z;
+                if (!offsetReached)
+                {
+                    pos.x = target.x;
+                    pos.z = target.z;
+                }
                 mPosition = pos;
                 bool onPath = mOnPath;
                 Stop();
