@@ -12,8 +12,8 @@
 // Missing art: when nothing is on disk, a GameObject (or plain Object) request gets a blank placeholder
 // prefab named after the last path part (see GameObject.m_placeholder), holding the child paths and carrying
 // the components (with their serialized fields) that P.prefab.json lists ({"children": ["a/b", {"path":
-// "c", "absent": ["Script"]}], "components": [{"m_Script": "Class", ...}]}; a child's "absent" scripts are
-// ones its art does not carry, so GetComponent does not add them); a sound path asked as a plain Object gets a
+// "c", "absent": ["Script"], "components": [...]}], "components": [{"m_Script": "Class", ...}]}; a child's "absent"
+// scripts are ones its art does not carry, so GetComponent does not add them, and its "components" ones it carries); a sound path asked as a plain Object gets a
 // blank AudioClip and an image path a Texture2D; other asset types get a blank
 // instance; TextAsset gets null, as in Unity. Loaded assets are cached per path and type.
 using System;
