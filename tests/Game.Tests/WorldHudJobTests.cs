@@ -91,5 +91,17 @@ public class WorldHudJobTests
         Assert.Equal(casts, Logged(game, "USE_SKILL(701)"));
     }
 
+    [Fact]
+    public void DroppedCopperAndItemArePickedAndTheItemIsListed()
+    {
+        // THING_RESULT: the dropping object (the role itself here), the drop type, then item id and amount pairs.
+        ObjectID role = new ObjectID(game.Server.World.PlayerId.M_nIdent, game.Server.World.PlayerId.M_nSerial);
+        int listed = ChatModule.GetShowList(ChatType.System).Count(c => c.text == "ItemPick_PanelCount");
+        Assert.True(JobSent(() => WorldJobTests.Receive(CMsgHeader.CLIENT_MSG_THING_RESULT, role, "", "COPPER", 100, "Item9002", 2), "PICK_UP_DROP_ITEM(104) [string \"COPPER\", int 100]"));
+        Assert.True(WorldJobTests.Sent(game, CustomHeader.CLIENT_CUSTOMMSG_PICK_UP_DROP_ITEM, "string \"Item9002\", int 2"));
+        // The item (not the copper) flies to the role; ItemPickPanel lists it and echoes it to the system chat.
+        Assert.True(GameHarness.StepUntil(() => ChatModule.GetShowList(ChatType.System).Count(c => c.text == "ItemPick_PanelCount") > listed, 5, 5));
+    }
+
     static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
 }

@@ -48,15 +48,6 @@ public class WorldItemJobTests
     }
 
     [Fact]
-    public void LootDroppedNearTheRoleIsPickedUp()
-    {
-        // THING_RESULT: the dropping object, the drop type, then item id and amount pairs.
-        ObjectID role = new ObjectID(game.Server.World.PlayerId.M_nIdent, game.Server.World.PlayerId.M_nSerial);
-        Receive(CMsgHeader.CLIENT_MSG_THING_RESULT, role, "", "Item9001", 2);
-        Assert.True(Sent(game, CustomHeader.CLIENT_CUSTOMMSG_PICK_UP_DROP_ITEM, "string \"Item9001\", int 2"));
-    }
-
-    [Fact]
     public void EquipmentIsStrengthened()
     {
         ReceiveViewAdd(game, 1, 1, "{\"Config\": \"Equip10012\", \"UniqueID\": \"e1\", \"Amount\": 1, \"ColorLevel\": 2}");
