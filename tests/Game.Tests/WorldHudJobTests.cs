@@ -103,5 +103,14 @@ public class WorldHudJobTests
         Assert.True(GameHarness.StepUntil(() => ChatModule.GetShowList(ChatType.System).Count(c => c.text == "ItemPick_PanelCount") > listed, 5, 5));
     }
 
+    [Fact]
+    public void RedPointPushedOnEnteringLightsTheWelfareDot()
+    {
+        // world.json's onReady pushes NEW_NOTIFY(416) [5 (month sign), 1].
+        GameObject dot = GameHarness.Find(HUD + "/RootNode/Root/RightTopPanel/HideRightTop/ActivityBtnContainer/GridLayerOut/DynamicActivity/redPoint");
+        Assert.True(ServerRedPointManager.GetRedPoint(ServerRedPointType.NEW_NOTIFY_MONTHSIGN));
+        Assert.True(dot.activeSelf);
+    }
+
     static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
 }
