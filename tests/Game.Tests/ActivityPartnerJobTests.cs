@@ -63,8 +63,8 @@ public class ActivityPartnerJobTests
     {
         GameHarness.Click(Job.UI + "PlayerMainPanel/hangUpBtn");
         Assert.True(HangUpManager.Hangup);
-        // In an ordinary scene the machine hunts players, then NPCs, in the job's finding range; with none about it idles.
-        Assert.Contains(HangUpManager.Machine.cur_state, new[] { HangUpMachine.HangUPType.FINDING_OBJECT, HangUpMachine.HangUPType.IDLE });
+        // In an ordinary scene the machine hunts players, then NPCs, in the job's finding range; with none about it idles, with the world's monster in range it casts.
+        Assert.Contains(HangUpManager.Machine.cur_state, new[] { HangUpMachine.HangUPType.FINDING_OBJECT, HangUpMachine.HangUPType.IDLE, HangUpMachine.HangUPType.SKILL });
         GameHarness.Click(Job.UI + "PlayerMainPanel/hangUpingBtn");
         Assert.False(HangUpManager.Hangup);
         Assert.Equal(HangUpMachine.HangUPType.NULL, HangUpManager.Machine.cur_state);

@@ -79,10 +79,18 @@ public class WorldHudJobTests
     }
 
     [Fact]
-    public void SkillBarCastsTheCareersSkillsAndRefusesALockedOne()
+    public void SkillBarCastsAtTheMonsterAndRefusesALockedSkill()
     {
+        // The role walks to the monster's mark on the map first.
+        GameHarness.Click(HUD + "/mapBtn");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<MapPanel>(), 2));
+        GameHarness.Click(Map + "/markContainer/Monster1001");
+        GameHarness.Click(Map + "/markContainer/Monster1001");
+        Assert.True(GameHarness.StepUntil(() => !FindRoadTool.isAutoMoving && Vector3.Distance(ObjectManager.mRole.Position, new Vector3(6, 0, -4)) < 2, 10, 5));
+        GameHarness.Click(Map + "/backBtn");
         // The role's skills 1x101 and 1x102 are in its skill view (world.json view 7); 1x103 is not.
         Assert.True(JobSent(() => GameHarness.Click(HUD + "/skill01"), "CLIENT_CUSTOMMSG_USE_SKILL(701) [string \"11101\""));
+        Assert.EndsWith("object 3-1, int 0, int -1]", game.ServerLog.Last(l => l.Contains("USE_SKILL(701)")));
         GameHarness.StepUntil(() => Instance.Get<SkillControl>().GetbPublicCD() <= 0 && !ObjectManager.mRole.IsPlaySkill, 5, 5);
         Assert.True(JobSent(() => GameHarness.Click(HUD + "/skill02"), "CLIENT_CUSTOMMSG_USE_SKILL(701) [string \"11102\""));
         int casts = Logged(game, "USE_SKILL(701)");
