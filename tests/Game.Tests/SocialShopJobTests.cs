@@ -27,59 +27,6 @@ public class SocialShopJobTests
     }
 
     [Fact]
-    public void FriendRequestGoesToTheServer()
-    {
-        JobWire.Sends("CLIENT_CUSTOMMSG_FRIEND(202) [int 1, widestr \"Bai\", int 0]", () => ObjectManager.mRole.AddFriend("Bai"));
-    }
-
-    [Fact]
-    public void ThirdRolePanelAsksForTheOtherPlayersData()
-    {
-        JobWire.Sends("CLIENT_CUSTOMMSG_SNS_DATA(14) [int 9, widestr \"Bai\"]", () => ThirdRolePanel.Show("Bai"));
-        Assert.True(GameHarness.IsOpen<ThirdRolePanel>());
-        GameHarness.Click(UI + "ThirdRolePanel/backBtn");
-        Assert.True(Closed<ThirdRolePanel>());
-    }
-
-    [Fact]
-    public void MailNoticeFetchesTheListAndKeepsTheMail()
-    {
-        // New mail (8) makes the client ask for the list (1); the server's page count (1) asks for page data (2).
-        JobWire.Sends("CLIENT_CUSTOMMSG_SYSTEM_MAIL(204) [int 1]", () => JobWire.Feed(CMsgHeader.CLIENT_MSC_MAIL, 8));
-        JobWire.Sends("CLIENT_CUSTOMMSG_SYSTEM_MAIL(204) [int 2, int 1, int 3]", () => JobWire.Feed(CMsgHeader.CLIENT_MSC_MAIL, 1, 0, 3));
-        // The list: count, fields per mail, then id, sender, time, title, read, attachment, received.
-        JobWire.Feed(CMsgHeader.CLIENT_MSC_MAIL, 2, 1, 7, "m1", "GM", 1700000000L, "Welcome", 0, 0, 0);
-        Assert.Equal("Welcome", ObjectManager.mRole.mMailsData["m1"].title);
-    }
-
-    [Fact]
-    public void MyTeamPanelAsksForTheTeamAndLeavesIt()
-    {
-        JobWire.Sends("CLIENT_CUSTOMMSG_TEAM(215) [int " + (int)TeamPanel.SubMessageId.CLIENT_CUSTOMMSG_TEAM_GET_TEAM_INFO + "]", () => UIManager.CreatePanel<MyTeamPanel>());
-        JobWire.Sends("CLIENT_CUSTOMMSG_TEAM(215) [int 4]", () => GameHarness.Click(UI + "MyTeamPanel/LeaveTeamBtn"));
-        GameHarness.Click(UI + "MyTeamPanel/backBtn");
-        Assert.True(Closed<MyTeamPanel>());
-    }
-
-    [Fact]
-    public void GuildListPanelListsSearchesAndCloses()
-    {
-        JobWire.Sends("CLIENT_CUSTOMMSG_GUILD(203) [int 1, int 0]", () => UIManager.CreatePanel<GuildListPanel>());
-        GameHarness.Type(UI + "GuildListPanel/BG/BGRoot/LBG/Bottom/InputField", "Wolves");
-        JobWire.Sends("CLIENT_CUSTOMMSG_GUILD(203) [int 2, widestr \"Wolves\"]", () => GameHarness.Click(UI + "GuildListPanel/BG/BGRoot/LBG/Bottom/SearchBtn"));
-        GameHarness.Click(UI + "GuildListPanel/BG/CloseBG/CloseBtn");
-        Assert.True(Closed<GuildListPanel>());
-    }
-
-    [Fact]
-    public void ConfessionAndProposalGoToTheServer()
-    {
-        // MarryItem's confess button and MarryTypePanel's propose button.
-        JobWire.Sends("CLIENT_CUSTOMMSG_LOVERS(1111) [int 1, string \"uid_bai\"]", () => MessageHandler.OnLogicConfess("uid_bai"));
-        JobWire.Sends("CLIENT_CUSTOMMSG_LOVERS(1111) [int 4, int 2]", () => MessageHandler.OnLogicPropose(2));
-    }
-
-    [Fact]
     public void MasterApprenticeQueriesGoToTheServer()
     {
         JobWire.Sends("CLIENT_CUSTOMMSG_MASTER_APPRENTICE(268) [int 15]", () => MessageHandler.OnLogicQueryMAList());
@@ -105,17 +52,6 @@ public class SocialShopJobTests
             () => MessageHandler.OnLogicSendRedPacket(1, 100, 5, "luck", ""));
         UIManager.GetPanelScript<RedPacketPanel>().HideSelf();
         Assert.True(Closed<RedPacketPanel>());
-    }
-
-    [Fact]
-    public void RankQueryGoesToTheServerAndItsReplyReachesTheCaller()
-    {
-        int rows = -1, cols = -1;
-        JobWire.Sends("CLIENT_CUSTOMMSG_RANKING(101) [int 1, int 7, string \"level_rank\", int 0, int 10, int 0]",
-            () => RankManager.QueryRankProp(7, "level_rank", 0, 10, (args, row, col, index, start) => { rows = row; cols = col; }));
-        // msg, id, name, start, custom, rows, cols.
-        JobWire.Feed(CMsgHeader.CLIENT_MSG_RANK_INFO, 101, 7, "level_rank", 0, 0, 2, 3);
-        Assert.Equal((2, 3), (rows, cols));
     }
 
     // ---- 3.7 Shop, mall, auction, payment ----

@@ -1,0 +1,174 @@
+// The social jobs (JOBS.md 3.6: chat, friends, viewing a player, mail, team, guild, marriage,
+// master-apprentice, sworn, red packets, ranking) the user's way: the HUD's buttons and the
+// panels' own buttons and fields, on GameHarness with the default world (friends, a team, mails).
+using System.Linq;
+using Galletro.Client.Core;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+[Collection(GameHarness.Collection)]
+public class SocialJobTests
+{
+    const string UI = "UIRoot/UICamera/";
+    const string HUD = UI + "PlayerMainPanel/";
+
+    public SocialJobTests() { GameHarness.Shared.CreateRoleAndEnter("Social"); }
+
+    static void ClickHud(string name) => GameHarness.Click(HUD + name);
+
+    static void Open<T>(string hudButton) where T : PanelLogic
+    {
+        ClickHud(hudButton);
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<T>(), 2), typeof(T).Name + " open");
+    }
+
+    static bool SendsNothing(string line, System.Action act)
+    {
+        int before = GameHarness.Shared.ServerLog.Count(l => l.Contains(line));
+        act();
+        GameHarness.StepUntil(() => false, 0.3, 5);
+        return GameHarness.Shared.ServerLog.Count(l => l.Contains(line)) == before;
+    }
+
+    /// <summary>The panel's own close button.</summary>
+    static void CloseBy<T>(string button) where T : PanelLogic
+    {
+        GameHarness.Click(UI + button);
+        Assert.True(GameHarness.StepUntil(() => !GameHarness.IsOpen<T>(), 2), typeof(T).Name + " closed");
+    }
+
+    /// <summary>The texts of a scroll list's cells.</summary>
+    static Text[] Cells(LoopScrollRect scroll) => (scroll.content != null ? scroll.content : scroll.transform).GetComponentsInChildren<Text>();
+
+    static T Panel<T>() where T : PanelLogic => UIManager.GetPanelScript<T>();
+
+    /// <summary>The function menu under the role's head (the head button slides it open).</summary>
+    static void OpenFunctionMenu()
+    {
+        GameObject mid = Panel<PlayerMainPanel>().gameObject.FindChild("RootNode/FunctionPanel/Mid");
+        if (!mid.activeInHierarchy) ClickHud("HideNode/headbg");
+        GameHarness.StepUntil(() => false, 0.7);
+    }
+
+    [Fact]
+    public void ChatLineFromTheServerShowsInTheHudStrip()
+    {
+        // A world line from another player: channel, text kind 0, text, name, level, guild, icon, career, vip, time, nation.
+        JobWire.Feed(CMsgHeader.CLIENT_MSG_CHAT_PLAYER, (int)ChatType.World, 0, WideStr.Make("hi all"), WideStr.Make("Bai"), 12,
+            WideStr.Make(""), "", 1, 0, 1700000000L, 1);
+        Transform strip = Panel<PlayerMainPanel>().gameObject.FindChild<Transform>("RootNode/Root/CenterBottom/ChatContainer/Image/Mask/ChatItemParent");
+        Assert.True(GameHarness.StepUntil(() => strip.GetComponentsInChildren<Text>().Any(t => t.text != null && t.text.Contains("hi all")), 4));
+    }
+
+    [Fact]
+    public void FriendPanelListsFriendsSearchesAndAddsByName()
+    {
+        Open<FriendPanel>("friends");
+        // The friend list from friend_rec (two rows in the default world).
+        GameHarness.Click(UI + "FriendPanel/MyFriendBtn");
+        Assert.Equal(2, Panel<FriendPanel>().gameObject.FindChild<LoopVerticalScrollRect>("MainScroll").totalCount);
+        // Search: the recommendation list is asked for, then a name typed and added.
+        JobWire.Sends("CLIENT_CUSTOMMSG_FRIEND(202) [int 5, int 0, widestr \"\"]", () => GameHarness.Click(UI + "FriendPanel/SearchFriendBtn"));
+        // An empty name is refused.
+        GameHarness.Type(UI + "FriendPanel/FriendName", "");
+        Assert.True(SendsNothing("CLIENT_CUSTOMMSG_FRIEND(202) [int 1,", () => GameHarness.Click(UI + "FriendPanel/TestAddBtn")));
+        GameHarness.Type(UI + "FriendPanel/FriendName", "Yun");
+        JobWire.Sends("CLIENT_CUSTOMMSG_FRIEND(202) [int 1, widestr \"Yun\", int 0]", () => GameHarness.Click(UI + "FriendPanel/TestAddBtn"));
+        CloseBy<FriendPanel>("FriendPanel/CloseBtn");
+    }
+
+    [Fact]
+    public void MailListIsShownAndAMailIsRead()
+    {
+        Open<FriendPanel>("RootNode/Root/RightTopPanel/Mail");
+        GameHarness.Click(UI + "FriendPanel/TabGrid/MailModuleTab");
+        // The server's list: kind 2, count, fields per mail, then id, sender, time, title, read, attachment, received.
+        JobWire.Feed(CMsgHeader.CLIENT_MSC_MAIL, 2, 2, 7, "mail_1", "sys", 1700000000L, "mail_title_1", 0, 0, 0,
+            "mail_2", "sys", 1700000100L, "mail_title_2", 1, 0, 0);
+        GameObject panel = Panel<FriendPanel>().gameObject;
+        Assert.Equal(2, panel.FindChild<LoopVerticalScrollRect>("ScrollView").totalCount);
+        Text[] titles = Cells(panel.FindChild<LoopVerticalScrollRect>("ScrollView")).Where(t => t.name == "MailTitle").ToArray();
+        Assert.Equal(new[] { "mail_title_1", "mail_title_2" }, titles.Select(t => t.text).OrderBy(s => s).ToArray());
+        // Nothing to claim: claim-all is refused.
+        Assert.True(SendsNothing("CLIENT_CUSTOMMSG_SYSTEM_MAIL(204) [int 6]", () => GameHarness.Click(UI + "FriendPanel/GetAllAttachment")));
+        // The second row asks to read its mail; the server's mail (kind 7) shows in the reading pane.
+        Button second = titles.First(t => t.text == "mail_title_2").transform.parent.GetComponent<Button>();
+        JobWire.Sends("CLIENT_CUSTOMMSG_SYSTEM_MAIL(204) [int 7, string \"mail_2\"]", () => WorldJobTests.Click(second));
+        CloseBy<FriendPanel>("FriendPanel/CloseBtn");
+    }
+
+    [Fact]
+    public void RankPanelListsTheServersRowsAndARowShowsThePlayer()
+    {
+        OpenFunctionMenu();
+        // The list query (RankPanel's custom id 1) for the first board, the level list.
+        JobWire.Sends("CLIENT_CUSTOMMSG_RANKING(101) [int 1, int 1, string \"player_level_rank_list\", int 2, int 10, int 0]",
+            () => ClickHud("RootNode/FunctionPanel/Mid/2/rank"));
+        Assert.True(GameHarness.IsOpen<RankPanel>());
+        const int id = 1;
+        // The reply: msg, id, list, start, custom, rows, cols; then per row total, place, name, job, sex, nation, level, online.
+        JobWire.Feed(CMsgHeader.CLIENT_MSG_RANK_INFO, 101, id, "player_level_rank_list", 0, 0, 2, 8,
+            2, 1, WideStr.Make("Bai"), 1, 1, 1, 12, 1,
+            2, 2, WideStr.Make("Lan"), 2, 2, 1, 15, 0);
+        Text[] names = Cells(Panel<RankPanel>().gameObject.FindChild<LoopVerticalScrollRect>("ScrollView")).Where(t => t.name == "PlayerName").ToArray();
+        Assert.Equal(2, names.Length);
+        Assert.Contains(names, t => t.text.Contains("Bai"));
+        // Viewing a player: the row asks the server for that player's data.
+        Button row = names.First(t => t.text.Contains("Bai")).GetComponentInParent<Button>();
+        JobWire.Sends("CLIENT_CUSTOMMSG_SNS_DATA(14) [int 9, widestr \"Bai\"]", () => WorldJobTests.Click(row));
+        Assert.True(GameHarness.IsOpen<ThirdRolePanel>());
+        CloseBy<ThirdRolePanel>("ThirdRolePanel/backBtn");
+        CloseBy<RankPanel>("RankPanel/CloseBtn");
+    }
+
+    [Fact]
+    public void MyTeamPanelShowsTheTeamAndLeavesIt()
+    {
+        OpenFunctionMenu();
+        JobWire.Sends("CLIENT_CUSTOMMSG_TEAM(215) [int " + (int)TeamPanel.SubMessageId.CLIENT_CUSTOMMSG_TEAM_GET_TEAM_INFO + "]",
+            () => ClickHud("RootNode/FunctionPanel/Mid/2/Team"));
+        Assert.True(GameHarness.IsOpen<MyTeamPanel>());
+        // team_rec's two members, the role (leader) first.
+        Assert.Equal(GameHarness.TextAt(HUD + "roleName"), GameHarness.TextAt(UI + "MyTeamPanel/teamMemberPrefab01/memberName"));
+        Assert.Equal("Bai", GameHarness.TextAt(UI + "MyTeamPanel/teamMemberPrefab02/memberName"));
+        JobWire.Sends("CLIENT_CUSTOMMSG_TEAM(215) [int 4]", () => GameHarness.Click(UI + "MyTeamPanel/LeaveTeamBtn"));
+        CloseBy<MyTeamPanel>("MyTeamPanel/backBtn");
+    }
+
+    [Fact]
+    public void GuildListIsShownAndAGuildIsCreated()
+    {
+        JobWire.Sends("CLIENT_CUSTOMMSG_GUILD(203) [int 1, int 0]", () => ClickHud("guild"));
+        Assert.True(GameHarness.IsOpen<GuildListPanel>());
+        // The server's list: title, then per guild rank, name, level, leader, leader level, max, members, applied, notice, power.
+        JobWire.Feed(CMsgHeader.CLIENT_MSG_GUILD_LIST_TABLE, "",
+            1, WideStr.Make("Wolves"), 3, WideStr.Make("Bai"), 12, 30, 10, 0, WideStr.Make(""), 5000,
+            2, WideStr.Make("Hawks"), 2, WideStr.Make("Lan"), 15, 30, 8, 0, WideStr.Make(""), 4000);
+        Transform rows = Panel<GuildListPanel>().gameObject.FindChild<Transform>("BG/BGRoot/LBG/ScrollView/Viewport/RankGroup");
+        Assert.Equal(2, rows.GetComponentsInChildren<GuildListItem>().Length);
+        GameHarness.Click(UI + "GuildListPanel/BG/BGRoot/RBG/CreateBtn");
+        // A name longer than GuildNameNum is refused.
+        GameHarness.Type(UI + "GuildListPanel/BG/CreateGuildPanel/AllPanel/InputField", "Longname");
+        Assert.True(SendsNothing("CLIENT_CUSTOMMSG_GUILD(203) [int 0,", () => GameHarness.Click(UI + "GuildListPanel/BG/CreateGuildPanel/AllPanel/ConfirmBtn")));
+        GameHarness.Type(UI + "GuildListPanel/BG/CreateGuildPanel/AllPanel/InputField", "Owls");
+        JobWire.Sends("CLIENT_CUSTOMMSG_GUILD(203) [int 0, widestr \"Owls\"]", () => GameHarness.Click(UI + "GuildListPanel/BG/CreateGuildPanel/AllPanel/ConfirmBtn"));
+        CloseBy<GuildListPanel>("GuildListPanel/BG/CloseBG/CloseBtn");
+    }
+
+    [Fact]
+    public void MarryPanelAsksForTheHistoryAndShowsIt()
+    {
+        JobWire.Sends("CLIENT_CUSTOMMSG_LOVERS(1111) [int 8]", () => ClickHud("Marry"));
+        Assert.True(GameHarness.IsOpen<MarryPanel>());
+        // Both award items of DataSet/Marry.
+        Transform awards = Panel<MarryPanel>().gameObject.FindChild<Transform>("Panel/All/Left/Award/Scroll View/Viewport/Content");
+        Assert.Equal(2, awards.GetComponentsInChildren<NormalItem>().Length);
+        // The history reply (NER_MARRY_LIST_REPLY): count, then two names per couple.
+        JobWire.Feed(CMsgHeader.CLIENT_MSG_JOY_MEET, (int)MessageDefine.MarryMSG.NER_MARRY_LIST_REPLY, 2,
+            WideStr.Make("Bai"), WideStr.Make("Lan"), WideStr.Make("Yun"), WideStr.Make("Mei"));
+        Transform history = Panel<MarryPanel>().gameObject.FindChild<Transform>("Panel/All/Right/Scroll View/Viewport/Content");
+        Assert.Equal(new[] { "Bai", "Yun" }, history.GetComponentsInChildren<Text>().Where(t => t.name == "ManName").Select(t => t.text).ToArray());
+        CloseBy<MarryPanel>("MarryPanel/closeBtn");
+    }
+}
