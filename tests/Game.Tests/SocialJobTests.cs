@@ -171,4 +171,24 @@ public class SocialJobTests
         Assert.Equal(new[] { "Bai", "Yun" }, history.GetComponentsInChildren<Text>().Where(t => t.name == "ManName").Select(t => t.text).ToArray());
         CloseBy<MarryPanel>("MarryPanel/closeBtn");
     }
+
+    [Fact]
+    public void RedPacketsAreListedAndAWorldPacketIsSent()
+    {
+        Open<RedPacketPanel>("RootNode/Root/CenterBottom/FunctionBtns/RedPacket/RedPacketImage/RedPacketBtn");
+        // The server's world list: kind 0, count, then uid, sender, shares left, blessing, password.
+        JobWire.Feed(CMsgHeader.CLIENT_MSG_RED_ENVELOPE, 0, 2, "rp1", WideStr.Make("Bai"), 3, WideStr.Make("luck"), WideStr.Make(""),
+            "rp2", WideStr.Make("Lan"), 0, WideStr.Make("joy"), WideStr.Make(""));
+        Transform rows = Panel<RedPacketPanel>().gameObject.FindChild<Transform>("Root/BG/Middle/Scroll View/Viewport/Content");
+        Assert.Equal(2, rows.GetComponentsInChildren<RedPacketItem>().Length);
+        // A guild packet with no guild is refused.
+        Assert.True(SendsNothing("CLIENT_CUSTOMMSG_RED_PACKET_MODULE(239) [int 0,", () => GameHarness.Click(UI + "RedPacketPanel/Root/BG/Bottom/SendGuildRPBtn")));
+        // A world packet: the rule's least copper (100) and one step (5) above the least shares (5).
+        GameHarness.Click(UI + "RedPacketPanel/Root/BG/Bottom/SendWorldRPBtn");
+        GameHarness.Click(UI + "RedPacketPanel/Root/RedPacketPanel/BG/CountInputField/Add");
+        GameHarness.Type(UI + "RedPacketPanel/Root/RedPacketPanel/BG/ContentInputField", "luck");
+        JobWire.Sends("CLIENT_CUSTOMMSG_RED_PACKET_MODULE(239) [int 0, int 0, int 100, int 10, widestr \"luck\", widestr \"\"]",
+            () => GameHarness.Click(UI + "RedPacketPanel/Root/RedPacketPanel/BG/ConfirmBtn"));
+        CloseBy<RedPacketPanel>("RedPacketPanel/Root/BG/Up/CloseBtn");
+    }
 }

@@ -44,16 +44,6 @@ public class SocialShopJobTests
         Assert.True(Closed<SystemPrompt>());
     }
 
-    [Fact]
-    public void RedPacketPanelListsAndSendsPackets()
-    {
-        JobWire.Sends("CLIENT_CUSTOMMSG_RED_PACKET_MODULE(239) [int 2, int 0]", () => UIManager.CreatePanel<RedPacketPanel>());
-        JobWire.Sends("CLIENT_CUSTOMMSG_RED_PACKET_MODULE(239) [int 0, int 1, int 100, int 5, widestr \"luck\", widestr \"\"]",
-            () => MessageHandler.OnLogicSendRedPacket(1, 100, 5, "luck", ""));
-        UIManager.GetPanelScript<RedPacketPanel>().HideSelf();
-        Assert.True(Closed<RedPacketPanel>());
-    }
-
     // ---- 3.7 Shop, mall, auction, payment ----
 
     [Fact]
