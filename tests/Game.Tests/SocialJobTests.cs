@@ -3,6 +3,7 @@
 // panels' own buttons and fields, on GameHarness with the default world (friends, a team, mails).
 using System.Linq;
 using Galletro.Client.Core;
+using Galletro.Client.Logic;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -65,9 +66,9 @@ public class SocialJobTests
     public void FriendPanelListsFriendsSearchesAndAddsByName()
     {
         Open<FriendPanel>("friends");
-        // The friend list from friend_rec (two rows in the default world).
+        // The friend list from friend_rec (three rows in the default world).
         GameHarness.Click(UI + "FriendPanel/MyFriendBtn");
-        Assert.Equal(2, Panel<FriendPanel>().gameObject.FindChild<LoopVerticalScrollRect>("MainScroll").totalCount);
+        Assert.Equal(3, Panel<FriendPanel>().gameObject.FindChild<LoopVerticalScrollRect>("MainScroll").totalCount);
         // Search: the recommendation list is asked for, then a name typed and added.
         JobWire.Sends("CLIENT_CUSTOMMSG_FRIEND(202) [int 5, int 0, widestr \"\"]", () => GameHarness.Click(UI + "FriendPanel/SearchFriendBtn"));
         // An empty name is refused.
@@ -190,5 +191,38 @@ public class SocialJobTests
         JobWire.Sends("CLIENT_CUSTOMMSG_RED_PACKET_MODULE(239) [int 0, int 0, int 100, int 10, widestr \"luck\", widestr \"\"]",
             () => GameHarness.Click(UI + "RedPacketPanel/Root/RedPacketPanel/BG/ConfirmBtn"));
         CloseBy<RedPacketPanel>("RedPacketPanel/Root/BG/Up/CloseBtn");
+    }
+
+    [Fact]
+    public void SwornListShowsTheBondAndABondIsAsked()
+    {
+        Open<FriendPanel>("friends");
+        GameHarness.Click(UI + "FriendPanel/SwornBtn");
+        // The bonds with women (friend_rec relation 1, sex 2): Mei, and the slot to ask for one more.
+        GameHarness.Click(UI + "FriendPanel/SwornPanel/" + (ObjectManager.mRole.sex == 2 ? "swornForMan" : "swornForWomen"));
+        LoopVerticalScrollRect list = Panel<FriendPanel>().gameObject.FindChild<LoopVerticalScrollRect>("SwornPanel/SwornList");
+        Assert.Equal(2, list.totalCount);
+        Button add = Cells(list).Select(t => t.transform).Concat(list.GetComponentsInChildren<Transform>()).First(t => t.name == "BtnAdd").GetComponent<Button>();
+        WorldJobTests.Click(add);
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<RequestSwornPanel>(), 2));
+        // The friends close enough to ask (intimacy 15, not yet bonded): Lan.
+        LoopScrollRect friends = Panel<RequestSwornPanel>().mLoopScrollRect;
+        Assert.Equal(new[] { "Lan" }, Cells(friends).Where(t => t.name == "Text_Name").Select(t => t.text).ToArray());
+        WorldJobTests.Click(Cells(friends).First(t => t.name == "Text_Name").GetComponentInParent<Button>());
+        // Without the bond token in the bag nothing is asked.
+        Assert.True(SendsNothing("CLIENT_CUSTOMMSG_FRIEND(202) [int 19,", () => GameHarness.Click(UI + "RequestSwornPanel/Root/Button")));
+        WorldItemJobTests.ReceiveViewAdd(GameHarness.Shared, 2, 40, "{\"Config\": \"Item8590002\", \"UniqueID\": \"s40\", \"Amount\": 1}");
+        JobWire.Sends("CLIENT_CUSTOMMSG_FRIEND(202) [int 19, string \"uid_lan\"]", () => GameHarness.Click(UI + "RequestSwornPanel/Root/Button"));
+        RemoveFromBag(2, 40);
+        CloseBy<RequestSwornPanel>("RequestSwornPanel/CloseBtn");
+        CloseBy<FriendPanel>("FriendPanel/CloseBtn");
+    }
+
+    /// <summary>The server's ViewRemove (SM_VIEW_REMOVE_OBJECT) through ServerHandle's dispatcher.</summary>
+    static void RemoveFromBag(int view, int index)
+    {
+        var msg = new Galletro.Client.Core.Protocol.MessageServerViewRemoveObject { ViewId = (uint)view, ObjId = index };
+        ((GameCore)Instance.Get<Game>().GetCore()).GetNetInfo(0).Dispatcher.Dispatch((int)Galletro.Client.Core.Gameplay.SERVER_MSG.SERVER_MSG_VIEW_REMOVE_OBJECT, msg);
+        GameHarness.StepUntil(() => false, 0.1);
     }
 }
