@@ -14,9 +14,20 @@ public class SocialJobTests
     const string UI = "UIRoot/UICamera/";
     const string HUD = UI + "PlayerMainPanel/";
 
-    public SocialJobTests() { GameHarness.Shared.CreateRoleAndEnter("Social"); }
+    public SocialJobTests()
+    {
+        GameHarness.Shared.CreateRoleAndEnter("Social");
+        // MapPanel hides the HUD's root on open and shows it again only on close, but its back
+        // button only hides it (a kept Normal panel): after the map jobs the root stays hidden.
+        Panel<PlayerMainPanel>().SetRootState(true);
+    }
 
-    static void ClickHud(string name) => GameHarness.Click(HUD + name);
+    /// <summary>A HUD button, after the half second the HUD's buttons keep between two clicks.</summary>
+    static void ClickHud(string name)
+    {
+        GameHarness.StepUntil(() => false, 0.6);
+        GameHarness.Click(HUD + name);
+    }
 
     static void Open<T>(string hudButton) where T : PanelLogic
     {
@@ -44,11 +55,11 @@ public class SocialJobTests
 
     static T Panel<T>() where T : PanelLogic => UIManager.GetPanelScript<T>();
 
-    /// <summary>The function menu under the role's head (the head button slides it open).</summary>
-    static void OpenFunctionMenu()
+    /// <summary>The function menu under the role's head, opened or closed (the head button slides it either way).</summary>
+    static void FunctionMenu(bool open)
     {
         GameObject mid = Panel<PlayerMainPanel>().gameObject.FindChild("RootNode/FunctionPanel/Mid");
-        if (!mid.activeInHierarchy) ClickHud("HideNode/headbg");
+        if (mid.activeSelf != open) ClickHud("HideNode/headbg");
         GameHarness.StepUntil(() => false, 0.7);
     }
 
@@ -102,7 +113,7 @@ public class SocialJobTests
     [Fact]
     public void RankPanelListsTheServersRowsAndARowShowsThePlayer()
     {
-        OpenFunctionMenu();
+        FunctionMenu(true);
         // The list query (RankPanel's custom id 1) for the first board, the level list.
         JobWire.Sends("CLIENT_CUSTOMMSG_RANKING(101) [int 1, int 1, string \"player_level_rank_list\", int 2, int 10, int 0]",
             () => ClickHud("RootNode/FunctionPanel/Mid/2/rank"));
@@ -121,12 +132,13 @@ public class SocialJobTests
         Assert.True(GameHarness.IsOpen<ThirdRolePanel>());
         CloseBy<ThirdRolePanel>("ThirdRolePanel/backBtn");
         CloseBy<RankPanel>("RankPanel/CloseBtn");
+        FunctionMenu(false);
     }
 
     [Fact]
     public void MyTeamPanelShowsTheTeamAndLeavesIt()
     {
-        OpenFunctionMenu();
+        FunctionMenu(true);
         JobWire.Sends("CLIENT_CUSTOMMSG_TEAM(215) [int " + (int)TeamPanel.SubMessageId.CLIENT_CUSTOMMSG_TEAM_GET_TEAM_INFO + "]",
             () => ClickHud("RootNode/FunctionPanel/Mid/2/Team"));
         Assert.True(GameHarness.IsOpen<MyTeamPanel>());
@@ -135,6 +147,7 @@ public class SocialJobTests
         Assert.Equal("Bai", GameHarness.TextAt(UI + "MyTeamPanel/teamMemberPrefab02/memberName"));
         JobWire.Sends("CLIENT_CUSTOMMSG_TEAM(215) [int 4]", () => GameHarness.Click(UI + "MyTeamPanel/LeaveTeamBtn"));
         CloseBy<MyTeamPanel>("MyTeamPanel/backBtn");
+        FunctionMenu(false);
     }
 
     [Fact]
