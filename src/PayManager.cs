@@ -8,7 +8,7 @@ using Galletro.CsRole;
 /// </summary>
 public class PayManager
 {
-    public static string mToken;
+    public static string mToken = string.Empty;
 
     public static Dictionary<string, object> GetAgentStr()
     {

@@ -121,40 +121,6 @@ public class SocialShopJobTests
     // ---- 3.7 Shop, mall, auction, payment ----
 
     [Fact]
-    public void NpcShopQueryAndBuyGoToTheServer()
-    {
-        // ShopPanel's tab (query) and buy button.
-        JobWire.Sends("CLIENT_CUSTOMMSG_SHOP_MANAGER(105) [int 3, int 1]", () => MessageHandler.OnLogicQueryShop(MessageDefine.ShopType.SHOP_TYPE_Coin));
-        JobWire.Sends("CLIENT_CUSTOMMSG_SHOP_MANAGER(105) [int 2, int 1, int 4, int 2]", () => MessageHandler.OnLogicBuyShop(MessageDefine.ShopType.SHOP_TYPE_Coin, 4, 2));
-    }
-
-    [Fact]
-    public void RechargeOrderGoesToTheServerAndNothingIsDeliveredUnpaid()
-    {
-        // The server's product list: id, price, limit, all-time count, bought count, three award strings.
-        JobWire.Feed(CMsgHeader.CLIENT_MSG_BUY_PROP, (int)MessageDefine.ActivityMessage.SC_SHOP_PAY_PRODUCTS_RSP, 1, "gold_60", 6f, 0, 0, 0, "", "", "");
-        // PayGoldItem's button: the order request carries the product id and the pay token (which
-        // WebLoginStage keeps from a web login; the harness logs in by account, so it is set here).
-        PayManager.mToken = "web_token";
-        JobWire.Sends("CLIENT_CUSTOMMSG_SHOP(1002) [int 16, string \"gold_60\", string \"web_token\"]", () => MessageHandler.OnLogicShopOrder("gold_60"));
-        // The server's order (result 0, order id, product, attach, price) goes to the platform's
-        // billing, whose stand-in never pays; with no delivery notice (SC 12) nothing counts as bought.
-        JobWire.Feed(CMsgHeader.CLIENT_MSG_BUY_PROP, (int)MessageDefine.ActivityMessage.SC_SHOP_PAY_PRODUCT_ORDER_RSP, 0, "T1", "gold_60", "", 6f);
-        GameHarness.StepUntil(() => false, 0.5, 5);
-        Assert.Equal(0, ObjectManager.mRole.payShopTotalList["gold_60"].curBuyNum);
-    }
-
-    [Fact]
-    public void CommerceListFillsPricesAndBuyGoesToTheServer()
-    {
-        JobWire.Sends("CLIENT_CUSTOMMSG_SHOP(1002) [int 11, int 0]", () => MessageHandler.OnCommerceList(0));
-        // Next refresh time, count, then item id and price rate.
-        JobWire.Feed(CMsgHeader.CLIENT_MSG_BUY_PROP, (int)MessageDefine.ActivityMessage.SC_SHOP_COMMERCE_LIST_DATA, 1700000000L, 1, "item_9", 1.5f);
-        Assert.Equal(1.5f, ObjectManager.mRole.commerceInfos["item_9"].rate);
-        JobWire.Sends("CLIENT_CUSTOMMSG_SHOP(1002) [int 12, string \"item_9\", int 2]", () => MessageHandler.OnCommerceBuy("item_9", 2));
-    }
-
-    [Fact]
     public void AuctionPanelSearchesShowsAndBuys()
     {
         JobWire.Sends("CLIENT_CUSTOMMSG_AUCTION(269) [int 1, int 0, int64 0, int64 0]", () => UIManager.CreatePanel<AuctionPanel>());

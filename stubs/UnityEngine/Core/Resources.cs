@@ -12,7 +12,7 @@
 // Missing art: when nothing is on disk, a GameObject (or plain Object) request gets a blank placeholder
 // prefab named after the last path part (see GameObject.m_placeholder), holding the child paths and carrying
 // the components (with their serialized fields) that P.prefab.json lists ({"children": ["a/b", {"path":
-// "c", "absent": ["Script"]}], "components": [{"m_Script": "Class", ...}]}; a child's "absent" scripts are
+// "c", "absent": ["Script"], "components": [...]}], "components": [{"m_Script": "Class", ...}]}; a child's "absent" scripts are
 // ones its art does not carry, so GetComponent does not add them); a sound path asked as a plain Object gets a
 // blank AudioClip and an image path a Texture2D; other asset types get a blank
 // instance; TextAsset gets null, as in Unity. Loaded assets are cached per path and type.
@@ -115,7 +115,7 @@ namespace UnityEngine
                 return new GameObject(name, true, true).GetComponent(type);
             return Blank(type, name);
         }
-        /// <summary>A placeholder prefab; its file (if any) lists the child paths the prefab holds and the components it carries with their serialized fields: {"children": ["a/b", {"path": "c", "absent": ["Script"]}], "components": [{"m_Script": "Class", ...}]}; "absent" names scripts that child does not carry.</summary>
+        /// <summary>A placeholder prefab; its file (if any) lists the child paths the prefab holds and the components it carries with their serialized fields: {"children": ["a/b", {"path": "c", "absent": ["Script"], "components": [...]}], "components": [{"m_Script": "Class", ...}]}; "absent" names scripts that child does not carry.</summary>
         static GameObject Prefab(string file, string name)
         {
             var go = new GameObject(name, true, true);
@@ -128,17 +128,24 @@ namespace UnityEngine
                         var child = go.transform.Find(c.ValueKind == JsonValueKind.String ? c.GetString() : c.GetProperty("path").GetString()).gameObject;
                         if (c.ValueKind == JsonValueKind.Object && c.TryGetProperty("absent", out var absent))
                             foreach (var a in absent.EnumerateArray()) (child.m_absent ??= new HashSet<string>()).Add(a.GetString());
+                        if (c.ValueKind == JsonValueKind.Object && c.TryGetProperty("components", out var childComponents))
+                            Components(child, childComponents);
                     }
                 if (doc.RootElement.TryGetProperty("components", out var components))
-                    foreach (var c in components.EnumerateArray())
-                        foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
-                            if (asm.GetType(c.GetProperty("m_Script").GetString(), false) is Type t && typeof(Component).IsAssignableFrom(t))
-                            {
-                                JsonUtility.FromJsonOverwrite(c.GetRawText(), go.GetComponent(t) ?? go.AddComponent(t));
-                                break;
-                            }
+                    Components(go, components);
             }
             return go;
+        }
+        /// <summary>The components a prefab's object carries, with their serialized fields ([{"m_Script": "Class", ...}]).</summary>
+        static void Components(GameObject go, JsonElement components)
+        {
+            foreach (var c in components.EnumerateArray())
+                foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
+                    if (asm.GetType(c.GetProperty("m_Script").GetString(), false) is Type t && typeof(Component).IsAssignableFrom(t))
+                    {
+                        JsonUtility.FromJsonOverwrite(c.GetRawText(), go.GetComponent(t) ?? go.AddComponent(t));
+                        break;
+                    }
         }
         /// <summary>The ScriptableObject class that an asset file names in "m_Script", as a Unity .asset names its script.</summary>
         static Type ScriptOf(string file)

@@ -1,0 +1,101 @@
+// The shop, mall, pay (unpaid), auction, lottery and PvP jobs (JOBS.md 3.7, 3.8) the user's way: the HUD's
+// buttons and the panels' own buttons and fields, on GameHarness. The billing stand-in never pays.
+using System.Linq;
+using Galletro.Client.Core;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+[Collection(GameHarness.Collection)]
+public class ShopPvpJobTests
+{
+    const string HUD = "UIRoot/UICamera/PlayerMainPanel/";
+    const string UI = "UIRoot/UICamera/";
+
+    public ShopPvpJobTests() { GameHarness.Shared.CreateRoleAndEnter("ShopPv"); }
+
+    /// <summary>A button of the HUD's function panel, which the head button shows.</summary>
+    static void ClickFunction(string path)
+    {
+        if (!GameHarness.Find(HUD + path).activeInHierarchy) GameHarness.Click(HUD + "HideNode/headbg");
+        GameHarness.Click(HUD + path);
+    }
+
+    [Fact]
+    public void NpcShopListsTheGoodsAndBuysTwoButNotBeyondTheMoney()
+    {
+        const string Shop = UI + "ShopPanel/closeBtn/BGRoot/";
+        Assert.True(Job.Sends(() => ClickFunction("RootNode/FunctionPanel/Mid/2/shopping"), "CLIENT_CUSTOMMSG_SHOP_MANAGER(105) [int 3, int 1]"));
+        // The coin shop's goods: type, capital (copper), refreshes, max, count, then per good index,
+        // item, colour, stock, price, diamond price, discount, buy flag, show state.
+        JobWire.Feed(CMsgHeader.CLIENT_MSG_SHOP_DATA, (int)MessageDefine.SERVER_SUB_MSG.SC_SUB_SHOP_RETRIEVE, 1, 0, 2, 5, 2,
+            0, "Item9201", 2, 5, 300, 0, 1f, 0, 0,
+            1, "Item9202", 3, 5, 20000, 0, 1f, 0, 0);
+        Transform content = UIManager.GetPanelScript<ShopPanel>().gameObject.FindChild<ScrollRect>("closeBtn/BGRoot/Mid/Scroll View").content;
+        Assert.Equal(2, content.childCount);
+        Assert.Equal("300", content.GetChild(0).gameObject.FindChild<Text>("Consume/Num").text);
+        // The first good is selected: two of it cost 600 of the role's 10000 copper.
+        GameHarness.Click(Shop + "Right/Panel/Mid/Num/btnAddCount");
+        Assert.Equal("600", GameHarness.TextAt(Shop + "Right/Panel/Mid/Need/textTotalCostNum"));
+        Assert.True(Job.Sends(() => GameHarness.Click(Shop + "Right/Panel/btnBuy"), "CLIENT_CUSTOMMSG_SHOP_MANAGER(105) [int 2, int 1, int 0, int 2]"));
+        // The second costs 20000: no request goes out.
+        int sent = GameHarness.Shared.ServerLog.Count(l => l.Contains("CLIENT_CUSTOMMSG_SHOP_MANAGER(105) [int 2"));
+        ExecuteClick(content.GetChild(1).gameObject.FindChild("Btn"));
+        GameHarness.Click(Shop + "Right/Panel/btnBuy");
+        GameHarness.StepUntil(() => false, 0.3, 5);
+        Assert.Equal(sent, GameHarness.Shared.ServerLog.Count(l => l.Contains("CLIENT_CUSTOMMSG_SHOP_MANAGER(105) [int 2")));
+        Assert.True(GameHarness.IsOpen<ExchangePanel>());
+        Job.Close<ExchangePanel>();
+        Job.Close<ShopPanel>();
+    }
+
+    [Fact]
+    public void MallBuysWithGoldAndShortOfGoldGoesToRechargeWhoseOrderIsNeverPaid()
+    {
+        Assert.True(Job.Sends(() => GameHarness.Click(HUD + "Mall"), "CLIENT_CUSTOMMSG_SHOP(1002) [int 2, int64 0]"));
+        // The mall list: version, one category, then two goods (id, name, intro, goods, colour, price,
+        // count, sold, daily, level, vip, discount, type, on, off, new, mine); the role has 100 gold.
+        JobWire.Feed(CMsgHeader.CLIENT_MSG_BUY_PROP, (int)MessageDefine.ActivityMessage.SC_SHOP_UPDATE_PLUS_ITEM, 7L, 1, 1, WideStr.Make("mall_1"), 2,
+            "Item9201", WideStr.Make("Item9201"), WideStr.Make(""), "Item9201:1", 2, 40, 10, 0, 0, 1, 0, 100, 1, 0L, 4102444800L, 0, 0,
+            "Item9202", WideStr.Make("Item9202"), WideStr.Make(""), "Item9202:1", 3, 500, 10, 0, 0, 1, 0, 100, 1, 0L, 4102444800L, 0, 0);
+        const string Mall = UI + "PayShoppingPanel/BG/MainBG/ShopMiddle/Bottom/";
+        Assert.Equal("500", GameHarness.TextAt(Mall + "Mid/Scroll View/Viewport/Content/Prefab_PayShopItem002/PayBuyBtn/NewPrice"));
+        // The first good (40) is selected: bought with gold.
+        Assert.True(Job.Sends(() => GameHarness.Click(Mall + "Right/ItemDetail/NormalPanel/ShopBuyBtn"), "CLIENT_CUSTOMMSG_SHOP(1002) [int 3, string \"Item9201\", int 1]"));
+        // The second costs 500: no request; the panel turns to its recharge tab.
+        int sent = GameHarness.Shared.ServerLog.Count(l => l.Contains("CLIENT_CUSTOMMSG_SHOP(1002) [int 3"));
+        GameHarness.Click(Mall + "Mid/Scroll View/Viewport/Content/Prefab_PayShopItem002/Button");
+        GameHarness.Click(Mall + "Right/ItemDetail/NormalPanel/ShopBuyBtn");
+        Assert.True(GameHarness.Find(UI + "PayShoppingPanel/BG/CharacterBottom/RechargeTab/Select").activeInHierarchy);
+        Assert.Equal(sent, GameHarness.Shared.ServerLog.Count(l => l.Contains("CLIENT_CUSTOMMSG_SHOP(1002) [int 3")));
+        // Recharge lists the two gold products (cheapest first); the second is ordered.
+        Assert.Equal("300", GameHarness.TextAt(UI + "PayShoppingPanel/PayScrollView/Viewport/Content/Prefab_PayGoldItem002/YuanBao/GoldNumTxt"));
+        Assert.True(Job.Sends(() => GameHarness.Click(UI + "PayShoppingPanel/PayScrollView/Viewport/Content/Prefab_PayGoldItem002/RechargeBtn"), "CLIENT_CUSTOMMSG_SHOP(1002) [int 16, string \"pay_30\""));
+        // The server's order (result 0, order id, product, attach, price) goes to the platform's
+        // billing, whose stand-in never pays: no delivery notice, nothing counts as bought.
+        JobWire.Feed(CMsgHeader.CLIENT_MSG_BUY_PROP, (int)MessageDefine.ActivityMessage.SC_SHOP_PAY_PRODUCT_ORDER_RSP, 0, "T1", "pay_30", "", 30f);
+        GameHarness.StepUntil(() => false, 0.5, 5);
+        Assert.Equal(0, ObjectManager.mRole.payShopTotalList["pay_30"].curBuyNum);
+        // Commerce: the prices' list (next refresh, count, item and rate each); the first item is bought with trade silver.
+        GameHarness.Click(UI + "PayShoppingPanel/BG/CharacterBottom/CommerceTab");
+        JobWire.Feed(CMsgHeader.CLIENT_MSG_BUY_PROP, (int)MessageDefine.ActivityMessage.SC_SHOP_COMMERCE_LIST_DATA, 4102444800L, 2, "Item9201", 0.1f, "Item9202", -0.2f);
+        GameHarness.StepUntil(() => false, 0.3, 5);
+        Assert.True(Job.Sends(() => GameHarness.Click(UI + "PayShoppingPanel/CommerceMiddle/BuyBtn"), "CLIENT_CUSTOMMSG_SHOP(1002) [int 12, string \"Item9201\""));
+        GameHarness.Click(UI + "PayShoppingPanel/BG/BGItem1/ClosedBtn");
+        Assert.True(GameHarness.StepUntil(() => !GameHarness.IsOpen<PayShoppingPanel>(), 2));
+    }
+
+    static void Dump(Transform t, string ind)
+    {
+        if (!t.gameObject.activeInHierarchy) return;
+        var text = t.GetComponent<Text>();
+        System.Console.Error.WriteLine(ind + t.name + (text != null ? " \"" + text.text + "\"" : "") + "");
+        foreach (Transform c in t) Dump(c, ind + "  ");
+    }
+
+    static void ExecuteClick(GameObject go)
+    {
+        var data = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current);
+        UnityEngine.EventSystems.ExecuteEvents.Execute(go, data, UnityEngine.EventSystems.ExecuteEvents.pointerClickHandler);
+    }
+}
