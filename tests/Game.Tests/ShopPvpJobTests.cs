@@ -2,6 +2,7 @@
 // buttons and the panels' own buttons and fields, on GameHarness. The billing stand-in never pays.
 using System.Linq;
 using Galletro.Client.Core;
+using Galletro.Client.Logic;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -83,6 +84,58 @@ public class ShopPvpJobTests
         Assert.True(Job.Sends(() => GameHarness.Click(UI + "PayShoppingPanel/CommerceMiddle/BuyBtn"), "CLIENT_CUSTOMMSG_SHOP(1002) [int 12, string \"Item9201\""));
         GameHarness.Click(UI + "PayShoppingPanel/BG/BGItem1/ClosedBtn");
         Assert.True(GameHarness.StepUntil(() => !GameHarness.IsOpen<PayShoppingPanel>(), 2));
+    }
+
+    [Fact]
+    public void MonthCardIsOrderedUnpaidAndOnceHeldItsDailyAwardIsClaimed()
+    {
+        WorldJobTests.ReceiveProps(GameHarness.Shared, ("MonthCardEndDate", 0));
+        // Without a card the auction house stays shut.
+        GameHarness.Click(HUD + "auction");
+        Assert.False(GameHarness.StepUntil(() => GameHarness.IsOpen<AuctionPanel>(), 0.3, 5));
+        GameHarness.Click(HUD + "MonthCard");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<MonthCardPanel>(), 2, 5));
+        Assert.True(Job.Sends(() => GameHarness.Click(UI + "MonthCardPanel/chargeBtn"), "CLIENT_CUSTOMMSG_SHOP(1002) [int 16, string \"card_month\""));
+        // The billing stand-in never pays: no card arrives.
+        GameHarness.StepUntil(() => false, 0.5, 5);
+        Assert.False(CRoleObject.HaveMonthCard());
+        // A card the server holds (its end date): the same button claims the day's award.
+        WorldJobTests.ReceiveProps(GameHarness.Shared, ("MonthCardEndDate", 4102444800L));
+        Assert.True(Job.Sends(() => GameHarness.Click(UI + "MonthCardPanel/chargeBtn"), "CLIENT_CUSTOMMSG_SHOP(1002) [int 10, int 2]"));
+        GameHarness.Click(UI + "MonthCardPanel/CloseBtn");
+        Assert.True(GameHarness.StepUntil(() => !GameHarness.IsOpen<MonthCardPanel>(), 2));
+    }
+
+    [Fact]
+    public void AuctionSearchesBuysWatchesAndPutsABagItemOnSale()
+    {
+        const string Auction = UI + "AuctionPanel/";
+        WorldJobTests.ReceiveProps(GameHarness.Shared, ("MonthCardEndDate", 4102444800L));
+        Assert.True(Job.Sends(() => GameHarness.Click(HUD + "auction"), "CLIENT_CUSTOMMSG_AUCTION(269) [int 1, int 0, int64 0, int64 0]"));
+        // Search result: count, then id, item, price, count, sold, package, buyable time.
+        JobWire.Feed(CMsgHeader.CLIENT_MSG_AUCTION_NOTIFY, 1, 2, 77L, "Item9201", 500, 3, 0, "", 0L, 78L, "Item9202", 900, 1, 0, "", 0L);
+        Assert.Equal(2, GameHarness.Find(Auction + "Panels/Buy/List").transform.childCount);
+        GameHarness.Click(Auction + "Panels/Buy/List/Item1");
+        Assert.True(Job.Sends(() => GameHarness.Click(Auction + "BuyConfirmPopup/BtnBuy"), "CLIENT_CUSTOMMSG_AUCTION(269) [int 2, int64 78, int 1]"));
+        Assert.True(Job.Sends(() => GameHarness.Click(Auction + "BuyConfirmPopup/BtnFav"), "CLIENT_CUSTOMMSG_AUCTION(269) [int 6, int64 78]"));
+        // The stall tab lists the bag's auctionable item (5 of Item9201, sold for 10 to 1000 each).
+        WorldItemJobTests.ReceiveViewAdd(GameHarness.Shared, 2, 50, "{\"Config\": \"Item9201\", \"UniqueID\": \"auc1\", \"Amount\": 5, \"ColorLevel\": 2}");
+        Assert.True(Job.Sends(() => GameHarness.Click(Auction + "Tabs/Sell"), "CLIENT_CUSTOMMSG_AUCTION(269) [int 5]"));
+        GameHarness.Click(Auction + "Panels/Sell/Bag/Item0");
+        // A price under the row's least goes nowhere.
+        int sent = GameHarness.Shared.ServerLog.Count(l => l.Contains("CLIENT_CUSTOMMSG_AUCTION(269) [int 3"));
+        GameHarness.Type(Auction + "Panels/Sell/Price", "5");
+        GameHarness.Click(Auction + "Panels/Sell/BtnPutOn");
+        GameHarness.StepUntil(() => false, 0.3, 5);
+        Assert.Equal(sent, GameHarness.Shared.ServerLog.Count(l => l.Contains("CLIENT_CUSTOMMSG_AUCTION(269) [int 3")));
+        GameHarness.Type(Auction + "Panels/Sell/Price", "50");
+        GameHarness.Type(Auction + "Panels/Sell/Num", "2");
+        Assert.True(Job.Sends(() => GameHarness.Click(Auction + "Panels/Sell/BtnPutOn"), "CLIENT_CUSTOMMSG_AUCTION(269) [int 3, int 0, string \"auc1\", int 50, int 2]"));
+        GameHarness.Click(Auction + "CloseBtn");
+        Assert.True(GameHarness.StepUntil(() => !GameHarness.IsOpen<AuctionPanel>(), 2));
+        // The server takes the item out of the bag when it is on sale.
+        var remove = new Galletro.Client.Core.Protocol.MessageServerViewRemoveObject { ViewId = 2, ObjId = 50 };
+        ((GameCore)Instance.Get<Game>().GetCore()).GetNetInfo(0).Dispatcher.Dispatch((int)Galletro.Client.Core.Gameplay.SERVER_MSG.SERVER_MSG_VIEW_REMOVE_OBJECT, remove);
     }
 
     static void Dump(Transform t, string ind)

@@ -121,18 +121,6 @@ public class SocialShopJobTests
     // ---- 3.7 Shop, mall, auction, payment ----
 
     [Fact]
-    public void AuctionPanelSearchesShowsAndBuys()
-    {
-        JobWire.Sends("CLIENT_CUSTOMMSG_AUCTION(269) [int 1, int 0, int64 0, int64 0]", () => UIManager.CreatePanel<AuctionPanel>());
-        // Search result: count, then id, item, price, count, sold, package, buyable time.
-        JobWire.Feed(CMsgHeader.CLIENT_MSG_AUCTION_NOTIFY, 1, 1, 77L, "item_9", 500, 3, 0, "", 0L);
-        GameHarness.Click(UI + "AuctionPanel/Panels/Buy/List/Item0");
-        JobWire.Sends("CLIENT_CUSTOMMSG_AUCTION(269) [int 2, int64 77, int 1]", () => GameHarness.Click(UI + "AuctionPanel/BuyConfirmPopup/BtnBuy"));
-        GameHarness.Click(UI + "AuctionPanel/CloseBtn");
-        Assert.True(Closed<AuctionPanel>());
-    }
-
-    [Fact]
     public void WishAndSnatchDrawsGoToTheServer()
     {
         JobWire.Sends("CLIENT_CUSTOMMSG_ACT_WISH(275) [int 1, int 2]", () => MessageHandler.Wish(2));
