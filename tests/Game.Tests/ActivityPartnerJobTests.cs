@@ -10,21 +10,6 @@ public class ActivityPartnerJobTests
     public ActivityPartnerJobTests() { GameHarness.Shared.CreateRoleAndEnter("JobsG1"); }
 
     [Fact]
-    public void ActivityPanelShowsTheWeekCalendarAndTheDegree()
-    {
-        UIManager.CreatePanel<ActivityPanel>();
-        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<ActivityPanel>(), 2, 5));
-        GameObject panel = UIManager.GetPanelScript<ActivityPanel>().gameObject;
-        // One row a weekday (ActivityCalendar), each listing its activities with their calendar time.
-        Transform weeks = panel.FindChild<Transform>("prefabContainer");
-        Assert.Equal(7, weeks.childCount);
-        Assert.Equal("20:00", weeks.GetChild(0).gameObject.FindChild<Text>("acTime").text);
-        // The degree bar reads DailyActivityValue against the configured MaxValue.
-        Assert.Equal("0", panel.FindChild<Text>("curDegree").text);
-        Job.Close<ActivityPanel>();
-    }
-
-    [Fact]
     public void SecretSweepResultIsShownAndSweepsAgain()
     {
         // SECRET_SCENE_SWEEP: scene, money, exp, real money, VIP times, item count.

@@ -11,8 +11,9 @@
 // Missing art: when nothing is on disk, a GameObject (or plain Object) request gets a blank placeholder
 // prefab named after the last path part (see GameObject.m_placeholder), holding the child paths and carrying
 // the components (with their serialized fields) that P.prefab.json lists ({"children": ["a/b", {"path":
-// "c", "absent": ["Script"]}], "components": [{"m_Script": "Class", ...}]}; a child's "absent" scripts are
-// ones its art does not carry, so GetComponent does not add them); a sound path asked as a plain Object gets a
+// "c", "absent": ["Script"], "components": [...]}], "components": [{"m_Script": "Class", ...}]}; a child's "absent" scripts are
+// ones its art does not carry, so GetComponent does not add them; a field referring to an object of the prefab
+// gives that object's path from the prefab's root); a sound path asked as a plain Object gets a
 // blank AudioClip and an image path a Texture2D; other asset types get a blank
 // instance; TextAsset gets null, as in Unity. Loaded assets are cached per path and type.
 using System;
@@ -127,17 +128,25 @@ namespace UnityEngine
                         var child = go.transform.Find(c.ValueKind == JsonValueKind.String ? c.GetString() : c.GetProperty("path").GetString()).gameObject;
                         if (c.ValueKind == JsonValueKind.Object && c.TryGetProperty("absent", out var absent))
                             foreach (var a in absent.EnumerateArray()) (child.m_absent ??= new HashSet<string>()).Add(a.GetString());
+                        if (c.ValueKind == JsonValueKind.Object) Components(c, child, go);
                     }
-                if (doc.RootElement.TryGetProperty("components", out var components))
-                    foreach (var c in components.EnumerateArray())
-                        foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
-                            if (asm.GetType(c.GetProperty("m_Script").GetString(), false) is Type t && typeof(Component).IsAssignableFrom(t))
-                            {
-                                JsonUtility.FromJsonOverwrite(c.GetRawText(), go.GetComponent(t) ?? go.AddComponent(t));
-                                break;
-                            }
+                Components(doc.RootElement, go, go);
             }
             return go;
+        }
+        /// <summary>The "components" of a prefab entry onto `target`; a field of an object type is given as the path from the prefab's root of the object it refers to.</summary>
+        static void Components(JsonElement entry, GameObject target, GameObject root)
+        {
+            if (!entry.TryGetProperty("components", out var components)) return;
+            foreach (var c in components.EnumerateArray())
+                foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
+                    if (asm.GetType(c.GetProperty("m_Script").GetString(), false) is Type t && typeof(Component).IsAssignableFrom(t))
+                    {
+                        JsonUtility.s_root = root;
+                        try { JsonUtility.FromJsonOverwrite(c.GetRawText(), target.GetComponent(t) ?? target.AddComponent(t)); }
+                        finally { JsonUtility.s_root = null; }
+                        break;
+                    }
         }
         /// <summary>The ScriptableObject class that an asset file names in "m_Script", as a Unity .asset names its script.</summary>
         static Type ScriptOf(string file)
@@ -241,6 +250,7 @@ namespace UnityEngine
     /// <summary>JSON onto public and [SerializeField] fields, as Unity's JsonUtility does (System.Text.Json underneath).</summary>
     public static class JsonUtility
     {
+        [ThreadStatic] internal static GameObject s_root;
         public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
         public static object FromJson(string json, Type type)
         {
@@ -298,7 +308,14 @@ namespace UnityEngine
                 foreach (var x in v.EnumerateArray()) l.Add(Convert(x, et, null));
                 return l;
             }
-            if (typeof(Object).IsAssignableFrom(t)) return null;
+            if (typeof(Object).IsAssignableFrom(t))
+            {
+                // In a prefab, an object field refers to an object of the prefab by its path from the root.
+                if (s_root == null || v.ValueKind != JsonValueKind.String) return null;
+                var go = s_root.transform.Find(v.GetString())?.gameObject;
+                if (go == null || t == typeof(GameObject)) return go;
+                return go.GetComponent(t) ?? (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract ? go.AddComponent(t) : null);
+            }
             return Fill(v, existing ?? Activator.CreateInstance(t, true));
         }
         static object ToPlain(object o)

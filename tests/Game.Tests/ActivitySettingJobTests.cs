@@ -1,0 +1,154 @@
+// The activity, dungeon, boss, settings and sound jobs (JOBS.md 3.9, 3.11, 3.12) the user's way: the HUD
+// button, the panel's own buttons, the request in the server's log and the fed reply on the panel, on GameHarness.
+using System.Linq;
+using Galletro.Client.Core;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+[Collection(GameHarness.Collection)]
+public class ActivitySettingJobTests
+{
+    const string UI = "UIRoot/UICamera/";
+    const string HUD = UI + "PlayerMainPanel/";
+    readonly GameHarness game = GameHarness.Shared;
+
+    public ActivitySettingJobTests() { game.CreateRoleAndEnter("ActSet"); }
+
+    /// <summary>The player's click on this very object (clones share their names, so no path).</summary>
+    static void Tap(GameObject go)
+    {
+        var data = new PointerEventData(EventSystem.current);
+        ExecuteEvents.Execute(go, data, ExecuteEvents.pointerClickHandler);
+        GameHarness.StepUntil(() => false, 0.1, 2);
+    }
+
+    static GameObject Open<T>(string hudButton) where T : PanelLogic
+    {
+        GameHarness.Click(HUD + hudButton);
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<T>(), 3, 5), typeof(T) + " open");
+        return UIManager.GetPanelScript<T>().gameObject;
+    }
+
+    [Fact]
+    public void ActivityDegreeChestsShowTheRecordAndOnlyTheReadyOneIsClaimed()
+    {
+        GameObject panel = Open<ActivityPanel>("RootNode/Root/RightTopPanel/HideRightTop/activity");
+        Assert.Equal("30", panel.FindChild<Text>("curDegree").text);
+        // The week's calendar: one row a weekday, each with its activities' times.
+        Transform weeks = panel.FindChild<Transform>("prefabContainer");
+        Assert.Equal(7, weeks.childCount);
+        Assert.Equal("20:00", weeks.GetChild(0).gameObject.FindChild<Text>("acTime").text);
+        // activity_award_rec: 20 ready (state 1), 50 and 100 not reached (state 0).
+        Transform chests = panel.FindChild<Transform>("ActivityDegreeItemContainer");
+        Assert.Equal(new[] { "20", "50", "100" }, chests.Cast<Transform>().Select(c => c.gameObject.FindChild<Text>("degree").text));
+        Assert.True(chests.GetChild(0).Find("icon").gameObject.activeSelf);
+        Assert.False(chests.GetChild(1).Find("icon").gameObject.activeSelf);
+        JobWire.Sends("CLIENT_CUSTOMMSG_DAILY_ACTIVITY(228) [int 1, int 20]", () => Tap(chests.GetChild(0).Find("icon").gameObject));
+        Job.Close<ActivityPanel>();
+    }
+
+    [Fact]
+    public void ActivityBossTabListsTheBossesAndTheFieldFloorsFromTheReply()
+    {
+        GameObject panel = Open<ActivityPanel>("RootNode/Root/RightTopPanel/HideRightTop/activity");
+        JobWire.Sends("CLIENT_CUSTOMMSG_QUERY_BOSS_INFO(403) []", () => GameHarness.Click(UI + "ActivityPanel/Tab04"));
+        GameHarness.StepUntil(() => false, 0.1, 2);
+        Transform bosses = panel.FindChild<Transform>("bossItemContaienr");
+        // Personal bosses: P2 asks level 30, so the level-1 role sees its level limit and no go button.
+        Assert.Equal(new[] { "boss_P1", "boss_P2" }, bosses.Cast<Transform>().Select(b => b.gameObject.FindChild<Text>("bossName").text));
+        Assert.True(bosses.GetChild(0).gameObject.FindChild("gotBtn").activeSelf);
+        Assert.False(bosses.GetChild(1).gameObject.FindChild("gotBtn").activeSelf);
+        Assert.True(bosses.GetChild(1).gameObject.FindChild("limitLevel").activeSelf);
+        // The reply: boss count, then (index, seconds left, total) each.
+        JobWire.Feed(CMsgHeader.CLIENT_MSG_BOSS_CONDITION, (int)WorldBossManager.SC_BOSS_MSG.SC_SUBMSG_QUERY_BOSS_IN_SCENE, 2,
+            WideStr.Make("F1"), 0, 600, WideStr.Make("F2"), 300, 600);
+        GameHarness.Click(UI + "ActivityPanel/outBossBtn");
+        GameHarness.StepUntil(() => false, 0.1, 2);
+        Assert.Equal(5, panel.FindChild<Transform>("btnContainer").childCount);
+        GameObject f1 = Assert.Single(bosses.Cast<Transform>()).gameObject;
+        Assert.Equal("boss_F1", f1.FindChild<Text>("bossName").text);
+        Assert.Equal("BossRefreshState", f1.FindChild<Text>("bossState").text);
+        Job.Close<ActivityPanel>();
+    }
+
+    [Fact]
+    public void SevenDayListsTheDaysGoalsClaimsTheReachedOneAndHidesCleanly()
+    {
+        GameObject panel = Open<SevenDayAwardPanel>("SevenDay");
+        Transform goals = panel.FindChild<Transform>("BG/SevenDayMiddle/prefabContainer");
+        // Day 1: goal 1 reached (3/3, state 1: claimable), goal 2 at 100/500.
+        Assert.Equal(2, goals.childCount);
+        GameObject reached = goals.GetChild(0).gameObject, open = goals.GetChild(1).gameObject;
+        Assert.Equal("seven_cond_power", open.FindChild<Text>("condition").text);
+        Assert.Contains("100", open.FindChild<Text>("progress").text);
+        Assert.True(reached.FindChild("awardBtn").activeSelf);
+        Assert.False(open.FindChild("awardBtn").activeSelf);
+        JobWire.Sends("CLIENT_CUSTOMMSG_SEVEN_DAY_OBJ(280) [int 0, int 1, int 1]", () => Tap(reached.FindChild("awardBtn")));
+        // Day 2 is not reached by a role created today: its goal is shown locked, with no buttons.
+        Transform days = panel.FindChild<Transform>("BG/SevenDayMiddle/dayItemContainer");
+        Assert.Equal(7, days.childCount);
+        Tap(days.GetChild(1).gameObject);
+        GameObject locked = Assert.Single(goals.Cast<Transform>()).gameObject;
+        Assert.True(locked.FindChild("notOpen").activeSelf);
+        Assert.False(locked.FindChild("awardBtn").activeSelf || locked.FindChild("goBtn").activeSelf);
+        // Hiding it (another HUD panel opens over it) leaves the next panel free to open.
+        Open<ActivityPanel>("RootNode/Root/RightTopPanel/HideRightTop/activity");
+        Job.Close<ActivityPanel>();
+        Job.Close<SevenDayAwardPanel>();
+    }
+
+    [Fact]
+    public void WorldBossPanelAsksForTheBossAndRefusesTheTripBeforeItStarts()
+    {
+        Assert.True(Job.Sends(() => GameHarness.Click(HUD + "worldBoss"), "CLIENT_CUSTOMMSG_WORLD_BOSS_ACTIVE(238) [int 3]"));
+        // BASE_INFO: count, then (scene, last killer, state) each; scene 801's boss of the hour.
+        JobWire.Feed(CMsgHeader.CLIENT_WORLD_BOSS_COMMON, (int)WorldBossManager.SC_WORLD_BOSS_MSG.SC_WORLD_BOSS_ACTIVE_BASE_INFO, 1, 801, WideStr.Make("Rival"), 1);
+        Assert.True(GameHarness.IsOpen<BossPanel>());
+        GameObject panel = UIManager.GetPanelScript<BossPanel>().gameObject;
+        Assert.StartsWith("boss_W", panel.FindChild<Text>("BossName").text);
+        Assert.True(panel.FindChild("LastKiller").activeSelf);
+        // Not started yet: the trip is refused and nothing is sent.
+        int before = game.ServerLog.Count;
+        GameHarness.Click(UI + "BossPanel/FindPathBtn");
+        GameHarness.StepUntil(() => false, 0.3, 5);
+        Assert.DoesNotContain(game.ServerLog.Skip(before), l => l.Contains("WORLD_BOSS_ACTIVE(238) [int 0"));
+        Job.Close<BossPanel>();
+    }
+
+    [Fact]
+    public void SettingsShowTheConfiguredPlayerCountAndKeepTheSoundSwitches()
+    {
+        GameObject panel = Open<PlayerSettingPanel>("system");
+        string right = UI + "PlayerSettingPanel/CenterPanel/RightPart/";
+        Slider players = GameHarness.Find(right + "ScreenRoles/Slider2").GetComponent<Slider>();
+        Assert.Equal((5f, 50f), (players.minValue, players.maxValue));
+        // The count kept from before (the quality's default on a first start), within that range.
+        Assert.Equal(SystemSetting.ScreenCount.ToString(), GameHarness.TextAt(right + "ScreenRoles/roleNum"));
+        Assert.InRange(SystemSetting.ScreenCount, 5, 50);
+        players.value = 30;
+        Assert.Equal("30", GameHarness.TextAt(right + "ScreenRoles/roleNum"));
+        // The music and sound switches go to PlayerPrefs at once.
+        bool music = SystemSetting.Music, sound = SystemSetting.Sound;
+        GameHarness.Find(right + "MusicEffect/music/Toggle").GetComponent<Toggle>().isOn = !music;
+        GameHarness.Find(right + "MusicEffect/effect/Toggle").GetComponent<Toggle>().isOn = !sound;
+        Assert.Equal((!music, !sound), (SystemSetting.Music, SystemSetting.Sound));
+        Assert.Equal(!music ? 1 : 0, PlayerPrefs.GetInt("Music", -1));
+        // Escape-stuck asks first; cancelling sends nothing.
+        int before = game.ServerLog.Count;
+        GameHarness.Click(UI + "PlayerSettingPanel/CenterPanel/LeftPart/Grid/offLine");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<SystemPrompt>(), 2, 5));
+        GameHarness.Click(UI + "SystemPrompt/cancel");
+        GameHarness.StepUntil(() => false, 0.3, 5);
+        Assert.DoesNotContain(game.ServerLog.Skip(before), l => l.Contains("ESCAPE_LOCK"));
+        GameHarness.Click(UI + "PlayerSettingPanel/CenterPanel/LeftPart/Grid/offLine");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<SystemPrompt>(), 2, 5));
+        Assert.True(Job.Sends(() => GameHarness.Click(UI + "SystemPrompt/sure"), "CLIENT_CUSTOMMSG_ESCAPE_LOCK(12) []"));
+        GameHarness.Find(right + "MusicEffect/music/Toggle").GetComponent<Toggle>().isOn = music;
+        GameHarness.Find(right + "MusicEffect/effect/Toggle").GetComponent<Toggle>().isOn = sound;
+        // The count is committed on close: 1.3 times the shown players.
+        Assert.True(Job.Sends(() => Job.Close<PlayerSettingPanel>(), "CLIENT_CUSTOMMSG_SET_VISUAL_PLAYERS(505) [int 39]"));
+        Assert.Equal(30, SystemSetting.ScreenCount);
+    }
+}
