@@ -10,18 +10,6 @@ public class ActivityPartnerJobTests
     public ActivityPartnerJobTests() { GameHarness.Shared.CreateRoleAndEnter("JobsG1"); }
 
     [Fact]
-    public void SecretSweepResultIsShownAndSweepsAgain()
-    {
-        // SECRET_SCENE_SWEEP: scene, money, exp, real money, VIP times, item count.
-        Job.Receive(CMsgHeader.CLIENT_MSG_SECRET_HANDLE, (int)MessageDefine.SecretSecondMsg.SECRET_SCENE_SWEEP, 9001, 300L, 400L, 0, 0, 0);
-        Assert.True(GameHarness.IsOpen<SecretSweepPanel>());
-        GameObject panel = UIManager.GetPanelScript<SecretSweepPanel>().gameObject;
-        Assert.Contains("300", panel.FindChild<Text>("AllPanel/Content/ScrollView/Viewport/Content/template/Intro/labMoney").text);
-        Assert.True(Job.Sends(() => GameHarness.Click(Job.UI + "SecretSweepPanel/BtnSweep"), "CLIENT_CUSTOMMSG_QUERY_SCENE(218) [int 6, int 9001]"));
-        Job.Close<SecretSweepPanel>();
-    }
-
-    [Fact]
     public void FieldBossPopupAsksForTheBossAndShowsIt()
     {
         Assert.True(Job.Sends(() => UIManager.CreatePanel<BossPopPanel>(true, "B1"), "[string \"B1\"]"));

@@ -151,4 +151,54 @@ public class ActivitySettingJobTests
         Assert.True(Job.Sends(() => Job.Close<PlayerSettingPanel>(), "CLIENT_CUSTOMMSG_SET_VISUAL_PLAYERS(505) [int 39]"));
         Assert.Equal(30, SystemSetting.ScreenCount);
     }
+
+    [Fact]
+    public void SecretDungeonChaptersComeFromTheRecordsEnterAndSweepAgain()
+    {
+        GameObject panel = Open<SecretCloneSelectPanel>("secret");
+        // clone_scene_rec holds chapter 1's two stages: chapter 1 open, chapter 2 locked behind task 92010.
+        Transform tabs = panel.FindChild<Transform>("AllPanel/Mid/Bottom/TabScrollView/Viewport/Content");
+        Assert.Equal(2, tabs.childCount);
+        Assert.False(tabs.GetChild(0).gameObject.FindChild("Title/Bg").activeSelf);
+        Assert.True(tabs.GetChild(1).gameObject.FindChild("Title/Bg").activeSelf);
+        Tap(tabs.GetChild(1).gameObject.FindChild("Title/ItemBtn"));
+        Assert.Equal(0, tabs.GetChild(1).gameObject.GetComponentsInChildren<SecretCloneItem>().Length);
+        Tap(tabs.GetChild(0).gameObject.FindChild("Title/ItemBtn"));
+        Assert.True(GameHarness.StepUntil(() => tabs.GetChild(0).gameObject.GetComponentsInChildren<SecretCloneItem>().Length == 2, 3, 5));
+        SecretCloneItem first = tabs.GetChild(0).gameObject.GetComponentsInChildren<SecretCloneItem>()[0];
+        Assert.Equal("SecretStory_1_9101_1", first.gameObject.FindChild<Text>("labTitle").text);
+        Tap(first.gameObject.FindChild("BtnEnter"));
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<SecretCloneEnterPanel>(), 2, 5));
+        Assert.True(Job.Sends(() => GameHarness.Click(UI + "SecretCloneEnterPanel/AllPanel/Bottom/BtnEntry"), "CLIENT_CUSTOMMSG_QUERY_SCENE(218) [int 3, int 9101]"));
+        Job.Close<SecretCloneEnterPanel>();
+        // The server's sweep result (scene, money, exp, real money, VIP times, item count), then a sweep again.
+        JobWire.Feed(CMsgHeader.CLIENT_MSG_SECRET_HANDLE, (int)MessageDefine.SecretSecondMsg.SECRET_SCENE_SWEEP, 9101, 300L, 400L, 0, 0, 0);
+        Assert.True(GameHarness.IsOpen<SecretSweepPanel>());
+        Assert.Contains("300", UIManager.GetPanelScript<SecretSweepPanel>().gameObject.FindChild<Text>("AllPanel/Content/ScrollView/Viewport/Content/template/Intro/labMoney").text);
+        Assert.True(Job.Sends(() => GameHarness.Click(UI + "SecretSweepPanel/BtnSweep"), "CLIENT_CUSTOMMSG_QUERY_SCENE(218) [int 6, int 9101]"));
+        Job.Close<SecretSweepPanel>();
+        Job.Close<SecretCloneSelectPanel>();
+    }
+
+    [Fact]
+    public void DailyZonesListTheOpenZonesEnterAndAskForAMonthCardBeforeTheAutoSweep()
+    {
+        GameObject panel = Open<DailyZonePanel>("daily");
+        Transform zones = panel.FindChild<Transform>("BG/Scroll View/Viewport/Content");
+        // The money and award zones (MoneySecret 9301/9302, AwardSecret 9401), each with its record.
+        Assert.Equal(new[] { "DailyZone_secret_9301_Title", "DailyZone_secret_9401_Title" }, zones.Cast<Transform>().Select(z => z.gameObject.FindChild<Text>("Title").text));
+        Tap(zones.GetChild(0).gameObject);
+        // Level 1 reaches 9301 (level 1) and not yet 9302 (level 10), shown as the next tier.
+        Assert.Equal("DailyZone_secret_9301_Title", GameHarness.TextAt(UI + "DailyZonePanel/SelectBG/Title"));
+        Assert.True(GameHarness.Find(UI + "DailyZonePanel/SelectBG/TaskItem/NextLv").activeSelf);
+        Assert.Equal("DailyZonePanel_SweepTip", GameHarness.TextAt(UI + "DailyZonePanel/SelectBG/TaskItem/NeedMoney"));
+        Assert.True(Job.Sends(() => GameHarness.Click(UI + "DailyZonePanel/SelectBG/TaskItem/EnterBtn"), "CLIENT_CUSTOMMSG_QUERY_SCENE(218) [int 3, int 9301]"));
+        // No month card: the auto sweep offers the card instead of sending.
+        int before = game.ServerLog.Count;
+        GameHarness.Click(UI + "DailyZonePanel/SelectBG/TaskItem/AutoSweepBtn");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<CardsTipPanel>(), 2, 5));
+        Assert.DoesNotContain(game.ServerLog.Skip(before), l => l.Contains("QUERY_SCENE(218) [int 24"));
+        Job.Close<CardsTipPanel>();
+        Job.Close<DailyZonePanel>();
+    }
 }
