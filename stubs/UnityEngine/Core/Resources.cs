@@ -6,13 +6,14 @@
 //   ScriptableObject P.asset.json (or P.json): a JSON object whose members set the asset's public and
 //                    [SerializeField] fields by name (its "m_Script" names the class when the caller asks for a base
 //                    type, as a Unity .asset names its script) (numbers, strings, bools, enums by name or number,
-//                    arrays/lists, nested [Serializable] classes, Vector2/3/4, Color as {"x":..} / {"r":..}).
+//                    arrays/lists, nested [Serializable] classes, Vector2/3/4, Color as {"x":..} / {"r":..}; a
+//                    ScriptableObject member written as a JSON object is a sub-asset of the same file).
 //   Texture2D/Sprite P.png / .jpg (size read from the header); otherwise a blank 4x4 one.
 // Missing art: when nothing is on disk, a GameObject (or plain Object) request gets a blank placeholder
 // prefab named after the last path part (see GameObject.m_placeholder), holding the child paths and carrying
 // the components (with their serialized fields) that P.prefab.json lists ({"children": ["a/b", {"path":
-// "c", "absent": ["Script"]}], "components": [{"m_Script": "Class", ...}]}; a child's "absent" scripts are
-// ones its art does not carry, so GetComponent does not add them); a sound path asked as a plain Object gets a
+// "c", "absent": ["Script"], "components": [...]}], "components": [{"m_Script": "Class", ...}]}; a child's "absent"
+// scripts are ones its art does not carry, so GetComponent does not add them, and its "components" ones it carries); a sound path asked as a plain Object gets a
 // blank AudioClip and an image path a Texture2D; other asset types get a blank
 // instance; TextAsset gets null, as in Unity. Loaded assets are cached per path and type.
 using System;
@@ -89,7 +90,7 @@ namespace UnityEngine
                 var so = ScriptableObject.CreateInstance(type);
                 so.name = name;
                 string f = FindFile(path, new[] { ".asset.json", ".json" });
-                if (f != null) JsonUtility.FromJsonOverwrite(File.ReadAllText(f), so);
+                if (f != null) JsonUtility.FillAsset(File.ReadAllText(f), so);
                 return so;
             }
             if (type == typeof(Texture2D) || type == typeof(Texture) || type == typeof(Sprite))
@@ -114,7 +115,7 @@ namespace UnityEngine
                 return new GameObject(name, true, true).GetComponent(type);
             return Blank(type, name);
         }
-        /// <summary>A placeholder prefab; its file (if any) lists the child paths the prefab holds and the components it carries with their serialized fields: {"children": ["a/b", {"path": "c", "absent": ["Script"]}], "components": [{"m_Script": "Class", ...}]}; "absent" names scripts that child does not carry.</summary>
+        /// <summary>A placeholder prefab; its file (if any) lists the child paths the prefab holds and the components it (or a child) carries with their serialized fields: {"children": ["a/b", {"path": "c", "absent": ["Script"], "components": [...]}], "components": [{"m_Script": "Class", ...}]}; "absent" names scripts that child does not carry; a reference field names its object by its path in the prefab.</summary>
         static GameObject Prefab(string file, string name)
         {
             var go = new GameObject(name, true, true);
@@ -127,17 +128,28 @@ namespace UnityEngine
                         var child = go.transform.Find(c.ValueKind == JsonValueKind.String ? c.GetString() : c.GetProperty("path").GetString()).gameObject;
                         if (c.ValueKind == JsonValueKind.Object && c.TryGetProperty("absent", out var absent))
                             foreach (var a in absent.EnumerateArray()) (child.m_absent ??= new HashSet<string>()).Add(a.GetString());
+                        if (c.ValueKind == JsonValueKind.Object && c.TryGetProperty("components", out var childComponents))
+                            AddComponents(go, child, childComponents);
                     }
                 if (doc.RootElement.TryGetProperty("components", out var components))
-                    foreach (var c in components.EnumerateArray())
-                        foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
-                            if (asm.GetType(c.GetProperty("m_Script").GetString(), false) is Type t && typeof(Component).IsAssignableFrom(t))
-                            {
-                                JsonUtility.FromJsonOverwrite(c.GetRawText(), go.GetComponent(t) ?? go.AddComponent(t));
-                                break;
-                            }
+                    AddComponents(go, go, components);
             }
             return go;
+        }
+        static void AddComponents(GameObject prefab, GameObject go, JsonElement components)
+        {
+            foreach (var c in components.EnumerateArray())
+                foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
+                    if (asm.GetType(c.GetProperty("m_Script").GetString(), false) is Type t && typeof(Component).IsAssignableFrom(t))
+                    {
+                        var component = go.GetComponent(t) ?? go.AddComponent(t);
+                        JsonUtility.FromJsonOverwrite(c.GetRawText(), component);
+                        foreach (var p in c.EnumerateObject())
+                            if (p.Value.ValueKind == JsonValueKind.String && t.GetField(p.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) is FieldInfo f
+                                && typeof(Object).IsAssignableFrom(f.FieldType) && prefab.transform.Find(p.Value.GetString()) is Transform r)
+                                f.SetValue(component, f.FieldType == typeof(GameObject) ? r.gameObject : f.FieldType.IsInstanceOfType(r) ? r : r.GetComponent(f.FieldType));
+                        break;
+                    }
         }
         /// <summary>The ScriptableObject class that an asset file names in "m_Script", as a Unity .asset names its script.</summary>
         static Type ScriptOf(string file)
@@ -254,6 +266,14 @@ namespace UnityEngine
             if (string.IsNullOrEmpty(json) || objectToOverwrite == null) return;
             using (var doc = JsonDocument.Parse(json)) Fill(doc.RootElement, objectToOverwrite);
         }
+        /// <summary>An asset file onto its object: a ScriptableObject member written out as a JSON object is a sub-asset of the file (Unity keeps those in the same .asset).</summary>
+        internal static void FillAsset(string json, ScriptableObject asset)
+        {
+            s_subAssets = true;
+            try { FromJsonOverwrite(json, asset); }
+            finally { s_subAssets = false; }
+        }
+        [ThreadStatic] static bool s_subAssets;
         public static string ToJson(object obj) => ToJson(obj, false);
         public static string ToJson(object obj, bool prettyPrint)
         {
@@ -298,6 +318,8 @@ namespace UnityEngine
                 foreach (var x in v.EnumerateArray()) l.Add(Convert(x, et, null));
                 return l;
             }
+            if (s_subAssets && typeof(ScriptableObject).IsAssignableFrom(t) && !t.IsAbstract && v.ValueKind == JsonValueKind.Object)
+                return Fill(v, ScriptableObject.CreateInstance(t));
             if (typeof(Object).IsAssignableFrom(t)) return null;
             return Fill(v, existing ?? Activator.CreateInstance(t, true));
         }

@@ -1,0 +1,241 @@
+// The social jobs (JOBS.md 3.6: chat, friends, viewing a player, mail, team, guild, marriage,
+// master-apprentice, sworn, red packets, ranking) the user's way: the HUD's buttons and the
+// panels' own buttons and fields, on GameHarness with the default world (friends, a team, mails).
+using System.Linq;
+using Galletro.Client.Core;
+using Galletro.Client.Logic;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+[Collection(GameHarness.Collection)]
+public class SocialJobTests
+{
+    const string UI = "UIRoot/UICamera/";
+    const string HUD = UI + "PlayerMainPanel/";
+
+    public SocialJobTests()
+    {
+        GameHarness.Shared.CreateRoleAndEnter("Social");
+        // MapPanel hides the HUD's root on open and shows it again only on close, but its back
+        // button only hides it (a kept Normal panel): after the map jobs the root stays hidden.
+        Panel<PlayerMainPanel>().SetRootState(true);
+    }
+
+    /// <summary>A HUD button, after the half second the HUD's buttons keep between two clicks.</summary>
+    static void ClickHud(string name)
+    {
+        GameHarness.StepUntil(() => false, 0.6);
+        GameHarness.Click(HUD + name);
+    }
+
+    static void Open<T>(string hudButton) where T : PanelLogic
+    {
+        ClickHud(hudButton);
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<T>(), 2), typeof(T).Name + " open");
+    }
+
+    static bool SendsNothing(string line, System.Action act)
+    {
+        int before = GameHarness.Shared.ServerLog.Count(l => l.Contains(line));
+        act();
+        GameHarness.StepUntil(() => false, 0.3, 5);
+        return GameHarness.Shared.ServerLog.Count(l => l.Contains(line)) == before;
+    }
+
+    /// <summary>The panel's own close button.</summary>
+    static void CloseBy<T>(string button) where T : PanelLogic
+    {
+        GameHarness.Click(UI + button);
+        Assert.True(GameHarness.StepUntil(() => !GameHarness.IsOpen<T>(), 2), typeof(T).Name + " closed");
+    }
+
+    /// <summary>The texts of a scroll list's cells.</summary>
+    static Text[] Cells(LoopScrollRect scroll) => (scroll.content != null ? scroll.content : scroll.transform).GetComponentsInChildren<Text>();
+
+    static T Panel<T>() where T : PanelLogic => UIManager.GetPanelScript<T>();
+
+    /// <summary>The function menu under the role's head, opened or closed (the head button slides it either way).</summary>
+    static void FunctionMenu(bool open)
+    {
+        GameObject mid = Panel<PlayerMainPanel>().gameObject.FindChild("RootNode/FunctionPanel/Mid");
+        if (mid.activeSelf != open) ClickHud("HideNode/headbg");
+        GameHarness.StepUntil(() => false, 0.7);
+    }
+
+    [Fact]
+    public void ChatLineFromTheServerShowsInTheHudStrip()
+    {
+        // A world line from another player: channel, text kind 0, text, name, level, guild, icon, career, vip, time, nation.
+        JobWire.Feed(CMsgHeader.CLIENT_MSG_CHAT_PLAYER, (int)ChatType.World, 0, WideStr.Make("hi all"), WideStr.Make("Bai"), 12,
+            WideStr.Make(""), "", 1, 0, 1700000000L, 1);
+        Transform strip = Panel<PlayerMainPanel>().gameObject.FindChild<Transform>("RootNode/Root/CenterBottom/ChatContainer/Image/Mask/ChatItemParent");
+        Assert.True(GameHarness.StepUntil(() => strip.GetComponentsInChildren<Text>().Any(t => t.text != null && t.text.Contains("hi all")), 4));
+    }
+
+    [Fact]
+    public void FriendPanelListsFriendsSearchesAndAddsByName()
+    {
+        Open<FriendPanel>("friends");
+        // The friend list from friend_rec (three rows in the default world).
+        GameHarness.Click(UI + "FriendPanel/MyFriendBtn");
+        Assert.Equal(3, Panel<FriendPanel>().gameObject.FindChild<LoopVerticalScrollRect>("MainScroll").totalCount);
+        // Search: the recommendation list is asked for, then a name typed and added.
+        JobWire.Sends("CLIENT_CUSTOMMSG_FRIEND(202) [int 5, int 0, widestr \"\"]", () => GameHarness.Click(UI + "FriendPanel/SearchFriendBtn"));
+        // An empty name is refused.
+        GameHarness.Type(UI + "FriendPanel/FriendName", "");
+        Assert.True(SendsNothing("CLIENT_CUSTOMMSG_FRIEND(202) [int 1,", () => GameHarness.Click(UI + "FriendPanel/TestAddBtn")));
+        GameHarness.Type(UI + "FriendPanel/FriendName", "Yun");
+        JobWire.Sends("CLIENT_CUSTOMMSG_FRIEND(202) [int 1, widestr \"Yun\", int 0]", () => GameHarness.Click(UI + "FriendPanel/TestAddBtn"));
+        CloseBy<FriendPanel>("FriendPanel/CloseBtn");
+    }
+
+    [Fact]
+    public void MailListIsShownAndAMailIsRead()
+    {
+        Open<FriendPanel>("RootNode/Root/RightTopPanel/Mail");
+        GameHarness.Click(UI + "FriendPanel/TabGrid/MailModuleTab");
+        // The server's list: kind 2, count, fields per mail, then id, sender, time, title, read, attachment, received.
+        JobWire.Feed(CMsgHeader.CLIENT_MSC_MAIL, 2, 2, 7, "mail_1", "sys", 1700000000L, "mail_title_1", 0, 0, 0,
+            "mail_2", "sys", 1700000100L, "mail_title_2", 1, 0, 0);
+        GameObject panel = Panel<FriendPanel>().gameObject;
+        Assert.Equal(2, panel.FindChild<LoopVerticalScrollRect>("ScrollView").totalCount);
+        Text[] titles = Cells(panel.FindChild<LoopVerticalScrollRect>("ScrollView")).Where(t => t.name == "MailTitle").ToArray();
+        Assert.Equal(new[] { "mail_title_1", "mail_title_2" }, titles.Select(t => t.text).OrderBy(s => s).ToArray());
+        // Nothing to claim: claim-all is refused.
+        Assert.True(SendsNothing("CLIENT_CUSTOMMSG_SYSTEM_MAIL(204) [int 6]", () => GameHarness.Click(UI + "FriendPanel/GetAllAttachment")));
+        // The second row asks to read its mail; the server's mail (kind 7) shows in the reading pane.
+        Button second = titles.First(t => t.text == "mail_title_2").transform.parent.GetComponent<Button>();
+        JobWire.Sends("CLIENT_CUSTOMMSG_SYSTEM_MAIL(204) [int 7, string \"mail_2\"]", () => WorldJobTests.Click(second));
+        CloseBy<FriendPanel>("FriendPanel/CloseBtn");
+    }
+
+    [Fact]
+    public void RankPanelListsTheServersRowsAndARowShowsThePlayer()
+    {
+        FunctionMenu(true);
+        // The list query (RankPanel's custom id 1) for the first board, the level list.
+        JobWire.Sends("CLIENT_CUSTOMMSG_RANKING(101) [int 1, int 1, string \"player_level_rank_list\", int 2, int 10, int 0]",
+            () => ClickHud("RootNode/FunctionPanel/Mid/2/rank"));
+        Assert.True(GameHarness.IsOpen<RankPanel>());
+        const int id = 1;
+        // The reply: msg, id, list, start, custom, rows, cols; then per row total, place, name, job, sex, nation, level, online.
+        JobWire.Feed(CMsgHeader.CLIENT_MSG_RANK_INFO, 101, id, "player_level_rank_list", 0, 0, 2, 8,
+            2, 1, WideStr.Make("Bai"), 1, 1, 1, 12, 1,
+            2, 2, WideStr.Make("Lan"), 2, 2, 1, 15, 0);
+        Text[] names = Cells(Panel<RankPanel>().gameObject.FindChild<LoopVerticalScrollRect>("ScrollView")).Where(t => t.name == "PlayerName").ToArray();
+        Assert.Equal(2, names.Length);
+        Assert.Contains(names, t => t.text.Contains("Bai"));
+        // Viewing a player: the row asks the server for that player's data.
+        Button row = names.First(t => t.text.Contains("Bai")).GetComponentInParent<Button>();
+        JobWire.Sends("CLIENT_CUSTOMMSG_SNS_DATA(14) [int 9, widestr \"Bai\"]", () => WorldJobTests.Click(row));
+        Assert.True(GameHarness.IsOpen<ThirdRolePanel>());
+        CloseBy<ThirdRolePanel>("ThirdRolePanel/backBtn");
+        CloseBy<RankPanel>("RankPanel/CloseBtn");
+        FunctionMenu(false);
+    }
+
+    [Fact]
+    public void MyTeamPanelShowsTheTeamAndLeavesIt()
+    {
+        FunctionMenu(true);
+        JobWire.Sends("CLIENT_CUSTOMMSG_TEAM(215) [int " + (int)TeamPanel.SubMessageId.CLIENT_CUSTOMMSG_TEAM_GET_TEAM_INFO + "]",
+            () => ClickHud("RootNode/FunctionPanel/Mid/2/Team"));
+        Assert.True(GameHarness.IsOpen<MyTeamPanel>());
+        // team_rec's two members, the role (leader) first.
+        Assert.Equal(GameHarness.TextAt(HUD + "roleName"), GameHarness.TextAt(UI + "MyTeamPanel/teamMemberPrefab01/memberName"));
+        Assert.Equal("Bai", GameHarness.TextAt(UI + "MyTeamPanel/teamMemberPrefab02/memberName"));
+        JobWire.Sends("CLIENT_CUSTOMMSG_TEAM(215) [int 4]", () => GameHarness.Click(UI + "MyTeamPanel/LeaveTeamBtn"));
+        CloseBy<MyTeamPanel>("MyTeamPanel/backBtn");
+        FunctionMenu(false);
+    }
+
+    [Fact]
+    public void GuildListIsShownAndAGuildIsCreated()
+    {
+        JobWire.Sends("CLIENT_CUSTOMMSG_GUILD(203) [int 1, int 0]", () => ClickHud("guild"));
+        Assert.True(GameHarness.IsOpen<GuildListPanel>());
+        // The server's list: title, then per guild rank, name, level, leader, leader level, max, members, applied, notice, power.
+        JobWire.Feed(CMsgHeader.CLIENT_MSG_GUILD_LIST_TABLE, "",
+            1, WideStr.Make("Wolves"), 3, WideStr.Make("Bai"), 12, 30, 10, 0, WideStr.Make(""), 5000,
+            2, WideStr.Make("Hawks"), 2, WideStr.Make("Lan"), 15, 30, 8, 0, WideStr.Make(""), 4000);
+        Transform rows = Panel<GuildListPanel>().gameObject.FindChild<Transform>("BG/BGRoot/LBG/ScrollView/Viewport/RankGroup");
+        Assert.Equal(2, rows.GetComponentsInChildren<GuildListItem>().Length);
+        GameHarness.Click(UI + "GuildListPanel/BG/BGRoot/RBG/CreateBtn");
+        // A name longer than GuildNameNum is refused.
+        GameHarness.Type(UI + "GuildListPanel/BG/CreateGuildPanel/AllPanel/InputField", "Longname");
+        Assert.True(SendsNothing("CLIENT_CUSTOMMSG_GUILD(203) [int 0,", () => GameHarness.Click(UI + "GuildListPanel/BG/CreateGuildPanel/AllPanel/ConfirmBtn")));
+        GameHarness.Type(UI + "GuildListPanel/BG/CreateGuildPanel/AllPanel/InputField", "Owls");
+        JobWire.Sends("CLIENT_CUSTOMMSG_GUILD(203) [int 0, widestr \"Owls\"]", () => GameHarness.Click(UI + "GuildListPanel/BG/CreateGuildPanel/AllPanel/ConfirmBtn"));
+        CloseBy<GuildListPanel>("GuildListPanel/BG/CloseBG/CloseBtn");
+    }
+
+    [Fact]
+    public void MarryPanelAsksForTheHistoryAndShowsIt()
+    {
+        JobWire.Sends("CLIENT_CUSTOMMSG_LOVERS(1111) [int 8]", () => ClickHud("Marry"));
+        Assert.True(GameHarness.IsOpen<MarryPanel>());
+        // Both award items of DataSet/Marry.
+        Transform awards = Panel<MarryPanel>().gameObject.FindChild<Transform>("Panel/All/Left/Award/Scroll View/Viewport/Content");
+        Assert.Equal(2, awards.GetComponentsInChildren<NormalItem>().Length);
+        // The history reply (NER_MARRY_LIST_REPLY): count, then two names per couple.
+        JobWire.Feed(CMsgHeader.CLIENT_MSG_JOY_MEET, (int)MessageDefine.MarryMSG.NER_MARRY_LIST_REPLY, 2,
+            WideStr.Make("Bai"), WideStr.Make("Lan"), WideStr.Make("Yun"), WideStr.Make("Mei"));
+        Transform history = Panel<MarryPanel>().gameObject.FindChild<Transform>("Panel/All/Right/Scroll View/Viewport/Content");
+        Assert.Equal(new[] { "Bai", "Yun" }, history.GetComponentsInChildren<Text>().Where(t => t.name == "ManName").Select(t => t.text).ToArray());
+        CloseBy<MarryPanel>("MarryPanel/closeBtn");
+    }
+
+    [Fact]
+    public void RedPacketsAreListedAndAWorldPacketIsSent()
+    {
+        Open<RedPacketPanel>("RootNode/Root/CenterBottom/FunctionBtns/RedPacket/RedPacketImage/RedPacketBtn");
+        // The server's world list: kind 0, count, then uid, sender, shares left, blessing, password.
+        JobWire.Feed(CMsgHeader.CLIENT_MSG_RED_ENVELOPE, 0, 2, "rp1", WideStr.Make("Bai"), 3, WideStr.Make("luck"), WideStr.Make(""),
+            "rp2", WideStr.Make("Lan"), 0, WideStr.Make("joy"), WideStr.Make(""));
+        Transform rows = Panel<RedPacketPanel>().gameObject.FindChild<Transform>("Root/BG/Middle/Scroll View/Viewport/Content");
+        Assert.Equal(2, rows.GetComponentsInChildren<RedPacketItem>().Length);
+        // A guild packet with no guild is refused.
+        Assert.True(SendsNothing("CLIENT_CUSTOMMSG_RED_PACKET_MODULE(239) [int 0,", () => GameHarness.Click(UI + "RedPacketPanel/Root/BG/Bottom/SendGuildRPBtn")));
+        // A world packet: the rule's least copper (100) and one step (5) above the least shares (5).
+        GameHarness.Click(UI + "RedPacketPanel/Root/BG/Bottom/SendWorldRPBtn");
+        GameHarness.Click(UI + "RedPacketPanel/Root/RedPacketPanel/BG/CountInputField/Add");
+        GameHarness.Type(UI + "RedPacketPanel/Root/RedPacketPanel/BG/ContentInputField", "luck");
+        JobWire.Sends("CLIENT_CUSTOMMSG_RED_PACKET_MODULE(239) [int 0, int 0, int 100, int 10, widestr \"luck\", widestr \"\"]",
+            () => GameHarness.Click(UI + "RedPacketPanel/Root/RedPacketPanel/BG/ConfirmBtn"));
+        CloseBy<RedPacketPanel>("RedPacketPanel/Root/BG/Up/CloseBtn");
+    }
+
+    [Fact]
+    public void SwornListShowsTheBondAndABondIsAsked()
+    {
+        Open<FriendPanel>("friends");
+        GameHarness.Click(UI + "FriendPanel/SwornBtn");
+        // The bonds with women (friend_rec relation 1, sex 2): Mei, and the slot to ask for one more.
+        GameHarness.Click(UI + "FriendPanel/SwornPanel/" + (ObjectManager.mRole.sex == 2 ? "swornForMan" : "swornForWomen"));
+        LoopVerticalScrollRect list = Panel<FriendPanel>().gameObject.FindChild<LoopVerticalScrollRect>("SwornPanel/SwornList");
+        Assert.Equal(2, list.totalCount);
+        Button add = Cells(list).Select(t => t.transform).Concat(list.GetComponentsInChildren<Transform>()).First(t => t.name == "BtnAdd").GetComponent<Button>();
+        WorldJobTests.Click(add);
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<RequestSwornPanel>(), 2));
+        // The friends close enough to ask (intimacy 15, not yet bonded): Lan.
+        LoopScrollRect friends = Panel<RequestSwornPanel>().mLoopScrollRect;
+        Assert.Equal(new[] { "Lan" }, Cells(friends).Where(t => t.name == "Text_Name").Select(t => t.text).ToArray());
+        WorldJobTests.Click(Cells(friends).First(t => t.name == "Text_Name").GetComponentInParent<Button>());
+        // Without the bond token in the bag nothing is asked.
+        Assert.True(SendsNothing("CLIENT_CUSTOMMSG_FRIEND(202) [int 19,", () => GameHarness.Click(UI + "RequestSwornPanel/Root/Button")));
+        WorldItemJobTests.ReceiveViewAdd(GameHarness.Shared, 2, 40, "{\"Config\": \"Item8590002\", \"UniqueID\": \"s40\", \"Amount\": 1}");
+        JobWire.Sends("CLIENT_CUSTOMMSG_FRIEND(202) [int 19, string \"uid_lan\"]", () => GameHarness.Click(UI + "RequestSwornPanel/Root/Button"));
+        RemoveFromBag(2, 40);
+        CloseBy<RequestSwornPanel>("RequestSwornPanel/CloseBtn");
+        CloseBy<FriendPanel>("FriendPanel/CloseBtn");
+    }
+
+    /// <summary>The server's ViewRemove (SM_VIEW_REMOVE_OBJECT) through ServerHandle's dispatcher.</summary>
+    static void RemoveFromBag(int view, int index)
+    {
+        var msg = new Galletro.Client.Core.Protocol.MessageServerViewRemoveObject { ViewId = (uint)view, ObjId = index };
+        ((GameCore)Instance.Get<Game>().GetCore()).GetNetInfo(0).Dispatcher.Dispatch((int)Galletro.Client.Core.Gameplay.SERVER_MSG.SERVER_MSG_VIEW_REMOVE_OBJECT, msg);
+        GameHarness.StepUntil(() => false, 0.1);
+    }
+}
