@@ -13,6 +13,7 @@ public class GrowthMountJobTests
 
     static string Open<T>(string hudButton) where T : PanelLogic
     {
+        GameHarness.StepUntil(() => false, 0.6); // the HUD keeps half a second between two clicks
         GameHarness.Click(HUD + hudButton);
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<T>(), 3, 5), typeof(T).Name + " open");
         GameHarness.StepUntil(() => false, 0.3, 5);
@@ -40,6 +41,39 @@ public class GrowthMountJobTests
         GameHarness.Click(panel + "Root/PanelShow/Top/BtnSearch");
         Assert.True(Job.Sends(() => GameHarness.Click(panel + "Root/PanelShow/Right/SearchPanel/Bottom02/RecruitBtn"), "CLIENT_CUSTOMMSG_PET(233) [int 0, string \"Pet2\"]"));
         Job.Close<PartnerPanel>();
+    }
+
+    [Fact]
+    public void MysticalBookShowsTheOpenBookAndTheLockedOnesWay()
+    {
+        // world.json: book 1 open at tier 1 (mystical_book_rec); book 2 locked, opened by power.
+        string panel = Open<MysticalBookPanel>("mysticalBook");
+        // Book 1 opens on its page: its skill and the refining cost (10 Item9001), more than the bag holds.
+        GameHarness.Click(panel + "mu");
+        GameHarness.StepUntil(() => false, 1.5, 5);
+        GameObject book = UIManager.GetPanelScript<MysticalBookPanel>().gameObject;
+        Assert.Equal("BookSkill1Name", book.FindChild<Text>("skillName").text);
+        Assert.Matches("^<color=#ff0000>[0-9]</color>/10$", book.FindChild<Text>("itemNum").text);
+        Assert.False(Job.Sends(() => GameHarness.Click(panel + "baptiseBtn"), "CLIENT_CUSTOMMSG_MYSTICAL_BOOK(273) [int " + (int)MysticalBookPanel.MysticalBooKBaptiseType.MYSTICAL_BOOK_BAPTISE + ","));
+        // Its second tier is asked for.
+        Assert.True(Job.Sends(() => GameHarness.Click(panel + "bookIcon02"), "CLIENT_CUSTOMMSG_MYSTICAL_BOOK(273) [int " + (int)MysticalBookPanel.MysticalBooKBaptiseType.MYSTICAL_BOOK_BAPTISE_ACTIVATE + ", int 1, int 2]"));
+        GameHarness.Click(panel + "backPanelBtn");
+        GameHarness.StepUntil(() => false, 1.5, 5);
+        GameHarness.Click(panel + "shui");
+        Assert.Equal("BookSkill2Name", GameHarness.TextAt(panel + "tipSkillName"));
+        // The locked book's way: the power-up guide, with its rating and its ways.
+        GameHarness.Click(panel + "goBtn");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<PromotePowerPanel>(), 3, 5));
+        GameObject guide = UIManager.GetPanelScript<PromotePowerPanel>().gameObject;
+        // Power 100 against the level's recommended 1000 is under 40%.
+        Assert.Equal("PromotePanel_Progress", guide.FindChild<Text>("evaluateText").text);
+        Transform[] ways = guide.FindChild<Transform>("Content").Cast<Transform>().Where(t => t.gameObject.activeSelf).ToArray();
+        Assert.Equal(new[] { "Promote_Skill", "Promote_Forge" }, ways.Select(t => t.gameObject.FindChild<Text>("Name").text));
+        GameHarness.Click(Job.UI + "PromotePowerPanel/" + PathUnder(ways[1].gameObject.FindChild("promoteBtn").transform, "PromotePowerPanel"));
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<ForgePanel>(), 3, 5));
+        Job.Close<ForgePanel>();
+        Job.Close<PromotePowerPanel>();
+        Job.Close<MysticalBookPanel>();
     }
 
     static string PathUnder(Transform t, string root) => t.parent.name == root ? t.name : PathUnder(t.parent, root) + "/" + t.name;

@@ -25,34 +25,6 @@ public class GrowthPartnerJobTests
     }
 
     [Fact]
-    public void PowerUpGuideRatesThePowerAndListsTheWays()
-    {
-        UIManager.CreatePanel<PromotePowerPanel>();
-        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<PromotePowerPanel>(), 2, 5));
-        GameObject panel = UIManager.GetPanelScript<PromotePowerPanel>().gameObject;
-        // Power 100 against the level's recommended 1000 is under 40%.
-        Assert.Equal("PromotePanel_Progress", panel.FindChild<Text>("evaluateText").text);
-        Transform item = panel.FindChild<Transform>("Content").GetChild(0);
-        Assert.Equal("Promote_Skill", item.gameObject.FindChild<Text>("Name").text);
-        Assert.Equal(3, item.gameObject.FindChild<Transform>("RecommendStars").childCount);
-        Job.Close<PromotePowerPanel>();
-    }
-
-    [Fact]
-    public void MysticalBookPanelListsTheLockedBookWithItsCondition()
-    {
-        UIManager.CreatePanel<MysticalBookPanel>();
-        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<MysticalBookPanel>(), 2, 5));
-        Transform books = UIManager.GetPanelScript<MysticalBookPanel>().gameObject.FindChild<Transform>("MysticalBookContainer");
-        // Book 1 is not yet in mystical_book_rec: shown locked, opened at meridian level 30 (shown in tens).
-        GameObject book = Assert.Single(books.Cast<Transform>()).gameObject;
-        Assert.True(book.FindChild("notOpen").activeSelf);
-        Assert.False(book.FindChild("Open").activeSelf);
-        Assert.Equal("Meridian 0/3", book.FindChild<Text>("condition").text);
-        Job.Close<MysticalBookPanel>();
-    }
-
-    [Fact]
     public void ForgeSmeltsTheBagsSpareEquipment()
     {
         // Worn in slot 1, and a spare copy (no better than the worn one) in the bag: the panel picks the spare.
