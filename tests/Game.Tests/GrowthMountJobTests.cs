@@ -76,5 +76,23 @@ public class GrowthMountJobTests
         Job.Close<MysticalBookPanel>();
     }
 
+    [Fact]
+    public void HangUpSettingsListTheSpotsAndWalkToTheChosenOne()
+    {
+        string panel = Open<HangUpSettingPanel>("HangUpBtn");
+        string list = panel + "Root/Left/Viewport/AddList/";
+        Assert.Equal("Monster1(BossPanel_BossItem_Level)", GameHarness.TextAt(list + "0/Name"));
+        // Level 1 is in the first spot's range (1-10), not in the second's (10-30): only the first is recommended.
+        Assert.True(GameHarness.Find(list + "0/recommend").activeSelf);
+        Assert.False(GameHarness.Find(list + "1/recommend").activeSelf);
+        GameHarness.Click(list + "1");
+        int sent = GameHarness.Shared.ServerLog.Count;
+        GameHarness.Click(panel + "Root/Right/GoTo");
+        Assert.False(GameHarness.IsOpen<HangUpSettingPanel>());
+        // The role walks towards the spot at (20, 0, 20).
+        Assert.True(GameHarness.StepUntil(() => GameHarness.Shared.ServerLog.Skip(sent).Any(l => l.Contains("<- RequestMove(11)")), 5, 5));
+        FindRoadTool.BreakAutoMove();
+    }
+
     static string PathUnder(Transform t, string root) => t.parent.name == root ? t.name : PathUnder(t.parent, root) + "/" + t.name;
 }
