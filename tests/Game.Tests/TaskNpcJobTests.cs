@@ -1,6 +1,9 @@
 // The task and NPC jobs (issues 15, 16) the user's way on GameHarness: the HUD's task track and
 // task panel, the walk to the world's NPC (Npc1001 of world.json), its dialogue and the task stage panel.
+using Galletro.Client.Core;
+using Galletro.Client.Core.Util;
 using UnityEngine.UI;
+using System.Linq;
 using Xunit;
 
 [Collection(GameHarness.Collection)]
@@ -60,5 +63,65 @@ public class TaskNpcJobTests
         Assert.Contains("Dialog2001_1", Line());
         JobWire.Sends("CLIENT_CUSTOMMSG_QUEST_MSG(801) [int 13, int 2001, string \"Npc1001\"]", TalkThrough);
         Assert.False(GameHarness.IsOpen<TaskPanel>());
+    }
+
+    static bool Sent(string line) => GameHarness.Shared.ServerLog.Any(l => l.Contains("<- Custom(10)") && l.Contains(line));
+
+    [Fact]
+    public void EscortPanelShowsTheFedEscortsStartsOneAndMatchesAnEscortTeam()
+    {
+        JobWire.Sends("CLIENT_CUSTOMMSG_ESCORT(265) [int 1, string \"\"]", () => GameHarness.Click(UI + "PlayerMainPanel/escort"));
+        // CLIENT_MSG_CLIENT_ESCORT 1: counts left/total, extra left/total, then the escort ids offered.
+        JobWire.Feed(CMsgHeader.CLIENT_MSG_CLIENT_ESCORT, 1, 2, 3, 0, 1, 5, 1, 2, 3, 4, 5);
+        Assert.Equal("500", GameHarness.TextAt(UI + "EscortPanel/QC0/Money"));
+        Assert.Equal("1", GameHarness.TextAt(UI + "EscortPanel/QC0/Content/" + GameHarness.Find(UI + "EscortPanel/QC0/Content").transform.GetChild(0).name + "/ItemCount"));
+        // Escort 2 wants 99 Item9001 as its token: refused before anything is sent.
+        GameHarness.Click(UI + "EscortPanel/Lv1");
+        GameHarness.Click(UI + "EscortPanel/QC1/ConfirmBtn");
+        GameHarness.StepUntil(() => false, 0.3, 2);
+        Assert.False(Sent("ESCORT(265) [int 2, int 2]"));
+        // Escort 1 (no token, 500 copper deposit): confirmed, the role walks to the escort NPC, then asks for it.
+        GameHarness.Click(UI + "EscortPanel/Lv0");
+        GameHarness.Click(UI + "EscortPanel/QC0/ConfirmBtn");
+        WaitFor(() => GameHarness.IsOpen<SystemPrompt>(), "the escort prompt");
+        JobWire.Sends("CLIENT_CUSTOMMSG_ESCORT(265) [int 2, int 1]", () => WorldJobTests.Click(UIManager.GetPanelScript<SystemPrompt>().gameObject.FindChild<Button>("sure")));
+        // Matching: the team panel on the escort team (TeamType 4) asks for its teams.
+        GameHarness.Click(UI + "PlayerMainPanel/escort");
+        WaitFor(() => GameHarness.IsOpen<EscortPanel>(), "EscortPanel");
+        JobWire.Sends("CLIENT_CUSTOMMSG_TEAM(215) [int 18, int 4]", () => GameHarness.Click(UI + "EscortPanel/MatchingBtn"));
+        Assert.Equal("TeamEscort", GameHarness.TextAt(UI + "TeamPanel/curSelectType"));
+        GameHarness.Click(UI + "TeamPanel/backBtn");
+        if (GameHarness.IsOpen<EscortPanel>()) GameHarness.Click(UI + "EscortPanel/CloseBtn");
+    }
+
+    [Fact]
+    public void WantedPanelFromTheHudListsTheFedBountiesHighestFirst()
+    {
+        // The list request (OFFER_REWARD 2) goes out when the panel opens its list.
+        JobWire.Sends("(264) [int 2]", () => GameHarness.Click(UI + "PlayerMainPanel/wanted"));
+        // CLIENT_MSG_WANTED 1: count, then uid, target, award, start, job, colour, sex, publisher.
+        JobWire.Feed(CMsgHeader.CLIENT_MSG_WANTED, 1, 2,
+            "w1", new WideStr("A"), 100, 0L, 1, 1, 1, new WideStr("Other"),
+            "w2", new WideStr("B"), 300, 0L, 1, 1, 1, new WideStr("Other"));
+        GameHarness.StepUntil(() => false, 0.3, 2);
+        string list = UI + "WantedPanel/LoopScrollView/";
+        Assert.Equal(new[] { "B", "300", "A", "100" }, new[] {
+            GameHarness.TextAt(list + "wantedItem_0/Name"), GameHarness.TextAt(list + "wantedItem_0/Award/Num"),
+            GameHarness.TextAt(list + "wantedItem_1/Name"), GameHarness.TextAt(list + "wantedItem_1/Award/Num") });
+        GameHarness.Click(UI + "WantedPanel/CloseBtn");
+    }
+
+    [Fact]
+    public void SpyPanelShowsTheFedSpyTaskAndAcceptsIt()
+    {
+        // The panel asks for the spy task (QUEST_MSG 24, QUEST_TYPE_SPY) and stays hidden until the answer.
+        JobWire.Sends("CLIENT_CUSTOMMSG_QUEST_MSG(801) [int 24, int 6]", () => GameHarness.Click(UI + "PlayerMainPanel/Spy"));
+        Assert.False(GameHarness.IsOpen<SpyPanel>());
+        // CLIENT_MSG_TASK_NEW 10: type 6, spies left, total, refresh capital type and costs, star 1 (task 4001).
+        JobWire.Feed(CMsgHeader.CLIENT_MSG_TASK_NEW, 10, 6, 2, 3, 0, 100, 200, 1);
+        Assert.True(GameHarness.IsOpen<SpyPanel>());
+        Assert.Equal("Task4001_Title", GameHarness.TextAt(UI + "SpyPanel/BG/TaskItem/TaskName"));
+        JobWire.Sends("CLIENT_CUSTOMMSG_QUEST_MSG(801) [int 1, int 6]", () => GameHarness.Click(UI + "SpyPanel/BG/Bottom/AcceptBtn"));
+        Assert.False(GameHarness.IsOpen<SpyPanel>());
     }
 }
