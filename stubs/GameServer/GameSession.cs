@@ -121,9 +121,13 @@ namespace GameServer
                 case 26: OnTracert(la); break;
                 case 9:
                     Server.Log(m_strTag + "<- Ready(9)");
-                    // The client is ready (the HUD exists): the customs that need it go out now.
+                    // The client is ready in the scene (the HUD exists): the scene's other objects
+                    // and the customs that need the HUD go out now.
                     if (m_role != null)
+                    {
+                        SendObjects(World.Vars(m_role, m_strAccount));
                         SendCustoms("onReady", World.Vars(m_role, m_strAccount));
+                    }
                     break;
                 default: Server.Log(m_strTag + "<- " + Describe(id, la)); break;
             }
@@ -302,23 +306,6 @@ namespace GameServer
             m_world.WriteProps(ar, m_world.Section("player"), vars);
             Send(ar, "AddObject(13) player=" + player + " name=\"" + m_role.Name + "\"");
 
-            // The scene's other objects (NPCs, monsters, other players) after the player.
-            foreach (JsonElement obj in m_world.Section("objects", "[]").EnumerateArray())
-            {
-                JsonElement id = obj.GetProperty("id"), at;
-                ObjectID objId = new ObjectID(id[0].GetUInt32(), id[1].GetUInt32());
-                float[] p = new float[4];
-                if (obj.TryGetProperty("position", out at))
-                    for (int i = 0; i < 4; i++) p[i] = at[i].GetSingle();
-                ar = Begin(MessageType.SM_ADD_OBJECT);
-                ar.WriteObject(objId);
-                foreach (float f in new[] { p[0], p[1], p[2], p[3], p[0], p[1], p[2], p[3], 0f, 0f, 0f, 0f })
-                    ar.WriteFloat(f);
-                ar.WriteInt32(0);
-                m_world.WriteProps(ar, obj.GetProperty("props"), vars);
-                Send(ar, "AddObject(13) object=" + objId);
-            }
-
             foreach (JsonElement view in m_world.Section("views", "[]").EnumerateArray())
             {
                 JsonElement props, items;
@@ -361,6 +348,27 @@ namespace GameServer
                 Send(ar, "RecordAddRow(24) " + rows.Name + " rows=" + rows.Value.GetArrayLength());
             }
             SendCustoms("onEnter", vars);
+        }
+
+        // The scene's other objects (NPCs, monsters, other players), once the client is ready in the scene.
+        void SendObjects(Dictionary<string, string> vars)
+        {
+            StoreArchive ar;
+            foreach (JsonElement obj in m_world.Section("objects", "[]").EnumerateArray())
+            {
+                JsonElement id = obj.GetProperty("id"), at;
+                ObjectID objId = new ObjectID(id[0].GetUInt32(), id[1].GetUInt32());
+                float[] p = new float[4];
+                if (obj.TryGetProperty("position", out at))
+                    for (int i = 0; i < 4; i++) p[i] = at[i].GetSingle();
+                ar = Begin(MessageType.SM_ADD_OBJECT);
+                ar.WriteObject(objId);
+                foreach (float f in new[] { p[0], p[1], p[2], p[3], p[0], p[1], p[2], p[3], 0f, 0f, 0f, 0f })
+                    ar.WriteFloat(f);
+                ar.WriteInt32(0);
+                m_world.WriteProps(ar, obj.GetProperty("props"), vars);
+                Send(ar, "AddObject(13) object=" + objId);
+            }
         }
 
         void SendCustom(int header, List<KeyValuePair<int, string>> args)

@@ -52,7 +52,7 @@ namespace GameServer
     /// tables (types byte, word, dword, qword, float, double, string, widestr, object); "player",
     /// "scene", view and item props are {name: value}; "objects" [{"id": [ident, serial],
     /// "position": [x, y, z, orient], "props": {...}}...] are the scene's other objects (NPCs,
-    /// monsters, players), added after the player; "rows" {record: [[cell...]...]}; "onEnter"
+    /// monsters, players), added when the client is Ready(9); "rows" {record: [[cell...]...]}; "onEnter"
     /// (sent on entering) and "onReady" (sent on Ready and on a reconnect's continue) are customs {"id": CMsgHeader name or number, "args": [[type, value]...]}
     /// (types int, int64, float, double, string, widestr, object). String values may hold {name},
     /// {job}, {sex}, {index} and {account} of the chosen role.

@@ -186,9 +186,14 @@ public class GameServerTests
         try
         {
             Assert.True(net.Connect("127.0.0.1", server.Settings.GamePort));
-            for (int i = 0; i < 300 && added < 4; i++) { core.Update(); Thread.Sleep(10); }
-            // The player, then an NPC, a monster (both NPC type 4, with their NpcClient config) and another player.
-            Assert.Equal(4, added);
+            for (int i = 0; i < 300 && added < 1; i++) { core.Update(); Thread.Sleep(10); }
+            for (int i = 0; i < 20; i++) { core.Update(); Thread.Sleep(10); }
+            // Only the player until the client is ready in the scene.
+            Assert.Equal((1, 0), (added, pushed));
+            req.OnReady();
+            for (int i = 0; i < 100 && (added < 4 || pushed == 0); i++) { core.Update(); Thread.Sleep(10); }
+            // Then an NPC, a monster (both NPC type 4, with their NpcClient config), another player and the onReady custom.
+            Assert.Equal((4, 7), (added, pushed));
             string[] seen = new string[3];
             for (int i = 0; i < 3; i++)
             {
@@ -201,11 +206,6 @@ public class GameServerTests
                 seen[i] = type + " " + config + " " + name;
             }
             Assert.Equal(new[] { "4 Npc1001 Npc1001", "4 Monster1001 Monster1001", "2  Other1" }, seen);
-            for (int i = 0; i < 20; i++) { core.Update(); Thread.Sleep(10); }
-            Assert.Equal(0, pushed);
-            req.OnReady();
-            for (int i = 0; i < 100 && pushed == 0; i++) { core.Update(); Thread.Sleep(10); }
-            Assert.Equal(7, pushed);
         }
         finally
         {

@@ -124,4 +124,14 @@ public class TaskNpcJobTests
         JobWire.Sends("CLIENT_CUSTOMMSG_QUEST_MSG(801) [int 1, int 6]", () => GameHarness.Click(UI + "SpyPanel/BG/Bottom/AcceptBtn"));
         Assert.False(GameHarness.IsOpen<SpyPanel>());
     }
+
+    [Fact]
+    public void NpcTalksOverItsHead()
+    {
+        // NpcTalk: Npc1001 says one of its lines every TalkCD (2 s) in its head item (PlayerHeadPanel).
+        System.Func<string> talk = () => UnityEngine.Object.FindObjectsOfType<Text>()
+            .Select(t => t.text).FirstOrDefault(t => t != null && t.StartsWith("NpcTalk_Npc1001_")) ?? string.Empty;
+        Assert.True(GameHarness.StepUntil(() => talk().Length > 0, 10, 2), "no talk over the NPC");
+        Assert.Contains(talk(), new[] { "NpcTalk_Npc1001_1", "NpcTalk_Npc1001_2" });
+    }
 }
