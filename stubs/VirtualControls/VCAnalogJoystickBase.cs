@@ -92,6 +92,7 @@ public abstract class VCAnalogJoystickBase : MonoBehaviour
     protected virtual void Start()
     {
         if (!Init()) enabled = false;
+        else SetVisible(visibleWhenNotActive, true); // after the whole Init: a subclass finds its sprites after base.Init
     }
 
     protected virtual void OnDestroy()
@@ -110,7 +111,6 @@ public abstract class VCAnalogJoystickBase : MonoBehaviour
         _collider = (colliderObject != null ? colliderObject : gameObject).GetComponent<BoxCollider>();
         _colliderCamera = colliderCamera != null ? colliderCamera : Camera.main;
         if (_collider != null && _colliderCamera != null) InitOriginValues();
-        SetVisible(visibleWhenNotActive, true);
         return true;
     }
 

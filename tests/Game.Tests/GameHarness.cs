@@ -1,5 +1,6 @@
 // The game as the Player runs it, for tests: the first scene on the frame loop, the game server
-// stand-in on free ports, and the player's hands (Click, Type) on the real panels.
+// stand-in on free ports, and the player's hands (Click, Type, Press/Release, SetAxis/SetKey) on the real panels.
+// With FailOnLoggedExceptions on, a hand or a run of frames during which the game logs an exception fails the test.
 // The game cannot be started twice in one process (UIManager.Init, PoolManagerUtils.Init and
 // the Instance locator keep static state that Host.Reset does not clear), so GameHarness.Shared
 // starts it ONCE per test run and every test shares it: tests that use it go in
@@ -34,6 +35,12 @@ public sealed class GameHarness
     public readonly GameServer.Server Server;
     readonly ServerLogWriter m_log;
 
+    /// <summary>When on, StepUntil and the hands (Click, Type, Press, Release) fail the test if the game logged an
+    /// exception meanwhile (Debug.LogException, or a logged message holding an exception and its stack).
+    /// Off until the data gaps that still throw on the tested paths are filled.</summary>
+    public static bool FailOnLoggedExceptions = false;
+    static readonly List<string> s_exceptions = new List<string>();
+
     GameHarness()
     {
         m_log = new ServerLogWriter(Console.Out);
@@ -66,6 +73,13 @@ public sealed class GameHarness
     {
         Host.Reset();
         Host.Init(Path.Combine(Path.GetTempPath(), "harness_" + Guid.NewGuid().ToString("N")));
+        Action<LogType, string> log = Host.LogHandler;
+        Host.LogHandler = (type, message) =>
+        {
+            if (type == LogType.Exception || (message != null && System.Text.RegularExpressions.Regex.IsMatch(message, @"Exception\b.*\n\s+at ", System.Text.RegularExpressions.RegexOptions.Singleline)))
+                lock (s_exceptions) s_exceptions.Add(message);
+            log?.Invoke(type, message);
+        };
         Host.ResourcesPath = Repo("Assets/Resources");
         Application.streamingAssetsPath = Repo("Assets/StreamingAssets");
         AndroidPlugins.Register();
@@ -92,13 +106,28 @@ public sealed class GameHarness
     public static bool StepUntil(Func<bool> done, double seconds, int sleepMs = 0)
     {
         var clock = Stopwatch.StartNew();
-        while (!done())
+        bool ok = true;
+        Checked("frames", () =>
         {
-            if (clock.Elapsed.TotalSeconds > seconds) return false;
-            Host.Step(FrameTime);
-            if (sleepMs > 0) Thread.Sleep(sleepMs);
-        }
-        return true;
+            while (!done())
+            {
+                if (clock.Elapsed.TotalSeconds > seconds) { ok = false; return; }
+                Host.Step(FrameTime);
+                if (sleepMs > 0) Thread.Sleep(sleepMs);
+            }
+        });
+        return ok;
+    }
+
+    /// <summary>Runs act; with FailOnLoggedExceptions, fails if the game logged an exception meanwhile.</summary>
+    static void Checked(string what, Action act)
+    {
+        int before;
+        lock (s_exceptions) before = s_exceptions.Count;
+        act();
+        string first;
+        lock (s_exceptions) first = s_exceptions.Count > before ? s_exceptions[before] : null;
+        if (FailOnLoggedExceptions && first != null) Assert.Fail("the game logged an exception during " + what + ": " + first);
     }
 
     static void Require(Func<bool> done, double seconds, int sleepMs, string what)
@@ -122,21 +151,25 @@ public sealed class GameHarness
         throw new ArgumentException("no object at " + path);
     }
 
-    public static void Click(string path)
-    {
-        GameObject go = Find(path);
-        var data = new PointerEventData(EventSystem.current);
-        ExecuteEvents.Execute(go, data, ExecuteEvents.pointerDownHandler);
-        ExecuteEvents.Execute(go, data, ExecuteEvents.pointerUpHandler);
-        ExecuteEvents.Execute(go, data, ExecuteEvents.pointerClickHandler);
-    }
+    /// <summary>The pointer down and up on the object (at a point of its rect, local units from its pivot), as Unity's input module sends them.</summary>
+    public static void Click(string path, float x = 0f, float y = 0f) => Checked("click on " + path, () => Pointer.Click(Find(path), new Vector2(x, y)));
 
-    public static void Type(string path, string text)
+    /// <summary>The pointer pressed on the object and held (a held skill button) until Release.</summary>
+    public static void Press(string path, float x = 0f, float y = 0f) => Checked("press on " + path, () => Pointer.Press(Find(path), new Vector2(x, y)));
+
+    public static void Release() => Checked("release", Pointer.Release);
+
+    /// <summary>An input axis ("Horizontal", "Vertical") held at -1..1, as the stick or the arrow keys; 0 lets go.</summary>
+    public static void SetAxis(string name, float value) => Host.SetAxis(name, value);
+
+    public static void SetKey(KeyCode key, bool held) => Host.SetKey(key, held);
+
+    public static void Type(string path, string text) => Checked("typing in " + path, () =>
     {
         InputField input = Find(path).GetComponent<InputField>();
         input.text = text;
         input.onEndEdit.Invoke(text);
-    }
+    });
 
     public static string TextAt(string path) => Find(path).GetComponent<Text>().text;
 
