@@ -74,6 +74,28 @@ public class SocialJobTests
     }
 
     [Fact]
+    public void ChatPanelSendsOnTheWorldTeamAndPrivateChannels()
+    {
+        const string chat = UI + "ChatPanel/Root/BG/";
+        Open<ChatPanel>("RootNode/Root/CenterBottom/ChatContainer/Image");
+        GameHarness.Click(chat + "UP/ChannelList/BtnWorld");
+        GameHarness.Type(chat + "Down/ChatInput/ChatInput", "hello world");
+        JobWire.Sends("CLIENT_CUSTOMMSG_CHAT(201) [int 2, int 0, widestr \"hello world\"]", () => GameHarness.Click(chat + "Down/BtnSend"));
+        // An empty line is not sent.
+        GameHarness.Type(chat + "Down/ChatInput/ChatInput", "");
+        Assert.True(SendsNothing("CLIENT_CUSTOMMSG_CHAT(201)", () => GameHarness.Click(chat + "Down/BtnSend")));
+        GameHarness.Click(chat + "UP/ChannelList/BtnTeam");
+        GameHarness.Type(chat + "Down/ChatInput/ChatInput", "hello team");
+        JobWire.Sends("CLIENT_CUSTOMMSG_CHAT(201) [int 5, int 0, widestr \"hello team\"]", () => GameHarness.Click(chat + "Down/BtnSend"));
+        GameHarness.Click(chat + "UP/ChannelList/BtnPrivate");
+        GameHarness.Type(chat + "Down/ChatInput/PrivateName/InputField", "Bai");
+        GameHarness.Type(chat + "Down/ChatInput/ChatInput", "hello Bai");
+        JobWire.Sends("widestr \"hello Bai\"", () => GameHarness.Click(chat + "Down/BtnSend"));
+        Assert.Contains("Bai", GameHarness.Shared.ServerLog.Last(l => l.Contains("hello Bai")));
+        CloseBy<ChatPanel>("ChatPanel/Root/BtnClose");
+    }
+
+    [Fact]
     public void FriendPanelListsFriendsSearchesAndAddsByName()
     {
         Open<FriendPanel>("friends");

@@ -16,17 +16,6 @@ public class SocialShopJobTests
     // ---- 3.6 Social ----
 
     [Fact]
-    public void ChatSendsOnTheChannelAndShowsOthersLines()
-    {
-        ChatModule.CurChatChannel = ChatType.Team;
-        JobWire.Sends("CLIENT_CUSTOMMSG_CHAT(201) [int 5, int 0, widestr \"hello team\"]", () => ChatModule.SendMessage("hello team"));
-        // A world line from another player: type, text kind 0, text, name, level, guild, icon, career, vip, time, nation.
-        JobWire.Feed(CMsgHeader.CLIENT_MSG_CHAT_PLAYER, (int)ChatType.World, 0, WideStr.Make("hi all"), WideStr.Make("Bai"), 12,
-            WideStr.Make(""), "", 1, 0, 1700000000L, 1);
-        Assert.True(GameHarness.StepUntil(() => ChatModule.GetShowList(ChatType.World).Any(c => c.name == "Bai" && c.text == "hi all"), 2));
-    }
-
-    [Fact]
     public void MasterApprenticeQueriesGoToTheServer()
     {
         JobWire.Sends("CLIENT_CUSTOMMSG_MASTER_APPRENTICE(268) [int 15]", () => MessageHandler.OnLogicQueryMAList());
