@@ -101,7 +101,8 @@ public class SocialJobTests
         Open<FriendPanel>("friends");
         // The friend list from friend_rec (three rows in the default world).
         GameHarness.Click(UI + "FriendPanel/MyFriendBtn");
-        Assert.Equal(3, Panel<FriendPanel>().gameObject.FindChild<LoopVerticalScrollRect>("MainScroll").totalCount);
+        Text[] rows = Cells(Panel<FriendPanel>().gameObject.FindChild<LoopVerticalScrollRect>("MainScroll"));
+        Assert.Equal(new[] { "Bai", "Lan", "Mei" }, rows.Where(t => t.name == "Name").Select(t => t.text).OrderBy(n => n).ToArray());
         // Search: the recommendation list is asked for, then a name typed and added.
         JobWire.Sends("CLIENT_CUSTOMMSG_FRIEND(202) [int 5, int 0, widestr \"\"]", () => GameHarness.Click(UI + "FriendPanel/SearchFriendBtn"));
         // An empty name is refused.
@@ -250,6 +251,31 @@ public class SocialJobTests
         JobWire.Sends("CLIENT_CUSTOMMSG_FRIEND(202) [int 19, string \"uid_lan\"]", () => GameHarness.Click(UI + "RequestSwornPanel/Root/Button"));
         RemoveFromBag(2, 40);
         CloseBy<RequestSwornPanel>("RequestSwornPanel/CloseBtn");
+        CloseBy<FriendPanel>("FriendPanel/CloseBtn");
+    }
+
+    [Fact]
+    public void MasterApprenticeListIsAskedAndShownAndARecruitIsPosted()
+    {
+        Open<FriendPanel>("friends");
+        GameHarness.Click(UI + "FriendPanel/ShiTuBtn");
+        // A role with no master yet sees its apprentice slots; an empty slot's add button opens the recruit list.
+        GameObject ma = Panel<FriendPanel>().gameObject.FindChild("Root/Bottom/Right/ShiTuMiddle");
+        Button add = ma.GetComponentsInChildren<Button>().First(b => b.name == "BtnAdd");
+        JobWire.Sends("CLIENT_CUSTOMMSG_MASTER_APPRENTICE(268) [int 15]", () => WorldJobTests.Click(add));
+        // The server's list (SC_MASTERAPRTC_QUERY_RECRUIT): count, then uid, name, sex, job, level, words.
+        JobWire.Feed(CMsgHeader.CLIENT_MSH_MORAL_ACTIVITY, 11, 2, "uid_bai", WideStr.Make("Bai"), 1, 1, 12, WideStr.Make("ma_1"),
+            "uid_lan", WideStr.Make("Lan"), 2, 2, 15, WideStr.Make("ma_2"));
+        GameObject apply = Panel<FriendPanel>().gameObject.FindChild("Root/BottomApprentice");
+        Assert.Equal(new[] { "Bai", "Lan" }, apply.FindChild("Root/Middle/MainScroll/Viewport/Content").GetComponentsInChildren<Text>()
+            .Where(t => t.name == "Name" && t.transform.parent.name == "Name").Select(t => t.text).OrderBy(n => n).ToArray());
+        // Posting a recruit needs words.
+        const string bottom = UI + "FriendPanel/Root/BottomApprentice/Root/Bottom/";
+        GameHarness.Type(bottom + "InputArea02", "");
+        Assert.True(SendsNothing("CLIENT_CUSTOMMSG_MASTER_APPRENTICE(268) [int 16,", () => GameHarness.Click(bottom + "RecruitMasterBtn")));
+        GameHarness.Type(bottom + "InputArea02", "ma_3");
+        JobWire.Sends("CLIENT_CUSTOMMSG_MASTER_APPRENTICE(268) [int 16, widestr \"ma_3\"]", () => GameHarness.Click(bottom + "RecruitMasterBtn"));
+        GameHarness.Click(UI + "FriendPanel/Root/BottomApprentice/Bg/ClostBtn");
         CloseBy<FriendPanel>("FriendPanel/CloseBtn");
     }
 

@@ -16,16 +16,8 @@ public class SocialShopJobTests
     // ---- 3.6 Social ----
 
     [Fact]
-    public void MasterApprenticeQueriesGoToTheServer()
-    {
-        JobWire.Sends("CLIENT_CUSTOMMSG_MASTER_APPRENTICE(268) [int 15]", () => MessageHandler.OnLogicQueryMAList());
-        JobWire.Sends("CLIENT_CUSTOMMSG_MASTER_APPRENTICE(268) [int 6, widestr \"Bai\"]", () => MessageHandler.OnLogicFindMAByName("Bai"));
-    }
-
-    [Fact]
     public void SwornRequestIsAnsweredFromThePrompt()
     {
-        JobWire.Sends("CLIENT_CUSTOMMSG_FRIEND(202) [int 19, string \"uid_bai\"]", () => MessageHandler.OnLogicRequestSworn("uid_bai"));
         // Another player's request opens a prompt; accepting replies 1 with their name.
         JobWire.Feed(CMsgHeader.CLIENT_MSG_CLIENT_SWORN, 1, "Bai");
         Assert.True(GameHarness.IsOpen<SystemPrompt>());
