@@ -22,6 +22,17 @@ public class ShopPvpJobTests
         GameHarness.Click(HUD + path);
     }
 
+    /// <summary>The server's answers to the mall's queries. The mall list: version, one category, then
+    /// two goods (id, name, intro, goods, colour, price, count, sold, daily, level, vip, discount, type,
+    /// on, off, new, mine). Commerce prices: next refresh, count, then item and rate each.</summary>
+    static void ServeMall()
+    {
+        JobWire.Feed(CMsgHeader.CLIENT_MSG_BUY_PROP, (int)MessageDefine.ActivityMessage.SC_SHOP_UPDATE_PLUS_ITEM, 7L, 1, 1, WideStr.Make("mall_1"), 2,
+            "Item9201", WideStr.Make("Item9201"), WideStr.Make(""), "Item9201:1", 2, 40, 10, 0, 0, 1, 0, 100, 1, 0L, 4102444800L, 0, 0,
+            "Item9202", WideStr.Make("Item9202"), WideStr.Make(""), "Item9202:1", 3, 500, 10, 0, 0, 1, 0, 100, 1, 0L, 4102444800L, 0, 0);
+        JobWire.Feed(CMsgHeader.CLIENT_MSG_BUY_PROP, (int)MessageDefine.ActivityMessage.SC_SHOP_COMMERCE_LIST_DATA, 4102444800L, 2, "Item9201", 0.1f, "Item9202", -0.2f);
+    }
+
     [Fact]
     public void NpcShopListsTheGoodsAndBuysTwoButNotBeyondTheMoney()
     {
@@ -54,16 +65,12 @@ public class ShopPvpJobTests
     public void MallBuysWithGoldAndShortOfGoldGoesToRechargeWhoseOrderIsNeverPaid()
     {
         Assert.True(Job.Sends(() => GameHarness.Click(HUD + "Mall"), "CLIENT_CUSTOMMSG_SHOP(1002) [int 2, int64 0]"));
-        // The mall list: version, one category, then two goods (id, name, intro, goods, colour, price,
-        // count, sold, daily, level, vip, discount, type, on, off, new, mine); the role has 100 gold.
-        JobWire.Feed(CMsgHeader.CLIENT_MSG_BUY_PROP, (int)MessageDefine.ActivityMessage.SC_SHOP_UPDATE_PLUS_ITEM, 7L, 1, 1, WideStr.Make("mall_1"), 2,
-            "Item9201", WideStr.Make("Item9201"), WideStr.Make(""), "Item9201:1", 2, 40, 10, 0, 0, 1, 0, 100, 1, 0L, 4102444800L, 0, 0,
-            "Item9202", WideStr.Make("Item9202"), WideStr.Make(""), "Item9202:1", 3, 500, 10, 0, 0, 1, 0, 100, 1, 0L, 4102444800L, 0, 0);
+        ServeMall();
         const string Mall = UI + "PayShoppingPanel/BG/MainBG/ShopMiddle/Bottom/";
         Assert.Equal("500", GameHarness.TextAt(Mall + "Mid/Scroll View/Viewport/Content/Prefab_PayShopItem002/PayBuyBtn/NewPrice"));
         // The first good (40) is selected: bought with gold.
         Assert.True(Job.Sends(() => GameHarness.Click(Mall + "Right/ItemDetail/NormalPanel/ShopBuyBtn"), "CLIENT_CUSTOMMSG_SHOP(1002) [int 3, string \"Item9201\", int 1]"));
-        // The second costs 500: no request; the panel turns to its recharge tab.
+        // The second costs 500 of the role's 100 gold: no request; the panel turns to its recharge tab.
         int sent = GameHarness.Shared.ServerLog.Count(l => l.Contains("CLIENT_CUSTOMMSG_SHOP(1002) [int 3"));
         GameHarness.Click(Mall + "Mid/Scroll View/Viewport/Content/Prefab_PayShopItem002/Button");
         GameHarness.Click(Mall + "Right/ItemDetail/NormalPanel/ShopBuyBtn");
@@ -77,9 +84,8 @@ public class ShopPvpJobTests
         JobWire.Feed(CMsgHeader.CLIENT_MSG_BUY_PROP, (int)MessageDefine.ActivityMessage.SC_SHOP_PAY_PRODUCT_ORDER_RSP, 0, "T1", "pay_30", "", 30f);
         GameHarness.StepUntil(() => false, 0.5, 5);
         Assert.Equal(0, ObjectManager.mRole.payShopTotalList["pay_30"].curBuyNum);
-        // Commerce: the prices' list (next refresh, count, item and rate each); the first item is bought with trade silver.
+        // Commerce: the first item of the prices' list is bought with trade silver.
         GameHarness.Click(UI + "PayShoppingPanel/BG/CharacterBottom/CommerceTab");
-        JobWire.Feed(CMsgHeader.CLIENT_MSG_BUY_PROP, (int)MessageDefine.ActivityMessage.SC_SHOP_COMMERCE_LIST_DATA, 4102444800L, 2, "Item9201", 0.1f, "Item9202", -0.2f);
         GameHarness.StepUntil(() => false, 0.3, 5);
         Assert.True(Job.Sends(() => GameHarness.Click(UI + "PayShoppingPanel/CommerceMiddle/BuyBtn"), "CLIENT_CUSTOMMSG_SHOP(1002) [int 12, string \"Item9201\""));
         GameHarness.Click(UI + "PayShoppingPanel/BG/BGItem1/ClosedBtn");
@@ -136,6 +142,29 @@ public class ShopPvpJobTests
         // The server takes the item out of the bag when it is on sale.
         var remove = new Galletro.Client.Core.Protocol.MessageServerViewRemoveObject { ViewId = 2, ObjId = 50 };
         ((GameCore)Instance.Get<Game>().GetCore()).GetNetInfo(0).Dispatcher.Dispatch((int)Galletro.Client.Core.Gameplay.SERVER_MSG.SERVER_MSG_VIEW_REMOVE_OBJECT, remove);
+    }
+
+    [Fact]
+    public void MountRecruitDrawsAndShowsThePrizesButNotBeyondTheGold()
+    {
+        const string Recruit = UI + "MountRecruitPanel/Root/Main/Middle/";
+        Assert.True(Job.Sends(() => GameHarness.Click(HUD + "MountRecruit"), "CLIENT_CUSTOMMSG_PRIZE(112) [int 2, int 2]"));
+        Assert.Equal("100", GameHarness.TextAt(Recruit + "NormalRecruitItem/OneBtn/Cost"));
+        // One normal draw (100 copper).
+        Assert.True(Job.Sends(() => GameHarness.Click(Recruit + "NormalRecruitItem/OneBtn"), "CLIENT_CUSTOMMSG_PRIZE(112) [int 1, int 1, int 1]"));
+        // The server's draw: succeeded, normal, once, two prizes (id, count), no lucky ones.
+        Job.Receive(CMsgHeader.CLIENT_NTF_REWARD_ID, 1, 0, 1, 1, 2, "Item9201", 1, "Item9202", 1, 0);
+        Assert.True(GameHarness.IsOpen<PrizeAwardPanel>());
+        Job.Close<PrizeAwardPanel>();
+        // Ten senior draws cost 450 gold of the role's 100: no request, the mall opens on recharge.
+        int sent = GameHarness.Shared.ServerLog.Count(l => l.Contains("CLIENT_CUSTOMMSG_PRIZE(112) [int 1, int 2"));
+        // (The mall shows itself once the server answers its list query.)
+        Assert.True(Job.Sends(() => GameHarness.Click(Recruit + "SeniorRecruitItem/TenBtn"), "CLIENT_CUSTOMMSG_SHOP(1002) [int 2, int64"));
+        Assert.True(UIManager.HasPanel<PayShoppingPanel>());
+        Assert.Equal(sent, GameHarness.Shared.ServerLog.Count(l => l.Contains("CLIENT_CUSTOMMSG_PRIZE(112) [int 1, int 2")));
+        Job.Close<PayShoppingPanel>();
+        GameHarness.Click(UI + "MountRecruitPanel/Root/Bg/CloseBtn");
+        Assert.True(GameHarness.StepUntil(() => !GameHarness.IsOpen<MountRecruitPanel>(), 2));
     }
 
     static void Dump(Transform t, string ind)
