@@ -78,14 +78,6 @@ public class ActivityJobTests
     }
 
     [Fact]
-    public void CampSelectionPanelLooksUpTheOfficialElection()
-    {
-        Assert.True(Job.Sends(() => UIManager.CreatePanel<CampSelectionPanel>(), "CLIENT_CUSTOMMSG_NATION_OFFICIAL_MODULE(232) [int 1]"));
-        Assert.Contains(GameHarness.Shared.ServerLog, l => l.Contains("CLIENT_CUSTOMMSG_NATION_OFFICIAL_MODULE(232) [int 10]"));
-        Job.Close<CampSelectionPanel>();
-    }
-
-    [Fact]
     public void GuildWarSupportCallIsAnswered()
     {
         // GCFCALLREQUEST (4) opens the call panel; cancelling declines with GVG 6, 0.

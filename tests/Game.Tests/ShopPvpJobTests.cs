@@ -167,6 +167,41 @@ public class ShopPvpJobTests
         Assert.True(GameHarness.StepUntil(() => !GameHarness.IsOpen<MountRecruitPanel>(), 2));
     }
 
+    [Fact]
+    public void CampPanelCampBattleAndTheOfficialElectionApply()
+    {
+        const string Top = HUD + "RootNode/Root/RightTopPanel/HideRightTop/ActivityBtnContainer/GridLayerOut02/";
+        // MapPanel hides the HUD's root while shown and shows it again only when closed, so a map
+        // hidden by an earlier test leaves these buttons unseen.
+        ObjectManager.mRole.mPlayerMainPanel.SetRootState(true);
+        Assert.True(Job.Sends(() => GameHarness.Click(HUD + "CampInfo"), "CLIENT_CUSTOMSG_NATION(509) [int 1]"));
+        Assert.True(GameHarness.IsOpen<CampPanel>());
+        GameHarness.Click(UI + "CampPanel/MaskBG/Top/CloseBG/BtnClose");
+        Assert.True(GameHarness.StepUntil(() => !GameHarness.IsOpen<CampPanel>(), 2));
+        // The camp battle is announced (state: battle type 1, no pop-up, preparing, 600 s to go);
+        // its HUD button asks first, then joins.
+        Job.Receive(CMsgHeader.CLIENT_MSG_CAMP_OUT_BATTEL, (int)MessageDefine.S2C_Bat_Sub_Msg.S2C_BAT_SUB_MSG_STATE, 1, 0, (int)MessageDefine.BattleState.BATTLE_STATE_PREPARE, 600000);
+        GameHarness.Click(Top + "CampBattle");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<SystemPrompt>(), 2, 5));
+        Assert.True(Job.Sends(() => GameHarness.Click(UI + "SystemPrompt/sure"), "CLIENT_CUSTOMMSG_CAMP_BATTLE(208) [int 1]"));
+        // The election is in its apply stage (state 2, as the world tells at entry): the HUD's button opens the election.
+        Job.Receive(CMsgHeader.CLIENT_MSG_CAMP_INFO_TABLE, (int)MessageDefine.SCNationOfficialMsg.SC_NATION_OFFICIAL_MODULE_state_info, 2);
+        Assert.True(Job.Sends(() => GameHarness.Click(Top + "Selection"), "CLIENT_CUSTOMMSG_NATION_OFFICIAL_MODULE(232) [int 1]"));
+        // Not yet applied (flag 1, state 0): applying costs 50 gold of the role's 100, asked first.
+        Job.Receive(CMsgHeader.CLIENT_MSG_CAMP_INFO_TABLE, (int)MessageDefine.SCNationOfficialMsg.SC_NATION_OFFICIAL_MODULE_self_apply_state, 1, 0);
+        Assert.Equal("50", GameHarness.TextAt(UI + "CampSelectionPanel/MaskBG/Buttom/Coin/Text"));
+        GameHarness.Click(UI + "CampSelectionPanel/MaskBG/Buttom/ApplyBtn");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<SystemPrompt>(), 2, 5));
+        Assert.True(Job.Sends(() => GameHarness.Click(UI + "SystemPrompt/sure"), "CLIENT_CUSTOMMSG_NATION_OFFICIAL_MODULE(232) [int " + (int)MessageDefine.CSNationOfficialModuleMsg.CS_NATION_OFFICIAL_MODULE_apply + "]"));
+        // Applied (state 1): the button no longer applies.
+        Job.Receive(CMsgHeader.CLIENT_MSG_CAMP_INFO_TABLE, (int)MessageDefine.SCNationOfficialMsg.SC_NATION_OFFICIAL_MODULE_self_apply_state, 1, 1);
+        Assert.Equal("CampSelectionPanel_HasApply", GameHarness.TextAt(UI + "CampSelectionPanel/MaskBG/Buttom/ApplyBtn/Text"));
+        GameHarness.Click(UI + "CampSelectionPanel/MaskBG/Buttom/ApplyBtn");
+        Assert.False(GameHarness.StepUntil(() => GameHarness.IsOpen<SystemPrompt>(), 0.3, 5));
+        GameHarness.Click(UI + "CampSelectionPanel/MaskBG/Top/CloseBG/BtnClose");
+        Assert.True(GameHarness.StepUntil(() => !GameHarness.IsOpen<CampSelectionPanel>(), 2));
+    }
+
     static void Dump(Transform t, string ind)
     {
         if (!t.gameObject.activeInHierarchy) return;
