@@ -96,13 +96,6 @@ public class ActivityJobTests
     }
 
     [Fact]
-    public void WonderfulActivityPanelAsksForItsActivities()
-    {
-        Assert.True(Job.Sends(() => UIManager.CreatePanel<WonderfulActivityPanel>(), "CLIENT_CUSTOMMSG_DYNAMIC_ACTIVITY(107) [int 0, int 3]"));
-        Job.Close<WonderfulActivityPanel>();
-    }
-
-    [Fact]
     public void TowerPassCountsComeFromTheServer()
     {
         // SP_DATA: count, then (floor, passes, scene) each; the table is rebuilt on each message.

@@ -201,4 +201,93 @@ public class ActivitySettingJobTests
         Job.Close<CardsTipPanel>();
         Job.Close<DailyZonePanel>();
     }
+
+    /// <summary>The server's dynamic-activity message (CLIENT_MSH_QUERY_INFO): sub-message, then its fields.</summary>
+    static void Activities(MessageDefine.ServerToCustom sub, params object[] args)
+        => JobWire.Feed(CMsgHeader.CLIENT_MSH_QUERY_INFO, new object[] { (int)sub }.Concat(args).ToArray());
+
+    [Fact]
+    public void LimitedActivitiesComeFromTheReplyAndEachTabAsksForItsState()
+    {
+        GameObject panel = null;
+        Assert.True(Job.Sends(() => panel = Open<LimitActivityPanel>("limitBtn"), "CLIENT_CUSTOMMSG_DYNAMIC_ACTIVITY(107) [int 0, int 1]"));
+        // The list (belong type 1): mount steps (10) and meridians (11); an online-time one (2) is not a limited activity.
+        Assert.True(Job.Sends(() => Activities(MessageDefine.ServerToCustom.SC_DYNAMIC_ACT_LIST, 1, 3,
+            10, WideStr.Make("Limit_Ride"), 0, 11, WideStr.Make("Limit_Meridian"), 0, 2, WideStr.Make("Wonder_Online"), 0),
+            "CLIENT_CUSTOMMSG_DYNAMIC_ACTIVITY(107) [int 1, int 10]"));
+        Transform tabs = panel.FindChild<Transform>("TabGrid");
+        // (Distinct: after a role switch in the shared game the role-level listeners are registered again, so each list may be taken more than once.)
+        Assert.Equal(new[] { "Limit_Ride", "Limit_Meridian" }, tabs.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.gameObject.FindChild<Text>("Text").text).Distinct());
+        Assert.True(Job.Sends(() => Tap(tabs.GetChild(1).gameObject), "CLIENT_CUSTOMMSG_DYNAMIC_ACTIVITY(107) [int 1, int 11]"));
+        Job.Close<LimitActivityPanel>();
+    }
+
+    [Fact]
+    public void WonderfulActivitiesListTheReplyAndTheWelfareFundIsBought()
+    {
+        GameObject panel = null;
+        Assert.True(Job.Sends(() => panel = Open<WonderfulActivityPanel>("wonderfulBtn"), "CLIENT_CUSTOMMSG_DYNAMIC_ACTIVITY(107) [int 0, int 3]"));
+        Activities(MessageDefine.ServerToCustom.SC_DYNAMIC_ACT_LIST, 3, 2, 2, WideStr.Make("Wonder_Online"), 0, 3, WideStr.Make("Wonder_Level"), 0);
+        Transform tabs = panel.FindChild<Transform>("TabGrid");
+        GameObject online = tabs.Cast<Transform>().Select(t => t.gameObject).First(t => t.activeSelf && t.FindChild<Text>("Text").text == "Wonder_Online");
+        Assert.Contains(tabs.Cast<Transform>(), t => t.gameObject.activeSelf && t.gameObject.FindChild<Text>("Text").text == "Wonder_Level");
+        Assert.True(Job.Sends(() => Tap(online), "CLIENT_CUSTOMMSG_DYNAMIC_ACTIVITY(107) [int 1, int 2]"));
+        // The welfare fund tab: its levels (FundItem) listed, bought for FundPrice gold after a prompt.
+        GameObject fundTab = tabs.Cast<Transform>().Select(t => t.gameObject).First(t => t.activeSelf && t.FindChild<Text>("Text").text == "WelfarePanel_Fundation");
+        Tap(fundTab);
+        Assert.Equal("50", GameHarness.TextAt(UI + "WonderfulActivityPanel/Foundation/Price"));
+        Assert.Equal(2, panel.FindChild<Transform>("Foundation/Scroll View/Viewport/awardList").Cast<Transform>().Count(t => t.gameObject.activeSelf));
+        GameHarness.Click(UI + "WonderfulActivityPanel/Foundation/receiveBtn");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<SystemPrompt>(), 2, 5));
+        Assert.True(Job.Sends(() => GameHarness.Click(UI + "SystemPrompt/sure"), "CLIENT_CUSTOMMSG_FUND(288) [int 1]"));
+        Job.Close<WonderfulActivityPanel>();
+    }
+
+    [Fact]
+    public void CumulativeChargeListsTheTiersAndOnlyTheReachedOneIsClaimed()
+    {
+        GameObject panel = null;
+        Assert.True(Job.Sends(() => panel = Open<CumulativeChargePanel>("firstrecharge"), "CLIENT_CUSTOMMSG_DYNAMIC_ACTIVITY(107) [int 1, int 8]"));
+        // The charge activity (8) opens; its state asks for the tiers, which the server sends.
+        Activities(MessageDefine.ServerToCustom.SC_DYNAMIC_ACT_OPEN_ACTIVITY, 8);
+        Assert.True(Job.Sends(() => Activities(MessageDefine.ServerToCustom.SC_DYNAMIC_ACT_INFO, 8, 0, 0, 0, 1,
+            WideStr.Make("Charge"), WideStr.Make("Charge_Desc"), 2026, 1, 1, 0, 0, 2027, 1, 1, 0, 0, WideStr.Make("")),
+            "CLIENT_CUSTOMMSG_DYNAMIC_ACTIVITY(107) [int 2, int 8]"));
+        // Tiers (id, name = amount, unlock, skipped, items, total, left): dynamic_act_award_record has 1 ready (3), 2 not reached (1).
+        Activities(MessageDefine.ServerToCustom.SC_DYNAMIC_ACT_SUB_INFO, 8, 2,
+            1, WideStr.Make("100"), 100, 0, "", 1, 1, 2, WideStr.Make("500"), 500, 0, "", 1, 1);
+        Transform tiers = panel.FindChild<Transform>("prefabContainer");
+        Assert.Equal(2, tiers.childCount);
+        Assert.True(tiers.GetChild(0).gameObject.FindChild("GetBtn").activeSelf);
+        Assert.False(tiers.GetChild(1).gameObject.FindChild("GetBtn").activeSelf);
+        Assert.True(tiers.GetChild(1).gameObject.FindChild("NotReached").activeSelf);
+        Assert.True(Job.Sends(() => Tap(tiers.GetChild(0).gameObject.FindChild("GetBtn")), "CLIENT_CUSTOMMSG_DYNAMIC_ACTIVITY(107) [int 3, int 8, int 1]"));
+        Job.Close<CumulativeChargePanel>();
+    }
+
+    [Fact]
+    public void LuckyBagListsTheBagsAndBuysWhatTheGoldCovers()
+    {
+        // The HUD shows the lucky bag button once the server opens activity 27.
+        Activities(MessageDefine.ServerToCustom.SC_DYNAMIC_ACT_OPEN_ACTIVITY, 27);
+        Assert.True(GameHarness.Find(HUD + "LuckyBag").activeSelf);
+        GameObject panel = null;
+        Assert.True(Job.Sends(() => panel = Open<LuckyBagPanel>("LuckyBag"), "CLIENT_CUSTOMMSG_DYNAMIC_ACTIVITY(107) [int 1, int 27]"));
+        // Bags (id, items, price, coin type, limit, discount, name, left).
+        Activities(MessageDefine.ServerToCustom.SC_DYNAMIC_ACT_REV_SHOP_INFO, 27, 2,
+            1, "Item9001:1", 30, 1, 5, 1f, WideStr.Make("Bag_1"), 5, 2, "Item9001:5", 200, 1, 5, 1f, WideStr.Make("Bag_2"), 5);
+        Transform bags = panel.FindChild<Transform>("Root/Middle/Items");
+        GameObject[] shown = bags.Cast<Transform>().Select(t => t.gameObject).Where(g => g.activeSelf && g.GetComponent<LuckyBagItem>() != null).ToArray();
+        Assert.Equal(new[] { "30", "200" }, shown.Select(b => b.FindChild<Text>("Price/Num").text).Distinct());
+        // One bag of 30 gold: the count does not go below one; two cost 60, within the role's 100 gold.
+        Tap(shown[0].FindChild("Buy"));
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<PurchasePromptPanel>(), 2, 5));
+        GameHarness.Click(UI + "PurchasePromptPanel/btnSubCount");
+        Assert.Equal("1", GameHarness.TextAt(UI + "PurchasePromptPanel/textBuyCount"));
+        GameHarness.Click(UI + "PurchasePromptPanel/btnAddCount");
+        Assert.Equal("2", GameHarness.TextAt(UI + "PurchasePromptPanel/textBuyCount"));
+        Assert.True(Job.Sends(() => GameHarness.Click(UI + "PurchasePromptPanel/sure"), "CLIENT_CUSTOMMSG_DYNAMIC_ACTIVITY(107) [int 7, int 27, int 1, int 2]"));
+        Job.Close<PurchasePromptPanel>();
+        Job.Close<LuckyBagPanel>();
+    }
 }
