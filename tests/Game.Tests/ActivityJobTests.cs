@@ -104,10 +104,4 @@ public class ActivityJobTests
         Assert.Equal(4, Assert.Single(ServerCustom.TowerPass, p => p.Key == 5).Value);
         Assert.Single(ServerCustom.TowerPass);
     }
-
-    [Fact]
-    public void CompensationNoticeAsksForTheDetails()
-    {
-        Assert.True(Job.Sends(() => Job.Receive(CMsgHeader.CLIENT_MSG_COMPENSATE, 0), "CLIENT_CUSTOMMSG_COMPENSATE_DETAIL(240) []"));
-    }
 }

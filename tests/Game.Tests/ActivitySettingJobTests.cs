@@ -290,4 +290,46 @@ public class ActivitySettingJobTests
         Job.Close<PurchasePromptPanel>();
         Job.Close<LuckyBagPanel>();
     }
+
+    [Fact]
+    public void CompensationIsAnnouncedListedAndReclaimedWithCopperButNotWithoutSilver()
+    {
+        // The server's notice shows the HUD's return button and asks for the details.
+        Assert.True(Job.Sends(() => JobWire.Feed(CMsgHeader.CLIENT_MSG_COMPENSATE, (int)COMPENSATE_SERVER_CUSTOMMSG.COMPENSATE_SC_Tip), "CLIENT_CUSTOMMSG_COMPENSATE_DETAIL(240) []"));
+        Assert.True(GameHarness.Find(HUD + "ReturnMain").activeSelf);
+        Open<ActivityReturnPanel>("ReturnMain");
+        // The details: count, then (type, times, exp, copper, diamond, item count, items, silver cost, copper cost) each.
+        JobWire.Feed(CMsgHeader.CLIENT_MSG_COMPENSATE, (int)COMPENSATE_SERVER_CUSTOMMSG.COMPENSATE_SC_Detail, 2,
+            (int)CompensateType.CompensateType_Escort, 2, 100L, 50L, 0, 1, "Item9001", 1, 10, 20L,
+            (int)CompensateType.CompensateType_Daily, 1, 200L, 0L, 0, 0, 30, 40L);
+        Transform items = UIManager.GetPanelScript<ActivityReturnPanel>().gameObject.FindChild<Transform>("activityItemContainer");
+        GameObject[] shown = items.Cast<Transform>().Select(t => t.gameObject).Where(g => g.activeSelf && g.GetComponent<ActivityReturnItem>() != null).ToArray();
+        Assert.Equal(new[] { "CompensateType_Escort", "CompensateType_Daily" }, shown.Select(i => i.FindChild<Text>("title").text));
+        // The perfect reclaim costs silver the role does not have: nothing is sent.
+        int before = game.ServerLog.Count;
+        Tap(shown[1].FindChild("perfectReturnBtn"));
+        GameHarness.Click(UI + "SystemPrompt/sure");
+        GameHarness.StepUntil(() => false, 0.3, 5);
+        Assert.DoesNotContain(game.ServerLog.Skip(before), l => l.Contains("COMPENSATE_REWARD"));
+        Job.Close<ExchangePanel>();
+        // The normal reclaim of the daily one costs 40 copper of the role's 10000.
+        Tap(shown[1].FindChild("returnBtn"));
+        Assert.True(Job.Sends(() => GameHarness.Click(UI + "SystemPrompt/sure"), "CLIENT_CUSTOMMSG_COMPENSATE_REWARD(241) [int 3, int 0]"));
+        Job.Close<ActivityReturnPanel>();
+    }
+
+    [Fact]
+    public void OfflineRewardsShowWhatTheServerCountedAndSkipAnUnknownItem()
+    {
+        // exp, money, items (id, count; an id no table knows is skipped), killed-by (name, count, items), kills (name, count).
+        JobWire.Feed(CMsgHeader.MSG_OFFLINE_REWARD, 500, 300, 2, "Item9001", 3, "NoSuchItem", 1, 1, WideStr.Make("Wolf"), 4, 0, 1, WideStr.Make("Rival"), 1);
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<OfflineHangUpPanel>(), 2, 5));
+        string content = UI + "OfflineHangUpPanel/Tab/RewardsTab/Content/";
+        Assert.Equal("500", GameHarness.TextAt(content + "ExpNum"));
+        Assert.Equal("300", GameHarness.TextAt(content + "MoneyNum"));
+        Assert.Equal(1, GameHarness.Find(content + "ItemScrollView/Viewport/Content").transform.Cast<Transform>().Count(t => t.gameObject.activeSelf));
+        GameHarness.Click(UI + "OfflineHangUpPanel/Bottom/ComfireBtn");
+        GameHarness.StepUntil(() => false, 0.2, 5);
+        Assert.False(GameHarness.IsOpen<OfflineHangUpPanel>());
+    }
 }
