@@ -1,0 +1,124 @@
+// The world and HUD jobs (issue 15: move, map and path-finding, teleport, combat, qinggong, cut-scenes, loot, red points, notices) the user's way, on GameHarness.
+using System;
+using System.Linq;
+using Galletro.Client.Core;
+using Galletro.Client.Core.Util;
+using Galletro.Client.Logic;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Xunit.Abstractions;
+
+[Collection(GameHarness.Collection)]
+public class WorldHudJobTests
+{
+    const string HUD = "UIRoot/UICamera/PlayerMainPanel";
+    const string Map = "UIRoot/UICamera/MapPanel";
+    readonly GameHarness game = GameHarness.Shared;
+    readonly ITestOutputHelper output;
+
+    public WorldHudJobTests(ITestOutputHelper output) { this.output = output; game.CreateRoleAndEnter("WHud"); }
+
+    static string Dump(Transform t, int depth = 0)
+    {
+        var sb = new System.Text.StringBuilder();
+        sb.Append(' ', depth * 2).Append(t.name).Append(t.gameObject.activeSelf ? "" : " (off)");
+        var text = t.gameObject.GetComponents<Text>().FirstOrDefault();
+        if (text != null) sb.Append(" \"" + text.text + "\"");
+        sb.AppendLine();
+        for (int i = 0; i < t.childCount; i++) sb.Append(Dump(t.GetChild(i), depth + 1));
+        return sb.ToString();
+    }
+
+    /// <summary>True once some Text of the scene (a tip flows up and goes back to its pool) shows `text`.</summary>
+    static bool Shows(string text) => UnityEngine.Headless.Host.Roots.Where(r => r != null).SelectMany(r => r.GetComponentsInChildren<Text>(true)).Any(t => t.text != null && t.text.Contains(text));
+
+    /// <summary>A click on this object (the nation map's region buttons are clones of one name).</summary>
+    static void Press(GameObject go)
+    {
+        var data = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current);
+        UnityEngine.EventSystems.ExecuteEvents.Execute(go, data, UnityEngine.EventSystems.ExecuteEvents.pointerDownHandler);
+        UnityEngine.EventSystems.ExecuteEvents.Execute(go, data, UnityEngine.EventSystems.ExecuteEvents.pointerUpHandler);
+        UnityEngine.EventSystems.ExecuteEvents.Execute(go, data, UnityEngine.EventSystems.ExecuteEvents.pointerClickHandler);
+    }
+
+    static bool JobSent(Action act, string line) => Job.Sends(act, line);
+
+    static int Logged(GameHarness game, string part) => game.ServerLog.Count(l => l.Contains(part));
+
+    [Fact]
+    public void MapPointChosenTwiceWalksTheRoleThere()
+    {
+        GameHarness.Click(HUD + "/mapBtn");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<MapPanel>(), 2));
+        Assert.Equal("1001", GameHarness.TextAt(Map + "/mapName"));
+        int moves = Logged(game, "<- RequestMove(11)");
+        // The first click on the mark names the point, the second walks there.
+        GameHarness.Click(Map + "/markContainer/Npc1");
+        Assert.Contains("Npc1", GameHarness.TextAt(Map + "/markContainer/Npc1/npcPointName"));
+        GameHarness.Click(Map + "/markContainer/Npc1");
+        Assert.True(GameHarness.StepUntil(() => Logged(game, "<- RequestMove(11)") > moves, 5, 5));
+        GameHarness.Click(Map + "/backBtn");
+        Assert.False(GameHarness.IsOpen<MapPanel>());
+    }
+
+    [Fact]
+    public void RegionOnTheNationMapTeleportsAfterTheTransferBar()
+    {
+        GameHarness.Click(HUD + "/mapBtn");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<MapPanel>(), 2));
+        GameHarness.Click(Map + "/nationMapBtn");
+        Transform regions = GameHarness.Find(Map + "/nationMapImage").transform;
+        Assert.True(regions.gameObject.activeInHierarchy);
+        Assert.Equal("1002", regions.GetChild(0).GetComponentInChildren<Text>().text);
+        // The region the role is in only says so.
+        Press(regions.GetChild(1).gameObject);
+        Assert.True(GameHarness.StepUntil(() => Shows("SameScene_CantTransfer"), 2));
+        Press(regions.GetChild(0).gameObject);
+        Assert.True(WorldJobTests.Sent(game, CustomHeader.CLIENT_CUSTOMMSG_MAP, "int 1, int 1002"));
+    }
+
+    [Fact]
+    public void SkillBarCastsAtTheMonsterAndRefusesALockedSkill()
+    {
+        // The role walks to the monster's mark on the map first.
+        GameHarness.Click(HUD + "/mapBtn");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<MapPanel>(), 2));
+        GameHarness.Click(Map + "/markContainer/Monster1001");
+        GameHarness.Click(Map + "/markContainer/Monster1001");
+        Assert.True(GameHarness.StepUntil(() => !FindRoadTool.isAutoMoving && Vector3.Distance(ObjectManager.mRole.Position, new Vector3(6, 0, -4)) < 2, 10, 5));
+        GameHarness.Click(Map + "/backBtn");
+        // The role's skills 1x101 and 1x102 are in its skill view (world.json view 7); 1x103 is not.
+        Assert.True(JobSent(() => GameHarness.Click(HUD + "/skill01"), "CLIENT_CUSTOMMSG_USE_SKILL(701) [string \"11101\""));
+        Assert.EndsWith("object 3-1, int 0, int -1]", game.ServerLog.Last(l => l.Contains("USE_SKILL(701)")));
+        GameHarness.StepUntil(() => Instance.Get<SkillControl>().GetbPublicCD() <= 0 && !ObjectManager.mRole.IsPlaySkill, 5, 5);
+        Assert.True(JobSent(() => GameHarness.Click(HUD + "/skill02"), "CLIENT_CUSTOMMSG_USE_SKILL(701) [string \"11102\""));
+        int casts = Logged(game, "USE_SKILL(701)");
+        GameHarness.Click(HUD + "/skill03");
+        Assert.True(GameHarness.StepUntil(() => Shows("SkillIsLocked"), 2));
+        Assert.Equal(casts, Logged(game, "USE_SKILL(701)"));
+    }
+
+    [Fact]
+    public void DroppedCopperAndItemArePickedAndTheItemIsListed()
+    {
+        // THING_RESULT: the dropping object (the role itself here), the drop type, then item id and amount pairs.
+        ObjectID role = new ObjectID(game.Server.World.PlayerId.M_nIdent, game.Server.World.PlayerId.M_nSerial);
+        int listed = ChatModule.GetShowList(ChatType.System).Count(c => c.text == "ItemPick_PanelCount");
+        Assert.True(JobSent(() => WorldJobTests.Receive(CMsgHeader.CLIENT_MSG_THING_RESULT, role, "", "COPPER", 100, "Item9002", 2), "PICK_UP_DROP_ITEM(104) [string \"COPPER\", int 100]"));
+        Assert.True(WorldJobTests.Sent(game, CustomHeader.CLIENT_CUSTOMMSG_PICK_UP_DROP_ITEM, "string \"Item9002\", int 2"));
+        // The item (not the copper) flies to the role; ItemPickPanel lists it and echoes it to the system chat.
+        Assert.True(GameHarness.StepUntil(() => ChatModule.GetShowList(ChatType.System).Count(c => c.text == "ItemPick_PanelCount") > listed, 5, 5));
+    }
+
+    [Fact]
+    public void RedPointPushedOnEnteringLightsTheWelfareDot()
+    {
+        // world.json's onReady pushes NEW_NOTIFY(416) [5 (month sign), 1].
+        GameObject dot = GameHarness.Find(HUD + "/RootNode/Root/RightTopPanel/HideRightTop/ActivityBtnContainer/GridLayerOut/DynamicActivity/redPoint");
+        Assert.True(ServerRedPointManager.GetRedPoint(ServerRedPointType.NEW_NOTIFY_MONTHSIGN));
+        Assert.True(dot.activeSelf);
+    }
+
+    static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+}
