@@ -301,11 +301,11 @@ public class ActivitySettingJobTests
         // The details: count, then (type, times, exp, copper, diamond, item count, items, silver cost, copper cost) each.
         JobWire.Feed(CMsgHeader.CLIENT_MSG_COMPENSATE, (int)COMPENSATE_SERVER_CUSTOMMSG.COMPENSATE_SC_Detail, 2,
             (int)CompensateType.CompensateType_Escort, 2, 100L, 50L, 0, 1, "Item9001", 1, 10, 20L,
-            (int)CompensateType.CompensateType_Daily, 1, 200L, 0L, 0, 0, 30, 40L);
+            (int)CompensateType.CompensateType_Daily, 1, 200L, 0L, 0, 0, 3000, 40L);
         Transform items = UIManager.GetPanelScript<ActivityReturnPanel>().gameObject.FindChild<Transform>("activityItemContainer");
         GameObject[] shown = items.Cast<Transform>().Select(t => t.gameObject).Where(g => g.activeSelf && g.GetComponent<ActivityReturnItem>() != null).ToArray();
         Assert.Equal(new[] { "CompensateType_Escort", "CompensateType_Daily" }, shown.Select(i => i.FindChild<Text>("title").text));
-        // The perfect reclaim costs silver the role does not have: nothing is sent.
+        // The perfect reclaim of the daily one costs 3000 silver, more than the role has: nothing is sent.
         int before = game.ServerLog.Count;
         Tap(shown[1].FindChild("perfectReturnBtn"));
         GameHarness.Click(UI + "SystemPrompt/sure");
