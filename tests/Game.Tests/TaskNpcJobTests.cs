@@ -85,12 +85,12 @@ public class TaskNpcJobTests
         GameHarness.Click(UI + "EscortPanel/QC0/ConfirmBtn");
         WaitFor(() => GameHarness.IsOpen<SystemPrompt>(), "the escort prompt");
         JobWire.Sends("CLIENT_CUSTOMMSG_ESCORT(265) [int 2, int 1]", () => WorldJobTests.Click(UIManager.GetPanelScript<SystemPrompt>().gameObject.FindChild<Button>("sure")));
-        // Matching: the team panel on the escort team (TeamType 4) asks for its teams.
+        // Matching: the default world's role is in a team, so its own team panel opens and asks for the team.
         GameHarness.Click(UI + "PlayerMainPanel/escort");
         WaitFor(() => GameHarness.IsOpen<EscortPanel>(), "EscortPanel");
-        JobWire.Sends("CLIENT_CUSTOMMSG_TEAM(215) [int 18, int 4]", () => GameHarness.Click(UI + "EscortPanel/MatchingBtn"));
-        Assert.Equal("TeamEscort", GameHarness.TextAt(UI + "TeamPanel/curSelectType"));
-        GameHarness.Click(UI + "TeamPanel/backBtn");
+        JobWire.Sends("CLIENT_CUSTOMMSG_TEAM(215) [int " + (int)TeamPanel.SubMessageId.CLIENT_CUSTOMMSG_TEAM_GET_TEAM_INFO + "]", () => GameHarness.Click(UI + "EscortPanel/MatchingBtn"));
+        Assert.True(GameHarness.IsOpen<MyTeamPanel>());
+        GameHarness.Click(UI + "MyTeamPanel/backBtn");
         if (GameHarness.IsOpen<EscortPanel>()) GameHarness.Click(UI + "EscortPanel/CloseBtn");
     }
 
@@ -104,7 +104,7 @@ public class TaskNpcJobTests
             "w1", new WideStr("A"), 100, 0L, 1, 1, 1, new WideStr("Other"),
             "w2", new WideStr("B"), 300, 0L, 1, 1, 1, new WideStr("Other"));
         GameHarness.StepUntil(() => false, 0.3, 2);
-        string list = UI + "WantedPanel/LoopScrollView/";
+        string list = UI + "WantedPanel/LoopScrollView/Viewport/Content/";
         Assert.Equal(new[] { "B", "300", "A", "100" }, new[] {
             GameHarness.TextAt(list + "wantedItem_0/Name"), GameHarness.TextAt(list + "wantedItem_0/Award/Num"),
             GameHarness.TextAt(list + "wantedItem_1/Name"), GameHarness.TextAt(list + "wantedItem_1/Award/Num") });
