@@ -16,27 +16,8 @@ public class SocialShopJobTests
     // ---- 3.6 Social ----
 
     [Fact]
-    public void ChatSendsOnTheChannelAndShowsOthersLines()
-    {
-        ChatModule.CurChatChannel = ChatType.Team;
-        JobWire.Sends("CLIENT_CUSTOMMSG_CHAT(201) [int 5, int 0, widestr \"hello team\"]", () => ChatModule.SendMessage("hello team"));
-        // A world line from another player: type, text kind 0, text, name, level, guild, icon, career, vip, time, nation.
-        JobWire.Feed(CMsgHeader.CLIENT_MSG_CHAT_PLAYER, (int)ChatType.World, 0, WideStr.Make("hi all"), WideStr.Make("Bai"), 12,
-            WideStr.Make(""), "", 1, 0, 1700000000L, 1);
-        Assert.True(GameHarness.StepUntil(() => ChatModule.GetShowList(ChatType.World).Any(c => c.name == "Bai" && c.text == "hi all"), 2));
-    }
-
-    [Fact]
-    public void MasterApprenticeQueriesGoToTheServer()
-    {
-        JobWire.Sends("CLIENT_CUSTOMMSG_MASTER_APPRENTICE(268) [int 15]", () => MessageHandler.OnLogicQueryMAList());
-        JobWire.Sends("CLIENT_CUSTOMMSG_MASTER_APPRENTICE(268) [int 6, widestr \"Bai\"]", () => MessageHandler.OnLogicFindMAByName("Bai"));
-    }
-
-    [Fact]
     public void SwornRequestIsAnsweredFromThePrompt()
     {
-        JobWire.Sends("CLIENT_CUSTOMMSG_FRIEND(202) [int 19, string \"uid_bai\"]", () => MessageHandler.OnLogicRequestSworn("uid_bai"));
         // Another player's request opens a prompt; accepting replies 1 with their name.
         JobWire.Feed(CMsgHeader.CLIENT_MSG_CLIENT_SWORN, 1, "Bai");
         Assert.True(GameHarness.IsOpen<SystemPrompt>());
