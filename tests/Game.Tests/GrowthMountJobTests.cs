@@ -94,5 +94,29 @@ public class GrowthMountJobTests
         FindRoadTool.BreakAutoMove();
     }
 
+    [Fact]
+    public void SkillsUpgradeAllAndTheLevelAndPointLimitsHold()
+    {
+        // world.json: the job's skills 1 and 2 at level 1 (view 7); the role is level 1.
+        string panel = Open<SkillPanel>("skill");
+        string center = panel + "initiative/Center/";
+        Assert.Matches("^Skill1[0-9]101Name:$", GameHarness.TextAt(center + "SelectSkillObj/SkillName"));
+        // A skill at the role's level is not upgraded.
+        Assert.False(Job.Sends(() => GameHarness.Click(center + "UpGradeBtn"), "CLIENT_CUSTOMMSG_SKILL_UPGRADE(702) [int 1,"));
+        // The one-key upgrade asks for every skill.
+        int sent = GameHarness.Shared.ServerLog.Count;
+        GameHarness.Click(center + "OneKeyUpGradeBtn");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.Shared.ServerLog.Skip(sent).Count(l => l.Contains("CLIENT_CUSTOMMSG_SKILL_UPGRADE(702) [int 2,")) == 2, 5, 5));
+        // The passive page: its first meridian's first skill; without skill points the upgrade asks to use items instead.
+        GameHarness.Click(center + "showPassiveBtn");
+        GameHarness.StepUntil(() => false, 0.5, 5);
+        Assert.Matches("^Passive[0-9]001$", GameHarness.TextAt(panel + "passivePanelSkillName"));
+        Assert.False(Job.Sends(() => GameHarness.Click(panel + "passivePanelupGradeBtn"), "CLIENT_CUSTOMMSG_PASSIVE_SKILL_UPGRADE(709)"));
+        Assert.True(GameHarness.IsOpen<SystemPrompt>());
+        Assert.Equal("SkillPanel_MixFail01", GameHarness.TextAt(Job.UI + "SystemPrompt/content"));
+        Job.Close<SystemPrompt>();
+        Job.Close<SkillPanel>();
+    }
+
     static string PathUnder(Transform t, string root) => t.parent.name == root ? t.name : PathUnder(t.parent, root) + "/" + t.name;
 }
