@@ -118,5 +118,25 @@ public class GrowthMountJobTests
         Job.Close<SkillPanel>();
     }
 
+    [Fact]
+    public void MarkPanelShowsTheMarkAndChangesItsSkin()
+    {
+        // world.json: the role's mark is its job's (ActiveMarker), both skins unlocked, the first worn.
+        string panel = null;
+        Assert.True(Job.Sends(() => panel = Open<MarkerPanel>("mark"), "CLIENT_CUSTOMMSG_MARKER(1110) [int 6, string \"mark_"));
+        GameObject marker = UIManager.GetPanelScript<MarkerPanel>().gameObject;
+        Assert.Matches("^MarkSkill[1-3]Name$", marker.FindChild<Text>("SkillName").text);
+        Assert.Equal("10/30", marker.FindChild<Text>("propNum").text);
+        // Refining needs a stone (Item9301) that the bag lacks: nothing goes out.
+        Assert.False(Job.Sends(() => GameHarness.Click(panel + "OnceConciseBtn"), "CLIENT_CUSTOMMSG_MARKER(1110) [int 2,"));
+        // The second skin: not worn, so it can be put on.
+        Transform skins = marker.FindChild<Transform>("TabContainer");
+        Transform second = skins.Cast<Transform>().Where(x => x.gameObject.activeSelf).ElementAt(1);
+        GameHarness.Click(Job.UI + "MarkerPanel/" + PathUnder(second.gameObject.FindChild("iconPrefab").transform, "MarkerPanel"));
+        Assert.True(Job.Sends(() => GameHarness.Click(Job.UI + "MarkerPanel/" + PathUnder(marker.FindChild("ChangeBtn").transform, "MarkerPanel")),
+            "CLIENT_CUSTOMMSG_MARKER(1110) [int " + (int)MessageDefine.MsgMarker.MSG_MARKER_CHANGE_SKIN + ", string \"mark_"));
+        Job.Close<MarkerPanel>();
+    }
+
     static string PathUnder(Transform t, string root) => t.parent.name == root ? t.name : PathUnder(t.parent, root) + "/" + t.name;
 }
