@@ -138,5 +138,26 @@ public class GrowthMountJobTests
         Job.Close<MarkerPanel>();
     }
 
+    [Fact]
+    public void MountsRideShowTheSkinsAndTheFeeds()
+    {
+        // world.json: Mount1 (level 3, step 1, feeding 20) and Mount2 in view 11; scene 1001 allows riding.
+        GameHarness.StepUntil(() => false, 0.6);
+        Assert.True(Job.Sends(() => GameHarness.Click(HUD + "ride"), "CLIENT_CUSTOMMSG_RIDE(221) [int 6, int 0]"));
+        string panel = null;
+        Assert.True(Job.Sends(() => panel = Open<MountPanel>("mount"), "CLIENT_CUSTOMMSG_RIDE(221) [int 1, int 1]"));
+        // SC_MOUNT_SKIN_MSG_RES: mount index, count, then (skin id, state, new flag) each.
+        Job.Receive(CMsgHeader.CLIENT_CUSTOM_MOUNT, 1, 1, 2, "MountSkin11", 1, 0, "MountSkin12", 0, 1);
+        Assert.Equal(new[] { "MountSkin11", "MountSkin12" }, ObjectManager.mRole.mountSkinItemDatas.Keys);
+        // The feeding page: both feeds listed, the step's feeding against its need; none held, so none to use.
+        GameHarness.Click(panel + "upgradeBtn");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<MountUpgradePanel>(), 3, 5));
+        GameObject feeds = UIManager.GetPanelScript<MountUpgradePanel>().gameObject;
+        Assert.Equal(new[] { "Item9302", "Item9303" }, feeds.GetComponentsInChildren<Text>().Where(x => x.name == "name").Select(x => x.text));
+        Assert.Equal("0/20", feeds.FindChild<Text>("FeedValue").text);
+        Job.Close<MountUpgradePanel>();
+        Job.Close<MountPanel>();
+    }
+
     static string PathUnder(Transform t, string root) => t.parent.name == root ? t.name : PathUnder(t.parent, root) + "/" + t.name;
 }
