@@ -332,4 +332,31 @@ public class ActivitySettingJobTests
         GameHarness.StepUntil(() => false, 0.2, 5);
         Assert.False(GameHarness.IsOpen<OfflineHangUpPanel>());
     }
+
+    [Fact]
+    public void TowerOpensFromItsTaskShowsTheFloorAndChallengesIt()
+    {
+        // The daily tower task (3002) in the task panel; its go button opens the tower.
+        Open<TaskPanel>("task");
+        GameHarness.Click(UI + "TaskPanel/ActivityBtn");
+        Transform tasks = GameHarness.Find(UI + "TaskPanel/Activity/TaskNode/Tasks").transform;
+        Tap(tasks.Cast<Transform>().Select(t => t.gameObject).First(t => t.activeSelf && t.GetComponent<Text>().text == "Task3002_Title"));
+        Assert.Equal("Task3002_Title", GameHarness.TextAt(UI + "TaskPanel/SelectedTaskTitle"));
+        Assert.True(Job.Sends(() => GameHarness.Click(UI + "TaskPanel/GotoBtn"), "CLIENT_CUSTOMMSG_WORLD_TOWER(260) [int 5]"));
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<PolishTowerPanel>(), 2, 5));
+        GameObject panel = UIManager.GetPanelScript<PolishTowerPanel>().gameObject;
+        // Floor 1 (nothing passed yet): its monster and its first-pass award (TowerAward tower_first_1).
+        Assert.Equal("TowerMonster1", panel.FindChild<Text>("monsterName").text);
+        Assert.Equal("TowerPanel_FirstPass", panel.FindChild<Text>("isFirstPass").text);
+        Assert.Equal(1, panel.FindChild<Transform>("awardContainer").Cast<Transform>().Count(t => t.gameObject.activeSelf));
+        // No floor passed: no sweep, only its condition; nothing is sent.
+        Assert.False(panel.FindChild("sweepBtn").activeSelf);
+        int before = game.ServerLog.Count;
+        GameHarness.Click(UI + "PolishTowerPanel/AntiSweepBtn");
+        GameHarness.StepUntil(() => false, 0.3, 5);
+        Assert.DoesNotContain(game.ServerLog.Skip(before), l => l.Contains("WORLD_TOWER(260) [int 3]"));
+        Assert.True(Job.Sends(() => GameHarness.Click(UI + "PolishTowerPanel/challengeBtn"), "CLIENT_CUSTOMMSG_WORLD_TOWER(260) [int 2, int 1]"));
+        Job.Close<PolishTowerPanel>();
+        Job.Close<TaskPanel>();
+    }
 }
