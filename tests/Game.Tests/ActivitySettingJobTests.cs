@@ -359,4 +359,26 @@ public class ActivitySettingJobTests
         Job.Close<PolishTowerPanel>();
         Job.Close<TaskPanel>();
     }
+
+    [Fact]
+    public void TheMusicSwitchStopsAndRestartsTheScenesMusic()
+    {
+        Open<PlayerSettingPanel>("system");
+        Toggle music = GameHarness.Find(UI + "PlayerSettingPanel/CenterPanel/RightPart/MusicEffect/music/Toggle").GetComponent<Toggle>();
+        music.isOn = true;
+        GameSceneManager.PlayBgSound(true);
+        GameHarness.StepUntil(() => false, 0.2, 2);
+        SoundControl sound = Instance.Get<SoundControl>();
+        Assert.True(sound.Isplaying(Camera.main.gameObject, "bg_1001"));
+        // Off: the scene's music (Sounds type 0) stops and the choice is kept for the next start.
+        music.isOn = false;
+        GameHarness.StepUntil(() => false, 0.2, 2);
+        Assert.False(sound.Isplaying(Camera.main.gameObject, "bg_1001"));
+        Assert.Equal(0, PlayerPrefs.GetInt("Music", -1));
+        music.isOn = true;
+        GameHarness.StepUntil(() => false, 0.2, 2);
+        Assert.True(sound.Isplaying(Camera.main.gameObject, "bg_1001"));
+        Assert.Equal(1, PlayerPrefs.GetInt("Music", -1));
+        Job.Close<PlayerSettingPanel>();
+    }
 }
