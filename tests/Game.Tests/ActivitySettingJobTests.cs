@@ -93,6 +93,15 @@ public class ActivitySettingJobTests
         GameObject locked = Assert.Single(goals.Cast<Transform>()).gameObject;
         Assert.True(locked.FindChild("notOpen").activeSelf);
         Assert.False(locked.FindChild("awardBtn").activeSelf || locked.FindChild("goBtn").activeSelf);
+        // The star chests (SevenDayAward): none reached yet, so a tap shows the chest's award and claims nothing.
+        Transform chests = panel.FindChild<Transform>("BG/SevenDayMiddle/sevenDayAwardContainer");
+        Assert.Equal(new[] { "5", "15" }, chests.Cast<Transform>().Select(c => c.gameObject.FindChild<Text>("degree").text));
+        Assert.False(chests.GetChild(0).Find("icon").gameObject.activeSelf);
+        int before = game.ServerLog.Count;
+        Tap(chests.GetChild(0).Find("icon02").gameObject);
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<TaskAwardPanel>(), 2, 5));
+        Assert.DoesNotContain(game.ServerLog.Skip(before), l => l.Contains("SEVEN_DAY_OBJ(280) [int 1"));
+        Job.Close<TaskAwardPanel>();
         // Hiding it (another HUD panel opens over it) leaves the next panel free to open.
         Open<ActivityPanel>("RootNode/Root/RightTopPanel/HideRightTop/activity");
         Job.Close<ActivityPanel>();
