@@ -56,6 +56,9 @@ public static class GameSceneManager
     static void OnExitScene(SysEventServerExitScene evt)
     {
         mbSceneLoaded = false;
+        // Leaving the scene (or the game, on a role switch) takes its client objects, the role's listeners with them.
+        ObjectManager.RemovePlayerAll();
+        ObjectManager.mRole = null;
     }
 
     static void OnEntryScene(SysEventServerEntryScene evt)

@@ -24,6 +24,13 @@ public class ActivitySettingJobTests
         GameHarness.StepUntil(() => false, 0.1, 2);
     }
 
+    /// <summary>The panel's own close button (it hides the panel, which lets go of its listeners).</summary>
+    static void CloseBy(string button)
+    {
+        GameHarness.Click(button);
+        GameHarness.StepUntil(() => false, 0.2, 2);
+    }
+
     static GameObject Open<T>(string hudButton) where T : PanelLogic
     {
         GameHarness.Click(HUD + hudButton);
@@ -225,10 +232,9 @@ public class ActivitySettingJobTests
             10, WideStr.Make("Limit_Ride"), 0, 11, WideStr.Make("Limit_Meridian"), 0, 2, WideStr.Make("Wonder_Online"), 0),
             "CLIENT_CUSTOMMSG_DYNAMIC_ACTIVITY(107) [int 1, int 10]"));
         Transform tabs = panel.FindChild<Transform>("TabGrid");
-        // (Distinct: after a role switch in the shared game the role-level listeners are registered again, so each list may be taken more than once.)
-        Assert.Equal(new[] { "Limit_Ride", "Limit_Meridian" }, tabs.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.gameObject.FindChild<Text>("Text").text).Distinct());
+        Assert.Equal(new[] { "Limit_Ride", "Limit_Meridian" }, tabs.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.gameObject.FindChild<Text>("Text").text));
         Assert.True(Job.Sends(() => Tap(tabs.GetChild(1).gameObject), "CLIENT_CUSTOMMSG_DYNAMIC_ACTIVITY(107) [int 1, int 11]"));
-        Job.Close<LimitActivityPanel>();
+        CloseBy(UI + "LimitActivityPanel/CloseBtn");
     }
 
     [Fact]
@@ -249,7 +255,7 @@ public class ActivitySettingJobTests
         GameHarness.Click(UI + "WonderfulActivityPanel/Foundation/receiveBtn");
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<SystemPrompt>(), 2, 5));
         Assert.True(Job.Sends(() => GameHarness.Click(UI + "SystemPrompt/sure"), "CLIENT_CUSTOMMSG_FUND(288) [int 1]"));
-        Job.Close<WonderfulActivityPanel>();
+        CloseBy(UI + "WonderfulActivityPanel/CloseBtn");
     }
 
     [Fact]
@@ -271,7 +277,7 @@ public class ActivitySettingJobTests
         Assert.False(tiers.GetChild(1).gameObject.FindChild("GetBtn").activeSelf);
         Assert.True(tiers.GetChild(1).gameObject.FindChild("NotReached").activeSelf);
         Assert.True(Job.Sends(() => Tap(tiers.GetChild(0).gameObject.FindChild("GetBtn")), "CLIENT_CUSTOMMSG_DYNAMIC_ACTIVITY(107) [int 3, int 8, int 1]"));
-        Job.Close<CumulativeChargePanel>();
+        CloseBy(UI + "CumulativeChargePanel/CloseBtn");
     }
 
     [Fact]
@@ -287,7 +293,7 @@ public class ActivitySettingJobTests
             1, "Item9001:1", 30, 1, 5, 1f, WideStr.Make("Bag_1"), 5, 2, "Item9001:5", 200, 1, 5, 1f, WideStr.Make("Bag_2"), 5);
         Transform bags = panel.FindChild<Transform>("Root/Middle/Items");
         GameObject[] shown = bags.Cast<Transform>().Select(t => t.gameObject).Where(g => g.activeSelf && g.GetComponent<LuckyBagItem>() != null).ToArray();
-        Assert.Equal(new[] { "30", "200" }, shown.Select(b => b.FindChild<Text>("Price/Num").text).Distinct());
+        Assert.Equal(new[] { "30", "200" }, shown.Select(b => b.FindChild<Text>("Price/Num").text));
         // One bag of 30 gold: the count does not go below one; two cost 60, within the role's 100 gold.
         Tap(shown[0].FindChild("Buy"));
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<PurchasePromptPanel>(), 2, 5));
@@ -297,7 +303,7 @@ public class ActivitySettingJobTests
         Assert.Equal("2", GameHarness.TextAt(UI + "PurchasePromptPanel/textBuyCount"));
         Assert.True(Job.Sends(() => GameHarness.Click(UI + "PurchasePromptPanel/sure"), "CLIENT_CUSTOMMSG_DYNAMIC_ACTIVITY(107) [int 7, int 27, int 1, int 2]"));
         Job.Close<PurchasePromptPanel>();
-        Job.Close<LuckyBagPanel>();
+        CloseBy(UI + "LuckyBagPanel/Root/Bg/CloseBtn");
     }
 
     [Fact]
@@ -389,5 +395,31 @@ public class ActivitySettingJobTests
         Assert.True(sound.Isplaying(Camera.main.gameObject, "bg_1001"));
         Assert.Equal(1, PlayerPrefs.GetInt("Music", -1));
         Job.Close<PlayerSettingPanel>();
+    }
+
+    [Fact]
+    public void WelfareSignInListsTheMonthSignsTodayAndOnlyShowsTheLaterDays()
+    {
+        GameObject panel = null;
+        Assert.True(Job.Sends(() => panel = Open<WonderfulActivityPanel>("wonderfulBtn"), "CLIENT_CUSTOMMSG_DYNAMIC_ACTIVITY(107) [int 0, int 3]"));
+        // The list's arrival opens the sign-in tab, which asks for its make-up count and its version.
+        Assert.True(Job.Sends(() => Activities(MessageDefine.ServerToCustom.SC_DYNAMIC_ACT_LIST, 3, 1, 2, WideStr.Make("Wonder_Online"), 0),
+            "CLIENT_CUSTOMMSG_SIGN_IN(550) [int 0]"));
+        Assert.Contains(game.ServerLog, l => l.Contains("CLIENT_CUSTOMMSG_SIGN_IN(550) [int 3]"));
+        Tap(panel.FindChild<Transform>("TabGrid").Cast<Transform>().Select(t => t.gameObject).Last(t => t.activeSelf && t.FindChild<Text>("Text").text == "Welfare_Sign"));
+        // Version info (1100, 0): one day signed, day 2 signable; SignIn lists this month's days.
+        JobWire.Feed((CMsgHeader)1100, 0, 1, 2);
+        SignUpItem[] days = panel.FindChild<Transform>("SignItemContent").GetComponentsInChildren<SignUpItem>();
+        Assert.Equal(3, days.Length);
+        // A later day only shows its item; nothing is sent.
+        int before = game.ServerLog.Count;
+        Tap(days[2].gameObject);
+        Assert.DoesNotContain(game.ServerLog.Skip(before), l => l.Contains("SIGN_IN(550) [int 1"));
+        Assert.True(Job.Sends(() => Tap(days[1].gameObject), "CLIENT_CUSTOMMSG_SIGN_IN(550) [int 1, int 0]"));
+        // The server's success (1100, 1: skipped, day) shows the day's award.
+        JobWire.Feed((CMsgHeader)1100, 1, 0, 2);
+        Assert.True(GameHarness.IsOpen<TaskAwardPanel>());
+        Job.Close<TaskAwardPanel>();
+        CloseBy(UI + "WonderfulActivityPanel/CloseBtn");
     }
 }
