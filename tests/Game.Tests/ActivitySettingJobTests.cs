@@ -371,6 +371,15 @@ public class ActivitySettingJobTests
         GameHarness.StepUntil(() => false, 0.3, 5);
         Assert.DoesNotContain(game.ServerLog.Skip(before), l => l.Contains("WORLD_TOWER(260) [int 3]"));
         Assert.True(Job.Sends(() => GameHarness.Click(UI + "PolishTowerPanel/challengeBtn"), "CLIENT_CUSTOMMSG_WORLD_TOWER(260) [int 2, int 1]"));
+        // The server-pass awards (ServerPass floors 1 and 3): tower_pass_rec has floor 1's ready, floor 3's not reached.
+        GameHarness.Click(UI + "PolishTowerPanel/awardBtn");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<TowerPassAwardPanel>(), 2, 5));
+        GameObject[] floors = UIManager.GetPanelScript<TowerPassAwardPanel>().gameObject.FindChild<Transform>("awardList").Cast<Transform>().Select(t => t.gameObject).ToArray();
+        Assert.Equal(2, floors.Length);
+        Assert.True(floors[1].FindChild("notComnpleteBtn").activeSelf);
+        Assert.False(floors[1].FindChild("receiveBtn").activeSelf);
+        Assert.True(Job.Sends(() => Tap(floors[0].FindChild("receiveBtn")), "CLIENT_CUSTOMMSG_WORLD_TOWER(260) [int 6, int 1]"));
+        CloseBy(UI + "TowerPassAwardPanel/CloseBtn");
         Job.Close<PolishTowerPanel>();
         Job.Close<TaskPanel>();
     }
