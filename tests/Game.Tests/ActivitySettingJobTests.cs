@@ -125,6 +125,11 @@ public class ActivitySettingJobTests
         GameObject panel = UIManager.GetPanelScript<BossPanel>().gameObject;
         Assert.StartsWith("boss_W", panel.FindChild<Text>("BossName").text);
         Assert.True(panel.FindChild("LastKiller").activeSelf);
+        // Its awards (WorldBossAward for scene 801): the top rank's and the joiners'.
+        GameHarness.Click(UI + "BossPanel/AwardBtn");
+        Assert.Equal(new[] { "WorldBossAward_Rank1", "WorldBossAward_Join" },
+            panel.FindChild<Transform>("awardContainer").Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.gameObject.FindChild<Text>("awardDes").text));
+        GameHarness.Click(UI + "BossPanel/awardBackBtn");
         // Not started yet: the trip is refused and nothing is sent.
         int before = game.ServerLog.Count;
         GameHarness.Click(UI + "BossPanel/FindPathBtn");
