@@ -92,7 +92,8 @@ public class ActivitySettingJobTests
         Assert.Contains("100", open.FindChild<Text>("progress").text);
         Assert.True(reached.FindChild("awardBtn").activeSelf);
         Assert.False(open.FindChild("awardBtn").activeSelf);
-        JobWire.Sends("CLIENT_CUSTOMMSG_SEVEN_DAY_OBJ(280) [int 0, int 1, int 1]", () => Tap(reached.FindChild("awardBtn")));
+        Assert.Contains(">3</color>/3", reached.FindChild<Text>("progress").text);
+        JobWire.Sends("CLIENT_CUSTOMMSG_SEVEN_DAY_OBJ(280) [int 0, int 1, int 2]", () => Tap(reached.FindChild("awardBtn")));
         // Day 2 is not reached by a role created today: its goal is shown locked, with no buttons.
         Transform days = panel.FindChild<Transform>("BG/SevenDayMiddle/dayItemContainer");
         Assert.Equal(7, days.childCount);
