@@ -425,6 +425,8 @@ public class DynamicUnit : GameObjectUnit
                 mPosition = pos;
                 bool onPath = mOnPath;
                 Stop();
+                // The instance stands at the end before the listeners read it (they report its place).
+                if (ins != null) ins.transform.position = mPosition;
                 if (onPath && pathEndListener != null) pathEndListener();
                 pos = mPosition;
             }

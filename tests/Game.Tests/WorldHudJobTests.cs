@@ -120,5 +120,40 @@ public class WorldHudJobTests
         Assert.True(dot.activeSelf);
     }
 
+    [Fact]
+    public void ArrowKeyWalksTheRoleAndTheMoveGoesToTheServer()
+    {
+        // The first scene's movement stick (RoleControl reads the keys only beside it), as examples/Player makes it; gone again after this job.
+        var stick = new GameObject("Joystick");
+        stick.transform.SetParent(GameHarness.Find("UIRoot/UICamera").transform);
+        stick.AddComponent<BoxCollider>().size = new Vector3(200, 200, 0);
+        var joy = stick.AddComponent<VCAnalogJoystickUgui>();
+        joy.vcName = "stick";
+        joy.basePart = new GameObject("Base");
+        joy.movingPart = new GameObject("Knob", typeof(Image));
+        joy.basePart.transform.SetParent(stick.transform);
+        joy.movingPart.transform.SetParent(stick.transform);
+        try
+        {
+            Vector3 from = ObjectManager.mRole.Position;
+            int moves = Logged(game, "<- RequestMove(11) mode=1");
+            UnityEngine.Headless.Host.SetAxis("Horizontal", 1);
+            GameHarness.StepUntil(() => false, 0.5, 5);
+            UnityEngine.Headless.Host.SetAxis("Horizontal", 0);
+            Assert.True(GameHarness.StepUntil(() => !ObjectManager.mRole.mDynamicUnit.moving, 2, 5));
+            // The keys steer by the camera; the role walked and told the server each step.
+            Assert.True(Vector3.Distance(ObjectManager.mRole.Position, from) > 1, "moved from " + from + " to " + ObjectManager.mRole.Position);
+            Assert.True(Logged(game, "<- RequestMove(11) mode=1") > moves);
+            Vector3 stopped = ObjectManager.mRole.Position;
+            GameHarness.StepUntil(() => false, 0.5, 5);
+            Assert.Equal(stopped, ObjectManager.mRole.Position);
+        }
+        finally
+        {
+            UnityEngine.Headless.Host.SetAxis("Horizontal", 0);
+            UnityEngine.Object.DestroyImmediate(stick);
+        }
+    }
+
     static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
 }
