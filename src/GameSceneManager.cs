@@ -117,8 +117,8 @@ public static class GameSceneManager
     {
         mfSceneProgress = 1f;
         mbSceneLoaded = true;
-        UIManager.ShowLoadingPanel(false);
         mSceneChanged.ExecuteCalls(true);
+        // The loading panel stays until the role is ready: ClientIsReady sets the camera and the scene's CG up while it shows, and closes it.
         if (ObjectManager.mRole != null) ObjectManager.mRole.CheckClientIsReady();
         PlayBgSound(false);
     }

@@ -161,13 +161,15 @@ public sealed class GameHarness
     public void CreateRoleAndEnter(string name, string user = "harness", string password = "secret")
     {
         LogIn(user, password);
+        // In the world the HUD may be hidden a moment by the scene's cut-scene (SceneCG).
+        Require(() => IsOpen<CreateRolePanel>() || IsOpen<PlayerMainPanel>(), 10, 5, "CreateRolePanel");
         if (IsOpen<PlayerMainPanel>()) return;
-        Require(() => IsOpen<CreateRolePanel>(), 10, 5, "CreateRolePanel");
         Type(UI + "CreateRolePanel/Step1/RightPanel/Name", name);
         Click(UI + "CreateRolePanel/Step1/DownPanel/BtnCreateRole");
         Require(() => IsOpen<PlayerMainPanel>() && TextAt(UI + "PlayerMainPanel/roleName") == name, 10, 5, "PlayerMainPanel with the role");
         // Settled: the role is ready and the clock synced (the server answered the time request).
         Require(() => ServerLog.Any(l => l.Contains("-> Custom(56) CLIENT_MSG_TIME_SERVICE")), 5, 5, "the server time");
+        Require(() => !Instance.Get<SequenceControl>().isTotlePlaying && IsOpen<PlayerMainPanel>(), 10, 5, "the scene's cut-scene over");
         StepUntil(() => false, 0.2, 5);
     }
 

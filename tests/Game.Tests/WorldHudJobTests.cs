@@ -155,5 +155,17 @@ public class WorldHudJobTests
         }
     }
 
+    [Fact]
+    public void SceneCutSceneChainPlaysOnEnteringAndIsRecorded()
+    {
+        // SceneCG 1001 -> CG 1 -> CG 2 (two sequences of a second each) played when the role was ready in the scene, the HUD back after it.
+        var log = game.ServerLog.ToList();
+        int ready = log.FindLastIndex(l => l.Contains("<- Ready(9)"));
+        Assert.True(ready >= 0);
+        Assert.Contains(log.Skip(ready), l => l.EndsWith("CLIENT_CUSTOMMSG_RECORD_PLAY_CG_SCENE(558) []"));
+        Assert.False(Instance.Get<SequenceControl>().isTotlePlaying);
+        Assert.True(GameHarness.IsOpen<PlayerMainPanel>());
+    }
+
     static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
 }
