@@ -2,7 +2,7 @@
 public enum PackItemTab
 {
     All = 0,
-    Equipment,
     Material,
+    Equipment,
     Other,
 }

@@ -55,12 +55,13 @@ public class GrowthPartnerJobTests
     [Fact]
     public void ForgeSmeltsTheBagsSpareEquipment()
     {
-        // Worn in slot 1, and a spare copy (no better than the worn one) in the bag: the panel picks the spare.
+        // Worn in slot 1, and a spare copy (no better than the worn one) in the bag: the panel picks the spare
+        // (and the default world's spare weapon, b3).
         ReceiveViewAdd(game, 1, 1, "{\"Config\": \"Equip10012\", \"UniqueID\": \"e1\", \"Amount\": 1, \"ColorLevel\": 2}");
         ReceiveViewAdd(game, 2, 40, "{\"Config\": \"Equip10012\", \"UniqueID\": \"f40\", \"Amount\": 1, \"ColorLevel\": 2}");
         UIManager.CreatePanel<ForgePanel>();
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<ForgePanel>(), 2, 5));
-        Assert.True(Job.Sends(() => GameHarness.Click(Job.UI + "ForgePanel/AllPanel/Bottom/NormalBtn"), "CLIENT_CUSTOMMSG_EQUIP_SMELT(303) [int 1, string \"f40\"]"));
+        Assert.True(Job.Sends(() => GameHarness.Click(Job.UI + "ForgePanel/AllPanel/Bottom/NormalBtn"), "CLIENT_CUSTOMMSG_EQUIP_SMELT(303) [int 1, string \"b3\", string \"f40\"]"));
         Job.Close<ForgePanel>();
         // The server takes the smelted item out of the bag.
         var remove = new Galletro.Client.Core.Protocol.MessageServerViewRemoveObject { ViewId = 2, ObjId = 40 };

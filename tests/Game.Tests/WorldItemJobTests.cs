@@ -30,44 +30,12 @@ public class WorldItemJobTests
     }
 
     [Fact]
-    public void BagListsTheServersItemAndItsUseIsAsked()
-    {
-        UIManager.CreatePanel<CharacterMainPanel>(true, CharacterTab.BagTab);
-        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<CharacterMainPanel>(), 2));
-        CharacterMainPanel panel = UIManager.GetPanelScript<CharacterMainPanel>();
-        ReceiveViewAdd(game, 2, 7, "{\"Config\": \"Item9001\", \"UniqueID\": \"u7\", \"Amount\": 3}");
-        Assert.Equal("1 / 60", panel.gameObject.FindChild<Text>("AllPanel/Right/CharacterPanel/BagPanelMid/Left/BG_Bottom/Capactity").text);
-        PackDataViewBaseItem item = ObjectManager.mRole.GetPackageItemData().mPackItems[7];
-        Assert.Equal(("Item9001", 3), (item.itemInfo.strID, item.StackNumber));
-        // The item tip's "use" button.
-        var use = new GameObject("UseBtn", typeof(RectTransform)).AddComponent<Button>();
-        Instance.Get<ShowTip>().SetTipButton(use, use.gameObject.AddComponent<Text>(), "use", item);
-        Click(use);
-        Assert.True(Sent(game, CustomHeader.CLIENT_CUSTOMMSG_TOOL_BOX, "int 6, string \"u7\", int 1, int 17"));
-        UIManager.HidePanel(panel);
-    }
-
-    [Fact]
     public void LootDroppedNearTheRoleIsPickedUp()
     {
         // THING_RESULT: the dropping object, the drop type, then item id and amount pairs.
         ObjectID role = new ObjectID(game.Server.World.PlayerId.M_nIdent, game.Server.World.PlayerId.M_nSerial);
         Receive(CMsgHeader.CLIENT_MSG_THING_RESULT, role, "", "Item9001", 2);
         Assert.True(Sent(game, CustomHeader.CLIENT_CUSTOMMSG_PICK_UP_DROP_ITEM, "string \"Item9001\", int 2"));
-    }
-
-    [Fact]
-    public void EquipmentIsStrengthened()
-    {
-        ReceiveViewAdd(game, 1, 1, "{\"Config\": \"Equip10012\", \"UniqueID\": \"e1\", \"Amount\": 1, \"ColorLevel\": 2}");
-        UIManager.CreatePanel<CharacterMainPanel>(true, new object[] { CharacterMainPanel.EquipPanelTab.Strengthen });
-        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<CharacterMainPanel>(), 2));
-        CharacterMainPanel panel = UIManager.GetPanelScript<CharacterMainPanel>();
-        // The equipment slot's click, then the strengthen-once button (EQUIP_STRENGTHEN_ONCE 0, slot 1).
-        panel.TriggerClick(1);
-        Click(panel.gameObject.FindChild<Button>("AllPanel/Right/EquipPanel/StrengthenBottom/StrengthenPart/Bottom/StrengthenOne"));
-        Assert.True(Sent(game, CustomHeader.CLIENT_CUSTOMMSG_EQUIP_STRENGTHEN, "int 0, int 1"));
-        UIManager.HidePanel(panel);
     }
 
     [Fact]
@@ -78,15 +46,4 @@ public class WorldItemJobTests
         Assert.True(Sent(game, CustomHeader.CLIENT_CUSTOMMSG_MAP, "int 1, int 1002"));
     }
 
-    [Fact]
-    public void CharacterPanelShowsTheRolesMaxHp()
-    {
-        UIManager.CreatePanel<CharacterMainPanel>(true, new object[] { CharacterTab.PropertyTab });
-        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<CharacterMainPanel>(), 2));
-        ReceiveProps(game, ("MaxHP", 4321));
-        CharacterMainPanel panel = UIManager.GetPanelScript<CharacterMainPanel>();
-        Assert.Equal("4321", panel.gameObject.FindChild<Text>("AllPanel/Right/CharacterPanel/PropertyPanelMid/BG_Bottom/PropertyNumPanel/Viewport/Content/HP/BG/HPNum").text);
-        ReceiveProps(game, ("MaxHP", 1000));
-        UIManager.HidePanel(panel);
-    }
 }

@@ -1,0 +1,114 @@
+// The character and bag jobs (JOBS.md 3.3, 3.4) the user's way: HUD buttons, the panels' own
+// buttons and fields, on GameHarness with the default world's bag (world.json).
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+[Collection(GameHarness.Collection)]
+public class CharacterBagJobTests
+{
+    const string UI = "UIRoot/UICamera/";
+    const string Bag = UI + "CharacterMainPanel/AllPanel/Right/CharacterPanel/BagPanelMid/";
+    const string Cells = Bag + "Left/BG_Top/Canvas/BgPanel/ScrollView/";
+    const string ItemTip = UI + "ItemTipPanel/TipBG/Tab/Grid/SourceBtn(Clone)";
+    const string EquipTip = UI + "EquipTipPanel/AllPanel/TipObject/MaskBG/Top/Grid/SourceBtn(Clone)";
+
+    public CharacterBagJobTests() { GameHarness.Shared.CreateRoleAndEnter("ChrBag"); }
+
+    static void OpenBag()
+    {
+        GameHarness.Click(UI + "PlayerMainPanel/bag");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<CharacterMainPanel>(), 2, 5));
+        GameHarness.StepUntil(() => false, 0.3, 5);
+    }
+
+    /// <summary>Clicks a bag cell's picture and steps until its tip (T) opens.</summary>
+    static void Tip<T>(string cell) where T : PanelLogic
+    {
+        // The shown cell of that name (cells recycled by an earlier fill stay, hidden, under the list).
+        Transform shown = GameHarness.Find(Cells.TrimEnd('/')).transform.Cast<Transform>().FirstOrDefault(c => c.name == cell && c.gameObject.activeSelf);
+        Assert.True(shown != null, string.Join(",", ShownCells()));
+        shown.Find("ItemPic").GetComponent<Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current));
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<T>(), 2, 5));
+    }
+
+    /// <summary>The bag's item cells in the shown tab (cells with an item picture), by name.</summary>
+    static string[] ShownCells()
+        => GameHarness.Find(Cells.TrimEnd('/')).transform.Cast<Transform>()
+            .Where(c => c.gameObject.activeSelf && c.Find("ItemPic") != null && c.name.Contains("_")).Select(c => c.name).ToArray();
+
+    /// <summary>True when a floating system text with this key shows.</summary>
+    static bool Shows(string key)
+        => UIManager.HasPanel<SystemText>() && UIManager.GetPanelScript<SystemText>().GetComponentsInChildren<Text>(true).Any(t => t.text == key);
+
+    [Fact]
+    public void CharacterInfoShowsTheRolesHpAndExperience()
+    {
+        GameHarness.Click(UI + "PlayerMainPanel/character");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<CharacterMainPanel>(), 2, 5));
+        const string Mid = UI + "CharacterMainPanel/AllPanel/Right/CharacterPanel/PropertyPanelMid/";
+        Assert.Equal("1000", GameHarness.TextAt(Mid + "BG_Bottom/PropertyNumPanel/Viewport/Content/HP/BG/HPNum"));
+        // PlayerExp 0 of PlayerUpgradeExp 100, shown in segments of UIShowLevelTimes (1).
+        Assert.Equal("0/100", GameHarness.TextAt(Mid + "BG_Top/ExpPanel/ExpNum"));
+        Job.Close<CharacterMainPanel>();
+    }
+
+    [Fact]
+    public void BagTabsListEachKindOfItem()
+    {
+        OpenBag();
+        GameHarness.Click(Bag + "Right/TabGrid/Equip");
+        Assert.Equal(new[] { "Equip10010_0", "Equip10051_1" }, ShownCells());
+        GameHarness.Click(Bag + "Right/TabGrid/Material");
+        Assert.Equal(new[] { "Item9002_0" }, ShownCells());
+        GameHarness.Click(Bag + "Right/TabGrid/Other");
+        Assert.Equal(new[] { "Item9001_0", "Item9003_1" }, ShownCells());
+        Job.Close<CharacterMainPanel>();
+    }
+
+    [Fact]
+    public void ItemTipUsesSellsAndDresses()
+    {
+        OpenBag();
+        // An item above the role's level: the tip's use button says so and sends nothing.
+        Tip<ItemTipPanel>("Item9003_4");
+        int before = GameHarness.Shared.ServerLog.Count;
+        GameHarness.Click(ItemTip);
+        Assert.True(GameHarness.StepUntil(() => Shows("ItemTipPanel_UseTip"), 2, 5));
+        Assert.DoesNotContain(GameHarness.Shared.ServerLog.Skip(before), l => l.Contains("string \"b5\""));
+        // Use (the tip's first button).
+        Tip<ItemTipPanel>("Item9001_0");
+        Assert.True(Job.Sends(() => GameHarness.Click(ItemTip), "CLIENT_CUSTOMMSG_TOOL_BOX(302) [int 6, string \"b1\", int 1, int 17]"));
+        // Sell 2 of the stack of 5: the count panel shows the price (5 each), then the confirm box.
+        Tip<ItemTipPanel>("Item9002_1");
+        GameHarness.Click(ItemTip);
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<MUsePanel>(), 2, 5));
+        Assert.Equal("25", GameHarness.TextAt(UI + "MUsePanel/UseItemBg/Sell/Text"));
+        GameHarness.Type(UI + "MUsePanel/UseItemBg/InputField", "2");
+        GameHarness.Click(UI + "MUsePanel/UseItemBg/Confirm");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<SystemPrompt>(), 2, 5));
+        Assert.True(Job.Sends(() => GameHarness.Click(UI + "SystemPrompt/sure"), "CLIENT_CUSTOMMSG_TOOL_BOX(302) [int 1, string \"b2\", int 2, int 17]"));
+        // Dress the helmet (bag slot 4) into equip slot 5.
+        Tip<EquipTipPanel>("Equip10051_3");
+        Assert.True(Job.Sends(() => GameHarness.Click(EquipTip), "CLIENT_CUSTOMMSG_CONTAINER(3) [int 5, int 17, int 4, int 1, int 5]"));
+        Job.Close<CharacterMainPanel>();
+    }
+
+    [Fact]
+    public void StrengthenShowsItsCostAndAsksForTheWornWeapon()
+    {
+        // The HUD's head opens the function menu; its melt button opens the strengthen tab on the first worn piece.
+        GameObject melt = GameHarness.Find(UI + "PlayerMainPanel/RootNode/FunctionPanel/Mid/1/melt");
+        if (!melt.activeInHierarchy)
+            GameHarness.Click(UI + "PlayerMainPanel/HideNode/headbg");
+        Assert.True(GameHarness.StepUntil(() => melt.activeInHierarchy, 2, 5));
+        GameHarness.Click(UI + "PlayerMainPanel/RootNode/FunctionPanel/Mid/1/melt");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<CharacterMainPanel>(), 2, 5));
+        const string Part = UI + "CharacterMainPanel/AllPanel/Right/EquipPanel/StrengthenBottom/StrengthenPart/";
+        // The green weapon (slot 1) at +0: level 1's cost (equipstrengthen row 1).
+        Assert.Equal("100", GameHarness.TextAt(Part + "Bottom/MoneyItem/Text"));
+        Assert.True(Job.Sends(() => GameHarness.Click(Part + "Bottom/StrengthenOne"), "CLIENT_CUSTOMMSG_EQUIP_STRENGTHEN(301) [int 0, int 1]"));
+        Job.Close<CharacterMainPanel>();
+    }
+}
