@@ -10,7 +10,7 @@ public class CharacterBagJobTests
 {
     const string UI = "UIRoot/UICamera/";
     const string Bag = UI + "CharacterMainPanel/AllPanel/Right/CharacterPanel/BagPanelMid/";
-    const string Cells = Bag + "Left/BG_Top/Canvas/BgPanel/ScrollView/";
+    const string Cells = Bag + "Left/BG_Top/Canvas/BgPanel/ScrollView/Viewport/Content/";
     const string ItemTip = UI + "ItemTipPanel/TipBG/Tab/Grid/SourceBtn(Clone)";
     const string EquipTip = UI + "EquipTipPanel/AllPanel/TipObject/MaskBG/Top/Grid/SourceBtn(Clone)";
 
