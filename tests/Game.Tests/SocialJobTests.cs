@@ -3,6 +3,7 @@
 // panels' own buttons and fields, on GameHarness with the default world (friends, a team, mails).
 using System.Linq;
 using Galletro.Client.Core;
+using Galletro.Client.Core.Util;
 using Galletro.Client.Logic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -197,7 +198,7 @@ public class SocialJobTests
     }
 
     [Fact]
-    public void GuildListIsShownAndAGuildIsCreated()
+    public void GuildListIsShownAGuildIsCreatedAndItsPanelShowsIt()
     {
         JobWire.Sends("CLIENT_CUSTOMMSG_GUILD(203) [int 1, int 0]", () => ClickHud("guild"));
         Assert.True(GameHarness.IsOpen<GuildListPanel>());
@@ -213,7 +214,30 @@ public class SocialJobTests
         Assert.True(SendsNothing("CLIENT_CUSTOMMSG_GUILD(203) [int 0,", () => GameHarness.Click(UI + "GuildListPanel/BG/CreateGuildPanel/AllPanel/ConfirmBtn")));
         GameHarness.Type(UI + "GuildListPanel/BG/CreateGuildPanel/AllPanel/InputField", "Owls");
         JobWire.Sends("CLIENT_CUSTOMMSG_GUILD(203) [int 0, widestr \"Owls\"]", () => GameHarness.Click(UI + "GuildListPanel/BG/CreateGuildPanel/AllPanel/ConfirmBtn"));
-        CloseBy<GuildListPanel>("GuildListPanel/BG/CloseBG/CloseBtn");
+        // The server makes the role the guild's leader: the list gives way to the guild's own panel, which asks for the guild.
+        JobWire.Sends("CLIENT_CUSTOMMSG_GUILD(203) [int 7]", () => RoleProps("{\"GuildName\": \"Owls\"}"));
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<GuildInfoPanel>() && !GameHarness.IsOpen<GuildListPanel>(), 2));
+        // SC_GUILD_GUILD_INFO: name, leader, level, members, max, exp, max exp, notice, contribution, max, applies,
+        // own post, rank, declaration, power, boss, boss exp, auto agree, capital, dance.
+        JobWire.Feed(CMsgHeader.CLIENT_MSG_GUILD_MANAGE, (int)MessageDefine.SCGuildMsg.SC_GUILD_GUILD_INFO, WideStr.Make("Owls"), WideStr.Make("Bai"),
+            1, 2, 30, 10, 100, WideStr.Make(""), 0, 0, 0, 1, 5, WideStr.Make(""), 3000, "", 0, 0, 0, 0);
+        Assert.Equal("Owls", GameHarness.TextAt(UI + "GuildInfoPanel/AllPanel/Left/InfoPanel/GuildNameBG/GuildName"));
+        // Its activities (GuildLocalActivity's two rows).
+        Assert.Equal(2, Panel<GuildInfoPanel>().gameObject.FindChild<Transform>("AllPanel/Left/ActivityPanel/Content")
+            .GetComponentsInChildren<Text>().Count(t => t.name == "textActivityName"));
+        CloseBy<GuildInfoPanel>("GuildInfoPanel/BG_Closed/ClosedBtn");
+        RoleProps("{\"GuildName\": \"\"}");
+    }
+
+    /// <summary>The server's change of the role's properties (SM_PROPERTY on the role), as world.json writes them.</summary>
+    static void RoleProps(string props)
+    {
+        GameHarness game = GameHarness.Shared;
+        StoreArchive ar = StoreArchive.Load(new byte[256], 256);
+        game.Server.World.WriteProps(ar, System.Text.Json.JsonDocument.Parse(props).RootElement, new System.Collections.Generic.Dictionary<string, string>());
+        ObjectID id = new ObjectID(game.Server.World.PlayerId.M_nIdent, game.Server.World.PlayerId.M_nSerial);
+        ((GameCore)Instance.Get<Game>().GetCore()).OnObjectProperty(0, ref id, LoadArchive.Load(ar.GetData(), ar.GetOffset()));
+        GameHarness.StepUntil(() => false, 0.1);
     }
 
     [Fact]
