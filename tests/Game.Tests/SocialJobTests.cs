@@ -131,6 +131,10 @@ public class SocialJobTests
         // The second row asks to read its mail; the server's mail (kind 7) shows in the reading pane.
         Button second = titles.First(t => t.text == "mail_title_2").transform.parent.GetComponent<Button>();
         JobWire.Sends("CLIENT_CUSTOMMSG_SYSTEM_MAIL(204) [int 7, string \"mail_2\"]", () => WorldJobTests.Click(second));
+        // Kind 7: success, id, sender, lifetime, time, type, title, text, capital, items, read, received.
+        JobWire.Feed(CMsgHeader.CLIENT_MSC_MAIL, 7, 1, "mail_2", "sys", 604800L, 1700000100L, 0, "mail_title_2", "mail_text_2", "", "", 1, 0);
+        Assert.Equal("mail_title_2", GameHarness.TextAt(UI + "FriendPanel/STitle"));
+        Assert.Equal("mail_text_2", GameHarness.TextAt(UI + "FriendPanel/SContant"));
         CloseBy<FriendPanel>("FriendPanel/CloseBtn");
     }
 
@@ -150,6 +154,9 @@ public class SocialJobTests
         Text[] names = Cells(Panel<RankPanel>().gameObject.FindChild<LoopVerticalScrollRect>("ScrollView")).Where(t => t.name == "PlayerName").ToArray();
         Assert.Equal(2, names.Length);
         Assert.Contains(names, t => t.text.Contains("Bai"));
+        // The role's own place (query 2): not on the list.
+        JobWire.Feed(CMsgHeader.CLIENT_MSG_RANK_INFO, 101, 2, "player_level_rank_list", 0, 0, 0, 8);
+        Assert.Equal("RankPanel_NoRank", GameHarness.TextAt(UI + "RankPanel/MyRankText"));
         // Viewing a player: the row asks the server for that player's data.
         Button row = names.First(t => t.text.Contains("Bai")).GetComponentInParent<Button>();
         JobWire.Sends("CLIENT_CUSTOMMSG_SNS_DATA(14) [int 9, widestr \"Bai\"]", () => WorldJobTests.Click(row));
@@ -241,7 +248,7 @@ public class SocialJobTests
     }
 
     [Fact]
-    public void MarryPanelAsksForTheHistoryAndShowsIt()
+    public void MarryPanelShowsTheHistoryAndAConfessionIsSent()
     {
         JobWire.Sends("CLIENT_CUSTOMMSG_LOVERS(1111) [int 8]", () => ClickHud("Marry"));
         Assert.True(GameHarness.IsOpen<MarryPanel>());
@@ -253,7 +260,19 @@ public class SocialJobTests
             WideStr.Make("Bai"), WideStr.Make("Lan"), WideStr.Make("Yun"), WideStr.Make("Mei"));
         Transform history = Panel<MarryPanel>().gameObject.FindChild<Transform>("Panel/All/Right/Scroll View/Viewport/Content");
         Assert.Equal(new[] { "Bai", "Yun" }, history.GetComponentsInChildren<Text>().Where(t => t.name == "ManName").Select(t => t.text).ToArray());
-        CloseBy<MarryPanel>("MarryPanel/closeBtn");
+        // Marry: the friend panel's marriage page, then the list of friends one may confess to
+        // (MarrySet's intimacy 10 and the other sex: Lan and Mei, not Bai).
+        GameHarness.Click(UI + "MarryPanel/Panel/MarryBtn");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<FriendPanel>(), 2));
+        GameHarness.Click(UI + "FriendPanel/Root/Bottom/Right/MarriagePanel/Middle/NoInfo/GoMarry");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<MarryListPanel>(), 2));
+        Transform candidates = Panel<MarryListPanel>().gameObject.FindChild<Transform>("All/Scroll View/Viewport/Content");
+        Text[] names = candidates.GetComponentsInChildren<Text>().Where(t => t.name == "Name").ToArray();
+        Assert.Equal(new[] { "Lan", "Mei" }, names.Select(t => t.text).OrderBy(n => n).ToArray());
+        Button confess = names.First(t => t.text == "Lan").transform.parent.GetComponentsInChildren<Button>().First(b => b.name == "Confess");
+        JobWire.Sends("CLIENT_CUSTOMMSG_LOVERS(1111) [int 1, string \"uid_lan\"]", () => WorldJobTests.Click(confess));
+        CloseBy<FriendPanel>("FriendPanel/CloseBtn");
+        if (GameHarness.IsOpen<MarryPanel>()) CloseBy<MarryPanel>("MarryPanel/closeBtn");
     }
 
     [Fact]
