@@ -104,6 +104,7 @@ public class SocialJobTests
         GameHarness.Click(UI + "FriendPanel/MyFriendBtn");
         Text[] rows = Cells(Panel<FriendPanel>().gameObject.FindChild<LoopVerticalScrollRect>("MainScroll"));
         Assert.Equal(new[] { "Bai", "Lan", "Mei" }, rows.Where(t => t.name == "Name").Select(t => t.text).OrderBy(n => n).ToArray());
+        Assert.Equal("12", rows.First(t => t.name == "Name" && t.text == "Bai").transform.parent.GetComponentsInChildren<Text>().First(t => t.name == "Level").text);
         // Search: the recommendation list is asked for, then a name typed and added.
         JobWire.Sends("CLIENT_CUSTOMMSG_FRIEND(202) [int 5, int 0, widestr \"\"]", () => GameHarness.Click(UI + "FriendPanel/SearchFriendBtn"));
         // An empty name is refused.
