@@ -177,6 +177,11 @@ public class SocialJobTests
         // team_rec's two members, the role (leader) first.
         Assert.Equal(GameHarness.TextAt(HUD + "roleName"), GameHarness.TextAt(UI + "MyTeamPanel/teamMemberPrefab01/memberName"));
         Assert.Equal("Bai", GameHarness.TextAt(UI + "MyTeamPanel/teamMemberPrefab02/memberName"));
+        // The leader's team conditions: a level range that is not a range (no team info yet: 0 to 0) is refused.
+        GameHarness.Click(UI + "MyTeamPanel/EditBtn");
+        Assert.True(SendsNothing("CLIENT_CUSTOMMSG_TEAM(215) [int " + (int)TeamPanel.SubMessageId.CLIENT_CUSTOMMSG_TEAM_SET_TEAM_OBJECT_ID + ",",
+            () => GameHarness.Click(UI + "MyTeamPanel/teamConditionConfirmBtn")));
+        GameHarness.Click(UI + "MyTeamPanel/conditionBackBtn");
         JobWire.Sends("CLIENT_CUSTOMMSG_TEAM(215) [int 4]", () => GameHarness.Click(UI + "MyTeamPanel/LeaveTeamBtn"));
         CloseBy<MyTeamPanel>("MyTeamPanel/backBtn");
         FunctionMenu(false);
