@@ -202,6 +202,25 @@ public class ShopPvpJobTests
         Assert.True(GameHarness.StepUntil(() => !GameHarness.IsOpen<CampSelectionPanel>(), 2));
     }
 
+    [Fact]
+    public void RevengeListsTheEnemiesWithTheirPowerAndAsksForTheChosenOne()
+    {
+        // The world's enemy list (enemy_rec): Foe1 (power 5000) and Foe2 (7000); the first is looked up on open.
+        Assert.True(Job.Sends(() => GameHarness.Click(HUD + "enemyChallenge"), "CLIENT_CUSTOMMSG_SNS_DATA(14) [int 9, widestr \"Foe1\"]"));
+        Transform group = UIManager.GetPanelScript<EnemyChallengePanel>().gameObject.FindChild<Transform>("EnemyGroup");
+        var rows = group.Cast<Transform>().Where(t => t.gameObject.activeSelf).ToDictionary(
+            t => t.gameObject.FindChild<Text>("EnemyName").text, t => t);
+        Assert.Equal("7000", rows["Foe2"].gameObject.FindChild<Text>("FightNum").text);
+        Assert.Equal("5000", rows["Foe1"].gameObject.FindChild<Text>("FightNum").text);
+        // Before the chosen enemy's data has come back, the challenge button sends nothing.
+        int sent = GameHarness.Shared.ServerLog.Count(l => l.Contains("CLIENT_CUSTOMMSG_DIG_TREASURE(262) [int 0"));
+        GameHarness.Click(UI + "EnemyChallengePanel/ConfirmBtn");
+        GameHarness.StepUntil(() => false, 0.3, 5);
+        Assert.Equal(sent, GameHarness.Shared.ServerLog.Count(l => l.Contains("CLIENT_CUSTOMMSG_DIG_TREASURE(262) [int 0")));
+        Assert.True(Job.Sends(() => ExecuteClick(rows["Foe2"].gameObject), "CLIENT_CUSTOMMSG_SNS_DATA(14) [int 9, widestr \"Foe2\"]"));
+        Job.Close<EnemyChallengePanel>();
+    }
+
     static void Dump(Transform t, string ind)
     {
         if (!t.gameObject.activeInHierarchy) return;
