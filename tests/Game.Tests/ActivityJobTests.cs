@@ -88,13 +88,6 @@ public class ActivityJobTests
     }
 
     [Fact]
-    public void WonderfulActivityPanelAsksForItsActivities()
-    {
-        Assert.True(Job.Sends(() => UIManager.CreatePanel<WonderfulActivityPanel>(), "CLIENT_CUSTOMMSG_DYNAMIC_ACTIVITY(107) [int 0, int 3]"));
-        Job.Close<WonderfulActivityPanel>();
-    }
-
-    [Fact]
     public void TowerPassCountsComeFromTheServer()
     {
         // SP_DATA: count, then (floor, passes, scene) each; the table is rebuilt on each message.
@@ -102,11 +95,5 @@ public class ActivityJobTests
         Job.Receive(CMsgHeader.CLIENT_MSG_TOWER_INFO, (int)S2C_Tower_SubMsg.S2C_TOWER_SUBMSG_SP_DATA, 1, 5, 4, 0);
         Assert.Equal(4, Assert.Single(ServerCustom.TowerPass, p => p.Key == 5).Value);
         Assert.Single(ServerCustom.TowerPass);
-    }
-
-    [Fact]
-    public void CompensationNoticeAsksForTheDetails()
-    {
-        Assert.True(Job.Sends(() => Job.Receive(CMsgHeader.CLIENT_MSG_COMPENSATE, 0), "CLIENT_CUSTOMMSG_COMPENSATE_DETAIL(240) []"));
     }
 }

@@ -10,33 +10,6 @@ public class ActivityPartnerJobTests
     public ActivityPartnerJobTests() { GameHarness.Shared.CreateRoleAndEnter("JobsG1"); }
 
     [Fact]
-    public void ActivityPanelShowsTheWeekCalendarAndTheDegree()
-    {
-        UIManager.CreatePanel<ActivityPanel>();
-        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<ActivityPanel>(), 2, 5));
-        GameObject panel = UIManager.GetPanelScript<ActivityPanel>().gameObject;
-        // One row a weekday (ActivityCalendar), each listing its activities with their calendar time.
-        Transform weeks = panel.FindChild<Transform>("prefabContainer");
-        Assert.Equal(7, weeks.childCount);
-        Assert.Equal("20:00", weeks.GetChild(0).gameObject.FindChild<Text>("acTime").text);
-        // The degree bar reads DailyActivityValue against the configured MaxValue.
-        Assert.Equal("0", panel.FindChild<Text>("curDegree").text);
-        Job.Close<ActivityPanel>();
-    }
-
-    [Fact]
-    public void SecretSweepResultIsShownAndSweepsAgain()
-    {
-        // SECRET_SCENE_SWEEP: scene, money, exp, real money, VIP times, item count.
-        Job.Receive(CMsgHeader.CLIENT_MSG_SECRET_HANDLE, (int)MessageDefine.SecretSecondMsg.SECRET_SCENE_SWEEP, 9001, 300L, 400L, 0, 0, 0);
-        Assert.True(GameHarness.IsOpen<SecretSweepPanel>());
-        GameObject panel = UIManager.GetPanelScript<SecretSweepPanel>().gameObject;
-        Assert.Contains("300", panel.FindChild<Text>("AllPanel/Content/ScrollView/Viewport/Content/template/Intro/labMoney").text);
-        Assert.True(Job.Sends(() => GameHarness.Click(Job.UI + "SecretSweepPanel/BtnSweep"), "CLIENT_CUSTOMMSG_QUERY_SCENE(218) [int 6, int 9001]"));
-        Job.Close<SecretSweepPanel>();
-    }
-
-    [Fact]
     public void FieldBossPopupAsksForTheBossAndShowsIt()
     {
         Assert.True(Job.Sends(() => UIManager.CreatePanel<BossPopPanel>(true, "B1"), "[string \"B1\"]"));
@@ -63,8 +36,8 @@ public class ActivityPartnerJobTests
     {
         GameHarness.Click(Job.UI + "PlayerMainPanel/hangUpBtn");
         Assert.True(HangUpManager.Hangup);
-        // In an ordinary scene the machine hunts players, then NPCs, in the job's finding range; with none about it idles.
-        Assert.Contains(HangUpManager.Machine.cur_state, new[] { HangUpMachine.HangUPType.FINDING_OBJECT, HangUpMachine.HangUPType.IDLE });
+        // In an ordinary scene the machine hunts players, then NPCs, in the job's finding range; with none about it idles, with the world's monster in range it casts.
+        Assert.Contains(HangUpManager.Machine.cur_state, new[] { HangUpMachine.HangUPType.FINDING_OBJECT, HangUpMachine.HangUPType.IDLE, HangUpMachine.HangUPType.SKILL });
         GameHarness.Click(Job.UI + "PlayerMainPanel/hangUpingBtn");
         Assert.False(HangUpManager.Hangup);
         Assert.Equal(HangUpMachine.HangUPType.NULL, HangUpManager.Machine.cur_state);

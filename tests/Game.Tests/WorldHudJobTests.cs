@@ -79,16 +79,45 @@ public class WorldHudJobTests
     }
 
     [Fact]
-    public void SkillBarCastsTheCareersSkillsAndRefusesALockedOne()
+    public void SkillBarCastsAtTheMonsterAndRefusesALockedSkill()
     {
+        // The role walks to the monster's mark on the map first.
+        GameHarness.Click(HUD + "/mapBtn");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<MapPanel>(), 2));
+        GameHarness.Click(Map + "/markContainer/Monster1001");
+        GameHarness.Click(Map + "/markContainer/Monster1001");
+        Assert.True(GameHarness.StepUntil(() => !FindRoadTool.isAutoMoving && Vector3.Distance(ObjectManager.mRole.Position, new Vector3(6, 0, -4)) < 2, 10, 5));
+        GameHarness.Click(Map + "/backBtn");
         // The role's skills 1x101 and 1x102 are in its skill view (world.json view 7); 1x103 is not.
         Assert.True(JobSent(() => GameHarness.Click(HUD + "/skill01"), "CLIENT_CUSTOMMSG_USE_SKILL(701) [string \"11101\""));
+        Assert.EndsWith("object 3-1, int 0, int -1]", game.ServerLog.Last(l => l.Contains("USE_SKILL(701)")));
         GameHarness.StepUntil(() => Instance.Get<SkillControl>().GetbPublicCD() <= 0 && !ObjectManager.mRole.IsPlaySkill, 5, 5);
         Assert.True(JobSent(() => GameHarness.Click(HUD + "/skill02"), "CLIENT_CUSTOMMSG_USE_SKILL(701) [string \"11102\""));
         int casts = Logged(game, "USE_SKILL(701)");
         GameHarness.Click(HUD + "/skill03");
         Assert.True(GameHarness.StepUntil(() => Shows("SkillIsLocked"), 2));
         Assert.Equal(casts, Logged(game, "USE_SKILL(701)"));
+    }
+
+    [Fact]
+    public void DroppedCopperAndItemArePickedAndTheItemIsListed()
+    {
+        // THING_RESULT: the dropping object (the role itself here), the drop type, then item id and amount pairs.
+        ObjectID role = new ObjectID(game.Server.World.PlayerId.M_nIdent, game.Server.World.PlayerId.M_nSerial);
+        int listed = ChatModule.GetShowList(ChatType.System).Count(c => c.text == "ItemPick_PanelCount");
+        Assert.True(JobSent(() => WorldJobTests.Receive(CMsgHeader.CLIENT_MSG_THING_RESULT, role, "", "COPPER", 100, "Item9002", 2), "PICK_UP_DROP_ITEM(104) [string \"COPPER\", int 100]"));
+        Assert.True(WorldJobTests.Sent(game, CustomHeader.CLIENT_CUSTOMMSG_PICK_UP_DROP_ITEM, "string \"Item9002\", int 2"));
+        // The item (not the copper) flies to the role; ItemPickPanel lists it and echoes it to the system chat.
+        Assert.True(GameHarness.StepUntil(() => ChatModule.GetShowList(ChatType.System).Count(c => c.text == "ItemPick_PanelCount") > listed, 5, 5));
+    }
+
+    [Fact]
+    public void RedPointPushedOnEnteringLightsTheWelfareDot()
+    {
+        // world.json's onReady pushes NEW_NOTIFY(416) [5 (month sign), 1].
+        GameObject dot = GameHarness.Find(HUD + "/RootNode/Root/RightTopPanel/HideRightTop/ActivityBtnContainer/GridLayerOut/DynamicActivity/redPoint");
+        Assert.True(ServerRedPointManager.GetRedPoint(ServerRedPointType.NEW_NOTIFY_MONTHSIGN));
+        Assert.True(dot.activeSelf);
     }
 
     static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
