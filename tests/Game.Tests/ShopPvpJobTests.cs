@@ -221,17 +221,26 @@ public class ShopPvpJobTests
         Job.Close<EnemyChallengePanel>();
     }
 
-    static void Dump(Transform t, string ind)
+    [Fact]
+    public void DuelIsAskedOfTheOtherPlayerChosenOnTheHud()
     {
-        if (!t.gameObject.activeInHierarchy) return;
-        var text = t.GetComponent<Text>();
-        System.Console.Error.WriteLine(ind + t.name + (text != null ? " \"" + text.text + "\"" : "") + "");
-        foreach (Transform c in t) Dump(c, ind + "  ");
+        // The other player the world puts in view. A touch on it (SelectPlayerBehavior: a raycast,
+        // which the stand-in's physics cannot hit) hands the HUD its selection.
+        CGameObject other = ObjectManager.FindObjectByName("Other1");
+        Assert.NotNull(other);
+        ObjectManager.mRole.mPlayerMainPanel.ShowSelectUI(new[] { other, null });
+        GameHarness.Click(HUD + "RootNode/Root/Center/SelectPlayer/selectBg");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<SystemBtnList>(), 2, 5));
+        Transform duel = GameHarness.Find(UI + "SystemBtnList/Root/BG/Grid").transform.Cast<Transform>()
+            .First(b => b.gameObject.FindChild<Text>("Text").text == "CompetitionPanel_PVP");
+        Assert.True(Job.Sends(() => ExecuteClick(duel.gameObject), "CLIENT_CUSTOMMSG_INFORMAL_PVP(281) [int 1, widestr \"Other1\"]"));
+        Job.Close<SystemBtnList>();
     }
 
     static void ExecuteClick(GameObject go)
     {
-        var data = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current);
+        // As the input module does: the pressed object is the one under the finger.
+        var data = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { pointerPress = go };
         UnityEngine.EventSystems.ExecuteEvents.Execute(go, data, UnityEngine.EventSystems.ExecuteEvents.pointerClickHandler);
     }
 }
