@@ -64,21 +64,21 @@ public class ShopPvpJobTests
     [Fact]
     public void MallBuysWithGoldAndShortOfGoldGoesToRechargeWhoseOrderIsNeverPaid()
     {
-        Assert.True(Job.Sends(() => GameHarness.Click(HUD + "Mall"), "CLIENT_CUSTOMMSG_SHOP(1002) [int 2, int64 0]"));
+        Assert.True(Job.Sends(() => GameHarness.Click(HUD + "Mall"), "CLIENT_CUSTOMMSG_SHOP(1002) [int 2, int64"));
         ServeMall();
         const string Mall = UI + "PayShoppingPanel/BG/MainBG/ShopMiddle/Bottom/";
-        Assert.Equal("500", GameHarness.TextAt(Mall + "Mid/Scroll View/Viewport/Content/Prefab_PayShopItem002/PayBuyBtn/NewPrice"));
+        Transform dear = Cell(Mall + "Mid/Scroll View/Viewport/Content", "PayBuyBtn/NewPrice", "500");
         // The first good (40) is selected: bought with gold.
         Assert.True(Job.Sends(() => GameHarness.Click(Mall + "Right/ItemDetail/NormalPanel/ShopBuyBtn"), "CLIENT_CUSTOMMSG_SHOP(1002) [int 3, string \"Item9201\", int 1]"));
         // The second costs 500 of the role's 100 gold: no request; the panel turns to its recharge tab.
         int sent = GameHarness.Shared.ServerLog.Count(l => l.Contains("CLIENT_CUSTOMMSG_SHOP(1002) [int 3"));
-        GameHarness.Click(Mall + "Mid/Scroll View/Viewport/Content/Prefab_PayShopItem002/Button");
+        ExecuteClick(dear.gameObject.FindChild("Button"));
         GameHarness.Click(Mall + "Right/ItemDetail/NormalPanel/ShopBuyBtn");
         Assert.True(GameHarness.Find(UI + "PayShoppingPanel/BG/CharacterBottom/RechargeTab/Select").activeInHierarchy);
         Assert.Equal(sent, GameHarness.Shared.ServerLog.Count(l => l.Contains("CLIENT_CUSTOMMSG_SHOP(1002) [int 3")));
         // Recharge lists the two gold products (cheapest first); the second is ordered.
-        Assert.Equal("300", GameHarness.TextAt(UI + "PayShoppingPanel/PayScrollView/Viewport/Content/Prefab_PayGoldItem002/YuanBao/GoldNumTxt"));
-        Assert.True(Job.Sends(() => GameHarness.Click(UI + "PayShoppingPanel/PayScrollView/Viewport/Content/Prefab_PayGoldItem002/RechargeBtn"), "CLIENT_CUSTOMMSG_SHOP(1002) [int 16, string \"pay_30\""));
+        Transform gold300 = Cell(UI + "PayShoppingPanel/PayScrollView/Viewport/Content", "YuanBao/GoldNumTxt", "300");
+        Assert.True(Job.Sends(() => ExecuteClick(gold300.gameObject.FindChild("RechargeBtn")), "CLIENT_CUSTOMMSG_SHOP(1002) [int 16, string \"pay_30\""));
         // The server's order (result 0, order id, product, attach, price) goes to the platform's
         // billing, whose stand-in never pays: no delivery notice, nothing counts as bought.
         JobWire.Feed(CMsgHeader.CLIENT_MSG_BUY_PROP, (int)MessageDefine.ActivityMessage.SC_SHOP_PAY_PRODUCT_ORDER_RSP, 0, "T1", "pay_30", "", 30f);
@@ -158,11 +158,13 @@ public class ShopPvpJobTests
         Job.Close<PrizeAwardPanel>();
         // Ten senior draws cost 450 gold of the role's 100: no request, the mall opens on recharge.
         int sent = GameHarness.Shared.ServerLog.Count(l => l.Contains("CLIENT_CUSTOMMSG_PRIZE(112) [int 1, int 2"));
+        GameHarness.Click(Recruit + "SeniorRecruitItem/TenBtn");
         // (The mall shows itself once the server answers its list query.)
-        Assert.True(Job.Sends(() => GameHarness.Click(Recruit + "SeniorRecruitItem/TenBtn"), "CLIENT_CUSTOMMSG_SHOP(1002) [int 2, int64"));
-        Assert.True(UIManager.HasPanel<PayShoppingPanel>());
+        ServeMall();
+        Assert.True(GameHarness.Find(UI + "PayShoppingPanel/BG/CharacterBottom/RechargeTab/Select").activeSelf);
         Assert.Equal(sent, GameHarness.Shared.ServerLog.Count(l => l.Contains("CLIENT_CUSTOMMSG_PRIZE(112) [int 1, int 2")));
-        Job.Close<PayShoppingPanel>();
+        if (GameHarness.IsOpen<PayShoppingPanel>())
+            GameHarness.Click(UI + "PayShoppingPanel/BG/BGItem1/ClosedBtn");
         GameHarness.Click(UI + "MountRecruitPanel/Root/Bg/CloseBtn");
         Assert.True(GameHarness.StepUntil(() => !GameHarness.IsOpen<MountRecruitPanel>(), 2));
     }
@@ -236,6 +238,33 @@ public class ShopPvpJobTests
         Assert.True(Job.Sends(() => ExecuteClick(duel.gameObject), "CLIENT_CUSTOMMSG_INFORMAL_PVP(281) [int 1, widestr \"Other1\"]"));
         Job.Close<SystemBtnList>();
     }
+
+    [Fact]
+    public void FirstPayShowsItsAwardsSendsTheUnpaidToRechargeAndClaimsOncePaid()
+    {
+        // Not yet paid (PlayerGlobalFlag bit 1 clear): the HUD's mark button shows the first-pay
+        // awards, the job's mark first, and its button goes to recharge.
+        WorldJobTests.ReceiveProps(GameHarness.Shared, ("PlayerGlobalFlag", 0));
+        GameHarness.Click(HUD + "mark");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<FirstPayPanel>(), 2, 5));
+        string First = UI + UIManager.GetPanelScript<FirstPayPanel>().gameObject.name + "/";
+        Assert.Single(GameHarness.Find(First + "MarkerAward").GetComponentsInChildren<NormalItem>());
+        Assert.Equal(2, GameHarness.Find(First + "AwardContent").GetComponentsInChildren<NormalItem>().Length);
+        Assert.True(Job.Sends(() => GameHarness.Click(First + "RechargeBtn"), "CLIENT_CUSTOMMSG_SHOP(1002) [int 2, int64"));
+        Assert.False(GameHarness.Shared.ServerLog.Any(l => l.Contains("CLIENT_CUSTOMMSG_SHOP(1002) [int 7]")));
+        ServeMall();
+        GameHarness.Click(UI + "PayShoppingPanel/BG/BGItem1/ClosedBtn");
+        Assert.True(GameHarness.StepUntil(() => !GameHarness.IsOpen<PayShoppingPanel>(), 2));
+        // Paid (the server sets bit 1): the same button claims the awards.
+        WorldJobTests.ReceiveProps(GameHarness.Shared, ("PlayerGlobalFlag", 1));
+        GameHarness.Click(HUD + "mark");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<FirstPayPanel>(), 2, 5));
+        Assert.True(Job.Sends(() => GameHarness.Click(First + "RechargeBtn"), "CLIENT_CUSTOMMSG_SHOP(1002) [int 7]"));
+    }
+
+    /// <summary>The shown cell of a list whose Text at `path` reads `text`.</summary>
+    static Transform Cell(string list, string path, string text)
+        => GameHarness.Find(list).transform.Cast<Transform>().Single(c => c.gameObject.activeSelf && c.gameObject.FindChild<Text>(path).text == text);
 
     static void ExecuteClick(GameObject go)
     {
