@@ -4,6 +4,7 @@
 //   | key NAME down|up | wait SECONDS | dump [PATH] | quit
 using System;
 using System.Collections.Concurrent;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -110,6 +111,16 @@ static class Program
                 else Console.WriteLine("unknown key " + path);
                 return 0f;
         }
+        var point = new Vector2(0f, 0f);
+        if ((verb == "click" || verb == "press") && path != null)
+        {
+            // A path may hold spaces ("Scroll View"); two numbers at its end are the point.
+            string[] words = line.Substring(verb.Length + 1).Split(' ');
+            int n = words.Length;
+            if (n > 2 && float.TryParse(words[n - 2], NumberStyles.Float, CultureInfo.InvariantCulture, out point.x)
+                && float.TryParse(words[n - 1], NumberStyles.Float, CultureInfo.InvariantCulture, out point.y)) n -= 2;
+            path = string.Join(" ", words, 0, n);
+        }
         GameObject go = Find(path);
         if (go == null)
         {
@@ -120,8 +131,7 @@ static class Program
         {
             case "click":
             case "press":
-                string[] xy = parts.Length > 2 ? parts[2].Split(' ') : new[] { "0", "0" };
-                Pointer.Press(go, new Vector2(Number(xy[0]), Number(xy[1]))); // a point of the object's rect, from its pivot
+                Pointer.Press(go, point); // a point of the object's rect, from its pivot
                 if (verb == "click") Pointer.Release();
                 break;
             case "type":
