@@ -47,17 +47,6 @@ public class ActivityJobTests
     public ActivityJobTests() { GameHarness.Shared.CreateRoleAndEnter("JobsC1"); }
 
     [Fact]
-    public void ArenaPanelAsksForRankAndRivalsAndShowsTheRank()
-    {
-        Assert.True(Job.Sends(() => UIManager.CreatePanel<ArenaPanel>(), "CLIENT_CUSTOMMSG_ARENA_MSG(901) [int 2]"));
-        Assert.Contains(GameHarness.Shared.ServerLog, l => l.Contains("CLIENT_CUSTOMMSG_ARENA_MSG(901) [int 1]"));
-        // ARENA_S2C_REV_SELF_INFO: used, total, ranking, power, soul, list name.
-        Job.Receive(CMsgHeader.CMSG_ARENA, 1, 2, 5, 57, 100, 0, "");
-        Assert.Equal("57", GameHarness.TextAt(Job.UI + "ArenaPanel/AllPanel/Side/Right/MineRanking/MineRankingValueLab"));
-        Job.Close<ArenaPanel>();
-    }
-
-    [Fact]
     public void EnemyChallengeIsShownAndAccepted()
     {
         // 5: challenged by a player (answer time ms, name, kill time).

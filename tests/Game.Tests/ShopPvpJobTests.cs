@@ -262,6 +262,24 @@ public class ShopPvpJobTests
         Assert.True(Job.Sends(() => GameHarness.Click(First + "RechargeBtn"), "CLIENT_CUSTOMMSG_SHOP(1002) [int 7]"));
     }
 
+    [Fact]
+    public void ArenaOpensFromItsTaskLinkAndShowsTheRank()
+    {
+        // The daily task 3001 (arena challenge, the world's QuestRecord) goes to the arena.
+        GameHarness.Click(UI + "PlayerMainPanel/task");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<TaskPanel>(), 2, 5));
+        GameHarness.Click(UI + "TaskPanel/ActivityBtn");
+        Assert.Equal("Task3001_Title", GameHarness.TextAt(UI + "TaskPanel/SelectedTaskTitle"));
+        Assert.True(Job.Sends(() => GameHarness.Click(UI + "TaskPanel/GotoBtn"), "CLIENT_CUSTOMMSG_ARENA_MSG(901) [int 2]"));
+        Assert.True(GameHarness.IsOpen<ArenaPanel>());
+        Assert.Contains(GameHarness.Shared.ServerLog, l => l.Contains("CLIENT_CUSTOMMSG_ARENA_MSG(901) [int 1]"));
+        // ARENA_S2C_REV_SELF_INFO: used, total, ranking, power, soul, list name.
+        Job.Receive(CMsgHeader.CMSG_ARENA, 1, 2, 5, 57, 100, 0, "");
+        Assert.Equal("57", GameHarness.TextAt(UI + "ArenaPanel/AllPanel/Side/Right/MineRanking/MineRankingValueLab"));
+        Job.Close<ArenaPanel>();
+        Job.Close<TaskPanel>();
+    }
+
     /// <summary>The shown cell of a list whose Text at `path` reads `text`.</summary>
     static Transform Cell(string list, string path, string text)
         => GameHarness.Find(list).transform.Cast<Transform>().Single(c => c.gameObject.activeSelf && c.gameObject.FindChild<Text>(path).text == text);
