@@ -15,11 +15,11 @@ public class ShopPvpJobTests
 
     public ShopPvpJobTests() { GameHarness.Shared.CreateRoleAndEnter("ShopPv"); }
 
-    /// <summary>A button of the HUD's function panel, which the head button shows.</summary>
-    static void ClickFunction(string path)
+    /// <summary>Shows or hides the HUD's function panel (its head button; the panel slides for a moment).</summary>
+    static void FunctionMenu(bool open)
     {
-        if (!GameHarness.Find(HUD + path).activeInHierarchy) GameHarness.Click(HUD + "HideNode/headbg");
-        GameHarness.Click(HUD + path);
+        if (GameHarness.Find(HUD + "RootNode/FunctionPanel/Mid").activeSelf != open) GameHarness.Click(HUD + "HideNode/headbg");
+        GameHarness.StepUntil(() => false, 0.7);
     }
 
     /// <summary>The server's answers to the mall's queries. The mall list: version, one category, then
@@ -37,7 +37,8 @@ public class ShopPvpJobTests
     public void NpcShopListsTheGoodsAndBuysTwoButNotBeyondTheMoney()
     {
         const string Shop = UI + "ShopPanel/closeBtn/BGRoot/";
-        Assert.True(Job.Sends(() => ClickFunction("RootNode/FunctionPanel/Mid/2/shopping"), "CLIENT_CUSTOMMSG_SHOP_MANAGER(105) [int 3, int 1]"));
+        FunctionMenu(true);
+        Assert.True(Job.Sends(() => GameHarness.Click(HUD + "RootNode/FunctionPanel/Mid/2/shopping"), "CLIENT_CUSTOMMSG_SHOP_MANAGER(105) [int 3, int 1]"));
         // The coin shop's goods: type, capital (copper), refreshes, max, count, then per good index,
         // item, colour, stock, price, diamond price, discount, buy flag, show state.
         JobWire.Feed(CMsgHeader.CLIENT_MSG_SHOP_DATA, (int)MessageDefine.SERVER_SUB_MSG.SC_SUB_SHOP_RETRIEVE, 1, 0, 2, 5, 2,
@@ -59,6 +60,7 @@ public class ShopPvpJobTests
         Assert.True(GameHarness.IsOpen<ExchangePanel>());
         Job.Close<ExchangePanel>();
         Job.Close<ShopPanel>();
+        FunctionMenu(false);
     }
 
     [Fact]

@@ -193,17 +193,17 @@ public class SocialJobTests
         // The server takes the role out of its team (TeamID 0): the team button now opens the team list.
         WorldJobTests.ReceiveProps(GameHarness.Shared, ("TeamID", 0));
         FunctionMenu(true);
-        JobWire.Sends("CLIENT_CUSTOMMSG_TEAM(215) [int " + (int)TeamPanel.SubMessageId.CLIENT_CUSTOMMSG_TEAM_GET_TEAM_LIST + ", int 301]",
+        JobWire.Sends("CLIENT_CUSTOMMSG_TEAM(215) [int " + (int)TeamPanel.SubMessageId.CLIENT_CUSTOMMSG_TEAM_GET_TEAM_LIST + ", int 1]",
             () => ClickHud("RootNode/FunctionPanel/Mid/2/Team"));
         Assert.True(GameHarness.IsOpen<TeamPanel>());
         // The server's list: count, then per team target, members (name, level, job, sex, duty, power), level range.
         JobWire.Feed(CMsgHeader.CLIENT_MSG_CONFIRM_INVITE_ADD_TEAM, (int)TeamPanel.SubMessageId.CLIENT_CUSTOMMSG_TEAM_GET_TEAM_LIST, 2,
-            301, 2, WideStr.Make("Bai"), 12, 1, 1, 1, 900, WideStr.Make("Lan"), 15, 2, 2, 0, 1200, 1, 30,
-            301, 1, WideStr.Make("Yun"), 20, 3, 1, 1, 1500, 1, 30);
+            1, 2, WideStr.Make("Bai"), 12, 1, 1, 1, 900, WideStr.Make("Lan"), 15, 2, 2, 0, 1200, 1, 30,
+            1, 1, WideStr.Make("Yun"), 20, 3, 1, 1, 1500, 1, 30);
         Transform teams = Panel<TeamPanel>().gameObject.FindChild<Transform>("nearByItemContainer");
         Text[] leaders = teams.GetComponentsInChildren<Text>().Where(t => t.name == "PlayerName").ToArray();
         Assert.Equal(new[] { "Bai", "Yun" }, leaders.Select(t => t.text).OrderBy(n => n).ToArray());
-        JobWire.Sends("CLIENT_CUSTOMMSG_TEAM(215) [int 1, int 301]", () => GameHarness.Click(UI + "TeamPanel/CreateTeamBtn"));
+        JobWire.Sends("CLIENT_CUSTOMMSG_TEAM(215) [int 1, int 1]", () => GameHarness.Click(UI + "TeamPanel/CreateTeamBtn"));
         // The server puts the role in its new team: the list closes itself.
         WorldJobTests.ReceiveProps(GameHarness.Shared, ("TeamID", 1));
         Assert.True(GameHarness.StepUntil(() => !GameHarness.IsOpen<TeamPanel>(), 2));
