@@ -15,11 +15,11 @@ public class ShopPvpJobTests
 
     public ShopPvpJobTests() { GameHarness.Shared.CreateRoleAndEnter("ShopPv"); }
 
-    /// <summary>A button of the HUD's function panel, which the head button shows.</summary>
-    static void ClickFunction(string path)
+    /// <summary>Shows or hides the HUD's function panel (its head button; the panel slides for a moment).</summary>
+    static void FunctionMenu(bool open)
     {
-        if (!GameHarness.Find(HUD + path).activeInHierarchy) GameHarness.Click(HUD + "HideNode/headbg");
-        GameHarness.Click(HUD + path);
+        if (GameHarness.Find(HUD + "RootNode/FunctionPanel/Mid").activeSelf != open) GameHarness.Click(HUD + "HideNode/headbg");
+        GameHarness.StepUntil(() => false, 0.7);
     }
 
     /// <summary>The server's answers to the mall's queries. The mall list: version, one category, then
@@ -37,7 +37,8 @@ public class ShopPvpJobTests
     public void NpcShopListsTheGoodsAndBuysTwoButNotBeyondTheMoney()
     {
         const string Shop = UI + "ShopPanel/closeBtn/BGRoot/";
-        Assert.True(Job.Sends(() => ClickFunction("RootNode/FunctionPanel/Mid/2/shopping"), "CLIENT_CUSTOMMSG_SHOP_MANAGER(105) [int 3, int 1]"));
+        FunctionMenu(true);
+        Assert.True(Job.Sends(() => GameHarness.Click(HUD + "RootNode/FunctionPanel/Mid/2/shopping"), "CLIENT_CUSTOMMSG_SHOP_MANAGER(105) [int 3, int 1]"));
         // The coin shop's goods: type, capital (copper), refreshes, max, count, then per good index,
         // item, colour, stock, price, diamond price, discount, buy flag, show state.
         JobWire.Feed(CMsgHeader.CLIENT_MSG_SHOP_DATA, (int)MessageDefine.SERVER_SUB_MSG.SC_SUB_SHOP_RETRIEVE, 1, 0, 2, 5, 2,
@@ -59,6 +60,7 @@ public class ShopPvpJobTests
         Assert.True(GameHarness.IsOpen<ExchangePanel>());
         Job.Close<ExchangePanel>();
         Job.Close<ShopPanel>();
+        FunctionMenu(false);
     }
 
     [Fact]
@@ -260,6 +262,24 @@ public class ShopPvpJobTests
         GameHarness.Click(HUD + "mark");
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<FirstPayPanel>(), 2, 5));
         Assert.True(Job.Sends(() => GameHarness.Click(First + "RechargeBtn"), "CLIENT_CUSTOMMSG_SHOP(1002) [int 7]"));
+    }
+
+    [Fact]
+    public void ArenaOpensFromItsTaskLinkAndShowsTheRank()
+    {
+        // The daily task 3001 (arena challenge, the world's QuestRecord) goes to the arena.
+        GameHarness.Click(UI + "PlayerMainPanel/task");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<TaskPanel>(), 2, 5));
+        GameHarness.Click(UI + "TaskPanel/ActivityBtn");
+        Assert.Equal("Task3001_Title", GameHarness.TextAt(UI + "TaskPanel/SelectedTaskTitle"));
+        Assert.True(Job.Sends(() => GameHarness.Click(UI + "TaskPanel/GotoBtn"), "CLIENT_CUSTOMMSG_ARENA_MSG(901) [int 2]"));
+        Assert.True(GameHarness.IsOpen<ArenaPanel>());
+        Assert.Contains(GameHarness.Shared.ServerLog, l => l.Contains("CLIENT_CUSTOMMSG_ARENA_MSG(901) [int 1]"));
+        // ARENA_S2C_REV_SELF_INFO: used, total, ranking, power, soul, list name.
+        Job.Receive(CMsgHeader.CMSG_ARENA, 1, 2, 5, 57, 100, 0, "");
+        Assert.Equal("57", GameHarness.TextAt(UI + "ArenaPanel/AllPanel/Side/Right/MineRanking/MineRankingValueLab"));
+        Job.Close<ArenaPanel>();
+        Job.Close<TaskPanel>();
     }
 
     /// <summary>The shown cell of a list whose Text at `path` reads `text`.</summary>
