@@ -236,6 +236,12 @@ public class MapPanel : PanelLogic
         EscortPath.SetActive((GameSceneManager.GetSceneMode() == SceneMode.Border));
     }
 
+    // The back button and a chosen teleport only hide the panel, so the HUD's root comes back here too.
+    protected override void OnHide()
+    {
+        UIManager.GetPanelScript<PlayerMainPanel>().SetRootState(true);
+    }
+
     protected override void OnClose(bool pushSelf)
     {
         lastSelect = null;

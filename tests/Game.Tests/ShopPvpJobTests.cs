@@ -175,9 +175,6 @@ public class ShopPvpJobTests
     public void CampPanelCampBattleAndTheOfficialElectionApply()
     {
         const string Top = HUD + "RootNode/Root/RightTopPanel/HideRightTop/ActivityBtnContainer/GridLayerOut02/";
-        // MapPanel hides the HUD's root while shown and shows it again only when closed, so a map
-        // hidden by an earlier test leaves these buttons unseen.
-        ObjectManager.mRole.mPlayerMainPanel.SetRootState(true);
         Assert.True(Job.Sends(() => GameHarness.Click(HUD + "CampInfo"), "CLIENT_CUSTOMSG_NATION(509) [int 1]"));
         Assert.True(GameHarness.IsOpen<CampPanel>());
         GameHarness.Click(UI + "CampPanel/MaskBG/Top/CloseBG/BtnClose");

@@ -18,9 +18,6 @@ public class SocialJobTests
     public SocialJobTests()
     {
         GameHarness.Shared.CreateRoleAndEnter("Social");
-        // MapPanel hides the HUD's root on open and shows it again only on close, but its back
-        // button only hides it (a kept Normal panel): after the map jobs the root stays hidden.
-        Panel<PlayerMainPanel>().SetRootState(true);
     }
 
     /// <summary>A HUD button, after the half second the HUD's buttons keep between two clicks.</summary>

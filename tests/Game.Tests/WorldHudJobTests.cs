@@ -60,6 +60,8 @@ public class WorldHudJobTests
         Assert.True(GameHarness.StepUntil(() => Logged(game, "<- RequestMove(11)") > moves, 5, 5));
         GameHarness.Click(Map + "/backBtn");
         Assert.False(GameHarness.IsOpen<MapPanel>());
+        // The HUD, hidden while the map is shown, is back.
+        Assert.True(GameHarness.Find("UIRoot/UICamera/PlayerMainPanel/RootNode/Root").activeInHierarchy);
     }
 
     [Fact]
