@@ -56,6 +56,9 @@ public static class GameSceneManager
     static void OnExitScene(SysEventServerExitScene evt)
     {
         mbSceneLoaded = false;
+        // Leaving the scene (or the game, on a role switch) takes its client objects, the role's listeners with them.
+        ObjectManager.RemovePlayerAll();
+        ObjectManager.mRole = null;
     }
 
     static void OnEntryScene(SysEventServerEntryScene evt)
@@ -117,8 +120,8 @@ public static class GameSceneManager
     {
         mfSceneProgress = 1f;
         mbSceneLoaded = true;
-        UIManager.ShowLoadingPanel(false);
         mSceneChanged.ExecuteCalls(true);
+        // The loading panel stays until the role is ready: ClientIsReady sets the camera and the scene's CG up while it shows, and closes it.
         if (ObjectManager.mRole != null) ObjectManager.mRole.CheckClientIsReady();
         PlayBgSound(false);
     }

@@ -24,6 +24,13 @@ public class ActivitySettingJobTests
         GameHarness.StepUntil(() => false, 0.1, 2);
     }
 
+    /// <summary>The panel's own close button (it hides the panel, which lets go of its listeners).</summary>
+    static void CloseBy(string button)
+    {
+        GameHarness.Click(button);
+        GameHarness.StepUntil(() => false, 0.2, 2);
+    }
+
     static GameObject Open<T>(string hudButton) where T : PanelLogic
     {
         GameHarness.Click(HUD + hudButton);
@@ -85,7 +92,8 @@ public class ActivitySettingJobTests
         Assert.Contains("100", open.FindChild<Text>("progress").text);
         Assert.True(reached.FindChild("awardBtn").activeSelf);
         Assert.False(open.FindChild("awardBtn").activeSelf);
-        JobWire.Sends("CLIENT_CUSTOMMSG_SEVEN_DAY_OBJ(280) [int 0, int 1, int 1]", () => Tap(reached.FindChild("awardBtn")));
+        Assert.Contains(">3</color>/3", reached.FindChild<Text>("progress").text);
+        JobWire.Sends("CLIENT_CUSTOMMSG_SEVEN_DAY_OBJ(280) [int 0, int 1, int 2]", () => Tap(reached.FindChild("awardBtn")));
         // Day 2 is not reached by a role created today: its goal is shown locked, with no buttons.
         Transform days = panel.FindChild<Transform>("BG/SevenDayMiddle/dayItemContainer");
         Assert.Equal(7, days.childCount);
@@ -93,6 +101,15 @@ public class ActivitySettingJobTests
         GameObject locked = Assert.Single(goals.Cast<Transform>()).gameObject;
         Assert.True(locked.FindChild("notOpen").activeSelf);
         Assert.False(locked.FindChild("awardBtn").activeSelf || locked.FindChild("goBtn").activeSelf);
+        // The star chests (SevenDayAward): none reached yet, so a tap shows the chest's award and claims nothing.
+        Transform chests = panel.FindChild<Transform>("BG/SevenDayMiddle/sevenDayAwardContainer");
+        Assert.Equal(new[] { "5", "15" }, chests.Cast<Transform>().Select(c => c.gameObject.FindChild<Text>("degree").text));
+        Assert.False(chests.GetChild(0).Find("icon").gameObject.activeSelf);
+        int before = game.ServerLog.Count;
+        Tap(chests.GetChild(0).Find("icon02").gameObject);
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<TaskAwardPanel>(), 2, 5));
+        Assert.DoesNotContain(game.ServerLog.Skip(before), l => l.Contains("SEVEN_DAY_OBJ(280) [int 1"));
+        Job.Close<TaskAwardPanel>();
         // Hiding it (another HUD panel opens over it) leaves the next panel free to open.
         Open<ActivityPanel>("RootNode/Root/RightTopPanel/HideRightTop/activity");
         Job.Close<ActivityPanel>();
@@ -109,6 +126,11 @@ public class ActivitySettingJobTests
         GameObject panel = UIManager.GetPanelScript<BossPanel>().gameObject;
         Assert.StartsWith("boss_W", panel.FindChild<Text>("BossName").text);
         Assert.True(panel.FindChild("LastKiller").activeSelf);
+        // Its awards (WorldBossAward for scene 801): the top rank's and the joiners'.
+        GameHarness.Click(UI + "BossPanel/AwardBtn");
+        Assert.Equal(new[] { "WorldBossAward_Rank1", "WorldBossAward_Join" },
+            panel.FindChild<Transform>("awardContainer").Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.gameObject.FindChild<Text>("awardDes").text));
+        GameHarness.Click(UI + "BossPanel/awardBackBtn");
         // Not started yet: the trip is refused and nothing is sent.
         int before = game.ServerLog.Count;
         GameHarness.Click(UI + "BossPanel/FindPathBtn");
@@ -216,10 +238,9 @@ public class ActivitySettingJobTests
             10, WideStr.Make("Limit_Ride"), 0, 11, WideStr.Make("Limit_Meridian"), 0, 2, WideStr.Make("Wonder_Online"), 0),
             "CLIENT_CUSTOMMSG_DYNAMIC_ACTIVITY(107) [int 1, int 10]"));
         Transform tabs = panel.FindChild<Transform>("TabGrid");
-        // (Distinct: after a role switch in the shared game the role-level listeners are registered again, so each list may be taken more than once.)
-        Assert.Equal(new[] { "Limit_Ride", "Limit_Meridian" }, tabs.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.gameObject.FindChild<Text>("Text").text).Distinct());
+        Assert.Equal(new[] { "Limit_Ride", "Limit_Meridian" }, tabs.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.gameObject.FindChild<Text>("Text").text));
         Assert.True(Job.Sends(() => Tap(tabs.GetChild(1).gameObject), "CLIENT_CUSTOMMSG_DYNAMIC_ACTIVITY(107) [int 1, int 11]"));
-        Job.Close<LimitActivityPanel>();
+        CloseBy(UI + "LimitActivityPanel/CloseBtn");
     }
 
     [Fact]
@@ -240,7 +261,7 @@ public class ActivitySettingJobTests
         GameHarness.Click(UI + "WonderfulActivityPanel/Foundation/receiveBtn");
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<SystemPrompt>(), 2, 5));
         Assert.True(Job.Sends(() => GameHarness.Click(UI + "SystemPrompt/sure"), "CLIENT_CUSTOMMSG_FUND(288) [int 1]"));
-        Job.Close<WonderfulActivityPanel>();
+        CloseBy(UI + "WonderfulActivityPanel/CloseBtn");
     }
 
     [Fact]
@@ -262,7 +283,7 @@ public class ActivitySettingJobTests
         Assert.False(tiers.GetChild(1).gameObject.FindChild("GetBtn").activeSelf);
         Assert.True(tiers.GetChild(1).gameObject.FindChild("NotReached").activeSelf);
         Assert.True(Job.Sends(() => Tap(tiers.GetChild(0).gameObject.FindChild("GetBtn")), "CLIENT_CUSTOMMSG_DYNAMIC_ACTIVITY(107) [int 3, int 8, int 1]"));
-        Job.Close<CumulativeChargePanel>();
+        CloseBy(UI + "CumulativeChargePanel/CloseBtn");
     }
 
     [Fact]
@@ -278,7 +299,7 @@ public class ActivitySettingJobTests
             1, "Item9001:1", 30, 1, 5, 1f, WideStr.Make("Bag_1"), 5, 2, "Item9001:5", 200, 1, 5, 1f, WideStr.Make("Bag_2"), 5);
         Transform bags = panel.FindChild<Transform>("Root/Middle/Items");
         GameObject[] shown = bags.Cast<Transform>().Select(t => t.gameObject).Where(g => g.activeSelf && g.GetComponent<LuckyBagItem>() != null).ToArray();
-        Assert.Equal(new[] { "30", "200" }, shown.Select(b => b.FindChild<Text>("Price/Num").text).Distinct());
+        Assert.Equal(new[] { "30", "200" }, shown.Select(b => b.FindChild<Text>("Price/Num").text));
         // One bag of 30 gold: the count does not go below one; two cost 60, within the role's 100 gold.
         Tap(shown[0].FindChild("Buy"));
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<PurchasePromptPanel>(), 2, 5));
@@ -288,7 +309,7 @@ public class ActivitySettingJobTests
         Assert.Equal("2", GameHarness.TextAt(UI + "PurchasePromptPanel/textBuyCount"));
         Assert.True(Job.Sends(() => GameHarness.Click(UI + "PurchasePromptPanel/sure"), "CLIENT_CUSTOMMSG_DYNAMIC_ACTIVITY(107) [int 7, int 27, int 1, int 2]"));
         Job.Close<PurchasePromptPanel>();
-        Job.Close<LuckyBagPanel>();
+        CloseBy(UI + "LuckyBagPanel/Root/Bg/CloseBtn");
     }
 
     [Fact]
@@ -331,5 +352,89 @@ public class ActivitySettingJobTests
         GameHarness.Click(UI + "OfflineHangUpPanel/Bottom/ComfireBtn");
         GameHarness.StepUntil(() => false, 0.2, 5);
         Assert.False(GameHarness.IsOpen<OfflineHangUpPanel>());
+    }
+
+    [Fact]
+    public void TowerOpensFromItsTaskShowsTheFloorAndChallengesIt()
+    {
+        // The daily tower task (3002) in the task panel; its go button opens the tower.
+        Open<TaskPanel>("task");
+        GameHarness.Click(UI + "TaskPanel/ActivityBtn");
+        Transform tasks = GameHarness.Find(UI + "TaskPanel/Activity/TaskNode/Tasks").transform;
+        Tap(tasks.Cast<Transform>().Select(t => t.gameObject).First(t => t.activeSelf && t.GetComponent<Text>().text == "Task3002_Title"));
+        Assert.Equal("Task3002_Title", GameHarness.TextAt(UI + "TaskPanel/SelectedTaskTitle"));
+        Assert.True(Job.Sends(() => GameHarness.Click(UI + "TaskPanel/GotoBtn"), "CLIENT_CUSTOMMSG_WORLD_TOWER(260) [int 5]"));
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<PolishTowerPanel>(), 2, 5));
+        GameObject panel = UIManager.GetPanelScript<PolishTowerPanel>().gameObject;
+        // Floor 1 (nothing passed yet): its monster and its first-pass award (TowerAward tower_first_1).
+        Assert.Equal("TowerMonster1", panel.FindChild<Text>("monsterName").text);
+        Assert.Equal("TowerPanel_FirstPass", panel.FindChild<Text>("isFirstPass").text);
+        Assert.Equal(1, panel.FindChild<Transform>("awardContainer").Cast<Transform>().Count(t => t.gameObject.activeSelf));
+        // No floor passed: no sweep, only its condition; nothing is sent.
+        Assert.False(panel.FindChild("sweepBtn").activeSelf);
+        int before = game.ServerLog.Count;
+        GameHarness.Click(UI + "PolishTowerPanel/AntiSweepBtn");
+        GameHarness.StepUntil(() => false, 0.3, 5);
+        Assert.DoesNotContain(game.ServerLog.Skip(before), l => l.Contains("WORLD_TOWER(260) [int 3]"));
+        Assert.True(Job.Sends(() => GameHarness.Click(UI + "PolishTowerPanel/challengeBtn"), "CLIENT_CUSTOMMSG_WORLD_TOWER(260) [int 2, int 1]"));
+        // The server-pass awards (ServerPass floors 1 and 3): tower_pass_rec has floor 1's ready, floor 3's not reached.
+        GameHarness.Click(UI + "PolishTowerPanel/awardBtn");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<TowerPassAwardPanel>(), 2, 5));
+        GameObject[] floors = UIManager.GetPanelScript<TowerPassAwardPanel>().gameObject.FindChild<Transform>("awardList").Cast<Transform>().Select(t => t.gameObject).ToArray();
+        Assert.Equal(2, floors.Length);
+        Assert.True(floors[1].FindChild("notComnpleteBtn").activeSelf);
+        Assert.False(floors[1].FindChild("receiveBtn").activeSelf);
+        Assert.True(Job.Sends(() => Tap(floors[0].FindChild("receiveBtn")), "CLIENT_CUSTOMMSG_WORLD_TOWER(260) [int 6, int 1]"));
+        CloseBy(UI + "TowerPassAwardPanel/CloseBtn");
+        Job.Close<PolishTowerPanel>();
+        Job.Close<TaskPanel>();
+    }
+
+    [Fact]
+    public void TheMusicSwitchStopsAndRestartsTheScenesMusic()
+    {
+        Open<PlayerSettingPanel>("system");
+        Toggle music = GameHarness.Find(UI + "PlayerSettingPanel/CenterPanel/RightPart/MusicEffect/music/Toggle").GetComponent<Toggle>();
+        music.isOn = true;
+        GameSceneManager.PlayBgSound(true);
+        GameHarness.StepUntil(() => false, 0.2, 2);
+        SoundControl sound = Instance.Get<SoundControl>();
+        Assert.True(sound.Isplaying(Camera.main.gameObject, "bg_1001"));
+        // Off: the scene's music (Sounds type 0) stops and the choice is kept for the next start.
+        music.isOn = false;
+        GameHarness.StepUntil(() => false, 0.2, 2);
+        Assert.False(sound.Isplaying(Camera.main.gameObject, "bg_1001"));
+        Assert.Equal(0, PlayerPrefs.GetInt("Music", -1));
+        music.isOn = true;
+        GameHarness.StepUntil(() => false, 0.2, 2);
+        Assert.True(sound.Isplaying(Camera.main.gameObject, "bg_1001"));
+        Assert.Equal(1, PlayerPrefs.GetInt("Music", -1));
+        Job.Close<PlayerSettingPanel>();
+    }
+
+    [Fact]
+    public void WelfareSignInListsTheMonthSignsTodayAndOnlyShowsTheLaterDays()
+    {
+        GameObject panel = null;
+        Assert.True(Job.Sends(() => panel = Open<WonderfulActivityPanel>("wonderfulBtn"), "CLIENT_CUSTOMMSG_DYNAMIC_ACTIVITY(107) [int 0, int 3]"));
+        // The list's arrival opens the sign-in tab, which asks for its make-up count and its version.
+        Assert.True(Job.Sends(() => Activities(MessageDefine.ServerToCustom.SC_DYNAMIC_ACT_LIST, 3, 1, 2, WideStr.Make("Wonder_Online"), 0),
+            "CLIENT_CUSTOMMSG_SIGN_IN(550) [int 0]"));
+        Assert.Contains(game.ServerLog, l => l.Contains("CLIENT_CUSTOMMSG_SIGN_IN(550) [int 3]"));
+        Tap(panel.FindChild<Transform>("TabGrid").Cast<Transform>().Select(t => t.gameObject).Last(t => t.activeSelf && t.FindChild<Text>("Text").text == "Welfare_Sign"));
+        // Version info (1100, 0): one day signed, day 2 signable; SignIn lists this month's days.
+        JobWire.Feed((CMsgHeader)1100, 0, 1, 2);
+        SignUpItem[] days = panel.FindChild<Transform>("SignItemContent").GetComponentsInChildren<SignUpItem>();
+        Assert.Equal(3, days.Length);
+        // A later day only shows its item; nothing is sent.
+        int before = game.ServerLog.Count;
+        Tap(days[2].gameObject);
+        Assert.DoesNotContain(game.ServerLog.Skip(before), l => l.Contains("SIGN_IN(550) [int 1"));
+        Assert.True(Job.Sends(() => Tap(days[1].gameObject), "CLIENT_CUSTOMMSG_SIGN_IN(550) [int 1, int 0]"));
+        // The server's success (1100, 1: skipped, day) shows the day's award.
+        JobWire.Feed((CMsgHeader)1100, 1, 0, 2);
+        Assert.True(GameHarness.IsOpen<TaskAwardPanel>());
+        Job.Close<TaskAwardPanel>();
+        CloseBy(UI + "WonderfulActivityPanel/CloseBtn");
     }
 }

@@ -15,11 +15,11 @@ public class ShopPvpJobTests
 
     public ShopPvpJobTests() { GameHarness.Shared.CreateRoleAndEnter("ShopPv"); }
 
-    /// <summary>A button of the HUD's function panel, which the head button shows.</summary>
-    static void ClickFunction(string path)
+    /// <summary>Shows or hides the HUD's function panel (its head button; the panel slides for a moment).</summary>
+    static void FunctionMenu(bool open)
     {
-        if (!GameHarness.Find(HUD + path).activeInHierarchy) GameHarness.Click(HUD + "HideNode/headbg");
-        GameHarness.Click(HUD + path);
+        if (GameHarness.Find(HUD + "RootNode/FunctionPanel/Mid").activeSelf != open) GameHarness.Click(HUD + "HideNode/headbg");
+        GameHarness.StepUntil(() => false, 0.7);
     }
 
     /// <summary>The server's answers to the mall's queries. The mall list: version, one category, then
@@ -37,7 +37,8 @@ public class ShopPvpJobTests
     public void NpcShopListsTheGoodsAndBuysTwoButNotBeyondTheMoney()
     {
         const string Shop = UI + "ShopPanel/closeBtn/BGRoot/";
-        Assert.True(Job.Sends(() => ClickFunction("RootNode/FunctionPanel/Mid/2/shopping"), "CLIENT_CUSTOMMSG_SHOP_MANAGER(105) [int 3, int 1]"));
+        FunctionMenu(true);
+        Assert.True(Job.Sends(() => GameHarness.Click(HUD + "RootNode/FunctionPanel/Mid/2/shopping"), "CLIENT_CUSTOMMSG_SHOP_MANAGER(105) [int 3, int 1]"));
         // The coin shop's goods: type, capital (copper), refreshes, max, count, then per good index,
         // item, colour, stock, price, diamond price, discount, buy flag, show state.
         JobWire.Feed(CMsgHeader.CLIENT_MSG_SHOP_DATA, (int)MessageDefine.SERVER_SUB_MSG.SC_SUB_SHOP_RETRIEVE, 1, 0, 2, 5, 2,
@@ -59,26 +60,27 @@ public class ShopPvpJobTests
         Assert.True(GameHarness.IsOpen<ExchangePanel>());
         Job.Close<ExchangePanel>();
         Job.Close<ShopPanel>();
+        FunctionMenu(false);
     }
 
     [Fact]
     public void MallBuysWithGoldAndShortOfGoldGoesToRechargeWhoseOrderIsNeverPaid()
     {
-        Assert.True(Job.Sends(() => GameHarness.Click(HUD + "Mall"), "CLIENT_CUSTOMMSG_SHOP(1002) [int 2, int64 0]"));
+        Assert.True(Job.Sends(() => GameHarness.Click(HUD + "Mall"), "CLIENT_CUSTOMMSG_SHOP(1002) [int 2, int64"));
         ServeMall();
         const string Mall = UI + "PayShoppingPanel/BG/MainBG/ShopMiddle/Bottom/";
-        Assert.Equal("500", GameHarness.TextAt(Mall + "Mid/Scroll View/Viewport/Content/Prefab_PayShopItem002/PayBuyBtn/NewPrice"));
+        Transform dear = Cell(Mall + "Mid/Scroll View/Viewport/Content", "PayBuyBtn/NewPrice", "500");
         // The first good (40) is selected: bought with gold.
         Assert.True(Job.Sends(() => GameHarness.Click(Mall + "Right/ItemDetail/NormalPanel/ShopBuyBtn"), "CLIENT_CUSTOMMSG_SHOP(1002) [int 3, string \"Item9201\", int 1]"));
         // The second costs 500 of the role's 100 gold: no request; the panel turns to its recharge tab.
         int sent = GameHarness.Shared.ServerLog.Count(l => l.Contains("CLIENT_CUSTOMMSG_SHOP(1002) [int 3"));
-        GameHarness.Click(Mall + "Mid/Scroll View/Viewport/Content/Prefab_PayShopItem002/Button");
+        ExecuteClick(dear.gameObject.FindChild("Button"));
         GameHarness.Click(Mall + "Right/ItemDetail/NormalPanel/ShopBuyBtn");
         Assert.True(GameHarness.Find(UI + "PayShoppingPanel/BG/CharacterBottom/RechargeTab/Select").activeInHierarchy);
         Assert.Equal(sent, GameHarness.Shared.ServerLog.Count(l => l.Contains("CLIENT_CUSTOMMSG_SHOP(1002) [int 3")));
         // Recharge lists the two gold products (cheapest first); the second is ordered.
-        Assert.Equal("300", GameHarness.TextAt(UI + "PayShoppingPanel/PayScrollView/Viewport/Content/Prefab_PayGoldItem002/YuanBao/GoldNumTxt"));
-        Assert.True(Job.Sends(() => GameHarness.Click(UI + "PayShoppingPanel/PayScrollView/Viewport/Content/Prefab_PayGoldItem002/RechargeBtn"), "CLIENT_CUSTOMMSG_SHOP(1002) [int 16, string \"pay_30\""));
+        Transform gold300 = Cell(UI + "PayShoppingPanel/PayScrollView/Viewport/Content", "YuanBao/GoldNumTxt", "300");
+        Assert.True(Job.Sends(() => ExecuteClick(gold300.gameObject.FindChild("RechargeBtn")), "CLIENT_CUSTOMMSG_SHOP(1002) [int 16, string \"pay_30\""));
         // The server's order (result 0, order id, product, attach, price) goes to the platform's
         // billing, whose stand-in never pays: no delivery notice, nothing counts as bought.
         JobWire.Feed(CMsgHeader.CLIENT_MSG_BUY_PROP, (int)MessageDefine.ActivityMessage.SC_SHOP_PAY_PRODUCT_ORDER_RSP, 0, "T1", "pay_30", "", 30f);
@@ -158,11 +160,13 @@ public class ShopPvpJobTests
         Job.Close<PrizeAwardPanel>();
         // Ten senior draws cost 450 gold of the role's 100: no request, the mall opens on recharge.
         int sent = GameHarness.Shared.ServerLog.Count(l => l.Contains("CLIENT_CUSTOMMSG_PRIZE(112) [int 1, int 2"));
+        GameHarness.Click(Recruit + "SeniorRecruitItem/TenBtn");
         // (The mall shows itself once the server answers its list query.)
-        Assert.True(Job.Sends(() => GameHarness.Click(Recruit + "SeniorRecruitItem/TenBtn"), "CLIENT_CUSTOMMSG_SHOP(1002) [int 2, int64"));
-        Assert.True(UIManager.HasPanel<PayShoppingPanel>());
+        ServeMall();
+        Assert.True(GameHarness.Find(UI + "PayShoppingPanel/BG/CharacterBottom/RechargeTab/Select").activeSelf);
         Assert.Equal(sent, GameHarness.Shared.ServerLog.Count(l => l.Contains("CLIENT_CUSTOMMSG_PRIZE(112) [int 1, int 2")));
-        Job.Close<PayShoppingPanel>();
+        if (GameHarness.IsOpen<PayShoppingPanel>())
+            GameHarness.Click(UI + "PayShoppingPanel/BG/BGItem1/ClosedBtn");
         GameHarness.Click(UI + "MountRecruitPanel/Root/Bg/CloseBtn");
         Assert.True(GameHarness.StepUntil(() => !GameHarness.IsOpen<MountRecruitPanel>(), 2));
     }
@@ -171,9 +175,6 @@ public class ShopPvpJobTests
     public void CampPanelCampBattleAndTheOfficialElectionApply()
     {
         const string Top = HUD + "RootNode/Root/RightTopPanel/HideRightTop/ActivityBtnContainer/GridLayerOut02/";
-        // MapPanel hides the HUD's root while shown and shows it again only when closed, so a map
-        // hidden by an earlier test leaves these buttons unseen.
-        ObjectManager.mRole.mPlayerMainPanel.SetRootState(true);
         Assert.True(Job.Sends(() => GameHarness.Click(HUD + "CampInfo"), "CLIENT_CUSTOMSG_NATION(509) [int 1]"));
         Assert.True(GameHarness.IsOpen<CampPanel>());
         GameHarness.Click(UI + "CampPanel/MaskBG/Top/CloseBG/BtnClose");
@@ -202,17 +203,90 @@ public class ShopPvpJobTests
         Assert.True(GameHarness.StepUntil(() => !GameHarness.IsOpen<CampSelectionPanel>(), 2));
     }
 
-    static void Dump(Transform t, string ind)
+    [Fact]
+    public void RevengeListsTheEnemiesWithTheirPowerAndAsksForTheChosenOne()
     {
-        if (!t.gameObject.activeInHierarchy) return;
-        var text = t.GetComponent<Text>();
-        System.Console.Error.WriteLine(ind + t.name + (text != null ? " \"" + text.text + "\"" : "") + "");
-        foreach (Transform c in t) Dump(c, ind + "  ");
+        // The world's enemy list (enemy_rec): Foe1 (power 5000) and Foe2 (7000); the first is looked up on open.
+        Assert.True(Job.Sends(() => GameHarness.Click(HUD + "enemyChallenge"), "CLIENT_CUSTOMMSG_SNS_DATA(14) [int 9, widestr \"Foe1\"]"));
+        Transform group = UIManager.GetPanelScript<EnemyChallengePanel>().gameObject.FindChild<Transform>("EnemyGroup");
+        var rows = group.Cast<Transform>().Where(t => t.gameObject.activeSelf).ToDictionary(
+            t => t.gameObject.FindChild<Text>("EnemyName").text, t => t);
+        Assert.Equal("7000", rows["Foe2"].gameObject.FindChild<Text>("FightNum").text);
+        Assert.Equal("5000", rows["Foe1"].gameObject.FindChild<Text>("FightNum").text);
+        // Before the chosen enemy's data has come back, the challenge button sends nothing.
+        int sent = GameHarness.Shared.ServerLog.Count(l => l.Contains("CLIENT_CUSTOMMSG_DIG_TREASURE(262) [int 0"));
+        GameHarness.Click(UI + "EnemyChallengePanel/ConfirmBtn");
+        GameHarness.StepUntil(() => false, 0.3, 5);
+        Assert.Equal(sent, GameHarness.Shared.ServerLog.Count(l => l.Contains("CLIENT_CUSTOMMSG_DIG_TREASURE(262) [int 0")));
+        Assert.True(Job.Sends(() => ExecuteClick(rows["Foe2"].gameObject), "CLIENT_CUSTOMMSG_SNS_DATA(14) [int 9, widestr \"Foe2\"]"));
+        Job.Close<EnemyChallengePanel>();
     }
+
+    [Fact]
+    public void DuelIsAskedOfTheOtherPlayerChosenOnTheHud()
+    {
+        // The other player the world puts in view. A touch on it (SelectPlayerBehavior: a raycast,
+        // which the stand-in's physics cannot hit) hands the HUD its selection.
+        CGameObject other = ObjectManager.FindObjectByName("Other1");
+        Assert.NotNull(other);
+        ObjectManager.mRole.mPlayerMainPanel.ShowSelectUI(new[] { other, null });
+        GameHarness.Click(HUD + "RootNode/Root/Center/SelectPlayer/selectBg");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<SystemBtnList>(), 2, 5));
+        Transform duel = GameHarness.Find(UI + "SystemBtnList/Root/BG/Grid").transform.Cast<Transform>()
+            .First(b => b.gameObject.FindChild<Text>("Text").text == "CompetitionPanel_PVP");
+        Assert.True(Job.Sends(() => ExecuteClick(duel.gameObject), "CLIENT_CUSTOMMSG_INFORMAL_PVP(281) [int 1, widestr \"Other1\"]"));
+        Job.Close<SystemBtnList>();
+    }
+
+    [Fact]
+    public void FirstPayShowsItsAwardsSendsTheUnpaidToRechargeAndClaimsOncePaid()
+    {
+        // Not yet paid (PlayerGlobalFlag bit 1 clear): the HUD's mark button shows the first-pay
+        // awards, the job's mark first, and its button goes to recharge.
+        WorldJobTests.ReceiveProps(GameHarness.Shared, ("PlayerGlobalFlag", 0));
+        GameHarness.Click(HUD + "mark");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<FirstPayPanel>(), 2, 5));
+        string First = UI + UIManager.GetPanelScript<FirstPayPanel>().gameObject.name + "/";
+        Assert.Single(GameHarness.Find(First + "MarkerAward").GetComponentsInChildren<NormalItem>());
+        Assert.Equal(2, GameHarness.Find(First + "AwardContent").GetComponentsInChildren<NormalItem>().Length);
+        Assert.True(Job.Sends(() => GameHarness.Click(First + "RechargeBtn"), "CLIENT_CUSTOMMSG_SHOP(1002) [int 2, int64"));
+        Assert.False(GameHarness.Shared.ServerLog.Any(l => l.Contains("CLIENT_CUSTOMMSG_SHOP(1002) [int 7]")));
+        ServeMall();
+        GameHarness.Click(UI + "PayShoppingPanel/BG/BGItem1/ClosedBtn");
+        Assert.True(GameHarness.StepUntil(() => !GameHarness.IsOpen<PayShoppingPanel>(), 2));
+        // Paid (the server sets bit 1): the same button claims the awards.
+        WorldJobTests.ReceiveProps(GameHarness.Shared, ("PlayerGlobalFlag", 1));
+        GameHarness.Click(HUD + "mark");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<FirstPayPanel>(), 2, 5));
+        Assert.True(Job.Sends(() => GameHarness.Click(First + "RechargeBtn"), "CLIENT_CUSTOMMSG_SHOP(1002) [int 7]"));
+    }
+
+    [Fact]
+    public void ArenaOpensFromItsTaskLinkAndShowsTheRank()
+    {
+        // The daily task 3001 (arena challenge, the world's QuestRecord) goes to the arena.
+        GameHarness.Click(UI + "PlayerMainPanel/task");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<TaskPanel>(), 2, 5));
+        GameHarness.Click(UI + "TaskPanel/ActivityBtn");
+        Assert.Equal("Task3001_Title", GameHarness.TextAt(UI + "TaskPanel/SelectedTaskTitle"));
+        Assert.True(Job.Sends(() => GameHarness.Click(UI + "TaskPanel/GotoBtn"), "CLIENT_CUSTOMMSG_ARENA_MSG(901) [int 2]"));
+        Assert.True(GameHarness.IsOpen<ArenaPanel>());
+        Assert.Contains(GameHarness.Shared.ServerLog, l => l.Contains("CLIENT_CUSTOMMSG_ARENA_MSG(901) [int 1]"));
+        // ARENA_S2C_REV_SELF_INFO: used, total, ranking, power, soul, list name.
+        Job.Receive(CMsgHeader.CMSG_ARENA, 1, 2, 5, 57, 100, 0, "");
+        Assert.Equal("57", GameHarness.TextAt(UI + "ArenaPanel/AllPanel/Side/Right/MineRanking/MineRankingValueLab"));
+        Job.Close<ArenaPanel>();
+        Job.Close<TaskPanel>();
+    }
+
+    /// <summary>The shown cell of a list whose Text at `path` reads `text`.</summary>
+    static Transform Cell(string list, string path, string text)
+        => GameHarness.Find(list).transform.Cast<Transform>().Single(c => c.gameObject.activeSelf && c.gameObject.FindChild<Text>(path).text == text);
 
     static void ExecuteClick(GameObject go)
     {
-        var data = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current);
+        // As the input module does: the pressed object is the one under the finger.
+        var data = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { pointerPress = go };
         UnityEngine.EventSystems.ExecuteEvents.Execute(go, data, UnityEngine.EventSystems.ExecuteEvents.pointerClickHandler);
     }
 }

@@ -3,6 +3,7 @@
 // panels' own buttons and fields, on GameHarness with the default world (friends, a team, mails).
 using System.Linq;
 using Galletro.Client.Core;
+using Galletro.Client.Core.Util;
 using Galletro.Client.Logic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -17,9 +18,6 @@ public class SocialJobTests
     public SocialJobTests()
     {
         GameHarness.Shared.CreateRoleAndEnter("Social");
-        // MapPanel hides the HUD's root on open and shows it again only on close, but its back
-        // button only hides it (a kept Normal panel): after the map jobs the root stays hidden.
-        Panel<PlayerMainPanel>().SetRootState(true);
     }
 
     /// <summary>A HUD button, after the half second the HUD's buttons keep between two clicks.</summary>
@@ -103,6 +101,7 @@ public class SocialJobTests
         GameHarness.Click(UI + "FriendPanel/MyFriendBtn");
         Text[] rows = Cells(Panel<FriendPanel>().gameObject.FindChild<LoopVerticalScrollRect>("MainScroll"));
         Assert.Equal(new[] { "Bai", "Lan", "Mei" }, rows.Where(t => t.name == "Name").Select(t => t.text).OrderBy(n => n).ToArray());
+        Assert.Equal("12", rows.First(t => t.name == "Name" && t.text == "Bai").transform.parent.GetComponentsInChildren<Text>().First(t => t.name == "Level").text);
         // Search: the recommendation list is asked for, then a name typed and added.
         JobWire.Sends("CLIENT_CUSTOMMSG_FRIEND(202) [int 5, int 0, widestr \"\"]", () => GameHarness.Click(UI + "FriendPanel/SearchFriendBtn"));
         // An empty name is refused.
@@ -130,6 +129,10 @@ public class SocialJobTests
         // The second row asks to read its mail; the server's mail (kind 7) shows in the reading pane.
         Button second = titles.First(t => t.text == "mail_title_2").transform.parent.GetComponent<Button>();
         JobWire.Sends("CLIENT_CUSTOMMSG_SYSTEM_MAIL(204) [int 7, string \"mail_2\"]", () => WorldJobTests.Click(second));
+        // Kind 7: success, id, sender, lifetime, time, type, title, text, capital, items, read, received.
+        JobWire.Feed(CMsgHeader.CLIENT_MSC_MAIL, 7, 1, "mail_2", "sys", 604800L, 1700000100L, 0, "mail_title_2", "mail_text_2", "", "", 1, 0);
+        Assert.Equal("mail_title_2", GameHarness.TextAt(UI + "FriendPanel/STitle"));
+        Assert.Equal("mail_text_2", GameHarness.TextAt(UI + "FriendPanel/SContant"));
         CloseBy<FriendPanel>("FriendPanel/CloseBtn");
     }
 
@@ -149,6 +152,9 @@ public class SocialJobTests
         Text[] names = Cells(Panel<RankPanel>().gameObject.FindChild<LoopVerticalScrollRect>("ScrollView")).Where(t => t.name == "PlayerName").ToArray();
         Assert.Equal(2, names.Length);
         Assert.Contains(names, t => t.text.Contains("Bai"));
+        // The role's own place (query 2): not on the list.
+        JobWire.Feed(CMsgHeader.CLIENT_MSG_RANK_INFO, 101, 2, "player_level_rank_list", 0, 0, 0, 8);
+        Assert.Equal("RankPanel_NoRank", GameHarness.TextAt(UI + "RankPanel/MyRankText"));
         // Viewing a player: the row asks the server for that player's data.
         Button row = names.First(t => t.text.Contains("Bai")).GetComponentInParent<Button>();
         JobWire.Sends("CLIENT_CUSTOMMSG_SNS_DATA(14) [int 9, widestr \"Bai\"]", () => WorldJobTests.Click(row));
@@ -168,13 +174,41 @@ public class SocialJobTests
         // team_rec's two members, the role (leader) first.
         Assert.Equal(GameHarness.TextAt(HUD + "roleName"), GameHarness.TextAt(UI + "MyTeamPanel/teamMemberPrefab01/memberName"));
         Assert.Equal("Bai", GameHarness.TextAt(UI + "MyTeamPanel/teamMemberPrefab02/memberName"));
+        // The leader's team conditions: a level range that is not a range (no team info yet: 0 to 0) is refused.
+        GameHarness.Click(UI + "MyTeamPanel/EditBtn");
+        Assert.True(SendsNothing("CLIENT_CUSTOMMSG_TEAM(215) [int " + (int)TeamPanel.SubMessageId.CLIENT_CUSTOMMSG_TEAM_SET_TEAM_OBJECT_ID + ",",
+            () => GameHarness.Click(UI + "MyTeamPanel/teamConditionConfirmBtn")));
+        GameHarness.Click(UI + "MyTeamPanel/conditionBackBtn");
         JobWire.Sends("CLIENT_CUSTOMMSG_TEAM(215) [int 4]", () => GameHarness.Click(UI + "MyTeamPanel/LeaveTeamBtn"));
         CloseBy<MyTeamPanel>("MyTeamPanel/backBtn");
         FunctionMenu(false);
     }
 
     [Fact]
-    public void GuildListIsShownAndAGuildIsCreated()
+    public void TeamPanelListsTeamsAndATeamIsCreated()
+    {
+        // The server takes the role out of its team (TeamID 0): the team button now opens the team list.
+        WorldJobTests.ReceiveProps(GameHarness.Shared, ("TeamID", 0));
+        FunctionMenu(true);
+        JobWire.Sends("CLIENT_CUSTOMMSG_TEAM(215) [int " + (int)TeamPanel.SubMessageId.CLIENT_CUSTOMMSG_TEAM_GET_TEAM_LIST + ", int 1]",
+            () => ClickHud("RootNode/FunctionPanel/Mid/2/Team"));
+        Assert.True(GameHarness.IsOpen<TeamPanel>());
+        // The server's list: count, then per team target, members (name, level, job, sex, duty, power), level range.
+        JobWire.Feed(CMsgHeader.CLIENT_MSG_CONFIRM_INVITE_ADD_TEAM, (int)TeamPanel.SubMessageId.CLIENT_CUSTOMMSG_TEAM_GET_TEAM_LIST, 2,
+            1, 2, WideStr.Make("Bai"), 12, 1, 1, 1, 900, WideStr.Make("Lan"), 15, 2, 2, 0, 1200, 1, 30,
+            1, 1, WideStr.Make("Yun"), 20, 3, 1, 1, 1500, 1, 30);
+        Transform teams = Panel<TeamPanel>().gameObject.FindChild<Transform>("nearByItemContainer");
+        Text[] leaders = teams.GetComponentsInChildren<Text>().Where(t => t.name == "PlayerName").ToArray();
+        Assert.Equal(new[] { "Bai", "Yun" }, leaders.Select(t => t.text).OrderBy(n => n).ToArray());
+        JobWire.Sends("CLIENT_CUSTOMMSG_TEAM(215) [int 1, int 1]", () => GameHarness.Click(UI + "TeamPanel/CreateTeamBtn"));
+        // The server puts the role in its new team: the list closes itself.
+        WorldJobTests.ReceiveProps(GameHarness.Shared, ("TeamID", 1));
+        Assert.True(GameHarness.StepUntil(() => !GameHarness.IsOpen<TeamPanel>(), 2));
+        FunctionMenu(false);
+    }
+
+    [Fact]
+    public void GuildListIsShownAGuildIsCreatedAndItsPanelShowsIt()
     {
         JobWire.Sends("CLIENT_CUSTOMMSG_GUILD(203) [int 1, int 0]", () => ClickHud("guild"));
         Assert.True(GameHarness.IsOpen<GuildListPanel>());
@@ -190,11 +224,34 @@ public class SocialJobTests
         Assert.True(SendsNothing("CLIENT_CUSTOMMSG_GUILD(203) [int 0,", () => GameHarness.Click(UI + "GuildListPanel/BG/CreateGuildPanel/AllPanel/ConfirmBtn")));
         GameHarness.Type(UI + "GuildListPanel/BG/CreateGuildPanel/AllPanel/InputField", "Owls");
         JobWire.Sends("CLIENT_CUSTOMMSG_GUILD(203) [int 0, widestr \"Owls\"]", () => GameHarness.Click(UI + "GuildListPanel/BG/CreateGuildPanel/AllPanel/ConfirmBtn"));
-        CloseBy<GuildListPanel>("GuildListPanel/BG/CloseBG/CloseBtn");
+        // The server makes the role the guild's leader: the list gives way to the guild's own panel, which asks for the guild.
+        JobWire.Sends("CLIENT_CUSTOMMSG_GUILD(203) [int 7]", () => RoleProps("{\"GuildName\": \"Owls\"}"));
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<GuildInfoPanel>() && !GameHarness.IsOpen<GuildListPanel>(), 2));
+        // SC_GUILD_GUILD_INFO: name, leader, level, members, max, exp, max exp, notice, contribution, max, applies,
+        // own post, rank, declaration, power, boss, boss exp, auto agree, capital, dance.
+        JobWire.Feed(CMsgHeader.CLIENT_MSG_GUILD_MANAGE, (int)MessageDefine.SCGuildMsg.SC_GUILD_GUILD_INFO, WideStr.Make("Owls"), WideStr.Make("Bai"),
+            1, 2, 30, 10, 100, WideStr.Make(""), 0, 0, 0, 1, 5, WideStr.Make(""), 3000, "", 0, 0, 0, 0);
+        Assert.Equal("Owls", GameHarness.TextAt(UI + "GuildInfoPanel/AllPanel/Left/InfoPanel/GuildNameBG/GuildName"));
+        // Its activities (GuildLocalActivity's two rows).
+        Assert.Equal(2, Panel<GuildInfoPanel>().gameObject.FindChild<Transform>("AllPanel/Left/ActivityPanel/Content")
+            .GetComponentsInChildren<Text>().Count(t => t.name == "textActivityName"));
+        CloseBy<GuildInfoPanel>("GuildInfoPanel/BG_Closed/ClosedBtn");
+        RoleProps("{\"GuildName\": \"\"}");
+    }
+
+    /// <summary>The server's change of the role's properties (SM_PROPERTY on the role), as world.json writes them.</summary>
+    static void RoleProps(string props)
+    {
+        GameHarness game = GameHarness.Shared;
+        StoreArchive ar = StoreArchive.Load(new byte[256], 256);
+        game.Server.World.WriteProps(ar, System.Text.Json.JsonDocument.Parse(props).RootElement, new System.Collections.Generic.Dictionary<string, string>());
+        ObjectID id = new ObjectID(game.Server.World.PlayerId.M_nIdent, game.Server.World.PlayerId.M_nSerial);
+        ((GameCore)Instance.Get<Game>().GetCore()).OnObjectProperty(0, ref id, LoadArchive.Load(ar.GetData(), ar.GetOffset()));
+        GameHarness.StepUntil(() => false, 0.1);
     }
 
     [Fact]
-    public void MarryPanelAsksForTheHistoryAndShowsIt()
+    public void MarryPanelShowsTheHistoryAndAConfessionIsSent()
     {
         JobWire.Sends("CLIENT_CUSTOMMSG_LOVERS(1111) [int 8]", () => ClickHud("Marry"));
         Assert.True(GameHarness.IsOpen<MarryPanel>());
@@ -206,7 +263,19 @@ public class SocialJobTests
             WideStr.Make("Bai"), WideStr.Make("Lan"), WideStr.Make("Yun"), WideStr.Make("Mei"));
         Transform history = Panel<MarryPanel>().gameObject.FindChild<Transform>("Panel/All/Right/Scroll View/Viewport/Content");
         Assert.Equal(new[] { "Bai", "Yun" }, history.GetComponentsInChildren<Text>().Where(t => t.name == "ManName").Select(t => t.text).ToArray());
-        CloseBy<MarryPanel>("MarryPanel/closeBtn");
+        // Marry: the friend panel's marriage page, then the list of friends one may confess to
+        // (MarrySet's intimacy 10 and the other sex: Lan and Mei, not Bai).
+        GameHarness.Click(UI + "MarryPanel/Panel/MarryBtn");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<FriendPanel>(), 2));
+        GameHarness.Click(UI + "FriendPanel/Root/Bottom/Right/MarriagePanel/Middle/NoInfo/GoMarry");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<MarryListPanel>(), 2));
+        Transform candidates = Panel<MarryListPanel>().gameObject.FindChild<Transform>("All/Scroll View/Viewport/Content");
+        Text[] names = candidates.GetComponentsInChildren<Text>().Where(t => t.name == "Name").ToArray();
+        Assert.Equal(new[] { "Lan", "Mei" }, names.Select(t => t.text).OrderBy(n => n).ToArray());
+        Button confess = names.First(t => t.text == "Lan").transform.parent.GetComponentsInChildren<Button>().First(b => b.name == "Confess");
+        JobWire.Sends("CLIENT_CUSTOMMSG_LOVERS(1111) [int 1, string \"uid_lan\"]", () => WorldJobTests.Click(confess));
+        CloseBy<FriendPanel>("FriendPanel/CloseBtn");
+        if (GameHarness.IsOpen<MarryPanel>()) CloseBy<MarryPanel>("MarryPanel/closeBtn");
     }
 
     [Fact]
