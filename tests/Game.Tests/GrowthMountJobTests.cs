@@ -1,5 +1,8 @@
 // The skills, growth, mount and partner jobs (JOBS.md 3.5, 3.10) the user's way: HUD button, the panel's own buttons, on GameHarness.
 using System.Linq;
+using Galletro.Client.Core;
+using Galletro.Client.Core.Util;
+using Galletro.Client.Logic;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -157,6 +160,17 @@ public class GrowthMountJobTests
         Assert.Equal("0/20", feeds.FindChild<Text>("FeedValue").text);
         Job.Close<MountUpgradePanel>();
         Job.Close<MountPanel>();
+    }
+
+    /// <summary>The server's change of the role's properties (JSON {name: value}, strings too), as an ObjectProperty message.</summary>
+    internal static void ReceiveRoleProps(string props)
+    {
+        GameHarness game = GameHarness.Shared;
+        StoreArchive ar = StoreArchive.Load(new byte[1024], 1024);
+        game.Server.World.WriteProps(ar, System.Text.Json.JsonDocument.Parse(props).RootElement, new System.Collections.Generic.Dictionary<string, string>());
+        ObjectID id = new ObjectID(game.Server.World.PlayerId.M_nIdent, game.Server.World.PlayerId.M_nSerial);
+        ((GameCore)Instance.Get<Game>().GetCore()).OnObjectProperty(0, ref id, LoadArchive.Load(ar.GetData(), ar.GetOffset()));
+        GameHarness.StepUntil(() => false, 0.1);
     }
 
     static string PathUnder(Transform t, string root) => t.parent.name == root ? t.name : PathUnder(t.parent, root) + "/" + t.name;

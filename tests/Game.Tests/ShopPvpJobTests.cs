@@ -244,6 +244,9 @@ public class ShopPvpJobTests
         // Not yet paid (PlayerGlobalFlag bit 1 clear): the HUD's mark button shows the first-pay
         // awards, the job's mark first, and its button goes to recharge.
         WorldJobTests.ReceiveProps(GameHarness.Shared, ("PlayerGlobalFlag", 0));
+        // A role without a mark (the default world's role wears one).
+        string mark = ObjectManager.mRole.activeMarkID;
+        GrowthMountJobTests.ReceiveRoleProps("{\"ActiveMarker\": \"\"}");
         GameHarness.Click(HUD + "mark");
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<FirstPayPanel>(), 2, 5));
         string First = UI + UIManager.GetPanelScript<FirstPayPanel>().gameObject.name + "/";
@@ -259,6 +262,7 @@ public class ShopPvpJobTests
         GameHarness.Click(HUD + "mark");
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<FirstPayPanel>(), 2, 5));
         Assert.True(Job.Sends(() => GameHarness.Click(First + "RechargeBtn"), "CLIENT_CUSTOMMSG_SHOP(1002) [int 7]"));
+        GrowthMountJobTests.ReceiveRoleProps("{\"ActiveMarker\": \"" + mark + "\"}");
     }
 
     [Fact]
