@@ -162,6 +162,21 @@ public class GrowthMountJobTests
         Job.Close<MountPanel>();
     }
 
+    [Fact]
+    public void MeridianUsePageListsTheExperienceItems()
+    {
+        // The skill panel's meridian bar: level 0, 0 of the next level's 100; its add button lists the meridian items.
+        string panel = Open<SkillPanel>("skill");
+        Assert.Equal("0/100", UIManager.GetPanelScript<SkillPanel>().gameObject.FindChild<Text>("MeridianNotMax/progress").text);
+        GameHarness.Click(panel + "addBtn");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<SkillUsePanel>(), 3, 5));
+        GameObject use = UIManager.GetPanelScript<SkillUsePanel>().gameObject;
+        Assert.Equal(new[] { "Item9401", "Item9402" }, use.GetComponentsInChildren<Text>().Where(x => x.name == "name").Select(x => x.text));
+        Assert.Equal("0/100", use.FindChild<Text>("progress").text);
+        Job.Close<SkillUsePanel>();
+        Job.Close<SkillPanel>();
+    }
+
     /// <summary>The server's change of the role's properties (JSON {name: value}, strings too), as an ObjectProperty message.</summary>
     internal static void ReceiveRoleProps(string props)
     {
