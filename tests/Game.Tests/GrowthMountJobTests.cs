@@ -177,6 +177,17 @@ public class GrowthMountJobTests
         Job.Close<SkillPanel>();
     }
 
+    [Fact]
+    public void DivineWeaponDrawsWhatTheGoldPays()
+    {
+        // Draw prices (DivineWeapon): 1 for 100, 10 for 900, 20 for 1700 gold; the role has 100.
+        string panel = Open<DivineWeaponPanel>("DivineWeapon");
+        string btns = panel + "Root/Middle/Left/Btns/";
+        Assert.False(Job.Sends(() => GameHarness.Click(btns + "Ten/TenBtn"), "CLIENT_CUSTOMMSG_DIVINE_WEAPON(290)"));
+        Assert.True(Job.Sends(() => GameHarness.Click(btns + "One/OneBtn"), "CLIENT_CUSTOMMSG_DIVINE_WEAPON(290) [int 1, int 1]"));
+        Job.Close<DivineWeaponPanel>();
+    }
+
     /// <summary>The server's change of the role's properties (JSON {name: value}, strings too), as an ObjectProperty message.</summary>
     internal static void ReceiveRoleProps(string props)
     {
