@@ -118,6 +118,13 @@ public class WorldHudJobTests
         GameObject dot = GameHarness.Find(HUD + "/RootNode/Root/RightTopPanel/HideRightTop/ActivityBtnContainer/GridLayerOut/DynamicActivity/redPoint");
         Assert.True(ServerRedPointManager.GetRedPoint(ServerRedPointType.NEW_NOTIFY_MONTHSIGN));
         Assert.True(dot.activeSelf);
+        // The server's later push turns it off; the activity notice alone lights it again.
+        WorldJobTests.Receive((CMsgHeader)416, (int)ServerRedPointType.NEW_NOTIFY_MONTHSIGN, 0);
+        Assert.False(dot.activeSelf);
+        WorldJobTests.Receive((CMsgHeader)416, (int)ServerRedPointType.NEW_NOTIFY_ACTIVITY, 1);
+        Assert.True(dot.activeSelf);
+        WorldJobTests.Receive((CMsgHeader)416, (int)ServerRedPointType.NEW_NOTIFY_ACTIVITY, 0);
+        WorldJobTests.Receive((CMsgHeader)416, (int)ServerRedPointType.NEW_NOTIFY_MONTHSIGN, 1);
     }
 
     [Fact]
@@ -165,6 +172,22 @@ public class WorldHudJobTests
         Assert.Contains(log.Skip(ready), l => l.EndsWith("CLIENT_CUSTOMMSG_RECORD_PLAY_CG_SCENE(558) []"));
         Assert.False(Instance.Get<SequenceControl>().isTotlePlaying);
         Assert.True(GameHarness.IsOpen<PlayerMainPanel>());
+    }
+
+    [Fact]
+    public void GmNoticesAreListedInTheChatOpenedFromTheHud()
+    {
+        // CHAT_SYSTEM type 0 (GM info): type, sender, text.
+        Job.Receive(CMsgHeader.CLIENT_MSG_CHAT_SYSTEM, 0, "GM", "notice_1");
+        Job.Receive(CMsgHeader.CLIENT_MSG_CHAT_SYSTEM, 0, "GM", "notice_2");
+        GameHarness.Click(HUD + "/RootNode/Root/CenterBottom/ChatContainer/Image");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<ChatPanel>(), 2, 5));
+        GameHarness.Click("UIRoot/UICamera/ChatPanel/Root/BG/UP/ChannelList/BtnSystem");
+        GameHarness.StepUntil(() => false, 0.2, 5);
+        Transform lines = GameHarness.Find("UIRoot/UICamera/ChatPanel/Root/BG/UP/Scroll View/Viewport/Content").transform;
+        string[] shown = lines.GetComponentsInChildren<Text>().Where(t => t.name == "Text" && t.transform.parent.name == "RealContent").Select(t => t.text).ToArray();
+        Assert.Equal(new[] { "notice_1", "notice_2" }, shown.Where(t => t.StartsWith("notice_")).TakeLast(2));
+        Job.Close<ChatPanel>();
     }
 
     static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;

@@ -90,15 +90,6 @@ public class WorldJobTests
     }
 
     [Fact]
-    public void ServerRedPointsTurnOnAndOff()
-    {
-        Receive((CMsgHeader)416, (int)ServerRedPointType.RANKING_LIST_RED, 1);
-        Assert.True(ServerRedPointManager.GetRedPoint(ServerRedPointType.RANKING_LIST_RED));
-        Receive((CMsgHeader)416, (int)ServerRedPointType.RANKING_LIST_RED, 0);
-        Assert.False(ServerRedPointManager.GetRedPoint(ServerRedPointType.RANKING_LIST_RED));
-    }
-
-    [Fact]
     public void SystemPromptRunsTheChosenAnswer()
     {
         bool sure = false;
