@@ -83,9 +83,16 @@ public abstract class VCAnalogJoystickBase : MonoBehaviour
         return instances.TryGetValue(name, out VCAnalogJoystickBase joy) && joy != null ? joy : null;
     }
 
+    /// <summary>Known by its name from the start, even when its panel hides it before its first frame.</summary>
+    protected virtual void Awake()
+    {
+        instances[vcName] = this;
+    }
+
     protected virtual void Start()
     {
         if (!Init()) enabled = false;
+        else SetVisible(visibleWhenNotActive, true); // after the whole Init: a subclass finds its sprites after base.Init
     }
 
     protected virtual void OnDestroy()
@@ -104,7 +111,6 @@ public abstract class VCAnalogJoystickBase : MonoBehaviour
         _collider = (colliderObject != null ? colliderObject : gameObject).GetComponent<BoxCollider>();
         _colliderCamera = colliderCamera != null ? colliderCamera : Camera.main;
         if (_collider != null && _colliderCamera != null) InitOriginValues();
-        SetVisible(visibleWhenNotActive, true);
         return true;
     }
 
