@@ -67,19 +67,6 @@ static class Program
         uiCamera.tag = "UICamera";
         uiCamera.AddComponent<Camera>();
         uiCamera.transform.SetParent(uiRoot.transform);
-        // The movement stick of the first scene's UI (RoleControl and the panels find it by its name "stick").
-        var stick = new GameObject("Joystick");
-        stick.transform.SetParent(uiCamera.transform);
-        stick.AddComponent<BoxCollider>().size = new Vector3(200, 200, 0);
-        var stickBase = new GameObject("Base");
-        stickBase.transform.SetParent(stick.transform);
-        var knob = new GameObject("Knob");
-        knob.AddComponent<UnityEngine.UI.Image>();
-        knob.transform.SetParent(stick.transform);
-        var joy = stick.AddComponent<VCAnalogJoystickUgui>();
-        joy.vcName = "stick";
-        joy.movingPart = knob;
-        joy.basePart = stickBase;
         new GameObject("EventSystem").AddComponent<EventSystem>();
         new GameObject("Launch").AddComponent<Launch>();
     }

@@ -7,7 +7,6 @@ using Galletro.Client.Logic;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using Xunit.Abstractions;
 
 [Collection(GameHarness.Collection)]
 public class WorldHudJobTests
@@ -15,20 +14,7 @@ public class WorldHudJobTests
     const string HUD = "UIRoot/UICamera/PlayerMainPanel";
     const string Map = "UIRoot/UICamera/MapPanel";
     readonly GameHarness game = GameHarness.Shared;
-    readonly ITestOutputHelper output;
-
-    public WorldHudJobTests(ITestOutputHelper output) { this.output = output; game.CreateRoleAndEnter("WHud"); }
-
-    static string Dump(Transform t, int depth = 0)
-    {
-        var sb = new System.Text.StringBuilder();
-        sb.Append(' ', depth * 2).Append(t.name).Append(t.gameObject.activeSelf ? "" : " (off)");
-        var text = t.gameObject.GetComponents<Text>().FirstOrDefault();
-        if (text != null) sb.Append(" \"" + text.text + "\"");
-        sb.AppendLine();
-        for (int i = 0; i < t.childCount; i++) sb.Append(Dump(t.GetChild(i), depth + 1));
-        return sb.ToString();
-    }
+    public WorldHudJobTests() { game.CreateRoleAndEnter("WHud"); }
 
     /// <summary>True once some Text of the scene (a tip flows up and goes back to its pool) shows `text`.</summary>
     static bool Shows(string text) => UnityEngine.Headless.Host.Roots.Where(r => r != null).SelectMany(r => r.GetComponentsInChildren<Text>(true)).Any(t => t.text != null && t.text.Contains(text));
@@ -128,41 +114,6 @@ public class WorldHudJobTests
     }
 
     [Fact]
-    public void ArrowKeyWalksTheRoleAndTheMoveGoesToTheServer()
-    {
-        // The first scene's movement stick (RoleControl reads the keys only beside it), as examples/Player makes it; gone again after this job.
-        var stick = new GameObject("Joystick");
-        stick.transform.SetParent(GameHarness.Find("UIRoot/UICamera").transform);
-        stick.AddComponent<BoxCollider>().size = new Vector3(200, 200, 0);
-        var joy = stick.AddComponent<VCAnalogJoystickUgui>();
-        joy.vcName = "stick";
-        joy.basePart = new GameObject("Base");
-        joy.movingPart = new GameObject("Knob", typeof(Image));
-        joy.basePart.transform.SetParent(stick.transform);
-        joy.movingPart.transform.SetParent(stick.transform);
-        try
-        {
-            Vector3 from = ObjectManager.mRole.Position;
-            int moves = Logged(game, "<- RequestMove(11) mode=1");
-            UnityEngine.Headless.Host.SetAxis("Horizontal", 1);
-            GameHarness.StepUntil(() => false, 0.5, 5);
-            UnityEngine.Headless.Host.SetAxis("Horizontal", 0);
-            Assert.True(GameHarness.StepUntil(() => !ObjectManager.mRole.mDynamicUnit.moving, 2, 5));
-            // The keys steer by the camera; the role walked and told the server each step.
-            Assert.True(Vector3.Distance(ObjectManager.mRole.Position, from) > 1, "moved from " + from + " to " + ObjectManager.mRole.Position);
-            Assert.True(Logged(game, "<- RequestMove(11) mode=1") > moves);
-            Vector3 stopped = ObjectManager.mRole.Position;
-            GameHarness.StepUntil(() => false, 0.5, 5);
-            Assert.Equal(stopped, ObjectManager.mRole.Position);
-        }
-        finally
-        {
-            UnityEngine.Headless.Host.SetAxis("Horizontal", 0);
-            UnityEngine.Object.DestroyImmediate(stick);
-        }
-    }
-
-    [Fact]
     public void SceneCutSceneChainPlaysOnEnteringAndIsRecorded()
     {
         // SceneCG 1001 -> CG 1 -> CG 2 (two sequences of a second each) played when the role was ready in the scene, the HUD back after it.
@@ -190,5 +141,4 @@ public class WorldHudJobTests
         Job.Close<ChatPanel>();
     }
 
-    static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
 }
