@@ -306,8 +306,8 @@ public class DynamicUnit : GameObjectUnit
         SetMoving(false);
     }
 
-    /// <summary>Removes the unit from the scene: the model and instance go, listeners hear of it first.</summary>
-    public void Destroy()
+    /// <summary>Removes the unit from the scene: the model and instance go, listeners hear of it first (when notify).</summary>
+    public void Destroy(bool notify = true)
     {
         if (mDestroyed) return;
         mDestroyed = true;
@@ -316,8 +316,8 @@ public class DynamicUnit : GameObjectUnit
         if (sMainUnit == this) sMainUnit = null;
         if (ins != null)
         {
-            if (hasFBXIns && destroyFbxListene != null) destroyFbxListene();
-            if (destroyInsListener != null) destroyInsListener();
+            if (notify && hasFBXIns && destroyFbxListene != null) destroyFbxListene();
+            if (notify && destroyInsListener != null) destroyInsListener();
             if (ins != null) UnityEngine.Object.Destroy(ins);
             ins = null;
         }

@@ -180,12 +180,13 @@ public class GameScene
         return null;
     }
 
-    /// <summary>Removes the units and the scene's objects.</summary>
+    /// <summary>Removes the units and the scene's objects. The units' owners are not called back: the game
+    /// releases its objects (ObjectManager.Release) before it destroys the scene (GameUnity.ClearGamingState).</summary>
     public void Destroy()
     {
         if (mDestroyed) return;
         mDestroyed = true;
-        foreach (DynamicUnit unit in mDynamicUnits.ToArray()) unit.Destroy();
+        foreach (DynamicUnit unit in mDynamicUnits.ToArray()) unit.Destroy(false);
         mDynamicUnits.Clear();
         for (int i = 0; i < units.Count; i++)
             if (units[i].ins != null) UnityEngine.Object.Destroy(units[i].ins);

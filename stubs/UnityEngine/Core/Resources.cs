@@ -12,8 +12,8 @@
 // Missing art: when nothing is on disk, a GameObject (or plain Object) request gets a blank placeholder
 // prefab named after the last path part (see GameObject.m_placeholder), holding the child paths and carrying
 // the components (with their serialized fields) that P.prefab.json lists ({"children": ["a/b", {"path":
-// "c", "absent": ["Script"], "components": [...]}], "components": [{"m_Script": "Class", ...}]}; a child's "absent"
-// scripts are ones its art does not carry, so GetComponent does not add them, and its "components" ones it carries); a sound path asked as a plain Object gets a
+// "c", "absent": ["Script"], "active": false, "components": [...]}], "components": [{"m_Script": "Class", ...}]}; a child's "absent"
+// scripts are ones its art does not carry, so GetComponent does not add them, its "components" ones it carries, and "active": false holds it hidden); a sound path asked as a plain Object gets a
 // blank AudioClip and an image path a Texture2D; other asset types get a blank
 // instance; TextAsset gets null, as in Unity. Loaded assets are cached per path and type.
 using System;
@@ -115,7 +115,7 @@ namespace UnityEngine
                 return new GameObject(name, true, true).GetComponent(type);
             return Blank(type, name);
         }
-        /// <summary>A placeholder prefab; its file (if any) lists the child paths the prefab holds and the components it (or a child) carries with their serialized fields: {"children": ["a/b", {"path": "c", "absent": ["Script"], "components": [...]}], "components": [{"m_Script": "Class", ...}]}; "absent" names scripts that child does not carry; a reference field names its object by its path in the prefab.</summary>
+        /// <summary>A placeholder prefab; its file (if any) lists the child paths the prefab holds and the components it (or a child) carries with their serialized fields: {"children": ["a/b", {"path": "c", "absent": ["Script"], "active": false, "components": [...]}], "components": [{"m_Script": "Class", ...}]}; "absent" names scripts that child does not carry, "active": false a child the prefab holds hidden; a reference field names its object by its path in the prefab.</summary>
         static GameObject Prefab(string file, string name)
         {
             var go = new GameObject(name, true, true);
@@ -130,6 +130,8 @@ namespace UnityEngine
                             foreach (var a in absent.EnumerateArray()) (child.m_absent ??= new HashSet<string>()).Add(a.GetString());
                         if (c.ValueKind == JsonValueKind.Object && c.TryGetProperty("components", out var childComponents))
                             AddComponents(go, child, childComponents);
+                        if (c.ValueKind == JsonValueKind.Object && c.TryGetProperty("active", out var active) && !active.GetBoolean())
+                            child.SetActive(false);
                     }
                 if (doc.RootElement.TryGetProperty("components", out var components))
                     AddComponents(go, go, components);
