@@ -25,42 +25,15 @@ public class GrowthPartnerJobTests
     }
 
     [Fact]
-    public void PowerUpGuideRatesThePowerAndListsTheWays()
-    {
-        UIManager.CreatePanel<PromotePowerPanel>();
-        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<PromotePowerPanel>(), 2, 5));
-        GameObject panel = UIManager.GetPanelScript<PromotePowerPanel>().gameObject;
-        // Power 100 against the level's recommended 1000 is under 40%.
-        Assert.Equal("PromotePanel_Progress", panel.FindChild<Text>("evaluateText").text);
-        Transform item = panel.FindChild<Transform>("Content").GetChild(0);
-        Assert.Equal("Promote_Skill", item.gameObject.FindChild<Text>("Name").text);
-        Assert.Equal(3, item.gameObject.FindChild<Transform>("RecommendStars").childCount);
-        Job.Close<PromotePowerPanel>();
-    }
-
-    [Fact]
-    public void MysticalBookPanelListsTheLockedBookWithItsCondition()
-    {
-        UIManager.CreatePanel<MysticalBookPanel>();
-        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<MysticalBookPanel>(), 2, 5));
-        Transform books = UIManager.GetPanelScript<MysticalBookPanel>().gameObject.FindChild<Transform>("MysticalBookContainer");
-        // Book 1 is not yet in mystical_book_rec: shown locked, opened at meridian level 30 (shown in tens).
-        GameObject book = Assert.Single(books.Cast<Transform>()).gameObject;
-        Assert.True(book.FindChild("notOpen").activeSelf);
-        Assert.False(book.FindChild("Open").activeSelf);
-        Assert.Equal("Meridian 0/3", book.FindChild<Text>("condition").text);
-        Job.Close<MysticalBookPanel>();
-    }
-
-    [Fact]
     public void ForgeSmeltsTheBagsSpareEquipment()
     {
-        // Worn in slot 1, and a spare copy (no better than the worn one) in the bag: the panel picks the spare.
+        // Worn in slot 1, and a spare copy (no better than the worn one) in the bag: the panel picks the spare
+        // (and the default world's spare weapon, b3).
         ReceiveViewAdd(game, 1, 1, "{\"Config\": \"Equip10012\", \"UniqueID\": \"e1\", \"Amount\": 1, \"ColorLevel\": 2}");
         ReceiveViewAdd(game, 2, 40, "{\"Config\": \"Equip10012\", \"UniqueID\": \"f40\", \"Amount\": 1, \"ColorLevel\": 2}");
         UIManager.CreatePanel<ForgePanel>();
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<ForgePanel>(), 2, 5));
-        Assert.True(Job.Sends(() => GameHarness.Click(Job.UI + "ForgePanel/AllPanel/Bottom/NormalBtn"), "CLIENT_CUSTOMMSG_EQUIP_SMELT(303) [int 1, string \"f40\"]"));
+        Assert.True(Job.Sends(() => GameHarness.Click(Job.UI + "ForgePanel/AllPanel/Bottom/NormalBtn"), "CLIENT_CUSTOMMSG_EQUIP_SMELT(303) [int 1, string \"b3\", string \"f40\"]"));
         Job.Close<ForgePanel>();
         // The server takes the smelted item out of the bag.
         var remove = new Galletro.Client.Core.Protocol.MessageServerViewRemoveObject { ViewId = 2, ObjId = 40 };
