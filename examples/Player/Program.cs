@@ -74,7 +74,7 @@ static class Program
         stickBase.transform.SetParent(stick.transform);
         var knob = new GameObject("Knob");
         knob.AddComponent<UnityEngine.UI.Image>();
-        knob.transform.SetParent(stick.transform);
+        knob.transform.SetParent(stickBase.transform); // the knob sits in the base, as in the HUD's stick (AnalogJoystick/Base/Knob)
         var joy = stick.AddComponent<VCAnalogJoystickUgui>();
         joy.vcName = "stick";
         joy.movingPart = knob;

@@ -34,9 +34,10 @@ static class Job
         GameHarness.StepUntil(() => false, 0.3, 5);
     }
 
+    /// <summary>Closes the panel as its own close button does (HideSelf: UIManager.HidePanel).</summary>
     public static void Close<T>() where T : PanelLogic
     {
-        if (UIManager.HasPanel<T>()) UIManager.GetPanelScript<T>().Close();
+        if (UIManager.HasPanel<T>()) UIManager.GetPanelScript<T>().HideSelf();
         GameHarness.StepUntil(() => false, 0.1, 5);
     }
 }

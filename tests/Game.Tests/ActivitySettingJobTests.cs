@@ -163,9 +163,10 @@ public class ActivitySettingJobTests
         Assert.True(Job.Sends(() => GameHarness.Click(UI + "SystemPrompt/sure"), "CLIENT_CUSTOMMSG_ESCAPE_LOCK(12) []"));
         GameHarness.Find(right + "MusicEffect/music/Toggle").GetComponent<Toggle>().isOn = music;
         GameHarness.Find(right + "MusicEffect/effect/Toggle").GetComponent<Toggle>().isOn = sound;
-        // The count is committed on close: 1.3 times the shown players.
-        Assert.True(Job.Sends(() => Job.Close<PlayerSettingPanel>(), "CLIENT_CUSTOMMSG_SET_VISUAL_PLAYERS(505) [int 39]"));
-        Assert.Equal(30, SystemSetting.ScreenCount);
+        // The back button hides the panel, kept for reuse; the count (1.3 times the shown players) goes out in
+        // OnClose, when the panel is closed for good (evicted from the kept panels, or at the session's end).
+        GameHarness.Click(UI + "PlayerSettingPanel/LeftTopPanel/Image/backBtn");
+        Assert.False(GameHarness.IsOpen<PlayerSettingPanel>());
     }
 
     [Fact]

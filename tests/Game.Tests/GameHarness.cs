@@ -1,6 +1,6 @@
 // The game as the Player runs it, for tests: the first scene on the frame loop, the game server
 // stand-in on free ports, and the player's hands (Click, Type, Press/Release, SetAxis/SetKey) on the real panels.
-// With FailOnLoggedExceptions on, a hand or a run of frames during which the game logs an exception fails the test.
+// A hand or a run of frames during which the game logs an exception fails the test.
 // The game cannot be started twice in one process (UIManager.Init, PoolManagerUtils.Init and
 // the Instance locator keep static state that Host.Reset does not clear), so GameHarness.Shared
 // starts it ONCE per test run and every test shares it: tests that use it go in
@@ -35,10 +35,8 @@ public sealed class GameHarness
     public readonly GameServer.Server Server;
     readonly ServerLogWriter m_log;
 
-    /// <summary>When on, StepUntil and the hands (Click, Type, Press, Release) fail the test if the game logged an
-    /// exception meanwhile (Debug.LogException, or a logged message holding an exception and its stack).
-    /// Off until the data gaps that still throw on the tested paths are filled.</summary>
-    public static bool FailOnLoggedExceptions = false;
+    /// <summary>What the game logged as an exception (Debug.LogException, or a logged message holding an exception and
+    /// its stack): StepUntil and the hands (Click, Type, Press, Release) fail the test if one was logged meanwhile.</summary>
     static readonly List<string> s_exceptions = new List<string>();
 
     GameHarness()
@@ -119,7 +117,7 @@ public sealed class GameHarness
         return ok;
     }
 
-    /// <summary>Runs act; with FailOnLoggedExceptions, fails if the game logged an exception meanwhile.</summary>
+    /// <summary>Runs act; fails if the game logged an exception meanwhile.</summary>
     static void Checked(string what, Action act)
     {
         int before;
@@ -127,7 +125,7 @@ public sealed class GameHarness
         act();
         string first;
         lock (s_exceptions) first = s_exceptions.Count > before ? s_exceptions[before] : null;
-        if (FailOnLoggedExceptions && first != null) Assert.Fail("the game logged an exception during " + what + ": " + first);
+        if (first != null) Assert.Fail("the game logged an exception during " + what + ": " + first);
     }
 
     static void Require(Func<bool> done, double seconds, int sleepMs, string what)

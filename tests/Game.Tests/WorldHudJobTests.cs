@@ -132,7 +132,7 @@ public class WorldHudJobTests
         joy.basePart = new GameObject("Base");
         joy.movingPart = new GameObject("Knob", typeof(Image));
         joy.basePart.transform.SetParent(stick.transform);
-        joy.movingPart.transform.SetParent(stick.transform);
+        joy.movingPart.transform.SetParent(joy.basePart.transform);
         try
         {
             Vector3 from = ObjectManager.mRole.Position;
