@@ -92,7 +92,8 @@ public class ActivitySettingJobTests
         Assert.Contains("100", open.FindChild<Text>("progress").text);
         Assert.True(reached.FindChild("awardBtn").activeSelf);
         Assert.False(open.FindChild("awardBtn").activeSelf);
-        JobWire.Sends("CLIENT_CUSTOMMSG_SEVEN_DAY_OBJ(280) [int 0, int 1, int 1]", () => Tap(reached.FindChild("awardBtn")));
+        Assert.Contains(">3</color>/3", reached.FindChild<Text>("progress").text);
+        JobWire.Sends("CLIENT_CUSTOMMSG_SEVEN_DAY_OBJ(280) [int 0, int 1, int 2]", () => Tap(reached.FindChild("awardBtn")));
         // Day 2 is not reached by a role created today: its goal is shown locked, with no buttons.
         Transform days = panel.FindChild<Transform>("BG/SevenDayMiddle/dayItemContainer");
         Assert.Equal(7, days.childCount);
@@ -125,6 +126,11 @@ public class ActivitySettingJobTests
         GameObject panel = UIManager.GetPanelScript<BossPanel>().gameObject;
         Assert.StartsWith("boss_W", panel.FindChild<Text>("BossName").text);
         Assert.True(panel.FindChild("LastKiller").activeSelf);
+        // Its awards (WorldBossAward for scene 801): the top rank's and the joiners'.
+        GameHarness.Click(UI + "BossPanel/AwardBtn");
+        Assert.Equal(new[] { "WorldBossAward_Rank1", "WorldBossAward_Join" },
+            panel.FindChild<Transform>("awardContainer").Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.gameObject.FindChild<Text>("awardDes").text));
+        GameHarness.Click(UI + "BossPanel/awardBackBtn");
         // Not started yet: the trip is refused and nothing is sent.
         int before = game.ServerLog.Count;
         GameHarness.Click(UI + "BossPanel/FindPathBtn");
