@@ -150,6 +150,10 @@ public class ShopPvpJobTests
     public void MountRecruitDrawsAndShowsThePrizesButNotBeyondTheGold()
     {
         const string Recruit = UI + "MountRecruitPanel/Root/Main/Middle/";
+        // The HUD shows the recruit button while the server has activity 28 open (then its dates).
+        JobWire.Feed(CMsgHeader.CLIENT_MSH_QUERY_INFO, (int)MessageDefine.ServerToCustom.SC_DYNAMIC_ACT_OPEN_ACTIVITY, 28);
+        JobWire.Feed(CMsgHeader.CLIENT_MSH_QUERY_INFO, (int)MessageDefine.ServerToCustom.SC_DYNAMIC_ACT_INFO, 28, 0, 0, 0, 1,
+            WideStr.Make("Recruit"), WideStr.Make("Recruit_Desc"), 2026, 1, 1, 0, 0, 2027, 1, 1, 0, 0, WideStr.Make(""));
         Assert.True(Job.Sends(() => GameHarness.Click(HUD + "MountRecruit"), "CLIENT_CUSTOMMSG_PRIZE(112) [int 2, int 2]"));
         Assert.Equal("100", GameHarness.TextAt(Recruit + "NormalRecruitItem/OneBtn/Cost"));
         // One normal draw (100 copper).
@@ -277,6 +281,48 @@ public class ShopPvpJobTests
         Assert.Equal("57", GameHarness.TextAt(UI + "ArenaPanel/AllPanel/Side/Right/MineRanking/MineRankingValueLab"));
         Job.Close<ArenaPanel>();
         Job.Close<TaskPanel>();
+    }
+
+    [Fact]
+    public void WishDrawsFromItsPoolOnTheLimitedActivitiesTabButNotTenBeyondTheGold()
+    {
+        const string Limit = UI + "LimitActivityPanel/";
+        GameHarness.Click(HUD + "limitBtn");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<LimitActivityPanel>(), 3, 5));
+        // The limited activities (belong type 1): the wish (17).
+        JobWire.Feed(CMsgHeader.CLIENT_MSH_QUERY_INFO, (int)MessageDefine.ServerToCustom.SC_DYNAMIC_ACT_LIST, 1, 1, 17, WideStr.Make("Limit_Wish"), 0);
+        Transform tabs = GameHarness.Find(Limit + "TabGrid").transform;
+        GameObject wishTab = tabs.Cast<Transform>().Select(t => t.gameObject).Single(t => t.activeSelf);
+        // The wish tab asks for the wish's state: one free draw left, 10 wish points.
+        Assert.True(Job.Sends(() => ExecuteClick(wishTab), "CLIENT_CUSTOMMSG_ACT_WISH(275) [int 0]"));
+        Assert.True(Job.Sends(() => JobWire.Feed(CMsgHeader.CLIENT_MSG_ACTION_SND, 0, 1, 10), "CLIENT_CUSTOMMSG_ACT_WISH(275) [int 2]"));
+        Assert.Equal("WishPanel_Free", GameHarness.TextAt(Limit + "OneBtn/Text"));
+        Assert.Equal("10", GameHarness.TextAt(Limit + "TotalScore/Num"));
+        // The pool: 20 gold a draw, two prizes ("item:count", level, slot).
+        JobWire.Feed(CMsgHeader.CLIENT_MSG_ACTION_SND, 3, 20, 2, "Item9201:1", 1, 1, "Item9202:2", 2, 2);
+        Assert.Equal("20", GameHarness.TextAt(Limit + "OnceWish/Cost"));
+        Assert.Equal("200", GameHarness.TextAt(Limit + "TenWish/Cost"));
+        Assert.Equal("2", GameHarness.TextAt(Limit + "SelectedItems/Item02/Num"));
+        // The free draw; the server's prize (draws left, prizes, points won) shows once the pointer stops.
+        Assert.True(Job.Sends(() => GameHarness.Click(Limit + "OneBtn"), "CLIENT_CUSTOMMSG_ACT_WISH(275) [int 1, int 0]"));
+        JobWire.Feed(CMsgHeader.CLIENT_MSG_ACTION_SND, 1, 0, "Item9202:2", 5);
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<LuckyRewardPanel>(), 5, 5));
+        const string Reward = UI + "LuckyRewardPanel/AllPanel/";
+        Assert.Equal("5", GameHarness.Find(Reward + "RewardPanel/BasicItemPoint").GetComponentInChildren<NormalItem>().gameObject.FindChild<Text>("ItemCount").text);
+        Assert.Equal("2", GameHarness.Find(Reward + "RewardPanel/ItemPoint").GetComponentInChildren<NormalItem>().gameObject.FindChild<Text>("ItemCount").text);
+        Assert.Equal("WishPanel_OneBuy", GameHarness.TextAt(Limit + "OneBtn/Text"));
+        GameHarness.Click(Reward + "CloseButton");
+        Assert.True(GameHarness.StepUntil(() => !GameHarness.IsOpen<LuckyRewardPanel>(), 2));
+        // Ten draws cost 200 gold of the role's 100: no request; the mall opens on recharge.
+        int sent = GameHarness.Shared.ServerLog.Count(l => l.Contains("CLIENT_CUSTOMMSG_ACT_WISH(275) [int 1"));
+        GameHarness.Click(Limit + "TenBtn");
+        ServeMall();
+        Assert.True(GameHarness.Find(UI + "PayShoppingPanel/BG/CharacterBottom/RechargeTab/Select").activeSelf);
+        Assert.Equal(sent, GameHarness.Shared.ServerLog.Count(l => l.Contains("CLIENT_CUSTOMMSG_ACT_WISH(275) [int 1")));
+        if (GameHarness.IsOpen<PayShoppingPanel>())
+            GameHarness.Click(UI + "PayShoppingPanel/BG/BGItem1/ClosedBtn");
+        GameHarness.Click(Limit + "CloseBtn");
+        Assert.True(GameHarness.StepUntil(() => !GameHarness.IsOpen<LimitActivityPanel>(), 2));
     }
 
     /// <summary>The shown cell of a list whose Text at `path` reads `text`.</summary>

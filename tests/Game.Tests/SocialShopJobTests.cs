@@ -28,10 +28,8 @@ public class SocialShopJobTests
     // ---- 3.7 Shop, mall, auction, payment ----
 
     [Fact]
-    public void WishAndSnatchDrawsGoToTheServer()
+    public void SnatchDrawGoesToTheServer()
     {
-        JobWire.Sends("CLIENT_CUSTOMMSG_ACT_WISH(275) [int 1, int 2]", () => MessageHandler.Wish(2));
         JobWire.Sends("CLIENT_CUSTOMMSG_SNATCH_TREASURE(276) [int 1, int 3]", () => MessageHandler.SnatchTreasureOne(3));
-        JobWire.Sends("CLIENT_CUSTOMMSG_PRIZE(112) [int 2, int 2]", MessageHandler.TimesReq);
     }
 }
