@@ -1,5 +1,5 @@
 /// <summary>Sub-commands of the tool box (bag slot) custom message.</summary>
 public enum BoxCommand
 {
-    UNLOCK = 1,
+    UNLOCK = 2,
 }

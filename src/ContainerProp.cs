@@ -1,5 +1,5 @@
 /// <summary>Containers of the player.</summary>
 public enum ContainerProp
 {
-    Bag = 1,
+    Bag = 17,
 }

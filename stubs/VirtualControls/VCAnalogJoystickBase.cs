@@ -91,7 +91,9 @@ public abstract class VCAnalogJoystickBase : MonoBehaviour
 
     protected virtual void Start()
     {
+        // Shown once the subclass's Init has run to its end (its own parts, e.g. the knob's sprite, are set after base.Init).
         if (!Init()) enabled = false;
+        else SetVisible(visibleWhenNotActive, true);
     }
 
     protected virtual void OnDestroy()
@@ -110,7 +112,6 @@ public abstract class VCAnalogJoystickBase : MonoBehaviour
         _collider = (colliderObject != null ? colliderObject : gameObject).GetComponent<BoxCollider>();
         _colliderCamera = colliderCamera != null ? colliderCamera : Camera.main;
         if (_collider != null && _colliderCamera != null) InitOriginValues();
-        SetVisible(visibleWhenNotActive, true);
         return true;
     }
 

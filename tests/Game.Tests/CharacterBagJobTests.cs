@@ -23,6 +23,16 @@ public class CharacterBagJobTests
         GameHarness.StepUntil(() => false, 0.3, 5);
     }
 
+    /// <summary>Closes a panel with its own close button, as the user does (Job.Close skips UIManager, so a reopened
+    /// CharacterMainPanel would keep the item array its OnClose emptied and fill no cells).</summary>
+    static void CloseWith<T>(string button) where T : PanelLogic
+    {
+        if (GameHarness.IsOpen<T>()) GameHarness.Click(UI + button);
+        Assert.True(GameHarness.StepUntil(() => !GameHarness.IsOpen<T>(), 2, 5));
+    }
+
+    static void CloseBag() => CloseWith<CharacterMainPanel>("CharacterMainPanel/ClosedBtn");
+
     /// <summary>Clicks a bag cell's picture and steps until its tip (T) opens.</summary>
     static void Tip<T>(string cell) where T : PanelLogic
     {
@@ -51,7 +61,7 @@ public class CharacterBagJobTests
         Assert.Equal("1000", GameHarness.TextAt(Mid + "BG_Bottom/PropertyNumPanel/Viewport/Content/HP/BG/HPNum"));
         // PlayerExp 0 of PlayerUpgradeExp 100, shown in segments of UIShowLevelTimes (1).
         Assert.Equal("0/100", GameHarness.TextAt(Mid + "BG_Top/ExpPanel/ExpNum"));
-        Job.Close<CharacterMainPanel>();
+        CloseBag();
     }
 
     [Fact]
@@ -64,7 +74,7 @@ public class CharacterBagJobTests
         Assert.Equal(new[] { "Item9002_0" }, ShownCells());
         GameHarness.Click(Bag + "Right/TabGrid/Other");
         Assert.Equal(new[] { "Item9001_0", "Item9003_1" }, ShownCells());
-        Job.Close<CharacterMainPanel>();
+        CloseBag();
     }
 
     [Fact]
@@ -92,7 +102,7 @@ public class CharacterBagJobTests
         // Dress the helmet (bag slot 4) into equip slot 5.
         Tip<EquipTipPanel>("Equip10051_3");
         Assert.True(Job.Sends(() => GameHarness.Click(EquipTip), "CLIENT_CUSTOMMSG_CONTAINER(3) [int 5, int 17, int 4, int 1, int 5]"));
-        Job.Close<CharacterMainPanel>();
+        CloseBag();
     }
 
     [Fact]
@@ -109,6 +119,57 @@ public class CharacterBagJobTests
         // The green weapon (slot 1) at +0: level 1's cost (equipstrengthen row 1).
         Assert.Equal("100", GameHarness.TextAt(Part + "Bottom/MoneyItem/Text"));
         Assert.True(Job.Sends(() => GameHarness.Click(Part + "Bottom/StrengthenOne"), "CLIENT_CUSTOMMSG_EQUIP_STRENGTHEN(301) [int 0, int 1]"));
-        Job.Close<CharacterMainPanel>();
+        CloseBag();
+    }
+
+    [Fact]
+    public void LockedBagSlotsUnlockForGoldUpToTheClickedOne()
+    {
+        // The default bag holds 60 slots, 20 of them locked (40..59); a slot costs BagUnlockCost (10) gold, the role holds 100.
+        OpenBag();
+        GameHarness.Click(Bag + "Right/TabGrid/All");
+        GameHarness.Click(Cells + "LockedItem_42/ItemFrame");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<SystemPrompt>(), 2, 5));
+        // Slots 40..42 (30 gold): the request names the last one, counted from 1, in the bag (17).
+        Assert.True(Job.Sends(() => GameHarness.Click(UI + "SystemPrompt/sure"), "CLIENT_CUSTOMMSG_TOOL_BOX(302) [int 2, int 43, int 17]"));
+        // Slots 40..59 cost 200 gold: too little, the tip says so and nothing is sent.
+        GameHarness.Click(Cells + "LockedItem_59/ItemFrame");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<SystemPrompt>(), 2, 5));
+        int before = GameHarness.Shared.ServerLog.Count;
+        GameHarness.Click(UI + "SystemPrompt/sure");
+        Assert.True(GameHarness.StepUntil(() => Shows("ui_form_nation_official_module_35"), 2, 5));
+        Assert.DoesNotContain(GameHarness.Shared.ServerLog.Skip(before), l => l.Contains("TOOL_BOX(302)"));
+        // The tip also sends the role to the recharge page; the mall asks for its commerce prices, fed here as the server's reply.
+        Assert.True(GameHarness.StepUntil(() => UIManager.HasPanel<PayShoppingPanel>() && UIManager.GetPanelScript<PayShoppingPanel>().IsShow(), 5, 5));
+        JobWire.Feed(CMsgHeader.CLIENT_MSG_BUY_PROP, (int)MessageDefine.ActivityMessage.SC_SHOP_COMMERCE_LIST_DATA, 4102444800L, 2, "Item9201", 0.1f, "Item9202", -0.2f);
+        Job.Close<PayShoppingPanel>();
+        CloseBag();
+    }
+
+    [Fact]
+    public void ExchangeTurnsTradeSilverOrGoldIntoCopper()
+    {
+        const string Ex = UI + "ExchangePanel/BG/";
+        OpenBag();
+        GameHarness.Click(UI + "MoneyTitlePanel/Root/Coin/btnAddCount");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<ExchangePanel>(), 2, 5));
+        // 3 trade silver at 10 copper each (CapitalExchange row 1).
+        GameHarness.Click(Ex + "Num/Plus");
+        GameHarness.Click(Ex + "Num/Plus");
+        Assert.Equal("30", GameHarness.TextAt(Ex + "ExchangeTip/NextCoin/Num"));
+        Assert.True(Job.Sends(() => GameHarness.Click(Ex + "btnBuy"), "CLIENT_CUSTOMMSG_EXCHANGE_CAPITAL(111) [int 1, int 3]"));
+        // The server's reply: copper (0) 30 received, echoed to the system chat; the panel closes.
+        int echoed = ChatModule.GetShowList(ChatType.System).Count(c => c.text == "ItemPick_1");
+        Job.Receive(CMsgHeader.CLIENT_MSG_EXCHANG_SUCCESS, 0, 30);
+        Assert.Equal(echoed + 1, ChatModule.GetShowList(ChatType.System).Count(c => c.text == "ItemPick_1"));
+        Assert.False(GameHarness.IsOpen<ExchangePanel>());
+        // Gold instead: the amount becomes the gold worth as much copper (1 trade silver = 10 copper -> 1 gold = 100 copper).
+        GameHarness.Click(UI + "MoneyTitlePanel/Root/Coin/btnAddCount");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<ExchangePanel>(), 2, 5));
+        GameHarness.Click(Ex + "ToggleGroup/SilverToggle");
+        Assert.Equal("100", GameHarness.TextAt(Ex + "ExchangeTip/NextCoin/Num"));
+        Assert.True(Job.Sends(() => GameHarness.Click(Ex + "btnBuy"), "CLIENT_CUSTOMMSG_EXCHANGE_CAPITAL(111) [int 2, int 1]"));
+        CloseWith<ExchangePanel>("ExchangePanel/ClosedBtn");
+        CloseBag();
     }
 }

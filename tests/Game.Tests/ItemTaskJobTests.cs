@@ -31,19 +31,6 @@ public class ItemTaskJobTests
     }
 
     [Fact]
-    public void CurrencyExchangeIsAskedAndItsSuccessReported()
-    {
-        MessageHandler.OnLogicExchange(3, 5);
-        Assert.True(Sent(game, CustomHeader.CLIENT_CUSTOMMSG_EXCHANGE_CAPITAL, "int 3, int 5"));
-        int source = 0, target = 0;
-        UserDelegate.OnCallBack done = args => { source = (int)args[0]; target = (int)args[1]; };
-        MessageHandler.onExchangeSuccess.AppendCalls(done);
-        Receive(CMsgHeader.CLIENT_MSG_EXCHANG_SUCCESS, 1, 2);
-        MessageHandler.onExchangeSuccess.RemoveCalls(done);
-        Assert.Equal((1, 2), (source, target));
-    }
-
-    [Fact]
     public void DailyTaskTipOnTheHudAcceptsTheDailyTask()
     {
         PlayerMainPanel hud = UIManager.GetPanelScript<PlayerMainPanel>();
