@@ -172,4 +172,36 @@ public class CharacterBagJobTests
         CloseWith<ExchangePanel>("ExchangePanel/ClosedBtn");
         CloseBag();
     }
+
+    [Fact]
+    public void TitlesAreListedWornAndTakenOff()
+    {
+        // The default world: titles 1 (worn, CurTitle) and 2 in title_rec; title 3 is not earned.
+        const string Title = UI + "TitlePanel/MaskBG/Middle/";
+        const string Prop = Title + "Content/RBG/TitleProp/";
+        GameHarness.Click(UI + "PlayerMainPanel/title");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<TitlePanel>(), 2, 5));
+        Transform list = GameHarness.Find(Title + "Content/LBG/Scroll View/Viewport/Content").transform;
+        Transform[] titles = list.Cast<Transform>().Where(t => t.gameObject.activeSelf).ToArray();
+        Assert.Equal(3, titles.Length);
+        // The first (worn) is selected: its pack's HP shows, and it can be taken off.
+        Assert.Equal("HPAdd+100\t", GameHarness.TextAt(Prop + "Prop"));
+        Assert.True(Job.Sends(() => GameHarness.Click(Prop + "UnDress"), "CLIENT_CUSTOMMSG_TITLE(556) [int 2, int 1]"));
+        // The second is earned: it can be worn.
+        GameHarness.Click(UI + PathUnder(titles[1]));
+        Assert.False(GameHarness.Find(Prop + "UnDress").activeSelf);
+        Assert.True(Job.Sends(() => GameHarness.Click(Prop + "Dress"), "CLIENT_CUSTOMMSG_TITLE(556) [int 1, int 2]"));
+        // The third is locked: neither button shows.
+        GameHarness.Click(UI + PathUnder(titles[2]));
+        Assert.Equal("title_condition_3", GameHarness.TextAt(Title + "Content/RBG/TitleDetail/ConditionText"));
+        Assert.False(GameHarness.Find(Prop + "Dress").activeSelf);
+        Assert.False(GameHarness.Find(Prop + "UnDress").activeSelf);
+        // The special tab (type 3) lists only that one.
+        GameHarness.Click(Title + "TypeTab/Type3");
+        Assert.Single(list.Cast<Transform>().Where(t => t.gameObject.activeSelf));
+        CloseWith<TitlePanel>("TitlePanel/MaskBG/Top/CloseBG/BtnClose");
+    }
+
+    /// <summary>The path of an object below UIRoot/UICamera/.</summary>
+    static string PathUnder(Transform t) => t.parent.name == "UICamera" ? t.name : PathUnder(t.parent) + "/" + t.name;
 }

@@ -13,15 +13,6 @@ public class ItemTaskJobTests
     public ItemTaskJobTests() { game.CreateRoleAndEnter("ItmJob"); }
 
     [Fact]
-    public void TitleIsWornAndTakenOff()
-    {
-        MessageHandler.OnLogicDressTitle(7);
-        Assert.True(Sent(game, CustomHeader.CLIENT_CUSTOMMSG_TITLE, "int 1, int 7"));
-        MessageHandler.OnLogicUnDressTitle(7);
-        Assert.True(Sent(game, CustomHeader.CLIENT_CUSTOMMSG_TITLE, "int 2, int 7"));
-    }
-
-    [Fact]
     public void FashionIsUnlockedAndWorn()
     {
         MessageHandler.OnLogicUnLockFashion("F1");
