@@ -73,7 +73,7 @@ public class CharacterBagJobTests
         GameHarness.Click(Bag + "Right/TabGrid/Material");
         Assert.Equal(new[] { "Item9002_0" }, ShownCells());
         GameHarness.Click(Bag + "Right/TabGrid/Other");
-        Assert.Equal(new[] { "Item9001_0", "Item9003_1" }, ShownCells());
+        Assert.Equal(new[] { "Item9001_0", "Item9003_1", "Jewel1001_2", "Jewel2001_3" }, ShownCells());
         CloseBag();
     }
 
@@ -105,16 +105,21 @@ public class CharacterBagJobTests
         CloseBag();
     }
 
-    [Fact]
-    public void StrengthenShowsItsCostAndAsksForTheWornWeapon()
+    /// <summary>The HUD's head opens the function menu; its melt button opens the workshop's strengthen tab on the first worn piece.</summary>
+    static void OpenWorkshop()
     {
-        // The HUD's head opens the function menu; its melt button opens the strengthen tab on the first worn piece.
         GameObject melt = GameHarness.Find(UI + "PlayerMainPanel/RootNode/FunctionPanel/Mid/1/melt");
         if (!melt.activeInHierarchy)
             GameHarness.Click(UI + "PlayerMainPanel/HideNode/headbg");
         Assert.True(GameHarness.StepUntil(() => melt.activeInHierarchy, 2, 5));
         GameHarness.Click(UI + "PlayerMainPanel/RootNode/FunctionPanel/Mid/1/melt");
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<CharacterMainPanel>(), 2, 5));
+    }
+
+    [Fact]
+    public void StrengthenShowsItsCostAndAsksForTheWornWeapon()
+    {
+        OpenWorkshop();
         const string Part = UI + "CharacterMainPanel/AllPanel/Right/EquipPanel/StrengthenBottom/StrengthenPart/";
         // The green weapon (slot 1) at +0: level 1's cost (equipstrengthen row 1).
         Assert.Equal("100", GameHarness.TextAt(Part + "Bottom/MoneyItem/Text"));
@@ -204,4 +209,28 @@ public class CharacterBagJobTests
 
     /// <summary>The path of an object below UIRoot/UICamera/.</summary>
     static string PathUnder(Transform t) => t.parent.name == "UICamera" ? t.name : PathUnder(t.parent) + "/" + t.name;
+
+    [Fact]
+    public void GemsGoIntoTheWornWeaponsSlotsTheirTypeFits()
+    {
+        // The bag's gems: Jewel1001 (type 401, slot 1 of any piece) and Jewel2001 (type 402, slot 2, needs level 30).
+        const string Mid = UI + "CharacterMainPanel/AllPanel/Right/EquipPanel/GemMountBottom/GemMountPart/Mid/";
+        OpenWorkshop();
+        GameHarness.Click(UI + "CharacterMainPanel/AllPanel/Right/Bottom/EquipBottom/GemMount");
+        Transform gems = GameHarness.Find(Mid + "Right/Scroll View/Viewport/Content").transform;
+        Transform gem = gems.Cast<Transform>().Single(g => g.gameObject.activeSelf);
+        Assert.Equal("Jewel1001", gem.gameObject.FindChild<Text>("PropItem/textName").text);
+        Assert.Equal("AttackAdd+10", gem.gameObject.FindChild<Text>("PropItem/Prop").text);
+        // Into the weapon (equip slot 1), gem slot 1, from bag slot 6.
+        Assert.True(Job.Sends(() => GameHarness.Click(UI + PathUnder(gem) + "/Button"), "CLIENT_CUSTOMMSG_JEWELINLAY(304) [int 1, int 6, int 1, int 1]"));
+        // Slot 2 lists the other gem; the role is below its level: the tip says so and nothing is sent.
+        GameHarness.Click(Mid + "Left/GemItem2/Button");
+        gem = gems.Cast<Transform>().Single(g => g.gameObject.activeSelf);
+        Assert.Equal("Jewel2001", gem.gameObject.FindChild<Text>("PropItem/textName").text);
+        int before = GameHarness.Shared.ServerLog.Count;
+        GameHarness.Click(UI + PathUnder(gem) + "/Button");
+        Assert.True(GameHarness.StepUntil(() => Shows("GemMount_Error1"), 2, 5));
+        Assert.DoesNotContain(GameHarness.Shared.ServerLog.Skip(before), l => l.Contains("JEWELINLAY(304)"));
+        CloseBag();
+    }
 }
