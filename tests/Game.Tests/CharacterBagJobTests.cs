@@ -112,6 +112,7 @@ public class CharacterBagJobTests
         if (!melt.activeInHierarchy)
             GameHarness.Click(UI + "PlayerMainPanel/HideNode/headbg");
         Assert.True(GameHarness.StepUntil(() => melt.activeInHierarchy, 2, 5));
+        GameHarness.StepUntil(() => false, 0.6); // the HUD's buttons ignore a click within half a second of the last
         GameHarness.Click(UI + "PlayerMainPanel/RootNode/FunctionPanel/Mid/1/melt");
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<CharacterMainPanel>(), 2, 5));
     }
@@ -231,6 +232,38 @@ public class CharacterBagJobTests
         GameHarness.Click(UI + PathUnder(gem) + "/Button");
         Assert.True(GameHarness.StepUntil(() => Shows("GemMount_Error1"), 2, 5));
         Assert.DoesNotContain(GameHarness.Shared.ServerLog.Skip(before), l => l.Contains("JEWELINLAY(304)"));
+        CloseBag();
+    }
+
+    [Fact]
+    public void ComposeTurnsThreeGemsIntoTheNextLevelOrTwoItemsIntoOne()
+    {
+        // ItemCompose: 3 Jewel1001 -> Jewel1002 for 100 copper; 2 Item9002 -> Item9003 for 50. The role holds 10000 copper.
+        const string Right = UI + "ComposePanel/NormalRoot/Right/ComposePanel/";
+        OpenWorkshop();
+        GameHarness.Click(UI + "CharacterMainPanel/AllPanel/Right/Bottom/EquipBottom/GemMount");
+        GameHarness.Click(UI + "CharacterMainPanel/AllPanel/Right/EquipPanel/GemMountBottom/GemMountPart/CompoundBtn");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<ComposePanel>(), 2, 5));
+        Assert.EndsWith("Jewel1002</color>", GameHarness.Find(UI + "ComposePanel/ComposeFrame").GetComponentsInChildren<Text>().Single(t => t.name == "ItemName").text);
+        // One gem compose: Jewel1002 (index 2), once, from Jewel1001 (index 1) x3.
+        Assert.True(Job.Sends(() => GameHarness.Click(Right + "composeBtn"), "CLIENT_CUSTOMMSG_JEWELINLAY(304) [int 3, int 2, int 1, int 1, int 1, int 3, int 0]"));
+        // 101 composes cost 10100 copper: too little, the tip says so and the exchange opens instead.
+        GameHarness.Type(Right + "InputField", "101");
+        int before = GameHarness.Shared.ServerLog.Count;
+        GameHarness.Click(Right + "composeBtn");
+        Assert.True(GameHarness.StepUntil(() => Shows("ui_form_guild_20"), 2, 5));
+        Assert.DoesNotContain(GameHarness.Shared.ServerLog.Skip(before), l => l.Contains("JEWELINLAY(304)"));
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<ExchangePanel>(), 2, 5));
+        CloseWith<ExchangePanel>("ExchangePanel/ClosedBtn");
+        // The items' tab (top tab 1, sub tab 101): Item9002, 2 of them into one Item9003.
+        Transform tabs = GameHarness.Find(UI + "ComposePanel/NormalRoot/Left/Scroll View/Viewport/Content").transform;
+        Transform items = tabs.Cast<Transform>().First(t => t.gameObject.activeSelf && t.GetComponentsInChildren<Text>(true).Any(x => x.text == "Compose_TopTab1"));
+        GameHarness.Click(UI + PathUnder(items));
+        Transform sub = items.Find("SubTipContainer").Cast<Transform>().First(t => t.gameObject.activeSelf);
+        GameHarness.Click(UI + PathUnder(sub));
+        GameHarness.Type(Right + "InputField", "1");
+        Assert.True(Job.Sends(() => GameHarness.Click(Right + "composeBtn"), "CLIENT_CUSTOMMSG_LEVEL_LOCK(315) [string \"Item9002\", int 0, int 2]"));
+        CloseWith<ComposePanel>("ComposePanel/backBtn");
         CloseBag();
     }
 }

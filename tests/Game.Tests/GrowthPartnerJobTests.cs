@@ -81,13 +81,4 @@ public class GrowthPartnerJobTests
         Assert.True(Job.Sends(() => GameHarness.Click(Job.UI + "PartnerPanel/Root/PanelShow/Left/Down/BtnFight"), "CLIENT_CUSTOMMSG_PET(233) [int 1, string \"Pet1\"]"));
         Job.Close<PartnerPanel>();
     }
-
-    [Fact]
-    public void ComposeSpendsBoundItemsFirst()
-    {
-        // ComposePanel's compose buttons: items (bound copies first; none in the bag), then gems.
-        Assert.True(Job.Sends(() => MessageHandler.OnLogicComposeItem("Item9002", 4), "CLIENT_CUSTOMMSG_LEVEL_LOCK(315) [string \"Item9002\", int 0, int 4]"));
-        var cost = new List<MessageDefine.JewelComposeInfo> { new MessageDefine.JewelComposeInfo { jewelIndex = 4, jewelNum = 2 } };
-        Assert.True(Job.Sends(() => MessageHandler.OnLogicComposeGem(3, 2, cost), "CLIENT_CUSTOMMSG_JEWELINLAY(304) [int " + (int)MessageDefine.C2S_JEWEL_SubMsg.C2S_JEWEL_SUBMSG_COMPOSE + ", int 3, int 2, int 1, int 4, int 2, int 0]"));
-    }
 }
