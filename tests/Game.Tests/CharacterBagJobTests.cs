@@ -73,7 +73,7 @@ public class CharacterBagJobTests
         GameHarness.Click(Bag + "Right/TabGrid/Material");
         Assert.Equal(new[] { "Item9002_0" }, ShownCells());
         GameHarness.Click(Bag + "Right/TabGrid/Other");
-        Assert.Equal(new[] { "Item9001_0", "Item9003_1", "Jewel1001_2", "Jewel2001_3" }, ShownCells());
+        Assert.Equal(new[] { "Item9001_0", "Item9003_1", "Jewel1001_2", "Jewel2001_3", "Soul1001_4", "Soul1002_5" }, ShownCells());
         CloseBag();
     }
 
@@ -264,6 +264,31 @@ public class CharacterBagJobTests
         GameHarness.Type(Right + "InputField", "1");
         Assert.True(Job.Sends(() => GameHarness.Click(Right + "composeBtn"), "CLIENT_CUSTOMMSG_LEVEL_LOCK(315) [string \"Item9002\", int 0, int 2]"));
         CloseWith<ComposePanel>("ComposePanel/backBtn");
+        CloseBag();
+    }
+
+    [Fact]
+    public void EnchantsFitTheWornWeaponButNotTheCloth()
+    {
+        // The bag's enchants Soul1001 and Soul1002 (bag slots 8, 9) are for weapons; EnchantCost 100 copper.
+        const string Part = UI + "CharacterMainPanel/AllPanel/Right/EquipPanel/EnchantingBottom/EnchantingPart/NormalPanel/";
+        OpenWorkshop();
+        GameHarness.Click(UI + "CharacterMainPanel/AllPanel/Right/Bottom/EquipBottom/Enchant");
+        Assert.Equal("<color=#3F4747>100</color>", GameHarness.TextAt(Part + "Bottom/Cost/Cost"));
+        Transform[] souls = GameHarness.Find(Part + "Bottom/BG/Scroll View/Viewport/Content").transform.Cast<Transform>()
+            .Where(c => c.gameObject.activeSelf && c.Find("ItemPic").gameObject.activeSelf).ToArray();
+        Assert.Equal(2, souls.Length);
+        // The list puts the higher class first (Soul1002, slot 9), chosen on opening; then Soul1001.
+        Assert.True(Job.Sends(() => GameHarness.Click(Part + "Bottom/EnchantBtn"), "CLIENT_CUSTOMMSG_SOUL_INLAY(305) [int 1, int 9, int 1]"));
+        GameHarness.Click(UI + PathUnder(souls[1]) + "/ItemPic");
+        Assert.True(Job.Sends(() => GameHarness.Click(Part + "Bottom/EnchantBtn"), "CLIENT_CUSTOMMSG_SOUL_INLAY(305) [int 1, int 8, int 1]"));
+        // The cloth (slot 6): no enchant fits it, so none is chosen; the button says so and sends nothing.
+        Transform cloth = GameHarness.Find(UI + "CharacterMainPanel/AllPanel/Left/Grid/EquipEmpty6").transform.Cast<Transform>().First(c => c.gameObject.activeSelf);
+        GameHarness.Click(UI + PathUnder(cloth) + "/ItemPic");
+        int before = GameHarness.Shared.ServerLog.Count;
+        GameHarness.Click(Part + "Bottom/EnchantBtn");
+        Assert.True(GameHarness.StepUntil(() => Shows("EnchantPanel_Warning1"), 2, 5));
+        Assert.DoesNotContain(GameHarness.Shared.ServerLog.Skip(before), l => l.Contains("SOUL_INLAY(305)"));
         CloseBag();
     }
 }
