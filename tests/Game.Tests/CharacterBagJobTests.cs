@@ -23,6 +23,16 @@ public class CharacterBagJobTests
         GameHarness.StepUntil(() => false, 0.3, 5);
     }
 
+    /// <summary>Closes a panel with its own close button, as the user does (Job.Close skips UIManager, so a reopened
+    /// CharacterMainPanel would keep the item array its OnClose emptied and fill no cells).</summary>
+    static void CloseWith<T>(string button) where T : PanelLogic
+    {
+        if (GameHarness.IsOpen<T>()) GameHarness.Click(UI + button);
+        Assert.True(GameHarness.StepUntil(() => !GameHarness.IsOpen<T>(), 2, 5));
+    }
+
+    static void CloseBag() => CloseWith<CharacterMainPanel>("CharacterMainPanel/ClosedBtn");
+
     /// <summary>Clicks a bag cell's picture and steps until its tip (T) opens.</summary>
     static void Tip<T>(string cell) where T : PanelLogic
     {
@@ -51,7 +61,7 @@ public class CharacterBagJobTests
         Assert.Equal("1000", GameHarness.TextAt(Mid + "BG_Bottom/PropertyNumPanel/Viewport/Content/HP/BG/HPNum"));
         // PlayerExp 0 of PlayerUpgradeExp 100, shown in segments of UIShowLevelTimes (1).
         Assert.Equal("0/100", GameHarness.TextAt(Mid + "BG_Top/ExpPanel/ExpNum"));
-        Job.Close<CharacterMainPanel>();
+        CloseBag();
     }
 
     [Fact]
@@ -63,8 +73,8 @@ public class CharacterBagJobTests
         GameHarness.Click(Bag + "Right/TabGrid/Material");
         Assert.Equal(new[] { "Item9002_0" }, ShownCells());
         GameHarness.Click(Bag + "Right/TabGrid/Other");
-        Assert.Equal(new[] { "Item9001_0", "Item9003_1" }, ShownCells());
-        Job.Close<CharacterMainPanel>();
+        Assert.Equal(new[] { "Item9001_0", "Item9003_1", "Jewel1001_2", "Jewel2001_3", "Soul1001_4", "Soul1002_5" }, ShownCells());
+        CloseBag();
     }
 
     [Fact]
@@ -92,23 +102,193 @@ public class CharacterBagJobTests
         // Dress the helmet (bag slot 4) into equip slot 5.
         Tip<EquipTipPanel>("Equip10051_3");
         Assert.True(Job.Sends(() => GameHarness.Click(EquipTip), "CLIENT_CUSTOMMSG_CONTAINER(3) [int 5, int 17, int 4, int 1, int 5]"));
-        Job.Close<CharacterMainPanel>();
+        CloseBag();
+    }
+
+    /// <summary>The HUD's head opens the function menu; its melt button opens the workshop's strengthen tab on the first worn piece.</summary>
+    static void OpenWorkshop()
+    {
+        GameObject melt = GameHarness.Find(UI + "PlayerMainPanel/RootNode/FunctionPanel/Mid/1/melt");
+        if (!melt.activeInHierarchy)
+            GameHarness.Click(UI + "PlayerMainPanel/HideNode/headbg");
+        Assert.True(GameHarness.StepUntil(() => melt.activeInHierarchy, 2, 5));
+        GameHarness.StepUntil(() => false, 0.6); // the HUD's buttons ignore a click within half a second of the last
+        GameHarness.Click(UI + "PlayerMainPanel/RootNode/FunctionPanel/Mid/1/melt");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<CharacterMainPanel>(), 2, 5));
     }
 
     [Fact]
     public void StrengthenShowsItsCostAndAsksForTheWornWeapon()
     {
-        // The HUD's head opens the function menu; its melt button opens the strengthen tab on the first worn piece.
-        GameObject melt = GameHarness.Find(UI + "PlayerMainPanel/RootNode/FunctionPanel/Mid/1/melt");
-        if (!melt.activeInHierarchy)
-            GameHarness.Click(UI + "PlayerMainPanel/HideNode/headbg");
-        Assert.True(GameHarness.StepUntil(() => melt.activeInHierarchy, 2, 5));
-        GameHarness.Click(UI + "PlayerMainPanel/RootNode/FunctionPanel/Mid/1/melt");
-        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<CharacterMainPanel>(), 2, 5));
+        OpenWorkshop();
         const string Part = UI + "CharacterMainPanel/AllPanel/Right/EquipPanel/StrengthenBottom/StrengthenPart/";
         // The green weapon (slot 1) at +0: level 1's cost (equipstrengthen row 1).
         Assert.Equal("100", GameHarness.TextAt(Part + "Bottom/MoneyItem/Text"));
         Assert.True(Job.Sends(() => GameHarness.Click(Part + "Bottom/StrengthenOne"), "CLIENT_CUSTOMMSG_EQUIP_STRENGTHEN(301) [int 0, int 1]"));
-        Job.Close<CharacterMainPanel>();
+        CloseBag();
+    }
+
+    [Fact]
+    public void LockedBagSlotsUnlockForGoldUpToTheClickedOne()
+    {
+        // The default bag holds 60 slots, 20 of them locked (40..59); a slot costs BagUnlockCost (10) gold, the role holds 100.
+        OpenBag();
+        GameHarness.Click(Bag + "Right/TabGrid/All");
+        GameHarness.Click(Cells + "LockedItem_42/ItemFrame");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<SystemPrompt>(), 2, 5));
+        // Slots 40..42 (30 gold): the request names the last one, counted from 1, in the bag (17).
+        Assert.True(Job.Sends(() => GameHarness.Click(UI + "SystemPrompt/sure"), "CLIENT_CUSTOMMSG_TOOL_BOX(302) [int 2, int 43, int 17]"));
+        // Slots 40..59 cost 200 gold: too little, the tip says so and nothing is sent.
+        GameHarness.Click(Cells + "LockedItem_59/ItemFrame");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<SystemPrompt>(), 2, 5));
+        int before = GameHarness.Shared.ServerLog.Count;
+        GameHarness.Click(UI + "SystemPrompt/sure");
+        Assert.True(GameHarness.StepUntil(() => Shows("ui_form_nation_official_module_35"), 2, 5));
+        Assert.DoesNotContain(GameHarness.Shared.ServerLog.Skip(before), l => l.Contains("TOOL_BOX(302)"));
+        // The tip also sends the role to the recharge page; the mall asks for its commerce prices, fed here as the server's reply.
+        Assert.True(GameHarness.StepUntil(() => UIManager.HasPanel<PayShoppingPanel>() && UIManager.GetPanelScript<PayShoppingPanel>().IsShow(), 5, 5));
+        JobWire.Feed(CMsgHeader.CLIENT_MSG_BUY_PROP, (int)MessageDefine.ActivityMessage.SC_SHOP_COMMERCE_LIST_DATA, 4102444800L, 2, "Item9201", 0.1f, "Item9202", -0.2f);
+        Job.Close<PayShoppingPanel>();
+        CloseBag();
+    }
+
+    [Fact]
+    public void ExchangeTurnsTradeSilverOrGoldIntoCopper()
+    {
+        const string Ex = UI + "ExchangePanel/BG/";
+        OpenBag();
+        GameHarness.Click(UI + "MoneyTitlePanel/Root/Coin/btnAddCount");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<ExchangePanel>(), 2, 5));
+        // 3 trade silver at 10 copper each (CapitalExchange row 1).
+        GameHarness.Click(Ex + "Num/Plus");
+        GameHarness.Click(Ex + "Num/Plus");
+        Assert.Equal("30", GameHarness.TextAt(Ex + "ExchangeTip/NextCoin/Num"));
+        Assert.True(Job.Sends(() => GameHarness.Click(Ex + "btnBuy"), "CLIENT_CUSTOMMSG_EXCHANGE_CAPITAL(111) [int 1, int 3]"));
+        // The server's reply: copper (0) 30 received, echoed to the system chat; the panel closes.
+        int echoed = ChatModule.GetShowList(ChatType.System).Count(c => c.text == "ItemPick_1");
+        Job.Receive(CMsgHeader.CLIENT_MSG_EXCHANG_SUCCESS, 0, 30);
+        Assert.Equal(echoed + 1, ChatModule.GetShowList(ChatType.System).Count(c => c.text == "ItemPick_1"));
+        Assert.False(GameHarness.IsOpen<ExchangePanel>());
+        // Gold instead: the amount becomes the gold worth as much copper (1 trade silver = 10 copper -> 1 gold = 100 copper).
+        GameHarness.Click(UI + "MoneyTitlePanel/Root/Coin/btnAddCount");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<ExchangePanel>(), 2, 5));
+        GameHarness.Click(Ex + "ToggleGroup/SilverToggle");
+        Assert.Equal("100", GameHarness.TextAt(Ex + "ExchangeTip/NextCoin/Num"));
+        Assert.True(Job.Sends(() => GameHarness.Click(Ex + "btnBuy"), "CLIENT_CUSTOMMSG_EXCHANGE_CAPITAL(111) [int 2, int 1]"));
+        CloseWith<ExchangePanel>("ExchangePanel/ClosedBtn");
+        CloseBag();
+    }
+
+    [Fact]
+    public void TitlesAreListedWornAndTakenOff()
+    {
+        // The default world: titles 1 (worn, CurTitle) and 2 in title_rec; title 3 is not earned.
+        const string Title = UI + "TitlePanel/MaskBG/Middle/";
+        const string Prop = Title + "Content/RBG/TitleProp/";
+        GameHarness.Click(UI + "PlayerMainPanel/title");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<TitlePanel>(), 2, 5));
+        Transform list = GameHarness.Find(Title + "Content/LBG/Scroll View/Viewport/Content").transform;
+        Transform[] titles = list.Cast<Transform>().Where(t => t.gameObject.activeSelf).ToArray();
+        Assert.Equal(3, titles.Length);
+        // The first (worn) is selected: its pack's HP shows, and it can be taken off.
+        Assert.Equal("HPAdd+100\t", GameHarness.TextAt(Prop + "Prop"));
+        Assert.True(Job.Sends(() => GameHarness.Click(Prop + "UnDress"), "CLIENT_CUSTOMMSG_TITLE(556) [int 2, int 1]"));
+        // The second is earned: it can be worn.
+        GameHarness.Click(UI + PathUnder(titles[1]));
+        Assert.False(GameHarness.Find(Prop + "UnDress").activeSelf);
+        Assert.True(Job.Sends(() => GameHarness.Click(Prop + "Dress"), "CLIENT_CUSTOMMSG_TITLE(556) [int 1, int 2]"));
+        // The third is locked: neither button shows.
+        GameHarness.Click(UI + PathUnder(titles[2]));
+        Assert.Equal("title_condition_3", GameHarness.TextAt(Title + "Content/RBG/TitleDetail/ConditionText"));
+        Assert.False(GameHarness.Find(Prop + "Dress").activeSelf);
+        Assert.False(GameHarness.Find(Prop + "UnDress").activeSelf);
+        // The special tab (type 3) lists only that one.
+        GameHarness.Click(Title + "TypeTab/Type3");
+        Assert.Single(list.Cast<Transform>().Where(t => t.gameObject.activeSelf));
+        CloseWith<TitlePanel>("TitlePanel/MaskBG/Top/CloseBG/BtnClose");
+    }
+
+    /// <summary>The path of an object below UIRoot/UICamera/.</summary>
+    static string PathUnder(Transform t) => t.parent.name == "UICamera" ? t.name : PathUnder(t.parent) + "/" + t.name;
+
+    [Fact]
+    public void GemsGoIntoTheWornWeaponsSlotsTheirTypeFits()
+    {
+        // The bag's gems: Jewel1001 (type 401, slot 1 of any piece) and Jewel2001 (type 402, slot 2, needs level 30).
+        const string Mid = UI + "CharacterMainPanel/AllPanel/Right/EquipPanel/GemMountBottom/GemMountPart/Mid/";
+        OpenWorkshop();
+        GameHarness.Click(UI + "CharacterMainPanel/AllPanel/Right/Bottom/EquipBottom/GemMount");
+        Transform gems = GameHarness.Find(Mid + "Right/Scroll View/Viewport/Content").transform;
+        Transform gem = gems.Cast<Transform>().Single(g => g.gameObject.activeSelf);
+        Assert.Equal("Jewel1001", gem.gameObject.FindChild<Text>("PropItem/textName").text);
+        Assert.Equal("AttackAdd+10", gem.gameObject.FindChild<Text>("PropItem/Prop").text);
+        // Into the weapon (equip slot 1), gem slot 1, from bag slot 6.
+        Assert.True(Job.Sends(() => GameHarness.Click(UI + PathUnder(gem) + "/Button"), "CLIENT_CUSTOMMSG_JEWELINLAY(304) [int 1, int 6, int 1, int 1]"));
+        // Slot 2 lists the other gem; the role is below its level: the tip says so and nothing is sent.
+        GameHarness.Click(Mid + "Left/GemItem2/Button");
+        gem = gems.Cast<Transform>().Single(g => g.gameObject.activeSelf);
+        Assert.Equal("Jewel2001", gem.gameObject.FindChild<Text>("PropItem/textName").text);
+        int before = GameHarness.Shared.ServerLog.Count;
+        GameHarness.Click(UI + PathUnder(gem) + "/Button");
+        Assert.True(GameHarness.StepUntil(() => Shows("GemMount_Error1"), 2, 5));
+        Assert.DoesNotContain(GameHarness.Shared.ServerLog.Skip(before), l => l.Contains("JEWELINLAY(304)"));
+        CloseBag();
+    }
+
+    [Fact]
+    public void ComposeTurnsThreeGemsIntoTheNextLevelOrTwoItemsIntoOne()
+    {
+        // ItemCompose: 3 Jewel1001 -> Jewel1002 for 100 copper; 2 Item9002 -> Item9003 for 50. The role holds 10000 copper.
+        const string Right = UI + "ComposePanel/NormalRoot/Right/ComposePanel/";
+        OpenWorkshop();
+        GameHarness.Click(UI + "CharacterMainPanel/AllPanel/Right/Bottom/EquipBottom/GemMount");
+        GameHarness.Click(UI + "CharacterMainPanel/AllPanel/Right/EquipPanel/GemMountBottom/GemMountPart/CompoundBtn");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<ComposePanel>(), 2, 5));
+        Assert.EndsWith("Jewel1002</color>", GameHarness.Find(UI + "ComposePanel/ComposeFrame").GetComponentsInChildren<Text>().Single(t => t.name == "ItemName").text);
+        // One gem compose: Jewel1002 (index 2), once, from Jewel1001 (index 1) x3.
+        Assert.True(Job.Sends(() => GameHarness.Click(Right + "composeBtn"), "CLIENT_CUSTOMMSG_JEWELINLAY(304) [int 3, int 2, int 1, int 1, int 1, int 3, int 0]"));
+        // 101 composes cost 10100 copper: too little, the tip says so and the exchange opens instead.
+        GameHarness.Type(Right + "InputField", "101");
+        int before = GameHarness.Shared.ServerLog.Count;
+        GameHarness.Click(Right + "composeBtn");
+        Assert.True(GameHarness.StepUntil(() => Shows("ui_form_guild_20"), 2, 5));
+        Assert.DoesNotContain(GameHarness.Shared.ServerLog.Skip(before), l => l.Contains("JEWELINLAY(304)"));
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<ExchangePanel>(), 2, 5));
+        CloseWith<ExchangePanel>("ExchangePanel/ClosedBtn");
+        // The items' tab (top tab 1, sub tab 101): Item9002, 2 of them into one Item9003.
+        Transform tabs = GameHarness.Find(UI + "ComposePanel/NormalRoot/Left/Scroll View/Viewport/Content").transform;
+        Transform items = tabs.Cast<Transform>().First(t => t.gameObject.activeSelf && t.GetComponentsInChildren<Text>(true).Any(x => x.text == "Compose_TopTab1"));
+        GameHarness.Click(UI + PathUnder(items));
+        Transform sub = items.Find("SubTipContainer").Cast<Transform>().First(t => t.gameObject.activeSelf);
+        GameHarness.Click(UI + PathUnder(sub));
+        GameHarness.Type(Right + "InputField", "1");
+        Assert.True(Job.Sends(() => GameHarness.Click(Right + "composeBtn"), "CLIENT_CUSTOMMSG_LEVEL_LOCK(315) [string \"Item9002\", int 0, int 2]"));
+        CloseWith<ComposePanel>("ComposePanel/backBtn");
+        CloseBag();
+    }
+
+    [Fact]
+    public void EnchantsFitTheWornWeaponButNotTheCloth()
+    {
+        // The bag's enchants Soul1001 and Soul1002 (bag slots 8, 9) are for weapons; EnchantCost 100 copper.
+        const string Part = UI + "CharacterMainPanel/AllPanel/Right/EquipPanel/EnchantingBottom/EnchantingPart/NormalPanel/";
+        OpenWorkshop();
+        GameHarness.Click(UI + "CharacterMainPanel/AllPanel/Right/Bottom/EquipBottom/Enchant");
+        Assert.Equal("<color=#3F4747>100</color>", GameHarness.TextAt(Part + "Bottom/Cost/Cost"));
+        Transform[] souls = GameHarness.Find(Part + "Bottom/BG/Scroll View/Viewport/Content").transform.Cast<Transform>()
+            .Where(c => c.gameObject.activeSelf && c.Find("ItemPic").gameObject.activeSelf).ToArray();
+        Assert.Equal(2, souls.Length);
+        // The list puts the higher class first (Soul1002, slot 9), chosen on opening; then Soul1001.
+        Assert.True(Job.Sends(() => GameHarness.Click(Part + "Bottom/EnchantBtn"), "CLIENT_CUSTOMMSG_SOUL_INLAY(305) [int 1, int 9, int 1]"));
+        GameHarness.Click(UI + PathUnder(souls[1]) + "/ItemPic");
+        Assert.True(Job.Sends(() => GameHarness.Click(Part + "Bottom/EnchantBtn"), "CLIENT_CUSTOMMSG_SOUL_INLAY(305) [int 1, int 8, int 1]"));
+        // The cloth (slot 6): no enchant fits it, so none is chosen; the button says so and sends nothing.
+        Transform cloth = GameHarness.Find(UI + "CharacterMainPanel/AllPanel/Left/Grid/EquipEmpty6").transform.Cast<Transform>().First(c => c.gameObject.activeSelf);
+        GameHarness.Click(UI + PathUnder(cloth) + "/ItemPic");
+        int before = GameHarness.Shared.ServerLog.Count;
+        GameHarness.Click(Part + "Bottom/EnchantBtn");
+        Assert.True(GameHarness.StepUntil(() => Shows("EnchantPanel_Warning1"), 2, 5));
+        Assert.DoesNotContain(GameHarness.Shared.ServerLog.Skip(before), l => l.Contains("SOUL_INLAY(305)"));
+        CloseBag();
     }
 }
