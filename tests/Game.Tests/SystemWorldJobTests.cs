@@ -1,10 +1,9 @@
-// The system and world jobs of JOBS.md 3.1/3.2/3.12 not covered elsewhere (sound, qinggong, new-player guide) through the game's own code, on GameHarness.
+// The system and world jobs of JOBS.md 3.1/3.2/3.12 not covered elsewhere (sound, new-player guide) through the game's own code, on GameHarness.
 using System.Linq;
 using Galletro.Client.Core;
 using Galletro.Client.Core.Util;
 using Galletro.Client.Logic;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -31,26 +30,6 @@ public class SystemWorldJobTests
         Assert.True(Instance.Get<SoundControl>().Isplaying(Camera.main.gameObject, "bg_1001"));
         AudioSource bg = Camera.main.GetComponents<AudioSource>().First(a => a.clip != null && a.clip.name == "bg_1001");
         Assert.True(bg.isPlaying && bg.loop);
-    }
-
-    [Fact]
-    public void QinggongButtonJumpsTheRole()
-    {
-        PlayerMainPanel hud = UIManager.GetPanelScript<PlayerMainPanel>();
-        int before = game.ServerLog.Count;
-        // The player's finger down and up on the button: the HUD's pointer handlers read the button under the pointer.
-        GameObject button = hud.gameObject.FindChild("Qinggong");
-        var finger = new PointerEventData(EventSystem.current) { pointerEnter = button };
-        hud.OnPointerDown(finger);
-        hud.OnPointerUp(finger);
-        Assert.True(ObjectManager.mRole.mDynamicUnit.yMoveControl.CheckQingGonging());
-        // The stop where it stands, then the jump's stage (FirstUp) to the server.
-        Assert.True(GameHarness.StepUntil(() => game.ServerLog.Skip(before).Any(l => l.Contains("<- RequestMove(11)")), 5, 5));
-        Assert.True(WorldJobTests.Sent(game, CustomHeader.CLIENT_CUSTOMMSG_USE_FLYING_SKILL, "int 1, float 8, float 16, float 0"));
-        // The jump ends.
-        Assert.True(GameHarness.StepUntil(() => !ObjectManager.mRole.mDynamicUnit.yMoveControl.CheckQingGonging(), 10));
-        // It lands and stands (a second on the ground) before the next job.
-        GameHarness.StepUntil(() => false, 1.0);
     }
 
     [Fact]

@@ -143,4 +143,23 @@ public class WorldHudJobTests
         Job.Close<ChatPanel>();
     }
 
+    [Fact]
+    public void QinggongButtonJumpsOnATapAndSprintsWhileHeld()
+    {
+        const string Qinggong = HUD + "/RootNode/Root/RightBottomPanel/skill05/Qinggong";
+        YMoveControl y = ObjectManager.mRole.mDynamicUnit.yMoveControl;
+        // The skill area is shown while the role holds a weapon (world.json's Weapon).
+        Assert.True(GameHarness.Find(Qinggong).activeInHierarchy);
+        // A tap: the stop where it stands, the first jump (stage 1) to the server, then its end (0) on landing.
+        Assert.True(JobSent(() => { GameHarness.Press(Qinggong); GameHarness.Release(); }, "USE_FLYING_SKILL(713) [int 1, float 8, float 16, float 0]"));
+        Assert.True(GameHarness.StepUntil(() => !y.CheckQingGonging(), 10, 5));
+        Assert.Contains("USE_FLYING_SKILL(713) [int 0,", game.ServerLog.Last(l => l.Contains("USE_FLYING_SKILL(713)")));
+        // Held past ten frames: the sprint (11); let go, the special jump (6), then the end.
+        int frames = 0;
+        Assert.True(JobSent(() => { GameHarness.Press(Qinggong); GameHarness.StepUntil(() => ++frames > 15, 5); }, "USE_FLYING_SKILL(713) [int 11,"));
+        Assert.True(JobSent(GameHarness.Release, "USE_FLYING_SKILL(713) [int 6,"));
+        Assert.True(GameHarness.StepUntil(() => !y.CheckQingGonging(), 10, 5));
+        Assert.Contains("USE_FLYING_SKILL(713) [int 0,", game.ServerLog.Last(l => l.Contains("USE_FLYING_SKILL(713)")));
+        GameHarness.StepUntil(() => false, 0.5, 5);
+    }
 }
