@@ -291,4 +291,35 @@ public class CharacterBagJobTests
         Assert.DoesNotContain(GameHarness.Shared.ServerLog.Skip(before), l => l.Contains("SOUL_INLAY(305)"));
         CloseBag();
     }
+
+    [Fact]
+    public void FashionsAreUnlockedWithTheirItemsAndCopper()
+    {
+        // FashionMain: weapon Fash2011 and cloth Fash1011 need 2 Item9002 (the bag holds 5), cloth Fash1021 needs 10; each 100 copper.
+        const string Panel = UI + "FashionPanel/";
+        GameObject fashion = GameHarness.Find(UI + "PlayerMainPanel/RootNode/FunctionPanel/Mid/2/fashion");
+        if (!fashion.activeInHierarchy)
+            GameHarness.Click(UI + "PlayerMainPanel/HideNode/headbg");
+        GameHarness.StepUntil(() => false, 0.6);
+        GameHarness.Click(UI + "PlayerMainPanel/RootNode/FunctionPanel/Mid/2/fashion");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<FashionPanel>(), 2, 5));
+        // The weapon tab first: its one fashion, unlocked from the get panel.
+        Transform list = GameHarness.Find(Panel + "Root/Right/Scroll View/Viewport/Content").transform;
+        Assert.Single(list.Cast<Transform>().Where(t => t.gameObject.activeSelf));
+        GameHarness.Click(Panel + "Root/Right/DetailPart/Button/UnLockBtn");
+        Assert.Equal("100", GameHarness.TextAt(Panel + "GetPanel/Root/ConsumMoneyTips/ConsumeValue"));
+        Assert.True(Job.Sends(() => GameHarness.Click(Panel + "GetPanel/ConfirmBtn"), "CLIENT_CUSTOMMSG_FASHION(225) [int 1, string \"Fash2011\"]"));
+        // The cloth tab: two fashions; the second needs more items than the bag holds.
+        GameHarness.Click(Panel + "Root/Left/FuncBtns/ClothBtn");
+        Transform[] cloths = list.Cast<Transform>().Where(t => t.gameObject.activeSelf).ToArray();
+        Assert.Equal(2, cloths.Length);
+        GameHarness.Click(UI + PathUnder(cloths[1]) + "/Icon");
+        GameHarness.StepUntil(() => false, 1.1); // the unlock button takes one click a second
+        GameHarness.Click(Panel + "Root/Right/DetailPart/Button/UnLockBtn");
+        int before = GameHarness.Shared.ServerLog.Count;
+        GameHarness.Click(Panel + "GetPanel/ConfirmBtn");
+        Assert.True(GameHarness.StepUntil(() => Shows("MountPanel_NeedMoreItem"), 2, 5));
+        Assert.DoesNotContain(GameHarness.Shared.ServerLog.Skip(before), l => l.Contains("FASHION(225)"));
+        CloseWith<FashionPanel>("FashionPanel/Root/ClosedBtn");
+    }
 }
