@@ -293,7 +293,7 @@ public class CharacterBagJobTests
     }
 
     [Fact]
-    public void FashionsAreUnlockedWithTheirItemsAndCopper()
+    public void FashionsAreUnlockedWithTheirItemsAndWorn()
     {
         // FashionMain: weapon Fash2011 and cloth Fash1011 need 2 Item9002 (the bag holds 5), cloth Fash1021 needs 10; each 100 copper.
         const string Panel = UI + "FashionPanel/";
@@ -309,10 +309,13 @@ public class CharacterBagJobTests
         GameHarness.Click(Panel + "Root/Right/DetailPart/Button/UnLockBtn");
         Assert.Equal("100", GameHarness.TextAt(Panel + "GetPanel/Root/ConsumMoneyTips/ConsumeValue"));
         Assert.True(Job.Sends(() => GameHarness.Click(Panel + "GetPanel/ConfirmBtn"), "CLIENT_CUSTOMMSG_FASHION(225) [int 1, string \"Fash2011\"]"));
-        // The cloth tab: two fashions; the second needs more items than the bag holds.
+        // The cloth tab: two fashions; the first is unlocked already (fashion_unlock_rec) and is worn;
+        // the second needs more items than the bag holds.
         GameHarness.Click(Panel + "Root/Left/FuncBtns/ClothBtn");
         Transform[] cloths = list.Cast<Transform>().Where(t => t.gameObject.activeSelf).ToArray();
         Assert.Equal(2, cloths.Length);
+        Assert.False(GameHarness.Find(Panel + "Root/Right/DetailPart/Button/UnLockBtn").activeSelf);
+        Assert.True(Job.Sends(() => GameHarness.Click(Panel + "Root/Right/DetailPart/Button/EquipBtn"), "CLIENT_CUSTOMMSG_FASHION(225) [int 2, string \"Fash1011\"]"));
         GameHarness.Click(UI + PathUnder(cloths[1]) + "/Icon");
         GameHarness.StepUntil(() => false, 1.1); // the unlock button takes one click a second
         GameHarness.Click(Panel + "Root/Right/DetailPart/Button/UnLockBtn");

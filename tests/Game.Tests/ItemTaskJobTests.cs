@@ -13,15 +13,6 @@ public class ItemTaskJobTests
     public ItemTaskJobTests() { game.CreateRoleAndEnter("ItmJob"); }
 
     [Fact]
-    public void FashionIsUnlockedAndWorn()
-    {
-        MessageHandler.OnLogicUnLockFashion("F1");
-        Assert.True(Sent(game, CustomHeader.CLIENT_CUSTOMMSG_FASHION, "int 1, string \"F1\""));
-        MessageHandler.OnLogicEquipFashion("F1");
-        Assert.True(Sent(game, CustomHeader.CLIENT_CUSTOMMSG_FASHION, "int 2, string \"F1\""));
-    }
-
-    [Fact]
     public void DailyTaskTipOnTheHudAcceptsTheDailyTask()
     {
         PlayerMainPanel hud = UIManager.GetPanelScript<PlayerMainPanel>();
