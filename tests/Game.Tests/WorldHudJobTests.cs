@@ -85,6 +85,10 @@ public class WorldHudJobTests
         GameHarness.Click(HUD + "/skill03");
         Assert.True(GameHarness.StepUntil(() => Shows("SkillIsLocked"), 2));
         Assert.Equal(casts, Logged(game, "USE_SKILL(701)"));
+        // The server's hit (OBJECT_ATTACK: effect stage, hit-damage event with DecHP, uid, the monster, 12, the role, one hit) floats 12 over the monster's head.
+        ObjectID role = new ObjectID(game.Server.World.PlayerId.M_nIdent, game.Server.World.PlayerId.M_nSerial);
+        WorldJobTests.Receive(CMsgHeader.CLIENT_MSG_OBJECT_ATTACK, 4, (5 << 24) | (1 << 16), 1L, new ObjectID(3, 1), 12, role, 1);
+        Assert.True(GameHarness.StepUntil(() => Shows("PlayerHeadPanel_NORMAL_-PlayerHeadPanel_NORMAL_1PlayerHeadPanel_NORMAL_2"), 2));
     }
 
     [Fact]
