@@ -78,6 +78,20 @@ public class CharacterBagJobTests
     }
 
     [Fact]
+    public void SortAsksTheServerAndTakesNoClickDuringItsCooldown()
+    {
+        OpenBag();
+        const string Sort = "CLIENT_CUSTOMMSG_CONTAINER(3) [int 1, int 17]";
+        JobWire.Sends(Sort, () => GameHarness.Click(Bag + "Left/BG_Bottom/ClearUpBtn"));
+        // BagClearCD (5 s): a second click within it sends nothing.
+        int sorts = GameHarness.Shared.ServerLog.Count(l => l.Contains(Sort));
+        GameHarness.Click(Bag + "Left/BG_Bottom/ClearUpBtn");
+        GameHarness.StepUntil(() => false, 0.3, 5);
+        Assert.Equal(sorts, GameHarness.Shared.ServerLog.Count(l => l.Contains(Sort)));
+        CloseBag();
+    }
+
+    [Fact]
     public void ItemTipUsesSellsAndDresses()
     {
         OpenBag();
