@@ -145,10 +145,11 @@ public class CharacterBagJobTests
         GameHarness.Click(UI + "SystemPrompt/sure");
         Assert.True(GameHarness.StepUntil(() => Shows("ui_form_nation_official_module_35"), 2, 5));
         Assert.DoesNotContain(GameHarness.Shared.ServerLog.Skip(before), l => l.Contains("TOOL_BOX(302)"));
-        // The tip also sends the role to the recharge page; the mall asks for its commerce prices, fed here as the server's reply.
+        // The tip also sends the role to the recharge page, shown once the server answers its mall query (fed here); its own close button closes it.
         Assert.True(GameHarness.StepUntil(() => UIManager.HasPanel<PayShoppingPanel>() && UIManager.GetPanelScript<PayShoppingPanel>().IsShow(), 5, 5));
-        JobWire.Feed(CMsgHeader.CLIENT_MSG_BUY_PROP, (int)MessageDefine.ActivityMessage.SC_SHOP_COMMERCE_LIST_DATA, 4102444800L, 2, "Item9201", 0.1f, "Item9202", -0.2f);
-        Job.Close<PayShoppingPanel>();
+        ShopPvpJobTests.ServeMall();
+        Assert.True(GameHarness.Find(UI + "PayShoppingPanel/BG/CharacterBottom/RechargeTab/Select").activeInHierarchy);
+        CloseWith<PayShoppingPanel>("PayShoppingPanel/BG/BGItem1/ClosedBtn");
         CloseBag();
     }
 

@@ -22,15 +22,14 @@ public class ShopPvpJobTests
         GameHarness.StepUntil(() => false, 0.7);
     }
 
-    /// <summary>The server's answers to the mall's queries. The mall list: version, one category, then
-    /// two goods (id, name, intro, goods, colour, price, count, sold, daily, level, vip, discount, type,
-    /// on, off, new, mine). Commerce prices: next refresh, count, then item and rate each.</summary>
-    static void ServeMall()
+    /// <summary>The server's answer to the mall's query: version, one category, then two goods (id, name, intro,
+    /// goods, colour, price, count, sold, daily, level, vip, discount, type, on, off, new, mine). The commerce
+    /// prices (next refresh, count, then item and rate each) come at entry (world.json's onReady).</summary>
+    internal static void ServeMall()
     {
         JobWire.Feed(CMsgHeader.CLIENT_MSG_BUY_PROP, (int)MessageDefine.ActivityMessage.SC_SHOP_UPDATE_PLUS_ITEM, 7L, 1, 1, WideStr.Make("mall_1"), 2,
             "Item9201", WideStr.Make("Item9201"), WideStr.Make(""), "Item9201:1", 2, 40, 10, 0, 0, 1, 0, 100, 1, 0L, 4102444800L, 0, 0,
             "Item9202", WideStr.Make("Item9202"), WideStr.Make(""), "Item9202:1", 3, 500, 10, 0, 0, 1, 0, 100, 1, 0L, 4102444800L, 0, 0);
-        JobWire.Feed(CMsgHeader.CLIENT_MSG_BUY_PROP, (int)MessageDefine.ActivityMessage.SC_SHOP_COMMERCE_LIST_DATA, 4102444800L, 2, "Item9201", 0.1f, "Item9202", -0.2f);
     }
 
     [Fact]
