@@ -2,6 +2,9 @@
 // game's own panels and handlers, on GameHarness. Payment: the billing stand-in never pays.
 using System.Linq;
 using Galletro.Client.Core;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 [Collection(GameHarness.Collection)]
@@ -28,8 +31,35 @@ public class SocialShopJobTests
     // ---- 3.7 Shop, mall, auction, payment ----
 
     [Fact]
-    public void SnatchDrawGoesToTheServer()
+    public void SnatchTreasureDrawsAfterItsEffectAndShowsThePrize()
     {
-        JobWire.Sends("CLIENT_CUSTOMMSG_SNATCH_TREASURE(276) [int 1, int 3]", () => MessageHandler.SnatchTreasureOne(3));
+        const string Panel = UI + "WonderfulActivityPanel/";
+        GameHarness.Click(UI + "PlayerMainPanel/wonderfulBtn");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<WonderfulActivityPanel>(), 3, 5));
+        // The server's wonderful-activity list (one activity); the snatch tab is the panel's own.
+        JobWire.Feed(CMsgHeader.CLIENT_MSH_QUERY_INFO, (int)MessageDefine.ServerToCustom.SC_DYNAMIC_ACT_LIST, 3, 1, 2, WideStr.Make("Wonder_Online"), 0);
+        GameObject tab = GameHarness.Find(Panel + "TabGrid").transform.Cast<Transform>().Select(t => t.gameObject)
+            .First(t => t.activeSelf && t.FindChild<Text>("Text").text == "PlayerMainPanel_SnatchTresure");
+        ExecuteEvents.Execute(tab, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+        Assert.True(GameHarness.Find(Panel + "SnatchTresureMiddle").activeSelf);
+        // snatchtresure rows: gold draws (type 1) on the left, jade draws (type 2) on the right.
+        Assert.Equal("20", GameHarness.TextAt(Panel + "Bottom/Left/OneBtn/Cost"));
+        Assert.Equal("450", GameHarness.TextAt(Panel + "Bottom/Right/TenBtn/Cost"));
+        // Ten gold draws cost 180 of the role's 100 gold: the recharge page opens instead (shown once the mall answers).
+        GameHarness.Click(Panel + "Bottom/Left/TenBtn");
+        Assert.True(GameHarness.StepUntil(() => UIManager.HasPanel<PayShoppingPanel>(), 3, 5));
+        ShopPvpJobTests.ServeMall();
+        GameHarness.Click(UI + "PayShoppingPanel/BG/BGItem1/ClosedBtn");
+        Assert.True(Closed<PayShoppingPanel>());
+        // The left's daily free draw: its model plays 3.5 s, then the draw goes out (and no ten draw did).
+        JobWire.Sends("CLIENT_CUSTOMMSG_SNATCH_TREASURE(276) [int 1, int 1]", () => GameHarness.Click(Panel + "Bottom/Left/OneBtn"));
+        Assert.DoesNotContain(GameHarness.Shared.ServerLog, l => l.Contains("SNATCH_TREASURE(276) [int 2"));
+        // The server's prize (result 0, items) shows.
+        JobWire.Feed(CMsgHeader.CLIENT_MSG_TO_SNATCH_TREASURE, 0, "Item9201:1,Item9202:2");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<LuckyRewardPanel>(), 3, 5));
+        GameHarness.Click(UI + "LuckyRewardPanel/AllPanel/CloseButton");
+        Assert.True(Closed<LuckyRewardPanel>());
+        GameHarness.Click(Panel + "CloseBtn");
+        Assert.True(Closed<WonderfulActivityPanel>());
     }
 }
