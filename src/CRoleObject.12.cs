@@ -523,6 +523,13 @@ public partial class CRoleObject : CGameObject
     }
 
 
+    public override void RegistPropsChange()
+    {
+        base.RegistPropsChange();
+        // The role's props arrive with it, before its listener: the points are read here once.
+        OnPropSkillPointChange(string.Empty);
+    }
+
     public void OnPropSkillPointChange(string strPropName)
     {
         mDataObject.QueryPropInt("SkillPoint", ref SkillPoint);

@@ -33,10 +33,17 @@ public class GrowthMountJobTests
         PartnerItem[] items = list.GetComponentsInChildren<PartnerItem>().Where(i => i.gameObject.activeSelf).ToArray();
         Assert.Equal(2, items.Length);
         Assert.True(Job.Sends(() => GameHarness.Click(panel + "Root/PanelShow/Left/Down/BtnFight"), "CLIENT_CUSTOMMSG_PET(233) [int 7, string \"Pet1\"]"));
-        // Level up without the level's items (Item9103 x4): the cost shows red and nothing goes out.
+        // Pet1 at level 0, under the role's level 1: its level 1 costs the bag's one Item9103.
+        string levelUp = panel + "Root/PanelShow/Right/PropertyPanel/Mid/LevelAndStep/BtnLevelUp";
         GameHarness.Click(panel + "Root/PanelShow/Top/BtnProperty");
-        Assert.Equal("<color=#ff0000>0</color>/4", GameHarness.Find(panel + "Root/PanelShow/Right/PropertyPanel").FindChild<Text>("LevelConsumeItemNum").text);
-        Assert.False(Job.Sends(() => GameHarness.Click(panel + "Root/PanelShow/Right/PropertyPanel/Mid/LevelAndStep/BtnLevelUp"), "CLIENT_CUSTOMMSG_PET(233) [int 1,"));
+        Assert.Equal("1/1", GameHarness.Find(panel + "Root/PanelShow/Right/PropertyPanel").FindChild<Text>("LevelConsumeItemNum").text);
+        Assert.True(Job.Sends(() => GameHarness.Click(levelUp), "CLIENT_CUSTOMMSG_PET(233) [int 1, string \"Pet1\"]"));
+        // With the item gone from the bag, nothing goes out.
+        var remove = new Galletro.Client.Core.Protocol.MessageServerViewRemoveObject { ViewId = 2, ObjId = 11 };
+        ((GameCore)Instance.Get<Game>().GetCore()).GetNetInfo(0).Dispatcher.Dispatch((int)Galletro.Client.Core.Gameplay.SERVER_MSG.SERVER_MSG_VIEW_REMOVE_OBJECT, remove);
+        GameHarness.StepUntil(() => false, 0.4);
+        Assert.False(Job.Sends(() => GameHarness.Click(levelUp), "CLIENT_CUSTOMMSG_PET(233) [int 1,"));
+        WorldItemJobTests.ReceiveViewAdd(GameHarness.Shared, 2, 11, "{\"Config\": \"Item9103\", \"UniqueID\": \"b11\", \"Amount\": 1}");
         // Pet2: its search page recruits it.
         PartnerItem pet2 = items.First(i => i.gameObject.FindChild("StateImage2").activeSelf);
         GameHarness.Click(panel + "Root/PanelShow/Left/Scroll View/Viewport/Content/" + pet2.name);
@@ -110,13 +117,31 @@ public class GrowthMountJobTests
         int sent = GameHarness.Shared.ServerLog.Count;
         GameHarness.Click(center + "OneKeyUpGradeBtn");
         Assert.True(GameHarness.StepUntil(() => GameHarness.Shared.ServerLog.Skip(sent).Count(l => l.Contains("CLIENT_CUSTOMMSG_SKILL_UPGRADE(702) [int 2,")) == 2, 5, 5));
-        // The passive page: its first meridian's first skill; without skill points the upgrade asks to use items instead.
-        GameHarness.Click(center + "showPassiveBtn");
+        Job.Close<SkillPanel>();
+    }
+
+    [Fact]
+    public void PassiveSkillsUpgradeWithThePointsAndReset()
+    {
+        // world.json: 3 skill points, 100 gold, a reset stone (Item2090004) in the bag.
+        string panel = Open<SkillPanel>("skill");
+        GameHarness.Click(panel + "initiative/Center/showPassiveBtn");
         GameHarness.StepUntil(() => false, 0.5, 5);
+        // The first meridian's first skill; its level 1 costs 1 point and 100 gold.
+        Assert.Equal("3", GameHarness.TextAt(panel + "SkillPoint"));
         Assert.Matches("^Passive[0-9]001$", GameHarness.TextAt(panel + "passivePanelSkillName"));
+        Assert.True(Job.Sends(() => GameHarness.Click(panel + "passivePanelupGradeBtn"), "CLIENT_CUSTOMMSG_PASSIVE_SKILL_UPGRADE(709) [int "));
+        // Without points the upgrade asks to use items instead.
+        ReceiveRoleProps("{\"SkillPoint\": 0}");
+        GameHarness.StepUntil(() => false, 0.4);
         Assert.False(Job.Sends(() => GameHarness.Click(panel + "passivePanelupGradeBtn"), "CLIENT_CUSTOMMSG_PASSIVE_SKILL_UPGRADE(709)"));
-        Assert.True(GameHarness.IsOpen<SystemPrompt>());
         Assert.Equal("SkillPanel_MixFail01", GameHarness.TextAt(Job.UI + "SystemPrompt/content"));
+        Job.Close<SystemPrompt>();
+        ReceiveRoleProps("{\"SkillPoint\": 3}");
+        // The reset asks first, then spends the stone.
+        GameHarness.Click(panel + "ResetActive");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<SystemPrompt>(), 2, 5));
+        Assert.True(Job.Sends(() => GameHarness.Click(Job.UI + "SystemPrompt/sure"), "CLIENT_CUSTOMMSG_RESET_PASSIVE_SKILL(710) []"));
         Job.Close<SystemPrompt>();
         Job.Close<SkillPanel>();
     }
