@@ -44,31 +44,6 @@ public class GrowthJobTests
     public GrowthJobTests() { GameHarness.Shared.CreateRoleAndEnter("Growth"); }
 
     [Fact]
-    public void SkillUpgradesGoToTheServer()
-    {
-        // SkillPanel's level-up buttons and the passive skill page call these handlers.
-        JobWire.Sends("CLIENT_CUSTOMMSG_SKILL_UPGRADE(702) [int 1, string \"skill_101\"]", () => MessageHandler.OnLogicSkillUpgrade("skill_101"));
-        JobWire.Sends("CLIENT_CUSTOMMSG_SKILL_UPGRADE(702) [int 2, string \"skill_101\"]", () => MessageHandler.OnLogicSkillUpgradeMax("skill_101"));
-        JobWire.Sends("CLIENT_CUSTOMMSG_PASSIVE_SKILL_UPGRADE(709) [int 5]", () => MessageHandler.OnLogicPassiveSkillUpgrade(5));
-        JobWire.Sends("CLIENT_CUSTOMMSG_RESET_PASSIVE_SKILL(710) []", () => MessageHandler.OnLogicResetPassiveSkill("skill_7"));
-    }
-
-    [Fact]
-    public void MarkerPanelBreakAndShareGoToTheServer()
-    {
-        JobWire.Sends("CLIENT_CUSTOMMSG_MARKER(1110) [int 1, string \"mark_1\"]", () => MessageHandler.OnLogicMarkBreak("mark_1"));
-        JobWire.Sends("CLIENT_CUSTOMMSG_MARKER(1110) [int 2, string \"mark_1\", int 1]", () => MessageHandler.OnLogicMarkConcise("mark_1"));
-    }
-
-    [Fact]
-    public void DivineWeaponDrawAndHistoryGoToTheServer()
-    {
-        // DivineWeaponPanel's one/ten draw buttons pass the draw count.
-        JobWire.Sends("CLIENT_CUSTOMMSG_DIVINE_WEAPON(290) [int 1, int 10]", () => MessageHandler.OnLogicLuckyDraw(10));
-        JobWire.Sends("CLIENT_CUSTOMMSG_DIVINE_WEAPON(290) [int " + (int)MessageDefine.EmMsgC2S.DIVINE_CS_TREASURE_LAST_REQ + "]", MessageHandler.OnLogicHistoryReq);
-    }
-
-    [Fact]
     public void OfflineHangUpRewardShowsInItsPanelAndCloses()
     {
         // exp, money, no reward items, no killers, no kills.

@@ -157,6 +157,11 @@ public class GrowthMountJobTests
         Assert.Equal("10/30", marker.FindChild<Text>("propNum").text);
         // Refining needs a stone (Item9301) that the bag lacks: nothing goes out.
         Assert.False(Job.Sends(() => GameHarness.Click(panel + "OnceConciseBtn"), "CLIENT_CUSTOMMSG_MARKER(1110) [int 2,"));
+        // With a stone in the bag the refine (1 stone, 10 copper) goes out. (The break button shows only once every attribute is full.)
+        WorldItemJobTests.ReceiveViewAdd(GameHarness.Shared, 2, 12, "{\"Config\": \"Item9301\", \"UniqueID\": \"b12\", \"Amount\": 1}");
+        Assert.True(Job.Sends(() => GameHarness.Click(panel + "OnceConciseBtn"), "CLIENT_CUSTOMMSG_MARKER(1110) [int 2, string \"mark_"));
+        var remove = new Galletro.Client.Core.Protocol.MessageServerViewRemoveObject { ViewId = 2, ObjId = 12 };
+        ((GameCore)Instance.Get<Game>().GetCore()).GetNetInfo(0).Dispatcher.Dispatch((int)Galletro.Client.Core.Gameplay.SERVER_MSG.SERVER_MSG_VIEW_REMOVE_OBJECT, remove);
         // The second skin: not worn, so it can be put on.
         Transform skins = marker.FindChild<Transform>("TabContainer");
         Transform second = skins.Cast<Transform>().Where(x => x.gameObject.activeSelf).ElementAt(1);
@@ -206,7 +211,9 @@ public class GrowthMountJobTests
     public void DivineWeaponDrawsWhatTheGoldPays()
     {
         // Draw prices (DivineWeapon): 1 for 100, 10 for 900, 20 for 1700 gold; the role has 100.
-        string panel = Open<DivineWeaponPanel>("DivineWeapon");
+        // Opening it asks for the draw history.
+        string panel = null;
+        Assert.True(Job.Sends(() => panel = Open<DivineWeaponPanel>("DivineWeapon"), "CLIENT_CUSTOMMSG_DIVINE_WEAPON(290) [int " + (int)MessageDefine.EmMsgC2S.DIVINE_CS_TREASURE_LAST_REQ + "]"));
         string btns = panel + "Root/Middle/Left/Btns/";
         Assert.False(Job.Sends(() => GameHarness.Click(btns + "Ten/TenBtn"), "CLIENT_CUSTOMMSG_DIVINE_WEAPON(290)"));
         Assert.True(Job.Sends(() => GameHarness.Click(btns + "One/OneBtn"), "CLIENT_CUSTOMMSG_DIVINE_WEAPON(290) [int 1, int 1]"));
