@@ -381,7 +381,12 @@ namespace GameServer
 
         void SendCustoms(string section, Dictionary<string, string> vars)
         {
-            foreach (KeyValuePair<int, List<KeyValuePair<int, string>>> custom in m_world.Customs(section, vars))
+            SendCustoms(m_world.Section(section, "[]"), vars);
+        }
+
+        void SendCustoms(JsonElement list, Dictionary<string, string> vars)
+        {
+            foreach (KeyValuePair<int, List<KeyValuePair<int, string>>> custom in m_world.Customs(list, vars))
                 SendCustom(custom.Key, custom.Value);
         }
 
@@ -410,6 +415,9 @@ namespace GameServer
             }
             string name = Enum.GetName(typeof(CustomHeader), header) ?? "?";
             Server.Log(string.Format("{0}<- Custom(10) serial={1} {2}({3}) [{4}]", m_strTag, serial, name, header, string.Join(", ", args)));
+            if (m_role != null)
+                foreach (JsonElement send in m_world.Replies(header, args))
+                    SendCustoms(send, World.Vars(m_role, m_strAccount));
 
             if (header == (int)CustomHeader.CLIENT_CUSTOMMSG_GET_SERVERTIME)
             {

@@ -55,7 +55,9 @@ namespace GameServer
     /// monsters, players), added when the client is Ready(9); "rows" {record: [[cell...]...]}; "onEnter"
     /// (sent on entering) and "onReady" (sent on Ready and on a reconnect's continue) are customs {"id": CMsgHeader name or number, "args": [[type, value]...]}
     /// (types int, int64, float, double, string, widestr, object). String values may hold {name},
-    /// {job}, {sex}, {index} and {account} of the chosen role.
+    /// {job}, {sex}, {index} and {account} of the chosen role. "replies" [{"on": CustomHeader name or
+    /// number, "args": [value...], "send": [custom...]}...]: when the client sends that custom with
+    /// args starting with those values, the "send" customs go back.
     /// </summary>
     public class World
     {
@@ -224,10 +226,10 @@ namespace GameServer
         /// <summary>
         /// The customs of a world.json list as (header, typed args).
         /// </summary>
-        public List<KeyValuePair<int, List<KeyValuePair<int, string>>>> Customs(string section, Dictionary<string, string> vars)
+        public List<KeyValuePair<int, List<KeyValuePair<int, string>>>> Customs(JsonElement entries, Dictionary<string, string> vars)
         {
             List<KeyValuePair<int, List<KeyValuePair<int, string>>>> customs = new List<KeyValuePair<int, List<KeyValuePair<int, string>>>>();
-            foreach (JsonElement custom in Section(section, "[]").EnumerateArray())
+            foreach (JsonElement custom in entries.EnumerateArray())
             {
                 JsonElement id = custom.GetProperty("id"), list;
                 int header = id.ValueKind == JsonValueKind.Number ? id.GetInt32() : (int)Enum.Parse(typeof(CMsgHeader), id.GetString());
@@ -238,6 +240,31 @@ namespace GameServer
                 customs.Add(new KeyValuePair<int, List<KeyValuePair<int, string>>>(header, args));
             }
             return customs;
+        }
+
+        /// <summary>
+        /// The "send" lists of the "replies" whose "on" (CustomHeader name or number) is the client's
+        /// custom and whose "args" are the first of its args (logged as "type value").
+        /// </summary>
+        public List<JsonElement> Replies(int header, List<string> args)
+        {
+            List<JsonElement> sends = new List<JsonElement>();
+            foreach (JsonElement reply in Section("replies", "[]").EnumerateArray())
+            {
+                JsonElement on = reply.GetProperty("on"), want;
+                bool match = (on.ValueKind == JsonValueKind.Number ? on.GetInt32() : (int)Enum.Parse(typeof(CustomHeader), on.GetString())) == header;
+                int i = 0;
+                if (reply.TryGetProperty("args", out want))
+                    foreach (JsonElement a in want.EnumerateArray())
+                    {
+                        string value = a.ValueKind == JsonValueKind.String ? "\"" + a.GetString() + "\"" : a.GetRawText();
+                        match &= i < args.Count && args[i].Substring(args[i].IndexOf(' ') + 1) == value;
+                        i++;
+                    }
+                if (match)
+                    sends.Add(reply.GetProperty("send"));
+            }
+            return sends;
         }
     }
 }

@@ -217,4 +217,56 @@ public class GameServerTests
             File.Delete(world);
         }
     }
+
+    [Fact]
+    public void ServerRepliesToTheCustomWhoseFirstArgsTheWorldNames()
+    {
+        // The default world whose one reply answers SHOP(1002) 2 with custom 416.
+        JsonNode root = JsonNode.Parse(File.ReadAllText(WorldFile()));
+        root["replies"] = JsonNode.Parse("[{\"on\": 1002, \"args\": [2], \"send\": [{\"id\": 416, \"args\": [[\"int\", 9]]}]}]");
+        string world = Path.Combine(Path.GetTempPath(), "world_" + Guid.NewGuid().ToString("N") + ".json");
+        File.WriteAllText(world, root.ToJsonString());
+        GameServer.Server server = StartServer(world);
+        GameCore core = new GameCore();
+        NetDataProcesser processer = new NetDataProcesser(65536, new ServerMsgFactory());
+        processer.Dispatcher = core;
+        GameNetwork net = new GameNetwork(128, 1024);
+        net.SetProcesser(processer);
+        core.SetMainNet(net);
+        Requester req = core.GetMainRequester();
+        int added = 0, pushed = 0;
+        Action<SysEventServerMsgVersion> onVersion = e => req.OnLogin("acc4", "pw", "0", "dev", 0);
+        Action<SysEventServerLoginSucceed> onLogin = e =>
+        {
+            if (e.RoleNum == 0) req.OnCreateRole(0, "Hero4", 1, 1, 0);
+            else req.OnChooseRole(core.GetRole(0).Name);
+        };
+        Action<SysEventServerAddObject> onAdd = e => added++;
+        Events<SysEventServerMsgVersion>.AddListener(onVersion);
+        Events<SysEventServerLoginSucceed>.AddListener(onLogin);
+        Events<SysEventServerAddObject>.AddListener(onAdd);
+        core.SetMainCustomListener(416, (id, args, ctx) => pushed = args.GetInt32(0));
+        try
+        {
+            Assert.True(net.Connect("127.0.0.1", server.Settings.GamePort));
+            for (int i = 0; i < 300 && added < 1; i++) { core.Update(); Thread.Sleep(10); }
+            // Another first arg (or another custom) gets no reply.
+            req.OnCustom(1002, 3, 0L);
+            req.OnCustom(1003, 2, 0L);
+            for (int i = 0; i < 30; i++) { core.Update(); Thread.Sleep(10); }
+            Assert.Equal(0, pushed);
+            req.OnCustom(1002, 2, 0L);
+            for (int i = 0; i < 100 && pushed == 0; i++) { core.Update(); Thread.Sleep(10); }
+            Assert.Equal(9, pushed);
+        }
+        finally
+        {
+            Events<SysEventServerMsgVersion>.RemoveListener(onVersion);
+            Events<SysEventServerLoginSucceed>.RemoveListener(onLogin);
+            Events<SysEventServerAddObject>.RemoveListener(onAdd);
+            net.Close(EmSocketReason.EM_SOCKET_CLOSE_SELF, true);
+            server.Stop();
+            File.Delete(world);
+        }
+    }
 }
