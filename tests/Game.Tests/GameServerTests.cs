@@ -155,49 +155,80 @@ public class GameServerTests
         }
     }
 
+    /// <summary>A client core logged in (a new role) on the default world with one member replaced: counts the
+    /// objects added and keeps the first int of the last custom 416 that arrived.</summary>
+    sealed class WorldClient : IDisposable
+    {
+        public readonly GameCore Core = new GameCore();
+        public readonly Requester Req;
+        public int Added, Pushed;
+        readonly GameServer.Server m_server;
+        readonly GameNetwork m_net = new GameNetwork(128, 1024);
+        readonly string m_world = Path.Combine(Path.GetTempPath(), "world_" + Guid.NewGuid().ToString("N") + ".json");
+        readonly Action<SysEventServerMsgVersion> m_onVersion;
+        readonly Action<SysEventServerLoginSucceed> m_onLogin;
+        readonly Action<SysEventServerAddObject> m_onAdd;
+
+        public WorldClient(string member, string json, string account)
+        {
+            JsonNode root = JsonNode.Parse(File.ReadAllText(WorldFile()));
+            root[member] = JsonNode.Parse(json);
+            File.WriteAllText(m_world, root.ToJsonString());
+            m_server = StartServer(m_world);
+            NetDataProcesser processer = new NetDataProcesser(65536, new ServerMsgFactory());
+            processer.Dispatcher = Core;
+            m_net.SetProcesser(processer);
+            Core.SetMainNet(m_net);
+            Req = Core.GetMainRequester();
+            m_onVersion = e => Req.OnLogin(account, "pw", "0", "dev", 0);
+            m_onLogin = e =>
+            {
+                if (e.RoleNum == 0) Req.OnCreateRole(0, "Hero" + account, 1, 1, 0);
+                else Req.OnChooseRole(Core.GetRole(0).Name);
+            };
+            m_onAdd = e => Added++;
+            Events<SysEventServerMsgVersion>.AddListener(m_onVersion);
+            Events<SysEventServerLoginSucceed>.AddListener(m_onLogin);
+            Events<SysEventServerAddObject>.AddListener(m_onAdd);
+            Core.SetMainCustomListener(416, (id, args, ctx) => Pushed = args.GetInt32(0));
+            Assert.True(m_net.Connect("127.0.0.1", m_server.Settings.GamePort));
+            Pump(300, () => Added >= 1);
+        }
+
+        /// <summary>Runs the core for up to `frames` frames of 10 ms, or until `done`.</summary>
+        public void Pump(int frames, Func<bool> done = null)
+        {
+            for (int i = 0; i < frames && (done == null || !done()); i++) { Core.Update(); Thread.Sleep(10); }
+        }
+
+        public void Dispose()
+        {
+            Events<SysEventServerMsgVersion>.RemoveListener(m_onVersion);
+            Events<SysEventServerLoginSucceed>.RemoveListener(m_onLogin);
+            Events<SysEventServerAddObject>.RemoveListener(m_onAdd);
+            m_net.Close(EmSocketReason.EM_SOCKET_CLOSE_SELF, true);
+            m_server.Stop();
+            File.Delete(m_world);
+        }
+    }
+
     [Fact]
     public void ServerAddsTheSceneObjectsAndSendsTheReadyCustomsOnReady()
     {
         // The default world with one custom pushed at onReady.
-        JsonNode root = JsonNode.Parse(File.ReadAllText(WorldFile()));
-        root["onReady"] = JsonNode.Parse("[{\"id\": 416, \"args\": [[\"int\", 7]]}]");
-        string world = Path.Combine(Path.GetTempPath(), "world_" + Guid.NewGuid().ToString("N") + ".json");
-        File.WriteAllText(world, root.ToJsonString());
-        GameServer.Server server = StartServer(world);
-        GameCore core = new GameCore();
-        NetDataProcesser processer = new NetDataProcesser(65536, new ServerMsgFactory());
-        processer.Dispatcher = core;
-        GameNetwork net = new GameNetwork(128, 1024);
-        net.SetProcesser(processer);
-        core.SetMainNet(net);
-        Requester req = core.GetMainRequester();
-        int added = 0, pushed = 0;
-        Action<SysEventServerMsgVersion> onVersion = e => req.OnLogin("acc3", "pw", "0", "dev", 0);
-        Action<SysEventServerLoginSucceed> onLogin = e =>
+        using (var client = new WorldClient("onReady", "[{\"id\": 416, \"args\": [[\"int\", 7]]}]", "acc3"))
         {
-            if (e.RoleNum == 0) req.OnCreateRole(0, "Hero3", 1, 1, 0);
-            else req.OnChooseRole(core.GetRole(0).Name);
-        };
-        Action<SysEventServerAddObject> onAdd = e => added++;
-        Events<SysEventServerMsgVersion>.AddListener(onVersion);
-        Events<SysEventServerLoginSucceed>.AddListener(onLogin);
-        Events<SysEventServerAddObject>.AddListener(onAdd);
-        core.SetMainCustomListener(416, (id, args, ctx) => pushed = args.GetInt32(0));
-        try
-        {
-            Assert.True(net.Connect("127.0.0.1", server.Settings.GamePort));
-            for (int i = 0; i < 300 && added < 1; i++) { core.Update(); Thread.Sleep(10); }
-            for (int i = 0; i < 20; i++) { core.Update(); Thread.Sleep(10); }
+            client.Pump(20);
             // Only the player until the client is ready in the scene.
-            Assert.Equal((1, 0), (added, pushed));
-            req.OnReady();
-            for (int i = 0; i < 100 && (added < 4 || pushed == 0); i++) { core.Update(); Thread.Sleep(10); }
+            Assert.Equal((1, 0), (client.Added, client.Pushed));
+            client.Req.OnReady();
+            client.Pump(100, () => client.Added >= 4 && client.Pushed != 0);
             // Then an NPC, a monster (both NPC type 4, with their NpcClient config), another player and the onReady custom.
-            Assert.Equal((4, 7), (added, pushed));
+            Assert.Equal((4, 7), (client.Added, client.Pushed));
             string[] seen = new string[3];
             for (int i = 0; i < 3; i++)
             {
-                IGameSceneObject obj = core.GetSceneObject(new ObjectID((uint)i + 2, 1).ToString());
+                IGameSceneObject obj = client.Core.GetSceneObject(new ObjectID((uint)i + 2, 1).ToString());
                 int type = 0;
                 string config = string.Empty, name = string.Empty;
                 obj.QueryPropInt("Type", ref type);
@@ -207,66 +238,22 @@ public class GameServerTests
             }
             Assert.Equal(new[] { "4 Npc1001 Npc1001", "4 Monster1001 Monster1001", "2  Other1" }, seen);
         }
-        finally
-        {
-            Events<SysEventServerMsgVersion>.RemoveListener(onVersion);
-            Events<SysEventServerLoginSucceed>.RemoveListener(onLogin);
-            Events<SysEventServerAddObject>.RemoveListener(onAdd);
-            net.Close(EmSocketReason.EM_SOCKET_CLOSE_SELF, true);
-            server.Stop();
-            File.Delete(world);
-        }
     }
 
     [Fact]
     public void ServerRepliesToTheCustomWhoseFirstArgsTheWorldNames()
     {
         // The default world whose one reply answers SHOP(1002) 2 with custom 416.
-        JsonNode root = JsonNode.Parse(File.ReadAllText(WorldFile()));
-        root["replies"] = JsonNode.Parse("[{\"on\": 1002, \"args\": [2], \"send\": [{\"id\": 416, \"args\": [[\"int\", 9]]}]}]");
-        string world = Path.Combine(Path.GetTempPath(), "world_" + Guid.NewGuid().ToString("N") + ".json");
-        File.WriteAllText(world, root.ToJsonString());
-        GameServer.Server server = StartServer(world);
-        GameCore core = new GameCore();
-        NetDataProcesser processer = new NetDataProcesser(65536, new ServerMsgFactory());
-        processer.Dispatcher = core;
-        GameNetwork net = new GameNetwork(128, 1024);
-        net.SetProcesser(processer);
-        core.SetMainNet(net);
-        Requester req = core.GetMainRequester();
-        int added = 0, pushed = 0;
-        Action<SysEventServerMsgVersion> onVersion = e => req.OnLogin("acc4", "pw", "0", "dev", 0);
-        Action<SysEventServerLoginSucceed> onLogin = e =>
+        using (var client = new WorldClient("replies", "[{\"on\": 1002, \"args\": [2], \"send\": [{\"id\": 416, \"args\": [[\"int\", 9]]}]}]", "acc4"))
         {
-            if (e.RoleNum == 0) req.OnCreateRole(0, "Hero4", 1, 1, 0);
-            else req.OnChooseRole(core.GetRole(0).Name);
-        };
-        Action<SysEventServerAddObject> onAdd = e => added++;
-        Events<SysEventServerMsgVersion>.AddListener(onVersion);
-        Events<SysEventServerLoginSucceed>.AddListener(onLogin);
-        Events<SysEventServerAddObject>.AddListener(onAdd);
-        core.SetMainCustomListener(416, (id, args, ctx) => pushed = args.GetInt32(0));
-        try
-        {
-            Assert.True(net.Connect("127.0.0.1", server.Settings.GamePort));
-            for (int i = 0; i < 300 && added < 1; i++) { core.Update(); Thread.Sleep(10); }
             // Another first arg (or another custom) gets no reply.
-            req.OnCustom(1002, 3, 0L);
-            req.OnCustom(1003, 2, 0L);
-            for (int i = 0; i < 30; i++) { core.Update(); Thread.Sleep(10); }
-            Assert.Equal(0, pushed);
-            req.OnCustom(1002, 2, 0L);
-            for (int i = 0; i < 100 && pushed == 0; i++) { core.Update(); Thread.Sleep(10); }
-            Assert.Equal(9, pushed);
-        }
-        finally
-        {
-            Events<SysEventServerMsgVersion>.RemoveListener(onVersion);
-            Events<SysEventServerLoginSucceed>.RemoveListener(onLogin);
-            Events<SysEventServerAddObject>.RemoveListener(onAdd);
-            net.Close(EmSocketReason.EM_SOCKET_CLOSE_SELF, true);
-            server.Stop();
-            File.Delete(world);
+            client.Req.OnCustom(1002, 3, 0L);
+            client.Req.OnCustom(1003, 2, 0L);
+            client.Pump(30);
+            Assert.Equal(0, client.Pushed);
+            client.Req.OnCustom(1002, 2, 0L);
+            client.Pump(100, () => client.Pushed != 0);
+            Assert.Equal(9, client.Pushed);
         }
     }
 }
