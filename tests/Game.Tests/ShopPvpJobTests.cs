@@ -25,6 +25,20 @@ public class ShopPvpJobTests
     /// <summary>The server's answer to the mall's query: version, one category, then two goods (id, name, intro,
     /// goods, colour, price, count, sold, daily, level, vip, discount, type, on, off, new, mine). The commerce
     /// prices (next refresh, count, then item and rate each) come at entry (world.json's onReady).</summary>
+    /// <summary>A paid button the role can't afford: its click sends no `request` and the mall opens on its recharge tab
+    /// (shown once the server answers its list query, served here); the page is closed again.</summary>
+    static void RefusedForGold(string request, string button)
+    {
+        int Sent() => GameHarness.Shared.ServerLog.Count(l => l.Contains(request));
+        int sent = Sent();
+        GameHarness.Click(button);
+        ServeMall();
+        Assert.True(GameHarness.Find(UI + "PayShoppingPanel/BG/CharacterBottom/RechargeTab/Select").activeSelf);
+        Assert.Equal(sent, Sent());
+        if (GameHarness.IsOpen<PayShoppingPanel>())
+            GameHarness.Click(UI + "PayShoppingPanel/BG/BGItem1/ClosedBtn");
+    }
+
     internal static void ServeMall()
     {
         JobWire.Feed(CMsgHeader.CLIENT_MSG_BUY_PROP, (int)MessageDefine.ActivityMessage.SC_SHOP_UPDATE_PLUS_ITEM, 7L, 1, 1, WideStr.Make("mall_1"), 2,
@@ -161,15 +175,8 @@ public class ShopPvpJobTests
         Job.Receive(CMsgHeader.CLIENT_NTF_REWARD_ID, 1, 0, 1, 1, 2, "Item9201", 1, "Item9202", 1, 0);
         Assert.True(GameHarness.IsOpen<PrizeAwardPanel>());
         Job.Close<PrizeAwardPanel>();
-        // Ten senior draws cost 450 gold of the role's 100: no request, the mall opens on recharge.
-        int sent = GameHarness.Shared.ServerLog.Count(l => l.Contains("CLIENT_CUSTOMMSG_PRIZE(112) [int 1, int 2"));
-        GameHarness.Click(Recruit + "SeniorRecruitItem/TenBtn");
-        // (The mall shows itself once the server answers its list query.)
-        ServeMall();
-        Assert.True(GameHarness.Find(UI + "PayShoppingPanel/BG/CharacterBottom/RechargeTab/Select").activeSelf);
-        Assert.Equal(sent, GameHarness.Shared.ServerLog.Count(l => l.Contains("CLIENT_CUSTOMMSG_PRIZE(112) [int 1, int 2")));
-        if (GameHarness.IsOpen<PayShoppingPanel>())
-            GameHarness.Click(UI + "PayShoppingPanel/BG/BGItem1/ClosedBtn");
+        // Ten senior draws cost 450 gold of the role's 100.
+        RefusedForGold("CLIENT_CUSTOMMSG_PRIZE(112) [int 1, int 2", Recruit + "SeniorRecruitItem/TenBtn");
         GameHarness.Click(UI + "MountRecruitPanel/Root/Bg/CloseBtn");
         Assert.True(GameHarness.StepUntil(() => !GameHarness.IsOpen<MountRecruitPanel>(), 2));
     }
@@ -316,14 +323,8 @@ public class ShopPvpJobTests
         Assert.Equal("WishPanel_OneBuy", GameHarness.TextAt(Limit + "OneBtn/Text"));
         GameHarness.Click(Reward + "CloseButton");
         Assert.True(GameHarness.StepUntil(() => !GameHarness.IsOpen<LuckyRewardPanel>(), 2));
-        // Ten draws cost 200 gold of the role's 100: no request; the mall opens on recharge.
-        int sent = GameHarness.Shared.ServerLog.Count(l => l.Contains("CLIENT_CUSTOMMSG_ACT_WISH(275) [int 1"));
-        GameHarness.Click(Limit + "TenBtn");
-        ServeMall();
-        Assert.True(GameHarness.Find(UI + "PayShoppingPanel/BG/CharacterBottom/RechargeTab/Select").activeSelf);
-        Assert.Equal(sent, GameHarness.Shared.ServerLog.Count(l => l.Contains("CLIENT_CUSTOMMSG_ACT_WISH(275) [int 1")));
-        if (GameHarness.IsOpen<PayShoppingPanel>())
-            GameHarness.Click(UI + "PayShoppingPanel/BG/BGItem1/ClosedBtn");
+        // Ten draws cost 200 gold of the role's 100.
+        RefusedForGold("CLIENT_CUSTOMMSG_ACT_WISH(275) [int 1", Limit + "TenBtn");
         GameHarness.Click(Limit + "CloseBtn");
         Assert.True(GameHarness.StepUntil(() => !GameHarness.IsOpen<LimitActivityPanel>(), 2));
     }
