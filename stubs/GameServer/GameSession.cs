@@ -295,16 +295,8 @@ namespace GameServer
             m_world.WriteProps(ar, m_world.Section("scene"), vars);
             Send(ar, "EntryScene(11) player=" + player);
 
-            ar = Begin(MessageType.SM_ADD_OBJECT);
-            ar.WriteObject(player);
-            float[] pos = m_world.Position;
-            foreach (float f in pos)
-                ar.WriteFloat(f);
-            foreach (float f in new[] { pos[0], pos[1], pos[2], pos[3], m_world.MoveSpeed, 0f, 0f, 0f })
-                ar.WriteFloat(f);
-            ar.WriteInt32(0);
-            m_world.WriteProps(ar, m_world.Section("player"), vars);
-            Send(ar, "AddObject(13) player=" + player + " name=\"" + m_role.Name + "\"");
+            SendAddObject(player, m_world.Position, m_world.MoveSpeed, m_world.Section("player"), vars,
+                "player=" + player + " name=\"" + m_role.Name + "\"");
 
             foreach (JsonElement view in m_world.Section("views", "[]").EnumerateArray())
             {
@@ -353,7 +345,6 @@ namespace GameServer
         // The scene's other objects (NPCs, monsters, other players), once the client is ready in the scene.
         void SendObjects(Dictionary<string, string> vars)
         {
-            StoreArchive ar;
             foreach (JsonElement obj in m_world.Section("objects", "[]").EnumerateArray())
             {
                 JsonElement id = obj.GetProperty("id"), at;
@@ -361,14 +352,20 @@ namespace GameServer
                 float[] p = new float[4];
                 if (obj.TryGetProperty("position", out at))
                     for (int i = 0; i < 4; i++) p[i] = at[i].GetSingle();
-                ar = Begin(MessageType.SM_ADD_OBJECT);
-                ar.WriteObject(objId);
-                foreach (float f in new[] { p[0], p[1], p[2], p[3], p[0], p[1], p[2], p[3], 0f, 0f, 0f, 0f })
-                    ar.WriteFloat(f);
-                ar.WriteInt32(0);
-                m_world.WriteProps(ar, obj.GetProperty("props"), vars);
-                Send(ar, "AddObject(13) object=" + objId);
+                SendAddObject(objId, p, 0f, obj.GetProperty("props"), vars, "object=" + objId);
             }
+        }
+
+        // AddObject: the object, its place, its destination (the same place), speed, then its props.
+        void SendAddObject(ObjectID id, float[] pos, float moveSpeed, JsonElement props, Dictionary<string, string> vars, string what)
+        {
+            StoreArchive ar = Begin(MessageType.SM_ADD_OBJECT);
+            ar.WriteObject(id);
+            foreach (float f in new[] { pos[0], pos[1], pos[2], pos[3], pos[0], pos[1], pos[2], pos[3], moveSpeed, 0f, 0f, 0f })
+                ar.WriteFloat(f);
+            ar.WriteInt32(0);
+            m_world.WriteProps(ar, props, vars);
+            Send(ar, "AddObject(13) " + what);
         }
 
         void SendCustom(int header, List<KeyValuePair<int, string>> args)
