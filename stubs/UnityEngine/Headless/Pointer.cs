@@ -8,9 +8,6 @@ namespace UnityEngine.Headless
     {
         static PointerEventData s_held;
 
-        /// <summary>The object the pointer was pressed on and still holds (null when none).</summary>
-        public static GameObject Held => s_held?.pointerEnter;
-
         /// <summary>Presses the pointer on go at a point of its rect (local units from its pivot; the pivot by default) and holds it:
         /// the pointer-down goes to the first handler from go upwards; the event's position is the point on the screen.</summary>
         public static void Press(GameObject go, Vector2 local = default)
