@@ -53,8 +53,26 @@ public class ActivitySettingJobTests
         Assert.True(chests.GetChild(0).Find("icon").gameObject.activeSelf);
         Assert.False(chests.GetChild(1).Find("icon").gameObject.activeSelf);
         JobWire.Sends("CLIENT_CUSTOMMSG_DAILY_ACTIVITY(228) [int 1, int 20]", () => Tap(chests.GetChild(0).Find("icon").gameObject));
+        // The default world answers the claim (228 [1, 20]): chest 20's award (award_1: copper and an item) shows.
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<TaskAwardPanel>(), 2, 5));
+        Assert.Equal(new[] { "CapitalCopper", "Item9001" }, AwardsShown().OrderBy(n => n));
+        GameHarness.Click(UI + "TaskAwardPanel/CancelBtn");
+        // A chest not reached yet only shows what it holds (award_2, award_3); nothing is claimed.
+        int before = game.ServerLog.Count;
+        foreach (int chest in new[] { 1, 2 })
+        {
+            Tap(chests.GetChild(chest).Find("icon02").gameObject);
+            Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<TaskAwardPanel>(), 2, 5));
+            Assert.Equal(3, AwardsShown().Length);
+            GameHarness.Click(UI + "TaskAwardPanel/CancelBtn");
+        }
+        Assert.DoesNotContain(game.ServerLog.Skip(before), l => l.Contains("DAILY_ACTIVITY(228)"));
         Job.Close<ActivityPanel>();
     }
+
+    /// <summary>The award panel's items by name (the item's id, its colour tag taken off).</summary>
+    static string[] AwardsShown() => GameHarness.Find(UI + "TaskAwardPanel/Awards").GetComponentsInChildren<NormalItem>()
+        .Select(i => System.Text.RegularExpressions.Regex.Replace(i.gameObject.FindChild<Text>("ItemName").text, "<[^>]+>", "")).ToArray();
 
     [Fact]
     public void ActivityBossTabListsTheBossesAndTheFieldFloorsFromTheReply()
