@@ -1,5 +1,6 @@
 // The activity, dungeon, boss, settings and sound jobs (JOBS.md 3.9, 3.11, 3.12) the user's way: the HUD
 // button, the panel's own buttons, the request in the server's log and the fed reply on the panel, on GameHarness.
+using System;
 using System.Linq;
 using Galletro.Client.Core;
 using UnityEngine;
@@ -33,6 +34,8 @@ public class ActivitySettingJobTests
 
     static GameObject Open<T>(string hudButton) where T : PanelLogic
     {
+        // A HUD button with a cool-down takes no click until it ends.
+        GameHarness.StepUntil(() => GameHarness.Find(HUD + hudButton).GetComponent<Button>().interactable, 1);
         GameHarness.Click(HUD + hudButton);
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<T>(), 3, 5), typeof(T) + " open");
         return UIManager.GetPanelScript<T>().gameObject;
@@ -190,6 +193,31 @@ public class ActivitySettingJobTests
         // The back button hides the panel, kept for reuse; the count (1.3 times the shown players) goes out in
         // OnClose, when the panel is closed for good (evicted from the kept panels, or at the session's end).
         GameHarness.Click(UI + "PlayerSettingPanel/LeftTopPanel/Image/backBtn");
+        Assert.False(GameHarness.IsOpen<PlayerSettingPanel>());
+    }
+
+    [Fact]
+    public void QualityTabsMarkTheStoredQualityAndRefuseOneAboveTheRecommendation()
+    {
+        Open<PlayerSettingPanel>("system");
+        string panel = UI + "PlayerSettingPanel/";
+        Slider players = GameHarness.Find(panel + "CenterPanel/RightPart/ScreenRoles/Slider2").GetComponent<Slider>();
+        float kept = players.value;
+        Func<string> marked = () => new[] { "Tab00", "Tab01", "Tab02", "Tab03" }.Single(t => GameHarness.Find(panel + t + "/Tab01Selected").activeSelf);
+        // The stored quality (the device's recommendation, MIDDLE, on a first start) marks its tab.
+        Assert.Equal(GameQuality.MIDDLE, SystemSetting.ImageQuality);
+        Assert.Equal("Tab02", marked());
+        // Low: its tab and its default player count (Quality_ScreenRole_Low_Default).
+        GameHarness.Click(panel + "Tab01");
+        Assert.Equal(("Tab01", "10"), (marked(), GameHarness.TextAt(panel + "CenterPanel/RightPart/ScreenRoles/roleNum")));
+        // High is above the recommendation: refused with a notice, Low stays marked.
+        GameHarness.Click(panel + "Tab03");
+        Assert.Equal("Tab01", marked());
+        Assert.True(GameHarness.StepUntil(() => UIManager.GetPanelScript<SystemText>().GetComponentsInChildren<Text>().Any(t => t.text == "QualitySetting"), 2, 5));
+        GameHarness.Click(panel + "Tab02");
+        Assert.Equal(("Tab02", "20"), (marked(), GameHarness.TextAt(panel + "CenterPanel/RightPart/ScreenRoles/roleNum")));
+        players.value = kept;
+        GameHarness.Click(panel + "LeftTopPanel/Image/backBtn");
         Assert.False(GameHarness.IsOpen<PlayerSettingPanel>());
     }
 
