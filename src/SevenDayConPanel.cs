@@ -50,11 +50,11 @@ public class SevenDayConPanel : SubPanelLogic
         // Unbinds and recycles anything left over first, so reopening neither binds the callbacks
         // twice nor stacks a second set of rows.
         OnClear();
+        OpenContinuousCharge();
         BindPropManager.BindProp(ObjectManager.mRole, "SevenConChargeProFalg",
             OnConPropChangeCallBack);
         BindPropManager.BindProp(ObjectManager.mRole, "SevenConChargeGetFalg",
             OnConPropChangeCallBack);
-        OpenContinuousCharge();
     }
 
     private void OpenContinuousCharge()

@@ -106,8 +106,8 @@ public class ActivitySettingJobTests
     {
         GameObject panel = Open<SevenDayAwardPanel>("SevenDay");
         Transform goals = panel.FindChild<Transform>("BG/SevenDayMiddle/prefabContainer");
-        // Day 1: goal 1 reached (3/3, state 1: claimable), goal 2 at 100/500.
-        Assert.Equal(2, goals.childCount);
+        // Day 1: goal 1 reached (3/3, state 1: claimable), goal 2 at 100/500, goals 4 and 5 not started.
+        Assert.Equal(4, goals.childCount);
         GameObject reached = goals.GetChild(0).gameObject, open = goals.GetChild(1).gameObject;
         Assert.Equal("seven_cond_power", open.FindChild<Text>("condition").text);
         Assert.Contains("100", open.FindChild<Text>("progress").text);
