@@ -1,4 +1,4 @@
-// The seven-day goals and charge tabs (issue 24) the user's way: the HUD button, the
+// The seven-day goals and charge tabs and the HUD's limited gift (issue 24) the user's way: the HUD button, the
 // panel's own buttons, the request in the server's log and the default world's answer on the panel, on GameHarness.
 using System.Linq;
 using UnityEngine;
@@ -66,5 +66,32 @@ public class SevenDayGiftJobTests
         JobWire.Sends("CLIENT_CUSTOMMSG_SEVEN_DAILY_CHARGE(289) [int 2, int 1]", () => GameHarness.Click(tiers[0] + "/root/Btns/GetBtn"));
         GameHarness.Click(Seven + "Root/CloseBtn");
         Assert.True(GameHarness.StepUntil(() => !GameHarness.IsOpen<SevenDayAwardPanel>(), 2, 5));
+    }
+
+    [Fact]
+    public void LimitedGiftListsTheDaysGiftsBuysOneAndSendsTheTooDearToRecharge()
+    {
+        // The world told the day (1) and the time left at Ready; PlayerGlobalFlag bits 3 and 4: gifts 1 and 2 still on sale.
+        long flag = 0;
+        ObjectManager.mRole.mDataObject.QueryPropInt64("PlayerGlobalFlag", ref flag);
+        WorldJobTests.ReceiveProps(game, ("PlayerGlobalFlag", 24));
+        Opens<TimeLimitGiftPanel>(UI + "PlayerMainPanel/LimitGift");
+        string[] gifts = Rows(UI + "TimeLimitGiftPanel/Content");
+        Assert.Equal(new[] { "30", "300", "50" }, gifts.Select(g => GameHarness.TextAt(g + "/Cost")));
+        Assert.Equal(new[] { false, false, true }, gifts.Select(g => GameHarness.Find(g + "/HaveBuyGiftBtn").activeSelf));
+        // Gift 1 for 30 of the role's 100 gold; the default world answers the purchase and the gift shows bought.
+        Opens<SystemPrompt>(gifts[0] + "/BuyGiftBtn");
+        JobWire.Sends("CLIENT_CUSTOMMSG_LIMIT_GIFT(287) [int 1, int 1, int 1]", () => GameHarness.Click(UI + "SystemPrompt/sure"));
+        Assert.True(GameHarness.StepUntil(() => GameHarness.Find(gifts[0] + "/HaveBuyGiftBtn").activeSelf, 2, 5));
+        // Gift 2 costs 300: nothing is sent, the recharge page opens instead.
+        int before = game.ServerLog.Count;
+        Opens<SystemPrompt>(gifts[1] + "/BuyGiftBtn");
+        Opens<PayShoppingPanel>(UI + "SystemPrompt/sure");
+        GameHarness.StepUntil(() => false, 0.3, 5); // the page selects its first list after 0.1 s
+        Assert.DoesNotContain(game.ServerLog.Skip(before), l => l.Contains("LIMIT_GIFT(287)"));
+        GameHarness.Click(UI + "PayShoppingPanel/BG/BGItem1/ClosedBtn");
+        GameHarness.Click(UI + "TimeLimitGiftPanel/CloseBtn");
+        Assert.True(GameHarness.StepUntil(() => !GameHarness.IsOpen<TimeLimitGiftPanel>() && !GameHarness.IsOpen<PayShoppingPanel>(), 2, 5));
+        WorldJobTests.ReceiveProps(game, ("PlayerGlobalFlag", flag));
     }
 }
