@@ -1,7 +1,7 @@
 // Stand-in for the game's Java plug-ins (com.norterix.u3dplugins AppUtils, SDKMiddleware, PluginMiddleware), which
 // Unity would reach through AndroidJavaClass. AppUtils reads StreamingAssets and device facts for real; SDKMiddleware
-// is a plain platform-SDK stand-in (a sign-in and billing service, not rebuilt): no SDK login, pay never succeeds;
-// PluginMiddleware's analytics go nowhere. The start calls Register() as the Android player would load the plug-ins.
+// is a plain platform-SDK stand-in (a sign-in and billing service, not rebuilt): no SDK login, its logout signs out at once,
+// pay never succeeds; PluginMiddleware's analytics go nowhere. The start calls Register() as the Android player would load the plug-ins.
 using System;
 using System.IO;
 using System.Linq;
@@ -55,6 +55,9 @@ public static class AndroidPlugins
                 return "{\"channelName\":\"\"}";
             case "initSDK":
                 GameObject.Find("PlatformUtils").SendMessage("OnInitSDKResult", "{\"result\":\"0\"}");
+                return 0;
+            case "logout":
+                GameObject.Find("PlatformUtils").SendMessage("OnLogoutResult", "{\"result\":\"0\"}");
                 return 0;
             default:
                 return 0;

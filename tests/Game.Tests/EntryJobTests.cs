@@ -83,13 +83,12 @@ public class EntryJobTests
     [Fact]
     public void SettingsChangeRoleLeavesTheWorldForTheLoginScreen()
     {
-        UIManager.CreatePanel<PlayerSettingPanel>(true); // the HUD's settings button
+        GameHarness.Click(UI + "PlayerMainPanel/system");
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<PlayerSettingPanel>(), 2, 5));
         GameHarness.Click(UI + "PlayerSettingPanel/CenterPanel/LeftPart/Grid/changeRole");
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<SystemPrompt>(), 2, 5));
         int n = game.ServerLog.Count;
-        GameHarness.Click(UI + "SystemPrompt/sure"); // PlatformUtils.Logout: the SDK signs out
-        PlatformUtils.instance.OnLogoutResult("{\"result\":\"0\"}"); // and its native side answers
+        GameHarness.Click(UI + "SystemPrompt/sure"); // PlatformUtils.Logout: the SDK signs out and answers OnLogoutResult
         ExitsToLogin(n);
         LogInAndEnter();
     }
