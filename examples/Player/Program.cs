@@ -2,6 +2,7 @@
 // stands in for the screen and the player's hands with typed lines on standard input:
 //   click PATH [X Y] | press PATH [X Y] | release | type PATH TEXT | toggle PATH on|off | axis NAME VALUE
 //   | key NAME down|up | wait SECONDS | dump [PATH] | quit
+// (a PATH step NAME#N: the N-th shown child of that name)
 using System;
 using System.Collections.Concurrent;
 using System.Globalization;
@@ -139,7 +140,8 @@ static class Program
 
     static float Number(string s) => float.Parse(s, System.Globalization.CultureInfo.InvariantCulture);
 
-    /// <summary>An object by its path from a root ("A/B/C"), or else the first active object whose path ends with it.</summary>
+    /// <summary>An object by its path from a root ("A/B/C"), or else the first active object whose path ends with it.
+    /// A step NAME#N is the N-th shown child of that name (from 1, in the dump's order), for clones of one name.</summary>
     static GameObject Find(string path)
     {
         if (string.IsNullOrEmpty(path)) return null;
@@ -147,15 +149,35 @@ static class Program
         foreach (var root in Host.Roots.Where(r => r != null && r.name == names[0]))
         {
             var t = root.transform;
-            for (int i = 1; i < names.Length && t != null; i++) t = t.Find(names[i]); // step by step: under a placeholder, Find creates the blank child
+            for (int i = 1; i < names.Length && t != null; i++) t = Step(t, names[i]); // step by step: under a placeholder, Find creates the blank child
             if (t != null) return t.gameObject;
         }
         return Host.Roots.Where(r => r != null).SelectMany(r => r.GetComponentsInChildren<Transform>(true))
             .Where(t => t.gameObject.activeInHierarchy)
-            .Select(t => t.gameObject).FirstOrDefault(g => PathOf(g.transform).EndsWith("/" + path));
+            .Select(t => t.gameObject).FirstOrDefault(g => EndsWith(g.transform, names));
     }
 
-    static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+    /// <summary>Whether a step is NAME#N: the N-th shown child of that name (from 1, in the dump's order).</summary>
+    static bool Nth(string step, out string name, out int n)
+    {
+        int hash = step.LastIndexOf('#');
+        name = hash < 0 ? step : step.Substring(0, hash);
+        n = 0;
+        return hash >= 0 && int.TryParse(step.Substring(hash + 1), out n) && n > 0;
+    }
+
+    /// <summary>The child named by one step of a path: NAME (Transform.Find), or NAME#N.</summary>
+    static Transform Step(Transform t, string step) => Nth(step, out string name, out int n)
+        ? t.Cast<Transform>().Where(c => c.name == name && c.gameObject.activeSelf).Skip(n - 1).FirstOrDefault()
+        : t.Find(step);
+
+    /// <summary>Whether the object's path from its root ends with these steps (below at least one parent).</summary>
+    static bool EndsWith(Transform t, string[] steps)
+    {
+        for (int i = steps.Length - 1; i >= 0; i--, t = t.parent)
+            if (t == null || t.parent == null || (Nth(steps[i], out _, out _) ? Step(t.parent, steps[i]) != t : t.name != steps[i])) return false;
+        return true;
+    }
 
     /// <summary>The active tree under PATH (all roots without one), each Text's and InputField's text, each Toggle's state and Slider's value beside its object.</summary>
     static string Dump(string path)

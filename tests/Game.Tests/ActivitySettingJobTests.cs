@@ -358,11 +358,10 @@ public class ActivitySettingJobTests
     [Fact]
     public void TowerOpensFromItsTaskShowsTheFloorAndChallengesIt()
     {
-        // The daily tower task (3002) in the task panel; its go button opens the tower.
+        // The daily tower task (3002), the task panel's second row; its go button opens the tower.
         Open<TaskPanel>("task");
         GameHarness.Click(UI + "TaskPanel/ActivityBtn");
-        Transform tasks = GameHarness.Find(UI + "TaskPanel/Activity/TaskNode/Tasks").transform;
-        Tap(tasks.Cast<Transform>().Select(t => t.gameObject).First(t => t.activeSelf && t.GetComponent<Text>().text == "Task3002_Title"));
+        GameHarness.Click(UI + "TaskPanel/Activity/TaskNode/Tasks/TaskPrefab(Clone)#2");
         Assert.Equal("Task3002_Title", GameHarness.TextAt(UI + "TaskPanel/SelectedTaskTitle"));
         Assert.True(Job.Sends(() => GameHarness.Click(UI + "TaskPanel/GotoBtn"), "CLIENT_CUSTOMMSG_WORLD_TOWER(260) [int 5]"));
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<PolishTowerPanel>(), 2, 5));

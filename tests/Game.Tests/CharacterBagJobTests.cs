@@ -113,7 +113,12 @@ public class CharacterBagJobTests
         GameHarness.Click(UI + "MUsePanel/UseItemBg/Confirm");
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<SystemPrompt>(), 2, 5));
         Assert.True(Job.Sends(() => GameHarness.Click(UI + "SystemPrompt/sure"), "CLIENT_CUSTOMMSG_TOOL_BOX(302) [int 1, string \"b2\", int 2, int 17]"));
-        // Dress the helmet (bag slot 4) into equip slot 5.
+        // Sell the helmet (bag slot 4): the tip's second button, after the confirm box.
+        Tip<EquipTipPanel>("Equip10051_3");
+        GameHarness.Click(EquipTip + "#2");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<SystemPrompt>(), 2, 5));
+        Assert.True(Job.Sends(() => GameHarness.Click(UI + "SystemPrompt/sure"), "CLIENT_CUSTOMMSG_TOOL_BOX(302) [int 1, string \"b4\", int 1, int 17]"));
+        // Dress the helmet into equip slot 5.
         Tip<EquipTipPanel>("Equip10051_3");
         Assert.True(Job.Sends(() => GameHarness.Click(EquipTip), "CLIENT_CUSTOMMSG_CONTAINER(3) [int 5, int 17, int 4, int 1, int 5]"));
         CloseBag();

@@ -136,17 +136,25 @@ public sealed class GameHarness
     public static bool IsOpen<T>() where T : PanelLogic
         => UIManager.HasPanel<T>() && UIManager.GetPanelScript<T>().gameObject.activeInHierarchy;
 
-    /// <summary>The object at a path from its root ("UIRoot/UICamera/LoginPanel/..."); under a placeholder, Find creates it, as for the Player.</summary>
+    /// <summary>The object at a path from its root ("UIRoot/UICamera/LoginPanel/..."); under a placeholder, Find creates it, as for the Player;
+    /// a step NAME#N is the N-th shown child of that name (from 1), as for the Player.</summary>
     public static GameObject Find(string path)
     {
         string[] names = path.Split('/');
         foreach (GameObject root in Host.Roots.Where(r => r != null && r.name == names[0]))
         {
             Transform t = root.transform;
-            for (int i = 1; i < names.Length && t != null; i++) t = t.Find(names[i]);
+            for (int i = 1; i < names.Length && t != null; i++) t = Step(t, names[i]);
             if (t != null) return t.gameObject;
         }
         throw new ArgumentException("no object at " + path);
+    }
+
+    static Transform Step(Transform t, string step)
+    {
+        int hash = step.LastIndexOf('#');
+        if (hash < 0 || !int.TryParse(step.Substring(hash + 1), out int n) || n < 1) return t.Find(step);
+        return t.Cast<Transform>().Where(c => c.name == step.Substring(0, hash) && c.gameObject.activeSelf).Skip(n - 1).FirstOrDefault();
     }
 
     /// <summary>The pointer down and up on the object (at a point of its rect, local units from its pivot), as Unity's input module sends them.</summary>

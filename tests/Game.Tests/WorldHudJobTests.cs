@@ -19,15 +19,6 @@ public class WorldHudJobTests
     /// <summary>True once some Text of the scene (a tip flows up and goes back to its pool) shows `text`.</summary>
     static bool Shows(string text) => UnityEngine.Headless.Host.Roots.Where(r => r != null).SelectMany(r => r.GetComponentsInChildren<Text>(true)).Any(t => t.text != null && t.text.Contains(text));
 
-    /// <summary>A click on this object (the nation map's region buttons are clones of one name).</summary>
-    static void Press(GameObject go)
-    {
-        var data = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current);
-        UnityEngine.EventSystems.ExecuteEvents.Execute(go, data, UnityEngine.EventSystems.ExecuteEvents.pointerDownHandler);
-        UnityEngine.EventSystems.ExecuteEvents.Execute(go, data, UnityEngine.EventSystems.ExecuteEvents.pointerUpHandler);
-        UnityEngine.EventSystems.ExecuteEvents.Execute(go, data, UnityEngine.EventSystems.ExecuteEvents.pointerClickHandler);
-    }
-
     static bool JobSent(Action act, string line) => Job.Sends(act, line);
 
     static int Logged(GameHarness game, string part) => game.ServerLog.Count(l => l.Contains(part));
@@ -59,10 +50,10 @@ public class WorldHudJobTests
         Transform regions = GameHarness.Find(Map + "/nationMapImage").transform;
         Assert.True(regions.gameObject.activeInHierarchy);
         Assert.Equal("1002", regions.GetChild(0).GetComponentInChildren<Text>().text);
-        // The region the role is in only says so.
-        Press(regions.GetChild(1).gameObject);
+        // The region the role is in (the second of the region buttons, all clones of one name) only says so.
+        GameHarness.Click(Map + "/nationMapImage/hillBtn(Clone)#2");
         Assert.True(GameHarness.StepUntil(() => Shows("SameScene_CantTransfer"), 2));
-        Press(regions.GetChild(0).gameObject);
+        GameHarness.Click(Map + "/nationMapImage/hillBtn(Clone)#1");
         Assert.True(WorldJobTests.Sent(game, CustomHeader.CLIENT_CUSTOMMSG_MAP, "int 1, int 1002"));
     }
 
