@@ -1,7 +1,7 @@
 // The start: does what the Unity player does for this game (the first scene, the frame loop) and
 // stands in for the screen and the player's hands with typed lines on standard input:
 //   click PATH [X Y] | press PATH [X Y] | release | type PATH TEXT | toggle PATH on|off | axis NAME VALUE
-//   | key NAME down|up | wait SECONDS | dump [PATH] | quit
+//   | key NAME down|up | picture FILE | wait SECONDS | dump [PATH] | quit
 // (a PATH step NAME#N: the N-th shown child of that name)
 using System;
 using System.Collections.Concurrent;
@@ -93,6 +93,10 @@ static class Program
                 return 0f;
             case "axis":
                 Host.SetAxis(path, parts.Length > 2 ? Number(parts[2]) : 0f);
+                return 0f;
+            case "picture":
+                AndroidPlugins.PictureFile = Path.GetFullPath(line.Substring(verb.Length).Trim());
+                if (!File.Exists(AndroidPlugins.PictureFile)) Console.WriteLine("no file at " + AndroidPlugins.PictureFile);
                 return 0f;
             case "key":
                 if (Enum.TryParse(path, true, out KeyCode key)) Host.SetKey(key, parts.Length > 2 && parts[2] == "down");

@@ -1,4 +1,4 @@
-// Stand-in for the game's servers (list server and game server) on 127.0.0.1: a plain stand-in, not a game server.
+// Stand-in for the game's servers (list server, game server and head-picture service) on 127.0.0.1: a plain stand-in, not a game server.
 using System;
 using System.IO;
 using System.Net;
@@ -11,12 +11,13 @@ namespace GameServer
 {
     /// <summary>
     /// Settings from server.json beside the program (or --config PATH), each overridable on the
-    /// command line: --listPort N --gamePort N --serverName NAME --world PATH.
+    /// command line: --listPort N --gamePort N --headPort N --serverName NAME --world PATH.
     /// </summary>
     public class Settings
     {
         public int ListPort = 7100;
         public int GamePort = 7101;
+        public int HeadPort = 7102;
         public string ServerName = "Local";
         public string WorldFile = "world.json";
 
@@ -34,6 +35,7 @@ namespace GameServer
                     JsonElement root = doc.RootElement, value;
                     if (root.TryGetProperty("listPort", out value)) settings.ListPort = value.GetInt32();
                     if (root.TryGetProperty("gamePort", out value)) settings.GamePort = value.GetInt32();
+                    if (root.TryGetProperty("headPort", out value)) settings.HeadPort = value.GetInt32();
                     if (root.TryGetProperty("serverName", out value)) settings.ServerName = value.GetString();
                     if (root.TryGetProperty("world", out value)) settings.WorldFile = value.GetString();
                 }
@@ -45,6 +47,7 @@ namespace GameServer
                 {
                     case "--listPort": settings.ListPort = int.Parse(args[i + 1]); break;
                     case "--gamePort": settings.GamePort = int.Parse(args[i + 1]); break;
+                    case "--headPort": settings.HeadPort = int.Parse(args[i + 1]); break;
                     case "--serverName": settings.ServerName = args[i + 1]; break;
                     case "--world": settings.WorldFile = Path.GetFullPath(args[i + 1]); break;
                 }
@@ -60,6 +63,7 @@ namespace GameServer
         public readonly Settings Settings;
         public readonly World World;
         public readonly RoleStore Roles = new RoleStore();
+        public readonly HeadPictures HeadPictures = new HeadPictures();
         TcpListener m_list;
         TcpListener m_game;
         int m_nSession;
@@ -77,7 +81,7 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Opens both ports (0 picks a free one; the ports taken are written back to Settings) and
+        /// Opens the ports (0 picks a free one; the ports taken are written back to Settings) and
         /// serves them on background threads.
         /// </summary>
         public void Start()
@@ -88,16 +92,18 @@ namespace GameServer
             m_game.Start();
             Settings.ListPort = ((IPEndPoint)m_list.LocalEndpoint).Port;
             Settings.GamePort = ((IPEndPoint)m_game.LocalEndpoint).Port;
+            Settings.HeadPort = HeadPictures.Start(Settings.HeadPort);
             Spawn(() => Accept(m_list, ServeList));
             Spawn(() => Accept(m_game, client => new GameSession(this, client, Interlocked.Increment(ref m_nSession)).Run()));
-            Log(string.Format("list server 127.0.0.1:{0}, game server 127.0.0.1:{1}, world {2}",
-                Settings.ListPort, Settings.GamePort, Settings.WorldFile));
+            Log(string.Format("list server 127.0.0.1:{0}, game server 127.0.0.1:{1}, head pictures 127.0.0.1:{2}, world {3}",
+                Settings.ListPort, Settings.GamePort, Settings.HeadPort, Settings.WorldFile));
         }
 
         public void Stop()
         {
             m_list.Stop();
             m_game.Stop();
+            HeadPictures.Stop();
         }
 
         static void Spawn(ThreadStart start)

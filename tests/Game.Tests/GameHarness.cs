@@ -50,7 +50,7 @@ public sealed class GameHarness
     /// <summary>Lines the server stand-in logged (one per message each way).</summary>
     public IList<string> ServerLog { get { lock (m_log.Lines) return m_log.Lines.ToList(); } }
 
-    static string Repo(string sub)
+    internal static string Repo(string sub)
     {
         for (string dir = AppContext.BaseDirectory; dir != null; dir = Path.GetDirectoryName(dir))
             if (Directory.Exists(Path.Combine(dir, "Assets/StreamingAssets")))
@@ -61,12 +61,13 @@ public sealed class GameHarness
     static GameServer.Server StartServer()
     {
         var server = new GameServer.Server(GameServer.Settings.Load(new[] {
-            "--listPort", "0", "--gamePort", "0", "--world", Repo("stubs/GameServer/world.json") }));
+            "--listPort", "0", "--gamePort", "0", "--headPort", "0", "--world", Repo("stubs/GameServer/world.json") }));
         server.Start();
         return server;
     }
 
-    /// <summary>What the Player does: run folder, data folders, plug-ins, the first scene; then frames until LoginPanel is open, with the loaded server list pointed at the stand-in.</summary>
+    /// <summary>What the Player does: run folder, data folders, plug-ins, the first scene; then frames until LoginPanel is open, with the loaded server list
+    /// and version.json's head-picture addresses pointed at the stand-in.</summary>
     void StartPlayer()
     {
         Host.Reset();
@@ -98,6 +99,8 @@ public sealed class GameHarness
         Require(() => IsOpen<LoginPanel>(), 30, 1, "LoginPanel open");
         foreach (ServerInfo info in Config.mDictServerList)
             info.Port = Server.Settings.ListPort;
+        Config.mstrHeadUploadPicUrl = new UriBuilder(Config.mstrHeadUploadPicUrl) { Port = Server.Settings.HeadPort }.Uri.ToString();
+        Config.mstrHeadDownloadPicUrl = new UriBuilder(Config.mstrHeadDownloadPicUrl) { Port = Server.Settings.HeadPort }.Uri.ToString();
     }
 
     /// <summary>Steps frames (dt 1/30) until done, at most `seconds` of wall time; sleepMs per frame while a socket is awaited.</summary>
@@ -243,7 +246,7 @@ public sealed class GameHarness
     static void Detach<T>(object target, string method) where T : Galletro.Client.Core.BaseEvent
         => Galletro.Client.Core.Events<T>.RemoveListener((Action<T>)Delegate.CreateDelegate(typeof(Action<T>), target, method));
 
-    /// <summary>Console as before, keeping the server stand-in's lines ("[list]", "[game n]").</summary>
+    /// <summary>Console as before, keeping the server stand-in's lines ("[list]", "[game n]", "[head]").</summary>
     sealed class ServerLogWriter : TextWriter
     {
         public readonly TextWriter Inner;
@@ -253,7 +256,7 @@ public sealed class GameHarness
         public override void Write(char value) => Inner.Write(value);
         public override void WriteLine(string value)
         {
-            if (value != null && (value.Contains("[game ") || value.Contains("[list]")))
+            if (value != null && (value.Contains("[game ") || value.Contains("[list]") || value.Contains("[head]")))
                 lock (Lines) Lines.Add(value);
             Inner.WriteLine(value);
         }
