@@ -526,8 +526,9 @@ public partial class CRoleObject : CGameObject
     public override void RegistPropsChange()
     {
         base.RegistPropsChange();
-        // The role's props arrive with it, before its listener: the points are read here once.
+        // The role's props arrive with it, before its listener: the points and the power are read here once.
         OnPropSkillPointChange(string.Empty);
+        OnBattleAbiliChanged(string.Empty);
     }
 
     public void OnPropSkillPointChange(string strPropName)
