@@ -75,7 +75,8 @@ public class GrowthMountJobTests
         GameHarness.Click(panel + "goBtn");
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<PromotePowerPanel>(), 3, 5));
         GameObject guide = UIManager.GetPanelScript<PromotePowerPanel>().gameObject;
-        // Power 100 against the level's recommended 1000 is under 40%.
+        // Power 100 (read when the role's props were registered) against the level's recommended 1000 is under 40%.
+        Assert.Equal("100", guide.FindChild<Text>("curFightPower").text);
         Assert.Equal("PromotePanel_Progress", guide.FindChild<Text>("evaluateText").text);
         Transform[] ways = guide.FindChild<Transform>("Content").Cast<Transform>().Where(t => t.gameObject.activeSelf).ToArray();
         Assert.Equal(new[] { "Promote_Skill", "Promote_Forge" }, ways.Select(t => t.gameObject.FindChild<Text>("Name").text));

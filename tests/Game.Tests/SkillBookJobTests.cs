@@ -1,0 +1,164 @@
+// The skill panel's skills and passive tree, meridian souls, mystical books, mount skins and the role model's weapon (issue 23) the user's way, on GameHarness.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Galletro.Client.Core;
+using Galletro.Client.Logic;
+using UnityEngine;
+using UnityEngine.Headless;
+using UnityEngine.UI;
+using Xunit;
+using static WorldItemJobTests;
+
+[Collection(GameHarness.Collection)]
+public class SkillBookJobTests
+{
+    const string HUD = Job.UI + "PlayerMainPanel/";
+
+    public SkillBookJobTests() { GameHarness.Shared.CreateRoleAndEnter("SkBook"); }
+
+    static string Open<T>(string hudButton) where T : PanelLogic
+    {
+        GameHarness.StepUntil(() => false, 0.6); // the HUD keeps half a second between two clicks
+        GameHarness.Click(HUD + hudButton);
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<T>(), 3, 5), typeof(T).Name + " open");
+        GameHarness.StepUntil(() => false, 0.3, 5);
+        return Job.UI + typeof(T).Name + "/";
+    }
+
+    /// <summary>The game's log lines while act runs.</summary>
+    static List<string> Logged(Action act)
+    {
+        var lines = new List<string>();
+        Action<UnityEngine.LogType, string> log = Host.LogHandler;
+        Host.LogHandler = (type, message) => { lines.Add(message); log?.Invoke(type, message); };
+        try { act(); } finally { Host.LogHandler = log; }
+        return lines;
+    }
+
+    static void RemoveViewObject(int view, int index)
+    {
+        var remove = new Galletro.Client.Core.Protocol.MessageServerViewRemoveObject { ViewId = (uint)view, ObjId = index };
+        ((GameCore)Instance.Get<Game>().GetCore()).GetNetInfo(0).Dispatcher.Dispatch((int)Galletro.Client.Core.Gameplay.SERVER_MSG.SERVER_MSG_VIEW_REMOVE_OBJECT, remove);
+        GameHarness.StepUntil(() => false, 0.1);
+    }
+
+    [Fact]
+    public void SkillsShowTheirRowsAndTheLockedOneIsNotUpgraded()
+    {
+        string center = Open<SkillPanel>("skill") + "initiative/";
+        GameHarness.StepUntil(() => false, 1, 5); // the skill list's buttons take clicks a moment after opening
+        GameHarness.Click(center + "LeftCenter/SkillObject02/bg");
+        Assert.Matches("^Skill1[0-9]102Name:$", GameHarness.TextAt(center + "Center/SelectSkillObj/SkillName"));
+        // The third skill is not learned (view 7 holds two): shown, its upgrade locked.
+        GameHarness.Click(center + "LeftCenter/SkillObject03/bg");
+        Assert.Matches("^Skill1[0-9]103Name:$", GameHarness.TextAt(center + "Center/SelectSkillObj/SkillName"));
+        Assert.Equal("SkillLocked", GameHarness.TextAt(center + "Center/UpGradeBtn/Text"));
+        Assert.False(Job.Sends(() => GameHarness.Click(center + "Center/UpGradeBtn"), "CLIENT_CUSTOMMSG_SKILL_UPGRADE(702)"));
+        Job.Close<SkillPanel>();
+    }
+
+    [Fact]
+    public void PassiveTreeShowsEachSlotAndHoldsThePrerequisite()
+    {
+        string panel = Open<SkillPanel>("skill");
+        int job = ObjectManager.mRole.job;
+        List<string> logged = Logged(() =>
+        {
+            GameHarness.Click(panel + "initiative/Center/showPassiveBtn");
+            GameHarness.Click(panel + "DuBtn");
+            GameHarness.Click(panel + "DaiBtn");
+            GameHarness.StepUntil(() => false, 0.5, 5);
+        });
+        Assert.DoesNotContain(logged, l => l.Contains("不存在此被动技能"));
+        // The third meridian's fifth slot needs its fourth learned first: shown, not upgraded.
+        GameHarness.Click(panel + "DaiContainer/Meridian05/inactive");
+        Assert.Equal("Passive" + job + "304", GameHarness.TextAt(panel + "passivePanelSkillName"));
+        Assert.False(Job.Sends(() => GameHarness.Click(panel + "passivePanelupGradeBtn"), "CLIENT_CUSTOMMSG_PASSIVE_SKILL_UPGRADE(709)"));
+        // Its first slot has none: its level 1 is asked for.
+        GameHarness.Click(panel + "DaiContainer/Meridian01/inactive");
+        Assert.Equal("Passive" + job + "300", GameHarness.TextAt(panel + "passivePanelSkillName"));
+        Assert.True(Job.Sends(() => GameHarness.Click(panel + "passivePanelupGradeBtn"), "CLIENT_CUSTOMMSG_PASSIVE_SKILL_UPGRADE(709) [int " + job + "300]"));
+        Job.Close<SkillPanel>();
+    }
+
+    [Fact]
+    public void MeridianSoulsListTheStonesSoulAttributes()
+    {
+        string panel = Open<SkillPanel>("skill");
+        GameHarness.Click(panel + "initiative/Center/showPassiveBtn");
+        foreach (int pos in Instance.Get<MeridianDataView>().meridianPosItemDic.Keys.ToList()) RemoveViewObject(15, pos);
+        // No stone set: a notice, no panel.
+        GameHarness.Click(panel + "soulAttrBtn");
+        Assert.False(GameHarness.IsOpen<MerdianSoulPanel>());
+        Assert.True(GameHarness.StepUntil(() => UIManager.GetPanelScript<SystemText>().GetComponentsInChildren<Text>(true).Any(t => t.text == "HaveNoSoulType"), 1, 5));
+        // Two stones of soul 1 (its 2-stone attributes lit), one of soul 2.
+        ReceiveViewAdd(GameHarness.Shared, 15, 1, "{\"Config\": \"Stone1\", \"UniqueID\": \"s1\", \"Level\": 1, \"ColorLevel\": 1}");
+        ReceiveViewAdd(GameHarness.Shared, 15, 2, "{\"Config\": \"Stone1\", \"UniqueID\": \"s2\", \"Level\": 1, \"ColorLevel\": 2}");
+        ReceiveViewAdd(GameHarness.Shared, 15, 4, "{\"Config\": \"Stone2\", \"UniqueID\": \"s4\", \"Level\": 1, \"ColorLevel\": 1}");
+        GameHarness.Click(panel + "soulAttrBtn");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<MerdianSoulPanel>(), 3, 5));
+        Transform souls = UIManager.GetPanelScript<MerdianSoulPanel>().gameObject.FindChild<Transform>("SoulPrefabContainer");
+        Assert.Equal(new[] { "SoulType1", "SoulType2" }, souls.Cast<Transform>().Select(s => s.gameObject.FindChild<Text>("soulName").text));
+        Text[] first = souls.GetChild(0).gameObject.FindChild<Transform>("soulAttrPrefabContainer").GetComponentsInChildren<Text>();
+        Assert.Equal("<color=#258838>2  HPAdd:+100  AttackAdd:+10</color>", first[0].text);
+        Assert.Equal("<color=#3F4747>4  HPAdd:+200  AttackAdd:+20</color>", first[1].text);
+        GameHarness.Click(Job.UI + "MerdianSoulPanel/awardBackBtn");
+        foreach (int pos in new[] { 1, 2, 4 }) RemoveViewObject(15, pos);
+        Job.Close<SkillPanel>();
+    }
+
+    [Fact]
+    public void MysticalBooksThreeToSevenShowTheirWay()
+    {
+        string panel = Open<MysticalBookPanel>("mysticalBook");
+        // Book 3 opens by an orange equipment (the forge), book 4 by meridians (the meridian items).
+        GameHarness.Click(panel + "ri");
+        Assert.Equal("BookSkill3Name", GameHarness.TextAt(panel + "tipSkillName"));
+        GameHarness.Click(panel + "goBtn");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<ForgePanel>(), 3, 5));
+        Job.Close<ForgePanel>();
+        GameHarness.Click(panel + "yue");
+        Assert.Equal("BookSkill4Name", GameHarness.TextAt(panel + "tipSkillName"));
+        GameHarness.Click(panel + "goBtn");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<SkillUsePanel>(), 3, 5));
+        Job.Close<SkillUsePanel>();
+        GameHarness.Click(panel + "tu");
+        Assert.Equal("BookSkill7Name", GameHarness.TextAt(panel + "tipSkillName"));
+        Job.Close<MysticalBookPanel>();
+    }
+
+    [Fact]
+    public void MountSkinsFromTheWorldActivateAndUnlock()
+    {
+        // The default world answers the skin query (RIDE 1): MountSkin11 worn, MountSkin12 held.
+        string panel = Open<MountPanel>("mount");
+        Assert.True(GameHarness.StepUntil(() => ObjectManager.mRole.mountSkinItemDatas.Count == 2, 3, 5));
+        GameHarness.Click(panel + "Button_Skin");
+        GameHarness.StepUntil(() => false, 0.3, 5);
+        string skin = panel + "Root/Bottom/Right/Skin/", list = skin + "ScrollView/Viewport/Content/";
+        GameHarness.Click(list + "SkinItem_1/Image_Frame");
+        Assert.True(Job.Sends(() => GameHarness.Click(skin + "ActivePart/ActiveBtn"), "CLIENT_CUSTOMMSG_RIDE(221) [int 2, string \"MountSkin12\", int 1]"));
+        // MountSkin22: unlocked after MountSkin21 with two Item9303, which the bag lacks.
+        GameHarness.Click(list + "SkinItem_3/Image_Frame");
+        Assert.Equal("MountSkin21Name", GameHarness.TextAt(skin + "UnLockPart/PreSkin/UnlockMountName"));
+        Assert.Equal("Item9303*2", GameHarness.TextAt(skin + "UnLockPart/CostItem/CostItemName"));
+        GameHarness.Click(skin + "UnLockPart/UnlockBtn");
+        string confirm = panel + "GetPanel/Root/Content/UnLockItem001/ConfirmBtn";
+        Assert.False(Job.Sends(() => GameHarness.Click(confirm), "CLIENT_CUSTOMMSG_RIDE(221) [int 10,"));
+        ReceiveViewAdd(GameHarness.Shared, 2, 13, "{\"Config\": \"Item9303\", \"UniqueID\": \"b13\", \"Amount\": 2}");
+        Assert.True(Job.Sends(() => GameHarness.Click(confirm), "CLIENT_CUSTOMMSG_RIDE(221) [int 10, string \"MountSkin22\", int 1]"));
+        RemoveViewObject(2, 13);
+        Job.Close<MountPanel>();
+    }
+
+    [Fact]
+    public void RoleModelWearsTheWeaponsModel()
+    {
+        List<string> logged = Logged(() => Open<CharacterMainPanel>("bag"));
+        Assert.Contains(logged, l => l.Contains("Config/Fashion/Weapon1002_Weapon"));
+        Assert.DoesNotContain(logged, l => l.Contains("Config/Fashion/_Weapon"));
+        GameHarness.Click(Job.UI + "CharacterMainPanel/ClosedBtn");
+        Assert.True(GameHarness.StepUntil(() => !GameHarness.IsOpen<CharacterMainPanel>(), 2, 5));
+    }
+}
