@@ -52,7 +52,7 @@ public class SpecialPointInfo : MonoBehaviour {
                 {
                     if (curSelectPoint == this)
                     {
-                        map.mBigmapController.CreateRoute(curSelectPoint.targetPos);
+                        map.mBigmapController.CreateRoute(curSelectPoint.targetPos, true);
                     }
                     else
                     {
