@@ -413,8 +413,21 @@ namespace GameServer
             string name = Enum.GetName(typeof(CustomHeader), header) ?? "?";
             Server.Log(string.Format("{0}<- Custom(10) serial={1} {2}({3}) [{4}]", m_strTag, serial, name, header, string.Join(", ", args)));
             if (m_role != null)
-                foreach (JsonElement send in m_world.Replies(header, args))
-                    SendCustoms(send, World.Vars(m_role, m_strAccount));
+                foreach (JsonElement reply in m_world.Replies(header, args))
+                {
+                    JsonElement part;
+                    if (reply.TryGetProperty("send", out part))
+                        SendCustoms(part, World.Vars(m_role, m_strAccount));
+                    if (reply.TryGetProperty("props", out part))
+                    {
+                        // ObjectProperty: u8 isView (0, a scene object), the player, its changed properties.
+                        StoreArchive ar = Begin(MessageType.SM_OBJECT_PROPERTY);
+                        ar.WriteUInt8(0);
+                        ar.WriteObject(m_world.PlayerId);
+                        m_world.WriteProps(ar, part, World.Vars(m_role, m_strAccount));
+                        Send(ar, "ObjectProperty(17) player " + part.GetRawText());
+                    }
+                }
 
             if (header == (int)CustomHeader.CLIENT_CUSTOMMSG_GET_SERVERTIME)
             {

@@ -56,8 +56,8 @@ namespace GameServer
     /// (sent on entering) and "onReady" (sent on Ready and on a reconnect's continue) are customs {"id": CMsgHeader name or number, "args": [[type, value]...]}
     /// (types int, int64, float, double, string, widestr, object). String values may hold {name},
     /// {job}, {sex}, {index} and {account} of the chosen role. "replies" [{"on": CustomHeader name or
-    /// number, "args": [value...], "send": [custom...]}...]: when the client sends that custom with
-    /// args starting with those values, the "send" customs go back.
+    /// number, "args": [value...], "send": [custom...], "props": {...}}...]: when the client sends that custom with
+    /// args starting with those values, the "send" customs go back and the player's "props" change.
     /// </summary>
     public class World
     {
@@ -243,7 +243,7 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The "send" lists of the "replies" whose "on" (CustomHeader name or number) is the client's
+        /// The "replies" whose "on" (CustomHeader name or number) is the client's
         /// custom and whose "args" are the first of its args (logged as "type value").
         /// </summary>
         public List<JsonElement> Replies(int header, List<string> args)
@@ -262,7 +262,7 @@ namespace GameServer
                         i++;
                     }
                 if (match)
-                    sends.Add(reply.GetProperty("send"));
+                    sends.Add(reply);
             }
             return sends;
         }
