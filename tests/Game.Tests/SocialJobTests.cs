@@ -113,26 +113,28 @@ public class SocialJobTests
     }
 
     [Fact]
-    public void MailListIsShownAndAMailIsRead()
+    public void MailListIsShownAMailIsReadAndItsAttachmentClaimed()
     {
         Open<FriendPanel>("RootNode/Root/RightTopPanel/Mail");
         GameHarness.Click(UI + "FriendPanel/TabGrid/MailModuleTab");
-        // The server's list: kind 2, count, fields per mail, then id, sender, time, title, read, attachment, received.
-        JobWire.Feed(CMsgHeader.CLIENT_MSC_MAIL, 2, 2, 7, "mail_1", "sys", 1700000000L, "mail_title_1", 0, 0, 0,
-            "mail_2", "sys", 1700000100L, "mail_title_2", 1, 0, 0);
+        // The default world's list (sent on entering): mail_1 with an attachment, mail_2 without.
         GameObject panel = Panel<FriendPanel>().gameObject;
-        Assert.Equal(2, panel.FindChild<LoopVerticalScrollRect>("ScrollView").totalCount);
         Text[] titles = Cells(panel.FindChild<LoopVerticalScrollRect>("ScrollView")).Where(t => t.name == "MailTitle").ToArray();
         Assert.Equal(new[] { "mail_title_1", "mail_title_2" }, titles.Select(t => t.text).OrderBy(s => s).ToArray());
-        // Nothing to claim: claim-all is refused.
-        Assert.True(SendsNothing("CLIENT_CUSTOMMSG_SYSTEM_MAIL(204) [int 6]", () => GameHarness.Click(UI + "FriendPanel/GetAllAttachment")));
-        // The second row asks to read its mail; the server's mail (kind 7) shows in the reading pane.
+        // A row asks for its mail (kind 7); the server's mail shows in the reading pane.
         Button second = titles.First(t => t.text == "mail_title_2").transform.parent.GetComponent<Button>();
         JobWire.Sends("CLIENT_CUSTOMMSG_SYSTEM_MAIL(204) [int 7, string \"mail_2\"]", () => WorldJobTests.Click(second));
-        // Kind 7: success, id, sender, lifetime, time, type, title, text, capital, items, read, received.
-        JobWire.Feed(CMsgHeader.CLIENT_MSC_MAIL, 7, 1, "mail_2", "sys", 604800L, 1700000100L, 0, "mail_title_2", "mail_text_2", "", "", 1, 0);
-        Assert.Equal("mail_title_2", GameHarness.TextAt(UI + "FriendPanel/STitle"));
-        Assert.Equal("mail_text_2", GameHarness.TextAt(UI + "FriendPanel/SContant"));
+        Assert.True(GameHarness.StepUntil(() => GameHarness.TextAt(UI + "FriendPanel/SContant") == "mail_text_2", 2, 5));
+        Button first = titles.First(t => t.text == "mail_title_1").transform.parent.GetComponent<Button>();
+        JobWire.Sends("CLIENT_CUSTOMMSG_SYSTEM_MAIL(204) [int 7, string \"mail_1\"]", () => WorldJobTests.Click(first));
+        Assert.True(GameHarness.StepUntil(() => panel.FindChild<Transform>("Awards").GetComponentsInChildren<NormalItem>().Length == 2, 2, 5));
+        // Its attachment is claimed (kind 5): the server's answer shows both items.
+        JobWire.Sends("CLIENT_CUSTOMMSG_SYSTEM_MAIL(204) [int 5, string \"mail_1\"]", () => GameHarness.Click(UI + "FriendPanel/BtnGet"));
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<TaskAwardPanel>(), 2, 5));
+        Assert.Equal(2, Panel<TaskAwardPanel>().gameObject.FindChild<Transform>("Awards").GetComponentsInChildren<NormalItem>().Length);
+        CloseBy<TaskAwardPanel>("TaskAwardPanel/ConfirmBtn");
+        // Nothing is left to claim: claim-all is refused.
+        Assert.True(SendsNothing("CLIENT_CUSTOMMSG_SYSTEM_MAIL(204) [int 6]", () => GameHarness.Click(UI + "FriendPanel/GetAllAttachment")));
         CloseBy<FriendPanel>("FriendPanel/CloseBtn");
     }
 
@@ -144,17 +146,17 @@ public class SocialJobTests
         JobWire.Sends("CLIENT_CUSTOMMSG_RANKING(101) [int 1, int 1, string \"player_level_rank_list\", int 2, int 10, int 0]",
             () => ClickHud("RootNode/FunctionPanel/Mid/2/rank"));
         Assert.True(GameHarness.IsOpen<RankPanel>());
-        const int id = 1;
-        // The reply: msg, id, list, start, custom, rows, cols; then per row total, place, name, job, sex, nation, level, online.
-        JobWire.Feed(CMsgHeader.CLIENT_MSG_RANK_INFO, 101, id, "player_level_rank_list", 0, 0, 2, 8,
-            2, 1, WideStr.Make("Bai"), 1, 1, 1, 12, 1,
-            2, 2, WideStr.Make("Lan"), 2, 2, 1, 15, 0);
-        Text[] names = Cells(Panel<RankPanel>().gameObject.FindChild<LoopVerticalScrollRect>("ScrollView")).Where(t => t.name == "PlayerName").ToArray();
-        Assert.Equal(2, names.Length);
-        Assert.Contains(names, t => t.text.Contains("Bai"));
-        // The role's own place (query 2): not on the list.
-        JobWire.Feed(CMsgHeader.CLIENT_MSG_RANK_INFO, 101, 2, "player_level_rank_list", 0, 0, 0, 8);
-        Assert.Equal("RankPanel_NoRank", GameHarness.TextAt(UI + "RankPanel/MyRankText"));
+        // The default world's rows (Lan, Bai, the role) and the role's own place (query 2): third.
+        LoopVerticalScrollRect scroll = Panel<RankPanel>().gameObject.FindChild<LoopVerticalScrollRect>("ScrollView");
+        Assert.True(GameHarness.StepUntil(() => Cells(scroll).Count(t => t.name == "PlayerName") == 3, 2, 5));
+        Assert.True(GameHarness.StepUntil(() => GameHarness.TextAt(UI + "RankPanel/MyRankText") == "3", 2, 5));
+        // The board already chosen is not asked for again; the power board is.
+        Transform[] tabs = Panel<RankPanel>().gameObject.FindChild<Transform>("RankTypes").Cast<Transform>().ToArray();
+        Assert.True(SendsNothing("CLIENT_CUSTOMMSG_RANKING(101) [int 1, int 1,", () => UnityEngine.Headless.Pointer.Click(tabs[0].gameObject.FindChild("MainBtn"))));
+        JobWire.Sends("CLIENT_CUSTOMMSG_RANKING(101) [int 1, int 1, string \"player_fight_power_rank_list\"", () => UnityEngine.Headless.Pointer.Click(tabs[1].gameObject.FindChild("MainBtn")));
+        Assert.True(GameHarness.StepUntil(() => GameHarness.TextAt(UI + "RankPanel/InfoTitle") == "RankTitle_Power", 2, 5));
+        Text[] names = Cells(scroll).Where(t => t.name == "PlayerName").ToArray();
+        Assert.Equal(3, names.Length);
         // Viewing a player: the row asks the server for that player's data.
         Button row = names.First(t => t.text.Contains("Bai")).GetComponentInParent<Button>();
         JobWire.Sends("CLIENT_CUSTOMMSG_SNS_DATA(14) [int 9, widestr \"Bai\"]", () => WorldJobTests.Click(row));
@@ -165,7 +167,7 @@ public class SocialJobTests
     }
 
     [Fact]
-    public void MyTeamPanelShowsTheTeamAndLeavesIt()
+    public void MyTeamPanelShowsTheTeamItIsLeftAndTheTeamListCreatesOne()
     {
         FunctionMenu(true);
         JobWire.Sends("CLIENT_CUSTOMMSG_TEAM(215) [int " + (int)TeamPanel.SubMessageId.CLIENT_CUSTOMMSG_TEAM_GET_TEAM_INFO + "]",
@@ -179,32 +181,20 @@ public class SocialJobTests
         Assert.True(SendsNothing("CLIENT_CUSTOMMSG_TEAM(215) [int " + (int)TeamPanel.SubMessageId.CLIENT_CUSTOMMSG_TEAM_SET_TEAM_OBJECT_ID + ",",
             () => GameHarness.Click(UI + "MyTeamPanel/teamConditionConfirmBtn")));
         GameHarness.Click(UI + "MyTeamPanel/conditionBackBtn");
+        // Leaving: the server takes the role out of its team (TeamID 0) and the panel closes.
         JobWire.Sends("CLIENT_CUSTOMMSG_TEAM(215) [int 4]", () => GameHarness.Click(UI + "MyTeamPanel/LeaveTeamBtn"));
-        CloseBy<MyTeamPanel>("MyTeamPanel/backBtn");
+        Assert.True(GameHarness.StepUntil(() => !GameHarness.IsOpen<MyTeamPanel>(), 2, 5));
         FunctionMenu(false);
-    }
-
-    [Fact]
-    public void TeamPanelListsTeamsAndATeamIsCreated()
-    {
-        // The server takes the role out of its team (TeamID 0): the team button now opens the team list.
-        WorldJobTests.ReceiveProps(GameHarness.Shared, ("TeamID", 0));
-        FunctionMenu(true);
+        // Without a team the HUD's team button opens the team list, which the server answers.
         JobWire.Sends("CLIENT_CUSTOMMSG_TEAM(215) [int " + (int)TeamPanel.SubMessageId.CLIENT_CUSTOMMSG_TEAM_GET_TEAM_LIST + ", int 1]",
-            () => ClickHud("RootNode/FunctionPanel/Mid/2/Team"));
+            () => ClickHud("RootNode/Root/LeftCenterPanel/LeftCenterPanelTweenNode/LeftBtnAni/GroupMoudle/Button_Group"));
         Assert.True(GameHarness.IsOpen<TeamPanel>());
-        // The server's list: count, then per team target, members (name, level, job, sex, duty, power), level range.
-        JobWire.Feed(CMsgHeader.CLIENT_MSG_CONFIRM_INVITE_ADD_TEAM, (int)TeamPanel.SubMessageId.CLIENT_CUSTOMMSG_TEAM_GET_TEAM_LIST, 2,
-            1, 2, WideStr.Make("Bai"), 12, 1, 1, 1, 900, WideStr.Make("Lan"), 15, 2, 2, 0, 1200, 1, 30,
-            1, 1, WideStr.Make("Yun"), 20, 3, 1, 1, 1500, 1, 30);
         Transform teams = Panel<TeamPanel>().gameObject.FindChild<Transform>("nearByItemContainer");
-        Text[] leaders = teams.GetComponentsInChildren<Text>().Where(t => t.name == "PlayerName").ToArray();
-        Assert.Equal(new[] { "Bai", "Yun" }, leaders.Select(t => t.text).OrderBy(n => n).ToArray());
+        Assert.True(GameHarness.StepUntil(() => teams.GetComponentsInChildren<Text>().Count(t => t.name == "PlayerName") == 2, 2, 5));
+        Assert.Equal(new[] { "Bai", "Mei" }, teams.GetComponentsInChildren<Text>().Where(t => t.name == "PlayerName").Select(t => t.text).OrderBy(n => n).ToArray());
+        // Creating one: the server puts the role in its new team (TeamID 1) and the list closes itself.
         JobWire.Sends("CLIENT_CUSTOMMSG_TEAM(215) [int 1, int 1]", () => GameHarness.Click(UI + "TeamPanel/CreateTeamBtn"));
-        // The server puts the role in its new team: the list closes itself.
-        WorldJobTests.ReceiveProps(GameHarness.Shared, ("TeamID", 1));
-        Assert.True(GameHarness.StepUntil(() => !GameHarness.IsOpen<TeamPanel>(), 2));
-        FunctionMenu(false);
+        Assert.True(GameHarness.StepUntil(() => !GameHarness.IsOpen<TeamPanel>(), 2, 5));
     }
 
     [Fact]
@@ -212,42 +202,23 @@ public class SocialJobTests
     {
         JobWire.Sends("CLIENT_CUSTOMMSG_GUILD(203) [int 1, int 0]", () => ClickHud("guild"));
         Assert.True(GameHarness.IsOpen<GuildListPanel>());
-        // The server's list: title, then per guild rank, name, level, leader, leader level, max, members, applied, notice, power.
-        JobWire.Feed(CMsgHeader.CLIENT_MSG_GUILD_LIST_TABLE, "",
-            1, WideStr.Make("Wolves"), 3, WideStr.Make("Bai"), 12, 30, 10, 0, WideStr.Make(""), 5000,
-            2, WideStr.Make("Hawks"), 2, WideStr.Make("Lan"), 15, 30, 8, 0, WideStr.Make(""), 4000);
+        // The default world's two guilds.
         Transform rows = Panel<GuildListPanel>().gameObject.FindChild<Transform>("BG/BGRoot/LBG/ScrollView/Viewport/RankGroup");
-        Assert.Equal(2, rows.GetComponentsInChildren<GuildListItem>().Length);
+        Assert.True(GameHarness.StepUntil(() => rows.GetComponentsInChildren<GuildListItem>().Length == 2, 2, 5));
         GameHarness.Click(UI + "GuildListPanel/BG/BGRoot/RBG/CreateBtn");
         // A name longer than GuildNameNum is refused.
         GameHarness.Type(UI + "GuildListPanel/BG/CreateGuildPanel/AllPanel/InputField", "Longname");
         Assert.True(SendsNothing("CLIENT_CUSTOMMSG_GUILD(203) [int 0,", () => GameHarness.Click(UI + "GuildListPanel/BG/CreateGuildPanel/AllPanel/ConfirmBtn")));
-        GameHarness.Type(UI + "GuildListPanel/BG/CreateGuildPanel/AllPanel/InputField", "Owls");
-        JobWire.Sends("CLIENT_CUSTOMMSG_GUILD(203) [int 0, widestr \"Owls\"]", () => GameHarness.Click(UI + "GuildListPanel/BG/CreateGuildPanel/AllPanel/ConfirmBtn"));
-        // The server makes the role the guild's leader: the list gives way to the guild's own panel, which asks for the guild.
-        JobWire.Sends("CLIENT_CUSTOMMSG_GUILD(203) [int 7]", () => RoleProps("{\"GuildName\": \"Owls\"}"));
+        GameHarness.Type(UI + "GuildListPanel/BG/CreateGuildPanel/AllPanel/InputField", "Guild3");
+        // The server's create result: the list gives way to the guild's own panel, which asks for the guild.
+        JobWire.Sends("CLIENT_CUSTOMMSG_GUILD(203) [int 7]", () => GameHarness.Click(UI + "GuildListPanel/BG/CreateGuildPanel/AllPanel/ConfirmBtn"));
+        Assert.Contains(GameHarness.Shared.ServerLog, l => l.Contains("CLIENT_CUSTOMMSG_GUILD(203) [int 0, widestr \"Guild3\"]"));
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<GuildInfoPanel>() && !GameHarness.IsOpen<GuildListPanel>(), 2));
-        // SC_GUILD_GUILD_INFO: name, leader, level, members, max, exp, max exp, notice, contribution, max, applies,
-        // own post, rank, declaration, power, boss, boss exp, auto agree, capital, dance.
-        JobWire.Feed(CMsgHeader.CLIENT_MSG_GUILD_MANAGE, (int)MessageDefine.SCGuildMsg.SC_GUILD_GUILD_INFO, WideStr.Make("Owls"), WideStr.Make("Bai"),
-            1, 2, 30, 10, 100, WideStr.Make(""), 0, 0, 0, 1, 5, WideStr.Make(""), 3000, "", 0, 0, 0, 0);
-        Assert.Equal("Owls", GameHarness.TextAt(UI + "GuildInfoPanel/AllPanel/Left/InfoPanel/GuildNameBG/GuildName"));
+        Assert.True(GameHarness.StepUntil(() => GameHarness.TextAt(UI + "GuildInfoPanel/AllPanel/Left/InfoPanel/GuildNameBG/GuildName") == "Guild3", 2, 5));
         // Its activities (GuildLocalActivity's two rows).
         Assert.Equal(2, Panel<GuildInfoPanel>().gameObject.FindChild<Transform>("AllPanel/Left/ActivityPanel/Content")
             .GetComponentsInChildren<Text>().Count(t => t.name == "textActivityName"));
         CloseBy<GuildInfoPanel>("GuildInfoPanel/BG_Closed/ClosedBtn");
-        RoleProps("{\"GuildName\": \"\"}");
-    }
-
-    /// <summary>The server's change of the role's properties (SM_PROPERTY on the role), as world.json writes them.</summary>
-    static void RoleProps(string props)
-    {
-        GameHarness game = GameHarness.Shared;
-        StoreArchive ar = StoreArchive.Load(new byte[256], 256);
-        game.Server.World.WriteProps(ar, System.Text.Json.JsonDocument.Parse(props).RootElement, new System.Collections.Generic.Dictionary<string, string>());
-        ObjectID id = new ObjectID(game.Server.World.PlayerId.M_nIdent, game.Server.World.PlayerId.M_nSerial);
-        ((GameCore)Instance.Get<Game>().GetCore()).OnObjectProperty(0, ref id, LoadArchive.Load(ar.GetData(), ar.GetOffset()));
-        GameHarness.StepUntil(() => false, 0.1);
     }
 
     [Fact]
@@ -258,11 +229,10 @@ public class SocialJobTests
         // Both award items of DataSet/Marry.
         Transform awards = Panel<MarryPanel>().gameObject.FindChild<Transform>("Panel/All/Left/Award/Scroll View/Viewport/Content");
         Assert.Equal(2, awards.GetComponentsInChildren<NormalItem>().Length);
-        // The history reply (NER_MARRY_LIST_REPLY): count, then two names per couple.
-        JobWire.Feed(CMsgHeader.CLIENT_MSG_JOY_MEET, (int)MessageDefine.MarryMSG.NER_MARRY_LIST_REPLY, 2,
-            WideStr.Make("Bai"), WideStr.Make("Lan"), WideStr.Make("Yun"), WideStr.Make("Mei"));
+        // The default world's history (NER_MARRY_LIST_REPLY): two couples.
         Transform history = Panel<MarryPanel>().gameObject.FindChild<Transform>("Panel/All/Right/Scroll View/Viewport/Content");
-        Assert.Equal(new[] { "Bai", "Yun" }, history.GetComponentsInChildren<Text>().Where(t => t.name == "ManName").Select(t => t.text).ToArray());
+        Assert.True(GameHarness.StepUntil(() => history.GetComponentsInChildren<Text>().Count(t => t.name == "ManName") == 2, 2, 5));
+        Assert.Equal(new[] { "Bai", "Other1" }, history.GetComponentsInChildren<Text>().Where(t => t.name == "ManName").Select(t => t.text).ToArray());
         // Marry: the friend panel's marriage page, then the list of friends one may confess to
         // (MarrySet's intimacy 10 and the other sex: Lan and Mei, not Bai).
         GameHarness.Click(UI + "MarryPanel/Panel/MarryBtn");
@@ -282,18 +252,19 @@ public class SocialJobTests
     public void RedPacketsAreListedAndAWorldPacketIsSent()
     {
         Open<RedPacketPanel>("RootNode/Root/CenterBottom/FunctionBtns/RedPacket/RedPacketImage/RedPacketBtn");
-        // The server's world list: kind 0, count, then uid, sender, shares left, blessing, password.
-        JobWire.Feed(CMsgHeader.CLIENT_MSG_RED_ENVELOPE, 0, 2, "rp1", WideStr.Make("Bai"), 3, WideStr.Make("luck"), WideStr.Make(""),
-            "rp2", WideStr.Make("Lan"), 0, WideStr.Make("joy"), WideStr.Make(""));
+        // The default world's world list (two packets), asked for on opening.
         Transform rows = Panel<RedPacketPanel>().gameObject.FindChild<Transform>("Root/BG/Middle/Scroll View/Viewport/Content");
-        Assert.Equal(2, rows.GetComponentsInChildren<RedPacketItem>().Length);
+        Assert.True(GameHarness.StepUntil(() => rows.GetComponentsInChildren<RedPacketItem>().Length == 2, 2, 5));
         // A guild packet with no guild is refused.
         Assert.True(SendsNothing("CLIENT_CUSTOMMSG_RED_PACKET_MODULE(239) [int 0,", () => GameHarness.Click(UI + "RedPacketPanel/Root/BG/Bottom/SendGuildRPBtn")));
         // A world packet: the rule's least copper (100) and one step (5) above the least shares (5).
+        // The password kind chosen and changed back: the packet goes out as a normal one.
         GameHarness.Click(UI + "RedPacketPanel/Root/BG/Bottom/SendWorldRPBtn");
+        GameHarness.Find(UI + "RedPacketPanel/Root/RedPacketPanel/BG/Toggles/PasswordToggle").GetComponent<Toggle>().isOn = true;
+        GameHarness.Find(UI + "RedPacketPanel/Root/RedPacketPanel/BG/Toggles/NormalToggle").GetComponent<Toggle>().isOn = true;
         GameHarness.Click(UI + "RedPacketPanel/Root/RedPacketPanel/BG/CountInputField/Add");
-        GameHarness.Type(UI + "RedPacketPanel/Root/RedPacketPanel/BG/ContentInputField", "luck");
-        JobWire.Sends("CLIENT_CUSTOMMSG_RED_PACKET_MODULE(239) [int 0, int 0, int 100, int 10, widestr \"luck\", widestr \"\"]",
+        GameHarness.Type(UI + "RedPacketPanel/Root/RedPacketPanel/BG/ContentInputField", "rp_wish_3");
+        JobWire.Sends("CLIENT_CUSTOMMSG_RED_PACKET_MODULE(239) [int 0, int 0, int 100, int 10, widestr \"rp_wish_3\", widestr \"\"]",
             () => GameHarness.Click(UI + "RedPacketPanel/Root/RedPacketPanel/BG/ConfirmBtn"));
         CloseBy<RedPacketPanel>("RedPacketPanel/Root/BG/Up/CloseBtn");
     }
@@ -332,12 +303,11 @@ public class SocialJobTests
         GameObject ma = Panel<FriendPanel>().gameObject.FindChild("Root/Bottom/Right/ShiTuMiddle");
         Button add = ma.GetComponentsInChildren<Button>().First(b => b.name == "BtnAdd");
         JobWire.Sends("CLIENT_CUSTOMMSG_MASTER_APPRENTICE(268) [int 15]", () => WorldJobTests.Click(add));
-        // The server's list (SC_MASTERAPRTC_QUERY_RECRUIT): count, then uid, name, sex, job, level, words.
-        JobWire.Feed(CMsgHeader.CLIENT_MSH_MORAL_ACTIVITY, 11, 2, "uid_bai", WideStr.Make("Bai"), 1, 1, 12, WideStr.Make("ma_1"),
-            "uid_lan", WideStr.Make("Lan"), 2, 2, 15, WideStr.Make("ma_2"));
-        GameObject apply = Panel<FriendPanel>().gameObject.FindChild("Root/BottomApprentice");
-        Assert.Equal(new[] { "Bai", "Lan" }, apply.FindChild("Root/Middle/MainScroll/Viewport/Content").GetComponentsInChildren<Text>()
-            .Where(t => t.name == "Name" && t.transform.parent.name == "Name").Select(t => t.text).OrderBy(n => n).ToArray());
+        // The default world's list (SC_MASTERAPRTC_QUERY_RECRUIT): Bai and Lan.
+        Transform recruits = Panel<FriendPanel>().gameObject.FindChild<Transform>("Root/BottomApprentice/Root/Middle/MainScroll/Viewport/Content");
+        System.Func<string[]> names = () => recruits.GetComponentsInChildren<Text>()
+            .Where(t => t.name == "Name" && t.transform.parent.name == "Name").Select(t => t.text).OrderBy(n => n).ToArray();
+        Assert.True(GameHarness.StepUntil(() => names().SequenceEqual(new[] { "Bai", "Lan" }), 2, 5));
         // Posting a recruit needs words.
         const string bottom = UI + "FriendPanel/Root/BottomApprentice/Root/Bottom/";
         GameHarness.Type(bottom + "InputArea02", "");

@@ -51,6 +51,22 @@ public class WorldHudJobTests
     }
 
     [Fact]
+    public void SideListPointChosenTwiceWalksTheRoleThere()
+    {
+        GameHarness.Click(HUD + "/mapBtn");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<MapPanel>(), 2));
+        // The first tag's list (its NPCs) is open; the first click on a point names it, the second walks there.
+        const string point = Map + "/TypeTagParent/TypeTag(Clone)/ViewPoint/Clones/SpecialPoint(Clone)/BtnEnter";
+        Assert.True(GameHarness.StepUntil(() => GameHarness.Find(Map + "/TypeTagParent/TypeTag(Clone)/ViewPoint/Clones").transform.childCount > 1, 2));
+        int moves = Logged(game, "<- RequestMove(11)");
+        GameHarness.Click(point);
+        GameHarness.Click(point);
+        Assert.True(GameHarness.StepUntil(() => Logged(game, "<- RequestMove(11)") > moves, 5, 5));
+        GameHarness.Click(Map + "/backBtn");
+        Assert.False(GameHarness.IsOpen<MapPanel>());
+    }
+
+    [Fact]
     public void RegionOnTheNationMapTeleportsAfterTheTransferBar()
     {
         GameHarness.Click(HUD + "/mapBtn");
