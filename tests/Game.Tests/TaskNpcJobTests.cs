@@ -68,12 +68,11 @@ public class TaskNpcJobTests
     static bool Sent(string line) => GameHarness.Shared.ServerLog.Any(l => l.Contains("<- Custom(10)") && l.Contains(line));
 
     [Fact]
-    public void EscortPanelShowsTheFedEscortsStartsOneAndMatchesAnEscortTeam()
+    public void EscortPanelShowsTheWorldsEscortsStartsOneAndMatchesAnEscortTeam()
     {
         JobWire.Sends("CLIENT_CUSTOMMSG_ESCORT(265) [int 1, string \"\"]", () => GameHarness.Click(UI + "PlayerMainPanel/escort"));
-        // CLIENT_MSG_CLIENT_ESCORT 1: counts left/total, extra left/total, then the escort ids offered.
-        JobWire.Feed(CMsgHeader.CLIENT_MSG_CLIENT_ESCORT, 1, 2, 3, 0, 1, 5, 1, 2, 3, 4, 5);
-        Assert.Equal("500", GameHarness.TextAt(UI + "EscortPanel/QC0/Money"));
+        // The default world's CLIENT_MSG_CLIENT_ESCORT 1: counts left/total, extra left/total, then the escort ids offered (1-5).
+        WaitFor(() => GameHarness.TextAt(UI + "EscortPanel/QC0/Money") == "500", "the escorts offered");
         Assert.Equal("1", GameHarness.TextAt(UI + "EscortPanel/QC0/Content/" + GameHarness.Find(UI + "EscortPanel/QC0/Content").transform.GetChild(0).name + "/ItemCount"));
         // Escort 2 wants 99 Item9001 as its token: refused before anything is sent.
         GameHarness.Click(UI + "EscortPanel/Lv1");
@@ -95,31 +94,42 @@ public class TaskNpcJobTests
     }
 
     [Fact]
-    public void WantedPanelFromTheHudListsTheFedBountiesHighestFirst()
+    public void WantedPanelFromTheHudListsTheWorldsBountiesHighestFirstAndTakesALiveOne()
     {
         // The list request (OFFER_REWARD 2) goes out when the panel opens its list.
         JobWire.Sends("(264) [int 2]", () => GameHarness.Click(UI + "PlayerMainPanel/wanted"));
-        // CLIENT_MSG_WANTED 1: count, then uid, target, award, start, job, colour, sex, publisher.
-        JobWire.Feed(CMsgHeader.CLIENT_MSG_WANTED, 1, 2,
-            "w1", new WideStr("A"), 100, 0L, 1, 1, 1, new WideStr("Other"),
-            "w2", new WideStr("B"), 300, 0L, 1, 1, 1, new WideStr("Other"));
-        GameHarness.StepUntil(() => false, 0.3, 2);
+        // The default world's CLIENT_MSG_WANTED 1: count, then uid, target, award, start, job, colour, sex, publisher.
         string list = UI + "WantedPanel/LoopScrollView/Viewport/Content/";
+        WaitFor(() => GameHarness.Find(list).transform.childCount == 2, "the bounties");
         Assert.Equal(new[] { "B", "300", "A", "100" }, new[] {
             GameHarness.TextAt(list + "wantedItem_0/Name"), GameHarness.TextAt(list + "wantedItem_0/Award/Num"),
             GameHarness.TextAt(list + "wantedItem_1/Name"), GameHarness.TextAt(list + "wantedItem_1/Award/Num") });
+        // A's time is out (posted at 0): its Get button takes nothing; B's is taken after the prompt.
+        GameHarness.Click(list + "wantedItem_1/Get");
+        Assert.False(GameHarness.IsOpen<SystemPrompt>());
+        GameHarness.Click(list + "wantedItem_0/Get");
+        WaitFor(() => GameHarness.IsOpen<SystemPrompt>(), "the bounty prompt");
+        JobWire.Sends("(264) [int 3, string \"w2\"]", () => WorldJobTests.Click(UIManager.GetPanelScript<SystemPrompt>().gameObject.FindChild<Button>("sure")));
         GameHarness.Click(UI + "WantedPanel/CloseBtn");
     }
 
     [Fact]
-    public void SpyPanelShowsTheFedSpyTaskAndAcceptsIt()
+    public void SpyPanelShowsTheWorldsSpyTaskRefreshesWhatTheSilverPaysAndAcceptsIt()
     {
         // The panel asks for the spy task (QUEST_MSG 24, QUEST_TYPE_SPY) and stays hidden until the answer.
         JobWire.Sends("CLIENT_CUSTOMMSG_QUEST_MSG(801) [int 24, int 6]", () => GameHarness.Click(UI + "PlayerMainPanel/Spy"));
-        Assert.False(GameHarness.IsOpen<SpyPanel>());
-        // CLIENT_MSG_TASK_NEW 10: type 6, spies left, total, refresh capital type and costs, star 1 (task 4001).
-        JobWire.Feed(CMsgHeader.CLIENT_MSG_TASK_NEW, 10, 6, 2, 3, 0, 100, 200, 1);
-        Assert.True(GameHarness.IsOpen<SpyPanel>());
+        // The default world's CLIENT_MSG_TASK_NEW 10: type 6, spies left, total, refresh capital type (silver) and costs (100, 2000), star 1 (task 4001).
+        WaitFor(() => GameHarness.IsOpen<SpyPanel>(), "the spy task");
+        // The fast refresh costs more silver than the role's 1000: refused after its prompt, the exchange offered.
+        GameHarness.Click(UI + "SpyPanel/BG/TaskItem/FastRefreshBtn");
+        WaitFor(() => GameHarness.IsOpen<SystemPrompt>(), "the refresh prompt");
+        WorldJobTests.Click(UIManager.GetPanelScript<SystemPrompt>().gameObject.FindChild<Button>("sure"));
+        GameHarness.StepUntil(() => false, 0.3, 2);
+        Assert.False(Sent("QUEST_MSG(801) [int 5"));
+        Job.Close<ExchangePanel>();
+        GameHarness.Click(UI + "SpyPanel/BG/TaskItem/RefreshBtn");
+        WaitFor(() => GameHarness.IsOpen<SystemPrompt>(), "the refresh prompt");
+        JobWire.Sends("CLIENT_CUSTOMMSG_QUEST_MSG(801) [int 5, int 6, int 1", () => WorldJobTests.Click(UIManager.GetPanelScript<SystemPrompt>().gameObject.FindChild<Button>("sure")));
         Assert.Equal("Task4001_Title", GameHarness.TextAt(UI + "SpyPanel/BG/TaskItem/TaskName"));
         JobWire.Sends("CLIENT_CUSTOMMSG_QUEST_MSG(801) [int 1, int 6]", () => GameHarness.Click(UI + "SpyPanel/BG/Bottom/AcceptBtn"));
         Assert.False(GameHarness.IsOpen<SpyPanel>());
