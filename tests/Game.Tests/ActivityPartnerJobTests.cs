@@ -26,8 +26,14 @@ public class ActivityPartnerJobTests
         // ANSWER_QUEST_REPLY 1, countdown (1 = task question): question 7, 30 seconds.
         Job.Receive(CMsgHeader.CLIENT_MSG_ANSWER_QUEST_REPLY, 1, 1, 7, 30);
         Assert.True(GameHarness.IsOpen<AnswerPanel>());
+        // Confirmed with no answer chosen: nothing goes out.
+        Assert.False(Job.Sends(() => GameHarness.Click(Job.UI + "AnswerPanel/Confirm"), "CLIENT_CUSTOMMSG_ANSWER(256)"));
         GameHarness.Click(Job.UI + "AnswerPanel/B");
         Assert.True(Job.Sends(() => GameHarness.Click(Job.UI + "AnswerPanel/Confirm"), "CLIENT_CUSTOMMSG_ANSWER(256) [int 1, int 1, int 7, string \"Q7B\"]"));
+        // The default world's next question (8) follows the answer.
+        Assert.True(GameHarness.StepUntil(() => GameHarness.TextAt(Job.UI + "AnswerPanel/QuestionTitle") == "Q8", 3, 5));
+        GameHarness.Click(Job.UI + "AnswerPanel/C");
+        Assert.True(Job.Sends(() => GameHarness.Click(Job.UI + "AnswerPanel/Confirm"), "CLIENT_CUSTOMMSG_ANSWER(256) [int 1, int 1, int 8, string \"Q8C\"]"));
         Job.Close<AnswerPanel>();
     }
 

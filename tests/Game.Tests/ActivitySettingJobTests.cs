@@ -57,20 +57,42 @@ public class ActivitySettingJobTests
     }
 
     [Fact]
+    public void ActivityTabsListTheRecordsActivitiesAndGoOpensThem()
+    {
+        GameObject panel = Open<ActivityPanel>("RootNode/Root/RightTopPanel/HideRightTop/activity");
+        System.Func<ActivityItem[]> shown = () => panel.FindChild<Transform>("activityContainer").GetComponentsInChildren<ActivityItem>().Where(i => i.gameObject.activeSelf).ToArray();
+        // daily_activity_rec's daily ones, the higher Index first: escort (2), spy (5) and Act_1, done (1 of 1) and so with no go button.
+        Assert.Equal(new[] { "Act_2", "Act_5", "Act_1" }, shown().Select(i => i.gameObject.FindChild<Text>("name").text));
+        Assert.Contains("DailyZonePanel_Finish", shown()[2].gameObject.FindChild<Text>("Time").text);
+        Assert.False(shown()[2].gameObject.FindChild("gotBtn").activeSelf);
+        // The calendar's entry shows its record's activity (none without the record).
+        Tap(panel.FindChild<Transform>("prefabContainer").GetChild(0).gameObject.FindChild<Transform>("acContainer").GetChild(0).gameObject);
+        Assert.Equal("Act_1", panel.FindChild<Text>("activityTitle").text);
+        GameHarness.Click(UI + "ActivityPanel/DesClosedBtn");
+        // The limited-time tab: the world boss (4).
+        GameHarness.Click(UI + "ActivityPanel/Tab02");
+        Assert.Equal(new[] { "Act_4" }, shown().Select(i => i.gameObject.FindChild<Text>("name").text));
+        // Back on the daily tab, the spy's go button opens the spy panel, which the default world's task shows.
+        GameHarness.Click(UI + "ActivityPanel/Tab01");
+        JobWire.Sends("CLIENT_CUSTOMMSG_QUEST_MSG(801) [int 24, int 6]", () => Tap(shown()[1].gameObject.FindChild("gotBtn")));
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<SpyPanel>(), 3, 5));
+        Job.Close<SpyPanel>();
+        Job.Close<ActivityPanel>();
+    }
+
+    [Fact]
     public void ActivityBossTabListsTheBossesAndTheFieldFloorsFromTheReply()
     {
         GameObject panel = Open<ActivityPanel>("RootNode/Root/RightTopPanel/HideRightTop/activity");
         JobWire.Sends("CLIENT_CUSTOMMSG_QUERY_BOSS_INFO(403) []", () => GameHarness.Click(UI + "ActivityPanel/Tab04"));
-        GameHarness.StepUntil(() => false, 0.1, 2);
+        GameHarness.StepUntil(() => false, 0.3, 2);
         Transform bosses = panel.FindChild<Transform>("bossItemContaienr");
         // Personal bosses: P2 asks level 30, so the level-1 role sees its level limit and no go button.
         Assert.Equal(new[] { "boss_P1", "boss_P2" }, bosses.Cast<Transform>().Select(b => b.gameObject.FindChild<Text>("bossName").text));
         Assert.True(bosses.GetChild(0).gameObject.FindChild("gotBtn").activeSelf);
         Assert.False(bosses.GetChild(1).gameObject.FindChild("gotBtn").activeSelf);
         Assert.True(bosses.GetChild(1).gameObject.FindChild("limitLevel").activeSelf);
-        // The reply: boss count, then (index, seconds left, total) each.
-        JobWire.Feed(CMsgHeader.CLIENT_MSG_BOSS_CONDITION, (int)WorldBossManager.SC_BOSS_MSG.SC_SUBMSG_QUERY_BOSS_IN_SCENE, 2,
-            WideStr.Make("F1"), 0, 600, WideStr.Make("F2"), 300, 600);
+        // The default world's reply: boss count, then (index, seconds left, total) each; F1 is up (0 s left).
         GameHarness.Click(UI + "ActivityPanel/outBossBtn");
         GameHarness.StepUntil(() => false, 0.1, 2);
         Assert.Equal(5, panel.FindChild<Transform>("btnContainer").childCount);
@@ -120,9 +142,8 @@ public class ActivitySettingJobTests
     public void WorldBossPanelAsksForTheBossAndRefusesTheTripBeforeItStarts()
     {
         Assert.True(Job.Sends(() => GameHarness.Click(HUD + "worldBoss"), "CLIENT_CUSTOMMSG_WORLD_BOSS_ACTIVE(238) [int 3]"));
-        // BASE_INFO: count, then (scene, last killer, state) each; scene 801's boss of the hour.
-        JobWire.Feed(CMsgHeader.CLIENT_WORLD_BOSS_COMMON, (int)WorldBossManager.SC_WORLD_BOSS_MSG.SC_WORLD_BOSS_ACTIVE_BASE_INFO, 1, 801, WideStr.Make("Rival"), 1);
-        Assert.True(GameHarness.IsOpen<BossPanel>());
+        // The default world's BASE_INFO: count, then (scene, last killer, state) each; scene 801's boss of the hour.
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<BossPanel>(), 3, 5));
         GameObject panel = UIManager.GetPanelScript<BossPanel>().gameObject;
         Assert.StartsWith("boss_W", panel.FindChild<Text>("BossName").text);
         Assert.True(panel.FindChild("LastKiller").activeSelf);
@@ -233,14 +254,16 @@ public class ActivitySettingJobTests
     public void LimitedActivitiesComeFromTheReplyAndEachTabAsksForItsState()
     {
         GameObject panel = null;
+        // The list asked for (0, belong type 1) and the default world's reply: mount steps (10), meridians (11) and the wish (17);
+        // an online-time one (2) is not a limited activity. Each tab asks for its activity's state.
         Assert.True(Job.Sends(() => panel = Open<LimitActivityPanel>("limitBtn"), "CLIENT_CUSTOMMSG_DYNAMIC_ACTIVITY(107) [int 0, int 1]"));
-        // The list (belong type 1): mount steps (10) and meridians (11); an online-time one (2) is not a limited activity.
-        Assert.True(Job.Sends(() => Activities(MessageDefine.ServerToCustom.SC_DYNAMIC_ACT_LIST, 1, 3,
-            10, WideStr.Make("Limit_Ride"), 0, 11, WideStr.Make("Limit_Meridian"), 0, 2, WideStr.Make("Wonder_Online"), 0),
-            "CLIENT_CUSTOMMSG_DYNAMIC_ACTIVITY(107) [int 1, int 10]"));
         Transform tabs = panel.FindChild<Transform>("TabGrid");
-        Assert.Equal(new[] { "Limit_Ride", "Limit_Meridian" }, tabs.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.gameObject.FindChild<Text>("Text").text));
-        Assert.True(Job.Sends(() => Tap(tabs.GetChild(1).gameObject), "CLIENT_CUSTOMMSG_DYNAMIC_ACTIVITY(107) [int 1, int 11]"));
+        System.Func<string[]> shown = () => tabs.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.gameObject.FindChild<Text>("Text").text).ToArray();
+        Assert.True(GameHarness.StepUntil(() => shown().Length == 3, 3, 5));
+        Assert.Equal(new[] { "Limit_Meridian", "Limit_Ride", "Limit_Wish" }, shown().OrderBy(t => t));
+        System.Func<string, GameObject> tab = text => tabs.Cast<Transform>().Select(t => t.gameObject).First(t => t.activeSelf && t.FindChild<Text>("Text").text == text);
+        Assert.True(Job.Sends(() => Tap(tab("Limit_Meridian")), "CLIENT_CUSTOMMSG_DYNAMIC_ACTIVITY(107) [int 1, int 11]"));
+        Assert.True(Job.Sends(() => Tap(tab("Limit_Ride")), "CLIENT_CUSTOMMSG_DYNAMIC_ACTIVITY(107) [int 1, int 10]"));
         CloseBy(UI + "LimitActivityPanel/CloseBtn");
     }
 
@@ -249,8 +272,9 @@ public class ActivitySettingJobTests
     {
         GameObject panel = null;
         Assert.True(Job.Sends(() => panel = Open<WonderfulActivityPanel>("wonderfulBtn"), "CLIENT_CUSTOMMSG_DYNAMIC_ACTIVITY(107) [int 0, int 3]"));
-        Activities(MessageDefine.ServerToCustom.SC_DYNAMIC_ACT_LIST, 3, 2, 2, WideStr.Make("Wonder_Online"), 0, 3, WideStr.Make("Wonder_Level"), 0);
+        // The default world's list (belong type 3): online time (2) and level (3).
         Transform tabs = panel.FindChild<Transform>("TabGrid");
+        Assert.True(GameHarness.StepUntil(() => tabs.Cast<Transform>().Any(t => t.gameObject.activeSelf && t.gameObject.FindChild<Text>("Text").text == "Wonder_Level"), 3, 5));
         GameObject online = tabs.Cast<Transform>().Select(t => t.gameObject).First(t => t.activeSelf && t.FindChild<Text>("Text").text == "Wonder_Online");
         Assert.Contains(tabs.Cast<Transform>(), t => t.gameObject.activeSelf && t.gameObject.FindChild<Text>("Text").text == "Wonder_Level");
         Assert.True(Job.Sends(() => Tap(online), "CLIENT_CUSTOMMSG_DYNAMIC_ACTIVITY(107) [int 1, int 2]"));
@@ -269,17 +293,14 @@ public class ActivitySettingJobTests
     public void CumulativeChargeListsTheTiersAndOnlyTheReachedOneIsClaimed()
     {
         GameObject panel = null;
-        Assert.True(Job.Sends(() => panel = Open<CumulativeChargePanel>("firstrecharge"), "CLIENT_CUSTOMMSG_DYNAMIC_ACTIVITY(107) [int 1, int 8]"));
-        // The charge activity (8) opens; its state asks for the tiers, which the server sends.
-        Activities(MessageDefine.ServerToCustom.SC_DYNAMIC_ACT_OPEN_ACTIVITY, 8);
-        Assert.True(Job.Sends(() => Activities(MessageDefine.ServerToCustom.SC_DYNAMIC_ACT_INFO, 8, 0, 0, 0, 1,
-            WideStr.Make("Charge"), WideStr.Make("Charge_Desc"), 2026, 1, 1, 0, 0, 2027, 1, 1, 0, 0, WideStr.Make("")),
-            "CLIENT_CUSTOMMSG_DYNAMIC_ACTIVITY(107) [int 2, int 8]"));
-        // Tiers (id, name = amount, unlock, skipped, items, total, left): dynamic_act_award_record has 1 ready (3), 2 not reached (1).
-        Activities(MessageDefine.ServerToCustom.SC_DYNAMIC_ACT_SUB_INFO, 8, 2,
-            1, WideStr.Make("100"), 100, 0, "", 1, 1, 2, WideStr.Make("500"), 500, 0, "", 1, 1);
+        // The state asked for (1, 8): the default world opens the charge activity (8) and sends its state, whose
+        // arrival asks for the tiers (2, 8).
+        int before = game.ServerLog.Count;
+        Assert.True(Job.Sends(() => panel = Open<CumulativeChargePanel>("firstrecharge"), "CLIENT_CUSTOMMSG_DYNAMIC_ACTIVITY(107) [int 2, int 8]"));
+        Assert.Contains(game.ServerLog.Skip(before), l => l.Contains("CLIENT_CUSTOMMSG_DYNAMIC_ACTIVITY(107) [int 1, int 8]"));
+        // The default world's tiers (id, name = amount, unlock, skipped, items, total, left): dynamic_act_award_record has 1 ready (3), 2 not reached (1).
         Transform tiers = panel.FindChild<Transform>("prefabContainer");
-        Assert.Equal(2, tiers.childCount);
+        Assert.True(GameHarness.StepUntil(() => tiers.childCount == 2, 3, 5));
         Assert.True(tiers.GetChild(0).gameObject.FindChild("GetBtn").activeSelf);
         Assert.False(tiers.GetChild(1).gameObject.FindChild("GetBtn").activeSelf);
         Assert.True(tiers.GetChild(1).gameObject.FindChild("NotReached").activeSelf);
@@ -319,11 +340,8 @@ public class ActivitySettingJobTests
         // The server's notice shows the HUD's return button and asks for the details.
         Assert.True(Job.Sends(() => JobWire.Feed(CMsgHeader.CLIENT_MSG_COMPENSATE, (int)COMPENSATE_SERVER_CUSTOMMSG.COMPENSATE_SC_Tip), "CLIENT_CUSTOMMSG_COMPENSATE_DETAIL(240) []"));
         Assert.True(GameHarness.Find(HUD + "ReturnMain").activeSelf);
-        Open<ActivityReturnPanel>("ReturnMain");
-        // The details: count, then (type, times, exp, copper, diamond, item count, items, silver cost, copper cost) each.
-        JobWire.Feed(CMsgHeader.CLIENT_MSG_COMPENSATE, (int)COMPENSATE_SERVER_CUSTOMMSG.COMPENSATE_SC_Detail, 2,
-            (int)CompensateType.CompensateType_Escort, 2, 100L, 50L, 0, 1, "Item9001", 1, 10, 20L,
-            (int)CompensateType.CompensateType_Daily, 1, 200L, 0L, 0, 0, 3000, 40L);
+        // The default world's details open the panel: count, then (type, times, exp, copper, diamond, item count, items, silver cost, copper cost) each.
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<ActivityReturnPanel>(), 3, 5));
         Transform items = UIManager.GetPanelScript<ActivityReturnPanel>().gameObject.FindChild<Transform>("activityItemContainer");
         GameObject[] shown = items.Cast<Transform>().Select(t => t.gameObject).Where(g => g.activeSelf && g.GetComponent<ActivityReturnItem>() != null).ToArray();
         Assert.Equal(new[] { "CompensateType_Escort", "CompensateType_Daily" }, shown.Select(i => i.FindChild<Text>("title").text));
@@ -417,10 +435,8 @@ public class ActivitySettingJobTests
     public void WelfareSignInListsTheMonthSignsTodayAndOnlyShowsTheLaterDays()
     {
         GameObject panel = null;
-        Assert.True(Job.Sends(() => panel = Open<WonderfulActivityPanel>("wonderfulBtn"), "CLIENT_CUSTOMMSG_DYNAMIC_ACTIVITY(107) [int 0, int 3]"));
-        // The list's arrival opens the sign-in tab, which asks for its make-up count and its version.
-        Assert.True(Job.Sends(() => Activities(MessageDefine.ServerToCustom.SC_DYNAMIC_ACT_LIST, 3, 1, 2, WideStr.Make("Wonder_Online"), 0),
-            "CLIENT_CUSTOMMSG_SIGN_IN(550) [int 0]"));
+        // The arrival of the default world's list (asked for by 0, 3) opens the sign-in tab, which asks for its make-up count and its version.
+        Assert.True(Job.Sends(() => panel = Open<WonderfulActivityPanel>("wonderfulBtn"), "CLIENT_CUSTOMMSG_SIGN_IN(550) [int 0]"));
         Assert.Contains(game.ServerLog, l => l.Contains("CLIENT_CUSTOMMSG_SIGN_IN(550) [int 3]"));
         Tap(panel.FindChild<Transform>("TabGrid").Cast<Transform>().Select(t => t.gameObject).Last(t => t.activeSelf && t.FindChild<Text>("Text").text == "Welfare_Sign"));
         // Version info (1100, 0): one day signed, day 2 signable; SignIn lists this month's days.

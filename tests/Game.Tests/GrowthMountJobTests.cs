@@ -214,6 +214,8 @@ public class GrowthMountJobTests
         // Opening it asks for the draw history.
         string panel = null;
         Assert.True(Job.Sends(() => panel = Open<DivineWeaponPanel>("DivineWeapon"), "CLIENT_CUSTOMMSG_DIVINE_WEAPON(290) [int " + (int)MessageDefine.EmMsgC2S.DIVINE_CS_TREASURE_LAST_REQ + "]"));
+        // The default world's history: two draws, oldest first (player, item, count).
+        Assert.True(GameHarness.StepUntil(() => UIManager.GetPanelScript<DivineWeaponPanel>().gameObject.GetComponentsInChildren<Text>().Any(t => t.text != null && t.text.StartsWith("Other1 ") && t.text.Split('\n').Length == 2), 3, 5));
         string btns = panel + "Root/Middle/Left/Btns/";
         Assert.False(Job.Sends(() => GameHarness.Click(btns + "Ten/TenBtn"), "CLIENT_CUSTOMMSG_DIVINE_WEAPON(290)"));
         Assert.True(Job.Sends(() => GameHarness.Click(btns + "One/OneBtn"), "CLIENT_CUSTOMMSG_DIVINE_WEAPON(290) [int 1, int 1]"));

@@ -299,10 +299,11 @@ public class ShopPvpJobTests
         const string Limit = UI + "LimitActivityPanel/";
         GameHarness.Click(HUD + "limitBtn");
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<LimitActivityPanel>(), 3, 5));
-        // The limited activities (belong type 1): the wish (17).
-        JobWire.Feed(CMsgHeader.CLIENT_MSH_QUERY_INFO, (int)MessageDefine.ServerToCustom.SC_DYNAMIC_ACT_LIST, 1, 1, 17, WideStr.Make("Limit_Wish"), 0);
+        // The default world's limited activities (belong type 1) hold the wish (17).
         Transform tabs = GameHarness.Find(Limit + "TabGrid").transform;
-        GameObject wishTab = tabs.Cast<Transform>().Select(t => t.gameObject).Single(t => t.activeSelf);
+        System.Func<GameObject> wish = () => tabs.Cast<Transform>().Select(t => t.gameObject).SingleOrDefault(t => t.activeSelf && t.FindChild<Text>("Text").text == "Limit_Wish");
+        Assert.True(GameHarness.StepUntil(() => wish() != null, 3, 5));
+        GameObject wishTab = wish();
         // The wish tab asks for the wish's state: one free draw left, 10 wish points.
         Assert.True(Job.Sends(() => ExecuteClick(wishTab), "CLIENT_CUSTOMMSG_ACT_WISH(275) [int 0]"));
         Assert.True(Job.Sends(() => JobWire.Feed(CMsgHeader.CLIENT_MSG_ACTION_SND, 0, 1, 10), "CLIENT_CUSTOMMSG_ACT_WISH(275) [int 2]"));

@@ -36,9 +36,10 @@ public class SocialShopJobTests
         const string Panel = UI + "WonderfulActivityPanel/";
         GameHarness.Click(UI + "PlayerMainPanel/wonderfulBtn");
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<WonderfulActivityPanel>(), 3, 5));
-        // The server's wonderful-activity list (one activity); the snatch tab is the panel's own.
-        JobWire.Feed(CMsgHeader.CLIENT_MSH_QUERY_INFO, (int)MessageDefine.ServerToCustom.SC_DYNAMIC_ACT_LIST, 3, 1, 2, WideStr.Make("Wonder_Online"), 0);
-        GameObject tab = GameHarness.Find(Panel + "TabGrid").transform.Cast<Transform>().Select(t => t.gameObject)
+        // The default world's wonderful-activity list comes; the snatch tab is the panel's own.
+        Transform tabs = GameHarness.Find(Panel + "TabGrid").transform;
+        Assert.True(GameHarness.StepUntil(() => tabs.Cast<Transform>().Any(t => t.gameObject.activeSelf && t.gameObject.FindChild<Text>("Text").text == "Wonder_Level"), 3, 5));
+        GameObject tab = tabs.Cast<Transform>().Select(t => t.gameObject)
             .First(t => t.activeSelf && t.FindChild<Text>("Text").text == "PlayerMainPanel_SnatchTresure");
         ExecuteEvents.Execute(tab, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
         Assert.True(GameHarness.Find(Panel + "SnatchTresureMiddle").activeSelf);
