@@ -440,7 +440,8 @@ public class TaskPanel : PanelLogic
 
     public void SelectCurrentTask()
     {
-        if (_currentTaskRecord.Values.IsValid())
+        // The row kept from before a scene change was freed with the old role's records (no values left).
+        if (_currentTaskRecord.Values.IsValid() && _currentTaskRecord.Values.m_pValues.GetCount() > 0)
         {
             SelectTask(_currentTaskRecord);
         }

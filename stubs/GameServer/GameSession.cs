@@ -30,6 +30,10 @@ namespace GameServer
         readonly string m_strTag;
         string m_strAccount = string.Empty;
         Role m_role;
+        /// <summary>The "moves" entry of the scene the role was moved into; none (Undefined) in the world's own scene.</summary>
+        JsonElement m_scene;
+        /// <summary>While a scene change is written: its frames, sent in one write so that the client takes them in one frame.</summary>
+        System.IO.MemoryStream m_batch;
 
         public GameSession(Server server, TcpClient client, int id)
         {
@@ -102,14 +106,18 @@ namespace GameServer
             }
             wire[n++] = 0xEE;
             wire[n++] = 0xEE;
-            lock (m_stream)
-                m_stream.Write(wire, 0, n);
+            if (m_batch != null)
+                m_batch.Write(wire, 0, n);
+            else
+                lock (m_stream)
+                    m_stream.Write(wire, 0, n);
             Server.Log(m_strTag + "-> " + what);
         }
 
         void Handle(byte[] frame, int size)
         {
             int id = frame[0];
+            JsonElement list;
             LoadArchive la = LoadArchive.Load(frame, 1, size);
             switch (id)
             {
@@ -127,6 +135,8 @@ namespace GameServer
                     {
                         SendObjects(World.Vars(m_role, m_strAccount));
                         SendCustoms("onReady", World.Vars(m_role, m_strAccount));
+                        if (SceneSection("onReady", out list))
+                            SendCustoms(list, World.Vars(m_role, m_strAccount));
                     }
                     break;
                 default: Server.Log(m_strTag + "<- " + Describe(id, la)); break;
@@ -268,6 +278,7 @@ namespace GameServer
             }
             Dictionary<string, string> vars = World.Vars(m_role, m_strAccount);
             ObjectID player = m_world.PlayerId;
+            m_scene = default(JsonElement);
 
             StoreArchive ar = Begin(MessageType.SM_PROPERTY_TABLE);
             ar.WriteUInt16((uint)m_world.Properties.Count);
@@ -289,14 +300,7 @@ namespace GameServer
             }
             Send(ar, "RecordTable(10) " + m_world.Records.Count + " records");
 
-            ar = Begin(MessageType.SM_ENTRY_SCENE);
-            ar.WriteInt32(0);
-            ar.WriteObject(player);
-            m_world.WriteProps(ar, m_world.Section("scene"), vars);
-            Send(ar, "EntryScene(11) player=" + player);
-
-            SendAddObject(player, m_world.Position, m_world.MoveSpeed, m_world.Section("player"), vars,
-                "player=" + player + " name=\"" + m_role.Name + "\"");
+            SendEntry(vars);
 
             foreach (JsonElement view in m_world.Section("views", "[]").EnumerateArray())
             {
@@ -318,7 +322,64 @@ namespace GameServer
                     Send(ar, "ViewAdd(33) view=" + viewId + " index=" + item.GetProperty("index").GetInt32());
                 }
             }
+            SendRows(vars);
+            SendCustoms("onEnter", vars);
+        }
 
+        /// <summary>
+        /// The scene's entry: EntryScene with the scene's props (the moved-into scene's "scene", else
+        /// the world's), then the player's AddObject at the scene's "position".
+        /// </summary>
+        void SendEntry(Dictionary<string, string> vars)
+        {
+            ObjectID player = m_world.PlayerId;
+            JsonElement props, at;
+            StoreArchive ar = Begin(MessageType.SM_ENTRY_SCENE);
+            ar.WriteInt32(0);
+            ar.WriteObject(player);
+            m_world.WriteProps(ar, SceneSection("scene", out props) ? props : m_world.Section("scene"), vars);
+            Send(ar, "EntryScene(11) player=" + player);
+
+            float[] pos = m_world.Position;
+            if (SceneSection("position", out at))
+            {
+                pos = new float[4];
+                for (int i = 0; i < 4; i++) pos[i] = at[i].GetSingle();
+            }
+            SendAddObject(player, pos, m_world.MoveSpeed, m_world.Section("player"), vars,
+                "player=" + player + " name=\"" + m_role.Name + "\"");
+        }
+
+        /// <summary>The named member of the moved-into scene's entry (false in the world's own scene).</summary>
+        bool SceneSection(string name, out JsonElement value)
+        {
+            value = default(JsonElement);
+            return m_scene.ValueKind == JsonValueKind.Object && m_scene.TryGetProperty(name, out value);
+        }
+
+        /// <summary>
+        /// A scene change ("moves"): the role leaves its scene (ExitScene) and enters the named one
+        /// as at entry (EntryScene, the player, its records); the scene's objects and customs go out
+        /// when the client is Ready in it. A move without "scene" goes back to the world's own scene.
+        /// </summary>
+        void MoveTo(JsonElement move)
+        {
+            Dictionary<string, string> vars = World.Vars(m_role, m_strAccount);
+            m_scene = move.TryGetProperty("scene", out _) ? move : default(JsonElement);
+            m_batch = new System.IO.MemoryStream();
+            Send(Begin(MessageType.SM_EXIT_SCENE), "ExitScene(12)");
+            SendEntry(vars);
+            SendRows(vars);
+            lock (m_stream)
+                m_stream.Write(m_batch.GetBuffer(), 0, (int)m_batch.Length);
+            m_batch = null;
+        }
+
+        // The player's records ("rows"), each table's rows in one RecordAddRow.
+        void SendRows(Dictionary<string, string> vars)
+        {
+            ObjectID player = m_world.PlayerId;
+            StoreArchive ar;
             foreach (JsonProperty rows in m_world.Section("rows").EnumerateObject())
             {
                 int recIndex = m_world.RecordIndex(rows.Name);
@@ -339,13 +400,15 @@ namespace GameServer
                         World.WriteValue(ar, cols[c], World.Text(row[c], vars));
                 Send(ar, "RecordAddRow(24) " + rows.Name + " rows=" + rows.Value.GetArrayLength());
             }
-            SendCustoms("onEnter", vars);
         }
 
         // The scene's other objects (NPCs, monsters, other players), once the client is ready in the scene.
         void SendObjects(Dictionary<string, string> vars)
         {
-            foreach (JsonElement obj in m_world.Section("objects", "[]").EnumerateArray())
+            JsonElement objects;
+            if (!SceneSection("objects", out objects))
+                objects = m_world.Section("objects", "[]");
+            foreach (JsonElement obj in objects.EnumerateArray())
             {
                 JsonElement id = obj.GetProperty("id"), at;
                 ObjectID objId = new ObjectID(id[0].GetUInt32(), id[1].GetUInt32());
@@ -415,6 +478,9 @@ namespace GameServer
             if (m_role != null)
                 foreach (JsonElement send in m_world.Replies(header, args))
                     SendCustoms(send, World.Vars(m_role, m_strAccount));
+            JsonElement move;
+            if (m_role != null && m_world.Move(header, args, out move))
+                MoveTo(move);
 
             if (header == (int)CustomHeader.CLIENT_CUSTOMMSG_GET_SERVERTIME)
             {

@@ -57,7 +57,8 @@ namespace GameServer
     /// (types int, int64, float, double, string, widestr, object). String values may hold {name},
     /// {job}, {sex}, {index} and {account} of the chosen role. "replies" [{"on": CustomHeader name or
     /// number, "args": [value...], "send": [custom...]}...]: when the client sends that custom with
-    /// args starting with those values, the "send" customs go back.
+    /// args starting with those values, the "send" customs go back. "moves" [{"on", "args", "scene":
+    /// {props}, "position", "objects", "onReady"}...]: that custom moves the role into that scene (see Move).
     /// </summary>
     public class World
     {
@@ -250,21 +251,41 @@ namespace GameServer
         {
             List<JsonElement> sends = new List<JsonElement>();
             foreach (JsonElement reply in Section("replies", "[]").EnumerateArray())
-            {
-                JsonElement on = reply.GetProperty("on"), want;
-                bool match = (on.ValueKind == JsonValueKind.Number ? on.GetInt32() : (int)Enum.Parse(typeof(CustomHeader), on.GetString())) == header;
-                int i = 0;
-                if (reply.TryGetProperty("args", out want))
-                    foreach (JsonElement a in want.EnumerateArray())
-                    {
-                        string value = a.ValueKind == JsonValueKind.String ? "\"" + a.GetString() + "\"" : a.GetRawText();
-                        match &= i < args.Count && args[i].Substring(args[i].IndexOf(' ') + 1) == value;
-                        i++;
-                    }
-                if (match)
+                if (Matches(reply, header, args))
                     sends.Add(reply.GetProperty("send"));
-            }
             return sends;
+        }
+
+        /// <summary>
+        /// The first of "moves" whose "on" and "args" match the client's custom (as for "replies"):
+        /// it names the scene the role is moved into ("scene" props, "position", "objects",
+        /// "onReady"); one without "scene" moves the role back to the world's own scene.
+        /// </summary>
+        public bool Move(int header, List<string> args, out JsonElement move)
+        {
+            foreach (JsonElement entry in Section("moves", "[]").EnumerateArray())
+                if (Matches(entry, header, args))
+                {
+                    move = entry;
+                    return true;
+                }
+            move = default(JsonElement);
+            return false;
+        }
+
+        static bool Matches(JsonElement rule, int header, List<string> args)
+        {
+            JsonElement on = rule.GetProperty("on"), want;
+            bool match = (on.ValueKind == JsonValueKind.Number ? on.GetInt32() : (int)Enum.Parse(typeof(CustomHeader), on.GetString())) == header;
+            int i = 0;
+            if (rule.TryGetProperty("args", out want))
+                foreach (JsonElement a in want.EnumerateArray())
+                {
+                    string value = a.ValueKind == JsonValueKind.String ? "\"" + a.GetString() + "\"" : a.GetRawText();
+                    match &= i < args.Count && args[i].Substring(args[i].IndexOf(' ') + 1) == value;
+                    i++;
+                }
+            return match;
         }
     }
 }
