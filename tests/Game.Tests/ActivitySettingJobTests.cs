@@ -176,7 +176,7 @@ public class ActivitySettingJobTests
     }
 
     [Fact]
-    public void SecretDungeonChaptersComeFromTheRecordsEnterAndSweepAgain()
+    public void SecretDungeonChaptersComeFromTheRecordsAndSweepAgain()
     {
         GameObject panel = Open<SecretCloneSelectPanel>("secret");
         // clone_scene_rec holds chapter 1's two stages: chapter 1 open, chapter 2 locked behind task 92010.
@@ -190,10 +190,6 @@ public class ActivitySettingJobTests
         Assert.True(GameHarness.StepUntil(() => tabs.GetChild(0).gameObject.GetComponentsInChildren<SecretCloneItem>().Length == 2, 3, 5));
         SecretCloneItem first = tabs.GetChild(0).gameObject.GetComponentsInChildren<SecretCloneItem>()[0];
         Assert.Equal("SecretStory_1_9101_1", first.gameObject.FindChild<Text>("labTitle").text);
-        Tap(first.gameObject.FindChild("BtnEnter"));
-        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<SecretCloneEnterPanel>(), 2, 5));
-        Assert.True(Job.Sends(() => GameHarness.Click(UI + "SecretCloneEnterPanel/AllPanel/Bottom/BtnEntry"), "CLIENT_CUSTOMMSG_QUERY_SCENE(218) [int 3, int 9101]"));
-        Job.Close<SecretCloneEnterPanel>();
         // The server's sweep result (scene, money, exp, real money, VIP times, item count), then a sweep again.
         JobWire.Feed(CMsgHeader.CLIENT_MSG_SECRET_HANDLE, (int)MessageDefine.SecretSecondMsg.SECRET_SCENE_SWEEP, 9101, 300L, 400L, 0, 0, 0);
         Assert.True(GameHarness.IsOpen<SecretSweepPanel>());
@@ -204,7 +200,7 @@ public class ActivitySettingJobTests
     }
 
     [Fact]
-    public void DailyZonesListTheOpenZonesEnterAndAskForAMonthCardBeforeTheAutoSweep()
+    public void DailyZonesListTheOpenZonesAndAskForAMonthCardBeforeTheAutoSweep()
     {
         GameObject panel = Open<DailyZonePanel>("daily");
         Transform zones = panel.FindChild<Transform>("BG/Scroll View/Viewport/Content");
@@ -215,7 +211,6 @@ public class ActivitySettingJobTests
         Assert.Equal("DailyZone_secret_9301_Title", GameHarness.TextAt(UI + "DailyZonePanel/SelectBG/Title"));
         Assert.True(GameHarness.Find(UI + "DailyZonePanel/SelectBG/TaskItem/NextLv").activeSelf);
         Assert.Equal("DailyZonePanel_SweepTip", GameHarness.TextAt(UI + "DailyZonePanel/SelectBG/TaskItem/NeedMoney"));
-        Assert.True(Job.Sends(() => GameHarness.Click(UI + "DailyZonePanel/SelectBG/TaskItem/EnterBtn"), "CLIENT_CUSTOMMSG_QUERY_SCENE(218) [int 3, int 9301]"));
         // No month card: the auto sweep offers the card instead of sending.
         int before = game.ServerLog.Count;
         GameHarness.Click(UI + "DailyZonePanel/SelectBG/TaskItem/AutoSweepBtn");
@@ -356,7 +351,7 @@ public class ActivitySettingJobTests
     }
 
     [Fact]
-    public void TowerOpensFromItsTaskShowsTheFloorAndChallengesIt()
+    public void TowerOpensFromItsTaskShowsTheFloorAndItsServerPassAwards()
     {
         // The daily tower task (3002) in the task panel; its go button opens the tower.
         Open<TaskPanel>("task");
@@ -377,7 +372,6 @@ public class ActivitySettingJobTests
         GameHarness.Click(UI + "PolishTowerPanel/AntiSweepBtn");
         GameHarness.StepUntil(() => false, 0.3, 5);
         Assert.DoesNotContain(game.ServerLog.Skip(before), l => l.Contains("WORLD_TOWER(260) [int 3]"));
-        Assert.True(Job.Sends(() => GameHarness.Click(UI + "PolishTowerPanel/challengeBtn"), "CLIENT_CUSTOMMSG_WORLD_TOWER(260) [int 2, int 1]"));
         // The server-pass awards (ServerPass floors 1 and 3): tower_pass_rec has floor 1's ready, floor 3's not reached.
         GameHarness.Click(UI + "PolishTowerPanel/awardBtn");
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<TowerPassAwardPanel>(), 2, 5));

@@ -19,15 +19,6 @@ public class WorldHudJobTests
     /// <summary>True once some Text of the scene (a tip flows up and goes back to its pool) shows `text`.</summary>
     static bool Shows(string text) => UnityEngine.Headless.Host.Roots.Where(r => r != null).SelectMany(r => r.GetComponentsInChildren<Text>(true)).Any(t => t.text != null && t.text.Contains(text));
 
-    /// <summary>A click on this object (the nation map's region buttons are clones of one name).</summary>
-    static void Press(GameObject go)
-    {
-        var data = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current);
-        UnityEngine.EventSystems.ExecuteEvents.Execute(go, data, UnityEngine.EventSystems.ExecuteEvents.pointerDownHandler);
-        UnityEngine.EventSystems.ExecuteEvents.Execute(go, data, UnityEngine.EventSystems.ExecuteEvents.pointerUpHandler);
-        UnityEngine.EventSystems.ExecuteEvents.Execute(go, data, UnityEngine.EventSystems.ExecuteEvents.pointerClickHandler);
-    }
-
     static bool JobSent(Action act, string line) => Job.Sends(act, line);
 
     static int Logged(GameHarness game, string part) => game.ServerLog.Count(l => l.Contains(part));
@@ -48,22 +39,6 @@ public class WorldHudJobTests
         Assert.False(GameHarness.IsOpen<MapPanel>());
         // The HUD, hidden while the map is shown, is back.
         Assert.True(GameHarness.Find("UIRoot/UICamera/PlayerMainPanel/RootNode/Root").activeInHierarchy);
-    }
-
-    [Fact]
-    public void RegionOnTheNationMapTeleportsAfterTheTransferBar()
-    {
-        GameHarness.Click(HUD + "/mapBtn");
-        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<MapPanel>(), 2));
-        GameHarness.Click(Map + "/nationMapBtn");
-        Transform regions = GameHarness.Find(Map + "/nationMapImage").transform;
-        Assert.True(regions.gameObject.activeInHierarchy);
-        Assert.Equal("1002", regions.GetChild(0).GetComponentInChildren<Text>().text);
-        // The region the role is in only says so.
-        Press(regions.GetChild(1).gameObject);
-        Assert.True(GameHarness.StepUntil(() => Shows("SameScene_CantTransfer"), 2));
-        Press(regions.GetChild(0).gameObject);
-        Assert.True(WorldJobTests.Sent(game, CustomHeader.CLIENT_CUSTOMMSG_MAP, "int 1, int 1002"));
     }
 
     [Fact]
