@@ -355,6 +355,8 @@ public class ActivitySettingJobTests
     {
         // The daily tower task (3002) in the task panel; its go button opens the tower.
         Open<TaskPanel>("task");
+        // Opening selects the main tasks a frame later (FistComeSelect).
+        GameHarness.StepUntil(() => false, 0.3, 2);
         GameHarness.Click(UI + "TaskPanel/ActivityBtn");
         Transform tasks = GameHarness.Find(UI + "TaskPanel/Activity/TaskNode/Tasks").transform;
         Tap(tasks.Cast<Transform>().Select(t => t.gameObject).First(t => t.activeSelf && t.GetComponent<Text>().text == "Task3002_Title"));

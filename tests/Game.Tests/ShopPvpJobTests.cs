@@ -281,6 +281,8 @@ public class ShopPvpJobTests
         // The daily task 3001 (arena challenge, the world's QuestRecord) goes to the arena.
         GameHarness.Click(UI + "PlayerMainPanel/task");
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<TaskPanel>(), 2, 5));
+        // Opening selects the main tasks a frame later (FistComeSelect).
+        GameHarness.StepUntil(() => false, 0.3, 2);
         GameHarness.Click(UI + "TaskPanel/ActivityBtn");
         Assert.Equal("Task3001_Title", GameHarness.TextAt(UI + "TaskPanel/SelectedTaskTitle"));
         Assert.True(Job.Sends(() => GameHarness.Click(UI + "TaskPanel/GotoBtn"), "CLIENT_CUSTOMMSG_ARENA_MSG(901) [int 2]"));
