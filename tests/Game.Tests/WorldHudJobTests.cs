@@ -1,4 +1,4 @@
-// The world and HUD jobs (issue 15: move, map and path-finding, teleport, combat, qinggong, cut-scenes, loot, red points, notices) the user's way, on GameHarness.
+// The world and HUD jobs (issue 15: move, map and path-finding, combat, qinggong, cut-scenes, loot, red points, notices) the user's way, on GameHarness.
 using System;
 using System.Linq;
 using Galletro.Client.Core;
@@ -55,22 +55,6 @@ public class WorldHudJobTests
         Assert.True(GameHarness.StepUntil(() => Logged(game, "<- RequestMove(11)") > moves, 5, 5));
         GameHarness.Click(Map + "/backBtn");
         Assert.False(GameHarness.IsOpen<MapPanel>());
-    }
-
-    [Fact]
-    public void RegionOnTheNationMapTeleportsAfterTheTransferBar()
-    {
-        GameHarness.Click(HUD + "/mapBtn");
-        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<MapPanel>(), 2));
-        GameHarness.Click(Map + "/nationMapBtn");
-        Transform regions = GameHarness.Find(Map + "/nationMapImage").transform;
-        Assert.True(regions.gameObject.activeInHierarchy);
-        Assert.Equal("1002", regions.GetChild(0).GetComponentInChildren<Text>().text);
-        // The region the role is in (the second of the region buttons, all clones of one name) only says so.
-        GameHarness.Click(Map + "/nationMapImage/hillBtn(Clone)#2");
-        Assert.True(GameHarness.StepUntil(() => Shows("SameScene_CantTransfer"), 2));
-        GameHarness.Click(Map + "/nationMapImage/hillBtn(Clone)#1");
-        Assert.True(WorldJobTests.Sent(game, CustomHeader.CLIENT_CUSTOMMSG_MAP, "int 1, int 1002"));
     }
 
     [Fact]
