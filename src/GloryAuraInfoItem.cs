@@ -19,6 +19,7 @@ public class GloryAuraInfoItem : SubPanelLogic
     {
         base.OnInit();
 
+        textTitle = gameObject.FindChild<Text>("Title");
         textName1 = gameObject.FindChild<Text>("GloryAuraItem1/Name");
         textContent1 = gameObject.FindChild<Text>("GloryAuraItem1/Content");
         imageIcon1 = gameObject.FindChild<Image>("GloryAuraItem1/Icon");
