@@ -71,6 +71,7 @@ public class SubGloryAuraInfoPanel : SubPanelLogic
         for (int i = 0; i < listGloryAuraConfigTpls.Count; i += 2)
         {
             GloryAuraInfoItem gloryAuraInfoItem = PoolManagerUtils.PopPrefab(PoolManagerUtils.PoolKey.Prefab_GCFGloryAuraInfoItem).GetComponent<GloryAuraInfoItem>();
+            gloryAuraInfoItem.transform.AttachTo(gameObject.FindChild<Transform>("Root/Scroll View/Viewport/Content"), true);
             gloryAuraInfoItem.Open(listGloryAuraConfigTpls[i], listGloryAuraConfigTpls[i + 1]);
             gloryAuraInfoItem.gameObject.SetActive(true);
             listGloryAuraInfoItems.Add(gloryAuraInfoItem);
