@@ -22,7 +22,7 @@ public class GuildWarJobTests
         GameHarness.Click(Job.UI + "PlayerMainPanel/RootNode/Root/RightTopPanel/HideRightTop/activity");
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<ActivityPanel>(), 3, 5));
         GameHarness.Click(Job.UI + "ActivityPanel/calendarBtn");
-        GameHarness.Click(Job.UI + "ActivityPanel/prefabContainer/Week(Clone)/acContainer/acActivity(Clone)");
+        GameHarness.Click(Job.UI + "ActivityPanel/prefabContainer/Week(Clone)/acContainer/acActivity(Clone)#2");
         GameHarness.Click(Job.UI + "ActivityPanel/ActivityDesc/gotBtn");
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<GuildFightPanel>(), 3, 5));
     }
