@@ -73,7 +73,7 @@ public class CharacterBagJobTests
         GameHarness.Click(Bag + "Right/TabGrid/Material");
         Assert.Equal(new[] { "Item9002_0" }, ShownCells());
         GameHarness.Click(Bag + "Right/TabGrid/Other");
-        Assert.Equal(new[] { "Item9001_0", "Item9003_1", "Jewel1001_2", "Jewel2001_3", "Soul1001_4", "Soul1002_5", "Item2090004_6", "Item9103_7" }, ShownCells());
+        Assert.Equal(new[] { "Item9001_0", "Item9003_1", "Jewel1001_2", "Jewel2001_3", "Soul1001_4", "Soul1002_5", "Item2090004_6", "Item9103_7", "Item9201_8" }, ShownCells());
         CloseBag();
     }
 
@@ -159,9 +159,9 @@ public class CharacterBagJobTests
         GameHarness.Click(UI + "SystemPrompt/sure");
         Assert.True(GameHarness.StepUntil(() => Shows("ui_form_nation_official_module_35"), 2, 5));
         Assert.DoesNotContain(GameHarness.Shared.ServerLog.Skip(before), l => l.Contains("TOOL_BOX(302)"));
-        // The tip also sends the role to the recharge page, shown once the server answers its mall query (fed here); its own close button closes it.
+        // The tip also sends the role to the recharge page, shown once the world answers its mall query; its own close button closes it.
         Assert.True(GameHarness.StepUntil(() => UIManager.HasPanel<PayShoppingPanel>() && UIManager.GetPanelScript<PayShoppingPanel>().IsShow(), 5, 5));
-        ShopPvpJobTests.ServeMall();
+        ShopPvpJobTests.MallShown();
         Assert.True(GameHarness.Find(UI + "PayShoppingPanel/BG/CharacterBottom/RechargeTab/Select").activeInHierarchy);
         CloseWith<PayShoppingPanel>("PayShoppingPanel/BG/BGItem1/ClosedBtn");
         CloseBag();

@@ -22,28 +22,28 @@ public class ShopPvpJobTests
         GameHarness.StepUntil(() => false, 0.7);
     }
 
-    /// <summary>The server's answer to the mall's query: version, one category, then two goods (id, name, intro,
-    /// goods, colour, price, count, sold, daily, level, vip, discount, type, on, off, new, mine). The commerce
-    /// prices (next refresh, count, then item and rate each) come at entry (world.json's onReady).</summary>
     /// <summary>A paid button the role can't afford: its click sends no `request` and the mall opens on its recharge tab
-    /// (shown once the server answers its list query, served here); the page is closed again.</summary>
+    /// (shown once the world answers its list query); the page is closed again.</summary>
     static void RefusedForGold(string request, string button)
     {
         int Sent() => GameHarness.Shared.ServerLog.Count(l => l.Contains(request));
         int sent = Sent();
         GameHarness.Click(button);
-        ServeMall();
+        MallShown();
         Assert.True(GameHarness.Find(UI + "PayShoppingPanel/BG/CharacterBottom/RechargeTab/Select").activeSelf);
         Assert.Equal(sent, Sent());
         if (GameHarness.IsOpen<PayShoppingPanel>())
             GameHarness.Click(UI + "PayShoppingPanel/BG/BGItem1/ClosedBtn");
     }
 
-    internal static void ServeMall()
+    /// <summary>The mall page once the world has answered its list query (SHOP 2: two goods, Item9201 for 40 and
+    /// Item9202 for 500 gold; the commerce prices came at entry, world.json's onReady).</summary>
+    internal static void MallShown()
     {
-        JobWire.Feed(CMsgHeader.CLIENT_MSG_BUY_PROP, (int)MessageDefine.ActivityMessage.SC_SHOP_UPDATE_PLUS_ITEM, 7L, 1, 1, WideStr.Make("mall_1"), 2,
-            "Item9201", WideStr.Make("Item9201"), WideStr.Make(""), "Item9201:1", 2, 40, 10, 0, 0, 1, 0, 100, 1, 0L, 4102444800L, 0, 0,
-            "Item9202", WideStr.Make("Item9202"), WideStr.Make(""), "Item9202:1", 3, 500, 10, 0, 0, 1, 0, 100, 1, 0L, 4102444800L, 0, 0);
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<PayShoppingPanel>()
+            && GameHarness.Find(UI + "PayShoppingPanel/BG/MainBG/ShopMiddle/Bottom/Mid/Scroll View/Viewport/Content").transform.childCount > 0, 3, 5));
+        // Its commerce part picks its first entry 0.1 s later.
+        GameHarness.StepUntil(() => false, 0.3, 5);
     }
 
     [Fact]
@@ -52,18 +52,16 @@ public class ShopPvpJobTests
         const string Shop = UI + "ShopPanel/closeBtn/BGRoot/";
         FunctionMenu(true);
         Assert.True(Job.Sends(() => GameHarness.Click(HUD + "RootNode/FunctionPanel/Mid/2/shopping"), "CLIENT_CUSTOMMSG_SHOP_MANAGER(105) [int 3, int 1]"));
-        // The coin shop's goods: type, capital (copper), refreshes, max, count, then per good index,
-        // item, colour, stock, price, diamond price, discount, buy flag, show state.
-        JobWire.Feed(CMsgHeader.CLIENT_MSG_SHOP_DATA, (int)MessageDefine.SERVER_SUB_MSG.SC_SUB_SHOP_RETRIEVE, 1, 0, 2, 5, 2,
-            0, "Item9201", 2, 5, 300, 0, 1f, 0, 0,
-            1, "Item9202", 3, 5, 20000, 0, 1f, 0, 0);
+        // The world's coin shop goods (world.json "replies"): Item9201 for 300 and Item9202 for 20000 copper, 5 each.
         Transform content = UIManager.GetPanelScript<ShopPanel>().gameObject.FindChild<ScrollRect>("closeBtn/BGRoot/Mid/Scroll View").content;
-        Assert.Equal(2, content.childCount);
+        Assert.True(GameHarness.StepUntil(() => content.childCount == 2, 3, 5));
         Assert.Equal("300", content.GetChild(0).gameObject.FindChild<Text>("Consume/Num").text);
         // The first good is selected: two of it cost 600 of the role's 10000 copper.
         GameHarness.Click(Shop + "Right/Panel/Mid/Num/btnAddCount");
         Assert.Equal("600", GameHarness.TextAt(Shop + "Right/Panel/Mid/Need/textTotalCostNum"));
         Assert.True(Job.Sends(() => GameHarness.Click(Shop + "Right/Panel/btnBuy"), "CLIENT_CUSTOMMSG_SHOP_MANAGER(105) [int 2, int 1, int 0, int 2]"));
+        // The world's buy result: 3 of the first good left.
+        Assert.True(GameHarness.StepUntil(() => ObjectManager.mRole.mShopGoods[MessageDefine.ShopType.SHOP_TYPE_Coin][0].count == 3, 3, 5));
         // The second costs 20000: no request goes out.
         int sent = GameHarness.Shared.ServerLog.Count(l => l.Contains("CLIENT_CUSTOMMSG_SHOP_MANAGER(105) [int 2"));
         ExecuteClick(content.GetChild(1).gameObject.FindChild("Btn"));
@@ -80,7 +78,7 @@ public class ShopPvpJobTests
     public void MallBuysWithGoldAndShortOfGoldGoesToRechargeWhoseOrderIsNeverPaid()
     {
         Assert.True(Job.Sends(() => GameHarness.Click(HUD + "Mall"), "CLIENT_CUSTOMMSG_SHOP(1002) [int 2, int64"));
-        ServeMall();
+        MallShown();
         const string Mall = UI + "PayShoppingPanel/BG/MainBG/ShopMiddle/Bottom/";
         Transform dear = Cell(Mall + "Mid/Scroll View/Viewport/Content", "PayBuyBtn/NewPrice", "500");
         // The first good (40) is selected: bought with gold.
@@ -94,9 +92,9 @@ public class ShopPvpJobTests
         // Recharge lists the two gold products (cheapest first); the second is ordered.
         Transform gold300 = Cell(UI + "PayShoppingPanel/PayScrollView/Viewport/Content", "YuanBao/GoldNumTxt", "300");
         Assert.True(Job.Sends(() => ExecuteClick(gold300.gameObject.FindChild("RechargeBtn")), "CLIENT_CUSTOMMSG_SHOP(1002) [int 16, string \"pay_30\""));
-        // The server's order (result 0, order id, product, attach, price) goes to the platform's
+        // The world's order (result 0, order id, product, attach, price) goes to the platform's
         // billing, whose stand-in never pays: no delivery notice, nothing counts as bought.
-        JobWire.Feed(CMsgHeader.CLIENT_MSG_BUY_PROP, (int)MessageDefine.ActivityMessage.SC_SHOP_PAY_PRODUCT_ORDER_RSP, 0, "T1", "pay_30", "", 30f);
+        Assert.True(GameHarness.StepUntil(() => GameHarness.Shared.ServerLog.Any(l => l.Contains("-> Custom(56) CLIENT_MSG_BUY_PROP(") && l.Contains("T_pay_30")), 3, 5));
         GameHarness.StepUntil(() => false, 0.5, 5);
         Assert.Equal(0, ObjectManager.mRole.payShopTotalList["pay_30"].curBuyNum);
         // Commerce: the first item of the prices' list is bought with trade silver.
@@ -133,15 +131,15 @@ public class ShopPvpJobTests
         const string Auction = UI + "AuctionPanel/";
         WorldJobTests.ReceiveProps(GameHarness.Shared, ("MonthCardEndDate", 4102444800L));
         Assert.True(Job.Sends(() => GameHarness.Click(HUD + "auction"), "CLIENT_CUSTOMMSG_AUCTION(269) [int 1, int 0, int64 0, int64 0]"));
-        // Search result: count, then id, item, price, count, sold, package, buyable time.
-        JobWire.Feed(CMsgHeader.CLIENT_MSG_AUCTION_NOTIFY, 1, 2, 77L, "Item9201", 500, 3, 0, "", 0L, 78L, "Item9202", 900, 1, 0, "", 0L);
-        Assert.Equal(2, GameHarness.Find(Auction + "Panels/Buy/List").transform.childCount);
+        // The world's search result: 3 of Item9201 for 500 (id 77), 1 of Item9202 for 900 (id 78).
+        Assert.True(GameHarness.StepUntil(() => GameHarness.Find(Auction + "Panels/Buy/List").transform.childCount == 2, 3, 5));
         GameHarness.Click(Auction + "Panels/Buy/List/Item1");
         Assert.True(Job.Sends(() => GameHarness.Click(Auction + "BuyConfirmPopup/BtnBuy"), "CLIENT_CUSTOMMSG_AUCTION(269) [int 2, int64 78, int 1]"));
         Assert.True(Job.Sends(() => GameHarness.Click(Auction + "BuyConfirmPopup/BtnFav"), "CLIENT_CUSTOMMSG_AUCTION(269) [int 6, int64 78]"));
-        // The stall tab lists the bag's auctionable item (5 of Item9201, sold for 10 to 1000 each).
-        WorldItemJobTests.ReceiveViewAdd(GameHarness.Shared, 2, 50, "{\"Config\": \"Item9201\", \"UniqueID\": \"auc1\", \"Amount\": 5, \"ColorLevel\": 2}");
+        // The stall tab lists the bag's auctionable item (the world's 5 of Item9201, sold for 10 to 1000 each) and the
+        // role's two goods on sale, as the world answers.
         Assert.True(Job.Sends(() => GameHarness.Click(Auction + "Tabs/Sell"), "CLIENT_CUSTOMMSG_AUCTION(269) [int 5]"));
+        Assert.True(GameHarness.StepUntil(() => GameHarness.Find(Auction + "Panels/Sell/List").transform.childCount == 2, 3, 5));
         GameHarness.Click(Auction + "Panels/Sell/Bag/Item0");
         // A price under the row's least goes nowhere.
         int sent = GameHarness.Shared.ServerLog.Count(l => l.Contains("CLIENT_CUSTOMMSG_AUCTION(269) [int 3"));
@@ -151,12 +149,11 @@ public class ShopPvpJobTests
         Assert.Equal(sent, GameHarness.Shared.ServerLog.Count(l => l.Contains("CLIENT_CUSTOMMSG_AUCTION(269) [int 3")));
         GameHarness.Type(Auction + "Panels/Sell/Price", "50");
         GameHarness.Type(Auction + "Panels/Sell/Num", "2");
-        Assert.True(Job.Sends(() => GameHarness.Click(Auction + "Panels/Sell/BtnPutOn"), "CLIENT_CUSTOMMSG_AUCTION(269) [int 3, int 0, string \"auc1\", int 50, int 2]"));
+        // Put in the stall's next free slot (2: the world's two goods hold 0 and 1); the world's result (0, put on) asks for the stall again.
+        Assert.True(Job.Sends(() => GameHarness.Click(Auction + "Panels/Sell/BtnPutOn"), "CLIENT_CUSTOMMSG_AUCTION(269) [int 3, int 2, string \"b12\", int 50, int 2]"));
+        Assert.True(Job.Sends(() => { }, "CLIENT_CUSTOMMSG_AUCTION(269) [int 5]"));
         GameHarness.Click(Auction + "CloseBtn");
         Assert.True(GameHarness.StepUntil(() => !GameHarness.IsOpen<AuctionPanel>(), 2));
-        // The server takes the item out of the bag when it is on sale.
-        var remove = new Galletro.Client.Core.Protocol.MessageServerViewRemoveObject { ViewId = 2, ObjId = 50 };
-        ((GameCore)Instance.Get<Game>().GetCore()).GetNetInfo(0).Dispatcher.Dispatch((int)Galletro.Client.Core.Gameplay.SERVER_MSG.SERVER_MSG_VIEW_REMOVE_OBJECT, remove);
     }
 
     [Fact]
@@ -171,9 +168,12 @@ public class ShopPvpJobTests
         Assert.Equal("100", GameHarness.TextAt(Recruit + "NormalRecruitItem/OneBtn/Cost"));
         // One normal draw (100 copper).
         Assert.True(Job.Sends(() => GameHarness.Click(Recruit + "NormalRecruitItem/OneBtn"), "CLIENT_CUSTOMMSG_PRIZE(112) [int 1, int 1, int 1]"));
-        // The server's draw: succeeded, normal, once, two prizes (id, count), no lucky ones.
-        Job.Receive(CMsgHeader.CLIENT_NTF_REWARD_ID, 1, 0, 1, 1, 2, "Item9201", 1, "Item9202", 1, 0);
-        Assert.True(GameHarness.IsOpen<PrizeAwardPanel>());
+        // The world's draw: succeeded, normal, once, two prizes (id, count), no lucky ones.
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<PrizeAwardPanel>(), 3, 5));
+        Job.Close<PrizeAwardPanel>();
+        // One senior draw (50 of the role's 100 gold): two prizes.
+        Assert.True(Job.Sends(() => GameHarness.Click(Recruit + "SeniorRecruitItem/OneBtn"), "CLIENT_CUSTOMMSG_PRIZE(112) [int 1, int 2, int 1]"));
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<PrizeAwardPanel>(), 3, 5));
         Job.Close<PrizeAwardPanel>();
         // Ten senior draws cost 450 gold of the role's 100.
         RefusedForGold("CLIENT_CUSTOMMSG_PRIZE(112) [int 1, int 2", Recruit + "SeniorRecruitItem/TenBtn");
@@ -195,18 +195,17 @@ public class ShopPvpJobTests
         GameHarness.Click(Top + "CampBattle");
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<SystemPrompt>(), 2, 5));
         Assert.True(Job.Sends(() => GameHarness.Click(UI + "SystemPrompt/sure"), "CLIENT_CUSTOMMSG_CAMP_BATTLE(208) [int 1]"));
-        // The election is in its apply stage (state 2, as the world tells at entry): the HUD's button opens the election.
-        Job.Receive(CMsgHeader.CLIENT_MSG_CAMP_INFO_TABLE, (int)MessageDefine.SCNationOfficialMsg.SC_NATION_OFFICIAL_MODULE_state_info, 2);
-        Assert.True(Job.Sends(() => GameHarness.Click(Top + "Selection"), "CLIENT_CUSTOMMSG_NATION_OFFICIAL_MODULE(232) [int 1]"));
-        // Not yet applied (flag 1, state 0): applying costs 50 gold of the role's 100, asked first.
-        Job.Receive(CMsgHeader.CLIENT_MSG_CAMP_INFO_TABLE, (int)MessageDefine.SCNationOfficialMsg.SC_NATION_OFFICIAL_MODULE_self_apply_state, 1, 0);
+        // The election is in its apply stage (state 2, as the world tells at entry): the HUD's button opens the election,
+        // which asks for the role's own apply state (10).
+        Assert.True(Job.Sends(() => GameHarness.Click(Top + "Selection"), "CLIENT_CUSTOMMSG_NATION_OFFICIAL_MODULE(232) [int 10]"));
+        // The world: not yet applied (flag 1, state 0); applying costs 50 gold of the role's 100, asked first.
+        Assert.True(GameHarness.StepUntil(() => GameHarness.TextAt(UI + "CampSelectionPanel/MaskBG/Buttom/ApplyBtn/Text") == "CampSelectionPanel_Apply", 3, 5));
         Assert.Equal("50", GameHarness.TextAt(UI + "CampSelectionPanel/MaskBG/Buttom/Coin/Text"));
         GameHarness.Click(UI + "CampSelectionPanel/MaskBG/Buttom/ApplyBtn");
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<SystemPrompt>(), 2, 5));
         Assert.True(Job.Sends(() => GameHarness.Click(UI + "SystemPrompt/sure"), "CLIENT_CUSTOMMSG_NATION_OFFICIAL_MODULE(232) [int " + (int)MessageDefine.CSNationOfficialModuleMsg.CS_NATION_OFFICIAL_MODULE_apply + "]"));
-        // Applied (state 1): the button no longer applies.
-        Job.Receive(CMsgHeader.CLIENT_MSG_CAMP_INFO_TABLE, (int)MessageDefine.SCNationOfficialMsg.SC_NATION_OFFICIAL_MODULE_self_apply_state, 1, 1);
-        Assert.Equal("CampSelectionPanel_HasApply", GameHarness.TextAt(UI + "CampSelectionPanel/MaskBG/Buttom/ApplyBtn/Text"));
+        // The world: applied (result 0, then state 1); the button no longer applies.
+        Assert.True(GameHarness.StepUntil(() => GameHarness.TextAt(UI + "CampSelectionPanel/MaskBG/Buttom/ApplyBtn/Text") == "CampSelectionPanel_HasApply", 3, 5));
         GameHarness.Click(UI + "CampSelectionPanel/MaskBG/Buttom/ApplyBtn");
         Assert.False(GameHarness.StepUntil(() => GameHarness.IsOpen<SystemPrompt>(), 0.3, 5));
         GameHarness.Click(UI + "CampSelectionPanel/MaskBG/Top/CloseBG/BtnClose");
@@ -214,8 +213,9 @@ public class ShopPvpJobTests
     }
 
     [Fact]
-    public void RevengeListsTheEnemiesWithTheirPowerAndAsksForTheChosenOne()
+    public void RevengeListsTheEnemiesWithTheirPowerAndShowsTheChosenOne()
     {
+        const string Revenge = UI + "EnemyChallengePanel/";
         // The world's enemy list (enemy_rec): Foe1 (power 5000) and Foe2 (7000); the first is looked up on open.
         Assert.True(Job.Sends(() => GameHarness.Click(HUD + "enemyChallenge"), "CLIENT_CUSTOMMSG_SNS_DATA(14) [int 9, widestr \"Foe1\"]"));
         Transform group = UIManager.GetPanelScript<EnemyChallengePanel>().gameObject.FindChild<Transform>("EnemyGroup");
@@ -223,13 +223,16 @@ public class ShopPvpJobTests
             t => t.gameObject.FindChild<Text>("EnemyName").text, t => t);
         Assert.Equal("7000", rows["Foe2"].gameObject.FindChild<Text>("FightNum").text);
         Assert.Equal("5000", rows["Foe1"].gameObject.FindChild<Text>("FightNum").text);
-        // Before the chosen enemy's data has come back, the challenge button sends nothing.
-        int sent = GameHarness.Shared.ServerLog.Count(l => l.Contains("CLIENT_CUSTOMMSG_DIG_TREASURE(262) [int 0"));
-        GameHarness.Click(UI + "EnemyChallengePanel/ConfirmBtn");
-        GameHarness.StepUntil(() => false, 0.3, 5);
-        Assert.Equal(sent, GameHarness.Shared.ServerLog.Count(l => l.Contains("CLIENT_CUSTOMMSG_DIG_TREASURE(262) [int 0")));
+        // The world answers with the foe's data: shown, the two models built (the picture untinted), the loading panel closed.
+        bool Shown(string foe) => GameHarness.TextAt(Revenge + "EnemyMainName") == foe && !GameHarness.IsOpen<UILoadingPanel>()
+            && GameHarness.Find(Revenge + "RenderTex").GetComponent<RawImage>().color == Color.white;
+        Assert.True(GameHarness.StepUntil(() => Shown("Foe1"), 3, 5));
+        // The second foe chosen: its data replaces the first's and the models are built again.
         Assert.True(Job.Sends(() => ExecuteClick(rows["Foe2"].gameObject), "CLIENT_CUSTOMMSG_SNS_DATA(14) [int 9, widestr \"Foe2\"]"));
-        Job.Close<EnemyChallengePanel>();
+        Assert.True(GameHarness.StepUntil(() => Shown("Foe2"), 3, 5));
+        Assert.Equal("7000", GameHarness.TextAt(Revenge + "EnemyMainFightNum"));
+        GameHarness.Click(Revenge + "CloseBtn");
+        Assert.True(GameHarness.StepUntil(() => !GameHarness.IsOpen<EnemyChallengePanel>(), 2));
     }
 
     [Fact]
@@ -246,6 +249,18 @@ public class ShopPvpJobTests
             .First(b => b.gameObject.FindChild<Text>("Text").text == "CompetitionPanel_PVP");
         Assert.True(Job.Sends(() => ExecuteClick(duel.gameObject), "CLIENT_CUSTOMMSG_INFORMAL_PVP(281) [int 1, widestr \"Other1\"]"));
         Job.Close<SystemBtnList>();
+        // Chosen again, the player's data is looked at: the world answers with it (level 10, power 500).
+        ObjectManager.mRole.mPlayerMainPanel.ShowSelectUI(new[] { other, null });
+        GameHarness.Click(HUD + "RootNode/Root/Center/SelectPlayer/selectBg");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<SystemBtnList>(), 2, 5));
+        Transform look = GameHarness.Find(UI + "SystemBtnList/Root/BG/Grid").transform.Cast<Transform>()
+            .First(b => b.gameObject.FindChild<Text>("Text").text == "GuildInfoPanel_MemberSee");
+        Assert.True(Job.Sends(() => ExecuteClick(look.gameObject), "CLIENT_CUSTOMMSG_SNS_DATA(14) [int 9, widestr \"Other1\"]"));
+        GameObject third = UIManager.GetPanelScript<ThirdRolePanel>().gameObject;
+        Assert.True(GameHarness.StepUntil(() => third.FindChild<Text>("Name").text == "Other1", 3, 5));
+        Assert.Equal("500", third.FindChild<Text>("FightNum").text);
+        GameHarness.Click(UI + "ThirdRolePanel/backBtn");
+        Assert.True(GameHarness.StepUntil(() => !GameHarness.IsOpen<ThirdRolePanel>(), 2));
     }
 
     [Fact]
@@ -264,7 +279,7 @@ public class ShopPvpJobTests
         Assert.Equal(2, GameHarness.Find(First + "AwardContent").GetComponentsInChildren<NormalItem>().Length);
         Assert.True(Job.Sends(() => GameHarness.Click(First + "RechargeBtn"), "CLIENT_CUSTOMMSG_SHOP(1002) [int 2, int64"));
         Assert.False(GameHarness.Shared.ServerLog.Any(l => l.Contains("CLIENT_CUSTOMMSG_SHOP(1002) [int 7]")));
-        ServeMall();
+        MallShown();
         GameHarness.Click(UI + "PayShoppingPanel/BG/BGItem1/ClosedBtn");
         Assert.True(GameHarness.StepUntil(() => !GameHarness.IsOpen<PayShoppingPanel>(), 2));
         // Paid (the server sets bit 1): the same button claims the awards.
@@ -286,10 +301,22 @@ public class ShopPvpJobTests
         Assert.True(Job.Sends(() => GameHarness.Click(UI + "TaskPanel/GotoBtn"), "CLIENT_CUSTOMMSG_ARENA_MSG(901) [int 2]"));
         Assert.True(GameHarness.IsOpen<ArenaPanel>());
         Assert.Contains(GameHarness.Shared.ServerLog, l => l.Contains("CLIENT_CUSTOMMSG_ARENA_MSG(901) [int 1]"));
-        // ARENA_S2C_REV_SELF_INFO: used, total, ranking, power, soul, list name.
-        Job.Receive(CMsgHeader.CMSG_ARENA, 1, 2, 5, 57, 100, 0, "");
+        // The world's answers: the role's rank 57, and three rivals (Bai 10, Lan 20, Mei 30), their models loaded.
+        const string Infos = UI + "ArenaPanel/AllPanel/Root/Mid/Infos/";
+        Assert.True(GameHarness.StepUntil(() => GameHarness.TextAt(Infos + "3/NameLab") == "Mei"
+            && GameHarness.Find(UI + "ArenaPanel/AllPanel/Root/Mid/RenderTex").GetComponent<RawImage>().color == Color.white, 3, 5));
         Assert.Equal("57", GameHarness.TextAt(UI + "ArenaPanel/AllPanel/Side/Right/MineRanking/MineRankingValueLab"));
-        Job.Close<ArenaPanel>();
+        Assert.Equal(new[] { "Bai", "Lan", "Mei" }, new[] { 1, 2, 3 }.Select(i => GameHarness.TextAt(Infos + i + "/NameLab")));
+        Assert.Equal("20", GameHarness.TextAt(Infos + "2/Ranking/RankingLab"));
+        // Refreshed once; a second click within its 3 s asks nothing.
+        int Asked() => GameHarness.Shared.ServerLog.Count(l => l.Contains("CLIENT_CUSTOMMSG_ARENA_MSG(901) [int 2]"));
+        int asked = Asked();
+        GameHarness.Click(UI + "ArenaPanel/AllPanel/Side/Right/RefreshBtn");
+        GameHarness.Click(UI + "ArenaPanel/AllPanel/Side/Right/RefreshBtn");
+        GameHarness.StepUntil(() => false, 0.5, 5);
+        Assert.Equal(asked + 1, Asked());
+        GameHarness.Click(UI + "ArenaPanel/AllPanel/Root/Top/ClosedBtn");
+        Assert.True(GameHarness.StepUntil(() => !GameHarness.IsOpen<ArenaPanel>(), 2));
         Job.Close<TaskPanel>();
     }
 
@@ -303,19 +330,17 @@ public class ShopPvpJobTests
         JobWire.Feed(CMsgHeader.CLIENT_MSH_QUERY_INFO, (int)MessageDefine.ServerToCustom.SC_DYNAMIC_ACT_LIST, 1, 1, 17, WideStr.Make("Limit_Wish"), 0);
         Transform tabs = GameHarness.Find(Limit + "TabGrid").transform;
         GameObject wishTab = tabs.Cast<Transform>().Select(t => t.gameObject).Single(t => t.activeSelf);
-        // The wish tab asks for the wish's state: one free draw left, 10 wish points.
+        // The wish tab asks for the wish's state; the world's (one free draw left, 10 wish points) asks for the pool.
         Assert.True(Job.Sends(() => ExecuteClick(wishTab), "CLIENT_CUSTOMMSG_ACT_WISH(275) [int 0]"));
-        Assert.True(Job.Sends(() => JobWire.Feed(CMsgHeader.CLIENT_MSG_ACTION_SND, 0, 1, 10), "CLIENT_CUSTOMMSG_ACT_WISH(275) [int 2]"));
+        Assert.True(Job.Sends(() => { }, "CLIENT_CUSTOMMSG_ACT_WISH(275) [int 2]"));
+        // The world's pool: 20 gold a draw, two prizes ("item:count", level, slot).
+        Assert.True(GameHarness.StepUntil(() => GameHarness.TextAt(Limit + "OnceWish/Cost") == "20", 3, 5));
         Assert.Equal("WishPanel_Free", GameHarness.TextAt(Limit + "OneBtn/Text"));
         Assert.Equal("10", GameHarness.TextAt(Limit + "TotalScore/Num"));
-        // The pool: 20 gold a draw, two prizes ("item:count", level, slot).
-        JobWire.Feed(CMsgHeader.CLIENT_MSG_ACTION_SND, 3, 20, 2, "Item9201:1", 1, 1, "Item9202:2", 2, 2);
-        Assert.Equal("20", GameHarness.TextAt(Limit + "OnceWish/Cost"));
         Assert.Equal("200", GameHarness.TextAt(Limit + "TenWish/Cost"));
         Assert.Equal("2", GameHarness.TextAt(Limit + "SelectedItems/Item02/Num"));
-        // The free draw; the server's prize (draws left, prizes, points won) shows once the pointer stops.
+        // The free draw; the world's prize (draws left, prizes, points won) shows once the pointer stops.
         Assert.True(Job.Sends(() => GameHarness.Click(Limit + "OneBtn"), "CLIENT_CUSTOMMSG_ACT_WISH(275) [int 1, int 0]"));
-        JobWire.Feed(CMsgHeader.CLIENT_MSG_ACTION_SND, 1, 0, "Item9202:2", 5);
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<LuckyRewardPanel>(), 5, 5));
         const string Reward = UI + "LuckyRewardPanel/AllPanel/";
         Assert.Equal("5", GameHarness.Find(Reward + "RewardPanel/BasicItemPoint").GetComponentInChildren<NormalItem>().gameObject.FindChild<Text>("ItemCount").text);

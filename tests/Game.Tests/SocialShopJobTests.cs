@@ -48,14 +48,13 @@ public class SocialShopJobTests
         // Ten gold draws cost 180 of the role's 100 gold: the recharge page opens instead (shown once the mall answers).
         GameHarness.Click(Panel + "Bottom/Left/TenBtn");
         Assert.True(GameHarness.StepUntil(() => UIManager.HasPanel<PayShoppingPanel>(), 3, 5));
-        ShopPvpJobTests.ServeMall();
+        ShopPvpJobTests.MallShown();
         GameHarness.Click(UI + "PayShoppingPanel/BG/BGItem1/ClosedBtn");
         Assert.True(Closed<PayShoppingPanel>());
         // The left's daily free draw: its model plays 3.5 s, then the draw goes out (and no ten draw did).
         JobWire.Sends("CLIENT_CUSTOMMSG_SNATCH_TREASURE(276) [int 1, int 1]", () => GameHarness.Click(Panel + "Bottom/Left/OneBtn"));
         Assert.DoesNotContain(GameHarness.Shared.ServerLog, l => l.Contains("SNATCH_TREASURE(276) [int 2"));
-        // The server's prize (result 0, items) shows.
-        JobWire.Feed(CMsgHeader.CLIENT_MSG_TO_SNATCH_TREASURE, 0, "Item9201:1,Item9202:2");
+        // The world's prize (result 0, items) shows.
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<LuckyRewardPanel>(), 3, 5));
         GameHarness.Click(UI + "LuckyRewardPanel/AllPanel/CloseButton");
         Assert.True(Closed<LuckyRewardPanel>());
