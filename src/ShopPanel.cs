@@ -528,8 +528,9 @@ public class ShopPanel : PanelLogic
         // The "Nothing" overlay marks goods with a count of zero or below. Their click listener is
         // removed, so they cannot be selected.
         nothing.SetActive(goodInfo.count <= 0);
-        NormalItem normalItem = UIManager.CreateNormalItem(goodInfo.ItemInfo, 1);
-        normalItem.transform.AttachTo(itemPoint);
+        // The icon is made when the item is built (RecycleGoodItem takes it back); an update in place keeps it.
+        if (bAttachScroll)
+            UIManager.CreateNormalItem(goodInfo.ItemInfo, 1).transform.AttachTo(itemPoint);
         if (goodInfo.count > 0)
         {
             BindButton(button, delegate

@@ -60,8 +60,9 @@ public class ShopPvpJobTests
         GameHarness.Click(Shop + "Right/Panel/Mid/Num/btnAddCount");
         Assert.Equal("600", GameHarness.TextAt(Shop + "Right/Panel/Mid/Need/textTotalCostNum"));
         Assert.True(Job.Sends(() => GameHarness.Click(Shop + "Right/Panel/btnBuy"), "CLIENT_CUSTOMMSG_SHOP_MANAGER(105) [int 2, int 1, int 0, int 2]"));
-        // The world's buy result: 3 of the first good left.
+        // The world's buy result: 3 of the first good left, its cell updated in place (still one item icon).
         Assert.True(GameHarness.StepUntil(() => ObjectManager.mRole.mShopGoods[MessageDefine.ShopType.SHOP_TYPE_Coin][0].count == 3, 3, 5));
+        Assert.Single(content.GetChild(0).gameObject.FindChild("ItemPoint").GetComponentsInChildren<NormalItem>());
         // The second costs 20000: no request goes out.
         int sent = GameHarness.Shared.ServerLog.Count(l => l.Contains("CLIENT_CUSTOMMSG_SHOP_MANAGER(105) [int 2"));
         ExecuteClick(content.GetChild(1).gameObject.FindChild("Btn"));
@@ -150,7 +151,7 @@ public class ShopPvpJobTests
         GameHarness.Type(Auction + "Panels/Sell/Price", "50");
         GameHarness.Type(Auction + "Panels/Sell/Num", "2");
         // Put in the stall's next free slot (2: the world's two goods hold 0 and 1); the world's result (0, put on) asks for the stall again.
-        Assert.True(Job.Sends(() => GameHarness.Click(Auction + "Panels/Sell/BtnPutOn"), "CLIENT_CUSTOMMSG_AUCTION(269) [int 3, int 2, string \"b12\", int 50, int 2]"));
+        Assert.True(Job.Sends(() => GameHarness.Click(Auction + "Panels/Sell/BtnPutOn"), "CLIENT_CUSTOMMSG_AUCTION(269) [int 3, int 2, string \"b20\", int 50, int 2]"));
         Assert.True(Job.Sends(() => { }, "CLIENT_CUSTOMMSG_AUCTION(269) [int 5]"));
         GameHarness.Click(Auction + "CloseBtn");
         Assert.True(GameHarness.StepUntil(() => !GameHarness.IsOpen<AuctionPanel>(), 2));
