@@ -225,7 +225,7 @@ public class ShopPvpJobTests
         Assert.Equal("7000", rows["Foe2"].gameObject.FindChild<Text>("FightNum").text);
         Assert.Equal("5000", rows["Foe1"].gameObject.FindChild<Text>("FightNum").text);
         // The world answers with the foe's data: shown, the two models built (the picture untinted), the loading panel closed.
-        bool Shown(string foe) => GameHarness.TextAt(Revenge + "EnemyMainName") == foe && !GameHarness.IsOpen<UILoadingPanel>()
+        bool Shown(string foe) => GameHarness.TextAt(Revenge + "EnemyMainName") == foe && !GameHarness.Find(UI + "UILoadingPanel").activeSelf
             && GameHarness.Find(Revenge + "RenderTex").GetComponent<RawImage>().color == Color.white;
         Assert.True(GameHarness.StepUntil(() => Shown("Foe1"), 3, 5));
         // The second foe chosen: its data replaces the first's and the models are built again.
