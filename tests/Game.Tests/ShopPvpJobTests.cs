@@ -151,8 +151,10 @@ public class ShopPvpJobTests
         GameHarness.Type(Auction + "Panels/Sell/Price", "50");
         GameHarness.Type(Auction + "Panels/Sell/Num", "2");
         // Put in the stall's next free slot (2: the world's two goods hold 0 and 1); the world's result (0, put on) asks for the stall again.
+        int Stalls() => GameHarness.Shared.ServerLog.Count(l => l.Contains("CLIENT_CUSTOMMSG_AUCTION(269) [int 5]"));
+        int stalls = Stalls();
         Assert.True(Job.Sends(() => GameHarness.Click(Auction + "Panels/Sell/BtnPutOn"), "CLIENT_CUSTOMMSG_AUCTION(269) [int 3, int 2, string \"b20\", int 50, int 2]"));
-        Assert.True(Job.Sends(() => { }, "CLIENT_CUSTOMMSG_AUCTION(269) [int 5]"));
+        Assert.True(GameHarness.StepUntil(() => Stalls() > stalls, 3, 5));
         GameHarness.Click(Auction + "CloseBtn");
         Assert.True(GameHarness.StepUntil(() => !GameHarness.IsOpen<AuctionPanel>(), 2));
     }
@@ -232,6 +234,11 @@ public class ShopPvpJobTests
         Assert.True(Job.Sends(() => ExecuteClick(rows["Foe2"].gameObject), "CLIENT_CUSTOMMSG_SNS_DATA(14) [int 9, widestr \"Foe2\"]"));
         Assert.True(GameHarness.StepUntil(() => Shown("Foe2"), 3, 5));
         Assert.Equal("7000", GameHarness.TextAt(Revenge + "EnemyMainFightNum"));
+        // The foe already shown, chosen again, is not asked for.
+        int asked = GameHarness.Shared.ServerLog.Count(l => l.Contains("SNS_DATA(14) [int 9"));
+        ExecuteClick(rows["Foe2"].gameObject);
+        GameHarness.StepUntil(() => false, 0.3, 5);
+        Assert.Equal(asked, GameHarness.Shared.ServerLog.Count(l => l.Contains("SNS_DATA(14) [int 9")));
         GameHarness.Click(Revenge + "CloseBtn");
         Assert.True(GameHarness.StepUntil(() => !GameHarness.IsOpen<EnemyChallengePanel>(), 2));
     }
@@ -332,8 +339,9 @@ public class ShopPvpJobTests
         Transform tabs = GameHarness.Find(Limit + "TabGrid").transform;
         GameObject wishTab = tabs.Cast<Transform>().Select(t => t.gameObject).Single(t => t.activeSelf);
         // The wish tab asks for the wish's state; the world's (one free draw left, 10 wish points) asks for the pool.
+        int pools = GameHarness.Shared.ServerLog.Count(l => l.Contains("CLIENT_CUSTOMMSG_ACT_WISH(275) [int 2]"));
         Assert.True(Job.Sends(() => ExecuteClick(wishTab), "CLIENT_CUSTOMMSG_ACT_WISH(275) [int 0]"));
-        Assert.True(Job.Sends(() => { }, "CLIENT_CUSTOMMSG_ACT_WISH(275) [int 2]"));
+        Assert.True(GameHarness.StepUntil(() => GameHarness.Shared.ServerLog.Count(l => l.Contains("CLIENT_CUSTOMMSG_ACT_WISH(275) [int 2]")) > pools, 3, 5));
         // The world's pool: 20 gold a draw, two prizes ("item:count", level, slot).
         Assert.True(GameHarness.StepUntil(() => GameHarness.TextAt(Limit + "OnceWish/Cost") == "20", 3, 5));
         Assert.Equal("WishPanel_Free", GameHarness.TextAt(Limit + "OneBtn/Text"));
