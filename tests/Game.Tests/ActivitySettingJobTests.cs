@@ -90,9 +90,9 @@ public class ActivitySettingJobTests
         Tap(panel.FindChild<Transform>("prefabContainer").GetChild(0).gameObject.FindChild<Transform>("acContainer").GetChild(0).gameObject);
         Assert.Equal("Act_1", panel.FindChild<Text>("activityTitle").text);
         GameHarness.Click(UI + "ActivityPanel/DesClosedBtn");
-        // The limited-time tab: the world boss (4).
+        // The limited-time tab: the world boss (4) and the guild war (36).
         GameHarness.Click(UI + "ActivityPanel/Tab02");
-        Assert.Equal(new[] { "Act_4" }, shown().Select(i => i.gameObject.FindChild<Text>("name").text));
+        Assert.Equal(new[] { "Act_4", "Act_36" }, shown().Select(i => i.gameObject.FindChild<Text>("name").text));
         // Back on the daily tab, the spy's go button opens the spy panel, which the default world's task shows.
         GameHarness.Click(UI + "ActivityPanel/Tab01");
         JobWire.Sends("CLIENT_CUSTOMMSG_QUEST_MSG(801) [int 24, int 6]", () => Tap(shown()[1].gameObject.FindChild("gotBtn")));
