@@ -215,10 +215,16 @@ public class SocialJobTests
         Assert.Contains(GameHarness.Shared.ServerLog, l => l.Contains("CLIENT_CUSTOMMSG_GUILD(203) [int 0, widestr \"Guild3\"]"));
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<GuildInfoPanel>() && !GameHarness.IsOpen<GuildListPanel>(), 2));
         Assert.True(GameHarness.StepUntil(() => GameHarness.TextAt(UI + "GuildInfoPanel/AllPanel/Left/InfoPanel/GuildNameBG/GuildName") == "Guild3", 2, 5));
+        // The role is in it (its GuildName, which the guild war reads, set by the server).
+        Assert.True(ObjectManager.mRole.IsJionGuild());
         // Its activities (GuildLocalActivity's two rows).
         Assert.Equal(2, Panel<GuildInfoPanel>().gameObject.FindChild<Transform>("AllPanel/Left/ActivityPanel/Content")
             .GetComponentsInChildren<Text>().Count(t => t.name == "textActivityName"));
-        CloseBy<GuildInfoPanel>("GuildInfoPanel/BG_Closed/ClosedBtn");
+        // Leaving it after the prompt: the server's quit result closes the panel and clears GuildName.
+        GameHarness.Click(UI + "GuildInfoPanel/QuitBtn");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<SystemPrompt>(), 2, 5));
+        JobWire.Sends("CLIENT_CUSTOMMSG_GUILD(203) [int 2]", () => GameHarness.Click(UI + "SystemPrompt/sure"));
+        Assert.True(GameHarness.StepUntil(() => !GameHarness.IsOpen<GuildInfoPanel>() && !ObjectManager.mRole.IsJionGuild(), 2, 5));
     }
 
     [Fact]
