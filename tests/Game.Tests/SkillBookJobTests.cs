@@ -87,15 +87,7 @@ public class SkillBookJobTests
     {
         string panel = Open<SkillPanel>("skill");
         GameHarness.Click(panel + "initiative/Center/showPassiveBtn");
-        foreach (int pos in Instance.Get<MeridianDataView>().meridianPosItemDic.Keys.ToList()) RemoveViewObject(15, pos);
-        // No stone set: a notice, no panel.
-        GameHarness.Click(panel + "soulAttrBtn");
-        Assert.False(GameHarness.IsOpen<MerdianSoulPanel>());
-        Assert.True(GameHarness.StepUntil(() => UIManager.GetPanelScript<SystemText>().GetComponentsInChildren<Text>(true).Any(t => t.text == "HaveNoSoulType"), 1, 5));
-        // Two stones of soul 1 (its 2-stone attributes lit), one of soul 2.
-        ReceiveViewAdd(GameHarness.Shared, 15, 1, "{\"Config\": \"Stone1\", \"UniqueID\": \"s1\", \"Level\": 1, \"ColorLevel\": 1}");
-        ReceiveViewAdd(GameHarness.Shared, 15, 2, "{\"Config\": \"Stone1\", \"UniqueID\": \"s2\", \"Level\": 1, \"ColorLevel\": 2}");
-        ReceiveViewAdd(GameHarness.Shared, 15, 4, "{\"Config\": \"Stone2\", \"UniqueID\": \"s4\", \"Level\": 1, \"ColorLevel\": 1}");
+        // The default world's stones (view 15): two of soul 1 (its 2-stone attributes lit), one of soul 2.
         GameHarness.Click(panel + "soulAttrBtn");
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<MerdianSoulPanel>(), 3, 5));
         Transform souls = UIManager.GetPanelScript<MerdianSoulPanel>().gameObject.FindChild<Transform>("SoulPrefabContainer");
@@ -104,7 +96,15 @@ public class SkillBookJobTests
         Assert.Equal("<color=#258838>2  HPAdd:+100  AttackAdd:+10</color>", first[0].text);
         Assert.Equal("<color=#3F4747>4  HPAdd:+200  AttackAdd:+20</color>", first[1].text);
         GameHarness.Click(Job.UI + "MerdianSoulPanel/awardBackBtn");
-        foreach (int pos in new[] { 1, 2, 4 }) RemoveViewObject(15, pos);
+        // No stone set: a notice, no panel.
+        foreach (int pos in Instance.Get<MeridianDataView>().meridianPosItemDic.Keys.ToList()) RemoveViewObject(15, pos);
+        GameHarness.Click(panel + "soulAttrBtn");
+        Assert.False(GameHarness.IsOpen<MerdianSoulPanel>());
+        Assert.True(GameHarness.StepUntil(() => UIManager.GetPanelScript<SystemText>().GetComponentsInChildren<Text>(true).Any(t => t.text == "HaveNoSoulType"), 1, 5));
+        // The world's stones back.
+        ReceiveViewAdd(GameHarness.Shared, 15, 1, "{\"Config\": \"Stone1\", \"UniqueID\": \"s1\", \"Level\": 1, \"ColorLevel\": 1}");
+        ReceiveViewAdd(GameHarness.Shared, 15, 2, "{\"Config\": \"Stone1\", \"UniqueID\": \"s2\", \"Level\": 1, \"ColorLevel\": 2}");
+        ReceiveViewAdd(GameHarness.Shared, 15, 4, "{\"Config\": \"Stone2\", \"UniqueID\": \"s4\", \"Level\": 1, \"ColorLevel\": 1}");
         Job.Close<SkillPanel>();
     }
 
