@@ -475,8 +475,10 @@ namespace GameServer
             }
             string name = Enum.GetName(typeof(CustomHeader), header) ?? "?";
             Server.Log(string.Format("{0}<- Custom(10) serial={1} {2}({3}) [{4}]", m_strTag, serial, name, header, string.Join(", ", args)));
+            JsonElement own;
+            SceneSection("replies", out own);
             if (m_role != null)
-                foreach (JsonElement reply in m_world.Replies(header, args))
+                foreach (JsonElement reply in m_world.Replies(header, args, own))
                 {
                     JsonElement part;
                     if (reply.TryGetProperty("send", out part))

@@ -58,7 +58,8 @@ namespace GameServer
     /// {job}, {sex}, {index} and {account} of the chosen role. "replies" [{"on": CustomHeader name or
     /// number, "args": [value...], "send": [custom...], "props": {...}}...]: when the client sends that custom with
     /// args starting with those values, the "send" customs go back and the player's "props" change. "moves" [{"on",
-    /// "args", "scene": {props}, "position", "objects", "onReady"}...]: that custom moves the role into that scene (see Move).
+    /// "args", "scene": {props}, "position", "objects", "onReady", "replies"}...]: that custom moves the role into that scene (see Move);
+    /// its "replies" answer only while the role is in that scene.
     /// </summary>
     public class World
     {
@@ -245,21 +246,26 @@ namespace GameServer
 
         /// <summary>
         /// The "replies" whose "on" (CustomHeader name or number) is the client's
-        /// custom and whose "args" are the first of its args (logged as "type value").
+        /// custom and whose "args" are the first of its args (logged as "type value"), then
+        /// those of `scene` (the moved-into scene's own "replies", if any).
         /// </summary>
-        public List<JsonElement> Replies(int header, List<string> args)
+        public List<JsonElement> Replies(int header, List<string> args, JsonElement scene = default(JsonElement))
         {
             List<JsonElement> sends = new List<JsonElement>();
             foreach (JsonElement reply in Section("replies", "[]").EnumerateArray())
                 if (Matches(reply, header, args))
                     sends.Add(reply);
+            if (scene.ValueKind == JsonValueKind.Array)
+                foreach (JsonElement reply in scene.EnumerateArray())
+                    if (Matches(reply, header, args))
+                        sends.Add(reply);
             return sends;
         }
 
         /// <summary>
         /// The first of "moves" whose "on" and "args" match the client's custom (as for "replies"):
         /// it names the scene the role is moved into ("scene" props, "position", "objects",
-        /// "onReady"); one without "scene" moves the role back to the world's own scene.
+        /// "onReady", "replies"); one without "scene" moves the role back to the world's own scene.
         /// </summary>
         public bool Move(int header, List<string> args, out JsonElement move)
         {
