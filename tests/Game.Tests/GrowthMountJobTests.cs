@@ -14,7 +14,7 @@ public class GrowthMountJobTests
 
     public GrowthMountJobTests() { GameHarness.Shared.CreateRoleAndEnter("GrMnt"); }
 
-    static string Open<T>(string hudButton) where T : PanelLogic
+    internal static string Open<T>(string hudButton) where T : PanelLogic
     {
         GameHarness.StepUntil(() => false, 0.6); // the HUD keeps half a second between two clicks
         GameHarness.Click(HUD + hudButton);

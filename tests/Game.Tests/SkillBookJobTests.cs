@@ -9,6 +9,7 @@ using UnityEngine.Headless;
 using UnityEngine.UI;
 using Xunit;
 using static WorldItemJobTests;
+using static GrowthMountJobTests;
 
 [Collection(GameHarness.Collection)]
 public class SkillBookJobTests
@@ -16,15 +17,6 @@ public class SkillBookJobTests
     const string HUD = Job.UI + "PlayerMainPanel/";
 
     public SkillBookJobTests() { GameHarness.Shared.CreateRoleAndEnter("SkBook"); }
-
-    static string Open<T>(string hudButton) where T : PanelLogic
-    {
-        GameHarness.StepUntil(() => false, 0.6); // the HUD keeps half a second between two clicks
-        GameHarness.Click(HUD + hudButton);
-        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<T>(), 3, 5), typeof(T).Name + " open");
-        GameHarness.StepUntil(() => false, 0.3, 5);
-        return Job.UI + typeof(T).Name + "/";
-    }
 
     /// <summary>The game's log lines while act runs.</summary>
     static List<string> Logged(Action act)
