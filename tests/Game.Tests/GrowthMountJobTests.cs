@@ -183,11 +183,12 @@ public class GrowthMountJobTests
         // SC_MOUNT_SKIN_MSG_RES: mount index, count, then (skin id, state, new flag) each.
         Job.Receive(CMsgHeader.CLIENT_CUSTOM_MOUNT, 1, 1, 2, "MountSkin11", 1, 0, "MountSkin12", 0, 1);
         Assert.Equal(new[] { "MountSkin11", "MountSkin12" }, ObjectManager.mRole.mountSkinItemDatas.Keys);
-        // The feeding page: both feeds listed, the step's feeding against its need; none held, so none to use.
+        // The feeding page: both feeds listed, the step's feeding against its need; the bag's one Item9303 shown held.
         GameHarness.Click(panel + "upgradeBtn");
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<MountUpgradePanel>(), 3, 5));
         GameObject feeds = UIManager.GetPanelScript<MountUpgradePanel>().gameObject;
         Assert.Equal(new[] { "Item9302", "Item9303" }, feeds.GetComponentsInChildren<Text>().Where(x => x.name == "name").Select(x => x.text));
+        Assert.Equal(new[] { false, true }, new[] { "Item9302", "Item9303" }.Select(id => feeds.FindChild(id).FindChild<Transform>("normalItemContainer").Cast<Transform>().Any(x => x.gameObject.activeSelf)));
         Assert.Equal("0/20", feeds.FindChild<Text>("FeedValue").text);
         Job.Close<MountUpgradePanel>();
         Job.Close<MountPanel>();

@@ -139,16 +139,17 @@ public class SkillBookJobTests
         string skin = panel + "Root/Bottom/Right/Skin/", list = skin + "ScrollView/Viewport/Content/";
         GameHarness.Click(list + "SkinItem_1/Image_Frame");
         Assert.True(Job.Sends(() => GameHarness.Click(skin + "ActivePart/ActiveBtn"), "CLIENT_CUSTOMMSG_RIDE(221) [int 2, string \"MountSkin12\", int 1]"));
-        // MountSkin22: unlocked after MountSkin21 with two Item9303, which the bag lacks.
+        // MountSkin21 takes one Item9303, which the world's bag holds; MountSkin22 (after it) takes two.
+        string confirm = panel + "GetPanel/Root/Content/UnLockItem001/ConfirmBtn";
+        GameHarness.Click(list + "SkinItem_2/Image_Frame");
+        Assert.Equal("Item9303*1", GameHarness.TextAt(skin + "UnLockPart/CostItem/CostItemName"));
+        GameHarness.Click(skin + "UnLockPart/UnlockBtn");
+        Assert.True(Job.Sends(() => GameHarness.Click(confirm), "CLIENT_CUSTOMMSG_RIDE(221) [int 10, string \"MountSkin21\", int 1]"));
         GameHarness.Click(list + "SkinItem_3/Image_Frame");
         Assert.Equal("MountSkin21Name", GameHarness.TextAt(skin + "UnLockPart/PreSkin/UnlockMountName"));
         Assert.Equal("Item9303*2", GameHarness.TextAt(skin + "UnLockPart/CostItem/CostItemName"));
         GameHarness.Click(skin + "UnLockPart/UnlockBtn");
-        string confirm = panel + "GetPanel/Root/Content/UnLockItem001/ConfirmBtn";
         Assert.False(Job.Sends(() => GameHarness.Click(confirm), "CLIENT_CUSTOMMSG_RIDE(221) [int 10,"));
-        ReceiveViewAdd(GameHarness.Shared, 2, 13, "{\"Config\": \"Item9303\", \"UniqueID\": \"b13\", \"Amount\": 2}");
-        Assert.True(Job.Sends(() => GameHarness.Click(confirm), "CLIENT_CUSTOMMSG_RIDE(221) [int 10, string \"MountSkin22\", int 1]"));
-        RemoveViewObject(2, 13);
         Job.Close<MountPanel>();
     }
 
