@@ -131,12 +131,16 @@ public class SkillBookJobTests
         string skin = panel + "Root/Bottom/Right/Skin/", list = skin + "ScrollView/Viewport/Content/";
         GameHarness.Click(list + "SkinItem_1/Image_Frame");
         Assert.True(Job.Sends(() => GameHarness.Click(skin + "ActivePart/ActiveBtn"), "CLIENT_CUSTOMMSG_RIDE(221) [int 2, string \"MountSkin12\", int 1]"));
+        // The world answers with the skin list (MountSkin12 worn), then MountSkin21 unlocked (held).
+        Assert.True(GameHarness.StepUntil(() => GameHarness.Find(list + "SkinItem_1/InUse").activeSelf, 2, 5));
         // MountSkin21 takes one Item9303, which the world's bag holds; MountSkin22 (after it) takes two.
         string confirm = panel + "GetPanel/Root/Content/UnLockItem001/ConfirmBtn";
         GameHarness.Click(list + "SkinItem_2/Image_Frame");
         Assert.Equal("Item9303*1", GameHarness.TextAt(skin + "UnLockPart/CostItem/CostItemName"));
         GameHarness.Click(skin + "UnLockPart/UnlockBtn");
         Assert.True(Job.Sends(() => GameHarness.Click(confirm), "CLIENT_CUSTOMMSG_RIDE(221) [int 10, string \"MountSkin21\", int 1]"));
+        Assert.True(GameHarness.StepUntil(() => GameHarness.Find(list + "SkinItem_2/HaveIt").activeSelf, 2, 5));
+        Assert.False(GameHarness.Find(skin + "UnLockPart/UnlockBtn").activeSelf);
         GameHarness.Click(list + "SkinItem_3/Image_Frame");
         Assert.Equal("MountSkin21Name", GameHarness.TextAt(skin + "UnLockPart/PreSkin/UnlockMountName"));
         Assert.Equal("Item9303*2", GameHarness.TextAt(skin + "UnLockPart/CostItem/CostItemName"));
