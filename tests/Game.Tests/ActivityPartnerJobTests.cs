@@ -23,9 +23,16 @@ public class ActivityPartnerJobTests
     [Fact]
     public void QuizQuestionIsAnsweredFromThePanel()
     {
-        // ANSWER_QUEST_REPLY 1, countdown (1 = task question): question 7, 30 seconds.
-        Job.Receive(CMsgHeader.CLIENT_MSG_ANSWER_QUEST_REPLY, 1, 1, 7, 30);
-        Assert.True(GameHarness.IsOpen<AnswerPanel>());
+        // Escort 1 started from the HUD: the role walks to the escort NPC and asks for it (ESCORT 2).
+        GameHarness.Click(Job.UI + "PlayerMainPanel/escort");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<EscortPanel>() && GameHarness.TextAt(Job.UI + "EscortPanel/QC0/Money") == "500", 5, 5));
+        GameHarness.Click(Job.UI + "EscortPanel/Lv0");
+        GameHarness.Click(Job.UI + "EscortPanel/QC0/ConfirmBtn");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<SystemPrompt>(), 3, 5));
+        Assert.True(Job.Sends(() => GameHarness.Click(Job.UI + "SystemPrompt/sure"), "CLIENT_CUSTOMMSG_ESCORT(265) [int 2, int 1]"));
+        // The default world's ANSWER_QUEST_REPLY 1, countdown (1 = task question): question 7, 30 seconds.
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<AnswerPanel>(), 3, 5));
+        Assert.Equal("Q7", GameHarness.TextAt(Job.UI + "AnswerPanel/QuestionTitle"));
         // Confirmed with no answer chosen: nothing goes out.
         Assert.False(Job.Sends(() => GameHarness.Click(Job.UI + "AnswerPanel/Confirm"), "CLIENT_CUSTOMMSG_ANSWER(256)"));
         GameHarness.Click(Job.UI + "AnswerPanel/B");
@@ -34,7 +41,11 @@ public class ActivityPartnerJobTests
         Assert.True(GameHarness.StepUntil(() => GameHarness.TextAt(Job.UI + "AnswerPanel/QuestionTitle") == "Q8", 3, 5));
         GameHarness.Click(Job.UI + "AnswerPanel/C");
         Assert.True(Job.Sends(() => GameHarness.Click(Job.UI + "AnswerPanel/Confirm"), "CLIENT_CUSTOMMSG_ANSWER(256) [int 1, int 1, int 8, string \"Q8C\"]"));
-        Job.Close<AnswerPanel>();
+        // Given up from Cancel and its prompt: the panel closes.
+        GameHarness.Click(Job.UI + "AnswerPanel/Cancel");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<SystemPrompt>(), 3, 5));
+        Assert.True(Job.Sends(() => GameHarness.Click(Job.UI + "SystemPrompt/sure"), "CLIENT_CUSTOMMSG_ANSWER(256) [int 2, int 1]"));
+        Assert.False(GameHarness.IsOpen<AnswerPanel>());
     }
 
     [Fact]

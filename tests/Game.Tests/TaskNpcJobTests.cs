@@ -84,6 +84,11 @@ public class TaskNpcJobTests
         GameHarness.Click(UI + "EscortPanel/QC0/ConfirmBtn");
         WaitFor(() => GameHarness.IsOpen<SystemPrompt>(), "the escort prompt");
         JobWire.Sends("CLIENT_CUSTOMMSG_ESCORT(265) [int 2, int 1]", () => WorldJobTests.Click(UIManager.GetPanelScript<SystemPrompt>().gameObject.FindChild<Button>("sure")));
+        // The default world's escort question comes (ActivityPartnerJobTests answers it): given up from Cancel and its prompt.
+        WaitFor(() => GameHarness.IsOpen<AnswerPanel>(), "the escort question");
+        GameHarness.Click(UI + "AnswerPanel/Cancel");
+        WaitFor(() => GameHarness.IsOpen<SystemPrompt>(), "the give-up prompt");
+        JobWire.Sends("CLIENT_CUSTOMMSG_ANSWER(256) [int 2, int 1]", () => GameHarness.Click(UI + "SystemPrompt/sure"));
         // Matching: the default world's role is in a team, so its own team panel opens and asks for the team.
         GameHarness.Click(UI + "PlayerMainPanel/escort");
         WaitFor(() => GameHarness.IsOpen<EscortPanel>(), "EscortPanel");
