@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Net.Sockets;
 using System.Text;
 using System.Text.Json;
@@ -34,6 +35,8 @@ namespace GameServer
         JsonElement m_scene;
         /// <summary>While a scene change is written: its frames, sent in one write so that the client takes them in one frame.</summary>
         System.IO.MemoryStream m_batch;
+        // The player's record rows as the client holds them (from "rows", then the replies' changes).
+        Dictionary<string, List<string[]>> m_rows;
 
         public GameSession(Server server, TcpClient client, int id)
         {
@@ -300,6 +303,7 @@ namespace GameServer
             }
             Send(ar, "RecordTable(10) " + m_world.Records.Count + " records");
 
+            m_rows = null;
             SendEntry(vars);
 
             foreach (JsonElement view in m_world.Section("views", "[]").EnumerateArray())
@@ -375,30 +379,182 @@ namespace GameServer
             m_batch = null;
         }
 
-        // The player's records ("rows"), each table's rows in one RecordAddRow.
+        // The player's records ("rows", with the replies' changes since entry), each table's rows in one RecordAddRow.
         void SendRows(Dictionary<string, string> vars)
         {
-            ObjectID player = m_world.PlayerId;
-            StoreArchive ar;
-            foreach (JsonProperty rows in m_world.Section("rows").EnumerateObject())
+            if (m_rows == null)
             {
-                int recIndex = m_world.RecordIndex(rows.Name);
+                m_rows = new Dictionary<string, List<string[]>>();
+                foreach (JsonProperty rows in m_world.Section("rows").EnumerateObject())
+                {
+                    if (m_world.RecordIndex(rows.Name) < 0)
+                    {
+                        Server.Log("world: record " + rows.Name + " is not in \"records\", not sent");
+                        continue;
+                    }
+                    m_rows[rows.Name] = RowTexts(rows.Name, rows.Value, vars);
+                }
+            }
+            foreach (KeyValuePair<string, List<string[]>> rows in m_rows)
+                SendAddRows(rows.Key, 0, rows.Value);
+        }
+
+        List<string[]> RowTexts(string record, JsonElement rows, Dictionary<string, string> vars)
+        {
+            int cols = m_world.Records[m_world.RecordIndex(record)].Value.Length;
+            List<string[]> texts = new List<string[]>();
+            foreach (JsonElement row in rows.EnumerateArray())
+            {
+                string[] text = new string[cols];
+                for (int c = 0; c < cols; c++)
+                    text[c] = World.Text(row[c], vars);
+                texts.Add(text);
+            }
+            return texts;
+        }
+
+        // RecordAddRow: u8 isView (0), the player, u16 record index, u16 first row, u16 count, the rows' values.
+        void SendAddRows(string record, int first, List<string[]> rows)
+        {
+            int recIndex = m_world.RecordIndex(record);
+            int[] cols = m_world.Records[recIndex].Value;
+            StoreArchive ar = BeginRecord(MessageType.SM_RECORD_ADDROW, recIndex);
+            ar.WriteUInt16((uint)first);
+            ar.WriteUInt16((uint)rows.Count);
+            foreach (string[] row in rows)
+                for (int c = 0; c < cols.Length; c++)
+                    World.WriteValue(ar, cols[c], row[c]);
+            Send(ar, "RecordAddRow(24) " + record + " row=" + first + " rows=" + rows.Count);
+        }
+
+        StoreArchive BeginRecord(int type, int recIndex)
+        {
+            StoreArchive ar = Begin(type);
+            ar.WriteUInt8(0); // scene object
+            ar.WriteObject(m_world.PlayerId);
+            ar.WriteUInt16((uint)recIndex);
+            return ar;
+        }
+
+        /// <summary>
+        /// A reply's "records" changes of the player's records: {"add": record, "rows": [...]} appends
+        /// rows; {"set": record, "row": N or "where": [col, value], "cells": [[col, value], ...]} changes
+        /// cells of that row (RecordGrid); {"del": record, "row"/"where"} removes it; {"clear": record}
+        /// empties the table. A row that "where" does not find is left as it is (logged).
+        /// </summary>
+        void ChangeRecords(JsonElement changes, Dictionary<string, string> vars)
+        {
+            foreach (JsonElement change in changes.EnumerateArray())
+            {
+                JsonProperty op = change.EnumerateObject().First();
+                string record = op.Value.GetString();
+                int recIndex = m_world.RecordIndex(record);
                 if (recIndex < 0)
                 {
-                    Server.Log("world: record " + rows.Name + " is not in \"records\", not sent");
+                    Server.Log("world: record " + record + " is not in \"records\", not changed");
                     continue;
                 }
+                List<string[]> rows;
+                if (!m_rows.TryGetValue(record, out rows))
+                    m_rows[record] = rows = new List<string[]>();
+                if (op.Name == "add")
+                {
+                    List<string[]> added = RowTexts(record, change.GetProperty("rows"), vars);
+                    SendAddRows(record, rows.Count, added);
+                    rows.AddRange(added);
+                    continue;
+                }
+                if (op.Name == "clear")
+                {
+                    rows.Clear();
+                    Send(BeginRecord(MessageType.SM_RECORD_CLEAR, recIndex), "RecordClear(27) " + record);
+                    continue;
+                }
+                int row = FindRow(rows, change, vars);
+                if (row < 0)
+                {
+                    Server.Log("world: no row of " + record + " " + change.GetRawText() + ", not changed");
+                    continue;
+                }
+                StoreArchive ar = BeginRecord(op.Name == "del" ? MessageType.SM_RECORD_DELROW : MessageType.SM_RECORD_GRID, recIndex);
+                if (op.Name == "del")
+                {
+                    rows.RemoveAt(row);
+                    ar.WriteUInt16((uint)row);
+                    Send(ar, "RecordDelRow(25) " + record + " row=" + row);
+                    continue;
+                }
+                // RecordGrid: u16 count, then (u16 row, u8 col, value) each.
+                JsonElement cells = change.GetProperty("cells");
                 int[] cols = m_world.Records[recIndex].Value;
-                ar = Begin(MessageType.SM_RECORD_ADDROW);
-                ar.WriteUInt8(0); // scene object
-                ar.WriteObject(player);
-                ar.WriteUInt16((uint)recIndex);
-                ar.WriteUInt16(0);
-                ar.WriteUInt16((uint)rows.Value.GetArrayLength());
-                foreach (JsonElement row in rows.Value.EnumerateArray())
-                    for (int c = 0; c < cols.Length; c++)
-                        World.WriteValue(ar, cols[c], World.Text(row[c], vars));
-                Send(ar, "RecordAddRow(24) " + rows.Name + " rows=" + rows.Value.GetArrayLength());
+                ar.WriteUInt16((uint)cells.GetArrayLength());
+                foreach (JsonElement cell in cells.EnumerateArray())
+                {
+                    int col = cell[0].GetInt32();
+                    rows[row][col] = World.Text(cell[1], vars);
+                    ar.WriteUInt16((uint)row);
+                    ar.WriteUInt8((uint)col);
+                    World.WriteValue(ar, cols[col], rows[row][col]);
+                }
+                Send(ar, "RecordGrid(26) " + record + " row=" + row + " " + cells.GetRawText());
+            }
+        }
+
+        static int FindRow(List<string[]> rows, JsonElement change, Dictionary<string, string> vars)
+        {
+            JsonElement at;
+            if (change.TryGetProperty("row", out at))
+                return at.GetInt32() < rows.Count ? at.GetInt32() : -1;
+            at = change.GetProperty("where");
+            string value = World.Text(at[1], vars);
+            return rows.FindIndex(r => r[at[0].GetInt32()] == value);
+        }
+
+        /// <summary>
+        /// A reply's "views" changes: {"add": view, "index": N, "props": {...}} puts an item in that
+        /// slot (ViewAdd), {"set": view, "index": N, "props"} changes the item's properties,
+        /// {"remove": view, "index": N} takes it out, {"view": view, "props"} changes the view's own.
+        /// </summary>
+        void ChangeViews(JsonElement changes, Dictionary<string, string> vars)
+        {
+            foreach (JsonElement change in changes.EnumerateArray())
+            {
+                JsonProperty op = change.EnumerateObject().First();
+                int viewId = op.Value.GetInt32();
+                JsonElement props, at;
+                int index = change.TryGetProperty("index", out at) ? at.GetInt32() : 0;
+                change.TryGetProperty("props", out props);
+                StoreArchive ar;
+                switch (op.Name)
+                {
+                    case "add":
+                        ar = Begin(MessageType.SM_VIEW_ADD_OBJECT);
+                        ar.WriteUInt16((uint)viewId);
+                        ar.WriteInt16(index);
+                        m_world.WriteProps(ar, props, vars);
+                        Send(ar, "ViewAdd(33) view=" + viewId + " index=" + index);
+                        break;
+                    case "remove":
+                        ar = Begin(MessageType.SM_VIEW_REMOVE_OBJECT);
+                        ar.WriteUInt16((uint)viewId);
+                        ar.WriteInt16(index);
+                        Send(ar, "ViewRemove(34) view=" + viewId + " index=" + index);
+                        break;
+                    case "set":
+                        // ObjectProperty of a view item (isView 2): its id is (view, slot).
+                        ar = Begin(MessageType.SM_OBJECT_PROPERTY);
+                        ar.WriteUInt8(2);
+                        ar.WriteObject(new ObjectID((uint)viewId, (uint)index));
+                        m_world.WriteProps(ar, props, vars);
+                        Send(ar, "ObjectProperty(17) view=" + viewId + " index=" + index + " " + props.GetRawText());
+                        break;
+                    case "view":
+                        ar = Begin(MessageType.SM_VIEW_PROPERTY);
+                        ar.WriteUInt16((uint)viewId);
+                        m_world.WriteProps(ar, props, vars);
+                        Send(ar, "ViewProperty(32) view=" + viewId + " " + props.GetRawText());
+                        break;
+                }
             }
         }
 
@@ -481,17 +637,25 @@ namespace GameServer
                 foreach (JsonElement reply in m_world.Replies(header, args, own))
                 {
                     JsonElement part;
-                    if (reply.TryGetProperty("send", out part))
-                        SendCustoms(part, World.Vars(m_role, m_strAccount));
+                    // The request's own arguments are {arg0}, {arg1}... (their values) in the reply.
+                    Dictionary<string, string> vars = World.Vars(m_role, m_strAccount);
+                    for (int i = 0; i < args.Count; i++)
+                        vars["arg" + i] = World.ArgValue(args[i]);
+                    if (reply.TryGetProperty("records", out part))
+                        ChangeRecords(part, vars);
+                    if (reply.TryGetProperty("views", out part))
+                        ChangeViews(part, vars);
                     if (reply.TryGetProperty("props", out part))
                     {
                         // ObjectProperty: u8 isView (0, a scene object), the player, its changed properties.
                         StoreArchive ar = Begin(MessageType.SM_OBJECT_PROPERTY);
                         ar.WriteUInt8(0);
                         ar.WriteObject(m_world.PlayerId);
-                        m_world.WriteProps(ar, part, World.Vars(m_role, m_strAccount));
+                        m_world.WriteProps(ar, part, vars);
                         Send(ar, "ObjectProperty(17) player " + part.GetRawText());
                     }
+                    if (reply.TryGetProperty("send", out part))
+                        SendCustoms(part, vars);
                 }
             JsonElement move;
             if (m_role != null && m_world.Move(header, args, out move))

@@ -279,6 +279,13 @@ namespace GameServer
             return false;
         }
 
+        /// <summary>A logged request argument's value ("int 5" is 5, "string \"x\"" is x).</summary>
+        public static string ArgValue(string arg)
+        {
+            string value = arg.Substring(arg.IndexOf(' ') + 1);
+            return value.Length > 1 && value[0] == '"' ? value.Substring(1, value.Length - 2) : value;
+        }
+
         static bool Matches(JsonElement rule, int header, List<string> args)
         {
             JsonElement on = rule.GetProperty("on"), want;
