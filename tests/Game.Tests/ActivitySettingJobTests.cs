@@ -60,6 +60,9 @@ public class ActivitySettingJobTests
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<TaskAwardPanel>(), 2, 5));
         Assert.Equal(new[] { "CapitalCopper", "Item9001" }, AwardsShown().OrderBy(n => n));
         GameHarness.Click(UI + "TaskAwardPanel/CancelBtn");
+        // ... and marks it claimed (activity_award_rec state 2): its claim button goes.
+        Assert.True(GameHarness.StepUntil(() => chests.GetChild(0).Find("icon01").gameObject.activeSelf, 2, 5));
+        Assert.False(chests.GetChild(0).Find("icon").gameObject.activeSelf);
         // A chest not reached yet only shows what it holds (award_2, award_3); nothing is claimed.
         int before = game.ServerLog.Count;
         foreach (int chest in new[] { 1, 2 })
@@ -137,6 +140,11 @@ public class ActivitySettingJobTests
         Assert.False(open.FindChild("awardBtn").activeSelf);
         Assert.Contains(">3</color>/3", reached.FindChild<Text>("progress").text);
         JobWire.Sends("CLIENT_CUSTOMMSG_SEVEN_DAY_OBJ(280) [int 0, int 1, int 2]", () => Tap(reached.FindChild("awardBtn")));
+        // The default world answers with the goal's award and marks it claimed (seven_day_obj_award state 2).
+        Assert.True(GameHarness.StepUntil(() => goals.GetChild(0).gameObject.FindChild("haveAward").activeSelf, 2, 5));
+        Assert.False(goals.GetChild(0).gameObject.FindChild("awardBtn").activeSelf);
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<TaskAwardPanel>(), 2, 5));
+        Job.Close<TaskAwardPanel>();
         // Day 2 is not reached by a role created today: its goal is shown locked, with no buttons.
         Transform days = panel.FindChild<Transform>("BG/SevenDayMiddle/dayItemContainer");
         Assert.Equal(7, days.childCount);
@@ -304,6 +312,11 @@ public class ActivitySettingJobTests
         Assert.Equal(new[] { "Limit_Meridian", "Limit_Ride", "Limit_Wish" }, shown().OrderBy(t => t));
         System.Func<string, GameObject> tab = text => tabs.Cast<Transform>().Select(t => t.gameObject).First(t => t.activeSelf && t.FindChild<Text>("Text").text == text);
         Assert.True(Job.Sends(() => Tap(tab("Limit_Meridian")), "CLIENT_CUSTOMMSG_DYNAMIC_ACTIVITY(107) [int 1, int 11]"));
+        // The default world's state of 11 asks for its awards (2, 11), which list its two steps, not reached yet.
+        Assert.True(GameHarness.StepUntil(() => GameHarness.TextAt(UI + "LimitActivityPanel/activityDesc") == "Limit_Meridian_Desc", 3, 5));
+        WelfareItem[] awards = panel.FindChild<Transform>("awardList").GetComponentsInChildren<WelfareItem>();
+        Assert.Equal(new[] { "Limit_Meridian_1", "Limit_Meridian_2" }, awards.Select(a => a.gameObject.FindChild<Text>("awardDesc").text));
+        Assert.All(awards, a => Assert.True(a.gameObject.FindChild("notComnpleteBtn").activeSelf));
         Assert.True(Job.Sends(() => Tap(tab("Limit_Ride")), "CLIENT_CUSTOMMSG_DYNAMIC_ACTIVITY(107) [int 1, int 10]"));
         CloseBy(UI + "LimitActivityPanel/CloseBtn");
     }
@@ -327,6 +340,9 @@ public class ActivitySettingJobTests
         GameHarness.Click(UI + "WonderfulActivityPanel/Foundation/receiveBtn");
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<SystemPrompt>(), 2, 5));
         Assert.True(Job.Sends(() => GameHarness.Click(UI + "SystemPrompt/sure"), "CLIENT_CUSTOMMSG_FUND(288) [int 1]"));
+        // The default world sets the fund bought (PlayerFundFlag bit 0): the buy button goes, the level-1 item is claimable.
+        Assert.True(GameHarness.StepUntil(() => !GameHarness.Find(UI + "WonderfulActivityPanel/Foundation/receiveBtn").activeSelf, 2, 5));
+        Assert.True(GameHarness.Find(UI + "WonderfulActivityPanel/Foundation/Scroll View/Viewport/awardList/Prefab_FundationItem001/receiveBtn").activeSelf);
         CloseBy(UI + "WonderfulActivityPanel/CloseBtn");
     }
 
@@ -346,6 +362,9 @@ public class ActivitySettingJobTests
         Assert.False(tiers.GetChild(1).gameObject.FindChild("GetBtn").activeSelf);
         Assert.True(tiers.GetChild(1).gameObject.FindChild("NotReached").activeSelf);
         Assert.True(Job.Sends(() => Tap(tiers.GetChild(0).gameObject.FindChild("GetBtn")), "CLIENT_CUSTOMMSG_DYNAMIC_ACTIVITY(107) [int 3, int 8, int 1]"));
+        // The default world marks tier 1 claimed (state 2): its row shows it taken, with no claim button.
+        Assert.True(GameHarness.StepUntil(() => tiers.childCount == 2 && tiers.GetChild(0).gameObject.FindChild("HasGetBtn").activeSelf, 3, 5));
+        Assert.False(tiers.GetChild(0).gameObject.FindChild("GetBtn").activeSelf);
         CloseBy(UI + "CumulativeChargePanel/CloseBtn");
     }
 
@@ -396,7 +415,12 @@ public class ActivitySettingJobTests
         // The normal reclaim of the daily one costs 40 copper of the role's 10000.
         Tap(shown[1].FindChild("returnBtn"));
         Assert.True(Job.Sends(() => GameHarness.Click(UI + "SystemPrompt/sure"), "CLIENT_CUSTOMMSG_COMPENSATE_REWARD(241) [int 3, int 0]"));
-        Job.Close<ActivityReturnPanel>();
+        // The default world's result (0, done) takes the row out; reclaiming the last one closes the panel and the HUD's button.
+        Assert.True(GameHarness.StepUntil(() => !shown[1].activeSelf, 2, 5));
+        Tap(shown[0].FindChild("returnBtn"));
+        Assert.True(Job.Sends(() => GameHarness.Click(UI + "SystemPrompt/sure"), "CLIENT_CUSTOMMSG_COMPENSATE_REWARD(241) [int 1, int 0]"));
+        Assert.True(GameHarness.StepUntil(() => !GameHarness.IsOpen<ActivityReturnPanel>(), 2, 5));
+        Assert.False(GameHarness.Find(HUD + "ReturnMain").activeSelf);
     }
 
     [Fact]

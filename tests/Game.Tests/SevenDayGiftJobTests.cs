@@ -49,21 +49,29 @@ public class SevenDayGiftJobTests
         Assert.Equal(2, charges.Length);
         Assert.True(GameHarness.Find(charges[1] + "/root/Btns/UnComplete").activeSelf);
         JobWire.Sends("CLIENT_CUSTOMMSG_SEVEN_DAILY_CHARGE(289) [int 1, int 1]", () => GameHarness.Click(charges[0] + "/root/Btns/GetBtn"));
+        // The default world sets tier 1 claimed (SevenDailyChargeFlag bit 0).
+        Assert.True(GameHarness.StepUntil(() => GameHarness.Find(charges[0] + "/root/Btns/Completed").activeSelf, 2, 5));
         // The gifts (seven_daily_gift_rec: one of tier 1 left, none of tier 2): the first is bought for 30 gold.
         string[] gifts = Rows(Seven + "SevenDayCharge/Bottom/DailyGift/DailyGiftGroup");
         Assert.Equal(2, gifts.Length);
         Opens<SystemPrompt>(gifts[0] + "/root/Btns/GetBtn");
         JobWire.Sends("CLIENT_CUSTOMMSG_SEVEN_DAILY_CHARGE(289) [int 3, int 1]", () => GameHarness.Click(UI + "SystemPrompt/sure"));
+        // The default world takes the bought one off (seven_daily_gift_rec: 0 left of 1), so it is not sold again.
+        Assert.True(GameHarness.StepUntil(() => GameHarness.TextAt(gifts[0] + "/root/Text/Count") == "01", 2, 5));
         int before = game.ServerLog.Count;
+        GameHarness.Click(gifts[0] + "/root/Btns/GetBtn");
+        Assert.True(Shows("EM_DAILY_CHARGE_LACK_TIMES"));
         GameHarness.Click(gifts[1] + "/root/Btns/GetBtn");
         Assert.True(Shows("EM_DAILY_CHARGE_LACK_TIMES"));
         Assert.False(GameHarness.IsOpen<SystemPrompt>());
-        Assert.DoesNotContain(game.ServerLog.Skip(before), l => l.Contains("SEVEN_DAILY_CHARGE(289) [int 3, int 2]"));
+        Assert.DoesNotContain(game.ServerLog.Skip(before), l => l.Contains("SEVEN_DAILY_CHARGE(289) [int 3"));
         // Tab05: one day topped up (SevenConChargeProFalg 1) reaches the day-1 tier, not those of days 3 and 7.
         GameHarness.Click(Seven + "Root/RightTab/TabGrid/Tab05");
         string[] tiers = Rows(Seven + "SevenDayCon/Middle/ContinuousCharge/ContinuousItemGroup");
         Assert.Equal(new[] { true, false, false }, tiers.Select(t => GameHarness.Find(t + "/root/Btns/GetBtn").activeSelf));
         JobWire.Sends("CLIENT_CUSTOMMSG_SEVEN_DAILY_CHARGE(289) [int 2, int 1]", () => GameHarness.Click(tiers[0] + "/root/Btns/GetBtn"));
+        // The default world sets the day-1 tier claimed (SevenConChargeGetFalg bit 0).
+        Assert.True(GameHarness.StepUntil(() => GameHarness.Find(tiers[0] + "/root/Btns/Completed").activeSelf, 2, 5));
         GameHarness.Click(Seven + "Root/CloseBtn");
         Assert.True(GameHarness.StepUntil(() => !GameHarness.IsOpen<SevenDayAwardPanel>(), 2, 5));
     }
