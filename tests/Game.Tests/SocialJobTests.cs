@@ -102,13 +102,26 @@ public class SocialJobTests
         Text[] rows = Cells(Panel<FriendPanel>().gameObject.FindChild<LoopVerticalScrollRect>("MainScroll"));
         Assert.Equal(new[] { "Bai", "Lan", "Mei" }, rows.Where(t => t.name == "Name").Select(t => t.text).OrderBy(n => n).ToArray());
         Assert.Equal("12", rows.First(t => t.name == "Name" && t.text == "Bai").transform.parent.GetComponentsInChildren<Text>().First(t => t.name == "Level").text);
-        // Search: the recommendation list is asked for, then a name typed and added.
+        // Search: the recommendation list is asked for; the world's (friend_recommend_rec) shows: Yun and Zhu.
+        LoopVerticalScrollRect main = Panel<FriendPanel>().gameObject.FindChild<LoopVerticalScrollRect>("MainScroll");
+        System.Func<string[]> names = () => Cells(main).Where(t => t.name == "Name" && t.gameObject.activeInHierarchy).Select(t => t.text).OrderBy(n => n).ToArray();
         JobWire.Sends("CLIENT_CUSTOMMSG_FRIEND(202) [int 5, int 0, widestr \"\"]", () => GameHarness.Click(UI + "FriendPanel/SearchFriendBtn"));
+        Assert.True(GameHarness.StepUntil(() => names().SequenceEqual(new[] { "Yun", "Zhu" }), 2, 5));
         // An empty name is refused.
         GameHarness.Type(UI + "FriendPanel/FriendName", "");
         Assert.True(SendsNothing("CLIENT_CUSTOMMSG_FRIEND(202) [int 1,", () => GameHarness.Click(UI + "FriendPanel/TestAddBtn")));
+        // A typed name added: the world puts Yun in friend_rec, so the friend list shows it.
         GameHarness.Type(UI + "FriendPanel/FriendName", "Yun");
         JobWire.Sends("CLIENT_CUSTOMMSG_FRIEND(202) [int 1, widestr \"Yun\", int 0]", () => GameHarness.Click(UI + "FriendPanel/TestAddBtn"));
+        GameHarness.Click(UI + "FriendPanel/MyFriendBtn");
+        Assert.True(GameHarness.StepUntil(() => names().SequenceEqual(new[] { "Bai", "Lan", "Mei", "Yun" }), 2, 5));
+        // Deleting it from its row's menu, after the prompt: the world takes the row out.
+        WorldJobTests.Click(Cells(main).First(t => t.name == "Name" && t.text == "Yun").transform.parent.GetComponent<Button>());
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<SystemBtnList>(), 2));
+        UnityEngine.Headless.Pointer.Click(Panel<SystemBtnList>().GetComponentsInChildren<Text>().First(t => t.text == "FriendPanel_Title_DeleteFriend").transform.parent.gameObject);
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<SystemPrompt>(), 2));
+        JobWire.Sends("CLIENT_CUSTOMMSG_FRIEND(202) [int 2, widestr \"Yun\"]", () => GameHarness.Click(UI + "SystemPrompt/sure"));
+        Assert.True(GameHarness.StepUntil(() => names().SequenceEqual(new[] { "Bai", "Lan", "Mei" }), 2, 5));
         CloseBy<FriendPanel>("FriendPanel/CloseBtn");
     }
 
@@ -133,6 +146,12 @@ public class SocialJobTests
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<TaskAwardPanel>(), 2, 5));
         Assert.Equal(2, Panel<TaskAwardPanel>().gameObject.FindChild<Transform>("Awards").GetComponentsInChildren<NormalItem>().Length);
         CloseBy<TaskAwardPanel>("TaskAwardPanel/ConfirmBtn");
+        // Claim-all (kind 6) for mail_2's attachment left: the world's result names both mails; mail_2's item shows.
+        JobWire.Sends("CLIENT_CUSTOMMSG_SYSTEM_MAIL(204) [int 6]", () => GameHarness.Click(UI + "FriendPanel/GetAllAttachment"));
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<TaskAwardPanel>(), 2, 5));
+        Assert.Contains(Panel<TaskAwardPanel>().gameObject.FindChild<Transform>("Awards").GetComponentsInChildren<Text>(), t => t.name == "ItemName" && t.text.Contains(">Item9001<"));
+        CloseBy<TaskAwardPanel>("TaskAwardPanel/ConfirmBtn");
+        Assert.DoesNotContain(panel.FindChild<LoopVerticalScrollRect>("ScrollView").GetComponentsInChildren<Transform>(), t => t.name == "HasItem");
         // Nothing is left to claim: claim-all is refused.
         Assert.True(SendsNothing("CLIENT_CUSTOMMSG_SYSTEM_MAIL(204) [int 6]", () => GameHarness.Click(UI + "FriendPanel/GetAllAttachment")));
         CloseBy<FriendPanel>("FriendPanel/CloseBtn");
@@ -181,9 +200,9 @@ public class SocialJobTests
         Assert.True(SendsNothing("CLIENT_CUSTOMMSG_TEAM(215) [int " + (int)TeamPanel.SubMessageId.CLIENT_CUSTOMMSG_TEAM_SET_TEAM_OBJECT_ID + ",",
             () => GameHarness.Click(UI + "MyTeamPanel/teamConditionConfirmBtn")));
         GameHarness.Click(UI + "MyTeamPanel/conditionBackBtn");
-        // Leaving: the server takes the role out of its team (TeamID 0) and the panel closes.
+        // Leaving: the server takes the role out of its team (TeamID 0, team_rec emptied) and the panel closes.
         JobWire.Sends("CLIENT_CUSTOMMSG_TEAM(215) [int 4]", () => GameHarness.Click(UI + "MyTeamPanel/LeaveTeamBtn"));
-        Assert.True(GameHarness.StepUntil(() => !GameHarness.IsOpen<MyTeamPanel>(), 2, 5));
+        Assert.True(GameHarness.StepUntil(() => !GameHarness.IsOpen<MyTeamPanel>() && ObjectManager.mRole.teamMemberRecordData.GetAllData().Count == 0, 2, 5));
         FunctionMenu(false);
         // Without a team the HUD's team button opens the team list, which the server answers.
         JobWire.Sends("CLIENT_CUSTOMMSG_TEAM(215) [int " + (int)TeamPanel.SubMessageId.CLIENT_CUSTOMMSG_TEAM_GET_TEAM_LIST + ", int 1]",
@@ -195,6 +214,10 @@ public class SocialJobTests
         // Creating one: the server puts the role in its new team (TeamID 1) and the list closes itself.
         JobWire.Sends("CLIENT_CUSTOMMSG_TEAM(215) [int 1, int 1]", () => GameHarness.Click(UI + "TeamPanel/CreateTeamBtn"));
         Assert.True(GameHarness.StepUntil(() => !GameHarness.IsOpen<TeamPanel>(), 2, 5));
+        // The new team holds the role alone (its team_rec row as leader): the HUD's team list no longer shows Bai.
+        GameObject members = Panel<PlayerMainPanel>().gameObject.FindChild("RootNode/Root/LeftCenterPanel/LeftCenterPanelTweenNode/LeftBtnAni/GroupMoudle/TeamMemberContainer");
+        Assert.True(GameHarness.StepUntil(() => members.activeInHierarchy, 2, 5));
+        Assert.DoesNotContain(members.GetComponentsInChildren<Text>(), t => t.name == "PlayerName");
     }
 
     [Fact]
@@ -250,6 +273,8 @@ public class SocialJobTests
         Assert.Equal(new[] { "Lan", "Mei" }, names.Select(t => t.text).OrderBy(n => n).ToArray());
         Button confess = names.First(t => t.text == "Lan").transform.parent.GetComponentsInChildren<Button>().First(b => b.name == "Confess");
         JobWire.Sends("CLIENT_CUSTOMMSG_LOVERS(1111) [int 1, string \"uid_lan\"]", () => WorldJobTests.Click(confess));
+        // The world's confession result (CONFESS_RESULT 0): its notice shows.
+        Assert.True(GameHarness.StepUntil(() => UIManager.GetPanelScript<SystemText>().GetComponentsInChildren<Text>().Any(t => t.text == "sys_marry_conpess_req"), 2, 5));
         CloseBy<FriendPanel>("FriendPanel/CloseBtn");
         if (GameHarness.IsOpen<MarryPanel>()) CloseBy<MarryPanel>("MarryPanel/closeBtn");
     }
@@ -272,6 +297,9 @@ public class SocialJobTests
         GameHarness.Type(UI + "RedPacketPanel/Root/RedPacketPanel/BG/ContentInputField", "rp_wish_3");
         JobWire.Sends("CLIENT_CUSTOMMSG_RED_PACKET_MODULE(239) [int 0, int 0, int 100, int 10, widestr \"rp_wish_3\", widestr \"\"]",
             () => GameHarness.Click(UI + "RedPacketPanel/Root/RedPacketPanel/BG/ConfirmBtn"));
+        // The world's list with the role's own packet: three rows, one of them the role's.
+        Assert.True(GameHarness.StepUntil(() => rows.GetComponentsInChildren<RedPacketItem>().Length == 3, 2, 5));
+        Assert.Contains(rows.GetComponentsInChildren<Text>(), t => t.name == "Name" && t.text == GameHarness.TextAt(HUD + "roleName"));
         CloseBy<RedPacketPanel>("RedPacketPanel/Root/BG/Up/CloseBtn");
     }
 
@@ -320,6 +348,11 @@ public class SocialJobTests
         Assert.True(SendsNothing("CLIENT_CUSTOMMSG_MASTER_APPRENTICE(268) [int 16,", () => GameHarness.Click(bottom + "RecruitMasterBtn")));
         GameHarness.Type(bottom + "InputArea02", "ma_3");
         JobWire.Sends("CLIENT_CUSTOMMSG_MASTER_APPRENTICE(268) [int 16, widestr \"ma_3\"]", () => GameHarness.Click(bottom + "RecruitMasterBtn"));
+        // The world keeps the words (MasterAprtcContent): they show and the button cancels them, which the world clears.
+        Assert.True(GameHarness.StepUntil(() => GameHarness.TextAt(bottom + "InputArea02/Placeholder") == "ma_3", 2, 5));
+        Assert.Equal("FriendPanel_ReleaseRecruitCancel", GameHarness.TextAt(bottom + "RecruitMasterBtn/Text"));
+        JobWire.Sends("CLIENT_CUSTOMMSG_MASTER_APPRENTICE(268) [int 17]", () => GameHarness.Click(bottom + "RecruitMasterBtn"));
+        Assert.True(GameHarness.StepUntil(() => GameHarness.TextAt(bottom + "RecruitMasterBtn/Text") == "FriendPanel_ReleaseRecruitOK", 2, 5));
         GameHarness.Click(UI + "FriendPanel/Root/BottomApprentice/Bg/ClostBtn");
         CloseBy<FriendPanel>("FriendPanel/CloseBtn");
     }
