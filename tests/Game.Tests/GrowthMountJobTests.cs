@@ -175,7 +175,7 @@ public class GrowthMountJobTests
     [Fact]
     public void MountsRideShowTheSkinsAndTheFeeds()
     {
-        // world.json: Mount1 (level 3, step 1, feeding 20) and Mount2 in view 11; scene 1001 allows riding.
+        // world.json: Mount1 (level 3, step 1, feeding 20) and Mount2 in view 11; scene 101 allows riding.
         GameHarness.StepUntil(() => false, 0.6);
         Assert.True(Job.Sends(() => GameHarness.Click(HUD + "ride"), "CLIENT_CUSTOMMSG_RIDE(221) [int 6, int 0]"));
         string panel = null;

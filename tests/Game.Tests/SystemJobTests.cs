@@ -18,7 +18,7 @@ public class SystemJobTests
         RoleInfoData roles = TemplateManager.GetTemplateData<RoleInfoData>();
         Assert.Equal("role22", roles.GetModelInfo(2, 2).Id);
         Assert.Null(roles.GetModelInfo(9, 9));
-        Assert.Equal(250, TemplateManager.GetTemplateData<SceneConfigData>().GetTemplate("1001").farClipPlane);
+        Assert.Equal(250, TemplateManager.GetTemplateData<SceneConfigData>().GetTemplate("101").farClipPlane);
     }
 
     [Fact]
@@ -55,7 +55,7 @@ public class SystemJobTests
         Vector3 target = ObjectManager.mRole.mDynamicUnit.position + new Vector3(5, 0, 0);
         int seen = game.ServerLog.Count;
         bool arrived = false;
-        FindRoadTool.FindPath("1001", target, 2, () => arrived = true);
+        FindRoadTool.FindPath("101", target, 2, () => arrived = true);
         Assert.True(GameHarness.StepUntil(() => arrived && !FindRoadTool.isAutoMoving, 5, 5));
         Assert.Equal(target.x, ObjectManager.mRole.mDynamicUnit.position.x, 1);
         // The stop (x, y, z, orient) at the point reached.

@@ -24,7 +24,7 @@ public class SystemWorldJobTests
         AudioSource ui = Camera.main.GetComponents<AudioSource>().First(a => a.clip != null && a.clip.name == "ui_click");
         Assert.True(ui.isPlaying);
         Assert.False(ui.loop);
-        // The scene's music (SceneConfig 1001's BgMusic), as the game starts it on entering the scene.
+        // The scene's music (SceneConfig 101's BgMusic), as the game starts it on entering the scene.
         GameSceneManager.PlayBgSound(true);
         GameHarness.StepUntil(() => false, 0.2);
         Assert.True(Instance.Get<SoundControl>().Isplaying(Camera.main.gameObject, "bg_1001"));

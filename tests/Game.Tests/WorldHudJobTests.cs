@@ -28,7 +28,7 @@ public class WorldHudJobTests
     {
         GameHarness.Click(HUD + "/mapBtn");
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<MapPanel>(), 2));
-        Assert.Equal("1001", GameHarness.TextAt(Map + "/mapName"));
+        Assert.Equal("101", GameHarness.TextAt(Map + "/mapName"));
         int moves = Logged(game, "<- RequestMove(11)");
         // The first click on the mark names the point, the second walks there.
         GameHarness.Click(Map + "/markContainer/Npc1");
@@ -113,7 +113,7 @@ public class WorldHudJobTests
     [Fact]
     public void SceneCutSceneChainPlaysOnEnteringAndIsRecorded()
     {
-        // SceneCG 1001 -> CG 1 -> CG 2 (two sequences of a second each) played when the role was ready in the scene, the HUD back after it.
+        // SceneCG 101 -> CG 1 -> CG 2 (two sequences of a second each) played when the role was ready in the scene, the HUD back after it.
         var log = game.ServerLog.ToList();
         int ready = log.FindLastIndex(l => l.Contains("<- Ready(9)"));
         Assert.True(ready >= 0);
