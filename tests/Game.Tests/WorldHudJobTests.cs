@@ -29,6 +29,14 @@ public class WorldHudJobTests
         GameHarness.Click(HUD + "/mapBtn");
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<MapPanel>(), 2));
         Assert.Equal("101", GameHarness.TextAt(Map + "/mapName"));
+        // A free click on the region map (a field scene, below 500) walks there: (40, 40) on the map is (20, 20) in the scene.
+        int seen = game.ServerLog.Count;
+        GameHarness.Click(Map + "/regionMapImage", 40, 40);
+        Assert.True(GameHarness.StepUntil(() => game.ServerLog.Skip(seen).Any(l => l.Contains("<- RequestMove(11) mode=0")), 10, 5));
+        Assert.Contains(game.ServerLog.Skip(seen), l => l.Contains("<- RequestMove(11) mode=1"));
+        Assert.True(GameHarness.StepUntil(() => !FindRoadTool.isAutoMoving && Vector3.Distance(ObjectManager.mRole.Position, new Vector3(20, 0, 20)) < 2, 2, 5));
+        // A moment after arriving, as a player would, the next walk.
+        GameHarness.StepUntil(() => false, 1, 5);
         int moves = Logged(game, "<- RequestMove(11)");
         // The first click on the mark names the point, the second walks there.
         GameHarness.Click(Map + "/markContainer/Npc1");
