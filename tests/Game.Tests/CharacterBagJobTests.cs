@@ -48,6 +48,15 @@ public class CharacterBagJobTests
         => GameHarness.Find(Cells.TrimEnd('/')).transform.Cast<Transform>()
             .Where(c => c.gameObject.activeSelf && c.Find("ItemPic") != null && c.name.Contains("_")).Select(c => c.name).ToArray();
 
+    /// <summary>The text of a shown bag cell's count (ItemCount), or null when no such cell shows.</summary>
+    static string CountOf(string cell)
+    {
+        Transform shown = GameHarness.Find(Cells.TrimEnd('/')).transform.Cast<Transform>().FirstOrDefault(c => c.name == cell && c.gameObject.activeSelf);
+        return shown == null ? null : shown.Find("ItemCount").GetComponent<Text>().text;
+    }
+
+    static string Copper() => GameHarness.TextAt(UI + "MoneyTitlePanel/Root/Coin/Text");
+
     /// <summary>True when a floating system text with this key shows.</summary>
     static bool Shows(string key)
         => UIManager.HasPanel<SystemText>() && UIManager.GetPanelScript<SystemText>().GetComponentsInChildren<Text>(true).Any(t => t.text == key);
@@ -68,12 +77,16 @@ public class CharacterBagJobTests
     public void BagTabsListEachKindOfItem()
     {
         OpenBag();
+        // (Other jobs of this role dress the helmet, compose the gems and use the enchants: the world's answers change the bag.)
         GameHarness.Click(Bag + "Right/TabGrid/Equip");
-        Assert.Equal(new[] { "Equip10010_0", "Equip10051_1" }, ShownCells());
+        Assert.Equal("Equip10010_0", ShownCells()[0]);
+        Assert.All(ShownCells(), c => Assert.StartsWith("Equip", c));
         GameHarness.Click(Bag + "Right/TabGrid/Material");
         Assert.Equal(new[] { "Item9002_0" }, ShownCells());
         GameHarness.Click(Bag + "Right/TabGrid/Other");
-        Assert.Equal(new[] { "Item9001_0", "Item9003_1", "Jewel1001_2", "Jewel2001_3", "Soul1001_4", "Soul1002_5", "Item2090004_6", "Item9103_7", "Item9303_8", "Item9201_9" }, ShownCells());
+        Assert.Equal(new[] { "Item9001_0", "Item9003_1" }, ShownCells().Take(2));
+        Assert.Contains("Jewel2001", string.Join(",", ShownCells()));
+        Assert.DoesNotContain(ShownCells(), c => c.StartsWith("Equip") || c.StartsWith("Item9002"));
         CloseBag();
     }
 
@@ -83,6 +96,8 @@ public class CharacterBagJobTests
         OpenBag();
         const string Sort = "CLIENT_CUSTOMMSG_CONTAINER(3) [int 1, int 17]";
         JobWire.Sends(Sort, () => GameHarness.Click(Bag + "Left/BG_Bottom/ClearUpBtn"));
+        // The world's answer moves bag slots 13 and 20 up to 12 and 13, then says the sort is done, and the bag shows them there.
+        Assert.True(GameHarness.StepUntil(() => CountOf("Item9303_11") == "1" && CountOf("Item9201_12") == "5", 2, 5), string.Join(",", ShownCells()));
         // BagClearCD (5 s): a second click within it sends nothing.
         int sorts = GameHarness.Shared.ServerLog.Count(l => l.Contains(Sort));
         GameHarness.Click(Bag + "Left/BG_Bottom/ClearUpBtn");
@@ -104,15 +119,20 @@ public class CharacterBagJobTests
         // Use (the tip's first button).
         Tip<ItemTipPanel>("Item9001_0");
         Assert.True(Job.Sends(() => GameHarness.Click(ItemTip), "CLIENT_CUSTOMMSG_TOOL_BOX(302) [int 6, string \"b1\", int 1, int 17]"));
-        // Sell 2 of the stack of 5: the count panel shows the price (5 each), then the confirm box.
+        // The world's answer: one less of the stack of 3, and the use notice.
+        Assert.True(GameHarness.StepUntil(() => CountOf("Item9001_0") == "2" && Shows("ItemTipPanel_UseTip2"), 2, 5));
+        // Sell 2 of the stack (5, or 3 once the compose job took 2): the count panel shows the whole stack's price (5 each), then the confirm box.
+        int stack = int.Parse(CountOf("Item9002_1"));
         Tip<ItemTipPanel>("Item9002_1");
         GameHarness.Click(ItemTip);
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<MUsePanel>(), 2, 5));
-        Assert.Equal("25", GameHarness.TextAt(UI + "MUsePanel/UseItemBg/Sell/Text"));
+        Assert.Equal((5 * stack).ToString(), GameHarness.TextAt(UI + "MUsePanel/UseItemBg/Sell/Text"));
         GameHarness.Type(UI + "MUsePanel/UseItemBg/InputField", "2");
         GameHarness.Click(UI + "MUsePanel/UseItemBg/Confirm");
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<SystemPrompt>(), 2, 5));
         Assert.True(Job.Sends(() => GameHarness.Click(UI + "SystemPrompt/sure"), "CLIENT_CUSTOMMSG_TOOL_BOX(302) [int 1, string \"b2\", int 2, int 17]"));
+        // The world's answer: 3 left, and the copper (10000) up by their price.
+        Assert.True(GameHarness.StepUntil(() => CountOf("Item9002_1") == "3" && Copper() == "10010", 2, 5));
         // Sell the helmet (bag slot 4): the tip's second button, after the confirm box.
         Tip<EquipTipPanel>("Equip10051_3");
         GameHarness.Click(EquipTip + "#2");
@@ -121,6 +141,9 @@ public class CharacterBagJobTests
         // Dress the helmet into equip slot 5.
         Tip<EquipTipPanel>("Equip10051_3");
         Assert.True(Job.Sends(() => GameHarness.Click(EquipTip), "CLIENT_CUSTOMMSG_CONTAINER(3) [int 5, int 17, int 4, int 1, int 5]"));
+        // The world's answer: bag slot 4 empties, the helmet shows worn in equip slot 5.
+        Transform worn = GameHarness.Find(UI + "CharacterMainPanel/AllPanel/Left/Grid/EquipEmpty5").transform;
+        Assert.True(GameHarness.StepUntil(() => CountOf("Equip10051_3") == null && worn.Cast<Transform>().Any(c => c.gameObject.activeSelf && c.Find("ItemCount") != null), 2, 5));
         CloseBag();
     }
 
@@ -144,6 +167,13 @@ public class CharacterBagJobTests
         // The green weapon (slot 1) at +0: level 1's cost (equipstrengthen row 1).
         Assert.Equal("100", GameHarness.TextAt(Part + "Bottom/MoneyItem/Text"));
         Assert.True(Job.Sends(() => GameHarness.Click(Part + "Bottom/StrengthenOne"), "CLIENT_CUSTOMMSG_EQUIP_STRENGTHEN(301) [int 0, int 1]"));
+        // The world's answer (EquStrengthenRec): +1, and the next level's cost.
+        Assert.True(GameHarness.StepUntil(() => GameHarness.TextAt(Part + "Top/ItemName/PropNum") == "+1", 2, 5));
+        Assert.Equal("200", GameHarness.TextAt(Part + "Bottom/MoneyItem/Text"));
+        // The auto strengthen: the world's answer takes it to +2.
+        Assert.True(Job.Sends(() => GameHarness.Click(Part + "Bottom/StrengthenFive"), "CLIENT_CUSTOMMSG_EQUIP_STRENGTHEN(301) [int 1, int 1]"));
+        Assert.True(GameHarness.StepUntil(() => GameHarness.TextAt(Part + "Top/ItemName/PropNum") == "+2", 2, 5));
+        Assert.Equal("300", GameHarness.TextAt(Part + "Bottom/MoneyItem/Text"));
         CloseBag();
     }
 
@@ -157,7 +187,10 @@ public class CharacterBagJobTests
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<SystemPrompt>(), 2, 5));
         // Slots 40..42 (30 gold): the request names the last one, counted from 1, in the bag (17).
         Assert.True(Job.Sends(() => GameHarness.Click(UI + "SystemPrompt/sure"), "CLIENT_CUSTOMMSG_TOOL_BOX(302) [int 2, int 43, int 17]"));
-        // Slots 40..59 cost 200 gold: too little, the tip says so and nothing is sent.
+        // The world's answer: 17 slots locked, 70 gold left; slots 40..42 show open.
+        Assert.True(GameHarness.StepUntil(() => ShownNamed("EmptyItem_42") && ShownNamed("LockedItem_43") && !ShownNamed("LockedItem_40"), 2, 5));
+        Assert.Equal("70", GameHarness.TextAt(UI + "MoneyTitlePanel/Root/Money/Text"));
+        // Slots 43..59 cost 170 gold: too little, the tip says so and nothing is sent.
         GameHarness.Click(Cells + "LockedItem_59/ItemFrame");
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<SystemPrompt>(), 2, 5));
         int before = GameHarness.Shared.ServerLog.Count;
@@ -172,6 +205,8 @@ public class CharacterBagJobTests
         CloseBag();
     }
 
+    static bool ShownNamed(string cell) => GameHarness.Find(Cells.TrimEnd('/')).transform.Cast<Transform>().Any(c => c.name == cell && c.gameObject.activeSelf);
+
     [Fact]
     public void ExchangeTurnsTradeSilverOrGoldIntoCopper()
     {
@@ -183,19 +218,20 @@ public class CharacterBagJobTests
         GameHarness.Click(Ex + "Num/Plus");
         GameHarness.Click(Ex + "Num/Plus");
         Assert.Equal("30", GameHarness.TextAt(Ex + "ExchangeTip/NextCoin/Num"));
-        Assert.True(Job.Sends(() => GameHarness.Click(Ex + "btnBuy"), "CLIENT_CUSTOMMSG_EXCHANGE_CAPITAL(111) [int 1, int 3]"));
-        // The server's reply: copper (0) 30 received, echoed to the system chat; the panel closes.
         int echoed = ChatModule.GetShowList(ChatType.System).Count(c => c.text == "ItemPick_1");
-        Job.Receive(CMsgHeader.CLIENT_MSG_EXCHANG_SUCCESS, 0, 30);
-        Assert.Equal(echoed + 1, ChatModule.GetShowList(ChatType.System).Count(c => c.text == "ItemPick_1"));
-        Assert.False(GameHarness.IsOpen<ExchangePanel>());
+        Assert.True(Job.Sends(() => GameHarness.Click(Ex + "btnBuy"), "CLIENT_CUSTOMMSG_EXCHANGE_CAPITAL(111) [int 1, int 3]"));
+        // The world's answer: copper 10030 and trade silver 997 (capital_rec), then copper (0) 30 received, echoed to the system chat; the panel closes.
+        Assert.True(GameHarness.StepUntil(() => !GameHarness.IsOpen<ExchangePanel>(), 2, 5));
+        Assert.True(GameHarness.StepUntil(() => ChatModule.GetShowList(ChatType.System).Count(c => c.text == "ItemPick_1") == echoed + 1, 2, 5));
+        Assert.Equal("10030", Copper());
+        Assert.Equal("997", GameHarness.TextAt(UI + "MoneyTitlePanel/Root/Silver/Text"));
         // Gold instead: the amount becomes the gold worth as much copper (1 trade silver = 10 copper -> 1 gold = 100 copper).
         GameHarness.Click(UI + "MoneyTitlePanel/Root/Coin/btnAddCount");
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<ExchangePanel>(), 2, 5));
         GameHarness.Click(Ex + "ToggleGroup/SilverToggle");
         Assert.Equal("100", GameHarness.TextAt(Ex + "ExchangeTip/NextCoin/Num"));
         Assert.True(Job.Sends(() => GameHarness.Click(Ex + "btnBuy"), "CLIENT_CUSTOMMSG_EXCHANGE_CAPITAL(111) [int 2, int 1]"));
-        CloseWith<ExchangePanel>("ExchangePanel/ClosedBtn");
+        Assert.True(GameHarness.StepUntil(() => !GameHarness.IsOpen<ExchangePanel>() && Copper() == "10100", 2, 5));
         CloseBag();
     }
 
@@ -213,10 +249,13 @@ public class CharacterBagJobTests
         // The first (worn) is selected: its pack's HP shows, and it can be taken off.
         Assert.Equal("HPAdd+100\t", GameHarness.TextAt(Prop + "Prop"));
         Assert.True(Job.Sends(() => GameHarness.Click(Prop + "UnDress"), "CLIENT_CUSTOMMSG_TITLE(556) [int 2, int 1]"));
+        // The world's answer (CurTitle 0): it is held, not worn, and can be worn again.
+        Assert.True(GameHarness.StepUntil(() => !Worn(titles[0]) && GameHarness.Find(Prop + "Dress").activeSelf, 2, 5));
         // The second is earned: it can be worn.
         GameHarness.Click(UI + PathUnder(titles[1]));
         Assert.False(GameHarness.Find(Prop + "UnDress").activeSelf);
         Assert.True(Job.Sends(() => GameHarness.Click(Prop + "Dress"), "CLIENT_CUSTOMMSG_TITLE(556) [int 1, int 2]"));
+        Assert.True(GameHarness.StepUntil(() => Worn(titles[1]) && GameHarness.Find(Prop + "UnDress").activeSelf, 2, 5));
         // The third is locked: neither button shows.
         GameHarness.Click(UI + PathUnder(titles[2]));
         Assert.Equal("title_condition_3", GameHarness.TextAt(Title + "Content/RBG/TitleDetail/ConditionText"));
@@ -227,6 +266,8 @@ public class CharacterBagJobTests
         Assert.Single(list.Cast<Transform>().Where(t => t.gameObject.activeSelf));
         CloseWith<TitlePanel>("TitlePanel/MaskBG/Top/CloseBG/BtnClose");
     }
+
+    static bool Worn(Transform title) => title.Find("State/Dressed").gameObject.activeSelf;
 
     /// <summary>The path of an object below UIRoot/UICamera/.</summary>
     static string PathUnder(Transform t) => t.parent.name == "UICamera" ? t.name : PathUnder(t.parent) + "/" + t.name;
@@ -265,8 +306,6 @@ public class CharacterBagJobTests
         GameHarness.Click(UI + "CharacterMainPanel/AllPanel/Right/EquipPanel/GemMountBottom/GemMountPart/CompoundBtn");
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<ComposePanel>(), 2, 5));
         Assert.EndsWith("Jewel1002</color>", GameHarness.Find(UI + "ComposePanel/ComposeFrame").GetComponentsInChildren<Text>().Single(t => t.name == "ItemName").text);
-        // One gem compose: Jewel1002 (index 2), once, from Jewel1001 (index 1) x3.
-        Assert.True(Job.Sends(() => GameHarness.Click(Right + "composeBtn"), "CLIENT_CUSTOMMSG_JEWELINLAY(304) [int 3, int 2, int 1, int 1, int 1, int 3, int 0]"));
         // 101 composes cost 10100 copper: too little, the tip says so and the exchange opens instead.
         GameHarness.Type(Right + "InputField", "101");
         int before = GameHarness.Shared.ServerLog.Count;
@@ -275,14 +314,25 @@ public class CharacterBagJobTests
         Assert.DoesNotContain(GameHarness.Shared.ServerLog.Skip(before), l => l.Contains("JEWELINLAY(304)"));
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<ExchangePanel>(), 2, 5));
         CloseWith<ExchangePanel>("ExchangePanel/ClosedBtn");
+        // One gem compose: Jewel1002 (index 2), once, from Jewel1001 (index 1) x3.
+        GameHarness.Type(Right + "InputField", "1");
+        Assert.True(Job.Sends(() => GameHarness.Click(Right + "composeBtn"), "CLIENT_CUSTOMMSG_JEWELINLAY(304) [int 3, int 2, int 1, int 1, int 1, int 3, int 0]"));
+        // The world's answer: bag slot 6 holds one Jewel1002 instead of the three Jewel1001.
+        Assert.True(GameHarness.StepUntil(() => ObjectManager.mRole.GetItemCountByItemId("Jewel1002") == 1 && ObjectManager.mRole.GetItemCountByItemId("Jewel1001") == 0, 2, 5));
         // The items' tab (top tab 1, sub tab 101): Item9002, 2 of them into one Item9003.
         Transform tabs = GameHarness.Find(UI + "ComposePanel/NormalRoot/Left/Scroll View/Viewport/Content").transform;
         Transform items = tabs.Cast<Transform>().First(t => t.gameObject.activeSelf && t.GetComponentsInChildren<Text>(true).Any(x => x.text == "Compose_TopTab1"));
+        // (With no Jewel1001 left the gem tabs are gone and the items' tab may show open already: a click folds it, a second opens it.)
         GameHarness.Click(UI + PathUnder(items));
+        if (!items.Find("SubTipContainer").Cast<Transform>().Any(t => t.gameObject.activeSelf))
+            GameHarness.Click(UI + PathUnder(items));
         Transform sub = items.Find("SubTipContainer").Cast<Transform>().First(t => t.gameObject.activeSelf);
         GameHarness.Click(UI + PathUnder(sub));
         GameHarness.Type(Right + "InputField", "1");
+        int made = ObjectManager.mRole.GetItemCountByItemId("Item9003");
         Assert.True(Job.Sends(() => GameHarness.Click(Right + "composeBtn"), "CLIENT_CUSTOMMSG_LEVEL_LOCK(315) [string \"Item9002\", int 0, int 2]"));
+        // The world's answer: 3 Item9002 left, one more Item9003 (bag slot 14).
+        Assert.True(GameHarness.StepUntil(() => ObjectManager.mRole.GetItemCountByItemId("Item9002") == 3 && ObjectManager.mRole.GetItemCountByItemId("Item9003") == made + 1, 2, 5));
         CloseWith<ComposePanel>("ComposePanel/backBtn");
         CloseBag();
     }
@@ -298,12 +348,14 @@ public class CharacterBagJobTests
         Transform[] souls = GameHarness.Find(Part + "Bottom/BG/Scroll View/Viewport/Content").transform.Cast<Transform>()
             .Where(c => c.gameObject.activeSelf && c.Find("ItemPic").gameObject.activeSelf).ToArray();
         Assert.Equal(2, souls.Length);
-        // The list puts the higher class first (Soul1002, slot 9), chosen on opening; then Soul1001.
+        // The list puts the higher class first (Soul1002, slot 9), chosen on opening.
         Assert.True(Job.Sends(() => GameHarness.Click(Part + "Bottom/EnchantBtn"), "CLIENT_CUSTOMMSG_SOUL_INLAY(305) [int 1, int 9, int 1]"));
-        GameHarness.Click(UI + PathUnder(souls[1]) + "/ItemPic");
-        Assert.True(Job.Sends(() => GameHarness.Click(Part + "Bottom/EnchantBtn"), "CLIENT_CUSTOMMSG_SOUL_INLAY(305) [int 1, int 8, int 1]"));
-        // The cloth (slot 6): no enchant fits it, so none is chosen; the button says so and sends nothing.
-        Transform cloth = GameHarness.Find(UI + "CharacterMainPanel/AllPanel/Left/Grid/EquipEmpty6").transform.Cast<Transform>().First(c => c.gameObject.activeSelf);
+        // The world's answer (EquStrengthenRec, the bag): the weapon shows its enchant, one enchant is left, and the button now infuses it.
+        Assert.True(GameHarness.StepUntil(() => GameHarness.Find(Part + "Bottom/PropItem").activeSelf && GameHarness.TextAt(Part + "Bottom/EnchantBtn/Text") == "EnchantPanel_Perfusion", 2, 5));
+        Assert.Single(GameHarness.Find(Part + "Bottom/BG/Scroll View/Viewport/Content").transform.Cast<Transform>()
+            .Where(c => c.gameObject.activeSelf && c.Find("ItemPic").gameObject.activeSelf));
+        // The cloth (slot 6, its worn item: the answer's refresh puts it after the slot's own children): no enchant fits it, so none is chosen; the button says so and sends nothing.
+        Transform cloth = GameHarness.Find(UI + "CharacterMainPanel/AllPanel/Left/Grid/EquipEmpty6").transform.Cast<Transform>().First(c => c.gameObject.activeSelf && c.name.StartsWith("Prefab_NormalItem"));
         GameHarness.Click(UI + PathUnder(cloth) + "/ItemPic");
         int before = GameHarness.Shared.ServerLog.Count;
         GameHarness.Click(Part + "Bottom/EnchantBtn");
@@ -329,13 +381,18 @@ public class CharacterBagJobTests
         GameHarness.Click(Panel + "Root/Right/DetailPart/Button/UnLockBtn");
         Assert.Equal("100", GameHarness.TextAt(Panel + "GetPanel/Root/ConsumMoneyTips/ConsumeValue"));
         Assert.True(Job.Sends(() => GameHarness.Click(Panel + "GetPanel/ConfirmBtn"), "CLIENT_CUSTOMMSG_FASHION(225) [int 1, string \"Fash2011\"]"));
-        // The cloth tab: two fashions; the first is unlocked already (fashion_unlock_rec) and is worn;
+        // The world's answer (fashion_unlock_rec): it is held, and can be worn.
+        Assert.True(GameHarness.StepUntil(() => GameHarness.Find(Panel + "Root/Right/DetailPart/Button/EquipBtn").activeSelf && !GameHarness.Find(Panel + "Root/Right/DetailPart/Button/UnLockBtn").activeSelf, 2, 5));
+        // The cloth tab: two fashions; the first is unlocked already (fashion_unlock_rec) and can be worn;
         // the second needs more items than the bag holds.
         GameHarness.Click(Panel + "Root/Left/FuncBtns/ClothBtn");
         Transform[] cloths = list.Cast<Transform>().Where(t => t.gameObject.activeSelf).ToArray();
         Assert.Equal(2, cloths.Length);
         Assert.False(GameHarness.Find(Panel + "Root/Right/DetailPart/Button/UnLockBtn").activeSelf);
         Assert.True(Job.Sends(() => GameHarness.Click(Panel + "Root/Right/DetailPart/Button/EquipBtn"), "CLIENT_CUSTOMMSG_FASHION(225) [int 2, string \"Fash1011\"]"));
+        // The world's answer (fashion_rec): it is worn, so the button takes it off.
+        Assert.True(GameHarness.StepUntil(() => GameHarness.Find(Panel + "Root/Right/DetailPart/Button/FuncBtn").activeSelf, 2, 5));
+        Assert.Equal("FashionPanel_UnLoad", GameHarness.TextAt(Panel + "Root/Right/DetailPart/Button/FuncBtn/Text"));
         GameHarness.Click(UI + PathUnder(cloths[1]) + "/Icon");
         GameHarness.StepUntil(() => false, 1.1); // the unlock button takes one click a second
         GameHarness.Click(Panel + "Root/Right/DetailPart/Button/UnLockBtn");
