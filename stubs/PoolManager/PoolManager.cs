@@ -1,5 +1,6 @@
 // Stand-in for Pool Manager (PathologicalGames): named SpawnPools of prefab instances, reused instead of destroyed.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace PathologicalGames
@@ -39,7 +40,7 @@ namespace PathologicalGames
             get { return pools[poolName]; }
         }
 
-        /// <summary>Destroys the pool's GameObject with all its instances; false if no such pool.</summary>
+        /// <summary>Destroys the pool's GameObject and every instance it made (spawned ones too); false if no such pool.</summary>
         public bool Destroy(string poolName)
         {
             if (!pools.TryGetValue(poolName, out SpawnPool pool)) return false;
@@ -273,6 +274,14 @@ namespace PathologicalGames
         {
             foreach (PrefabPool p in prefabPools)
                 if (p.cullTime >= 0f && Time.time >= p.cullTime) p.Cull();
+        }
+
+        /// <summary>A destroyed pool destroys every instance it made, the spawned ones too, wherever they were put.</summary>
+        void OnDestroy()
+        {
+            foreach (PrefabPool p in prefabPools)
+                foreach (Transform inst in p.spawned.Concat(p.despawned))
+                    if (inst != null) Object.Destroy(inst.gameObject);
         }
     }
 }

@@ -358,6 +358,14 @@ public class ShopPvpJobTests
         Assert.Equal("5", GameHarness.Find(Reward + "RewardPanel/BasicItemPoint").GetComponentInChildren<NormalItem>().gameObject.FindChild<Text>("ItemCount").text);
         Assert.Equal("2", GameHarness.Find(Reward + "RewardPanel/ItemPoint").GetComponentInChildren<NormalItem>().gameObject.FindChild<Text>("ItemCount").text);
         Assert.Equal("WishPanel_OneBuy", GameHarness.TextAt(Limit + "OneBtn/Text"));
+        System.Func<int> effects = () => GameHarness.Find(Reward + "RewardPanel/ItemPoint").GetComponentsInChildren<Transform>().Count(t => t.name.StartsWith("Prefab_LuckyEffItem"));
+        Assert.Equal(1, effects());
+        GameHarness.Click(Reward + "CloseButton");
+        Assert.True(GameHarness.StepUntil(() => !GameHarness.IsOpen<LuckyRewardPanel>(), 2));
+        // A second draw (20 of the role's 100 gold) shows the prize on the reused item with one effect, as the first did.
+        Assert.True(Job.Sends(() => GameHarness.Click(Limit + "OneBtn"), "CLIENT_CUSTOMMSG_ACT_WISH(275) [int 1, int 0]"));
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<LuckyRewardPanel>(), 5, 5));
+        Assert.Equal(1, effects());
         GameHarness.Click(Reward + "CloseButton");
         Assert.True(GameHarness.StepUntil(() => !GameHarness.IsOpen<LuckyRewardPanel>(), 2));
         // Ten draws cost 200 gold of the role's 100.
