@@ -27,9 +27,16 @@ public class HeadIconJobTests
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<CharacterMainPanel>(), 2, 5));
         GameHarness.Click(UI + "CharacterMainPanel/AllPanel/Right/ChangeHead");
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<ChangeHeadIconPanel>(), 2, 5));
-        // The phone's gallery holds the picture (the Player's `picture FILE`); the picker answers with it: the preview.
+        // No picture picked yet (the picker left without a choice): no preview and no Commit, so nothing can be uploaded.
+        GameHarness.Click(Right + "SelectPic");
+        int before = game.ServerLog.Count;
+        GameHarness.Click(Right + "Commit");
+        Assert.False(GameHarness.Find(Right + "Commit").activeSelf || GameHarness.Find(Right + "PreviewPic/mask/PreviewImage").activeSelf);
+        Assert.False(GameHarness.StepUntil(() => game.ServerLog.Skip(before).Any(l => l.Contains("[head] <- upload")), 0.5, 5));
+        // The phone's gallery holds the picture (the Player's `picture FILE`); the picker answers with it: the preview and Commit.
         AndroidPlugins.PictureFile = GameHarness.Repo("tests/Game.Tests/head80.png");
         GameHarness.Click(Right + "SelectPic");
+        Assert.True(GameHarness.Find(Right + "Commit").activeSelf);
         Assert.Equal(picture, GameHarness.Find(Right + "PreviewPic/mask/PreviewImage").GetComponent<Image>().sprite.texture.EncodeToPNG());
         int n = game.ServerLog.Count;
         GameHarness.Click(Right + "Commit");
