@@ -129,7 +129,11 @@ public class SkillBookJobTests
         GameHarness.Click(panel + "Button_Skin");
         GameHarness.StepUntil(() => false, 0.3, 5);
         string skin = panel + "Root/Bottom/Right/Skin/", list = skin + "ScrollView/Viewport/Content/";
+        // Only the chosen row (the first skin on opening, then the clicked one) is marked Selected.
+        System.Func<string[]> marked = () => GameHarness.Find(list).transform.Cast<Transform>().Where(r => r.gameObject.activeSelf && r.Find("Selected").gameObject.activeSelf).Select(r => r.name).ToArray();
+        Assert.Equal(new[] { "SkinItem_0" }, marked());
         GameHarness.Click(list + "SkinItem_1/Image_Frame");
+        Assert.Equal(new[] { "SkinItem_1" }, marked());
         Assert.True(Job.Sends(() => GameHarness.Click(skin + "ActivePart/ActiveBtn"), "CLIENT_CUSTOMMSG_RIDE(221) [int 2, string \"MountSkin12\", int 1]"));
         // The world answers with the skin list (MountSkin12 worn), then MountSkin21 unlocked (held).
         Assert.True(GameHarness.StepUntil(() => GameHarness.Find(list + "SkinItem_1/InUse").activeSelf, 2, 5));

@@ -50,7 +50,12 @@ public class WorldHudJobTests
         const string point = Map + "/TypeTagParent/TypeTag(Clone)/ViewPoint/Clones/SpecialPoint(Clone)/BtnEnter";
         Assert.True(GameHarness.StepUntil(() => GameHarness.Find(Map + "/TypeTagParent/TypeTag(Clone)/ViewPoint/Clones").transform.childCount > 1, 2));
         int moves = Logged(game, "<- RequestMove(11)");
+        // No point is marked Select before a click; the first click marks the first point only.
+        Transform clones = GameHarness.Find(Map + "/TypeTagParent/TypeTag(Clone)/ViewPoint/Clones").transform;
+        Func<bool[]> marks = () => clones.Cast<Transform>().Where(c => c.name == "SpecialPoint(Clone)").Select(c => c.Find("BtnEnter/Select").gameObject.activeSelf).ToArray();
+        Assert.DoesNotContain(true, marks());
         GameHarness.Click(point);
+        Assert.Equal(new[] { true, false }, marks());
         GameHarness.Click(point);
         Assert.True(GameHarness.StepUntil(() => Logged(game, "<- RequestMove(11)") > moves, 5, 5));
         GameHarness.Click(Map + "/backBtn");
