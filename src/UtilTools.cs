@@ -328,15 +328,20 @@ public static class UtilTools
         return string.Format("{0:00}:{1:00}", seconds / 60, seconds % 60);
     }
 
-    /// <summary>"HH:mm" of a number of seconds (a time of day or a span).</summary>
+    /// <summary>"mm:ss" of a number of seconds (its callers' count-downs and spans); from an hour on "HH:mm:ss", so
+    /// the callers that pass a time of day (CRoleObject.8.cs, the guild's booked times) read one.</summary>
     public static string ConvertSecsToMinute(long seconds)
     {
         if (seconds < 0) seconds = 0;
-        return string.Format("{0:00}:{1:00}", seconds / 3600, seconds % 3600 / 60);
+        return seconds >= 3600 ? HMS(seconds) : TimeFormatWithoutHour(seconds);
     }
 
     /// <summary>"HH:mm" of a number of seconds since midnight.</summary>
-    public static string ConvertSecsToHour(long seconds) { return ConvertSecsToMinute(seconds % 86400); }
+    public static string ConvertSecsToHour(long seconds)
+    {
+        seconds = seconds < 0 ? 0 : seconds % 86400;
+        return string.Format("{0:00}:{1:00}", seconds / 3600, seconds % 3600 / 60);
+    }
 
     public static string ConvertSecsToHours(long seconds) { return HMS(seconds); }
 
