@@ -659,7 +659,12 @@ namespace GameServer
                 }
             JsonElement move;
             if (m_role != null && m_world.Move(header, args, out move))
+            {
+                // A move's own "send" goes out before it: what the server ends as the role leaves (the arena's challenge end).
+                if (move.TryGetProperty("send", out JsonElement send))
+                    SendCustoms(send, World.Vars(m_role, m_strAccount));
                 MoveTo(move);
+            }
 
             if (header == (int)CustomHeader.CLIENT_CUSTOMMSG_GET_SERVERTIME)
             {

@@ -58,8 +58,8 @@ namespace GameServer
     /// {job}, {sex}, {index} and {account} of the chosen role. "replies" [{"on": CustomHeader name or
     /// number, "args": [value...], "send": [custom...], "props": {...}}...]: when the client sends that custom with
     /// args starting with those values, the "send" customs go back and the player's "props" change. "moves" [{"on",
-    /// "args", "scene": {props}, "position", "objects", "onReady", "replies"}...]: that custom moves the role into that scene (see Move);
-    /// its "replies" answer only while the role is in that scene.
+    /// "args", "scene": {props}, "position", "objects", "onReady", "replies", "send"}...]: that custom moves the role into that scene (see Move);
+    /// its "replies" answer only while the role is in that scene; its "send" customs go out before the move.
     /// </summary>
     public class World
     {
