@@ -62,16 +62,6 @@ public class SocialJobTests
     }
 
     [Fact]
-    public void ChatLineFromTheServerShowsInTheHudStrip()
-    {
-        // A world line from another player: channel, text kind 0, text, name, level, guild, icon, career, vip, time, nation.
-        JobWire.Feed(CMsgHeader.CLIENT_MSG_CHAT_PLAYER, (int)ChatType.World, 0, WideStr.Make("hi all"), WideStr.Make("Bai"), 12,
-            WideStr.Make(""), "", 1, 0, 1700000000L, 1);
-        Transform strip = Panel<PlayerMainPanel>().gameObject.FindChild<Transform>("RootNode/Root/CenterBottom/ChatContainer/Image/Mask/ChatItemParent");
-        Assert.True(GameHarness.StepUntil(() => strip.GetComponentsInChildren<Text>().Any(t => t.text != null && t.text.Contains("hi all")), 4));
-    }
-
-    [Fact]
     public void ChatPanelSendsOnTheWorldTeamAndPrivateChannels()
     {
         const string chat = UI + "ChatPanel/Root/BG/";
@@ -85,6 +75,11 @@ public class SocialJobTests
         GameHarness.Click(chat + "UP/ChannelList/BtnTeam");
         GameHarness.Type(chat + "Down/ChatInput/ChatInput", "hello team");
         JobWire.Sends("CLIENT_CUSTOMMSG_CHAT(201) [int 5, int 0, widestr \"hello team\"]", () => GameHarness.Click(chat + "Down/BtnSend"));
+        // The world sends it back as a player's line (CHAT_PLAYER: channel, text kind 0, text, the role's name and level, guild, icon, career, vip, time):
+        // it shows in the team channel and in the HUD's strip.
+        Assert.True(GameHarness.StepUntil(() => GameHarness.Find(chat + "UP/Scroll View/Viewport/Content").GetComponentsInChildren<Text>().Any(t => t.text != null && t.text.Contains("hello team")), 3));
+        Transform strip = Panel<PlayerMainPanel>().gameObject.FindChild<Transform>("RootNode/Root/CenterBottom/ChatContainer/Image/Mask/ChatItemParent");
+        Assert.True(strip.GetComponentsInChildren<Text>().Any(t => t.text != null && t.text.Contains("hello team")));
         GameHarness.Click(chat + "UP/ChannelList/BtnPrivate");
         GameHarness.Type(chat + "Down/ChatInput/PrivateName/InputField", "Bai");
         GameHarness.Type(chat + "Down/ChatInput/ChatInput", "hello Bai");

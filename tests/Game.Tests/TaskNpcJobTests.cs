@@ -47,13 +47,19 @@ public class TaskNpcJobTests
         Assert.Equal("2", GameHarness.Find(UI + "TaskStagePanel/Awards").transform.GetChild(0).Find("ItemCount").GetComponent<Text>().text);
         JobWire.Sends("CLIENT_CUSTOMMSG_QUEST_MSG(801) [int 4, int 1001]", () => GameHarness.Click(UI + "TaskStagePanel/AcceptBtn"));
         WaitFor(() => !GameHarness.IsOpen<TaskStagePanel>(), "the stage panel to close");
+        // The world's answer (QuestRecord 1001 at stage 2, active): the HUD's row now leads to the task's talk.
+        WaitFor(() => ObjectManager.mRole.taskRecordData.GetTaskById(1001).taskStage == (int)TaskStages.TASK_STAGE_ACTIVE, "the task accepted");
+        GameHarness.Click(UI + "PlayerMainPanel/MainTask");
+        WaitFor(() => GameHarness.IsOpen<TaskDialoguePanel>(), "the task's talk");
+        Assert.Contains("Dialog1001_1", Line());
+        TalkThrough();
     }
 
     [Fact]
     public void TaskPanelListsTheBranchTaskWhoseTalkWithTheNpcIsReported()
     {
-        GameHarness.Click(UI + "PlayerMainPanel/task");
-        WaitFor(() => GameHarness.IsOpen<TaskPanel>(), "TaskPanel");
+        OpenTaskPanel();
+        GameHarness.Click(UI + "TaskPanel/MainBtn");
         Assert.Equal("Task1001_Title", GameHarness.TextAt(UI + "TaskPanel/SelectedTaskTitle"));
         GameHarness.Click(UI + "TaskPanel/BranchBtn");
         Assert.Equal("Task2001_Title", GameHarness.TextAt(UI + "TaskPanel/SelectedTaskTitle"));
@@ -63,6 +69,25 @@ public class TaskNpcJobTests
         Assert.Contains("Dialog2001_1", Line());
         JobWire.Sends("CLIENT_CUSTOMMSG_QUEST_MSG(801) [int 13, int 2001, string \"Npc1001\"]", TalkThrough);
         Assert.False(GameHarness.IsOpen<TaskPanel>());
+        // The world's answer (progress 1, stage 3: done, to hand in): the task's Go now opens its stage panel to complete it.
+        WaitFor(() => ObjectManager.mRole.taskRecordData.GetTaskById(2001).taskStage == (int)TaskStages.TASK_STAGE_SUBMIT, "the talk's end answered");
+        OpenTaskPanel();
+        GameHarness.Click(UI + "TaskPanel/BranchBtn");
+        GameHarness.Click(UI + "TaskPanel/GotoBtn");
+        WaitFor(() => GameHarness.IsOpen<TaskStagePanel>(), "the task stage panel");
+        Assert.Equal("Task2001_Title", GameHarness.TextAt(UI + "TaskStagePanel/TaskTitle"));
+        Assert.True(GameHarness.Find(UI + "TaskStagePanel/CompleteBtn").activeSelf);
+        GameHarness.StepUntil(() => false, 0.5, 2);
+        GameHarness.Click(UI + "TaskStagePanel/AMCloseBtn");
+        WaitFor(() => !GameHarness.IsOpen<TaskStagePanel>(), "the stage panel to close");
+    }
+
+    /// <summary>The HUD's task button; the panel selects its main tab a frame after it opens.</summary>
+    static void OpenTaskPanel()
+    {
+        GameHarness.Click(UI + "PlayerMainPanel/task");
+        WaitFor(() => GameHarness.IsOpen<TaskPanel>(), "TaskPanel");
+        GameHarness.StepUntil(() => false, 0.2, 2);
     }
 
     static bool Sent(string line) => GameHarness.Shared.ServerLog.Any(l => l.Contains("<- Custom(10)") && l.Contains(line));

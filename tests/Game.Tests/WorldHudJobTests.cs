@@ -58,7 +58,7 @@ public class WorldHudJobTests
     }
 
     [Fact]
-    public void SkillBarCastsAtTheMonsterAndRefusesALockedSkill()
+    public void SkillBarHitsTheMonsterWhoseLootIsPickedAndRefusesALockedSkill()
     {
         // The role walks to the monster's mark on the map first.
         GameHarness.Click(HUD + "/mapBtn");
@@ -68,30 +68,24 @@ public class WorldHudJobTests
         Assert.True(GameHarness.StepUntil(() => !FindRoadTool.isAutoMoving && Vector3.Distance(ObjectManager.mRole.Position, new Vector3(6, 0, -4)) < 2, 10, 5));
         GameHarness.Click(Map + "/backBtn");
         // The role's skills 1x101 and 1x102 are in its skill view (world.json view 7); 1x103 is not.
+        // The world answers each with its hit (OBJECT_ATTACK: effect stage, hit-damage event with DecHP, uid, the monster, the hurt, the role, one hit), floated over the monster's head.
         Assert.True(JobSent(() => GameHarness.Click(HUD + "/skill01"), "CLIENT_CUSTOMMSG_USE_SKILL(701) [string \"11101\""));
         Assert.EndsWith("object 3-1, int 0, int -1]", game.ServerLog.Last(l => l.Contains("USE_SKILL(701)")));
+        Assert.True(GameHarness.StepUntil(() => Shows("PlayerHeadPanel_NORMAL_-PlayerHeadPanel_NORMAL_1PlayerHeadPanel_NORMAL_2"), 3));
         GameHarness.StepUntil(() => Instance.Get<SkillControl>().GetbPublicCD() <= 0 && !ObjectManager.mRole.IsPlaySkill, 5, 5);
+        // The second hit (15) drops the monster's loot (THING_RESULT: copper and two Item9002), which the role picks up.
+        int listed = ChatModule.GetShowList(ChatType.System).Count(c => c.text == "ItemPick_PanelCount");
+        int copper = Logged(game, "PICK_UP_DROP_ITEM(104) [string \"COPPER\""), items = Logged(game, "PICK_UP_DROP_ITEM(104) [string \"Item9002\"");
         Assert.True(JobSent(() => GameHarness.Click(HUD + "/skill02"), "CLIENT_CUSTOMMSG_USE_SKILL(701) [string \"11102\""));
+        Assert.True(GameHarness.StepUntil(() => Shows("PlayerHeadPanel_NORMAL_-PlayerHeadPanel_NORMAL_1PlayerHeadPanel_NORMAL_5"), 3));
+        Assert.True(GameHarness.StepUntil(() => Logged(game, "PICK_UP_DROP_ITEM(104) [string \"COPPER\", int 100]") > copper
+            && Logged(game, "PICK_UP_DROP_ITEM(104) [string \"Item9002\", int 2]") > items, 5, 5));
+        // The item (not the copper) flies to the role; ItemPickPanel lists it and echoes it to the system chat.
+        Assert.True(GameHarness.StepUntil(() => ChatModule.GetShowList(ChatType.System).Count(c => c.text == "ItemPick_PanelCount") > listed, 5, 5));
         int casts = Logged(game, "USE_SKILL(701)");
         GameHarness.Click(HUD + "/skill03");
         Assert.True(GameHarness.StepUntil(() => Shows("SkillIsLocked"), 2));
         Assert.Equal(casts, Logged(game, "USE_SKILL(701)"));
-        // The server's hit (OBJECT_ATTACK: effect stage, hit-damage event with DecHP, uid, the monster, 12, the role, one hit) floats 12 over the monster's head.
-        ObjectID role = new ObjectID(game.Server.World.PlayerId.M_nIdent, game.Server.World.PlayerId.M_nSerial);
-        WorldJobTests.Receive(CMsgHeader.CLIENT_MSG_OBJECT_ATTACK, 4, (5 << 24) | (1 << 16), 1L, new ObjectID(3, 1), 12, role, 1);
-        Assert.True(GameHarness.StepUntil(() => Shows("PlayerHeadPanel_NORMAL_-PlayerHeadPanel_NORMAL_1PlayerHeadPanel_NORMAL_2"), 2));
-    }
-
-    [Fact]
-    public void DroppedCopperAndItemArePickedAndTheItemIsListed()
-    {
-        // THING_RESULT: the dropping object (the role itself here), the drop type, then item id and amount pairs.
-        ObjectID role = new ObjectID(game.Server.World.PlayerId.M_nIdent, game.Server.World.PlayerId.M_nSerial);
-        int listed = ChatModule.GetShowList(ChatType.System).Count(c => c.text == "ItemPick_PanelCount");
-        Assert.True(JobSent(() => WorldJobTests.Receive(CMsgHeader.CLIENT_MSG_THING_RESULT, role, "", "COPPER", 100, "Item9002", 2), "PICK_UP_DROP_ITEM(104) [string \"COPPER\", int 100]"));
-        Assert.True(WorldJobTests.Sent(game, CustomHeader.CLIENT_CUSTOMMSG_PICK_UP_DROP_ITEM, "string \"Item9002\", int 2"));
-        // The item (not the copper) flies to the role; ItemPickPanel lists it and echoes it to the system chat.
-        Assert.True(GameHarness.StepUntil(() => ChatModule.GetShowList(ChatType.System).Count(c => c.text == "ItemPick_PanelCount") > listed, 5, 5));
     }
 
     [Fact]
@@ -125,9 +119,7 @@ public class WorldHudJobTests
     [Fact]
     public void GmNoticesAreListedInTheChatOpenedFromTheHud()
     {
-        // CHAT_SYSTEM type 0 (GM info): type, sender, text.
-        Job.Receive(CMsgHeader.CLIENT_MSG_CHAT_SYSTEM, 0, "GM", "notice_1");
-        Job.Receive(CMsgHeader.CLIENT_MSG_CHAT_SYSTEM, 0, "GM", "notice_2");
+        // The world's notices on Ready (CHAT_SYSTEM type 0, GM info: type, sender, text).
         GameHarness.Click(HUD + "/RootNode/Root/CenterBottom/ChatContainer/Image");
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<ChatPanel>(), 2, 5));
         GameHarness.Click("UIRoot/UICamera/ChatPanel/Root/BG/UP/ChannelList/BtnSystem");
