@@ -211,7 +211,9 @@ public sealed class GameHarness
         Require(() => IsOpen<PlayerMainPanel>() && TextAt(UI + "PlayerMainPanel/roleName") == name, 10, 5, "PlayerMainPanel with the role");
         // Settled: the role is ready and the clock synced (the server answered the time request).
         Require(() => ServerLog.Any(l => l.Contains("-> Custom(56) CLIENT_MSG_TIME_SERVICE")), 5, 5, "the server time");
-        Require(() => !Instance.Get<SequenceControl>().isTotlePlaying && IsOpen<PlayerMainPanel>(), 10, 5, "the scene's cut-scene over");
+        // A scene with a cut-scene (SceneCG) starts it a moment after the role is ready and records it at its end.
+        bool cg = TemplateManager.GetTemplateData<SceneCGData>().HasTemplate(GameSceneManager.sceneID);
+        Require(() => (!cg || ServerLog.Any(l => l.Contains("RECORD_PLAY_CG_SCENE(558)"))) && !Instance.Get<SequenceControl>().isTotlePlaying && IsOpen<PlayerMainPanel>(), 10, 5, "the scene's cut-scene over");
         StepUntil(() => false, 0.2, 5);
     }
 

@@ -46,9 +46,11 @@ public class WorldHudJobTests
     {
         GameHarness.Click(HUD + "/mapBtn");
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<MapPanel>(), 2));
-        // The first tag's list (its NPCs) is open; the first click on a point names it, the second walks there.
-        const string point = Map + "/TypeTagParent/TypeTag(Clone)/ViewPoint/Clones/SpecialPoint(Clone)/BtnEnter";
-        Assert.True(GameHarness.StepUntil(() => GameHarness.Find(Map + "/TypeTagParent/TypeTag(Clone)/ViewPoint/Clones").transform.childCount > 1, 2));
+        // The first tag's list (its NPCs) is open; the first click on a point names it, the second walks there
+        // (its second point, Npc2: the map test above may have left the role at Npc1).
+        const string point = Map + "/TypeTagParent/TypeTag(Clone)/ViewPoint/Clones/SpecialPoint(Clone)#2/BtnEnter";
+        // (Waited for without a path under the tags: a path asked before the list is built would be made blank.)
+        Assert.True(GameHarness.StepUntil(() => GameHarness.Find(Map + "/TypeTagParent").GetComponentsInChildren<Transform>().Count(t => t.name == "SpecialPoint(Clone)") > 1, 5));
         int moves = Logged(game, "<- RequestMove(11)");
         GameHarness.Click(point);
         GameHarness.Click(point);
