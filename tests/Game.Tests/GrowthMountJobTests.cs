@@ -33,15 +33,17 @@ public class GrowthMountJobTests
         PartnerItem[] items = list.GetComponentsInChildren<PartnerItem>().Where(i => i.gameObject.activeSelf).ToArray();
         Assert.Equal(2, items.Length);
         Assert.True(Job.Sends(() => GameHarness.Click(panel + "Root/PanelShow/Left/Down/BtnFight"), "CLIENT_CUSTOMMSG_PET(233) [int 7, string \"Pet1\"]"));
+        // The world sets it fighting (Work 1): the rest button takes the fight button's place.
+        Assert.True(GameHarness.StepUntil(() => GameHarness.Find(panel + "Root/PanelShow/Left/Down/BtnRest").activeSelf, 3, 5));
+        Assert.False(GameHarness.Find(panel + "Root/PanelShow/Left/Down/BtnFight").activeSelf);
         // Pet1 at level 0, under the role's level 1: its level 1 costs the bag's one Item9103.
         string levelUp = panel + "Root/PanelShow/Right/PropertyPanel/Mid/LevelAndStep/BtnLevelUp";
         GameHarness.Click(panel + "Root/PanelShow/Top/BtnProperty");
         Assert.Equal("1/1", GameHarness.Find(panel + "Root/PanelShow/Right/PropertyPanel").FindChild<Text>("LevelConsumeItemNum").text);
         Assert.True(Job.Sends(() => GameHarness.Click(levelUp), "CLIENT_CUSTOMMSG_PET(233) [int 1, string \"Pet1\"]"));
-        // With the item gone from the bag, nothing goes out.
-        var remove = new Galletro.Client.Core.Protocol.MessageServerViewRemoveObject { ViewId = 2, ObjId = 11 };
-        ((GameCore)Instance.Get<Game>().GetCore()).GetNetInfo(0).Dispatcher.Dispatch((int)Galletro.Client.Core.Gameplay.SERVER_MSG.SERVER_MSG_VIEW_REMOVE_OBJECT, remove);
-        GameHarness.StepUntil(() => false, 0.4);
+        // The world spends the item and raises Pet1 to level 1; with the item gone from the bag, nothing goes out.
+        Assert.True(GameHarness.StepUntil(() => UIManager.GetPanelScript<PartnerPanel>().GetComponentsInChildren<Text>().Any(t => t.name == "LevelText" && t.text == "1"), 3, 5));
+        Assert.Equal(0, Instance.Get<PackageDataView>().GetPackItemCountByItemId("Item9103"));
         Assert.False(Job.Sends(() => GameHarness.Click(levelUp), "CLIENT_CUSTOMMSG_PET(233) [int 1,"));
         WorldItemJobTests.ReceiveViewAdd(GameHarness.Shared, 2, 11, "{\"Config\": \"Item9103\", \"UniqueID\": \"b11\", \"Amount\": 1}");
         // Pet2: its search page recruits it.
@@ -118,6 +120,8 @@ public class GrowthMountJobTests
         int sent = GameHarness.Shared.ServerLog.Count;
         GameHarness.Click(center + "OneKeyUpGradeBtn");
         Assert.True(GameHarness.StepUntil(() => GameHarness.Shared.ServerLog.Skip(sent).Count(l => l.Contains("CLIENT_CUSTOMMSG_SKILL_UPGRADE(702) [int 2,")) == 2, 5, 5));
+        // The world raises both to level 2.
+        Assert.True(GameHarness.StepUntil(() => new[] { "01", "02" }.All(n => GameHarness.TextAt(panel + "initiative/LeftCenter/SkillObject" + n + "/skillLevel") == "Lv.2"), 3, 5));
         Job.Close<SkillPanel>();
     }
 
@@ -169,6 +173,8 @@ public class GrowthMountJobTests
         GameHarness.Click(Job.UI + "MarkerPanel/" + PathUnder(second.gameObject.FindChild("iconPrefab").transform, "MarkerPanel"));
         Assert.True(Job.Sends(() => GameHarness.Click(Job.UI + "MarkerPanel/" + PathUnder(marker.FindChild("ChangeBtn").transform, "MarkerPanel")),
             "CLIENT_CUSTOMMSG_MARKER(1110) [int " + (int)MessageDefine.MsgMarker.MSG_MARKER_CHANGE_SKIN + ", string \"mark_"));
+        // The world wears it (MarkerSkinID): shown in use, the change button gone.
+        Assert.True(GameHarness.StepUntil(() => second.gameObject.FindChild("curUse").activeSelf && !marker.FindChild("ChangeBtn").activeSelf, 3, 5));
         Job.Close<MarkerPanel>();
     }
 
@@ -178,10 +184,15 @@ public class GrowthMountJobTests
         // world.json: Mount1 (level 3, step 1, feeding 20) and Mount2 in view 11; scene 1001 allows riding.
         GameHarness.StepUntil(() => false, 0.6);
         Assert.True(Job.Sends(() => GameHarness.Click(HUD + "ride"), "CLIENT_CUSTOMMSG_RIDE(221) [int 6, int 0]"));
+        // The world mounts the role (ActivatedRide); the second click gets off.
+        Assert.True(GameHarness.StepUntil(() => ObjectManager.mRole.isOnMount, 3, 5));
+        GameHarness.StepUntil(() => false, 0.6);
+        Assert.True(Job.Sends(() => GameHarness.Click(HUD + "ride"), "CLIENT_CUSTOMMSG_RIDE(221) [int 6, int 1]"));
+        Assert.True(GameHarness.StepUntil(() => !ObjectManager.mRole.isOnMount, 3, 5));
         string panel = null;
         Assert.True(Job.Sends(() => panel = Open<MountPanel>("mount"), "CLIENT_CUSTOMMSG_RIDE(221) [int 1, int 1]"));
-        // SC_MOUNT_SKIN_MSG_RES: mount index, count, then (skin id, state, new flag) each.
-        Job.Receive(CMsgHeader.CLIENT_CUSTOM_MOUNT, 1, 1, 2, "MountSkin11", 1, 0, "MountSkin12", 0, 1);
+        // The world's skin list (SC_MOUNT_SKIN_MSG_RES): MountSkin11 and MountSkin12.
+        Assert.True(GameHarness.StepUntil(() => ObjectManager.mRole.mountSkinItemDatas.Count == 2, 3, 5));
         Assert.Equal(new[] { "MountSkin11", "MountSkin12" }, ObjectManager.mRole.mountSkinItemDatas.Keys);
         // The feeding page: both feeds listed, the step's feeding against its need; the bag's one Item9303 shown held.
         GameHarness.Click(panel + "upgradeBtn");
@@ -190,6 +201,12 @@ public class GrowthMountJobTests
         Assert.Equal(new[] { "Item9302", "Item9303" }, feeds.GetComponentsInChildren<Text>().Where(x => x.name == "name").Select(x => x.text));
         Assert.Equal(new[] { false, true }, new[] { "Item9302", "Item9303" }.Select(id => feeds.FindChild(id).FindChild<Transform>("normalItemContainer").Cast<Transform>().Any(x => x.gameObject.activeSelf)));
         Assert.Equal("0/20", feeds.FindChild<Text>("FeedValue").text);
+        // Feeding the Item9303: the world spends it and fills the feeding; without it (or with the unheld Item9302) nothing goes out.
+        string feed = Job.UI + "MountUpgradePanel/" + PathUnder(feeds.FindChild("Item9303").FindChild<Transform>("useBtn"), "MountUpgradePanel");
+        Assert.True(Job.Sends(() => GameHarness.Click(feed), "CLIENT_CUSTOMMSG_RIDE(221) [int 3, int 0, int 1]"));
+        Assert.True(GameHarness.StepUntil(() => feeds.FindChild<Text>("FeedValue").text == "10/20", 3, 5));
+        Assert.False(Job.Sends(() => GameHarness.Click(feed), "CLIENT_CUSTOMMSG_RIDE(221) [int 3,"));
+        WorldItemJobTests.ReceiveViewAdd(GameHarness.Shared, 2, 13, "{\"Config\": \"Item9303\", \"UniqueID\": \"b13\", \"Amount\": 1}");
         Job.Close<MountUpgradePanel>();
         Job.Close<MountPanel>();
     }
@@ -221,6 +238,13 @@ public class GrowthMountJobTests
         string btns = panel + "Root/Middle/Left/Btns/";
         Assert.False(Job.Sends(() => GameHarness.Click(btns + "Ten/TenBtn"), "CLIENT_CUSTOMMSG_DIVINE_WEAPON(290)"));
         Assert.True(Job.Sends(() => GameHarness.Click(btns + "One/OneBtn"), "CLIENT_CUSTOMMSG_DIVINE_WEAPON(290) [int 1, int 1]"));
+        // The world's award: the paid item and two won ones shown; the draw lock is released, so the next draw goes out.
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<DivineAwardPanel>(), 3, 5));
+        Assert.Equal(3, UIManager.GetPanelScript<DivineAwardPanel>().GetComponentsInChildren<NormalItem>().Length);
+        Job.Close<DivineAwardPanel>();
+        Assert.True(Job.Sends(() => GameHarness.Click(btns + "One/OneBtn"), "CLIENT_CUSTOMMSG_DIVINE_WEAPON(290) [int 1, int 1]"));
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<DivineAwardPanel>(), 3, 5));
+        Job.Close<DivineAwardPanel>();
         Job.Close<DivineWeaponPanel>();
     }
 

@@ -55,6 +55,10 @@ public class GuildWarJobTests
         JobWire.Feed(CMsgHeader.CLIENT_MSG_GUILD_CROSS_SCENE, 0, 2, 600);
         Assert.Equal("GuildCrossFight_Assigned_Tips1", GameHarness.TextAt(War + "Root/BG/Up/LockPart/LockState"));
         JobWire.Sends("CLIENT_CUSTOMMSG_GVG_BATTLE(263) [int 8, int 1]", () => GameHarness.Click(War + "Root/BG/Up/LockPart/Lock"));
+        // The world gives the role the lock (GCFISLOCKADJUST 1, its name); its holder's second click unlocks it.
+        Assert.True(GameHarness.StepUntil(() => GameHarness.TextAt(War + "Root/BG/Up/LockPart/LockState") == ObjectManager.mRole.Name, 3, 5));
+        JobWire.Sends("CLIENT_CUSTOMMSG_GVG_BATTLE(263) [int 8, int 0]", () => GameHarness.Click(War + "Root/BG/Up/LockPart/Lock"));
+        Assert.True(GameHarness.StepUntil(() => GameHarness.TextAt(War + "Root/BG/Up/LockPart/LockState") == "GuildCrossFight_Assigned_Tips1", 3, 5));
         // Enter while teams are allocated is not acted on.
         before = game.ServerLog.Count;
         GameHarness.Click(War + "BG/Down/BaseInfoPanel/Right/Down/BtnEnter");

@@ -84,6 +84,8 @@ public class ShopPvpJobTests
         Transform dear = Cell(Mall + "Mid/Scroll View/Viewport/Content", "PayBuyBtn/NewPrice", "500");
         // The first good (40) is selected: bought with gold.
         Assert.True(Job.Sends(() => GameHarness.Click(Mall + "Right/ItemDetail/NormalPanel/ShopBuyBtn"), "CLIENT_CUSTOMMSG_SHOP(1002) [int 3, string \"Item9201\", int 1]"));
+        // The world's buy result: one more sold, 9 of its 10 left.
+        Assert.True(GameHarness.StepUntil(() => GameHarness.TextAt(Mall + "Right/ItemDetail/NormalPanel/CanSellText") == "<color=#258838>9</color>10", 3, 5));
         // The second costs 500 of the role's 100 gold: no request; the panel turns to its recharge tab.
         int sent = GameHarness.Shared.ServerLog.Count(l => l.Contains("CLIENT_CUSTOMMSG_SHOP(1002) [int 3"));
         ExecuteClick(dear.gameObject.FindChild("Button"));
@@ -178,6 +180,10 @@ public class ShopPvpJobTests
         Assert.True(Job.Sends(() => GameHarness.Click(Recruit + "SeniorRecruitItem/OneBtn"), "CLIENT_CUSTOMMSG_PRIZE(112) [int 1, int 2, int 1]"));
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<PrizeAwardPanel>(), 3, 5));
         Job.Close<PrizeAwardPanel>();
+        // Ten normal draws (copper): the world's ten prizes.
+        Assert.True(Job.Sends(() => GameHarness.Click(Recruit + "NormalRecruitItem/TenBtn"), "CLIENT_CUSTOMMSG_PRIZE(112) [int 1, int 1, int 10]"));
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<PrizeAwardPanel>() && UIManager.GetPanelScript<PrizeAwardPanel>().GetComponentsInChildren<NormalItem>().Length == 10, 3, 5));
+        Job.Close<PrizeAwardPanel>();
         // Ten senior draws cost 450 gold of the role's 100.
         RefusedForGold("CLIENT_CUSTOMMSG_PRIZE(112) [int 1, int 2", Recruit + "SeniorRecruitItem/TenBtn");
         GameHarness.Click(UI + "MountRecruitPanel/Root/Bg/CloseBtn");
@@ -203,6 +209,8 @@ public class ShopPvpJobTests
         Assert.True(Job.Sends(() => GameHarness.Click(Top + "Selection"), "CLIENT_CUSTOMMSG_NATION_OFFICIAL_MODULE(232) [int 10]"));
         // The world: not yet applied (flag 1, state 0); applying costs 50 gold of the role's 100, asked first.
         Assert.True(GameHarness.StepUntil(() => GameHarness.TextAt(UI + "CampSelectionPanel/MaskBG/Buttom/ApplyBtn/Text") == "CampSelectionPanel_Apply", 3, 5));
+        // It asks for the applicants too (1): the world lists Bai and Lan with their votes.
+        Assert.True(GameHarness.StepUntil(() => UIManager.GetPanelScript<CampSelectionPanel>().GetComponentsInChildren<Text>().Where(t => t.name == "Name").Select(t => t.text).SequenceEqual(new[] { "Bai", "Lan" }), 3, 5));
         Assert.Equal("50", GameHarness.TextAt(UI + "CampSelectionPanel/MaskBG/Buttom/Coin/Text"));
         GameHarness.Click(UI + "CampSelectionPanel/MaskBG/Buttom/ApplyBtn");
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<SystemPrompt>(), 2, 5));

@@ -71,6 +71,8 @@ public class SkillBookJobTests
         GameHarness.Click(panel + "DaiContainer/Meridian01/inactive");
         Assert.Equal("Passive" + job + "300", GameHarness.TextAt(panel + "passivePanelSkillName"));
         Assert.True(Job.Sends(() => GameHarness.Click(panel + "passivePanelupGradeBtn"), "CLIENT_CUSTOMMSG_PASSIVE_SKILL_UPGRADE(709) [int " + job + "300]"));
+        // The world learns it (a passive_skill_rec row at level 1): no longer shown not active.
+        Assert.True(GameHarness.StepUntil(() => GameHarness.TextAt(panel + "passivePanelSkillLv") == "Lv 1", 3, 5));
         Job.Close<SkillPanel>();
     }
 
