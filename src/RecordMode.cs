@@ -4,6 +4,7 @@ public enum RecordMode
     ADD,
     UPDATE,
     REMOVE,
-    INSERT,
-    NEW,
+    // A row added after the table was loaded: RecordData raises it as ADD, the name its callers send.
+    INSERT = ADD,
+    NEW = 4,
 }
