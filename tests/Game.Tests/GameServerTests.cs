@@ -134,7 +134,7 @@ public class GameServerTests
             player.QueryPropInt("Job", ref job);
             player.QueryPropInt("Sex", ref sex);
             Assert.Equal(new object[] { "Hero2", "role12", 1, 2 }, new object[] { name, resource, job, sex });
-            Assert.Equal(3, player.GetTable("capital_rec").GetRowCount());
+            Assert.Equal(4, player.GetTable("capital_rec").GetRowCount());
 
             req.OnCustom((int)CustomHeader.CLIENT_CUSTOMMSG_GET_SERVERTIME);
             req.OnTracert(0);
