@@ -151,6 +151,7 @@ public class ActivitySettingJobTests
         int before = game.ServerLog.Count;
         Tap(chests.GetChild(0).Find("icon02").gameObject);
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<TaskAwardPanel>(), 2, 5));
+        Assert.Equal(new[] { "Item9201", "Item9202" }, AwardsShown().OrderBy(n => n));
         Assert.DoesNotContain(game.ServerLog.Skip(before), l => l.Contains("SEVEN_DAY_OBJ(280) [int 1"));
         Job.Close<TaskAwardPanel>();
         // Hiding it (another HUD panel opens over it) leaves the next panel free to open.

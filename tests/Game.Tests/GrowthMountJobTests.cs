@@ -200,11 +200,25 @@ public class GrowthMountJobTests
         // The skill panel's meridian bar: level 0, 0 of the next level's 100; its add button lists the meridian items.
         string panel = Open<SkillPanel>("skill");
         Assert.Equal("0/100", UIManager.GetPanelScript<SkillPanel>().gameObject.FindChild<Text>("MeridianNotMax/progress").text);
+        // The first meridian's first acupoint holds the world's stone (view 15, slot 1): shown, and its forge tab opens;
+        // the third holds none: its forge tab is refused.
+        GameHarness.Click(panel + "initiative/Center/showPassiveBtn");
+        GameHarness.Click(panel + "RenContainer/Acupoint01/acupoint");
+        Assert.Equal("Lv.1", GameHarness.TextAt(panel + "mountNeedGem"));
+        GameHarness.Click(panel + "Tab02");
+        Assert.Equal("0/200", GameHarness.TextAt(panel + "FeedValue"));
+        GameHarness.Click(panel + "RenContainer/Acupoint03/acupoint");
+        GameHarness.Click(panel + "Tab02");
+        Assert.True(GameHarness.StepUntil(() => UIManager.GetPanelScript<SystemText>().GetComponentsInChildren<Text>(true).Any(t => t.text == "MeridianHaveNoBianStone"), 1, 5));
         GameHarness.Click(panel + "addBtn");
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<SkillUsePanel>(), 3, 5));
         GameObject use = UIManager.GetPanelScript<SkillUsePanel>().gameObject;
         Assert.Equal(new[] { "Item9401", "Item9402" }, use.GetComponentsInChildren<Text>().Where(x => x.name == "name").Select(x => x.text));
         Assert.Equal("0/100", use.FindChild<Text>("progress").text);
+        // A tap uses one of the bag's Item9401: the world raises the meridian (MeridianExp 10) and takes the item (5 to 4).
+        Assert.True(Job.Sends(() => GameHarness.Click(Job.UI + "SkillUsePanel/MedicineContainer/Item9401/useBtn"), "CLIENT_CUSTOMMSG_MERIDIAN(714) [int 0, string \"Item9401\", int 1]"));
+        Assert.True(GameHarness.StepUntil(() => use.FindChild<Text>("progress").text == "10/100", 2, 5));
+        Assert.Equal("4", GameHarness.Find(Job.UI + "SkillUsePanel/MedicineContainer/Item9401/normalItemContainer").GetComponentsInChildren<Text>().First(t => t.name == "ItemCount").text);
         Job.Close<SkillUsePanel>();
         Job.Close<SkillPanel>();
     }

@@ -76,13 +76,14 @@ public class SocialJobTests
     {
         const string chat = UI + "ChatPanel/Root/BG/";
         Open<ChatPanel>("RootNode/Root/CenterBottom/ChatContainer/Image");
+        // The world channel takes level 15 (GameConfig ChatWorldLevelLimit): a new role is not heard there.
         GameHarness.Click(chat + "UP/ChannelList/BtnWorld");
         GameHarness.Type(chat + "Down/ChatInput/ChatInput", "hello world");
-        JobWire.Sends("CLIENT_CUSTOMMSG_CHAT(201) [int 2, int 0, widestr \"hello world\"]", () => GameHarness.Click(chat + "Down/BtnSend"));
+        Assert.True(SendsNothing("CLIENT_CUSTOMMSG_CHAT(201)", () => GameHarness.Click(chat + "Down/BtnSend")));
+        GameHarness.Click(chat + "UP/ChannelList/BtnTeam");
         // An empty line is not sent.
         GameHarness.Type(chat + "Down/ChatInput/ChatInput", "");
         Assert.True(SendsNothing("CLIENT_CUSTOMMSG_CHAT(201)", () => GameHarness.Click(chat + "Down/BtnSend")));
-        GameHarness.Click(chat + "UP/ChannelList/BtnTeam");
         GameHarness.Type(chat + "Down/ChatInput/ChatInput", "hello team");
         JobWire.Sends("CLIENT_CUSTOMMSG_CHAT(201) [int 5, int 0, widestr \"hello team\"]", () => GameHarness.Click(chat + "Down/BtnSend"));
         GameHarness.Click(chat + "UP/ChannelList/BtnPrivate");
@@ -291,12 +292,11 @@ public class SocialJobTests
         LoopScrollRect friends = Panel<RequestSwornPanel>().mLoopScrollRect;
         Assert.Equal(new[] { "Lan" }, Cells(friends).Where(t => t.name == "Text_Name").Select(t => t.text).ToArray());
         WorldJobTests.Click(Cells(friends).First(t => t.name == "Text_Name").GetComponentInParent<Button>());
-        // Without the bond token in the bag nothing is asked.
-        Assert.True(SendsNothing("CLIENT_CUSTOMMSG_FRIEND(202) [int 19,", () => GameHarness.Click(UI + "RequestSwornPanel/Root/Button")));
-        WorldItemJobTests.ReceiveViewAdd(GameHarness.Shared, 2, 40, "{\"Config\": \"Item8590002\", \"UniqueID\": \"s40\", \"Amount\": 1}");
+        // The default bag's bond token lets it be asked; the world answers with the bond (friend_rec relation 1): Lan is listed.
         JobWire.Sends("CLIENT_CUSTOMMSG_FRIEND(202) [int 19, string \"uid_lan\"]", () => GameHarness.Click(UI + "RequestSwornPanel/Root/Button"));
-        RemoveFromBag(2, 40);
         CloseBy<RequestSwornPanel>("RequestSwornPanel/CloseBtn");
+        GameHarness.Click(UI + "FriendPanel/SwornPanel/" + (ObjectManager.mRole.sex == 2 ? "swornForMan" : "swornForWomen"));
+        Assert.True(GameHarness.StepUntil(() => list.totalCount == 3 && Cells(list).Any(t => t.name == "Name" && t.text == "Lan"), 2, 5));
         CloseBy<FriendPanel>("FriendPanel/CloseBtn");
     }
 
