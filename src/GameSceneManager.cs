@@ -56,7 +56,9 @@ public static class GameSceneManager
     static void OnExitScene(SysEventServerExitScene evt)
     {
         mbSceneLoaded = false;
-        // Leaving the scene (or the game, on a role switch) takes its client objects, the role's listeners with them.
+        // Leaving the scene (or the game, on a role switch) takes its client objects, the role's listeners with them;
+        // leaving the game (no event) also its property bindings, whose hidden panels ClearAllPanel destroyed unclosed.
+        if (evt == null && ObjectManager.mRole != null) BindPropManager.OnRemoveObject(ObjectManager.mRole.mstrIdent);
         ObjectManager.RemovePlayerAll();
         ObjectManager.mRole = null;
     }

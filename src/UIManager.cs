@@ -496,6 +496,8 @@ public sealed class UIManager : MonoBehaviour {
             if (hideNoDestroyQue.Count > maxNumForHideNoDestroy && hideNoDestroyQue[0] != null)
             {
                 panelMap.Remove(hideNoDestroyQue[0].panelName);
+                // Close runs OnClose (its unbinding) only for a showing panel, and this one is hidden.
+                hideNoDestroyQue[0].isShowing = true;
                 hideNoDestroyQue[0].Close(true);
                 DestroyUtils.GameDestory(hideNoDestroyQue[0].gameObject);
                 hideNoDestroyQue.RemoveAt(0);

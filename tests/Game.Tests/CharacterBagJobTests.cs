@@ -73,7 +73,7 @@ public class CharacterBagJobTests
         GameHarness.Click(Bag + "Right/TabGrid/Material");
         Assert.Equal(new[] { "Item9002_0" }, ShownCells());
         GameHarness.Click(Bag + "Right/TabGrid/Other");
-        Assert.Equal(new[] { "Item9001_0", "Item9003_1", "Jewel1001_2", "Jewel2001_3", "Soul1001_4", "Soul1002_5", "Item2090004_6", "Item9103_7", "Item9303_8", "Item9201_9" }, ShownCells());
+        Assert.Equal(new[] { "Item9001_0", "Item9003_1", "Jewel1001_2", "Jewel2001_3", "Soul1001_4", "Soul1002_5", "Item2090004_6", "Item9103_7", "Item9303_8", "Item9201_9", "Item9401_10", "Item9402_11", "Item8590001_12", "Item8590002_13" }, ShownCells());
         CloseBag();
     }
 

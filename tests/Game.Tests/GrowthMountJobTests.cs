@@ -201,13 +201,13 @@ public class GrowthMountJobTests
         string panel = Open<SkillPanel>("skill");
         Assert.Equal("0/100", UIManager.GetPanelScript<SkillPanel>().gameObject.FindChild<Text>("MeridianNotMax/progress").text);
         // The first meridian's first acupoint holds the world's stone (view 15, slot 1): shown, and its forge tab opens;
-        // the third holds none: its forge tab is refused.
+        // the fifth holds none: its forge tab is refused.
         GameHarness.Click(panel + "initiative/Center/showPassiveBtn");
         GameHarness.Click(panel + "RenContainer/Acupoint01/acupoint");
         Assert.Equal("Lv.1", GameHarness.TextAt(panel + "mountNeedGem"));
         GameHarness.Click(panel + "Tab02");
         Assert.Equal("0/200", GameHarness.TextAt(panel + "FeedValue"));
-        GameHarness.Click(panel + "RenContainer/Acupoint03/acupoint");
+        GameHarness.Click(panel + "RenContainer/Acupoint05/acupoint");
         GameHarness.Click(panel + "Tab02");
         Assert.True(GameHarness.StepUntil(() => UIManager.GetPanelScript<SystemText>().GetComponentsInChildren<Text>(true).Any(t => t.text == "MeridianHaveNoBianStone"), 1, 5));
         GameHarness.Click(panel + "addBtn");
