@@ -205,7 +205,7 @@ public class PlatformHandler : IPlatformHandler
         string param = string.Format("receipt={0}&orderId={1}&sandbox={2}&serverId={3}", 
             "sssssssssssss","ssssssssssss", "1", Config.mCurServerInfo.serverId);
         string result = string.Empty;
-        Uri httpUrl = new Uri("https://pay.example/api/v1/order/callback/JBI");
+        Uri httpUrl = new Uri(Config.GetStringHttpVal("CheckPay"));
         HttpWebRequest request = WebRequest.Create(httpUrl) as HttpWebRequest;
         request.Method = "POST";
         request.Accept = "application/json";

@@ -1,7 +1,7 @@
 // Stand-in for the game's Java plug-ins (com.norterix.u3dplugins AppUtils, SDKMiddleware, PluginMiddleware), which
 // Unity would reach through AndroidJavaClass. AppUtils reads StreamingAssets and device facts for real; SDKMiddleware
 // is a plain platform-SDK stand-in (a sign-in and billing service, not rebuilt): no SDK login, its logout signs out at once,
-// pay never succeeds; PluginMiddleware's analytics go nowhere. Also Unity's com.unity3d.player.UnityPlayer, whose
+// pay answers OnPayResult unpaid; PluginMiddleware's analytics go nowhere. Also Unity's com.unity3d.player.UnityPlayer, whose
 // currentActivity's openPhones is the phone's picture picker. The start calls Register() as the Android player would load the plug-ins.
 using System;
 using System.IO;
@@ -74,6 +74,10 @@ public static class AndroidPlugins
                 return 0;
             case "logout":
                 GameObject.Find("PlatformUtils").SendMessage("OnLogoutResult", "{\"result\":\"0\"}");
+                return 0;
+            case "pay":
+                // Billing answers unpaid: a result other than "0" (success).
+                GameObject.Find("PlatformUtils").SendMessage("OnPayResult", "{\"result\":\"1\"}");
                 return 0;
             default:
                 return 0;

@@ -105,6 +105,8 @@ namespace GameServer
                     + "&serverId=" + Uri.EscapeDataString(server) : NoPicture;
                 Answer(context, Encoding.UTF8.GetBytes(reply), reply);
             }
+            else if (path == "/pay")
+                Billing.Refuse(context, Text(form, "orderId"), Text(form, "serverId"), Text(form, "receipt"));
             else
             {
                 context.Response.StatusCode = 404;

@@ -1,4 +1,4 @@
-// Stand-in for the game's servers (list server, game server and head-picture service) on 127.0.0.1: a plain stand-in, not a game server.
+// Stand-in for the game's servers (list server, game server, head-picture service and billing's pay check) on 127.0.0.1: a plain stand-in, not a game server.
 using System;
 using System.IO;
 using System.Net;

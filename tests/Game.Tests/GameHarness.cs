@@ -67,7 +67,7 @@ public sealed class GameHarness
     }
 
     /// <summary>What the Player does: run folder, data folders, plug-ins, the first scene; then frames until LoginPanel is open, with the loaded server list
-    /// and version.json's head-picture addresses pointed at the stand-in.</summary>
+    /// and version.json's head-picture addresses and CustomInfo's CheckPay pointed at the stand-in.</summary>
     void StartPlayer()
     {
         Host.Reset();
@@ -101,6 +101,7 @@ public sealed class GameHarness
             info.Port = Server.Settings.ListPort;
         Config.mstrHeadUploadPicUrl = new UriBuilder(Config.mstrHeadUploadPicUrl) { Port = Server.Settings.HeadPort }.Uri.ToString();
         Config.mstrHeadDownloadPicUrl = new UriBuilder(Config.mstrHeadDownloadPicUrl) { Port = Server.Settings.HeadPort }.Uri.ToString();
+        Config.SetHttpInfo("{\"httpInfoList\":[{\"Key\":\"CheckPay\",\"Value\":\"" + new UriBuilder(Config.GetStringHttpVal("CheckPay")) { Port = Server.Settings.HeadPort }.Uri + "\"}]}");
     }
 
     /// <summary>Steps frames (dt 1/30) until done, at most `seconds` of wall time; sleepMs per frame while a socket is awaited.</summary>
@@ -246,7 +247,7 @@ public sealed class GameHarness
     static void Detach<T>(object target, string method) where T : Galletro.Client.Core.BaseEvent
         => Galletro.Client.Core.Events<T>.RemoveListener((Action<T>)Delegate.CreateDelegate(typeof(Action<T>), target, method));
 
-    /// <summary>Console as before, keeping the server stand-in's lines ("[list]", "[game n]", "[head]").</summary>
+    /// <summary>Console as before, keeping the server stand-in's lines ("[list]", "[game n]", "[head]", "[pay]").</summary>
     sealed class ServerLogWriter : TextWriter
     {
         public readonly TextWriter Inner;
@@ -256,7 +257,7 @@ public sealed class GameHarness
         public override void Write(char value) => Inner.Write(value);
         public override void WriteLine(string value)
         {
-            if (value != null && (value.Contains("[game ") || value.Contains("[list]") || value.Contains("[head]")))
+            if (value != null && (value.Contains("[game ") || value.Contains("[list]") || value.Contains("[head]") || value.Contains("[pay]")))
                 lock (Lines) Lines.Add(value);
             Inner.WriteLine(value);
         }

@@ -1,5 +1,5 @@
 // The shop, mall, pay (unpaid), auction, lottery and PvP jobs (JOBS.md 3.7, 3.8) the user's way: the HUD's
-// buttons and the panels' own buttons and fields, on GameHarness. The billing stand-in never pays.
+// buttons and the panels' own buttons and fields, on GameHarness. The billing stand-in answers unpaid.
 using System.Linq;
 using Galletro.Client.Core;
 using Galletro.Client.Logic;
@@ -34,6 +34,18 @@ public class ShopPvpJobTests
         Assert.Equal(sent, Sent());
         if (GameHarness.IsOpen<PayShoppingPanel>())
             GameHarness.Click(UI + "PayShoppingPanel/BG/BGItem1/ClosedBtn");
+    }
+
+    static int Refused() => GameHarness.Shared.ServerLog.Count(l => l.Contains("[pay] -> refused"));
+
+    /// <summary>An order's pay answered unpaid (OnPayResult): the billing stand-in refused one more pay check, the buying
+    /// count-down is gone and the loading overlay hidden.</summary>
+    static void PaidNot(int refused)
+    {
+        Assert.True(GameHarness.StepUntil(() => Refused() == refused + 1, 3, 5));
+        GameHarness.StepUntil(() => false, 0.5, 5);
+        Assert.False(TimerManager.IsHaveTimer("BuyingTimerCountDown"));
+        Assert.False(GameHarness.IsOpen<UILoadingPanel>());
     }
 
     /// <summary>The mall page once the world has answered its list query (SHOP 2: two goods, Item9201 for 40 and
@@ -92,11 +104,12 @@ public class ShopPvpJobTests
         Assert.Equal(sent, GameHarness.Shared.ServerLog.Count(l => l.Contains("CLIENT_CUSTOMMSG_SHOP(1002) [int 3")));
         // Recharge lists the two gold products (cheapest first); the second is ordered.
         Transform gold300 = Cell(UI + "PayShoppingPanel/PayScrollView/Viewport/Content", "YuanBao/GoldNumTxt", "300");
+        int refused = Refused();
         Assert.True(Job.Sends(() => ExecuteClick(gold300.gameObject.FindChild("RechargeBtn")), "CLIENT_CUSTOMMSG_SHOP(1002) [int 16, string \"pay_30\""));
         // The world's order (result 0, order id, product, attach, price) goes to the platform's
-        // billing, whose stand-in never pays: no delivery notice, nothing counts as bought.
+        // billing, whose stand-in answers unpaid: the pay check is refused, no delivery notice, nothing counts as bought.
         Assert.True(GameHarness.StepUntil(() => GameHarness.Shared.ServerLog.Any(l => l.Contains("-> Custom(56) CLIENT_MSG_BUY_PROP(") && l.Contains("T_pay_30")), 3, 5));
-        GameHarness.StepUntil(() => false, 0.5, 5);
+        PaidNot(refused);
         Assert.Equal(0, ObjectManager.mRole.payShopTotalList["pay_30"].curBuyNum);
         // Commerce: the first item of the prices' list is bought with trade silver.
         GameHarness.Click(UI + "PayShoppingPanel/BG/CharacterBottom/CommerceTab");
@@ -115,9 +128,10 @@ public class ShopPvpJobTests
         Assert.False(GameHarness.StepUntil(() => GameHarness.IsOpen<AuctionPanel>(), 0.3, 5));
         GameHarness.Click(HUD + "MonthCard");
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<MonthCardPanel>(), 2, 5));
+        int refused = Refused();
         Assert.True(Job.Sends(() => GameHarness.Click(UI + "MonthCardPanel/chargeBtn"), "CLIENT_CUSTOMMSG_SHOP(1002) [int 16, string \"card_month\""));
-        // The billing stand-in never pays: no card arrives.
-        GameHarness.StepUntil(() => false, 0.5, 5);
+        // The billing stand-in answers unpaid: the pay check is refused and no card arrives.
+        PaidNot(refused);
         Assert.False(CRoleObject.HaveMonthCard());
         // A card the server holds (its end date): the same button claims the day's award.
         WorldJobTests.ReceiveProps(GameHarness.Shared, ("MonthCardEndDate", 4102444800L));
