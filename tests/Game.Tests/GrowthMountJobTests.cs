@@ -135,11 +135,11 @@ public class GrowthMountJobTests
         // The first meridian's first skill; its level 1 costs 1 point and 100 gold.
         Assert.Equal("3", GameHarness.TextAt(panel + "SkillPoint"));
         Assert.Matches("^Passive[0-9]001$", GameHarness.TextAt(panel + "passivePanelSkillName"));
-        Assert.True(Job.Sends(() => GameHarness.Click(panel + "passivePanelupGradeBtn"), "CLIENT_CUSTOMMSG_PASSIVE_SKILL_UPGRADE(709) [int "));
+        Assert.True(Job.Sends(() => GameHarness.Click(panel + "JingMaiDes/UnMaxLevelContainer/passivePanelupGradeBtn"), "CLIENT_CUSTOMMSG_PASSIVE_SKILL_UPGRADE(709) [int "));
         // Without points the upgrade asks to use items instead.
         ReceiveRoleProps("{\"SkillPoint\": 0}");
         GameHarness.StepUntil(() => false, 0.4);
-        Assert.False(Job.Sends(() => GameHarness.Click(panel + "passivePanelupGradeBtn"), "CLIENT_CUSTOMMSG_PASSIVE_SKILL_UPGRADE(709)"));
+        Assert.False(Job.Sends(() => GameHarness.Click(panel + "JingMaiDes/UnMaxLevelContainer/passivePanelupGradeBtn"), "CLIENT_CUSTOMMSG_PASSIVE_SKILL_UPGRADE(709)"));
         Assert.Equal("SkillPanel_MixFail01", GameHarness.TextAt(Job.UI + "SystemPrompt/content"));
         Job.Close<SystemPrompt>();
         ReceiveRoleProps("{\"SkillPoint\": 3}");
