@@ -121,7 +121,7 @@ public class CharacterBagJobTests
         Assert.True(Job.Sends(() => GameHarness.Click(ItemTip), "CLIENT_CUSTOMMSG_TOOL_BOX(302) [int 6, string \"b1\", int 1, int 17]"));
         // The world's answer: one less of the stack of 3, and the use notice.
         Assert.True(GameHarness.StepUntil(() => CountOf("Item9001_0") == "2" && Shows("ItemTipPanel_UseTip2"), 2, 5));
-        // Sell 2 of the stack (5, or 3 once the compose job took 2): the count panel shows the whole stack's price (5 each), then the confirm box.
+        // Sell 2 of the stack (5, 3 once the compose job took 2, 7 once the loot's two were picked): the count panel shows the whole stack's price (5 each), then the confirm box.
         int stack = int.Parse(CountOf("Item9002_1"));
         Tip<ItemTipPanel>("Item9002_1");
         GameHarness.Click(ItemTip);

@@ -97,6 +97,8 @@ public class WorldHudJobTests
             && Logged(game, "PICK_UP_DROP_ITEM(104) [string \"Item9002\", int 2]") > items, 5, 5));
         // The item (not the copper) flies to the role; ItemPickPanel lists it and echoes it to the system chat.
         Assert.True(GameHarness.StepUntil(() => ChatModule.GetShowList(ChatType.System).Count(c => c.text == "ItemPick_PanelCount") > listed, 5, 5));
+        // The world's answers to the pickups: the copper (10000) up by the 100, the two Item9002 stacked onto the bag's five (slot 2).
+        Assert.True(GameHarness.StepUntil(() => ObjectManager.mRole.moneyData.MCopper == 10100 && ObjectManager.mRole.GetItemCountByItemId("Item9002") == 7, 2, 5));
         int casts = Logged(game, "USE_SKILL(701)");
         GameHarness.Click(HUD + "/skill03");
         Assert.True(GameHarness.StepUntil(() => Shows("SkillIsLocked"), 2));
