@@ -51,7 +51,8 @@ public class GuildWarJobTests
         int before = game.ServerLog.Count;
         OpenFromCalendar();
         Assert.False(SentGvg(before));
-        // The server's state push (GCFSTATEPUSH: 2, teams being allocated, 600 s) shows the lock area, held by nobody.
+        // The server's state push (GCFSTATEPUSH: 2, teams being allocated, 600 s) shows the lock area, held by nobody
+        // (fed: the server pushes it when the sign-up stage's time runs out; the default world stays in the sign-up, README).
         JobWire.Feed(CMsgHeader.CLIENT_MSG_GUILD_CROSS_SCENE, 0, 2, 600);
         Assert.Equal("GuildCrossFight_Assigned_Tips1", GameHarness.TextAt(War + "Root/BG/Up/LockPart/LockState"));
         JobWire.Sends("CLIENT_CUSTOMMSG_GVG_BATTLE(263) [int 8, int 1]", () => GameHarness.Click(War + "Root/BG/Up/LockPart/Lock"));
