@@ -60,12 +60,12 @@ public class WorldHudJobTests
         // (Waited for without a path under the tags: a path asked before the list is built would be made blank.)
         Assert.True(GameHarness.StepUntil(() => GameHarness.Find(Map + "/TypeTagParent").GetComponentsInChildren<Transform>().Count(t => t.name == "SpecialPoint(Clone)") > 1, 5));
         int moves = Logged(game, "<- RequestMove(11)");
-        // No point is marked Select before a click; the first click marks the first point only.
+        // No point is marked Select before a click; the first click marks the clicked (second) point only.
         Transform clones = GameHarness.Find(Map + "/TypeTagParent/TypeTag(Clone)/ViewPoint/Clones").transform;
         Func<bool[]> marks = () => clones.Cast<Transform>().Where(c => c.name == "SpecialPoint(Clone)").Select(c => c.Find("BtnEnter/Select").gameObject.activeSelf).ToArray();
         Assert.DoesNotContain(true, marks());
         GameHarness.Click(point);
-        Assert.Equal(new[] { true, false }, marks());
+        Assert.Equal(new[] { false, true }, marks());
         GameHarness.Click(point);
         Assert.True(GameHarness.StepUntil(() => Logged(game, "<- RequestMove(11)") > moves, 5, 5));
         GameHarness.Click(Map + "/backBtn");
