@@ -46,23 +46,10 @@ public class GuildWarJobTests
     }
 
     [Fact]
-    public void OutOfAGuildTheWarAsksNothingAndTheLockIsRequested()
+    public void OutOfAGuildTheWarAsksNothing()
     {
         int before = game.ServerLog.Count;
         OpenFromCalendar();
-        Assert.False(SentGvg(before));
-        // The server's state push (GCFSTATEPUSH: 2, teams being allocated, 600 s) shows the lock area, held by nobody
-        // (fed: the server pushes it when the sign-up stage's time runs out; the default world stays in the sign-up, README).
-        JobWire.Feed(CMsgHeader.CLIENT_MSG_GUILD_CROSS_SCENE, 0, 2, 600);
-        Assert.Equal("GuildCrossFight_Assigned_Tips1", GameHarness.TextAt(War + "Root/BG/Up/LockPart/LockState"));
-        JobWire.Sends("CLIENT_CUSTOMMSG_GVG_BATTLE(263) [int 8, int 1]", () => GameHarness.Click(War + "Root/BG/Up/LockPart/Lock"));
-        // The world gives the role the lock (GCFISLOCKADJUST 1, its name); its holder's second click unlocks it.
-        Assert.True(GameHarness.StepUntil(() => GameHarness.TextAt(War + "Root/BG/Up/LockPart/LockState") == ObjectManager.mRole.Name, 3, 5));
-        JobWire.Sends("CLIENT_CUSTOMMSG_GVG_BATTLE(263) [int 8, int 0]", () => GameHarness.Click(War + "Root/BG/Up/LockPart/Lock"));
-        Assert.True(GameHarness.StepUntil(() => GameHarness.TextAt(War + "Root/BG/Up/LockPart/LockState") == "GuildCrossFight_Assigned_Tips1", 3, 5));
-        // Enter while teams are allocated is not acted on.
-        before = game.ServerLog.Count;
-        GameHarness.Click(War + "BG/Down/BaseInfoPanel/Right/Down/BtnEnter");
         Assert.False(SentGvg(before));
         GameHarness.Click(War + "Root/BG/Up/TabGroupInfo");
         Assert.True(GameHarness.Find(War + "BG/Down/TeamInfoPanel").activeSelf);
@@ -70,7 +57,7 @@ public class GuildWarJobTests
     }
 
     [Fact]
-    public void InAGuildTheMatchShowsASignUpIsSentAndTheTeamsAndAurasAreListed()
+    public void InAGuildTheMatchShowsASignUpEndsTheSignUpStageTheLockIsTakenAndTheTeamsAndAurasAreListed()
     {
         RoleProps("{\"GuildName\": \"Owls\", \"GVG_GuildRank\": 2}");
         // Opening asks for the main info (2) and the groups (3); world.json answers both.
@@ -88,6 +75,18 @@ public class GuildWarJobTests
         GameHarness.Click(War + "ExtraPanel/ChooseTeamPanel/Root/Team3");
         Assert.False(SentGvg(before));
         JobWire.Sends("CLIENT_CUSTOMMSG_GVG_BATTLE(263) [int 1, int 0]", () => GameHarness.Click(War + "ExtraPanel/ChooseTeamPanel/Root/Team1"));
+        Assert.False(GameHarness.Find(War + "ExtraPanel/ChooseTeamPanel").activeSelf);
+        // The world ends the sign-up stage on it (GCFSTATEPUSH: 2, teams being allocated): the lock area shows, held by nobody.
+        string lockState = War + "Root/BG/Up/LockPart/LockState";
+        Assert.True(GameHarness.StepUntil(() => GameHarness.Find(War + "Root/BG/Up/LockPart").activeSelf && GameHarness.TextAt(lockState) == "GuildCrossFight_Assigned_Tips1", 3, 5));
+        JobWire.Sends("CLIENT_CUSTOMMSG_GVG_BATTLE(263) [int 8, int 1]", () => GameHarness.Click(War + "Root/BG/Up/LockPart/Lock"));
+        // The world gives the role the lock (GCFISLOCKADJUST 1, its name); its holder's second click unlocks it.
+        Assert.True(GameHarness.StepUntil(() => GameHarness.TextAt(lockState) == ObjectManager.mRole.Name, 3, 5));
+        JobWire.Sends("CLIENT_CUSTOMMSG_GVG_BATTLE(263) [int 8, int 0]", () => GameHarness.Click(War + "Root/BG/Up/LockPart/Lock"));
+        Assert.True(GameHarness.StepUntil(() => GameHarness.TextAt(lockState) == "GuildCrossFight_Assigned_Tips1", 3, 5));
+        // Enter tells the allocation and, while teams are allocated, no longer offers the sign-up's picker.
+        Assert.Equal("GuildCrossFightAllocating", GameHarness.TextAt(War + "BG/Down/BaseInfoPanel/Right/Down/BtnEnter/Text"));
+        GameHarness.Click(War + "BG/Down/BaseInfoPanel/Right/Down/BtnEnter");
         Assert.False(GameHarness.Find(War + "ExtraPanel/ChooseTeamPanel").activeSelf);
         // The group tab: two open teams with their members' power, three locked, the temporary team last; team 2 lists Lan.
         GameHarness.Click(War + "Root/BG/Up/TabGroupInfo");
