@@ -68,6 +68,8 @@ public class GuildWarJobTests
         Assert.Equal("GVGRank_2", GameHarness.TextAt(War + "BG/Down/BaseInfoPanel/Left/RankLevelStr/Value"));
         Assert.Equal("3", GameHarness.TextAt(War + "BG/Down/BaseInfoPanel/Left/TotalCountStr/Value"));
         Assert.Equal("2/3", GameHarness.TextAt(War + "BG/Down/BaseInfoPanel/Right/Up/JoinTimeStr/Value"));
+        // No lock in the sign-up stage.
+        Assert.False(GameHarness.Find(War + "Root/BG/Up/LockPart").activeSelf);
         // Enter: the sign-up team picker; team 3 is not open (2 groups), so its click sends nothing; team 1 signs up.
         GameHarness.Click(War + "BG/Down/BaseInfoPanel/Right/Down/BtnEnter");
         Assert.True(GameHarness.Find(War + "ExtraPanel/ChooseTeamPanel").activeSelf);
