@@ -388,6 +388,7 @@ public class CharacterBagJobTests
         GameHarness.Click(Panel + "Root/Left/FuncBtns/ClothBtn");
         Transform[] cloths = list.Cast<Transform>().Where(t => t.gameObject.activeSelf).ToArray();
         Assert.Equal(2, cloths.Length);
+        Assert.Equal(new[] { true, false }, cloths.Select(c => c.Find("Selected").gameObject.activeSelf));
         Assert.False(GameHarness.Find(Panel + "Root/Right/DetailPart/Button/UnLockBtn").activeSelf);
         Assert.True(Job.Sends(() => GameHarness.Click(Panel + "Root/Right/DetailPart/Button/EquipBtn"), "CLIENT_CUSTOMMSG_FASHION(225) [int 2, string \"Fash1011\"]"));
         // The world's answer (fashion_rec): it is worn, so the button takes it off.

@@ -19,9 +19,9 @@ public class GrowthPartnerJobTests
     public void MeridianStoneInAnAcupointIsKeptByItsView()
     {
         // The acupoint view "15": the stone set in acupoint 3.
-        ReceiveViewAdd(game, 15, 3, "{\"Config\": \"Stone1\", \"UniqueID\": \"m3\", \"Level\": 2, \"ColorLevel\": 3}");
+        ReceiveViewAdd(game, 15, 3, "{\"Config\": \"BianStone1\", \"UniqueID\": \"m3\", \"Level\": 2, \"ColorLevel\": 3}");
         MeridianItem stone = Instance.Get<MeridianDataView>().meridianPosItemDic[3];
-        Assert.Equal((3, "Stone1", "m3", 2, 3), (stone.pos, stone.itemID, stone.itemUID, stone.totalLevel, stone.color));
+        Assert.Equal((3, "BianStone1", "m3", 2, 3), (stone.pos, stone.itemID, stone.itemUID, stone.totalLevel, stone.color));
     }
 
     [Fact]

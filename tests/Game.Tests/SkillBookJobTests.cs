@@ -75,6 +75,11 @@ public class SkillBookJobTests
         Assert.True(GameHarness.StepUntil(() => GameHarness.TextAt(panel + "passivePanelSkillLv") == "Lv 1", 3, 5));
         // At its last level the node offers no upgrade (a second learn would add its row twice).
         Assert.False(GameHarness.Find(panel + "JingMaiDes/UnMaxLevelContainer").activeSelf);
+        // The first meridian's first slot: learning it unlocks its acupoint, which holds the world's stone.
+        GameHarness.Click(panel + "RenBtn");
+        GameHarness.Click(panel + "RenContainer/Meridian01/inactive");
+        Assert.True(Job.Sends(() => GameHarness.Click(panel + "JingMaiDes/UnMaxLevelContainer/passivePanelupGradeBtn"), "CLIENT_CUSTOMMSG_PASSIVE_SKILL_UPGRADE(709) [int " + job + "100]"));
+        Assert.True(GameHarness.StepUntil(() => GameHarness.TextAt(panel + "passivePanelSkillLv") == "Lv 1", 3, 5));
         Job.Close<SkillPanel>();
     }
 
@@ -98,9 +103,9 @@ public class SkillBookJobTests
         Assert.False(GameHarness.IsOpen<MerdianSoulPanel>());
         Assert.True(GameHarness.StepUntil(() => UIManager.GetPanelScript<SystemText>().GetComponentsInChildren<Text>(true).Any(t => t.text == "HaveNoSoulType"), 1, 5));
         // The world's stones back.
-        ReceiveViewAdd(GameHarness.Shared, 15, 1, "{\"Config\": \"Stone1\", \"UniqueID\": \"s1\", \"Level\": 1, \"ColorLevel\": 1}");
-        ReceiveViewAdd(GameHarness.Shared, 15, 2, "{\"Config\": \"Stone1\", \"UniqueID\": \"s2\", \"Level\": 1, \"ColorLevel\": 2}");
-        ReceiveViewAdd(GameHarness.Shared, 15, 4, "{\"Config\": \"Stone2\", \"UniqueID\": \"s4\", \"Level\": 1, \"ColorLevel\": 1}");
+        ReceiveViewAdd(GameHarness.Shared, 15, 1, "{\"Config\": \"BianStone1\", \"UniqueID\": \"s1\", \"Level\": 1, \"ColorLevel\": 1}");
+        ReceiveViewAdd(GameHarness.Shared, 15, 2, "{\"Config\": \"BianStone1\", \"UniqueID\": \"s2\", \"Level\": 1, \"ColorLevel\": 2}");
+        ReceiveViewAdd(GameHarness.Shared, 15, 4, "{\"Config\": \"BianStone2\", \"UniqueID\": \"s4\", \"Level\": 1, \"ColorLevel\": 1}");
         Job.Close<SkillPanel>();
     }
 
