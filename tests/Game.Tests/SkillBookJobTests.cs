@@ -67,19 +67,16 @@ public class SkillBookJobTests
         GameHarness.Click(panel + "DaiContainer/Meridian05/inactive");
         Assert.Equal("Passive" + job + "304", GameHarness.TextAt(panel + "passivePanelSkillName"));
         Assert.False(Job.Sends(() => GameHarness.Click(panel + "JingMaiDes/UnMaxLevelContainer/passivePanelupGradeBtn"), "CLIENT_CUSTOMMSG_PASSIVE_SKILL_UPGRADE(709)"));
-        // Its first slot has none: its level 1 is asked for.
-        GameHarness.Click(panel + "DaiContainer/Meridian01/inactive");
-        Assert.Equal("Passive" + job + "300", GameHarness.TextAt(panel + "passivePanelSkillName"));
-        Assert.True(Job.Sends(() => GameHarness.Click(panel + "JingMaiDes/UnMaxLevelContainer/passivePanelupGradeBtn"), "CLIENT_CUSTOMMSG_PASSIVE_SKILL_UPGRADE(709) [int " + job + "300]"));
+        // The first meridian's first slot has none: its level 1 is asked for (learning it unlocks its
+        // acupoint, which holds the world's stone).
+        GameHarness.Click(panel + "RenBtn");
+        GameHarness.Click(panel + "RenContainer/Meridian01/inactive");
+        Assert.Equal("Passive" + job + "100", GameHarness.TextAt(panel + "passivePanelSkillName"));
+        Assert.True(Job.Sends(() => GameHarness.Click(panel + "JingMaiDes/UnMaxLevelContainer/passivePanelupGradeBtn"), "CLIENT_CUSTOMMSG_PASSIVE_SKILL_UPGRADE(709) [int " + job + "100]"));
         // The world learns it (a passive_skill_rec row at level 1): no longer shown not active.
         Assert.True(GameHarness.StepUntil(() => GameHarness.TextAt(panel + "passivePanelSkillLv") == "Lv 1", 3, 5));
         // At its last level the node offers no upgrade (a second learn would add its row twice).
         Assert.False(GameHarness.Find(panel + "JingMaiDes/UnMaxLevelContainer").activeSelf);
-        // The first meridian's first slot: learning it unlocks its acupoint, which holds the world's stone.
-        GameHarness.Click(panel + "RenBtn");
-        GameHarness.Click(panel + "RenContainer/Meridian01/inactive");
-        Assert.True(Job.Sends(() => GameHarness.Click(panel + "JingMaiDes/UnMaxLevelContainer/passivePanelupGradeBtn"), "CLIENT_CUSTOMMSG_PASSIVE_SKILL_UPGRADE(709) [int " + job + "100]"));
-        Assert.True(GameHarness.StepUntil(() => GameHarness.TextAt(panel + "passivePanelSkillLv") == "Lv 1", 3, 5));
         Job.Close<SkillPanel>();
     }
 
