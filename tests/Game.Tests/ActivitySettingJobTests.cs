@@ -144,6 +144,7 @@ public class ActivitySettingJobTests
         Assert.True(GameHarness.StepUntil(() => goals.GetChild(0).gameObject.FindChild("haveAward").activeSelf, 2, 5));
         Assert.False(goals.GetChild(0).gameObject.FindChild("awardBtn").activeSelf);
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<TaskAwardPanel>(), 2, 5));
+        Assert.Equal(new[] { "Item9201", "Item9202" }, AwardsShown().OrderBy(n => n));
         Job.Close<TaskAwardPanel>();
         // Day 2 is not reached by a role created today: its goal is shown locked, with no buttons.
         Transform days = panel.FindChild<Transform>("BG/SevenDayMiddle/dayItemContainer");
