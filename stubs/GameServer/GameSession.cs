@@ -500,6 +500,16 @@ namespace GameServer
             }
         }
 
+        // ObjectProperty: u8 isView, the object, its changed properties.
+        void SendObjectProperty(int isView, ObjectID id, JsonElement props, Dictionary<string, string> vars, string what)
+        {
+            StoreArchive ar = Begin(MessageType.SM_OBJECT_PROPERTY);
+            ar.WriteUInt8((uint)isView);
+            ar.WriteObject(id);
+            m_world.WriteProps(ar, props, vars);
+            Send(ar, "ObjectProperty(17) " + what + " " + props.GetRawText());
+        }
+
         static int FindRow(List<string[]> rows, JsonElement change, Dictionary<string, string> vars)
         {
             JsonElement at;
@@ -541,12 +551,8 @@ namespace GameServer
                         Send(ar, "ViewRemove(34) view=" + viewId + " index=" + index);
                         break;
                     case "set":
-                        // ObjectProperty of a view item (isView 2): its id is (view, slot).
-                        ar = Begin(MessageType.SM_OBJECT_PROPERTY);
-                        ar.WriteUInt8(2);
-                        ar.WriteObject(new ObjectID((uint)viewId, (uint)index));
-                        m_world.WriteProps(ar, props, vars);
-                        Send(ar, "ObjectProperty(17) view=" + viewId + " index=" + index + " " + props.GetRawText());
+                        // A view item (isView 2): its id is (view, slot).
+                        SendObjectProperty(2, new ObjectID((uint)viewId, (uint)index), props, vars, "view=" + viewId + " index=" + index);
                         break;
                     case "view":
                         ar = Begin(MessageType.SM_VIEW_PROPERTY);
@@ -646,14 +652,7 @@ namespace GameServer
                     if (reply.TryGetProperty("views", out part))
                         ChangeViews(part, vars);
                     if (reply.TryGetProperty("props", out part))
-                    {
-                        // ObjectProperty: u8 isView (0, a scene object), the player, its changed properties.
-                        StoreArchive ar = Begin(MessageType.SM_OBJECT_PROPERTY);
-                        ar.WriteUInt8(0);
-                        ar.WriteObject(m_world.PlayerId);
-                        m_world.WriteProps(ar, part, vars);
-                        Send(ar, "ObjectProperty(17) player " + part.GetRawText());
-                    }
+                        SendObjectProperty(0, m_world.PlayerId, part, vars, "player"); // a scene object: the player
                     if (reply.TryGetProperty("send", out part))
                         SendCustoms(part, vars);
                 }
