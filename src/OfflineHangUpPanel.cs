@@ -52,6 +52,7 @@ public class OfflineHangUpPanel : PanelLogic
 		
 		// Both the close and confirm buttons only hide the panel.
 		BindBtnsEvent();
+		InitTabDic();
 	}
 
     private void BindBtnsEvent()
@@ -212,6 +213,12 @@ public class OfflineHangUpPanel : PanelLogic
         }
 
         killerText.text = strKill;
+
+        // killInfos holds those the player defeated: one row each, with its count.
+        for (int i = 0; i < m_info.killInfos.Count; i++)
+        {
+            CreateFightInfoObj(1, m_info.killInfos[i]);
+        }
     }
     #endregion
 

@@ -429,12 +429,16 @@ public class ActivitySettingJobTests
     public void OfflineRewardsShowWhatTheServerCountedAndSkipAnUnknownItem()
     {
         // exp, money, items (id, count; an id no table knows is skipped), killed-by (name, count, items), kills (name, count).
-        JobWire.Feed(CMsgHeader.MSG_OFFLINE_REWARD, 500, 300, 2, "Item9001", 3, "NoSuchItem", 1, 1, WideStr.Make("Wolf"), 4, 0, 1, WideStr.Make("Rival"), 1);
+        JobWire.Feed(CMsgHeader.MSG_OFFLINE_REWARD, 500, 300, 2, "Item9001", 3, "NoSuchItem", 1, 1, WideStr.Make("Wolf"), 4, 0, 2, WideStr.Make("Rival"), 1, WideStr.Make("Bear"), 5);
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<OfflineHangUpPanel>(), 2, 5));
         string content = UI + "OfflineHangUpPanel/Tab/RewardsTab/Content/";
         Assert.Equal("500", GameHarness.TextAt(content + "ExpNum"));
         Assert.Equal("300", GameHarness.TextAt(content + "MoneyNum"));
         Assert.Equal(1, GameHarness.Find(content + "ItemScrollView/Viewport/Content").transform.Cast<Transform>().Count(t => t.gameObject.activeSelf));
+        // The battle tab lists the kills, one row each with its count.
+        GameHarness.Click(UI + "OfflineHangUpPanel/Tab/BattleNewsTab/BattleNewsBtn");
+        string kills = UI + "OfflineHangUpPanel/Tab/BattleNewsTab/KilledScrollView/Viewport/Content/KilledItem(Clone)#";
+        Assert.Equal(new[] { "Rival", "1", "Bear", "5" }, new[] { "1/KillerName", "1/KilledCount", "2/KillerName", "2/KilledCount" }.Select(p => GameHarness.TextAt(kills + p)));
         GameHarness.Click(UI + "OfflineHangUpPanel/Bottom/ComfireBtn");
         GameHarness.StepUntil(() => false, 0.2, 5);
         Assert.False(GameHarness.IsOpen<OfflineHangUpPanel>());
