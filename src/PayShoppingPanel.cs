@@ -1792,9 +1792,13 @@ public class PayShoppingPanel : PanelLogic
                 itemInfo = UtilsProp.GetItemInfo("Item6010001", 0);
             }
         }
-        NormalItem normalItem = UIManager.CreateNormalItem(itemInfo, 0, null, 0, string.Empty, false);
-        normalItem.transform.AttachTo(item);
-        goodNormalItems[index] = normalItem;
+        // The icon is made when the row is built (its despawn takes it back); a refresh keeps it.
+        if (!bRefresh)
+        {
+            NormalItem normalItem = UIManager.CreateNormalItem(itemInfo, 0, null, 0, string.Empty, false);
+            normalItem.transform.AttachTo(item);
+            goodNormalItems[index] = normalItem;
+        }
 
         //设置名称
         itemName.text = ObjectManager.mRole.GetColorName(UtilsProp.GetItemInfo(curPayGoodInfos[index].strId));

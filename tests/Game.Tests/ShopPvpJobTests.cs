@@ -98,6 +98,10 @@ public class ShopPvpJobTests
         Assert.True(Job.Sends(() => GameHarness.Click(Mall + "Right/ItemDetail/NormalPanel/ShopBuyBtn"), "CLIENT_CUSTOMMSG_SHOP(1002) [int 3, string \"Item9201\", int 1]"));
         // The world's buy result: one more sold, 9 of its 10 left.
         Assert.True(GameHarness.StepUntil(() => GameHarness.TextAt(Mall + "Right/ItemDetail/NormalPanel/CanSellText") == "<color=#258838>9</color>10", 3, 5));
+        // Bought again: its row keeps one item icon.
+        Assert.True(Job.Sends(() => GameHarness.Click(Mall + "Right/ItemDetail/NormalPanel/ShopBuyBtn"), "CLIENT_CUSTOMMSG_SHOP(1002) [int 3, string \"Item9201\", int 1]"));
+        Assert.True(GameHarness.StepUntil(() => GameHarness.TextAt(Mall + "Right/ItemDetail/NormalPanel/CanSellText") == "<color=#258838>8</color>10", 3, 5));
+        Assert.Single(GameHarness.Find(Mall + "Mid/Scroll View/Viewport/Content").transform.GetChild(0).gameObject.FindChild("ItemPoint").GetComponentsInChildren<NormalItem>());
         // The second costs 500 of the role's 100 gold: no request; the panel turns to its recharge tab.
         int sent = GameHarness.Shared.ServerLog.Count(l => l.Contains("CLIENT_CUSTOMMSG_SHOP(1002) [int 3"));
         ExecuteClick(dear.gameObject.FindChild("Button"));
