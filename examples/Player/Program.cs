@@ -51,6 +51,7 @@ static class Program
             Host.Step(FrameTime);
             Thread.Sleep((int)(FrameTime * 1000));
         }
+        Host.Quit(); // as the Unity player ends: OnApplicationQuit, every object destroyed, PlayerPrefs saved
         return 0;
     }
 

@@ -405,6 +405,14 @@ namespace UnityEngine
                 if (!t.m_GameObject.m_dontDestroy) DestroyNow(t.m_GameObject);
             Time.ResetLevelTime();
         }
+        /// <summary>The program's end, as Unity's quit: OnApplicationQuit to the scripts of active objects, Application.quitting,
+        /// then every object destroyed (OnDisable, OnDestroy).</summary>
+        internal static void Quit()
+        {
+            foreach (var go in AllSceneObjects(false)) Send(go, "OnApplicationQuit", null);
+            Application.RaiseQuitting();
+            foreach (var t in s_roots.ToArray()) DestroyNow(t.m_GameObject);
+        }
         internal static void Reset()
         {
             foreach (var t in s_roots.ToArray()) DestroyNow(t.m_GameObject);

@@ -110,13 +110,13 @@ namespace UnityEngine
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
         public static event LogCallback logMessageReceived;
         internal static void RaiseLog(string message, LogType type) => logMessageReceived?.Invoke(message, "", type);
+        internal static void RaiseQuitting() => quitting?.Invoke();
 
-        /// <summary>Records the request (Headless.Host.QuitRequested); the host ends its loop.</summary>
+        /// <summary>Records the request (Headless.Host.QuitRequested); the host ends its loop, then the program (Headless.Host.Quit).</summary>
         public static void Quit()
         {
             Debug.Log("Application.Quit()");
             Headless.Host.QuitRequested = true;
-            quitting?.Invoke();
         }
         public static void OpenURL(string url) => Debug.Log("Application.OpenURL(" + url + ")");
     }

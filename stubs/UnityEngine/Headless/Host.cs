@@ -12,7 +12,7 @@ namespace UnityEngine.Headless
         public static string RunDirectory { get; private set; }
         /// <summary>Root of Resources.Load paths (default run/Resources).</summary>
         public static string ResourcesPath { get; set; } = Path.GetFullPath("Resources");
-        /// <summary>Set by Application.Quit.</summary>
+        /// <summary>Set by Application.Quit: the host ends its loop and calls Quit.</summary>
         public static bool QuitRequested { get; set; }
         /// <summary>Where Debug.Log and script exceptions go; default: Log to stdout, the rest to stderr.</summary>
         public static Action<LogType, string> LogHandler { get; set; } = DefaultLog;
@@ -39,6 +39,14 @@ namespace UnityEngine.Headless
         public static void RunFor(float seconds, float dt = 1f / 30f)
         {
             for (float t = 0f; t < seconds - 1e-6f && !QuitRequested; t += dt) Step(dt);
+        }
+
+        /// <summary>Ends the program as the Unity player does on quit: OnApplicationQuit to the scripts, Application.quitting,
+        /// every object destroyed (OnDisable, OnDestroy), then PlayerPrefs saved.</summary>
+        public static void Quit()
+        {
+            Engine.Quit();
+            PlayerPrefs.Save();
         }
 
         /// <summary>Destroys every object and resets time (between tests).</summary>
