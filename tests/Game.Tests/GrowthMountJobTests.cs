@@ -32,6 +32,7 @@ public class GrowthMountJobTests
         Transform list = GameHarness.Find(panel + "Root/PanelShow/Left/Scroll View/Viewport/Content").transform;
         PartnerItem[] items = list.GetComponentsInChildren<PartnerItem>().Where(i => i.gameObject.activeSelf).ToArray();
         Assert.Equal(2, items.Length);
+        Assert.Single(items, i => i.gameObject.FindChild("Selected").activeSelf);
         Assert.True(Job.Sends(() => GameHarness.Click(panel + "Root/PanelShow/Left/Down/BtnFight"), "CLIENT_CUSTOMMSG_PET(233) [int 7, string \"Pet1\"]"));
         // The world sets it fighting (Work 1): the rest button takes the fight button's place.
         Assert.True(GameHarness.StepUntil(() => GameHarness.Find(panel + "Root/PanelShow/Left/Down/BtnRest").activeSelf, 3, 5));
