@@ -51,6 +51,7 @@ public class ActivityPartnerJobTests
     [Fact]
     public void AutoPlayButtonStartsAndStopsTheHangUpMachine()
     {
+        Assert.False(GameHarness.Find(Job.UI + "PlayerMainPanel/hangUpingBtn").activeSelf);
         GameHarness.Click(Job.UI + "PlayerMainPanel/hangUpBtn");
         Assert.True(HangUpManager.Hangup);
         // In an ordinary scene the machine hunts players, then NPCs, in the job's finding range; with none about it idles, with the world's monster in range it casts.
