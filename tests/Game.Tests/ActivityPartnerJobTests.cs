@@ -40,6 +40,9 @@ public class ActivityPartnerJobTests
         // The default world's next question (8) follows the answer.
         Assert.True(GameHarness.StepUntil(() => GameHarness.TextAt(Job.UI + "AnswerPanel/QuestionTitle") == "Q8", 3, 5));
         GameHarness.Click(Job.UI + "AnswerPanel/C");
+        // One answer is on: C turned B off.
+        Assert.False(GameHarness.Find(Job.UI + "AnswerPanel/B").GetComponent<Toggle>().isOn);
+        Assert.True(GameHarness.Find(Job.UI + "AnswerPanel/C").GetComponent<Toggle>().isOn);
         Assert.True(Job.Sends(() => GameHarness.Click(Job.UI + "AnswerPanel/Confirm"), "CLIENT_CUSTOMMSG_ANSWER(256) [int 1, int 1, int 8, string \"Q8C\"]"));
         // Given up from Cancel and its prompt: the panel closes.
         GameHarness.Click(Job.UI + "AnswerPanel/Cancel");
