@@ -200,14 +200,18 @@ public class GrowthMountJobTests
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<MountUpgradePanel>(), 3, 5));
         GameObject feeds = UIManager.GetPanelScript<MountUpgradePanel>().gameObject;
         Assert.Equal(new[] { "Item9302", "Item9303" }, feeds.GetComponentsInChildren<Text>().Where(x => x.name == "name").Select(x => x.text));
-        Assert.Equal(new[] { false, true }, new[] { "Item9302", "Item9303" }.Select(id => feeds.FindChild(id).FindChild<Transform>("normalItemContainer").Cast<Transform>().Any(x => x.gameObject.activeSelf)));
+        bool Held(string id) => feeds.FindChild(id).FindChild<Transform>("normalItemContainer").Cast<Transform>().Any(x => x.gameObject.activeSelf);
+        Assert.Equal(new[] { false, true }, new[] { "Item9302", "Item9303" }.Select(Held));
         Assert.Equal("0/20", feeds.FindChild<Text>("FeedValue").text);
         // Feeding the Item9303: the world spends it and fills the feeding; without it (or with the unheld Item9302) nothing goes out.
         string feed = Job.UI + "MountUpgradePanel/" + PathUnder(feeds.FindChild("Item9303").FindChild<Transform>("useBtn"), "MountUpgradePanel");
         Assert.True(Job.Sends(() => GameHarness.Click(feed), "CLIENT_CUSTOMMSG_RIDE(221) [int 3, int 0, int 1]"));
         Assert.True(GameHarness.StepUntil(() => feeds.FindChild<Text>("FeedValue").text == "10/20", 3, 5));
+        // The held count follows the bag: gone with the spent item, back with a new one.
+        Assert.False(Held("Item9303"));
         Assert.False(Job.Sends(() => GameHarness.Click(feed), "CLIENT_CUSTOMMSG_RIDE(221) [int 3,"));
         WorldItemJobTests.ReceiveViewAdd(GameHarness.Shared, 2, 13, "{\"Config\": \"Item9303\", \"UniqueID\": \"b13\", \"Amount\": 1}");
+        Assert.True(Held("Item9303"));
         Job.Close<MountUpgradePanel>();
         Job.Close<MountPanel>();
     }
