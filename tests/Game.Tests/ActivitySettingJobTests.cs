@@ -170,8 +170,10 @@ public class ActivitySettingJobTests
     }
 
     [Fact]
-    public void WorldBossPanelAsksForTheBossAndRefusesTheTripBeforeItStarts()
+    public void WorldBossPanelAsksForTheBossAndGoesToItOnceOpen()
     {
+        // The default world pushes the boss open (CLIENT_WORLD_BOSS_COMMON [0]) on Ready.
+        Assert.True(GameHarness.StepUntil(() => WorldBossManager.bossStart, 2, 5));
         Assert.True(Job.Sends(() => GameHarness.Click(HUD + "worldBoss"), "CLIENT_CUSTOMMSG_WORLD_BOSS_ACTIVE(238) [int 3]"));
         // The default world's BASE_INFO: count, then (scene, last killer, state) each; scene 801's boss of the hour.
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<BossPanel>(), 3, 5));
@@ -183,11 +185,8 @@ public class ActivitySettingJobTests
         Assert.Equal(new[] { "WorldBossAward_Rank1", "WorldBossAward_Join" },
             panel.FindChild<Transform>("awardContainer").Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.gameObject.FindChild<Text>("awardDes").text));
         GameHarness.Click(UI + "BossPanel/awardBackBtn");
-        // Not started yet: the trip is refused and nothing is sent.
-        int before = game.ServerLog.Count;
-        GameHarness.Click(UI + "BossPanel/FindPathBtn");
-        GameHarness.StepUntil(() => false, 0.3, 5);
-        Assert.DoesNotContain(game.ServerLog.Skip(before), l => l.Contains("WORLD_BOSS_ACTIVE(238) [int 0"));
+        // Open: the go asks for the trip to the boss's scene.
+        Assert.True(Job.Sends(() => GameHarness.Click(UI + "BossPanel/FindPathBtn"), "CLIENT_CUSTOMMSG_WORLD_BOSS_ACTIVE(238) [int 0, int 801]"));
         Job.Close<BossPanel>();
     }
 
