@@ -142,6 +142,8 @@ public class ActivitySettingJobTests
         JobWire.Sends("CLIENT_CUSTOMMSG_SEVEN_DAY_OBJ(280) [int 0, int 1, int 2]", () => Tap(reached.FindChild("awardBtn")));
         // The default world answers with the goal's award and marks it claimed (seven_day_obj_award state 2).
         Assert.True(GameHarness.StepUntil(() => goals.GetChild(0).gameObject.FindChild("haveAward").activeSelf, 2, 5));
+        // ... and counts its 2 stars in the total.
+        Assert.True(GameHarness.StepUntil(() => panel.FindChild<Text>("curDegree").text == "2", 2, 5));
         Assert.False(goals.GetChild(0).gameObject.FindChild("awardBtn").activeSelf);
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<TaskAwardPanel>(), 2, 5));
         Assert.Equal(new[] { "Item9201", "Item9202" }, AwardsShown().OrderBy(n => n));
