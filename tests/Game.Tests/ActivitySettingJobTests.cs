@@ -59,6 +59,7 @@ public class ActivitySettingJobTests
         // The default world answers the claim (228 [1, 20]): chest 20's award (award_1: copper and an item) shows.
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<TaskAwardPanel>(), 2, 5));
         Assert.Equal(new[] { "CapitalCopper", "Item9001" }, AwardsShown().OrderBy(n => n));
+        Assert.Equal(new[] { "1", "100" }, Awards().Select(i => i.m_itemCount.text).OrderBy(n => n));
         GameHarness.Click(UI + "TaskAwardPanel/CancelBtn");
         // ... and marks it claimed (activity_award_rec state 2): its claim button goes.
         Assert.True(GameHarness.StepUntil(() => chests.GetChild(0).Find("icon01").gameObject.activeSelf, 2, 5));
@@ -77,8 +78,8 @@ public class ActivitySettingJobTests
     }
 
     /// <summary>The award panel's items by name (the item's id, its colour tag taken off).</summary>
-    static string[] AwardsShown() => GameHarness.Find(UI + "TaskAwardPanel/Awards").GetComponentsInChildren<NormalItem>()
-        .Select(i => System.Text.RegularExpressions.Regex.Replace(i.gameObject.FindChild<Text>("ItemName").text, "<[^>]+>", "")).ToArray();
+    static NormalItem[] Awards() => GameHarness.Find(UI + "TaskAwardPanel/Awards").GetComponentsInChildren<NormalItem>();
+    static string[] AwardsShown() => Awards().Select(i => System.Text.RegularExpressions.Regex.Replace(i.gameObject.FindChild<Text>("ItemName").text, "<[^>]+>", "")).ToArray();
 
     [Fact]
     public void ActivityTabsListTheRecordsActivitiesAndGoOpensThem()
