@@ -364,6 +364,8 @@ public class ActivitySettingJobTests
         Assert.True(GameHarness.StepUntil(() => tiers.childCount == 2, 3, 5));
         Assert.True(tiers.GetChild(0).gameObject.FindChild("GetBtn").activeSelf);
         Assert.False(tiers.GetChild(1).gameObject.FindChild("GetBtn").activeSelf);
+        // Tier 1's awards: 1000 copper and an Item9201.
+        Assert.Equal(new[] { "1", "1000" }, tiers.GetChild(0).gameObject.FindChild("Awards").GetComponentsInChildren<NormalItem>().Select(i => i.m_itemCount.text).OrderBy(n => n));
         Assert.True(tiers.GetChild(1).gameObject.FindChild("NotReached").activeSelf);
         Assert.True(Job.Sends(() => Tap(tiers.GetChild(0).gameObject.FindChild("GetBtn")), "CLIENT_CUSTOMMSG_DYNAMIC_ACTIVITY(107) [int 3, int 8, int 1]"));
         // The default world marks tier 1 claimed (state 2): its row shows it taken, with no claim button.
