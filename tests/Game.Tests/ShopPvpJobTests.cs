@@ -107,7 +107,10 @@ public class ShopPvpJobTests
         // Recharge lists the two gold products (cheapest first); the second is ordered.
         Transform gold300 = Cell(UI + "PayShoppingPanel/PayScrollView/Viewport/Content", "YuanBao/GoldNumTxt", "300");
         int refused = Refused();
-        Assert.True(Job.Sends(() => ExecuteClick(gold300.gameObject.FindChild("RechargeBtn")), "CLIENT_CUSTOMMSG_SHOP(1002) [int 16, string \"pay_30\""));
+        string buying = null;
+        Assert.True(Job.Sends(() => { ExecuteClick(gold300.gameObject.FindChild("RechargeBtn")); buying = GameHarness.TextAt(UI + "UILoadingPanel/Root/Text"); }, "CLIENT_CUSTOMMSG_SHOP(1002) [int 16, string \"pay_30\""));
+        // Until the order is answered, the overlay counts down the gameconfig's BuyingCountDown.
+        Assert.Equal("30", buying);
         // The world's order (result 0, order id, product, attach, price) goes to the platform's
         // billing, whose stand-in answers unpaid: the pay check is refused, no delivery notice, nothing counts as bought.
         Assert.True(GameHarness.StepUntil(() => GameHarness.Shared.ServerLog.Any(l => l.Contains("-> Custom(56) CLIENT_MSG_BUY_PROP(") && l.Contains("T_pay_30")), 3, 5));
