@@ -68,12 +68,13 @@ public class ShopPvpJobTests
         Transform content = UIManager.GetPanelScript<ShopPanel>().gameObject.FindChild<ScrollRect>("closeBtn/BGRoot/Mid/Scroll View").content;
         Assert.True(GameHarness.StepUntil(() => content.childCount == 2, 3, 5));
         Assert.Equal("300", content.GetChild(0).gameObject.FindChild<Text>("Consume/Num").text);
+        Assert.Equal("5", content.GetChild(0).gameObject.FindChild<Text>("texLimit").text);
         // The first good is selected: two of it cost 600 of the role's 10000 copper.
         GameHarness.Click(Shop + "Right/Panel/Mid/Num/btnAddCount");
         Assert.Equal("600", GameHarness.TextAt(Shop + "Right/Panel/Mid/Need/textTotalCostNum"));
         Assert.True(Job.Sends(() => GameHarness.Click(Shop + "Right/Panel/btnBuy"), "CLIENT_CUSTOMMSG_SHOP_MANAGER(105) [int 2, int 1, int 0, int 2]"));
         // The world's buy result: 3 of the first good left, its cell updated in place (still one item icon).
-        Assert.True(GameHarness.StepUntil(() => ObjectManager.mRole.mShopGoods[MessageDefine.ShopType.SHOP_TYPE_Coin][0].count == 3, 3, 5));
+        Assert.True(GameHarness.StepUntil(() => content.GetChild(0).gameObject.FindChild<Text>("texLimit").text == "3", 3, 5));
         Assert.Single(content.GetChild(0).gameObject.FindChild("ItemPoint").GetComponentsInChildren<NormalItem>());
         // The second costs 20000: no request goes out.
         int sent = GameHarness.Shared.ServerLog.Count(l => l.Contains("CLIENT_CUSTOMMSG_SHOP_MANAGER(105) [int 2"));
