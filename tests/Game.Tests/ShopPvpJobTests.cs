@@ -108,15 +108,18 @@ public class ShopPvpJobTests
         // Recharge lists the two gold products (cheapest first); the second is ordered.
         Transform gold300 = Cell(UI + "PayShoppingPanel/PayScrollView/Viewport/Content", "YuanBao/GoldNumTxt", "300");
         int refused = Refused();
-        string buying = null;
-        Assert.True(Job.Sends(() => { ExecuteClick(gold300.gameObject.FindChild("RechargeBtn")); buying = GameHarness.TextAt(UI + "UILoadingPanel/Root/Text"); }, "CLIENT_CUSTOMMSG_SHOP(1002) [int 16, string \"pay_30\""));
-        // Until the order is answered, the overlay counts down the gameconfig's BuyingCountDown.
-        Assert.Equal("30", buying);
+        Assert.True(Job.Sends(() => ExecuteClick(gold300.gameObject.FindChild("RechargeBtn")), "CLIENT_CUSTOMMSG_SHOP(1002) [int 16, string \"pay_30\""));
         // The world's order (result 0, order id, product, attach, price) goes to the platform's
         // billing, whose stand-in answers unpaid: the pay check is refused, no delivery notice, nothing counts as bought.
         Assert.True(GameHarness.StepUntil(() => GameHarness.Shared.ServerLog.Any(l => l.Contains("-> Custom(56) CLIENT_MSG_BUY_PROP(") && l.Contains("T_pay_30")), 3, 5));
         PaidNot(refused);
         Assert.Equal(0, ObjectManager.mRole.payShopTotalList["pay_30"].curBuyNum);
+        // Ordered again (the overlay is loaded now): until the order is answered, it counts down the gameconfig's BuyingCountDown.
+        string buying = null;
+        refused = Refused();
+        Assert.True(Job.Sends(() => { ExecuteClick(gold300.gameObject.FindChild("RechargeBtn")); buying = GameHarness.TextAt(UI + "UILoadingPanel/Root/Text"); }, "[int 16, string \"pay_30\""));
+        Assert.Equal("30", buying);
+        PaidNot(refused);
         // Commerce: the first item of the prices' list is bought with trade silver.
         GameHarness.Click(UI + "PayShoppingPanel/BG/CharacterBottom/CommerceTab");
         GameHarness.StepUntil(() => false, 0.3, 5);
