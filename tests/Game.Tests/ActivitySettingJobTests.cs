@@ -59,6 +59,7 @@ public class ActivitySettingJobTests
         // The default world answers the claim (228 [1, 20]): chest 20's award (award_1: copper and an item) shows.
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<TaskAwardPanel>(), 2, 5));
         Assert.Equal(new[] { "CapitalCopper", "Item9001" }, AwardsShown().OrderBy(n => n));
+        Assert.Equal(new[] { "1", "100" }, Awards().Select(i => i.m_itemCount.text).OrderBy(n => n));
         GameHarness.Click(UI + "TaskAwardPanel/CancelBtn");
         // ... and marks it claimed (activity_award_rec state 2): its claim button goes.
         Assert.True(GameHarness.StepUntil(() => chests.GetChild(0).Find("icon01").gameObject.activeSelf, 2, 5));
@@ -77,8 +78,8 @@ public class ActivitySettingJobTests
     }
 
     /// <summary>The award panel's items by name (the item's id, its colour tag taken off).</summary>
-    static string[] AwardsShown() => GameHarness.Find(UI + "TaskAwardPanel/Awards").GetComponentsInChildren<NormalItem>()
-        .Select(i => System.Text.RegularExpressions.Regex.Replace(i.gameObject.FindChild<Text>("ItemName").text, "<[^>]+>", "")).ToArray();
+    static NormalItem[] Awards() => GameHarness.Find(UI + "TaskAwardPanel/Awards").GetComponentsInChildren<NormalItem>();
+    static string[] AwardsShown() => Awards().Select(i => System.Text.RegularExpressions.Regex.Replace(i.gameObject.FindChild<Text>("ItemName").text, "<[^>]+>", "")).ToArray();
 
     [Fact]
     public void ActivityTabsListTheRecordsActivitiesAndGoOpensThem()
@@ -142,6 +143,8 @@ public class ActivitySettingJobTests
         JobWire.Sends("CLIENT_CUSTOMMSG_SEVEN_DAY_OBJ(280) [int 0, int 1, int 2]", () => Tap(reached.FindChild("awardBtn")));
         // The default world answers with the goal's award and marks it claimed (seven_day_obj_award state 2).
         Assert.True(GameHarness.StepUntil(() => goals.GetChild(0).gameObject.FindChild("haveAward").activeSelf, 2, 5));
+        // ... and counts its 2 stars in the total.
+        Assert.True(GameHarness.StepUntil(() => panel.FindChild<Text>("curDegree").text == "2", 2, 5));
         Assert.False(goals.GetChild(0).gameObject.FindChild("awardBtn").activeSelf);
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<TaskAwardPanel>(), 2, 5));
         Assert.Equal(new[] { "Item9201", "Item9202" }, AwardsShown().OrderBy(n => n));
@@ -170,8 +173,10 @@ public class ActivitySettingJobTests
     }
 
     [Fact]
-    public void WorldBossPanelAsksForTheBossAndRefusesTheTripBeforeItStarts()
+    public void WorldBossPanelAsksForTheBossAndGoesToItOnceOpen()
     {
+        // The default world pushes the boss open (CLIENT_WORLD_BOSS_COMMON [0]) on Ready.
+        Assert.True(GameHarness.StepUntil(() => WorldBossManager.bossStart, 2, 5));
         Assert.True(Job.Sends(() => GameHarness.Click(HUD + "worldBoss"), "CLIENT_CUSTOMMSG_WORLD_BOSS_ACTIVE(238) [int 3]"));
         // The default world's BASE_INFO: count, then (scene, last killer, state) each; scene 801's boss of the hour.
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<BossPanel>(), 3, 5));
@@ -183,11 +188,8 @@ public class ActivitySettingJobTests
         Assert.Equal(new[] { "WorldBossAward_Rank1", "WorldBossAward_Join" },
             panel.FindChild<Transform>("awardContainer").Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.gameObject.FindChild<Text>("awardDes").text));
         GameHarness.Click(UI + "BossPanel/awardBackBtn");
-        // Not started yet: the trip is refused and nothing is sent.
-        int before = game.ServerLog.Count;
-        GameHarness.Click(UI + "BossPanel/FindPathBtn");
-        GameHarness.StepUntil(() => false, 0.3, 5);
-        Assert.DoesNotContain(game.ServerLog.Skip(before), l => l.Contains("WORLD_BOSS_ACTIVE(238) [int 0"));
+        // Open: the go asks for the trip to the boss's scene.
+        Assert.True(Job.Sends(() => GameHarness.Click(UI + "BossPanel/FindPathBtn"), "CLIENT_CUSTOMMSG_WORLD_BOSS_ACTIVE(238) [int 0, int 801]"));
         Job.Close<BossPanel>();
     }
 
@@ -362,6 +364,8 @@ public class ActivitySettingJobTests
         Assert.True(GameHarness.StepUntil(() => tiers.childCount == 2, 3, 5));
         Assert.True(tiers.GetChild(0).gameObject.FindChild("GetBtn").activeSelf);
         Assert.False(tiers.GetChild(1).gameObject.FindChild("GetBtn").activeSelf);
+        // Tier 1's awards: 1000 copper and an Item9201.
+        Assert.Equal(new[] { "1", "1000" }, tiers.GetChild(0).gameObject.FindChild("Awards").GetComponentsInChildren<NormalItem>().Select(i => i.m_itemCount.text).OrderBy(n => n));
         Assert.True(tiers.GetChild(1).gameObject.FindChild("NotReached").activeSelf);
         Assert.True(Job.Sends(() => Tap(tiers.GetChild(0).gameObject.FindChild("GetBtn")), "CLIENT_CUSTOMMSG_DYNAMIC_ACTIVITY(107) [int 3, int 8, int 1]"));
         // The default world marks tier 1 claimed (state 2): its row shows it taken, with no claim button.

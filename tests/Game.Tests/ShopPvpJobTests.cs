@@ -68,12 +68,13 @@ public class ShopPvpJobTests
         Transform content = UIManager.GetPanelScript<ShopPanel>().gameObject.FindChild<ScrollRect>("closeBtn/BGRoot/Mid/Scroll View").content;
         Assert.True(GameHarness.StepUntil(() => content.childCount == 2, 3, 5));
         Assert.Equal("300", content.GetChild(0).gameObject.FindChild<Text>("Consume/Num").text);
+        Assert.Equal("5", content.GetChild(0).gameObject.FindChild<Text>("texLimit").text);
         // The first good is selected: two of it cost 600 of the role's 10000 copper.
         GameHarness.Click(Shop + "Right/Panel/Mid/Num/btnAddCount");
         Assert.Equal("600", GameHarness.TextAt(Shop + "Right/Panel/Mid/Need/textTotalCostNum"));
         Assert.True(Job.Sends(() => GameHarness.Click(Shop + "Right/Panel/btnBuy"), "CLIENT_CUSTOMMSG_SHOP_MANAGER(105) [int 2, int 1, int 0, int 2]"));
         // The world's buy result: 3 of the first good left, its cell updated in place (still one item icon).
-        Assert.True(GameHarness.StepUntil(() => ObjectManager.mRole.mShopGoods[MessageDefine.ShopType.SHOP_TYPE_Coin][0].count == 3, 3, 5));
+        Assert.True(GameHarness.StepUntil(() => content.GetChild(0).gameObject.FindChild<Text>("texLimit").text == "3", 3, 5));
         Assert.Single(content.GetChild(0).gameObject.FindChild("ItemPoint").GetComponentsInChildren<NormalItem>());
         // The second costs 20000: no request goes out.
         int sent = GameHarness.Shared.ServerLog.Count(l => l.Contains("CLIENT_CUSTOMMSG_SHOP_MANAGER(105) [int 2"));
@@ -117,6 +118,12 @@ public class ShopPvpJobTests
         Assert.True(GameHarness.StepUntil(() => GameHarness.Shared.ServerLog.Any(l => l.Contains("-> Custom(56) CLIENT_MSG_BUY_PROP(") && l.Contains("T_pay_30")), 3, 5));
         PaidNot(refused);
         Assert.Equal(0, ObjectManager.mRole.payShopTotalList["pay_30"].curBuyNum);
+        // Ordered again (the overlay is loaded now): until the order is answered, it counts down the gameconfig's BuyingCountDown.
+        string buying = null;
+        refused = Refused();
+        Assert.True(Job.Sends(() => { ExecuteClick(gold300.gameObject.FindChild("RechargeBtn")); buying = GameHarness.TextAt(UI + "UILoadingPanel/Root/Text"); }, "[int 16, string \"pay_30\""));
+        Assert.Equal("30", buying);
+        PaidNot(refused);
         // Commerce: the first item of the prices' list is bought with trade silver.
         GameHarness.Click(UI + "PayShoppingPanel/BG/CharacterBottom/CommerceTab");
         GameHarness.StepUntil(() => false, 0.3, 5);
