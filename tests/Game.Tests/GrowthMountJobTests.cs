@@ -36,6 +36,14 @@ public class GrowthMountJobTests
         // The world sets it fighting (Work 1): the rest button takes the fight button's place.
         Assert.True(GameHarness.StepUntil(() => GameHarness.Find(panel + "Root/PanelShow/Left/Down/BtnRest").activeSelf, 3, 5));
         Assert.False(GameHarness.Find(panel + "Root/PanelShow/Left/Down/BtnFight").activeSelf);
+        // Its rest: the world sets it home (Work 0), the fight button is back.
+        Assert.True(Job.Sends(() => GameHarness.Click(panel + "Root/PanelShow/Left/Down/BtnRest"), "CLIENT_CUSTOMMSG_PET(233) [int 8, string \"Pet1\"]"));
+        Assert.True(GameHarness.StepUntil(() => GameHarness.Find(panel + "Root/PanelShow/Left/Down/BtnFight").activeSelf, 3, 5));
+        // Its challenge: the world counts it (JoustNum 1), 4 of the 5 left.
+        GameHarness.Click(panel + "Root/PanelShow/Top/BtnSearch");
+        string challenge = panel + "Root/PanelShow/Right/SearchPanel/Top/Title/ChallengeBtn";
+        Assert.True(Job.Sends(() => GameHarness.Click(challenge), "CLIENT_CUSTOMMSG_PET(233) [int 13, string \"Pet1\"]"));
+        Assert.True(GameHarness.StepUntil(() => GameHarness.TextAt(challenge + "/FightTime") == "<color=#ff0000>4</color>/5", 3, 5));
         // Pet1 at level 0, under the role's level 1: its level 1 costs the bag's one Item9103.
         string levelUp = panel + "Root/PanelShow/Right/PropertyPanel/Mid/LevelAndStep/BtnLevelUp";
         GameHarness.Click(panel + "Root/PanelShow/Top/BtnProperty");
