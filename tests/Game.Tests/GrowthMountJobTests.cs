@@ -244,6 +244,10 @@ public class GrowthMountJobTests
         Assert.True(Job.Sends(() => GameHarness.Click(Job.UI + "SkillUsePanel/MedicineContainer/Item9401/useBtn"), "CLIENT_CUSTOMMSG_MERIDIAN(714) [int 0, string \"Item9401\", int 1]"));
         Assert.True(GameHarness.StepUntil(() => use.FindChild<Text>("progress").text == "10/100", 2, 5));
         Assert.Equal("4", GameHarness.Find(Job.UI + "SkillUsePanel/MedicineContainer/Item9401/normalItemContainer").GetComponentsInChildren<Text>().First(t => t.name == "ItemCount").text);
+        // The second stone (Item9402, 50 each): the world sets MeridianExp 50 and takes one (2 to 1).
+        Assert.True(Job.Sends(() => GameHarness.Click(Job.UI + "SkillUsePanel/MedicineContainer/Item9402/useBtn"), "CLIENT_CUSTOMMSG_MERIDIAN(714) [int 0, string \"Item9402\", int 1]"));
+        Assert.True(GameHarness.StepUntil(() => use.FindChild<Text>("progress").text == "50/100", 2, 5));
+        Assert.Equal(1, Instance.Get<PackageDataView>().GetPackItemCountByItemId("Item9402"));
         Job.Close<SkillUsePanel>();
         Job.Close<SkillPanel>();
     }
