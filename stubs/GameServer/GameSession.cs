@@ -608,7 +608,7 @@ namespace GameServer
 
         void SendCustoms(JsonElement list, Dictionary<string, string> vars)
         {
-            foreach (KeyValuePair<int, List<KeyValuePair<int, string>>> custom in m_world.Customs(list, vars))
+            foreach (KeyValuePair<int, List<KeyValuePair<int, string>>> custom in m_world.Customs(list, vars, m_rows))
                 SendCustom(custom.Key, custom.Value);
         }
 

@@ -226,9 +226,10 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The customs of a world.json list as (header, typed args).
+        /// The customs of a world.json list as (header, typed args). An arg ["rows", record] is the
+        /// record's row count, then its rows' cells as the session holds them (`rows`).
         /// </summary>
-        public List<KeyValuePair<int, List<KeyValuePair<int, string>>>> Customs(JsonElement entries, Dictionary<string, string> vars)
+        public List<KeyValuePair<int, List<KeyValuePair<int, string>>>> Customs(JsonElement entries, Dictionary<string, string> vars, Dictionary<string, List<string[]>> rows = null)
         {
             List<KeyValuePair<int, List<KeyValuePair<int, string>>>> customs = new List<KeyValuePair<int, List<KeyValuePair<int, string>>>>();
             foreach (JsonElement custom in entries.EnumerateArray())
@@ -238,7 +239,20 @@ namespace GameServer
                 List<KeyValuePair<int, string>> args = new List<KeyValuePair<int, string>>();
                 if (custom.TryGetProperty("args", out list))
                     foreach (JsonElement arg in list.EnumerateArray())
-                        args.Add(new KeyValuePair<int, string>(TypeCode(ArgTypes, arg[0].GetString()), Text(arg[1], vars)));
+                    {
+                        if (arg[0].GetString() != "rows")
+                        {
+                            args.Add(new KeyValuePair<int, string>(TypeCode(ArgTypes, arg[0].GetString()), Text(arg[1], vars)));
+                            continue;
+                        }
+                        // A cell's arg type: byte, word and dword go as int; the others keep their name.
+                        int[] cols = Records[RecordIndex(arg[1].GetString())].Value;
+                        List<string[]> held = rows[arg[1].GetString()];
+                        args.Add(new KeyValuePair<int, string>((int)VarType.VT_INT32, held.Count.ToString()));
+                        foreach (string[] row in held)
+                            for (int c = 0; c < cols.Length; c++)
+                                args.Add(new KeyValuePair<int, string>(Math.Max(2, cols[c] - 1), row[c]));
+                    }
                 customs.Add(new KeyValuePair<int, List<KeyValuePair<int, string>>>(header, args));
             }
             return customs;

@@ -199,9 +199,9 @@ public class GrowthMountJobTests
         Assert.True(GameHarness.StepUntil(() => !ObjectManager.mRole.isOnMount, 3, 5));
         string panel = null;
         Assert.True(Job.Sends(() => panel = Open<MountPanel>("mount"), "CLIENT_CUSTOMMSG_RIDE(221) [int 1, int 1]"));
-        // The world's skin list (SC_MOUNT_SKIN_MSG_RES): MountSkin11 and MountSkin12.
-        Assert.True(GameHarness.StepUntil(() => ObjectManager.mRole.mountSkinItemDatas.Count == 2, 3, 5));
-        Assert.Equal(new[] { "MountSkin11", "MountSkin12" }, ObjectManager.mRole.mountSkinItemDatas.Keys);
+        // The world's skin list (SC_MOUNT_SKIN_MSG_RES): MountSkin11 and MountSkin12 (and MountSkin21 once unlocked).
+        Assert.True(GameHarness.StepUntil(() => ObjectManager.mRole.mountSkinItemDatas.Count >= 2, 3, 5));
+        Assert.Equal(new[] { "MountSkin11", "MountSkin12" }, ObjectManager.mRole.mountSkinItemDatas.Keys.Take(2));
         // The feeding page: both feeds listed, the step's feeding against its need; the bag's one Item9303 shown held.
         GameHarness.Click(panel + "upgradeBtn");
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<MountUpgradePanel>(), 3, 5));

@@ -150,6 +150,8 @@ public class SkillBookJobTests
         GameHarness.Click(skin + "UnLockPart/UnlockBtn");
         Assert.True(Job.Sends(() => GameHarness.Click(confirm), "CLIENT_CUSTOMMSG_RIDE(221) [int 10, string \"MountSkin21\", int 1]"));
         Assert.True(GameHarness.StepUntil(() => GameHarness.Find(list + "SkinItem_2/HaveIt").activeSelf, 2, 5));
+        // The world's list keeps MountSkin12 in use.
+        Assert.True(GameHarness.Find(list + "SkinItem_1/InUse").activeSelf && !GameHarness.Find(list + "SkinItem_0/InUse").activeSelf);
         Assert.False(GameHarness.Find(skin + "UnLockPart/UnlockBtn").activeSelf);
         GameHarness.Click(list + "SkinItem_3/Image_Frame");
         Assert.Equal("MountSkin21Name", GameHarness.TextAt(skin + "UnLockPart/PreSkin/UnlockMountName"));
