@@ -33,9 +33,15 @@ public class GrowthPartnerJobTests
         ReceiveViewAdd(game, 2, 40, "{\"Config\": \"Equip10012\", \"UniqueID\": \"f40\", \"Amount\": 1, \"ColorLevel\": 2}");
         UIManager.CreatePanel<ForgePanel>();
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<ForgePanel>(), 2, 5));
+        string exp = Job.UI + "ForgePanel/AllPanel/Bottom/Slider/Exp";
+        Assert.Equal("0/100", GameHarness.TextAt(exp));
         Assert.True(Job.Sends(() => GameHarness.Click(Job.UI + "ForgePanel/AllPanel/Bottom/NormalBtn"), "CLIENT_CUSTOMMSG_EQUIP_SMELT(303) [int 1, string \"b3\", string \"f40\"]"));
+        // The world takes b3 out of the bag and raises the forge's exp (SmeltCurExp 10).
+        Assert.True(GameHarness.StepUntil(() => GameHarness.TextAt(exp) == "10/100", 3, 5));
+        Assert.Equal(0, Instance.Get<PackageDataView>().GetPackItemCountByItemId("Equip10010"));
         Job.Close<ForgePanel>();
-        // The server takes the smelted item out of the bag.
+        ReceiveViewAdd(game, 2, 3, "{\"Config\": \"Equip10010\", \"UniqueID\": \"b3\", \"Amount\": 1, \"ColorLevel\": 0}");
+        // f40, which the world does not hold, is taken out here.
         var remove = new Galletro.Client.Core.Protocol.MessageServerViewRemoveObject { ViewId = 2, ObjId = 40 };
         ((GameCore)Instance.Get<Game>().GetCore()).GetNetInfo(0).Dispatcher.Dispatch((int)Galletro.Client.Core.Gameplay.SERVER_MSG.SERVER_MSG_VIEW_REMOVE_OBJECT, remove);
     }
