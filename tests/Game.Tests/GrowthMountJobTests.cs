@@ -37,6 +37,14 @@ public class GrowthMountJobTests
         // The world sets it fighting (Work 1): the rest button takes the fight button's place.
         Assert.True(GameHarness.StepUntil(() => GameHarness.Find(panel + "Root/PanelShow/Left/Down/BtnRest").activeSelf, 3, 5));
         Assert.False(GameHarness.Find(panel + "Root/PanelShow/Left/Down/BtnFight").activeSelf);
+        // Its rest: the world sets it home (Work 0), the fight button is back.
+        Assert.True(Job.Sends(() => GameHarness.Click(panel + "Root/PanelShow/Left/Down/BtnRest"), "CLIENT_CUSTOMMSG_PET(233) [int 8, string \"Pet1\"]"));
+        Assert.True(GameHarness.StepUntil(() => GameHarness.Find(panel + "Root/PanelShow/Left/Down/BtnFight").activeSelf, 3, 5));
+        // Its challenge: the world counts it (JoustNum 1), 4 of the 5 left.
+        GameHarness.Click(panel + "Root/PanelShow/Top/BtnSearch");
+        string challenge = panel + "Root/PanelShow/Right/SearchPanel/Top/Title/ChallengeBtn";
+        Assert.True(Job.Sends(() => GameHarness.Click(challenge), "CLIENT_CUSTOMMSG_PET(233) [int 13, string \"Pet1\"]"));
+        Assert.True(GameHarness.StepUntil(() => GameHarness.TextAt(challenge + "/FightTime") == "<color=#ff0000>4</color>/5", 3, 5));
         // Pet1 at level 0, under the role's level 1: its level 1 costs the bag's one Item9103.
         string levelUp = panel + "Root/PanelShow/Right/PropertyPanel/Mid/LevelAndStep/BtnLevelUp";
         GameHarness.Click(panel + "Root/PanelShow/Top/BtnProperty");
@@ -192,9 +200,9 @@ public class GrowthMountJobTests
         Assert.True(GameHarness.StepUntil(() => !ObjectManager.mRole.isOnMount, 3, 5));
         string panel = null;
         Assert.True(Job.Sends(() => panel = Open<MountPanel>("mount"), "CLIENT_CUSTOMMSG_RIDE(221) [int 1, int 1]"));
-        // The world's skin list (SC_MOUNT_SKIN_MSG_RES): MountSkin11 and MountSkin12.
-        Assert.True(GameHarness.StepUntil(() => ObjectManager.mRole.mountSkinItemDatas.Count == 2, 3, 5));
-        Assert.Equal(new[] { "MountSkin11", "MountSkin12" }, ObjectManager.mRole.mountSkinItemDatas.Keys);
+        // The world's skin list (SC_MOUNT_SKIN_MSG_RES): MountSkin11 and MountSkin12 (and MountSkin21 once unlocked).
+        Assert.True(GameHarness.StepUntil(() => ObjectManager.mRole.mountSkinItemDatas.Count >= 2, 3, 5));
+        Assert.Equal(new[] { "MountSkin11", "MountSkin12" }, ObjectManager.mRole.mountSkinItemDatas.Keys.Take(2));
         // The feeding page: both feeds listed, the step's feeding against its need; the bag's one Item9303 shown held.
         GameHarness.Click(panel + "upgradeBtn");
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<MountUpgradePanel>(), 3, 5));
@@ -241,6 +249,10 @@ public class GrowthMountJobTests
         Assert.True(Job.Sends(() => GameHarness.Click(Job.UI + "SkillUsePanel/MedicineContainer/Item9401/useBtn"), "CLIENT_CUSTOMMSG_MERIDIAN(714) [int 0, string \"Item9401\", int 1]"));
         Assert.True(GameHarness.StepUntil(() => use.FindChild<Text>("progress").text == "10/100", 2, 5));
         Assert.Equal("4", GameHarness.Find(Job.UI + "SkillUsePanel/MedicineContainer/Item9401/normalItemContainer").GetComponentsInChildren<Text>().First(t => t.name == "ItemCount").text);
+        // The second stone (Item9402, 50 each): the world sets MeridianExp 50 and takes one (2 to 1).
+        Assert.True(Job.Sends(() => GameHarness.Click(Job.UI + "SkillUsePanel/MedicineContainer/Item9402/useBtn"), "CLIENT_CUSTOMMSG_MERIDIAN(714) [int 0, string \"Item9402\", int 1]"));
+        Assert.True(GameHarness.StepUntil(() => use.FindChild<Text>("progress").text == "50/100", 2, 5));
+        Assert.Equal(1, Instance.Get<PackageDataView>().GetPackItemCountByItemId("Item9402"));
         Job.Close<SkillUsePanel>();
         Job.Close<SkillPanel>();
     }
