@@ -77,9 +77,9 @@ public class CharacterBagJobTests
     public void BagTabsListEachKindOfItem()
     {
         OpenBag();
-        // (Other jobs of this role dress the helmet, compose the gems and use the enchants: the world's answers change the bag.)
+        // (Other jobs of this role dress the helmet, sell the spare weapon, compose the gems and use the enchants: the world's answers change the bag,
+        // which may hold no equipment by now.)
         GameHarness.Click(Bag + "Right/TabGrid/Equip");
-        Assert.Equal("Equip10010_0", ShownCells()[0]);
         Assert.All(ShownCells(), c => Assert.StartsWith("Equip", c));
         GameHarness.Click(Bag + "Right/TabGrid/Material");
         Assert.Equal(new[] { "Item9002_0" }, ShownCells());
@@ -133,11 +133,13 @@ public class CharacterBagJobTests
         Assert.True(Job.Sends(() => GameHarness.Click(UI + "SystemPrompt/sure"), "CLIENT_CUSTOMMSG_TOOL_BOX(302) [int 1, string \"b2\", int 2, int 17]"));
         // The world's answer: 3 left, and the copper (10000) up by their price.
         Assert.True(GameHarness.StepUntil(() => CountOf("Item9002_1") == "3" && Copper() == "10010", 2, 5));
-        // Sell the helmet (bag slot 4): the tip's second button, after the confirm box.
-        Tip<EquipTipPanel>("Equip10051_3");
+        // Sell the spare weapon (bag slot 3): the tip's second button, after the confirm box.
+        Tip<EquipTipPanel>("Equip10010_2");
         GameHarness.Click(EquipTip + "#2");
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<SystemPrompt>(), 2, 5));
-        Assert.True(Job.Sends(() => GameHarness.Click(UI + "SystemPrompt/sure"), "CLIENT_CUSTOMMSG_TOOL_BOX(302) [int 1, string \"b4\", int 1, int 17]"));
+        Assert.True(Job.Sends(() => GameHarness.Click(UI + "SystemPrompt/sure"), "CLIENT_CUSTOMMSG_TOOL_BOX(302) [int 1, string \"b3\", int 1, int 17]"));
+        // The world's answer: bag slot 3 empties.
+        Assert.True(GameHarness.StepUntil(() => CountOf("Equip10010_2") == null, 2, 5));
         // Dress the helmet into equip slot 5.
         Tip<EquipTipPanel>("Equip10051_3");
         Assert.True(Job.Sends(() => GameHarness.Click(EquipTip), "CLIENT_CUSTOMMSG_CONTAINER(3) [int 5, int 17, int 4, int 1, int 5]"));
