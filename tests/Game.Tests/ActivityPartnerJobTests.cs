@@ -41,11 +41,8 @@ public class ActivityPartnerJobTests
         Assert.True(GameHarness.StepUntil(() => GameHarness.TextAt(Job.UI + "AnswerPanel/QuestionTitle") == "Q8", 3, 5));
         GameHarness.Click(Job.UI + "AnswerPanel/C");
         Assert.True(Job.Sends(() => GameHarness.Click(Job.UI + "AnswerPanel/Confirm"), "CLIENT_CUSTOMMSG_ANSWER(256) [int 1, int 1, int 8, string \"Q8C\"]"));
-        // Given up from Cancel and its prompt: the panel closes.
-        GameHarness.Click(Job.UI + "AnswerPanel/Cancel");
-        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<SystemPrompt>(), 3, 5));
-        Assert.True(Job.Sends(() => GameHarness.Click(Job.UI + "SystemPrompt/sure"), "CLIENT_CUSTOMMSG_ANSWER(256) [int 2, int 1]"));
-        Assert.False(GameHarness.IsOpen<AnswerPanel>());
+        // The default world's answer ends the round (ANSWER_QUEST_REPLY 2): the panel closes. (TaskNpcJobTests gives a question up.)
+        Assert.True(GameHarness.StepUntil(() => !GameHarness.IsOpen<AnswerPanel>(), 3, 5));
     }
 
     [Fact]
