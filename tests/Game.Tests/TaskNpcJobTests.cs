@@ -140,6 +140,9 @@ public class TaskNpcJobTests
         GameHarness.Click(list + "wantedItem_0/Get");
         WaitFor(() => GameHarness.IsOpen<SystemPrompt>(), "the bounty prompt");
         JobWire.Sends("(264) [int 3, string \"w2\"]", () => WorldJobTests.Click(UIManager.GetPanelScript<SystemPrompt>().gameObject.FindChild<Button>("sure")));
+        // The world's answer (w2 in accept_offer_reward_rec, then CLIENT_MSG_WANTED 11, taken): B's row redrawn as taken, its Get button off.
+        WaitFor(() => GameHarness.TextAt(list + "wantedItem_0#1/Get/GetText") == "WantedPanel_Get1", "the bounty taken");
+        Assert.False(GameHarness.Find(list + "wantedItem_0#1/Get").GetComponent<Button>().interactable);
         GameHarness.Click(UI + "WantedPanel/CloseBtn");
     }
 
