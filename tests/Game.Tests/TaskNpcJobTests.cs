@@ -162,10 +162,19 @@ public class TaskNpcJobTests
         Job.Close<ExchangePanel>();
         GameHarness.Click(UI + "SpyPanel/BG/TaskItem/RefreshBtn");
         WaitFor(() => GameHarness.IsOpen<SystemPrompt>(), "the refresh prompt");
-        JobWire.Sends("CLIENT_CUSTOMMSG_QUEST_MSG(801) [int 5, int 6, int 1", () => WorldJobTests.Click(UIManager.GetPanelScript<SystemPrompt>().gameObject.FindChild<Button>("sure")));
         Assert.Equal("Task4001_Title", GameHarness.TextAt(UI + "SpyPanel/BG/TaskItem/TaskName"));
+        JobWire.Sends("CLIENT_CUSTOMMSG_QUEST_MSG(801) [int 5, int 6, int 1", () => WorldJobTests.Click(UIManager.GetPanelScript<SystemPrompt>().gameObject.FindChild<Button>("sure")));
+        // The world's answer (900 silver left, CLIENT_MSG_TASK_NEW 10 at star 2): the two-star task.
+        WaitFor(() => GameHarness.TextAt(UI + "SpyPanel/BG/TaskItem/TaskName") == "Task4002_Title", "the refreshed spy task");
         JobWire.Sends("CLIENT_CUSTOMMSG_QUEST_MSG(801) [int 1, int 6]", () => GameHarness.Click(UI + "SpyPanel/BG/Bottom/AcceptBtn"));
         Assert.False(GameHarness.IsOpen<SpyPanel>());
+        // The world's answer (task 4002 in QuestRecord): reopened, the panel shows it under way, with no Accept.
+        WaitFor(() => ObjectManager.mRole.taskRecordData.GetTaskById(4002).taskNo == 4002, "the spy task accepted");
+        JobWire.Sends("CLIENT_CUSTOMMSG_QUEST_MSG(801) [int 24, int 6]", () => GameHarness.Click(UI + "PlayerMainPanel/Spy"));
+        WaitFor(() => GameHarness.IsOpen<SpyPanel>(), "the spy task");
+        Assert.Equal("SpyPanel_Doing", GameHarness.TextAt(UI + "SpyPanel/BG/Bottom/AcceptBtn/Text"));
+        Assert.False(GameHarness.Find(UI + "SpyPanel/BG/Bottom/AcceptBtn").GetComponent<Button>().interactable);
+        GameHarness.Click(UI + "SpyPanel/CloseBtn");
     }
 
     [Fact]
