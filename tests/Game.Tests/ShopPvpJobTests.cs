@@ -72,8 +72,9 @@ public class ShopPvpJobTests
         GameHarness.Click(Shop + "Right/Panel/Mid/Num/btnAddCount");
         Assert.Equal("600", GameHarness.TextAt(Shop + "Right/Panel/Mid/Need/textTotalCostNum"));
         Assert.True(Job.Sends(() => GameHarness.Click(Shop + "Right/Panel/btnBuy"), "CLIENT_CUSTOMMSG_SHOP_MANAGER(105) [int 2, int 1, int 0, int 2]"));
-        // The world's buy result: 3 of the first good left, its cell updated in place (still one item icon).
+        // The world's buy result: 9400 copper left, 3 of the first good left, its cell updated in place (still one item icon).
         Assert.True(GameHarness.StepUntil(() => ObjectManager.mRole.mShopGoods[MessageDefine.ShopType.SHOP_TYPE_Coin][0].count == 3, 3, 5));
+        Assert.Equal("9400", GameHarness.TextAt(Shop + "Right/Panel/Mid/Have/textMineNum"));
         Assert.Single(content.GetChild(0).gameObject.FindChild("ItemPoint").GetComponentsInChildren<NormalItem>());
         // The second costs 20000: no request goes out.
         int sent = GameHarness.Shared.ServerLog.Count(l => l.Contains("CLIENT_CUSTOMMSG_SHOP_MANAGER(105) [int 2"));
