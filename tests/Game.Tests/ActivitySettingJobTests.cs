@@ -188,9 +188,20 @@ public class ActivitySettingJobTests
         Assert.Equal(new[] { "WorldBossAward_Rank1", "WorldBossAward_Join" },
             panel.FindChild<Transform>("awardContainer").Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.gameObject.FindChild<Text>("awardDes").text));
         GameHarness.Click(UI + "BossPanel/awardBackBtn");
-        // Open: the go asks for the trip to the boss's scene.
+        // Open: the go asks for the trip; the world moves the role into the boss's scene, whose HUD shows the boss part
+        // and the damage ranking the scene pushes (the role second, 1200).
         Assert.True(Job.Sends(() => GameHarness.Click(UI + "BossPanel/FindPathBtn"), "CLIENT_CUSTOMMSG_WORLD_BOSS_ACTIVE(238) [int 0, int 801]"));
         Job.Close<BossPanel>();
+        SceneChangeJobTests.InScene(801);
+        GameObject part = GameHarness.Find(HUD + "RootNode/Root/LeftCenterPanel/LeftCenterPanelTweenNode/LeftBtnAni/WorldBossMoudle");
+        Assert.True(part.activeInHierarchy);
+        Assert.Equal(("2", "1200"), (GameHarness.TextAt(HUD + "MyRank"), GameHarness.TextAt(HUD + "MyHit")));
+        // The leave asks first; its OK brings the role back home.
+        GameHarness.Click(HUD + "QuitActivity");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<SystemPrompt>(), 2, 2));
+        Assert.True(Job.Sends(() => GameHarness.Click(UI + "SystemPrompt/sure"), "CLIENT_CUSTOMMSG_WORLD_BOSS_ACTIVE(238) [int 1]"));
+        SceneChangeJobTests.InScene(101);
+        Assert.False(part.activeInHierarchy);
     }
 
     [Fact]
