@@ -1544,8 +1544,6 @@ public sealed class UIManager : MonoBehaviour {
                     topPanels.Remove(panelScript);
                 }
 
-                // A hidden panel is closed for real too: Close runs OnClose only for a showing one.
-                panelScript.isShowing = true;
                 panelScript.Close(true);
                 DestroyUtils.GameDestory(panelScript.gameObject);
             }
