@@ -132,7 +132,8 @@ public class WantedItem : SubPanelLogic
     }
 
     /// <summary>
-    /// Does nothing when no time remains. The button then keeps whatever state Open gave it.
+    /// With no time left the row shows it is out of time and cannot be taken, as in its last second,
+    /// also when its cell was a live row's before the list was redrawn.
     /// </summary>
     private void UpdataTimeAndButton(long secend)
     {
@@ -169,7 +170,11 @@ public class WantedItem : SubPanelLogic
                 btnButton.interactable = false;
             }
         }
-
+        else
+        {
+            txtTime.text = TextManager.GetUIString("WantedPanel_RemainTime_OutTime");
+            btnButton.interactable = false;
+        }
     }
 
 
