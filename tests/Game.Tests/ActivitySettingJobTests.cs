@@ -195,13 +195,13 @@ public class ActivitySettingJobTests
         SceneChangeJobTests.InScene(801);
         GameObject part = GameHarness.Find(HUD + "RootNode/Root/LeftCenterPanel/LeftCenterPanelTweenNode/LeftBtnAni/WorldBossMoudle");
         Assert.True(part.activeInHierarchy);
-        Assert.Equal(("2", "1200"), (GameHarness.TextAt(HUD + "MyRank"), GameHarness.TextAt(HUD + "MyHit")));
+        Assert.Equal(("2", "1200"), (GameHarness.TextAt(HUD + "BossRankPanel/MyRank"), GameHarness.TextAt(HUD + "BossRankPanel/MyHit")));
         // The leave asks first; its OK brings the role back home.
         GameHarness.Click(HUD + "QuitActivity");
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<SystemPrompt>(), 2, 2));
         Assert.True(Job.Sends(() => GameHarness.Click(UI + "SystemPrompt/sure"), "CLIENT_CUSTOMMSG_WORLD_BOSS_ACTIVE(238) [int 1]"));
         SceneChangeJobTests.InScene(101);
-        Assert.False(part.activeInHierarchy);
+        Assert.False(part.activeInHierarchy || GameHarness.Find(HUD.TrimEnd('/')).FindChild("MyRank").activeInHierarchy);
     }
 
     [Fact]
