@@ -640,13 +640,14 @@ namespace GameServer
             JsonElement own;
             SceneSection("replies", out own);
             if (m_role != null)
+            {
+                // The request's own arguments are {arg0}, {arg1}... (their values) in its replies.
+                Dictionary<string, string> vars = World.Vars(m_role, m_strAccount);
+                for (int i = 0; i < args.Count; i++)
+                    vars["arg" + i] = World.ArgValue(args[i]);
                 foreach (JsonElement reply in m_world.Replies(header, args, own))
                 {
                     JsonElement part;
-                    // The request's own arguments are {arg0}, {arg1}... (their values) in the reply.
-                    Dictionary<string, string> vars = World.Vars(m_role, m_strAccount);
-                    for (int i = 0; i < args.Count; i++)
-                        vars["arg" + i] = World.ArgValue(args[i]);
                     if (reply.TryGetProperty("records", out part))
                         ChangeRecords(part, vars);
                     if (reply.TryGetProperty("views", out part))
@@ -656,13 +657,14 @@ namespace GameServer
                     if (reply.TryGetProperty("send", out part))
                         SendCustoms(part, vars);
                 }
-            JsonElement move;
-            if (m_role != null && m_world.Move(header, args, out move))
-            {
-                // A move's own "send" goes out before it: what the server ends as the role leaves (the arena's challenge end).
-                if (move.TryGetProperty("send", out JsonElement send))
-                    SendCustoms(send, World.Vars(m_role, m_strAccount));
-                MoveTo(move);
+                JsonElement move;
+                if (m_world.Move(header, args, out move))
+                {
+                    // A move's own "send" goes out before it: what the server ends as the role leaves (the arena's challenge end).
+                    if (move.TryGetProperty("send", out JsonElement send))
+                        SendCustoms(send, vars);
+                    MoveTo(move);
+                }
             }
 
             if (header == (int)CustomHeader.CLIENT_CUSTOMMSG_GET_SERVERTIME)
