@@ -52,12 +52,12 @@ public class ActivityPartnerJobTests
     public void AutoPlayButtonStartsAndStopsTheHangUpMachine()
     {
         Assert.False(GameHarness.Find(Job.UI + "PlayerMainPanel/hangUpingBtn").activeSelf);
-        GameHarness.Click(Job.UI + "PlayerMainPanel/hangUpBtn");
+        // The machine hunts the world's monster in the job's finding range and casts the job's skill (skillbase skillList, in the hang-up list) at it.
+        Assert.True(Job.Sends(() => GameHarness.Click(Job.UI + "PlayerMainPanel/hangUpBtn"), "CLIENT_CUSTOMMSG_USE_SKILL(701) [string \"11101\""));
         Assert.True(HangUpManager.Hangup);
-        // In an ordinary scene the machine hunts players, then NPCs, in the job's finding range; with none about it idles, with the world's monster in range it casts.
-        Assert.Contains(HangUpManager.Machine.cur_state, new[] { HangUpMachine.HangUPType.FINDING_OBJECT, HangUpMachine.HangUPType.IDLE, HangUpMachine.HangUPType.SKILL });
         GameHarness.Click(Job.UI + "PlayerMainPanel/hangUpingBtn");
         Assert.False(HangUpManager.Hangup);
         Assert.Equal(HangUpMachine.HangUPType.NULL, HangUpManager.Machine.cur_state);
+        Assert.False(Job.Sends(() => { }, "USE_SKILL(701)"));
     }
 }
