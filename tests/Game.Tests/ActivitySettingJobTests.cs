@@ -112,7 +112,7 @@ public class ActivitySettingJobTests
         JobWire.Sends("CLIENT_CUSTOMMSG_QUERY_BOSS_INFO(403) []", () => GameHarness.Click(UI + "ActivityPanel/Tab04"));
         GameHarness.StepUntil(() => false, 0.3, 2);
         Transform bosses = panel.FindChild<Transform>("bossItemContaienr");
-        // Personal bosses: P2 asks level 30, so the level-1 role sees its level limit and no go button.
+        // Personal bosses: P2 asks level 30, so the level-2 role sees its level limit and no go button.
         Assert.Equal(new[] { "boss_P1", "boss_P2" }, bosses.Cast<Transform>().Select(b => b.gameObject.FindChild<Text>("bossName").text));
         Assert.True(bosses.GetChild(0).gameObject.FindChild("gotBtn").activeSelf);
         Assert.False(bosses.GetChild(1).gameObject.FindChild("gotBtn").activeSelf);
@@ -297,7 +297,7 @@ public class ActivitySettingJobTests
         // The money and award zones (MoneySecret 9301/9302, AwardSecret 9401), each with its record.
         Assert.Equal(new[] { "DailyZone_secret_9301_Title", "DailyZone_secret_9401_Title" }, zones.Cast<Transform>().Select(z => z.gameObject.FindChild<Text>("Title").text));
         Tap(zones.GetChild(0).gameObject);
-        // Level 1 reaches 9301 (level 1) and not yet 9302 (level 10), shown as the next tier.
+        // Level 2 reaches 9301 (level 1) and not yet 9302 (level 10), shown as the next tier.
         Assert.Equal("DailyZone_secret_9301_Title", GameHarness.TextAt(UI + "DailyZonePanel/SelectBG/Title"));
         Assert.True(GameHarness.Find(UI + "DailyZonePanel/SelectBG/TaskItem/NextLv").activeSelf);
         Assert.Equal("DailyZonePanel_SweepTip", GameHarness.TextAt(UI + "DailyZonePanel/SelectBG/TaskItem/NeedMoney"));

@@ -45,7 +45,7 @@ public class GrowthMountJobTests
         string challenge = panel + "Root/PanelShow/Right/SearchPanel/Top/Title/ChallengeBtn";
         Assert.True(Job.Sends(() => GameHarness.Click(challenge), "CLIENT_CUSTOMMSG_PET(233) [int 13, string \"Pet1\"]"));
         Assert.True(GameHarness.StepUntil(() => GameHarness.TextAt(challenge + "/FightTime") == "<color=#ff0000>4</color>/5", 3, 5));
-        // Pet1 at level 0, under the role's level 1: its level 1 costs the bag's one Item9103.
+        // Pet1 at level 0, under the role's level 2: its level 1 costs the bag's one Item9103.
         string levelUp = panel + "Root/PanelShow/Right/PropertyPanel/Mid/LevelAndStep/BtnLevelUp";
         GameHarness.Click(panel + "Root/PanelShow/Top/BtnProperty");
         Assert.Equal("1/1", GameHarness.Find(panel + "Root/PanelShow/Right/PropertyPanel").FindChild<Text>("LevelConsumeItemNum").text);
@@ -104,7 +104,7 @@ public class GrowthMountJobTests
         string panel = Open<HangUpSettingPanel>("HangUpBtn");
         string list = panel + "Root/Left/Viewport/AddList/";
         Assert.Equal("Monster1(BossPanel_BossItem_Level)", GameHarness.TextAt(list + "0/Name"));
-        // Level 1 is in the first spot's range (1-10), not in the second's (10-30): only the first is recommended.
+        // Level 2 is in the first spot's range (1-10), not in the second's (10-30): only the first is recommended.
         Assert.True(GameHarness.Find(list + "0/recommend").activeSelf);
         Assert.False(GameHarness.Find(list + "1/recommend").activeSelf);
         GameHarness.Click(list + "1");
@@ -119,12 +119,19 @@ public class GrowthMountJobTests
     [Fact]
     public void SkillsUpgradeAllAndTheLevelAndPointLimitsHold()
     {
-        // world.json: the job's skills 1 and 2 at level 1 (view 7); the role is level 1.
+        // world.json: the job's skills 1 and 2 at level 1 (view 7); the role is level 2.
         string panel = Open<SkillPanel>("skill");
         string center = panel + "initiative/Center/";
         Assert.Matches("^Skill1[0-9]101Name:$", GameHarness.TextAt(center + "SelectSkillObj/SkillName"));
-        // A skill at the role's level is not upgraded.
-        Assert.False(Job.Sends(() => GameHarness.Click(center + "UpGradeBtn"), "CLIENT_CUSTOMMSG_SKILL_UPGRADE(702) [int 1,"));
+        // A skill below the role's level goes up one: the world raises it to level 2.
+        Assert.True(Job.Sends(() => GameHarness.Click(center + "UpGradeBtn"), "CLIENT_CUSTOMMSG_SKILL_UPGRADE(702) [int 1,"));
+        Assert.True(GameHarness.StepUntil(() => GameHarness.TextAt(panel + "initiative/LeftCenter/SkillObject01/skillLevel") == "Lv.2", 3, 5));
+        // At the role's level it is not upgraded: the cap message instead.
+        GameHarness.StepUntil(() => false, 0.6, 5); // the button's cool-down (0.5 s)
+        int tried = GameHarness.Shared.ServerLog.Count;
+        GameHarness.Click(center + "UpGradeBtn");
+        Assert.True(GameHarness.StepUntil(() => UIManager.GetPanelScript<SystemText>().GetComponentsInChildren<Text>().Any(t => t.text == "sys_info_citta_001"), 2, 5));
+        Assert.DoesNotContain(GameHarness.Shared.ServerLog.Skip(tried), l => l.Contains("SKILL_UPGRADE(702)"));
         // The one-key upgrade asks for every skill.
         int sent = GameHarness.Shared.ServerLog.Count;
         GameHarness.Click(center + "OneKeyUpGradeBtn");

@@ -26,6 +26,6 @@ public class LoginJobTests
         Assert.Contains(game.ServerLog, l => l.Contains("<- CreateRole(5) index=0 name=\"" + name + "\" values=[1,1]"));
         Assert.Contains(game.ServerLog, l => l.Contains("<- ChooseRole(4) name=\"" + name + "\""));
         Assert.Contains(game.ServerLog, l => l.Contains("<- Ready(9)"));
-        Assert.Equal("1", GameHarness.TextAt("UIRoot/UICamera/PlayerMainPanel/roleLevel"));
+        Assert.Equal("2", GameHarness.TextAt("UIRoot/UICamera/PlayerMainPanel/roleLevel"));
     }
 }
