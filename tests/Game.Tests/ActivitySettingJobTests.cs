@@ -197,11 +197,11 @@ public class ActivitySettingJobTests
         Assert.True(part.activeInHierarchy);
         Assert.Equal(("2", "1200"), (GameHarness.TextAt(HUD + "BossRankPanel/MyRank"), GameHarness.TextAt(HUD + "BossRankPanel/MyHit")));
         // The leave asks first; its OK brings the role back home.
-        GameHarness.Click(HUD + "QuitActivity");
+        GameHarness.Click(HUD + "FightTime/QuitActivity");
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<SystemPrompt>(), 2, 2));
         Assert.True(Job.Sends(() => GameHarness.Click(UI + "SystemPrompt/sure"), "CLIENT_CUSTOMMSG_WORLD_BOSS_ACTIVE(238) [int 1]"));
         SceneChangeJobTests.InScene(101);
-        Assert.False(part.activeInHierarchy || GameHarness.Find(HUD.TrimEnd('/')).FindChild("MyRank").activeInHierarchy);
+        Assert.False(part.activeInHierarchy || GameHarness.Find(HUD.TrimEnd('/')).FindChild("MyRank").activeInHierarchy || GameHarness.Find(HUD + "FightTime/QuitActivity").activeInHierarchy);
     }
 
     [Fact]
