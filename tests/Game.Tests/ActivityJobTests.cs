@@ -59,12 +59,27 @@ public class ActivityJobTests
     }
 
     [Fact]
-    public void InformalDuelRequestIsAnsweredFromThePrompt()
+    public void InformalDuelRequestIsAnsweredFromThePromptFoughtAndGivenUp()
     {
-        Job.Receive(CMsgHeader.CLIENT_MSG_SQUAD_INFO, (int)MsgInformalPVP.PVP_REQUEST, "Rival", 10);
-        Assert.True(GameHarness.IsOpen<SystemPrompt>());
-        Assert.True(Job.Sends(() => GameHarness.Click(Job.UI + "SystemPrompt/sure"), "CLIENT_CUSTOMMSG_INFORMAL_PVP(281) [int 2, widestr \"Rival\", int 1]"));
-        Assert.False(GameHarness.IsOpen<SystemPrompt>());
+        UnityEngine.GameObject quit = GameHarness.Find(Job.UI + "PlayerMainPanel/FightTime/QuitActivity");
+        Assert.False(quit.activeInHierarchy);
+        // Refused, nothing follows; agreed, the world's ready count-down (3 s) and the duel's 60 s on the HUD.
+        Job.Receive(CMsgHeader.CLIENT_MSG_SQUAD_INFO, (int)MsgInformalPVP.PVP_REQUEST, "Other1", 10);
+        Assert.True(Job.Sends(() => GameHarness.Click(Job.UI + "SystemPrompt/cancel"), "CLIENT_CUSTOMMSG_INFORMAL_PVP(281) [int 2, widestr \"Other1\", int 2]"));
+        Job.Receive(CMsgHeader.CLIENT_MSG_SQUAD_INFO, (int)MsgInformalPVP.PVP_REQUEST, "Other1", 10);
+        Assert.False(GameHarness.IsOpen<CountDownPanel>() || quit.activeInHierarchy);
+        Assert.Equal("Other1", GameHarness.TextAt(Job.UI + "SystemPrompt/content"));
+        Assert.True(Job.Sends(() => GameHarness.Click(Job.UI + "SystemPrompt/sure"), "CLIENT_CUSTOMMSG_INFORMAL_PVP(281) [int 2, widestr \"Other1\", int 1]"));
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<CountDownPanel>() && quit.activeInHierarchy, 2, 5));
+        GameHarness.StepUntil(() => false, 1.2, 5);
+        Assert.Matches("^00:5[0-9]$", GameHarness.TextAt(Job.UI + "PlayerMainPanel/FightTime/CountDown"));
+        Assert.Equal("BorderAuctionPanel_Drop", GameHarness.TextAt(Job.UI + "PlayerMainPanel/FightTime/QuitActivity/Text"));
+        // The give-up asks first; the world's result (Other1 won) ends the duel.
+        GameHarness.Click(Job.UI + "PlayerMainPanel/FightTime/QuitActivity");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<SystemPrompt>(), 2, 5));
+        Assert.True(Job.Sends(() => GameHarness.Click(Job.UI + "SystemPrompt/sure"), "CLIENT_CUSTOMMSG_INFORMAL_PVP(281) [int 3]"));
+        Assert.True(GameHarness.StepUntil(() => !quit.activeInHierarchy, 2, 5));
+        Assert.Equal("UI_Exit", GameHarness.TextAt(Job.UI + "PlayerMainPanel/FightTime/QuitActivity/Text"));
     }
 
     [Fact]
