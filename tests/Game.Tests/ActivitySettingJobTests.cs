@@ -450,9 +450,12 @@ public class ActivitySettingJobTests
         Assert.Equal("500", GameHarness.TextAt(content + "ExpNum"));
         Assert.Equal("300", GameHarness.TextAt(content + "MoneyNum"));
         Assert.Equal(1, GameHarness.Find(content + "ItemScrollView/Viewport/Content").transform.Cast<Transform>().Count(t => t.gameObject.activeSelf));
-        // The battle tab lists the kills, one row each with its count.
-        GameHarness.Click(UI + "OfflineHangUpPanel/Tab/BattleNewsTab/BattleNewsBtn");
-        string kills = UI + "OfflineHangUpPanel/Tab/BattleNewsTab/KilledScrollView/Viewport/Content/KilledItem(Clone)#";
+        // It opens on the rewards alone: the battle tab's mark and list show once it is clicked; it lists the kills, one row each with its count.
+        string battle = UI + "OfflineHangUpPanel/Tab/BattleNewsTab/";
+        Assert.All(new[] { "BattleNewsBtn/Select", "KilledScrollView" }, p => Assert.False(GameHarness.Find(battle + p).activeSelf));
+        GameHarness.Click(battle + "BattleNewsBtn");
+        Assert.All(new[] { "BattleNewsBtn/Select", "KilledScrollView" }, p => Assert.True(GameHarness.Find(battle + p).activeSelf));
+        string kills = battle + "KilledScrollView/Viewport/Content/KilledItem(Clone)#";
         Assert.Equal(new[] { "Rival", "1", "Bear", "5" }, new[] { "1/KillerName", "1/KilledCount", "2/KillerName", "2/KilledCount" }.Select(p => GameHarness.TextAt(kills + p)));
         GameHarness.Click(UI + "OfflineHangUpPanel/Bottom/ComfireBtn");
         GameHarness.StepUntil(() => false, 0.2, 5);
