@@ -357,7 +357,12 @@ public class ActivitySettingJobTests
         Assert.True(Job.Sends(() => GameHarness.Click(UI + "SystemPrompt/sure"), "CLIENT_CUSTOMMSG_FUND(288) [int 1]"));
         // The default world sets the fund bought (PlayerFundFlag bit 0): the buy button goes, the level-1 item is claimable.
         Assert.True(GameHarness.StepUntil(() => !GameHarness.Find(UI + "WonderfulActivityPanel/Foundation/receiveBtn").activeSelf, 2, 5));
-        Assert.True(GameHarness.Find(UI + "WonderfulActivityPanel/Foundation/Scroll View/Viewport/awardList/Prefab_FundationItem001/receiveBtn").activeSelf);
+        string awards = UI + "WonderfulActivityPanel/Foundation/Scroll View/Viewport/awardList/";
+        Assert.True(GameHarness.Find(awards + "Prefab_FundationItem001/receiveBtn").activeSelf);
+        // Its claim: the world sets the item's bit (PlayerFundFlag 3), so the level-1 row (100) shows claimed, after the one not reached.
+        Assert.True(Job.Sends(() => GameHarness.Click(awards + "Prefab_FundationItem001/receiveBtn"), "CLIENT_CUSTOMMSG_FUND(288) [int 2, int 1]"));
+        Assert.True(GameHarness.StepUntil(() => GameHarness.TextAt(awards + "Prefab_FundationItem002/MoneyNum") == "100" && GameHarness.Find(awards + "Prefab_FundationItem002/haveReceiveBtn").activeSelf, 2, 5));
+        Assert.Equal("FoundationPanel_HaveReceivedBtnText", GameHarness.TextAt(awards + "Prefab_FundationItem002/haveReceiveBtn/Text"));
         CloseBy(UI + "WonderfulActivityPanel/CloseBtn");
     }
 
