@@ -78,6 +78,9 @@ public class GrowthMountJobTests
         Assert.False(Job.Sends(() => GameHarness.Click(panel + "baptiseBtn"), "CLIENT_CUSTOMMSG_MYSTICAL_BOOK(273) [int " + (int)MysticalBookPanel.MysticalBooKBaptiseType.MYSTICAL_BOOK_BAPTISE + ","));
         // Its second tier is asked for.
         Assert.True(Job.Sends(() => GameHarness.Click(panel + "bookIcon02"), "CLIENT_CUSTOMMSG_MYSTICAL_BOOK(273) [int " + (int)MysticalBookPanel.MysticalBooKBaptiseType.MYSTICAL_BOOK_BAPTISE_ACTIVATE + ", int 1, int 2]"));
+        // The world sets book 1 at tier 2 (mystical_book_rec): the tier shows active (its locks gone), its refining costs 20.
+        Assert.True(GameHarness.StepUntil(() => !book.FindChild("lock02").activeSelf && !book.FindChild("Locked02").activeSelf, 2, 5));
+        Assert.EndsWith("/20", book.FindChild<Text>("itemNum").text);
         GameHarness.Click(panel + "backPanelBtn");
         GameHarness.StepUntil(() => false, 1.5, 5);
         GameHarness.Click(panel + "shui");
