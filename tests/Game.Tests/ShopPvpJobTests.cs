@@ -238,6 +238,11 @@ public class ShopPvpJobTests
         // It asks for the applicants too (1): the world lists Bai and Lan with their votes.
         Assert.True(GameHarness.StepUntil(() => UIManager.GetPanelScript<CampSelectionPanel>().GetComponentsInChildren<Text>().Where(t => t.name == "Name").Select(t => t.text).SequenceEqual(new[] { "Bai", "Lan" }), 3, 5));
         Assert.Equal("50", GameHarness.TextAt(UI + "CampSelectionPanel/MaskBG/Buttom/Coin/Text"));
+        // A vote for Lan, asked first: the world answers Lan's new count (vote result 16), 13 (Bai keeps 30).
+        GameHarness.Click(UI + "CampSelectionPanel/MaskBG/Buttom/Layer3/Scroll View/Viewport/Content/Prefab_CampBattleApplyer002/VoteBtn");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<SystemPrompt>(), 2, 5));
+        Assert.True(Job.Sends(() => GameHarness.Click(UI + "SystemPrompt/sure"), "CLIENT_CUSTOMMSG_NATION_OFFICIAL_MODULE(232) [int " + (int)MessageDefine.CSNationOfficialModuleMsg.CS_NATION_OFFICIAL_MODULE_vote + ", widestr \"Lan\"]"));
+        Assert.True(GameHarness.StepUntil(() => UIManager.GetPanelScript<CampSelectionPanel>().GetComponentsInChildren<Text>().Where(t => t.name == "VoteNum").Select(t => t.text).SequenceEqual(new[] { "30", "13" }), 3, 5));
         GameHarness.Click(UI + "CampSelectionPanel/MaskBG/Buttom/ApplyBtn");
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<SystemPrompt>(), 2, 5));
         Assert.True(Job.Sends(() => GameHarness.Click(UI + "SystemPrompt/sure"), "CLIENT_CUSTOMMSG_NATION_OFFICIAL_MODULE(232) [int " + (int)MessageDefine.CSNationOfficialModuleMsg.CS_NATION_OFFICIAL_MODULE_apply + "]"));
