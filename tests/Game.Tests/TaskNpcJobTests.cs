@@ -143,6 +143,8 @@ public class TaskNpcJobTests
         // The world's answer (w2 in accept_offer_reward_rec, then CLIENT_MSG_WANTED 11, taken): B's row redrawn as taken, its Get button off.
         WaitFor(() => GameHarness.TextAt(list + "wantedItem_0#1/Get/GetText") == "WantedPanel_Get1", "the bounty taken");
         Assert.False(GameHarness.Find(list + "wantedItem_0#1/Get").GetComponent<Button>().interactable);
+        // The take asks for its target's track (OFFER_REWARD 10, 5): the world's REV_TRACK_INFO (B in scene 101) and the taken bounty show on the HUD.
+        WaitFor(() => GameHarness.Find(UI + "PlayerMainPanel/RewardTask").activeSelf && GameHarness.TextAt(UI + "PlayerMainPanel/RewardTask") == "101 B", "the HUD's wanted track");
         GameHarness.Click(UI + "WantedPanel/CloseBtn");
     }
 
