@@ -193,9 +193,9 @@ public class GrowthMountJobTests
         // world.json: Mount1 (level 3, step 1, feeding 20) and Mount2 in view 11; scene 101 allows riding.
         GameHarness.StepUntil(() => false, 0.6);
         Assert.True(Job.Sends(() => GameHarness.Click(HUD + "ride"), "CLIENT_CUSTOMMSG_RIDE(221) [int 6, int 0]"));
-        // The world mounts the role (ActivatedRide); the second click gets off.
-        Assert.True(GameHarness.StepUntil(() => ObjectManager.mRole.isOnMount, 3, 5));
-        GameHarness.StepUntil(() => false, 0.6);
+        // The world mounts the role (ActivatedRide, held "" from entry): the first ride shows the mount under the role; the second click gets off.
+        Assert.True(GameHarness.StepUntil(() => ObjectManager.mRole.isOnMount && ObjectManager.mRole.mMount?.transform.parent == ObjectManager.mRole.mDynamicUnit.ins.transform, 3, 5));
+        Assert.True(GameHarness.StepUntil(() => !ObjectManager.mRole.mReadyRide, 3, 5)); // the summon over: the mount's idle played 1.5 times
         Assert.True(Job.Sends(() => GameHarness.Click(HUD + "ride"), "CLIENT_CUSTOMMSG_RIDE(221) [int 6, int 1]"));
         Assert.True(GameHarness.StepUntil(() => !ObjectManager.mRole.isOnMount, 3, 5));
         string panel = null;

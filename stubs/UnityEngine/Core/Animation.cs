@@ -93,12 +93,14 @@ namespace UnityEngine
     }
 
     /// <summary>Keeps parameters and the state last played per layer; a state lasts one second of game time
-    /// (times speed), so normalizedTime reaches 1 after that. No state machine runs and no behaviours exist.</summary>
+    /// (times speed), so normalizedTime reaches 1 after that. No state machine runs and no behaviours exist;
+    /// a layer nothing played is in the controller's default state (m_DefaultState, named by a placeholder prefab's layout) from its first query.</summary>
     public class Animator : Behaviour
     {
         readonly Dictionary<int, object> m_params = new Dictionary<int, object>();
         readonly Dictionary<int, (int hash, float start)> m_states = new Dictionary<int, (int, float)>();
         RuntimeAnimatorController m_controller;
+        [SerializeField] string m_DefaultState;
 
         public static int StringToHash(string name)
         {
@@ -159,6 +161,7 @@ namespace UnityEngine
         public void CrossFadeInFixedTime(string stateName, float transitionDuration) => Play(stateName);
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
+            if (!m_states.ContainsKey(layerIndex) && !string.IsNullOrEmpty(m_DefaultState)) Play(m_DefaultState, layerIndex);
             m_states.TryGetValue(layerIndex, out var s);
             return new AnimatorStateInfo { m_Name = s.hash, m_Path = s.hash, m_Length = 1f, m_Speed = speed, m_NormalizedTime = s.hash == 0 ? 0f : (Time.time - s.start) * speed };
         }
