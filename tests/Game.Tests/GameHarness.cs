@@ -218,18 +218,23 @@ public sealed class GameHarness
         StepUntil(() => false, 0.2, 5);
     }
 
-    /// <summary>Ends the session for the tests that follow in this process: the game's own end of a
-    /// session (TerminateGame: panels closed, managers released, back to login), then GameUnity's and
+    /// <summary>Ends the session for the tests that follow in this process: the Player's quit (with the HUD's chat
+    /// open, if the HUD shows: every object destroyed, the panels closed; no exception may be logged), then GameUnity's and
     /// the managers' listeners off the game's events (GameUnity.InitGame and ReleaseManager's lists),
     /// the connection closed, the server stopped, the scene cleared.</summary>
     internal static void Shutdown()
     {
         if (!s_shared.IsValueCreated) return;
         Game game = Instance.Get<Game>();
-        game.TerminateGame();
-        StepUntil(() => false, 0.2, 5);
         GameUnity unity = UnityEngine.Object.FindObjectOfType<GameUnity>();
-        if (unity != null)
+        if (IsOpen<PlayerMainPanel>())
+        {
+            StepUntil(() => false, 0.6);
+            Click(UI + "PlayerMainPanel/RootNode/Root/CenterBottom/ChatContainer/Image");
+            Require(() => IsOpen<ChatPanel>(), 2, 0, "ChatPanel open");
+        }
+        Checked("the quit", Host.Quit);
+        if ((object)unity != null)
         {
             Detach<GameEventTerminate>(unity, "OnGameTerminate");
             Detach<Galletro.Client.Core.SysEventServerErrorCode>(unity, "OnEventServerErrorCode");

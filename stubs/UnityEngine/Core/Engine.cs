@@ -406,12 +406,16 @@ namespace UnityEngine
             Time.ResetLevelTime();
         }
         /// <summary>The program's end, as Unity's quit: OnApplicationQuit to the scripts of active objects, Application.quitting,
-        /// then every object destroyed (OnDisable, OnDestroy).</summary>
+        /// then every object destroyed (OnDisable, OnDestroy). Unity sets no order among the objects; this takes the roots
+        /// down last made first, so an OnDestroy still finds what was made before its object (the UI root's closing panels
+        /// reach the first-person camera, made before it).</summary>
         internal static void Quit()
         {
             foreach (var go in AllSceneObjects(false)) Send(go, "OnApplicationQuit", null);
             Application.RaiseQuitting();
-            foreach (var t in s_roots.ToArray()) DestroyNow(t.m_GameObject);
+            var roots = s_roots.ToArray();
+            Array.Reverse(roots);
+            foreach (var t in roots) DestroyNow(t.m_GameObject);
         }
         internal static void Reset()
         {
