@@ -71,7 +71,8 @@ namespace GameServer
                     if (b == 0xEE && prior == 0xEE)
                     {
                         if (--count > 0)
-                            Handle(frame, count);
+                            lock (m_stream) // one writer at a time: a move sent later (its "delay") waits for this message's writes
+                                Handle(frame, count);
                         count = 0;
                         prior = 0;
                         continue;
@@ -663,7 +664,10 @@ namespace GameServer
                     // A move's own "send" goes out before it: what the server ends as the role leaves (the arena's challenge end).
                     if (move.TryGetProperty("send", out JsonElement send))
                         SendCustoms(send, vars);
-                    MoveTo(move);
+                    if (move.TryGetProperty("delay", out JsonElement delay))
+                        System.Threading.Tasks.Task.Delay(TimeSpan.FromSeconds(delay.GetDouble())).ContinueWith(_ => { lock (m_stream) if (m_role != null) MoveTo(move); });
+                    else
+                        MoveTo(move);
                 }
             }
 
