@@ -81,6 +81,8 @@ public class SocialJobTests
         Assert.True(GameHarness.StepUntil(() => GameHarness.Find(chat + "UP/Scroll View/Viewport/Content").GetComponentsInChildren<Text>().Any(t => t.text != null && t.text.Contains("hello team")), 3));
         Transform strip = Panel<PlayerMainPanel>().gameObject.FindChild<Transform>("RootNode/Root/CenterBottom/ChatContainer/Image/Mask/ChatItemParent");
         Assert.True(strip.GetComponentsInChildren<Text>().Any(t => t.text != null && t.text.Contains("hello team")));
+        // Its head shows the speaker's level, the role's 2 (ChatItem.cs:53).
+        Assert.Equal("2", GameHarness.TextAt(chat + "UP/Scroll View/Viewport/Content/Prefab_RightChatItemU001/Head/Bg/Level"));
         GameHarness.Click(chat + "UP/ChannelList/BtnPrivate");
         GameHarness.Type(chat + "Down/ChatInput/PrivateName/InputField", "Bai");
         GameHarness.Type(chat + "Down/ChatInput/ChatInput", "hello Bai");
