@@ -70,6 +70,8 @@ public class SocialJobTests
         GameHarness.Click(chat + "UP/ChannelList/BtnWorld");
         GameHarness.Type(chat + "Down/ChatInput/ChatInput", "hello world");
         Assert.True(SendsNothing("CLIENT_CUSTOMMSG_CHAT(201)", () => GameHarness.Click(chat + "Down/BtnSend")));
+        // The mask bar tells why, in ChatMaskBG's own Text (not its hidden button's).
+        Assert.Equal("ChatPanel_NoWorldLevel", GameHarness.TextAt(chat + "Down/ChatMaskBG/Text"));
         GameHarness.Click(chat + "UP/ChannelList/BtnTeam");
         // An empty line is not sent.
         GameHarness.Type(chat + "Down/ChatInput/ChatInput", "");
