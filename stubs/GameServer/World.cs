@@ -126,6 +126,7 @@ namespace GameServer
             vars["sex"] = role.Sex.ToString();
             vars["index"] = role.Index.ToString();
             vars["account"] = account;
+            vars["now"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString(); // the clock GET_SERVERTIME gives the client
             return vars;
         }
 

@@ -145,6 +145,11 @@ public class TaskNpcJobTests
         Assert.False(GameHarness.Find(list + "wantedItem_0#1/Get").GetComponent<Button>().interactable);
         // The take asks for its target's track (OFFER_REWARD 10, 5): the world's REV_TRACK_INFO (B in scene 101) and the taken bounty show on the HUD.
         WaitFor(() => GameHarness.Find(UI + "PlayerMainPanel/RewardTask").activeSelf && GameHarness.TextAt(UI + "PlayerMainPanel/RewardTask") == "101 B", "the HUD's wanted track");
+        // My reward (OFFER_REWARD 5): w2 as taken, started on the world's clock at the take; its Time shows the hours left
+        // (RewardRemainTime 12), and the HUD's track stays because that time is positive.
+        JobWire.Sends("(264) [int 5]", () => GameHarness.Click(UI + "WantedPanel/MyReward"));
+        WaitFor(() => GameHarness.Find(list).transform.Find("myRewardItem_0/Time")?.GetComponent<Text>().text == "MyWantedItem_Time_H", "the reward's time left");
+        Assert.True(GameHarness.Find(UI + "PlayerMainPanel/RewardTask").activeSelf);
         GameHarness.Click(UI + "WantedPanel/CloseBtn");
     }
 
