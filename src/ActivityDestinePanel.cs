@@ -83,6 +83,7 @@ public class ActivityDestinePanel : PanelLogic
 
         openParams = showParams[0] as OpenParams;
         RefreshTime(openParams.orgTime);
+        curSelectTime = openParams.orgTime;
         textTips.text = openParams.tipContent;
         // Items are instantiated on every open and never destroyed here, so each reopen appends
         // another full set to the list.
@@ -141,7 +142,7 @@ public class ActivityDestinePanel : PanelLogic
     void OnClickTimeItem(int time)
     {
         RefreshTime(time);
-        // curSelectTime starts at 0, so confirming without picking reports 0.
+        // curSelectTime starts at orgTime, so confirming without picking reports orgTime.
         curSelectTime = time;
         OnClickTimeText();
     }
