@@ -165,6 +165,7 @@ public class ActivityPanel : PanelLogic
     private void ShowBossTypeInfo(int type, int subType = 0)
     {
         RecycleBossItem();
+        TimerManager.ClearTimerWithPrefix("ActivityBoss_");
         if (type == (int)BossClientData.BossType.Outside)
         {
             List<BossClient> bossDataList = TemplateManager.GetTemplateData<BossClientData>().GetFloorBossList(type, subType);
@@ -185,7 +186,6 @@ public class ActivityPanel : PanelLogic
 
     private void ShowBossInfo(BossClient data, int type)
     {
-        TimerManager.ClearTimerWithPrefix("ActivityBoss_" + type);
         GameObject obj = Instantiate(bossItem);
         obj.SetActive(true);
         obj.transform.AttachTo(bossItemContaienr);
@@ -208,9 +208,10 @@ public class ActivityPanel : PanelLogic
             // Lock is shown only when the role is more than 10 levels above the boss. For example,
             // role 61 against boss 50 shows it, and role 60 does not.
             lockObj.SetActive(ObjectManager.mRole.mLevel - data.Level > 10);
-            // Expects the boss info reply to have filled an entry for data.ID. The dictionary
-            // indexer throws when the key is absent.
-            if (bossRemainTimeDic[data.ID] - (int)Time.realtimeSinceStartup <= 0)
+            // Reads the entry the boss info reply filled for data.ID. A missing entry shows the
+            // refresh state.
+            int expireTime;
+            if (!bossRemainTimeDic.TryGetValue(data.ID, out expireTime) || expireTime - (int)Time.realtimeSinceStartup <= 0)
             {
                 bossState.text = TextManager.GetUIString("BossRefreshState");
             }
@@ -640,6 +641,7 @@ public class ActivityPanel : PanelLogic
         // The selection marker is moved back to the panel root before item recycling so it is not
         // pooled along with an item.
         select.AttachTo(gameObject.transform);
+        LoopScrollManager.Clear(mLoopScrollRect);
         RecycleActivityItem();
         RecycleAwardItem();
         CloseBossPanel();
@@ -649,7 +651,6 @@ public class ActivityPanel : PanelLogic
         UIManager.DestroyPrefabPool(PoolManagerUtils.PoolKey.Prefab_ActivityItem);
         PoolManagerUtils.DestoryPools(PoolManagerUtils.PoolKey.Prefab_ActivityStar);
         PoolManagerUtils.DestoryPools(PoolManagerUtils.PoolKey.Prefab_ActivityTag);
-        LoopScrollManager.Clear(mLoopScrollRect);
         ObjectManager.mRole.activityRecordData.ActivityDelegate.RemoveCalls(RefreshActivity);
     }
 
@@ -658,11 +659,11 @@ public class ActivityPanel : PanelLogic
         base.OnHide();
         showDesObj.SetActive(false);
         select.AttachTo(gameObject.transform);
+        LoopScrollManager.Clear(mLoopScrollRect);
         RecycleActivityItem();
         RecycleAwardItem();
         CloseBossPanel();
         RecycleDegreeList();
-        LoopScrollManager.Clear(mLoopScrollRect);
         BindPropManager.UnBindProp(ObjectManager.mRole, "DailyActivityValue", ActivityValueChangedCallBack);
         Instance.Get<Game>().GetCore().RemoveMainCustomListener((int)Define.CMD.CMD_CUSTOMMSG, ActivityServerCallBack);
         ObjectManager.mRole.activityRecordData.ActivityDelegate.RemoveCalls(RefreshActivity);
@@ -733,7 +734,11 @@ public class ActivityPanel : PanelLogic
         // before LoopScrollManager.Start.
         list = ObjectManager.mRole.activityRecordData.GetActivityListByType(type);
         list.Sort(SortActivity);
-        LoopScrollManager.Start(mLoopScrollRect, list.Count, ShowTypeActivity, asr, ass);
+        LoopScrollManager.Start(mLoopScrollRect, list.Count, ShowTypeActivity, (item, index) =>
+        {
+            activityItemList.Remove(item.gameObject);
+            asr(item, index);
+        }, ass);
     }
 
     private void ShowTypeActivity(GameObject item, int index, bool bRefresh = false)
@@ -742,7 +747,10 @@ public class ActivityPanel : PanelLogic
         ActivityItem activityItem = item.GetComponent<ActivityItem>();
         activityItem.transform.AttachTo(activityContainer);
         activityItem.Open(activity);
-        activityItemList.Add(activityItem.gameObject);
+        if (!activityItemList.Contains(activityItem.gameObject))
+        {
+            activityItemList.Add(activityItem.gameObject);
+        }
     }
 
     private void RefreshActivity(params object[] args)

@@ -124,6 +124,10 @@ public class ActivitySettingJobTests
         GameObject f1 = Assert.Single(bosses.Cast<Transform>()).gameObject;
         Assert.Equal("boss_F1", f1.FindChild<Text>("bossName").text);
         Assert.Equal("BossRefreshState", f1.FindChild<Text>("bossState").text);
+        // Floor 3's boss is not in the reply: it is listed, its state the refresh one.
+        Tap(panel.FindChild<Transform>("btnContainer").GetChild(2).gameObject);
+        GameObject f3 = Assert.Single(bosses.Cast<Transform>()).gameObject;
+        Assert.Equal(new[] { "boss_F3", "BossRefreshState" }, new[] { "bossName", "bossState" }.Select(n => f3.FindChild<Text>(n).text));
         Job.Close<ActivityPanel>();
     }
 
