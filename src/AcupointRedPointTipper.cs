@@ -96,9 +96,9 @@ public class AcupointRedPointTipper : RPTTreeNode
                 {
                     string tableID = UtilTools.StringBuilder(key.Value.itemInfo.strID, key.Value.itemInfo.iColorLevel);
                     TplBianStoneMain tpl = TemplateManager.GetTemplateData<BianstoneMainData>().GetTemplate(tableID);
-                    // Stone position lists are matched against pos + type * 6; for type 0 this
-                    // equals pos.
-                    if (tpl.posList.Contains(this.pos + type * 6))
+                    // Stone position lists are matched against the global slot pos, which
+                    // already includes the type offset.
+                    if (tpl.posList.Contains(this.pos))
                     {
                         items.Add(key.Value);
                     }
