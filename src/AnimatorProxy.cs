@@ -245,6 +245,7 @@ public class AnimatorProxy : MonoBehaviour
                 }
                 // Reads the clip mapped to this name before overriding it, so RecycleAnim can
                 // restore it later.
+                overrideCtr.runtimeAnimatorController = _animator.runtimeAnimatorController;
                 AnimationClip emptyClip = overrideCtr[clipName];
                 stateInfo.useCount++;
                 stateInfo.emptyClip = emptyClip;
