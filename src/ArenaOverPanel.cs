@@ -156,6 +156,7 @@ public class ArenaOverPanel : PanelLogic
         // cleared.
         TimerManager.Destroy("ArenaAnimateDelay");
         TimerManager.Destroy("ArenaDelay");
+        DOTween.Kill(this);
         PlayerMainPanel mainPanel = UIManager.GetPanelScript<PlayerMainPanel>();
         if (mainPanel != null)
         {
@@ -205,7 +206,7 @@ public class ArenaOverPanel : PanelLogic
         PlayValueAnimation(true, exp, soul);
 
         labBestRankingAward.text = updateBest ? string.Format(TextManager.GetUIString("ArenaOverPanel_BestRankingAward"), bestRanking) : string.Empty;//获得{0}名排名奖励
-        labOldRanking.text = string.Format(TextManager.GetUIString("ArenaOverPanel_OldRanking"), bestRanking);//本场战前排名 {0} 名
+        labOldRanking.text = string.Format(TextManager.GetUIString("ArenaOverPanel_OldRanking"), oldRanking);//本场战前排名 {0} 名
         labNewRanking.text = string.Format(TextManager.GetUIString("ArenaOverPanel_NewRanking"), newRanking);// 本场战后排名 {0} 名
 
         int tempScore = 0;
@@ -221,7 +222,7 @@ public class ArenaOverPanel : PanelLogic
                 labUpRanking.transform.parent.gameObject.SetActive(true);
                 // Counts from 0 to the gain over 0.5 s, starting after 1.5 s so it follows the
                 // reward count-up.
-                DOTween.To(() => tempScore, (x) => tempScore = x, rankingIndex, 0.5f).SetEase(Ease.InCubic).OnUpdate(() =>
+                DOTween.To(() => tempScore, (x) => tempScore = x, rankingIndex, 0.5f).SetId(this).SetEase(Ease.InCubic).OnUpdate(() =>
                 {
                     labUpRanking.text = string.Format(TextManager.GetUIString("ArenaOverPanel_RankingUp"), tempScore);
                 }).SetDelay(1.5f);
@@ -276,13 +277,13 @@ public class ArenaOverPanel : PanelLogic
         }
 
         int tempScore = 0;
-        DOTween.To(() => tempScore, (x) => tempScore = x, exp, 1f).OnUpdate(() =>
+        DOTween.To(() => tempScore, (x) => tempScore = x, exp, 1f).SetId(this).OnUpdate(() =>
         {
             mlabExp.text = tempScore.ToString();
         });
 
         int tempSoulScore = 0;
-        DOTween.To(() => tempSoulScore, (x) => tempSoulScore = x, soul, 1f).OnUpdate(() =>
+        DOTween.To(() => tempSoulScore, (x) => tempSoulScore = x, soul, 1f).SetId(this).OnUpdate(() =>
         {
             mlabSoul.text = tempSoulScore.ToString();
         });

@@ -44,13 +44,13 @@ namespace DG.Tweening
             return Add(new Sequence());
         }
 
-        /// <summary>Kills every running tween whose target is targetOrId; returns how many.</summary>
+        /// <summary>Kills every running tween whose target or id is targetOrId; returns how many.</summary>
         public static int Kill(object targetOrId, bool complete = false)
         {
             int count = 0;
             foreach (Tween t in tweens.ToArray())
             {
-                if (!t.killed && Equals(t.target, targetOrId))
+                if (!t.killed && (Equals(t.target, targetOrId) || Equals(t.id, targetOrId)))
                 {
                     t.Kill(complete);
                     count++;

@@ -57,6 +57,13 @@ namespace DG.Tweening
             return t;
         }
 
+        /// <summary>Tags the tween so that DOTween.Kill(id) finds it.</summary>
+        public static T SetId<T>(this T t, object id) where T : Tween
+        {
+            if (t != null) t.id = id;
+            return t;
+        }
+
         /// <summary>Jumps the target to the given value now and tweens back to where it was.</summary>
         public static T From<T>(this T t) where T : Tweener
         {
