@@ -190,11 +190,12 @@ public class AwardManager
 			for (int i = 0; i < capitalArray.Length; i++)
 			{
 				string[] a = capitalArray[i].Split(new char[] { ':' });
-				if (a.Length >= 2)
+				ItemInfo capitalInfo = a.Length >= 2 ? UtilsProp.GetItemInfo(a[0], 0) : null;
+				if (capitalInfo != null)
 				{
 					list.Add(new PackDataViewBaseItem
 						                 {
-							                 itemInfo = UtilsProp.GetItemInfo(a[0], 0),
+							                 itemInfo = capitalInfo,
 							                 stackNumber = UtilTools.IntParse(a[1], 0)
 						                 });
 				}
