@@ -217,10 +217,11 @@ public class BianstoneTipPanel : PanelLogic
                     if (kvPair.Value[i] > 0)
                     {
                         BasePackInfo info = PropManager.GetBaseInfo(kvPair.Value[i]);
-                        // A missing ID is only logged; the null still reaches ShowBianStoneProp.
+                        // A missing ID is logged and skipped.
                         if (info == null)
                         {
                             LogSystem.LogError(new object[] {"客户端与服务器的属性包ID不一致:" + kvPair.Value[i]});
+                            continue;
                         }
                         List<object> myList = new List<object>();
                         myList.Add(info);
@@ -238,6 +239,7 @@ public class BianstoneTipPanel : PanelLogic
                         if (info == null)
                         {
                             LogSystem.LogError(new object[] {"客户端与服务器的属性包ID不一致:" + kvPair.Value[i]});
+                            continue;
                         }
                         List<object> myList = new List<object>();
                         myList.Add(info);
