@@ -21,6 +21,7 @@ public class BossSoloPanel : PanelLogic
     Text curLevel;
     List<GameObject> awardItemList;
     ModelUIFactory.UIModelInfo uiModel;
+    int modelLoadVersion;
     RawImage bossModel;
     public BossSoloPanel() : base("BossSoloPanel")
     {
@@ -103,11 +104,17 @@ public class BossSoloPanel : PanelLogic
         var modelInfo = new RoleModel();
         modelInfo.modelId = model;
         modelInfo.needAssemble = false;
+        int version = ++modelLoadVersion;
         // The model loads asynchronously; the loading panel is hidden and the scale set only once
         // it is ready.
         ModelUIFactory.CreateUIModel("RenderTextureModel_BossSolo", bossModel.gameObject, bossModel.gameObject, modelInfo, false, uiModel, (ModelUIFactory.UIModelInfo uInfo) =>
         {
             UIManager.HideUILoadingPanel();
+            if (version != modelLoadVersion)
+            {
+                ModelUIFactory.DestroryUIModel(uInfo);
+                return;
+            }
             uiModel = uInfo;
             bossModel.gameObject.SetActive(true);
             // Scale comes from the data's Size, applied evenly on all axes.
@@ -124,5 +131,6 @@ public class BossSoloPanel : PanelLogic
         // fresh one.
         ModelUIFactory.DestroryUIModel(uiModel);
         uiModel = null;
+        modelLoadVersion++;
     }
 }
