@@ -40,15 +40,15 @@ public class BuffPrefabInfo : SubPanelLogic
 		}
 		else if (args[0] is EventBuffRecordItem)
 		{
-			// The counter is static and read again inside the callbacks, so after another row
-			// opens, this row's callback and Refresh use the newest key, not the one they started
-			// with.
+			// The counter is static and Refresh reads it again, so after another row opens,
+			// Refresh uses the newest key, not the one this row started with.
 			BuffPrefabInfo.index++;
+			string timerKey = "buffprefab" + BuffPrefabInfo.index;
 			EventBuffRecordItem eventBuff = (EventBuffRecordItem)args[0];
 			this.buffIcon.spriteName = eventBuff.buffClient.Icon;
 			this.buffName.text = TextManager.GetNameString(eventBuff.buffClient.ID);
 			this.buffDes.text = TextManager.GetUIString(eventBuff.buffClient.Des);
-			TimerManager.AddTimerCount("buffprefab" + BuffPrefabInfo.index, eventBuff.remianTime, delegate(int count, object[] data)
+			TimerManager.AddTimerCount(timerKey, eventBuff.remianTime, delegate(int count, object[] data)
 			{
 				if (count > 0 && this.remainTimeText != null)
 				{
@@ -56,9 +56,9 @@ public class BuffPrefabInfo : SubPanelLogic
 				}
 				if (count <= 1)
 				{
-					if (TimerManager.IsHaveTimer("buffprefab" + BuffPrefabInfo.index))
+					if (TimerManager.IsHaveTimer(timerKey))
 					{
-						TimerManager.Destroy("buffprefab" + BuffPrefabInfo.index);
+						TimerManager.Destroy(timerKey);
 					}
 					ObjectManager.mRole.mPlayerMainPanel.RecycleEventBuff();
 				}
