@@ -78,8 +78,8 @@ public class Bullet : MonoBehaviour
             }
         }
         
-        // The per-frame step is fixed from this frame's deltaTime; Update moves by the same amount
-        // every frame.
+        // The per-frame step starts from this frame's deltaTime; Update recomputes it every frame
+        // from that frame's deltaTime.
         mfStep = Time.deltaTime * Speed;
         mTrans.rotation = Quaternion.LookRotation(mTarVec - mTrans.position);
         inited = true;
@@ -88,6 +88,7 @@ public class Bullet : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
+        mfStep = Time.deltaTime * Speed;
         mTrans.Translate(Vector3.forward * mfStep);
         // Arrival is a 2D distance within one step; the bullet then snaps onto the point.
         if (MathUtils.Distance2DLessEqual(mTrans.position, mTarVec, mfStep))
