@@ -21,6 +21,7 @@ public class ButtonCoolTimerManager
 
     public void Clear()
     {
+        ReleaseCoolingButtons();
         goList.Clear();
         removeGoList.Clear();
         buttonList.Clear();
@@ -156,15 +157,28 @@ public class ButtonCoolTimerManager
     }
 
     /// <summary>
-    /// Neither this nor Clear sets interactable back on buttons still cooling; this one leaves the
+    /// Both this and Clear set interactable back on buttons still cooling; this one leaves the
     /// timer running.
     /// </summary>
     public void ClearAllCoolTimer()
     {
+        ReleaseCoolingButtons();
         goList.Clear();
         removeGoList.Clear();
         buttonList.Clear();
         removeButtonList.Clear();
+    }
+
+    private void ReleaseCoolingButtons()
+    {
+        for (int i = 0; i < buttonList.Count; i++)
+        {
+            if (buttonList[i] != null)
+            {
+                buttonList[i].SetCoolTimer();
+                buttonList[i].Update();
+            }
+        }
     }
 
     public class GameObjectData
