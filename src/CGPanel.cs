@@ -159,6 +159,8 @@ public class CGPanel : PanelLogic
     public void StartDialogue(Dialogue mDialogue)
     {
         m_curDialogue = TemplateManager.GetTemplateData<DialogueData>().GetTemplate(mDialogue.talkId);
+        talkIndex = 0;
+        lblWord.text = string.Empty;
         wordBg.gameObject.SetActive(true);
         NextSentence();
     }
@@ -167,8 +169,8 @@ public class CGPanel : PanelLogic
     {
         if (m_curDialogue == null || m_curDialogue.TalkDataList == null) return;
 
-        // Past the last line the dialogue box is hidden. talkIndex is never reset here, so a later
-        // dialogue starts at the index where this one stopped.
+        // Past the last line the dialogue box is hidden. talkIndex is reset when a new dialogue
+        // starts.
         if (talkIndex >= m_curDialogue.TalkDataList.Count)
         {
             wordBg.gameObject.SetActive(false);
