@@ -1036,7 +1036,7 @@ public class CGameObject :
         {
             if (this is CRoleObject)
             {
-                if (!objectID.IsNull())
+                if (!oriLinkNpc.IsNull())
                 {
                     (this as CRoleObject).RevertEscortPathFinding();
                 }
@@ -1627,7 +1627,10 @@ public class CGameObject :
 
                 taskGuideObject = CacheObjects.Instantiate(go, Vector3.zero, Quaternion.identity) as GameObject;
                 if (null != taskGuideObject)
+                {
+                    taskGuideObject.transform.SetParent(mFBX.transform, false);
                     taskGuideObject.transform.localPosition = Vector3.zero;
+                }
             }
         }, LoadedWeight.Low, TYPERES.ETE_PREFAB);
     }
@@ -1844,7 +1847,7 @@ public class CGameObject :
         if (mFBX != null && mMountBehaviour != null)
         {
             HorseVanBehavior hvb = mMountBehaviour as HorseVanBehavior;
-            if (hvb.mCacheFbxs != null)
+            if (hvb != null && hvb.mCacheFbxs != null)
             {
                 for (int i = 0; i < hvb.mCacheFbxs.Count; i++)
                 {
