@@ -318,6 +318,7 @@ public class CNpcObject : CGameObject
 			if (mbCanActive && this.mstrModel != TemplateManager.GetTemplateData<SpyNpcModelData>().GetSpyModelPath(mNpcInfo.ID, num))
 			{
 				DeleteObjModel();
+				this.mstrModel = TemplateManager.GetTemplateData<SpyNpcModelData>().GetSpyModelPath(mNpcInfo.ID, num);
 				base.OnActive(true);
 			}
 			// Always stored, even when no reload happened, so the next comparison and the next
@@ -339,6 +340,7 @@ public class CNpcObject : CGameObject
 				if (mbCanActive && this.mstrModel != buildingRes)
 				{
 					DeleteObjModel();
+					this.mstrModel = buildingRes;
 					base.OnActive(true);
 				}
 				this.mstrModel = buildingRes;
@@ -389,7 +391,7 @@ public class CNpcObject : CGameObject
 	{
 		int num = 0;
 		mDataObject.QueryPropInt("IsTalk", ref num);
-		if (num != 0)
+		if (num != 0 && cNpcTalk != null)
 		{
 			// The talk value is reduced to 0–2 before being shown, e.g. 4 shows entry 1. 0 means
 			// no talk.
