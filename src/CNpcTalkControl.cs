@@ -155,7 +155,7 @@ public class CNpcTalkControl : MonoBehaviour
 
             count = UnityEngine.Random.Range(0, npcTalk.NpcTalkArr.Length);
 
-            ObjectManager.mRole.mPlayerHeadPanel.AddTalkInfo(cNpc, TextManager.GetNpcTalkString(npcTalk.NpcTalkArr[UnityEngine.Random.Range(0, count)]));
+            ObjectManager.mRole.mPlayerHeadPanel.AddTalkInfo(cNpc, TextManager.GetNpcTalkString(npcTalk.NpcTalkArr[count]));
             AddToNTList(cNpc.mstrIdent);
         }
     }
