@@ -597,7 +597,7 @@ public partial class CRoleObject : CGameObject
 
     public void OnCreatPartnerViewCallBack()
     {
-        if (mPlayerHeadPanel != null)
+        if (mPlayerMainPanel != null)
         {
             mPlayerMainPanel.UpdateFollowRoleInfo();
         }
