@@ -882,7 +882,7 @@ public partial class CRoleObject : CGameObject
 
     private void SwitchWBSceneNumChanged(string strPropName)
     {
-        mDataObject.QueryPropInt("SwitchWBSceneNum", ref freeTransferWorldBossScene);
+        mDataObject.QueryPropInt("SwitchWBSceneTimes", ref freeTransferWorldBossScene);
     }
 
     private void SumFlowerChanged(string strPropName)
@@ -927,7 +927,7 @@ public partial class CRoleObject : CGameObject
 
     private void SmeltLvChange(string strPropName)
     {
-        mDataObject.QueryPropInt("SmeltLevel", ref this.smeltLevel);
+        mDataObject.QueryPropInt("pSmeltLevel", ref this.smeltLevel);
     }
 
     private void OnPropAutoMatchChange(string strPropName)
