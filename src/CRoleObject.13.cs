@@ -165,19 +165,16 @@ public partial class CRoleObject : CGameObject
         // this captured value.
         float height = mDynamicUnit.position.y;
 
-        // On a break, the effects are cleared and the end callback is skipped. Only a normal
-        // ending notifies the listeners.
+        // On a break, the effects are cleared. Both a break and a normal ending notify the
+        // listeners, passing the break flag.
         if (isBreak)
         {
             BreakEffect();
             Instance.Get<EffectControl>().DestroyObjectEffect(this);
         }
-        else
+        if (endQinggongCallback != null)
         {
-            if (endQinggongCallback != null)
-            {
-                endQinggongCallback.ExecuteCalls(isBreak);
-            }
+            endQinggongCallback.ExecuteCalls(isBreak);
         }
 
         //告诉服务器结束轻功
@@ -482,10 +479,11 @@ public partial class CRoleObject : CGameObject
         if (targetPos == default(Vector3))
             return 0;
         Vector3 src = Position;
-        // The role's height is zeroed before measuring. targetPos is compared exactly as passed
-        // in.
+        // The heights of both the role and targetPos are zeroed before measuring.
         src.y = 0;
-        return Vector3.Distance(src, targetPos);
+        Vector3 dst = targetPos;
+        dst.y = 0;
+        return Vector3.Distance(src, dst);
     }
 
     private QinggongInfo GetFlyInfo(int index)
