@@ -730,7 +730,7 @@ public partial class CRoleObject : CGameObject
             {
                 foreach (var item in ObjectManager.mObjects)
                 {
-                    if (item.Value is CNpcObject && ((CNpcObject)item.Value).mNpcInfo.ID == task._taskItem && item.Value.mFBX != null)
+                    if (item.Value is CNpcObject && ((CNpcObject)item.Value).mNpcInfo != null && ((CNpcObject)item.Value).mNpcInfo.ID == task._taskItem && item.Value.mFBX != null)
                     {
                         ((CNpcObject)item.Value).OnCollectOver(true);
                         ((CNpcObject)item.Value).RemoveName();
