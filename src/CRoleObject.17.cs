@@ -335,7 +335,7 @@ public partial class CRoleObject : CGameObject
 
     public void OnMsgWantedTakeMyWantedRewardSus(VarList args, int index)
     {
-        // Entries matching uID are removed from myWantedItemList. Waiting key 5 callbacks fire
+        // Entries matching uID are removed from myWantedItemList. Waiting key 4 callbacks fire
         // only when the list exists.
         string uID = args.GetString(index++, string.Empty);
         if (myWantedItemList != null)
@@ -347,13 +347,13 @@ public partial class CRoleObject : CGameObject
                     myWantedItemList.Remove(myWantedItemList[i]);
                 }
             }
-            if (callbackList.ContainsKey(5))
+            if (callbackList.ContainsKey(4))
             {
-                foreach (WantedCallback item in callbackList[5])
+                foreach (WantedCallback item in callbackList[4])
                 {
                     item(myWantedItemList.Count);
                 }
-                callbackList[5].Clear();
+                callbackList[4].Clear();
             }
         }
     }
