@@ -80,12 +80,12 @@ public partial class CRoleObject : CGameObject
             string[] temp = splits[1].Split(';');//名字|位置|国家
             // The payload is split on ';' and indexed by nation minus one, so it needs at least as
             // many entries as the highest nation value; a nation of 0 gives index -1 and throws.
-            // The value read here is never used afterwards.
+            // The value read here is the entry used for pathing.
             string des = temp[ObjectManager.mRole.Nation - 1];
-            // Only the first ';' entry is used for pathing, as "sceneId|position"; the position
+            // The nation's ';' entry is used for pathing, as "sceneId|position"; the position
             // text goes through UtilTools.ParseVector3.
-            string sceneid = temp[0].Split('|')[0];
-            string pos = temp[0].Split('|')[1];
+            string sceneid = des.Split('|')[0];
+            string pos = des.Split('|')[1];
 
             FindRoadTool.FindPath(sceneid, UtilTools.ParseVector3(pos), 2f);
 
@@ -614,8 +614,8 @@ public partial class CRoleObject : CGameObject
         // The slot after the count is skipped; each entry below also skips fixed slots. These
         // skips must match the packet layout exactly.
         index++;
-        // The server count sets the array size, but the callback below reads three entries, so a
-        // count under 3 throws.
+        // The server count sets the array size; the callback below gets one argument per entry,
+        // so fewer than three leave the rest of ArenaPanel's slots hidden.
         challengeObjs = new ArenaChallengeObjInfo[canChallengeObjNum];
         for (int i = 0; i < challengeObjs.Length; i++)
         {
@@ -644,7 +644,7 @@ public partial class CRoleObject : CGameObject
             challengeObjs[i] = info;
         }
         if (getChallengeObjInfoCallback != null)
-            getChallengeObjInfoCallback.ExecuteCalls(challengeObjs[0],challengeObjs[1],challengeObjs[2]);
+            getChallengeObjInfoCallback.ExecuteCalls(challengeObjs);
     }
 
     public void OnRefreshChallengeNum(VarList args, int index)
