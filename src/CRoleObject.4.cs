@@ -427,11 +427,11 @@ public partial class CRoleObject : CGameObject
         CNpcObject npcTask = taskNpc as CNpcObject;
 
         
-        // Result 0 animates the task NPC, which must then be present. Any other result releases
+        // Result 0 animates the task NPC when it is present. Any other result releases
         // the prisoner, unless it is the special NPC id, and triggers its special talk line.
         if (result == 0)
         {
-            if (npcTask.mNpcInfo.ID.Equals("npc1401011"))
+            if (npcTask != null && npcTask.mNpcInfo.ID.Equals("npc1401011"))
             {
                 npcTask.DoAction(ActionName.AC_Attack1);
             }
