@@ -911,7 +911,7 @@ RevengeArenaConfig.targetPos, 4, () => {
                 ObjectID oID = args.GetObject(index++);
                 // The link data is "7,color,x,y,object id", joined with commas.
                 string urlStr = UtilTools.StringBuilder(7, ",", color, ",", x, ",", y, ",", oID);
-                ChatModule.AddUrl(UrlAddWay.AddToChatPanel, ChatUrl.UrlType.Escort, GetEscorDes(color, x, y, nation, safeName, sceneId) + "{0}", urlStr, TextManager.GetUIString("ChatPanelGoUrl"), "#258838");
+                ChatModule.AddUrl(UrlAddWay.AddToChatPanel, ChatUrl.UrlType.Escort, GetEscorDes(sceneId, x, y, nation, safeName, color) + "{0}", urlStr, TextManager.GetUIString("ChatPanelGoUrl"), "#258838");
                 break;
             case 21://在地图上显示护送npc
                 int colors = args.GetInt32(index++);
