@@ -165,9 +165,9 @@ public partial class CRoleObject : CGameObject
 
         onFunctionOpen.ExecuteCalls(new object[] { funcActivityTpl});
 
-        // sameLVFunc may still hold the group of the last template scanned, even when no bit
-        // flipped, because the loop reuses the variable.
-        if (null != mPlayerMainPanel && null != sameLVFunc)
+        // sameLVFunc may still hold the group of the last template scanned, because the loop
+        // reuses the variable, so the success UI waits for a bit that flipped.
+        if (null != mPlayerMainPanel && null != sameLVFunc && null != funcActivityTpl)
         {
             mPlayerMainPanel.ShowFuncActivitySuccessUIs(sameLVFunc);
         }
@@ -590,7 +590,7 @@ public partial class CRoleObject : CGameObject
         }
         else
         {
-            return position <= (GuildPosition)needLevel.SpeOpen;
+            return position <= (GuildPosition)needLevel.OpenPosition;
         }
     }
 
@@ -822,7 +822,7 @@ public partial class CRoleObject : CGameObject
                 curDrinkLevel = tempData[i].NeedNumber;
                 break;
             }
-            if (tempData[i].NeedNumber >= curDrinkPlayerCount && curDrinkPlayerCount < tempData[i + 1].NeedNumber)
+            if (curDrinkPlayerCount >= tempData[i].NeedNumber && curDrinkPlayerCount < tempData[i + 1].NeedNumber)
             {
                 curDrinkLevel = tempData[i].NeedNumber;
                 break;
