@@ -65,12 +65,14 @@ public class CampBattleOverPanel : PanelLogic
             if ((int)showParams[0] <= 4)
             {
                 mWin.SetActive(true);
+                mFail.SetActive(false);
                 mlblWinResult.text = ObjectManager.mRole.GetResultString((MessageDefine.CampBattleResult)((int)showParams[0]));
                 curTitle = mWin;
             }
             else
             {
                 mFail.SetActive(true);
+                mWin.SetActive(false);
                 mlblFailResult.text = ObjectManager.mRole.GetResultString((MessageDefine.CampBattleResult)((int)showParams[0]));
                 curTitle = mFail;
             }
