@@ -180,6 +180,8 @@ public class CampBattlePanel : SubPanelLogic
             // Opening help always starts from the first page. A countdown or guide panel that is
             // open is hidden so it does not sit over the help pages.
             barHelp.value = 0;
+            btnHelpLeft.gameObject.SetActive(barHelp.value > 0);
+            btnHelpRight.gameObject.SetActive(barHelp.value < 1);
             help.SetActive(true);
             if (UIManager.HasPanel<CountDownPanel>())
                 UIManager.GetPanelScript<CountDownPanel>().gameObject.SetActive(false);
@@ -250,7 +252,7 @@ public class CampBattlePanel : SubPanelLogic
     protected override void OnClose()
     {
         TimerManager.Destroy("BattleCommandEff");
-        ObjectManager.mRole.DisplayRoleArrow();
+        ObjectManager.mRole.HideRoleArrow();
         ObjectManager.mRole.taskRecordData.UnRegistCallback(OnUpdateTask);
         BindPropManager.UnBindProp(ObjectManager.mRole, "TeamID", OnTeamIdCallBack);
         TimerManager.Destroy("EnemyUnitCD");
