@@ -112,8 +112,8 @@ public class ChangeHeadIconPanel : PanelLogic {
 
     /// <summary>
     /// Scales a texture by drawing it as a full-screen quad into a new render texture and reading
-    /// the pixels back. The render target and RenderTexture.active are left pointing at the new
-    /// render texture on return.
+    /// the pixels back. RenderTexture.active is reset to null and the temporary render texture
+    /// and material are destroyed on return.
     /// </summary>
     public static Texture2D ReSetTextureSize(Texture2D tex, int width, int height)
     {
@@ -145,6 +145,10 @@ public class ChangeHeadIconPanel : PanelLogic {
         RenderTexture.active = renderTex;
         newtex.ReadPixels(new Rect(0, 0, newtex.width, newtex.height), 0, 0);
         newtex.Apply();
+        RenderTexture.active = null;
+        renderTex.Release();
+        UnityEngine.Object.Destroy(renderTex);
+        UnityEngine.Object.Destroy(mat);
         return newtex;  // return new texture
     }
 
