@@ -267,6 +267,10 @@ public class CharacterCombineCustom : MonoBehaviour
                 datas[1] = dataArray[0];
                 break;
             case "Weapon":
+                if (datas.Length < 3)
+                {
+                    break;
+                }
                 datas[2] = dataArray[0];
                 // A second weapon mesh is taken only when both the slot array and the set have
                 // room for it.
@@ -286,8 +290,9 @@ public class CharacterCombineCustom : MonoBehaviour
     /// <param name="root"></param>
     public void SaveBoneNames(Transform root)
     {
-        // The new lists replace the old ones, but an existing boneTransMap is not rebuilt, so
-        // GetBones keeps the old mapping until it is cleared.
+        // The new lists replace the old ones, and the map is cleared so GetBones rebuilds it from
+        // them.
+        boneTransMap = null;
         boneNames = new List<string>();
         bones = new List<Transform>();
         FindRecursively(root);
@@ -458,6 +463,10 @@ public class CharacterCombineCustom : MonoBehaviour
                         else if (weaponMat == null && smrd.meshRendererName.Contains("wuqi"))
                         {
                             weaponMat = m;
+                        }
+                        if (finishResetMat)
+                        {
+                            return;
                         }
                         // Completion needs a weapon material only when a weapon part is slotted;
                         // otherwise body and head are enough.
