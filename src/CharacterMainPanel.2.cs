@@ -18,8 +18,7 @@ public partial class CharacterMainPanel : PanelLogic
     private void RegistEquipCallBacks()
     {
         // Every callback registered here must be removed in UnRegistEquipCallBacks, or it keeps
-        // firing on a closed panel. Listener 609 (OnTempRefineData) has no matching remove in the
-        // unregister method.
+        // firing on a closed panel. Listener 609 (OnTempRefineData) is removed there as well.
         ObjectManager.mRole.equipRecordData.RegistCallback(OnGemSlotsDataChange);
         Instance.Get<Game>().GetCore().SetMainCustomListener(601, StrengthenCallBack);
         ObjectManager.mRole.equipRecordData.RegistCallback(OnStrenghtenRefresh);
@@ -40,6 +39,7 @@ public partial class CharacterMainPanel : PanelLogic
         ObjectManager.mRole.equipRecordData.UnRegistCallback(OnGemSlotsDataChange);
         ObjectManager.mRole.moneyData.UnRegistMoneyCallback(MoneyRecordData.CapitalType.CAPITAL_SMELT, OnUpdateSelmet);
         Instance.Get<Game>().GetCore().RemoveMainCustomListener(601, StrengthenCallBack);
+        Instance.Get<Game>().GetCore().RemoveMainCustomListener(609, OnTempRefineData);
         ObjectManager.mRole.refineApplyRecordData.UnRegistCallback(OnRefineRecordChanged);
         BindPropManager.UnBindProp(ObjectManager.mRole, "BaptiseNum", RefineNumCallBack);
         BindPropManager.UnBindProp(ObjectManager.mRole, "StrenSuitPkg", OnStrSuitCallBack);
