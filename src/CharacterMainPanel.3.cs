@@ -398,7 +398,7 @@ public partial class CharacterMainPanel : PanelLogic
         // The bar shows one segment of the level rather than the whole requirement. If
         // UIShowLevelTimes is 10 and upLevelEXP is 1000, each segment is 100; with EXP 350 the
         // label reads "50/100" and the slider sits at 0.5.
-        long mShowExp = mRoleInfo.upLevelEXP / UIHelp.UIShowLevelTimes;
+        long mShowExp = Math.Max(1L, mRoleInfo.upLevelEXP / UIHelp.UIShowLevelTimes);
         long mCurExp = mRoleInfo.EXP % mShowExp;
 
         mlblExp.text = UtilTools.StringBuilder(mCurExp.ToString(), "/", mShowExp.ToString());
