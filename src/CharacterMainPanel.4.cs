@@ -66,10 +66,10 @@ public partial class CharacterMainPanel : PanelLogic
                 RefreshCastInfo(tempForging);
             }, UIBase.ButtonAniType.shake, bResetScale: true);
 
-            // castItemList is keyed by the output's limit level, so two recipes for the same slot
-            // with the same limit level make Add throw; RefreshCastInfo also relies on this key to
-            // find the row to mark as selected.
-            castItemList.Add(outputItem.iLimitLevel, itemObj);
+            // castItemList is keyed by the output's limit level; a row whose output is missing or
+            // whose limit level is already taken gets a negative key so it is still recycled but
+            // never highlighted. RefreshCastInfo also relies on this key to find the row to mark as selected.
+            castItemList.Add(outputItem != null && !castItemList.ContainsKey(outputItem.iLimitLevel) ? outputItem.iLimitLevel : -(i + 1), itemObj);
         }
         // Red points are set up only after every row is in castRedPointList, since that list is
         // filled in row order above.
@@ -81,6 +81,11 @@ public partial class CharacterMainPanel : PanelLogic
     public void RefreshCastInfo(EquipForging castData)
     {
         mCastData = castData;
+        if (castData == null)
+        {
+            ClearCasItems();
+            return;
+        }
         ItemInfo drawingInfo = UtilsProp.GetItemInfo(castData.Drawing);
         EquipItemInfo outputItem = UtilsProp.GetItemInfo(GetOutputEquipByJob(castData.OutputEquip), drawingInfo.iColorLevel) as EquipItemInfo;
         if (outputItem != null)
@@ -217,7 +222,7 @@ public partial class CharacterMainPanel : PanelLogic
             }
         }
         // Returns null when no entry matches the slot or the first one fails to resolve, and
-        // RefreshCastInfo reads castData.Drawing on what it gets here.
+        // RefreshCastInfo then clears the cost area and keeps no recipe.
         return equipForging;
     }
 
@@ -227,6 +232,10 @@ public partial class CharacterMainPanel : PanelLogic
     /// </summary>
     private void OnClickCast()
     {
+        if (mCastData == null)
+        {
+            return;
+        }
         foreach (var item in mCastData.castCostDic)
         {
             ItemInfo itemInfo = UtilsProp.GetItemInfo(item.Key);
@@ -567,10 +576,9 @@ public partial class CharacterMainPanel : PanelLogic
                 SystemText.ShowNoneSystemText("EnchantPanel_Warning1");
                 return;
             }
-            // Applying only proceeds when the slot has no enchant yet; with one present the apply
-            // path sends nothing, even from a higher-class item.
-            if (enchantingInfo == null &&
-                ObjectManager.mRole.HaveEnoughMoney(MoneyRecordData.CapitalType.CAPITAL_COPPER, int.Parse(GameConfigManager.GetConfigDataById("EnchantCost")), true, ()=> {
+            // Applying proceeds once the copper cost is covered, whether or not the slot already
+            // holds a lower-class enchant.
+            if (ObjectManager.mRole.HaveEnoughMoney(MoneyRecordData.CapitalType.CAPITAL_COPPER, int.Parse(GameConfigManager.GetConfigDataById("EnchantCost")), true, ()=> {
                     MessageHandler.OnLogicEnchanting(bagIndex, _mSelectedEquipIndex);
                 }))
             {
@@ -705,8 +713,8 @@ public partial class CharacterMainPanel : PanelLogic
     }
 
     /// <summary>
-    /// Orders lower soul class first, and higher soul point first otherwise; it never returns 0 for
-    /// two valid templates, so equal items keep no stable order.
+    /// Orders higher soul class first, and higher soul point first within a class; equal class and
+    /// point compare as 0.
     /// </summary>
     int SortEnchantFunction(PackDataViewBaseItem enchant1, PackDataViewBaseItem enchant2)
     {
@@ -714,13 +722,13 @@ public partial class CharacterMainPanel : PanelLogic
         EnchantingInfo info2 = TemplateManager.GetTemplateData<EnchantingData>().GetTemplate(enchant2.itemInfo.strID);
         if (info1 != null && info2 != null)
         {
-            if (info1.iSoulClass > info2.iSoulClass)
+            if (info1.iSoulClass != info2.iSoulClass)
             {
-                return 1;
+                return info1.iSoulClass > info2.iSoulClass ? -1 : 1;
             }
             else
             {
-                return info1.iSoulPoint > info2.iSoulPoint ? -1 : 1;
+                return info1.iSoulPoint > info2.iSoulPoint ? -1 : (info1.iSoulPoint < info2.iSoulPoint ? 1 : 0);
             }
         }
         return 0;
