@@ -780,7 +780,7 @@ public partial class CharacterMainPanel : PanelLogic
                         tempstr = UtilTools.Split(refineRange.Range[j], '-');
                     }
 
-                    expSlider.maxValue = int.Parse(tempstr[0]);
+                    expSlider.minValue = int.Parse(tempstr[0]);
                     expSlider.maxValue = int.Parse(tempstr[1]);
 
                     // Stored values for this position drive the bar. A position without stored
