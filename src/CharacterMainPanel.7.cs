@@ -207,7 +207,7 @@ public partial class CharacterMainPanel : PanelLogic
                 m_TabBtn = FindChild<Button>(gameObject, "AllPanel/Right/Bottom/EquipBottom/Enchant"),
                 m_ActiveObj = FindChild(gameObject, "AllPanel/Right/Bottom/EquipBottom/Enchant/Selected"),
                 m_NoActiveObj = FindChild(gameObject, "AllPanel/Right/Bottom/EquipBottom/Enchant/NoSelect"),
-                m_TabPanel = FindChild(gameObject, "EnchantingBottom"),
+                m_TabPanel = FindChild(equipPart, "EnchantingBottom"),
                 m_ToggleEnableAction = () =>
                 {
                     if (ObjectManager.mRole != null)

@@ -367,6 +367,17 @@ public class CharacterBagJobTests
     }
 
     [Fact]
+    public void EnchantPartHidesWhenAnotherTabIsChosen()
+    {
+        const string Bottom = UI + "CharacterMainPanel/AllPanel/Right/Bottom/EquipBottom/";
+        OpenWorkshop();
+        GameHarness.Click(Bottom + "Enchant");
+        GameHarness.Click(Bottom + "Strengthen");
+        Assert.False(GameHarness.Find(UI + "CharacterMainPanel/AllPanel/Right/EquipPanel/EnchantingBottom").activeSelf);
+        CloseBag();
+    }
+
+    [Fact]
     public void FashionsAreUnlockedWithTheirItemsAndWorn()
     {
         // FashionMain: weapon Fash2011 and cloth Fash1011 need 2 Item9002 (the bag holds 5), cloth Fash1021 needs 10; each 100 copper.
