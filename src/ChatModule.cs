@@ -863,11 +863,13 @@ public class ChatModule
             string tmpText = string.Empty;
             int p = 0;
             // Links are substituted in the order they sit in mUrlList, and each search starts just
-            // after the previous match. Link text missing from the message makes IndexOf return
-            // -1, which cuts p short.
+            // after the previous match. Link text missing from the message is skipped.
             for (int i = 0; i < mUrlList.Count; i++)
             {
-                p = text.IndexOf(mUrlList[i].mText) + mUrlList[i].mText.Length;
+                p = text.IndexOf(mUrlList[i].mText);
+                if (p < 0)
+                    continue;
+                p += mUrlList[i].mText.Length;
                 temp = text.Substring(0, p);
                 temp = temp.Replace(mUrlList[i].mText,mUrlList[i].ToString());
                 tmpText += temp;
