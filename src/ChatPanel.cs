@@ -205,7 +205,7 @@ public class ChatPanel : PanelLogic
             firstPerson.CameraOffsetPos -= new Vector3(6f, 0, 0);
         }
 
-        if (SystemSetting.CameraView == EnumView.Free)
+        if (SystemSetting.CameraView == EnumView.Free && firstPerson != null)
         {
             // Remembers that opening switched the camera out of free view, so MainCameraReturn
             // switches back only in that case.
