@@ -121,12 +121,11 @@ public sealed class CloneSceneRecordData : RecordData<string, CloneSceneRecordIt
     public override void OnRecordValueChanged(CGameObject obj, Galletro.Client.Core.GameTable table, int nRow, int nCol)
     {
         base.OnRecordValueChanged(obj, table, nRow, nCol);
-        // The change path raises the new-row callback, so OnRecordValueChangeCallBackDelegate
-        // never fires from here.
-        if (OnRecordNewRowCallBackDelegate != null)
+        // The change path raises the value-change callback.
+        if (OnRecordValueChangeCallBackDelegate != null)
         {
             CloneSceneRecordItem item = GetValue(GetKey(table, nRow));
-            OnRecordNewRowCallBackDelegate(item);
+            OnRecordValueChangeCallBackDelegate(item);
         }
     }
 
