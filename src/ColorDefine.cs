@@ -31,7 +31,7 @@ public class ColorDefine
     /// <summary>
     /// 购买提示 棕
     /// </summary>
-    public static Color Orange2 = new Color(234, 204, 167);
+    public static Color Orange2 = new Color(234.0f / 255.0f, 204.0f / 255.0f, 167.0f / 255.0f);
 
     /// <summary>
     /// 购买提示 褐
