@@ -257,7 +257,7 @@ public class ComposePanel : PanelLogic
                     }
                 }
                 // The quick mode always asks for exactly one combine of the selected target.
-                MessageHandler.OnLogicComposeGem(selectItemInfo.Index, 1, allInfo, silverInfo);
+                MessageHandler.OnLogicComposeGem(((JewelItemInfo)UtilsProp.GetItemInfo(composeData.ID)).Index, 1, allInfo, silverInfo);
             }
         }, UIBase.ButtonAniType.shake, true, 0f, 118);
     }
@@ -484,8 +484,12 @@ public class ComposePanel : PanelLogic
             selectedSubDic.Add(items[i].iLevel, subObj);
             selectedSubLevelDic.Add(items[i].iLevel, selectObj);
         }
-        // Highlight and select the requested level once the rows exist. The level must be one of
-        // the rows built above.
+        // Highlight and select the requested level once the rows exist. A level without a row
+        // falls back to the lowest level built above.
+        if (!selectedSubLevelDic.ContainsKey(iLevel) && selectedSubLevelDic.Count > 0)
+        {
+            iLevel = selectedSubLevelDic.Keys.Min();
+        }
         SelectFastSub(iItemType, iLevel);
     }
     void SelectFastSub(int iItemType,int iLevel)
@@ -671,7 +675,12 @@ public class ComposePanel : PanelLogic
     private void BindNoramlButtons()
     {
         BindButton(composeBtn, () => {
-            OnComposeCallBack(int.Parse(composeNum.text));
+            int inputCount;
+            if (!int.TryParse(composeNum.text, out inputCount))
+            {
+                return;
+            }
+            OnComposeCallBack(inputCount);
         },UIBase.ButtonAniType.shake,true,0f,0);
         BindButton(allComposeBtn, () => {
             OnComposeCallBack(composeNumLimit);
