@@ -58,6 +58,7 @@ public class CritHurt : MonoBehaviour
 
         Second = false;
         m_timer = 1f;
+        mfDesotryTime = 1.1f;
 
 
         mTrans.localPosition = target;
