@@ -49,7 +49,9 @@ public class CrossSceneFindRoad : FindRoadBase, ITryCrossFindRoad
             // 刚好在附近 直接回调
             if (MathUtils.Distance2DLessEqual(findTargetPos, mCurPos, minDistance) && mAutoCompleteBackFun != null)
             {
-                mAutoCompleteBackFun();
+                Action completeBackFun = mAutoCompleteBackFun;
+                Clear();
+                completeBackFun();
                 return;
             }
 
