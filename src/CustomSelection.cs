@@ -68,6 +68,7 @@ public class CustomSelection
         {
             return;
         }
+        findobj = null;
         if (!string.IsNullOrEmpty(strIdent))
         {
             findobj = ObjectManager.FindObject(strIdent);
