@@ -72,7 +72,7 @@ public class DeadEffect
 
     public void Closed()
     {
-        if (effect == null)
+        if (effect == null && mainCamera != null)
         {
             // Uses the camera cached by Open; this is only filled in once Open has found a camera.
             effect = mainCamera.GetComponent<FXMakerGrayscaleEffect>();
