@@ -277,7 +277,7 @@ class DetailPatchRender
                 if (updateMesh)
                 {
                     // Once the blade is finished, z goes back to its rest wave scale.
-                    var ws = isTurbulence ? waveScaleInit + scale : waveScaleInit;
+                    var ws = isTurbulence ? waveScaleInit + (scale - scaleInit) : waveScaleInit;
                     tangents[i * 4 + 1].z = ws;
                     tangents[i * 4 + 2].z = ws;
                     ret = true;
