@@ -105,8 +105,11 @@ public class DialogControl : MonoBehaviour
         dialogue.talkId = talkId;
         dialogue.sound = sound;
         dialogue.b_Auto = auto;
-        // npcId2, needTween and b_TaskAuto are not set here, so they keep whatever the last
-        // dialogue left in the shared instance.
+        // npcId2, needTween and b_TaskAuto are reset here, so nothing the last dialogue left in
+        // the shared instance carries over.
+        dialogue.npcId2 = null;
+        dialogue.needTween = true;
+        dialogue.b_TaskAuto = false;
         dialogue.callFunction = onDialogOver;
         dialogue.npcId = npcId;
         dialogue.npcDialogPos = Vector3.zero;
@@ -129,8 +132,11 @@ public class DialogControl : MonoBehaviour
         }
         Dialogue dialogue = Dialogue.getInstance();
         dialogue.talkId = talkId;
-        // This overload never auto-plays and sets no sound, so the previous sound stays on the
-        // shared instance.
+        // This overload never auto-plays and plays no sound; the other shared fields are reset too.
+        dialogue.sound = null;
+        dialogue.npcId2 = null;
+        dialogue.needTween = true;
+        dialogue.b_TaskAuto = false;
         dialogue.b_Auto = false;
         dialogue.callFunction = onDialogOver;
         dialogue.npcId = npcId;
