@@ -74,7 +74,14 @@ public class DownloadPanel : PanelLogic
             panel.MinimizePanel(!maxsize);
             return;
         }
-        UIManager.CreatePanel<DownloadPanel>(true, maxsize);
+        if (maxsize)
+        {
+            UIManager.CreatePanel<DownloadPanel>(true, maxsize);
+        }
+        else
+        {
+            UIManager.CreatePanel<DownloadPanel>(true);
+        }
     }
 
     protected override void OnInit()
