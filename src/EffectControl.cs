@@ -48,7 +48,7 @@ public class EffectControl : MonoBehaviour
         this.UpdateEffectQuality(new object[] { SystemSetting.ImageQuality });
         // Timed effects recycle through DestroyEffect, so their weight is released and they go
         // back to the pool.
-        DestroyForTime.SetRecycle(new Action<GameObject>(EffectControl.DestroyEffect));
+        DestroyForTime.SetRecycle(new Action<GameObject>(EffectControl.RecycleTimedEffect));
     }
 
     private void OnDestroy()
@@ -76,10 +76,24 @@ public class EffectControl : MonoBehaviour
         EffectControl.DestroyEffect(o, null);
     }
 
+    private static void RecycleTimedEffect(GameObject o)
+    {
+        foreach (List<CacheEffectObj> list in EffectControl.mObjEffectDic.Values)
+        {
+            foreach (CacheEffectObj item in list)
+            {
+                if (item.effects != null)
+                {
+                    item.effects.Remove(o);
+                }
+            }
+        }
+        EffectControl.DestroyEffect(o);
+    }
+
     /// <summary>
     /// Only effects found in mDictCastEffects are pooled and subtract weight; an unknown object is
-    /// left as it is. Passing cObj also drops one entry of the same name from that character's
-    /// list.
+    /// left as it is. Passing cObj also drops o from that character's list.
     /// </summary>
     public static void DestroyEffect(GameObject o, CGameObject cObj)
     {
@@ -96,9 +110,16 @@ public class EffectControl : MonoBehaviour
             string strEffectPath = effectInfo.strEffectPath;
             EffectLoader.CollectObject(strEffectPath, o);
             EffectControl.mDictCastEffects.Remove(o);
-            if (cObj != null)
+            List<CacheEffectObj> objList;
+            if (cObj != null && EffectControl.mObjEffectDic.TryGetValue(cObj, out objList))
             {
-                EffectControl.RemoveEffectGo(cObj, effectInfo.strName, false);
+                foreach (CacheEffectObj item in objList)
+                {
+                    if (item.effects != null)
+                    {
+                        item.effects.Remove(o);
+                    }
+                }
             }
         }
         // Keeps the counter from going negative, for example after EffectLoader.Clear zeroed it
@@ -414,7 +435,7 @@ public class EffectControl : MonoBehaviour
                 }
                 AttachmentPoint.Slot parentTo = (AttachmentPoint.Slot)info.parentT;
                 this.AttachEffectToObject(info, cObj, gameObject, parentTo, scaleV, deg);
-                if (callBack != null)
+                if (callBack != null && EffectControl.mDictCastEffects.ContainsKey(gameObject))
                 {
                     callBack(gameObject);
                 }
