@@ -136,6 +136,7 @@ public class EnemyChallengePanel : PanelLogic
         BindButton(acceptBtn, () =>
                 {
                     ObjectManager.mRole.ReplyChallenge(1);
+                    challenger = null;
                 });
         BindButton(refuseBtn, () =>
                 {
@@ -284,9 +285,9 @@ public class EnemyChallengePanel : PanelLogic
             return;
         }
 
-        // Positions are worked out only once per panel instance, so later rebuilds keep the first
-        // layout.
-        if (flagPos == null)
+        // Positions are worked out again only when the model count changes, so rebuilds with the
+        // same count keep the layout.
+        if (flagPos == null || flagPos.Length != modelInfos.Length)
         {
             flagPos = new Vector3[modelInfos.Length];
             if (onlySelf)
@@ -306,6 +307,14 @@ public class EnemyChallengePanel : PanelLogic
             }
             else
             {
+                otherObjs[1].gameObject.SetActive(true);
+                middlePic.gameObject.SetActive(true);
+                noEnemy.gameObject.SetActive(false);
+                if (string.IsNullOrEmpty(challenger))
+                {
+                    ememyListBtn.gameObject.SetActive(true);
+                    confirmBtn.gameObject.SetActive(true);
+                }
                 // Each index pairs flagPoint_(i+1) with otherObjs[i], so modelInfos.Length must
                 // not be more than 2.
                 for (int i = 0; i < flagPos.Length; i++)
@@ -446,8 +455,11 @@ public class EnemyChallengePanel : PanelLogic
 
     public void OnEnemyInfoCallBack()
     {
-        // Slot 1 is only there when modelInfos was sized for 2, which happens when the enemy
-        // record is not empty.
+        // Slot 1 is added when modelInfos was sized for the player alone.
+        if (modelInfos.Length < 2)
+        {
+            System.Array.Resize(ref modelInfos, 2);
+        }
         modelInfos[1] = baseInfo.mRoleModel;
         modelInfos[1].path = ResourceDefine.ObjectPath;
         SetEnemyInfo(baseInfo.mRoleInfo.name, baseInfo.mRoleInfo.level, baseInfo.mRoleInfo.power);

@@ -55,7 +55,8 @@ public class ActivityJobTests
             "CLIENT_CUSTOMMSG_SNS_DATA(14) [int 9, widestr \"Rival\"]"));
         Assert.True(GameHarness.IsOpen<EnemyChallengePanel>());
         Assert.True(Job.Sends(() => GameHarness.Click(Job.UI + "EnemyChallengePanel/AcceptBtn"), "CLIENT_CUSTOMMSG_DIG_TREASURE(262) [int 3, int 1]"));
-        Job.Close<EnemyChallengePanel>();
+        // The panel closing after the accept sends no refusal.
+        Assert.False(Job.Sends(() => Job.Close<EnemyChallengePanel>(), "CLIENT_CUSTOMMSG_DIG_TREASURE(262) [int 3, int 0]"));
     }
 
     [Fact]
