@@ -15,8 +15,8 @@ public sealed class EnemyRecordData : FriendBaseRecordData
 
     public override int GetCols()
     {
-        // Only columns 0 to 10 are read, so the case 11 time field is never filled and stays 0.
-        return 11;
+        // Columns 0 to 11 are read, including the case 11 time field.
+        return 12;
     }
 
     protected override bool ReadItemData(FriendRecordItem row, GameTable table, int nRow, int nCol)
