@@ -190,7 +190,7 @@ public class BianstoneInfo : ItemInfo
     }
 
     /// <summary>
-    /// StonePos is not copied, so the copy always has 0 there; uniqueId is copied here, unlike in
+    /// StonePos is copied along with the base fields; uniqueId is copied here, unlike in
     /// CopyEquipInfo.
     /// </summary>
     public BianstoneInfo Copy()
@@ -208,7 +208,8 @@ public class BianstoneInfo : ItemInfo
             iSellPrice = iSellPrice,
             iValidType = iValidType,
             iValidTime = iValidTime,
-            uniqueId = uniqueId
+            uniqueId = uniqueId,
+            StonePos = StonePos
         };
 
         return eq;
