@@ -52,11 +52,15 @@ public class EquipRefineConsume
                 }
                 break;
             case CharacterMainPanel.RefineConsumeType.ZhiZunYuanBao:
-                // This branch reads a different table and, unlike the other two, has no null guard
-                // on the template.
-                int money = TemplateManager.GetTemplateData<RefineConsumeSpecialData>().GetTemplate(strengthLv).Money;
+                // This branch reads a different table and, like the other two, guards against a
+                // missing template.
+                var pSpecialTpl = TemplateManager.GetTemplateData<RefineConsumeSpecialData>().GetTemplate(strengthLv);
+                if (pSpecialTpl != null)
+                {
+                    int money = pSpecialTpl.Money;
 
-                needCountByStengthLv = money;
+                    needCountByStengthLv = money;
+                }
                 break;
             default:
                 break;
