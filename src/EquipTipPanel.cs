@@ -315,7 +315,7 @@ public class EquipTipPanel : PanelLogic
 
             // Gem rows are looked up by index from GemItem0 upward, so the list length must not
             // exceed the number of GemItem children in the layout.
-            for (int i = 0; i < gemInfos.Count; i++)
+            for (int i = 0; gemInfos != null && i < gemInfos.Count; i++)
             {
                 Image imgMount = _mRoot.gameObject.FindChild<Image>(string.Format("MaskBG/Bottom/GemMount/GemItem{0}/Bg", i));
                 Text lblMountName = _mRoot.gameObject.FindChild<Text>(string.Format("MaskBG/Bottom/GemMount/GemItem{0}/Name", i));//宝石名称
