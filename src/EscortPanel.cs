@@ -425,6 +425,7 @@ public class GroupEscortPanel : PanelLogic
     }
     GroupEscortPanelType type;
     Escort _data;
+    bool awardAnswered;
     public GroupEscortPanel() : base("GroupEscortPanel")
     {
 
@@ -450,7 +451,7 @@ public class GroupEscortPanel : PanelLogic
         awardObjs.Clear();
         // Closing the reward prompt without choosing sends the same sub-command 12 value 2 as the
         // second button, so dismissing counts as that answer.
-        if(type == GroupEscortPanelType.award)
+        if(type == GroupEscortPanelType.award && !awardAnswered)
         {
              GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_ESCORT, 12, 2);
         }
@@ -504,8 +505,8 @@ public class GroupEscortPanel : PanelLogic
         else if (type == GroupEscortPanelType.munber)
         {
             // A member receives no template, so the RED grade (colour 4) matching the role's level
-            // range is looked up. If none matches, _data is null and the reward lookup below would
-            // fail on it.
+            // range is looked up. If none matches, _data is null and the reward lookup below is
+            // skipped.
             _data = GetEscortByLevel();
             needText.text = TextManager.GetString("GroupEscortPanel_Tip3");
             confirmBtnText.text = TextManager.GetString("GroupEscortPanel_MumberC");
@@ -523,6 +524,7 @@ public class GroupEscortPanel : PanelLogic
         }
         else if (type == GroupEscortPanelType.award)
         {
+            awardAnswered = false;
             _data = (Escort)showParams[1];
             // Award mode expects showParams[2] to be an int and [3] a float ratio, shown as a
             // percentage: 0.5 becomes "50%".
@@ -532,14 +534,18 @@ public class GroupEscortPanel : PanelLogic
             BindButton(confirmBtn, () =>
             {
                 GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_ESCORT, 12, 1);
+                awardAnswered = true;
                 HideSelf();
             });
             BindButton(inviteBtn, () =>
             {
                 GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_ESCORT, 12, 2);
+                awardAnswered = true;
                 HideSelf();
             });
         }
+        if (_data == null)
+            return;
         Reward rReward = TemplateManager.GetTemplateData<EscortRewardData>().GetTemplate(_data.SucceedReward);
         if(rReward!=null && AwardManager.ConvertToList(ObjectManager.mRole.GetReward(rReward), true) != null)
         {
