@@ -256,7 +256,7 @@ public class Expression
 	
 	/// <summary>
 	/// A '-' is a sign, not subtraction, when it starts the formula or follows an operator or
-	/// bracket. For "3*-2" the '-' joins the literal "-2".
+	/// '('. For "3*-2" the '-' joins the literal "-2".
 	/// </summary>
 	static bool IsMinus()
 	{
@@ -264,7 +264,7 @@ public class Expression
 		{
 			Operate pOp = mOpList[mOpList.Count - 1];
 			
-			if(pOp.op == OpType.OT_NumC || pOp.op == OpType.OT_NumD)
+			if(pOp.op == OpType.OT_NumC || pOp.op == OpType.OT_NumD || pOp.op == OpType.OT_BRACER)
 			{
 				return false;
 			}
@@ -483,8 +483,7 @@ public class Expression
 			}
 			else
 			{
-				// A group with fewer than two tokens inside, such as "()" or "(5)", is dropped
-				// without a result, so "(5)+1" leaves only "+1".
+				// An empty group "()" is dropped without a result.
 				opList.RemoveRange(iLeft, iRight - iLeft+1);
 			}
 
@@ -497,8 +496,8 @@ public class Expression
 	//计算括号里的值
 	static Expression.OperateValueC CalcBraceExpress(List<Operate> opList, int iLeft, int iRight)
 	{
-		// Needs at least two tokens between the brackets; a single operand inside yields null.
-		if(iLeft >= 0 && iRight > 0 && iRight - iLeft > 2)
+		// Needs at least one token between the brackets; an empty group yields null.
+		if(iLeft >= 0 && iRight > 0 && iRight - iLeft > 1)
 		{
 			return CalcSubExpress(opList, iLeft+1, iRight);
 		}
@@ -511,7 +510,7 @@ public class Expression
 	{
 		int nPriority = -1;
 		
-		bool bExp = false;
+		bool bExp = oplist.Exists(o => o.op == Expression.OpType.OT_EXP);
 		
 		for (int i = 0; i < oplist.Count; ++i)
 		{
@@ -572,7 +571,7 @@ public class Expression
 			
 			iPriority = GetPriority(oplistSub);
 			
-			if(iPriority < 0 || iPriority >= oplistSub.Count)
+			if(iPriority < 1 || iPriority + 1 >= oplistSub.Count)
 			{
 				// Leftover tokens with no operator, such as two adjacent operands, make the whole
 				// result 0.
