@@ -12,9 +12,10 @@ public class FadeInOutPanel : PanelLogic
     private float fadeTime;
     /// <summary>
     /// Static, so the mask saved by one fade-in can be restored later by OnCGOver or OnCGOverNow. A
-    /// second fade-in that completes before a restore overwrites it with 0.
+    /// second fade-in that completes before a restore keeps the mask already saved.
     /// </summary>
     private static int lastCullMark;
+    private static bool hasCullMark;
 
     public FadeInOutPanel(string name) : base("FadeInOutPanel") { }
 
@@ -35,7 +36,11 @@ public class FadeInOutPanel : PanelLogic
         {
             // Saved only once the fade reaches black, so the scene stays visible for the whole
             // fade-in.
-            lastCullMark = Camera.main.cullingMask;
+            if (!hasCullMark)
+            {
+                lastCullMark = Camera.main.cullingMask;
+                hasCullMark = true;
+            }
             Camera.main.cullingMask = 0;
             if (callback != null)
                 callback();
@@ -88,12 +93,20 @@ public class FadeInOutPanel : PanelLogic
             ((FadeInOutPanel)panel).FadeOut();
             // Restored right away, not when the fade finishes, so the scene shows through the
             // panel as it clears.
-            Camera.main.cullingMask = lastCullMark;
+            if (hasCullMark)
+            {
+                Camera.main.cullingMask = lastCullMark;
+                hasCullMark = false;
+            }
         }
     }
 
     public static void OnCGOverNow()
     {
-        Camera.main.cullingMask = lastCullMark;
+        if (hasCullMark)
+        {
+            Camera.main.cullingMask = lastCullMark;
+            hasCullMark = false;
+        }
     }
 }
