@@ -55,7 +55,7 @@ public class FarSkillAttack : MonoBehaviour {
             //多个弹药
 			for(int i = 0; i < ps.maxEffects; i++) {
                 //修改为等待发射状态下不启动SkillProjectile脚本
-                CreateProjectile(i, waitTime, projectileForward, targetLocation, null, Vector3.zero, Vector3.zero, (ps.projectileMoveMethod == ProjectileMoveMethod.WaitOrderShoot) ? true : false, Vector3.zero, ps);
+                CreateProjectile(i, waitTime, projectileForward, targetLocation, null, Vector3.zero, Vector3.Lerp(ownerTrans.position, targetLocation, 0.5f), (ps.projectileMoveMethod == ProjectileMoveMethod.WaitOrderShoot) ? true : false, Vector3.zero, ps);
                 
                 //多个弹药的时间
                 waitTime += ps.projectileCreateDelayBetween;
@@ -241,7 +241,7 @@ public class FarSkillAttack : MonoBehaviour {
             //多个弹药
             for (int i = 0; i < ps.maxEffects; i++) {
                 //修改为等待发射状态下不启动SkillProjectile脚本
-                CreateProjectile(i, waitTime, projectileForward, targetLocation, null, Vector3.zero, Vector3.zero, (ps.projectileMoveMethod == ProjectileMoveMethod.WaitOrderShoot) ? true : false, Vector3.zero, ps);
+                CreateProjectile(i, waitTime, projectileForward, targetLocation, null, Vector3.zero, Vector3.Lerp(owner.Position, targetLocation, 0.5f), (ps.projectileMoveMethod == ProjectileMoveMethod.WaitOrderShoot) ? true : false, Vector3.zero, ps);
                 //多个弹药的时间
                 waitTime += ps.projectileCreateDelayBetween;
             }
@@ -391,9 +391,6 @@ public class FarSkillAttack : MonoBehaviour {
     /// </summary>
     protected virtual void CreateProjectile(int i, float waitTime, Vector3 projectileForward, Vector3 targetLocation, Transform targetTr, Vector3 followOffset, Vector3 middlePoint, bool waitOrderShoot = false, Vector3 waitPos = default(Vector3), SkillProjectileInfo projectileInfo = null) {
         Transform dummy = null;
-        // This writes to the shared info object. Offset terms below add nothing, and the zero
-        // persists on projectileInfo for later calls.
-        projectileInfo.projectileCreateOffset = Vector3.zero;
         if (!string.IsNullOrEmpty(projectileInfo.projectileCreateAtTagged)) {
             dummy = owner.FindTag(projectileInfo.projectileCreateAtTagged);
         }
