@@ -541,7 +541,7 @@ public class FashionPanel : PanelLogic
                     string[] consIds = fashionNextStarData.UpgradeItems.Split(new char[] { ':' });
                     if (consIds != null && consIds.Length == 2)
                     {
-                        for (int i = 0; i < consIds.Length; i++)
+                        for (int i = 0; i < consIds.Length; i += 2)
                         {
                             int consCount = Instance.Get<PackageDataView>().GetPackItemCountByItemId(consIds[0]);
                             ItemInfo itemInfo = UtilsProp.GetItemInfo(consIds[0], 0);
@@ -1084,9 +1084,15 @@ public class FashionPanel : PanelLogic
                 }
                 // Passing the still-null uiModel and setting bClick stops a second build until
                 // this callback runs.
+                Dictionary<int, GameObject> openEffDic = enchantEffDic;
                 ModelUIFactory.CreateUIModel("RenderTextureModel", imageModelShow.gameObject, imageModelShow.gameObject,
                     roleModel, false, uiModel, (uInfo) =>
                     {
+                        if (openEffDic == null || openEffDic != enchantEffDic)
+                        {
+                            ModelUIFactory.DestroryUIModel(uInfo);
+                            return;
+                        }
                         bClick = false;
                         uiModel = uInfo;
                         // 附魔特效
@@ -1484,13 +1490,18 @@ public class FashionPanel : PanelLogic
             {
                 ShowEff(dicFashionItems[curSelectBaseID].transform, 1);
             }
-            // Called without CheckDicNull, so it throws if nothing is selected when the record
-            // changes.
-            RefreshColorItems(dicFashionItemColors[curSelectBaseID]);
+            // Skipped when nothing is selected when the record changes.
+            if (CheckDicNull(curSelectBaseID))
+            {
+                RefreshColorItems(dicFashionItemColors[curSelectBaseID]);
+            }
 
             if (string.IsNullOrEmpty(item.id))
             {
-                dicFashionItems[curSelectBaseID].SetSelected(false);
+                if (dicFashionItems.ContainsKey(curSelectBaseID))
+                {
+                    dicFashionItems[curSelectBaseID].SetSelected(false);
+                }
                 curSelectBaseID = string.Empty;
                 curSelectColor = -1;
                 for (int i = 0; i < colorItemParent.childCount; ++i)

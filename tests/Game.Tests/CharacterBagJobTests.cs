@@ -403,6 +403,8 @@ public class CharacterBagJobTests
         Assert.Equal(2, cloths.Length);
         Assert.Equal(new[] { true, false }, cloths.Select(c => c.Find("Selected").gameObject.activeSelf));
         Assert.False(GameHarness.Find(Panel + "Root/Right/DetailPart/Button/UnLockBtn").activeSelf);
+        // Its next star's need (FashionStar: Item9002:2) is one line.
+        Assert.Single(GameHarness.TextAt(Panel + "Root/Right/DetailPart/UnLockPart/UnLockDes2").Split('\n', System.StringSplitOptions.RemoveEmptyEntries));
         Assert.True(Job.Sends(() => GameHarness.Click(Panel + "Root/Right/DetailPart/Button/EquipBtn"), "CLIENT_CUSTOMMSG_FASHION(225) [int 2, string \"Fash1011\"]"));
         // The world's answer (fashion_rec): it is worn, so the button takes it off.
         Assert.True(GameHarness.StepUntil(() => GameHarness.Find(Panel + "Root/Right/DetailPart/Button/FuncBtn").activeSelf, 2, 5));
