@@ -123,6 +123,10 @@ public class FastShopPanel : PanelLogic
 		{
 			this.mCompleteCallBack = (Action)showParams[2];
 		}
+		else
+		{
+			this.mCompleteCallBack = null;
+		}
 	}
 
 	/// <summary>
