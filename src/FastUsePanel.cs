@@ -62,6 +62,7 @@ public class FastUsePanel : PanelLogic
         if (_mNormalItem != null)
         {
             UIManager.RecycleCommonUI<NormalItem>(PoolManagerUtils.PoolKey.Prefab_NormalItem, _mNormalItem.gameObject);
+            _mNormalItem = null;
         }
         // Clearing the shared fastEquipDic on close means unhandled equipment is not offered
         // again.
@@ -134,6 +135,7 @@ public class FastUsePanel : PanelLogic
         _mNormalItem = UIManager.CreateNormalItem(mItemInfoDic[0].itemInfo, Instance.Get<PackageDataView>().GetPackItemCountByItemId(mItemInfoDic[0].itemInfo.strID));
         _mNormalItem.transform.AttachTo(_mItemPoint);
         _mimgMask.gameObject.SetActive(false);
+        _mbtnClosed.gameObject.SetActive(true);
 
         // The old countdown is stopped before a new one may start, so at most one "FastEquip"
         // timer runs.
@@ -151,18 +153,19 @@ public class FastUsePanel : PanelLogic
                 _mlblUse.text = TextManager.GetString("FastUsePanel_ItemUse") + string.Format(TextManager.GetString("FastUsePanel_ItemTime"), count.ToString());
                 if (count <= 0)
                 {
-                    FastUseItem(mItemInfoDic[0],1);
+                    var usedItem = mItemInfoDic[0];
+                    FastUseItem(usedItem,1);
                     // FastUseItem has already removed the head of the local queue; this also drops
-                    // the head of mustUstItems, so the two lists are assumed to line up at index
-                    // 0.
-                    Instance.Get<PackageDataView>().mustUstItems.RemoveAt(0);
+                    // the same entry from mustUstItems.
+                    Instance.Get<PackageDataView>().mustUstItems.RemoveAll(x => x == usedItem);
                 }
             });
 
             BindButton(_mbtnUse, () =>
             {
-                FastUseItem(mItemInfoDic[0],1);
-                Instance.Get<PackageDataView>().mustUstItems.RemoveAt(0);
+                var usedItem = mItemInfoDic[0];
+                FastUseItem(usedItem,1);
+                Instance.Get<PackageDataView>().mustUstItems.RemoveAll(x => x == usedItem);
                 
             }, ButtonAniType.shake, true, 0, 118);
         }
