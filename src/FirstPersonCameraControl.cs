@@ -385,7 +385,7 @@ public class FirstPersonCameraControl : MonoBehaviour {
 				}
 			
 				//若未处于驾驶状态 则朝向为玩家的朝向
-                if (target == null && ObjectManager.mRole.mVisualTrans != null)
+                if ((target == null || !target.gameObject.activeSelf) && ObjectManager.mRole.mVisualTrans != null)
                 {
                     target = ObjectManager.mRole.mVisualTrans.transform;
                     InitCamera();
