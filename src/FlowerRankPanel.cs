@@ -273,8 +273,9 @@ public class FlowerRankPanel : PanelLogic
             nameText.text = info.roleName;
             nationText.text = info.nation.ToString();
             flowerText.text = info.info.ToString();
-            // The send button is not reactivated here, so an item once pooled in its empty state
-            // stays hidden when reused for a real entry.
+            // The send button is reactivated here, so an item once pooled in its empty state
+            // shows it again when reused for a real entry.
+            sendButton.gameObject.SetActive(true);
             BindButton(sendButton, () =>
             {
                 ShowFlowerSendPanel(info.uid, info.roleName, info.sex);
