@@ -32,7 +32,7 @@ public class FlowerSendPanel : PanelLogic
     Dictionary<string, NormalItem> normalList;
     string[] giftIds;
 
-    int selectIndex;
+    int selectIndex = -1;
 
     string curSelect
     {
@@ -40,7 +40,7 @@ public class FlowerSendPanel : PanelLogic
         {
             string select = string.Empty;
             // Gives an empty string when no list is loaded or the selected index is out of range.
-            if (giftIds != null && giftIds.Length > selectIndex)
+            if (giftIds != null && selectIndex >= 0 && giftIds.Length > selectIndex)
             {
                 select = giftIds[selectIndex];
             }
@@ -199,6 +199,7 @@ public class FlowerSendPanel : PanelLogic
 
     void Clear()
     {
+        selectIndex = -1;
         selectImage.transform.AttachTo(all.transform);
         selectImage.SetActive(false);
 
