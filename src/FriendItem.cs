@@ -199,6 +199,12 @@ public class FriendItem : MonoBehaviour
     public void InitSwornFriend(FriendRecordItem data, UnityAction _more)
     {
         recordItem = data;
+        add.gameObject.SetActive(true);
+        IsApplyFriend(false);
+        if (hatred != null)
+            hatred.transform.gameObject.SetActive(true);
+        if (level != null)
+            level.transform.parent.gameObject.SetActive(true);
         if (power != null)
             power.transform.parent.gameObject.SetActive(true);
         // In this view the power label shows the appellation instead of a power value.
@@ -281,9 +287,8 @@ public class FriendItem : MonoBehaviour
         {
             if (recordItem.online == 1)
             {
-                // t is captured when the row is built. Clicks stay blocked on this binding even
-                // after the countdown ends, until the row is initialised again.
-                if (t > 0)
+                // The remaining cooldown is checked again on each click, so clicks work once it ends.
+                if (recordItem.sowrnAisTime - UtilTools.tick > 0)
                 {
                     return;
                 }
