@@ -20,8 +20,8 @@ public partial class FriendPanel : PanelLogic
 	public static int giftCount;
 
 	/// <summary>
-	/// The integer values are used as indexes into the action list from BindTabAction, so order
-	/// matters. blackList is pinned to 4, which leaves 3 unused and shifts every later member up by
+	/// The integer values are mapped to indexes into the action list from BindTabAction by
+	/// TabActionIndex. blackList is pinned to 4, which leaves 3 unused and shifts every later member up by
 	/// one.
 	/// </summary>
 	public enum FriendPanelTab{
@@ -356,6 +356,8 @@ public partial class FriendPanel : PanelLogic
 			subMarriagePanel = null;
 		}
 		ClearPools();
+		if (sendGiftPanel.activeSelf)
+			CloseSendGiftPanel();
 
 		// Gift slots come from the shared NormalItem pool, so they go back to it rather than being
 		// destroyed with this panel.
@@ -544,7 +546,7 @@ public partial class FriendPanel : PanelLogic
 		tabSocialAction = InitTab();
 
 		// Two params mean (SocialTab, FriendPanelTab); one param means a SocialTab with the friend
-		// tab. The FriendPanelTab value is used directly as an index into tabFriendActions, which
+		// tab. The FriendPanelTab value is mapped by TabActionIndex into tabFriendActions, which
 		// is ordered differently from the enum. Passing a value outside 0..9 throws.
 		if (showParams.Length == 2)
 		{		
@@ -553,14 +555,14 @@ public partial class FriendPanel : PanelLogic
 			SocialTab _tabSocial = (SocialTab)(int)showParams[0];
 			FriendPanelTab _tabFriend = (FriendPanelTab)(int)showParams[1];
             tabSocialAction[(int)_tabSocial]();
-			tabFriendActions[(int)_tabFriend]();
+			tabFriendActions[TabActionIndex(_tabFriend)]();
 		}
 		else if(showParams.Length == 1)
 		{
 			SocialTab _tabSocial = (SocialTab)(int)showParams[0];
 			FriendPanelTab _tabFriend = FriendPanelTab.friend;
 			tabSocialAction[(int)_tabSocial]();
-			tabFriendActions[(int)_tabFriend]();
+			tabFriendActions[TabActionIndex(_tabFriend)]();
 		}
 		else
 		{
@@ -951,8 +953,9 @@ public partial class FriendPanel : PanelLogic
 			    friendDatas = ObjectManager.mRole.friendRecommendRecord.GetAllData().Values.ToList();
                 break;
 			case FriendPanelTab.sworn:
-				// Relies on friendDatas already being filled by an earlier tab. It is null until
-				// then, so the first call on this path would throw.
+				// Reuses friendDatas when an earlier tab filled it, and creates it otherwise.
+				if (friendDatas == null)
+					friendDatas = new List<FriendRecordItem>();
 				friendDatas.Clear();
 				swornPanel.Open(this);
 				break;
@@ -1721,6 +1724,20 @@ public partial class FriendPanel : PanelLogic
 		// With null varieties the text is shown raw. A call with no extra arguments passes an
 		// empty array, which still goes through FormatEx.
 		tipText.text = vars == null ? TextManager.GetString(text) : System.SystemEx.FormatEx(TextManager.GetString(text),vars);
+	}
+
+	private static int TabActionIndex(FriendPanelTab tab)
+	{
+		switch (tab)
+		{
+		case FriendPanelTab.friend: return 1;
+		case FriendPanelTab.friendApply: return 2;
+		case FriendPanelTab.friendRecommond: return 3;
+		case FriendPanelTab.enemy: return 4;
+		case FriendPanelTab.nearby: return 5;
+		case FriendPanelTab.blackList: return 6;
+		default: return (int)tab;
+		}
 	}
 
 	List<System.Action> BindTabAction()
