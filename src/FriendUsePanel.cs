@@ -87,6 +87,7 @@ public class WantedPublishPanel : PanelLogic
         targetReward = minNum;
         inputNum.contentType = InputField.ContentType.IntegerNumber;
         inputNum.keyboardType = TouchScreenKeyboardType.NumberPad;
+        inputNum.onEndEdit.AddListener(OnInputValueEnd);
 
         // Buttons are bound again on every open, since OnOpen runs each time the panel is shown.
         BindButton(btnClose, () => UIManager.HidePanel(this), UIBase.ButtonAniType.shake, true, 0f, 118);
@@ -505,6 +506,15 @@ public class CycleAwardPanel : SubPanelLogic
                 curAwardIndex++;
             }
         }
+
+        for (int i = curAwardIndex; i < normalItems.Length; i++)
+        {
+            if (normalItems[i] != null)
+            {
+                UIManager.RecycleCommonUI<NormalItem>(PoolManagerUtils.PoolKey.Prefab_NormalItem, normalItems[i].gameObject);
+                normalItems[i] = null;
+            }
+        }
     }
 
     void GenerateTopBtns(List<WelfareAward> listWelfareAward)
@@ -640,11 +650,13 @@ public class CycleAwardPanel : SubPanelLogic
         // curSelectDay must already be a valid index here. RefreshUI runs only after OnClickTopBtn
         // has set it.
         int state = ObjectManager.mRole.dynamicActivityRecordData.GetAwardState(1, listWelfareAward[curSelectDay].ID);
-        // A claimable day hides the button. A claimed day shows the Image00 child, and any other
+        // A claimable or claimed day shows the Image00 child, and any other
         // state shows the Image10 child.
         if (state == (int)DynamicActivityRecordData.ActivityState.CAN_GET)
         {
-            btnGet.gameObject.SetActive(false);
+            btnGet.gameObject.SetActive(true);
+            getGo.SetActive(true);
+            getedGo.SetActive(false);
         }
         else if (state == (int)DynamicActivityRecordData.ActivityState.HAD_GETTED)
         {
