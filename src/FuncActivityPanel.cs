@@ -265,15 +265,17 @@ public class FuncActivityPanel : PanelLogic
         GameObject targetskill = null;
         if (main != null)
         {
-            // Assumes the main panel has a button for oldSkillID; a null result would throw on the
-            // next line.
+            // The main panel may have no button for oldSkillID; then the panel just closes on tap.
             targetskill =  main.GetSkillBtnByID(skill.oldSkillID);
             // The real button is hidden and TempMask shown until the icon lands on it, so the
             // skill never looks unlocked early.
-            targetskill.gameObject.SetActive(false);
-            Extensions.FindChild(targetskill.transform.parent.gameObject, "UnLockEff").SetActive(false);
+            if (targetskill != null)
+            {
+                targetskill.gameObject.SetActive(false);
+                Extensions.FindChild(targetskill.transform.parent.gameObject, "UnLockEff").SetActive(false);
 
-            Extensions.FindChild(targetskill.transform.parent.gameObject, "TempMask").SetActive(true);
+                Extensions.FindChild(targetskill.transform.parent.gameObject, "TempMask").SetActive(true);
+            }
         }
         
 
