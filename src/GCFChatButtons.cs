@@ -46,6 +46,7 @@ public class GCFChatButtons : SubPanelLogic, IPointerDownHandler,  IPointerUpHan
         selectedGo.gameObject.SetActive(true);
         imageBg.gameObject.SetActive(true);
         startPos = eventData.position;
+        curSelectIndex = -1;
         //提高层级 脱离容器
         transform.SetParent(rootParent.parent);
     }
