@@ -61,7 +61,7 @@ public class GCFMapBuffItem : GCFMapObjectItem {
     protected override void SetSurvive(int nDead) {
         dead = nDead;
         if (dead == 1) {
-            gameObject.SetActive(false);
+            gameObject.SetActive(buff.countDown > 0);
             if (buff.countDown > 0) {
                 textTime.gameObject.SetActive(true);
                 TimerManager.AddTimerCount(UtilTools.StringBuilder("MapBufferData", objectID), buff.countDown, RefreshCountDown);
