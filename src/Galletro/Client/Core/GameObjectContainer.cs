@@ -123,9 +123,9 @@ namespace Galletro.Client.Core
 
 		private void __OnRemoveObject(IGameObject obj)
 		{
-			// The direct cast throws for an object that is not an LGameObject, so the null check
-			// below only covers null entries.
-			LGameObject gobj = (LGameObject)obj;
+			// An object that is not an LGameObject yields null here, so the null check
+			// below skips it as well as null entries.
+			LGameObject gobj = obj as LGameObject;
 			if (gobj != null)
 			{
 				gobj.Reset();
