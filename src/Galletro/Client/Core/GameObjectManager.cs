@@ -103,8 +103,8 @@ namespace Galletro.Client.Core
         }
 
         /// <summary>
-        /// Only the ident and hash stored on the two objects are exchanged. The dictionary keys
-        /// stay as they were, so firstIdent still finds firstObj.
+        /// The ident and hash stored on the two objects are exchanged. The dictionary entries
+        /// are swapped to match, so firstIdent then finds secondObj.
         /// </summary>
         public bool SwapIdent(string firstIdent, string secondIdent)
         {
@@ -137,6 +137,9 @@ namespace Galletro.Client.Core
 
                 firstObj.SetIdent(secondIdent);
                 firstObj.SetHash(Tools.GetHashValueCase(secondIdent));
+
+                m_dictObject[firstIdent] = secondObj;
+                m_dictObject[secondIdent] = firstObj;
             }
             catch(System.Exception e)
             {
