@@ -133,8 +133,8 @@ namespace Galletro.Client.Core
             if (list == null) return;
 
             // Count is read on every pass, so a subscriber added during dispatch is also called
-            // this time; one removed during dispatch can shift the list and cause the next to be
-            // skipped.
+            // this time; when a removal during dispatch shifts the list, the index is stepped back
+            // so the next subscriber is still called.
             for (int i = 0; i < list.Count; ++i)
             {
                 OnPropChange func = list[i];
@@ -152,6 +152,8 @@ namespace Galletro.Client.Core
                             LogSystem.LogError(e.ToString());
                         }                       
                     }
+
+                    if (i >= list.Count || list[i] != func) --i;
                    
                 }
             }
