@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Galletro.Client.Core.Util;
 
 namespace Galletro.Client.Core
@@ -312,9 +313,11 @@ namespace Galletro.Client.Core
                         break;
                     case VarType.VT_DATA:
                         {
-                            // A VT_DATA column is compared by reading the cell as an object and
-                            // calling Equals with the key's user data.
-                            if (varRow.GetObject(nCol).Equals(key.GetUserData()))
+                            // A VT_DATA column is compared by reading the cell as user data and
+                            // comparing its bytes with the key's user data.
+                            byte[] cellData = varRow.GetUserData(nCol);
+                            byte[] keyData = key.GetUserData();
+                            if (cellData != null && keyData != null && cellData.SequenceEqual(keyData))
                                 return (i);
                         }
                         break;
@@ -355,51 +358,52 @@ namespace Galletro.Client.Core
 
                 // The branch follows the type carried by value, not the column's declared type, so
                 // a mismatched type is handed to the row setter to accept or reject.
+                bool bSet = true;
                 switch (value.Type)
                 {
                 case VarType.VT_BOOL:
                     {
-                        varRow.SetBool(col, value.GetBool());
+                        bSet = varRow.SetBool(col, value.GetBool());
                     }
                     break;
                 case VarType.VT_INT32:
                     {
-                        varRow.SetInt(col, value.GetInt32());
+                        bSet = varRow.SetInt(col, value.GetInt32());
                     }
                     break;
                 case VarType.VT_INT64:
                     {
-                        varRow.SetInt64(col, value.GetInt64());
+                        bSet = varRow.SetInt64(col, value.GetInt64());
                     }
                     break;
                 case VarType.VT_F32:
                     {
-                        varRow.SetFloat(col, value.GetFloat());
+                        bSet = varRow.SetFloat(col, value.GetFloat());
                     }
                     break;
                 case VarType.VT_F64:
                     {
-                        varRow.SetDouble(col, value.GetDouble());
+                        bSet = varRow.SetDouble(col, value.GetDouble());
                     }
                     break;
                 case VarType.VT_STRING:
                     {
-                        varRow.SetString(col, value.GetString());
+                        bSet = varRow.SetString(col, value.GetString());
                     }
                     break;
                 case VarType.VT_WIDESTR:
                     {
-                        varRow.SetWideStr(col, value.GetWideStr());
+                        bSet = varRow.SetWideStr(col, value.GetWideStr());
                     }
                     break;
                 case VarType.VT_OBJECT:
                     {
-                        varRow.SetObject(col, value.GetObject());
+                        bSet = varRow.SetObject(col, value.GetObject());
                     }
                     break;
                 case VarType.VT_DATA:
                     {
-                        varRow.SetUserData(col, value.GetUserData());
+                        bSet = varRow.SetUserData(col, value.GetUserData());
                     }
                     break;
                 // Types with no case here are refused with false, and the listener is not told.
@@ -407,6 +411,9 @@ namespace Galletro.Client.Core
                     SysLogHelper.OnLog((int)LogLevelDef.emLogLevel_Debug, string.Format("typer error type:{0} param row:{1} param col:{2} table:{3}", (int)value.Type, row, col, GetName()));
                     return (false);
                 }
+
+                if (!bSet)
+                    return false;
 
                 // The listener hears the change only after the write succeeds; every early return
                 // above skips it.
