@@ -19,7 +19,7 @@ namespace Galletro.Client.Core.Net
         public static void InitilizeWithHeader(IHttpClient pClient, string strAccept = "application/json", string strContentType = "application/x-www-form-urlencoded;charset=utf-8")
         {
             System.Net.ServicePointManager.ServerCertificateValidationCallback += delegate(object s, System.Security.Cryptography.X509Certificates.X509Certificate cert, System.Security.Cryptography.X509Certificates.X509Chain chain, System.Net.Security.SslPolicyErrors sslPolicyErrors) { return sslPolicyErrors == System.Net.Security.SslPolicyErrors.None; };
-            System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls;
+            System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls12 | System.Net.SecurityProtocolType.Tls11 | System.Net.SecurityProtocolType.Tls;
 
             ms_pClientImp = pClient;
             ms_defaultHeader.Clear();
