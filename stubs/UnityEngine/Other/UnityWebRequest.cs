@@ -55,6 +55,8 @@ namespace UnityEngine.Experimental.Networking
         public bool isDone { get { return m_Done; } }
         public bool isError { get { return m_Error != null; } }
         public string error { get { return m_Error; } }
+        /// <summary>The HTTP status of the answer; 0 until one has come.</summary>
+        public long responseCode { get; private set; }
 
         public void SetRequestHeader(string name, string value)
         {
@@ -106,6 +108,7 @@ namespace UnityEngine.Experimental.Networking
                         foreach (KeyValuePair<string, IEnumerable<string>> h in resp.Content.Headers)
                             headers[h.Key] = string.Join(", ", h.Value);
                         m_ResponseHeaders = headers;
+                        responseCode = (long)resp.StatusCode;
                         downloadHandler.m_Data = body;
                     }
                 }

@@ -232,6 +232,7 @@ namespace Galletro.Client.Core.Net
             }
             catch (Exception ex)
             {
+                if (ex is WebException && ((WebException)ex).Response != null) ((WebException)ex).Response.Close();
                 result.ErrorMsg(ex.Message);
                 // 400 marks any local failure, including timeouts and non-2xx responses that
                 // GetResponse throws for. The real status is lost.
@@ -270,7 +271,7 @@ namespace Galletro.Client.Core.Net
                 }
                 else
                 {
-                    req.BeginGetResponse(OnGetResponse, ctx);
+                    RegisterTimeout(req.BeginGetResponse(OnGetResponse, ctx), req);
                 }
             }
             catch (Exception ex)
@@ -304,7 +305,7 @@ namespace Galletro.Client.Core.Net
                 }
 
                 // 等待服务器应答
-                ctx.Request.BeginGetResponse(OnGetResponse, ctx);
+                RegisterTimeout(ctx.Request.BeginGetResponse(OnGetResponse, ctx), ctx.Request);
             }
             catch (Exception ex)
             {
@@ -346,12 +347,27 @@ namespace Galletro.Client.Core.Net
             }
             catch (Exception ex)
             {
+                if (ex is WebException && ((WebException)ex).Response != null) ((WebException)ex).Response.Close();
                 ctx.Result.ErrorMsg(ex.Message);
                 ctx.Result.HttpRetCode = 400;
             }
 
             // Runs on success and on error, so the callback fires exactly once per response.
             ctx.Result.Complete();
+        }
+
+        private static void RegisterTimeout(IAsyncResult ar, HttpWebRequest req)
+        {
+            System.Threading.ThreadPool.RegisterWaitForSingleObject(ar.AsyncWaitHandle, OnTimeout, req, req.Timeout, true);
+        }
+
+        private static void OnTimeout(object state, bool timedOut)
+        {
+            HttpWebRequest req = state as HttpWebRequest;
+            if (timedOut && req != null)
+            {
+                req.Abort();
+            }
         }
 
         private static Uri CreateUri(string url)
@@ -410,8 +426,8 @@ namespace Galletro.Client.Core.Net
 
         /// <summary>
         /// A request that is still not done is treated as a timeout and aborted. Any transport
-        /// error maps to 417, and a completed request is reported as 200 whatever the server's
-        /// status was.
+        /// error maps to 417, and a completed request is reported with the server's status, or
+        /// 200 when none is given.
         /// </summary>
         void HandleResult(HttpResult result, UnityEngine.Experimental.Networking.UnityWebRequest req)
         {
@@ -430,7 +446,7 @@ namespace Galletro.Client.Core.Net
             else
             {
                 result.HttpContent = req.downloadHandler.text;
-                result.HttpRetCode = 200;
+                result.HttpRetCode = req.responseCode > 0 ? (int)req.responseCode : 200;
                 result.Headers.Clear();
                 Dictionary<string, string> responseHeaders = req.GetResponseHeaders();
                 if (responseHeaders != null)
