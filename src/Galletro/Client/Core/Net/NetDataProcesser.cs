@@ -247,7 +247,7 @@ namespace Galletro.Client.Core.Net
 
             if (IsUseSimpleProtocol())
             {
-                InnerSimpleProtocal(ref data, size);
+                size = InnerSimpleProtocal(ref data, size);
             }
 
             try
