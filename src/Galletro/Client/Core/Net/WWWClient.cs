@@ -39,15 +39,15 @@ namespace Galletro.Client.Core.Net
                         }
                     }
 
+                    Dictionary<string, string> formHeaders = form.headers;
                     if (header != null)
                     {
-                        Dictionary<string, string> formHeaders = form.headers;
                         foreach (KeyValuePair<string, string> p in header)
                         {
                             formHeaders[p.Key] = p.Value;
                         }
                     }
-                    www = new WWW(url, form);
+                    www = new WWW(url, form.data, formHeaders);
                     break;
                 default:
                     break;
