@@ -821,7 +821,7 @@ namespace Galletro.Client.Logic
 
             if(m_fightNetwork.Connect(server.SrvIP, server.SrvPort, (int)(m_logic.GameServerConnTimeout * 1000f))) {
                 //注册战斗服务器超时处理
-                TimerManager.AddDelayTimer(m_strListServerTimerKey, m_logic.GameServerConnTimeout, OnConnectTimeout);
+                TimerManager.AddDelayTimer(m_strGameServerTimerKey, m_logic.GameServerConnTimeout, OnConnectTimeout);
 
                 OnConnectBegin();
 
