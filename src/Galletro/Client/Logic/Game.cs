@@ -269,7 +269,7 @@ namespace Galletro.Client.Logic
             // OnPingTimer is hidden here.
             if (m_nWifiLoaddingId != -1)
             {
-                m_logger.TraceLog((int)EMLoggerType.EM_LOG_TYPE_LOADDING, "hide wifi loadding panel");
+                TraceLog((int)EMLoggerType.EM_LOG_TYPE_LOADDING, "hide wifi loadding panel");
                 HideLoadding(m_nWifiLoaddingId);
                 m_nWifiLoaddingId = -1;
             }
@@ -369,7 +369,7 @@ namespace Galletro.Client.Logic
                         {
                             //弹出loadding窗口
                             m_nWifiLoaddingId = ShowLoadding(PropmtTipText.LOADDING_TIP_WIFI_BAD, true);
-                            m_logger.TraceLog((int)EMLoggerType.EM_LOG_TYPE_LOADDING, "open wifi loadding panel(loadding id:{0})", m_nWifiLoaddingId);
+                            TraceLog((int)EMLoggerType.EM_LOG_TYPE_LOADDING, "open wifi loadding panel(loadding id:{0})", m_nWifiLoaddingId);
                         }
                     }
                 }
@@ -426,7 +426,7 @@ namespace Galletro.Client.Logic
             m_bPinging = false;
             if (m_nWifiLoaddingId != -1)
             {
-                m_logger.TraceLog((int)EMLoggerType.EM_LOG_TYPE_LOADDING, "hide wifi loadding panel(loadding id:{0})", m_nWifiLoaddingId);
+                TraceLog((int)EMLoggerType.EM_LOG_TYPE_LOADDING, "hide wifi loadding panel(loadding id:{0})", m_nWifiLoaddingId);
                 HideLoadding(m_nWifiLoaddingId);
                 m_nWifiLoaddingId = -1;
             }
@@ -517,6 +517,7 @@ namespace Galletro.Client.Logic
             {
                 m_curUpdater.Remove(m_removesUpdater[i]);
             }
+            m_removesUpdater.Clear();
 
             for (int i = 0; i < m_curUpdater.Count; i++)
             {
