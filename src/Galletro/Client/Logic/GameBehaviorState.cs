@@ -21,7 +21,7 @@ namespace Galletro.Client.Logic
                 m_bOrigEnabled = m_ui.enabled;
                 // The text is only captured when ShowTime is set; otherwise m_uiText stays null
                 // and Step never rewrites the label.
-                if (m_args.ShowTime)
+                if (null != m_args && m_args.ShowTime)
                 {
                     m_uiText = Go.GetComponent<UnityEngine.UI.Text>();
                     if (null != m_uiText)
