@@ -124,7 +124,7 @@ namespace Galletro.Client.Logic
                 {
                     szText = string.Empty;                    
                 }
-                SystemPrompt.ShowMsgBox(title, content, PromptType.Style.CANCEL_OK, data =>
+                SystemPrompt.ShowMsgBox(title, content, PromptType.Style.OK, data =>
                 {
                     if (handler != null)
                     {
