@@ -83,19 +83,19 @@ namespace Galletro.Client.Logic
 						m_login.GetAppGame().TraceLog(LOG_TYPE.WarnningLog, "request url '{0}' consume ticks: {1}({2}ms)", Url, elapsedTicks, time);
 					}
 
-					if (!m_httpResult.IsException())
+					// Cleared before the handler runs, so a handler may call HttpRequest again.
+					HttpAsyncResult result = m_httpResult;
+					m_httpResult = null;
+					if (!result.IsException())
 					{	//调用子类处理
-						OnHttpFinish(m_httpResult, m_httpResult.HttpContent);
+						OnHttpFinish(result, result.HttpContent);
 					}
 					else
 					{
-						UnityEngine.Debug.Log("Http State got Exception :" + m_httpResult.GetErrMsg());
+						UnityEngine.Debug.Log("Http State got Exception :" + result.GetErrMsg());
 						//调用子类处理
-						OnHttpException(m_httpResult, m_httpResult.GetErrMsg());
+						OnHttpException(result, result.GetErrMsg());
 					}
-					// Cleared after the handler runs, so a handler that calls HttpRequest again is
-					// refused because m_httpResult is still set.
-					m_httpResult = null;
 					
 				}
 			}
