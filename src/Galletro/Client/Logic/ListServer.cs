@@ -223,8 +223,8 @@ namespace Galletro.Client.Logic
                             sock.Retries++;
                             // Reconnects the same socket to the same address and port, so it keeps
                             // its queue entry and request string.
-                            sock.Connect(sock.GetDestAddr(), sock.GetDestPort());
-                            return;
+                            if (sock.Connect(sock.GetDestAddr(), sock.GetDestPort()))
+                                return;
                         }
                     }
 
