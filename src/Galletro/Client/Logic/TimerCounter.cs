@@ -102,7 +102,7 @@ namespace Galletro.Client.Logic
             }
 
             // Instances are matched by reference.
-            var info = m_lstCounter.Find(info1 => info1.Intance == pCounter);
+            var info = m_lstCounter.Find(info1 => info1.Intance == pCounter && !info1.Removed);
             if (info != null)
             {
                 return false;
@@ -128,7 +128,9 @@ namespace Galletro.Client.Logic
                 return false;
             }
 
-            var info = m_lstCounter.Find(info1 => info1.Intance == pCounter);
+            m_lstPending.RemoveAll(pending => pending.Intance == pCounter);
+
+            var info = m_lstCounter.Find(info1 => info1.Intance == pCounter && !info1.Removed);
             if (info != null)
             {
                 // Removal is deferred: the entry stops receiving OnTick now and leaves the list at
