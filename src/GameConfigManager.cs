@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 
 public class GameConfigManager
@@ -120,9 +121,9 @@ public class GameConfigManager
         if (string.IsNullOrEmpty(strVal)) return 0f;
 
         float tmpval = 0;
-        // This parse uses the current culture, so a comma decimal separator changes how the text
-        // is read.
-        if (!float.TryParse(strVal, out tmpval))
+        // This parse uses the invariant culture, so a dot is always read as the decimal separator
+        // whatever the device locale.
+        if (!float.TryParse(strVal, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out tmpval))
             return 0f;
 
         return tmpval;
@@ -146,7 +147,7 @@ public class GameConfigManager
         if (string.IsNullOrEmpty(strVal)) return 0d;
 
         double tmpval = 0;
-        if (!double.TryParse(strVal, out tmpval))
+        if (!double.TryParse(strVal, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out tmpval))
             return 0d;
 
         return tmpval;
