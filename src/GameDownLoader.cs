@@ -48,6 +48,7 @@ public class GameDownLoader : MonoBehaviour {
 
 	public void Clear()
 	{
+		StopAllCoroutines();
 		mbQuit = false;
 		mbError = false;
 		miLoadingSize = 0;
@@ -152,7 +153,16 @@ public class GameDownLoader : MonoBehaviour {
 						
 							string strAssetBundlePath = GetAssetRootPath(node.vaData.Name);
 							
-							AssetFileUtils.WriteLocalAsset(strAssetBundlePath, node.www.bytes);
+							try
+							{
+								AssetFileUtils.WriteLocalAsset(strAssetBundlePath, node.www.bytes);
+							}
+							catch (Exception ex)
+							{
+								LogSystem.Log(ex.ToString());
+								mbError = true;
+								break;
+							}
 							
 						}
 						else
