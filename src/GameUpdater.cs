@@ -131,7 +131,7 @@ public class GameUpdater : MonoBehaviour
             data = bytes;
         }, float.MaxValue));
 
-        // Retry starts a fresh coroutine and this one ends here. Exit quits the application.
+        // Retry runs a fresh attempt and this one ends after it. Exit quits the application.
         if (!string.IsNullOrEmpty( lastError )) {
             int choose = -1;
             GuideUI guideUI = Instance.Get<GuideUI>();
@@ -150,7 +150,7 @@ public class GameUpdater : MonoBehaviour
             }
             else
             {
-                StartCoroutine(UpdateALLFile());
+                yield return StartCoroutine(UpdateALLFile());
             }
             yield break;
         }
@@ -348,7 +348,8 @@ public class GameUpdater : MonoBehaviour
             }
             else
             {
-                StartCoroutine(LoadRemotedRVL(onFinish));
+                yield return StartCoroutine(LoadRemotedRVL(onFinish));
+                yield break;
             }
 
             // Set after the player's choice, so StartUpdate treats this attempt as failed.
