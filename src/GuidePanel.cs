@@ -356,13 +356,13 @@ public class GuidePanel : PanelLogic
     }
 
     /// <summary>
-    /// Moves the pivot to the centre. rect.x and rect.y are the rect's corner offsets, not its
-    /// size; with pivot 0.5 the offset is zero.
+    /// Moves the pivot to the centre, using the rect's width and height; with pivot 0.5 the
+    /// offset is zero.
     /// </summary>
     Vector3 GetForceGuidePos(RectTransform _transform)
     {
-        offSet.x = (_transform.pivot.x - 0.5f) * _transform.rect.x * _transform.lossyScale.x;
-        offSet.y = (_transform.pivot.y - 0.5f) * _transform.rect.y * _transform.lossyScale.y;
+        offSet.x = (0.5f - _transform.pivot.x) * _transform.rect.width * _transform.lossyScale.x;
+        offSet.y = (0.5f - _transform.pivot.y) * _transform.rect.height * _transform.lossyScale.y;
         clickTarget.sizeDelta = _transform.sizeDelta;
 
         return _transform.position + offSet;
