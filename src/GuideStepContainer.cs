@@ -308,7 +308,7 @@ public class GuideStepContainer {
         }
         UIManager.AddGuidePanel();
 
-        // Both names returned here are released in OnRemove, but only when Force is 1.
+        // Both names returned here are released in OnRemove, when Force is 1 or the step repeats.
         guideNotClosePanel[0] = UIManager.AddGuideNotHidePanel(currentStep.NotLimitPanel);
         guideNotClosePanel[1] = UIManager.AddGuideNotHidePanel(currentStep.PanelScript);
 
@@ -347,6 +347,7 @@ public class GuideStepContainer {
             if (effectDic.TryGetValue(BuildEffectDicKey(currentStep), out i))
             {
                 ++i;
+                effectDic[BuildEffectDicKey(currentStep)] = i;
 
                 var effect = rect.FindChild(currentStep.BtnEffect);
 
@@ -469,6 +470,11 @@ public class GuideStepContainer {
     /// </summary>
     void OnUIEffectedLoaded(params object[] args)
     {
+        if (currentStep == null)
+        {
+            EffectControl.DestroyEffect(args[0] as GameObject);
+            return;
+        }
         btnEffect = args[0] as GameObject;
         btnEffect.name = currentStep.BtnEffect;
 
@@ -632,14 +638,15 @@ public class GuideStepContainer {
         if (rect.childCount <= find1)
             return;
 
+        Transform child2 = rect.GetChild(find1);
         RectTransform targetrect = null;
         if (string.IsNullOrEmpty(find2))
         {
-            targetrect = child.gameObject.transform as RectTransform;
+            targetrect = child2.gameObject.transform as RectTransform;
         }
         else
         {
-            targetrect = child.gameObject.FindChild<RectTransform>(find2);
+            targetrect = child2.gameObject.FindChild<RectTransform>(find2);
         }
         if (targetrect == null)
         {
@@ -872,7 +879,7 @@ public class GuideStepContainer {
     /// </summary>
     public void OnRemove()
     {
-        if (currentStep.Force == 1)
+        if (currentStep.Force == 1 || currentStep.RepeatGuide != 0)
         {
             UIManager.DelGuidePanel();
 
@@ -891,6 +898,7 @@ public class GuideStepContainer {
         if (effectDic.TryGetValue(BuildEffectDicKey(currentStep), out i2))
         {
             --i2;
+            effectDic[BuildEffectDicKey(currentStep)] = i2;
             if (i2 == 0)
             {
                 if (btnEffect != null)
@@ -916,6 +924,11 @@ public class GuideStepContainer {
                 }
                 if (target == null)
                 {
+                    var toggle = targetUI.GetComponentInChildren<Toggle>();
+                    if (toggle != null)
+                    {
+                        toggle.onValueChanged.RemoveListener(OnStepOver);
+                    }
                     LogSystem.Log(targetUI.name + "Do Not Have Button! Add a Temp Button Component!");
                 }
                 else
