@@ -75,6 +75,7 @@ public class GuildAssistItem : SubPanelLogic
         if(itemIcon)
         {
             UIManager.RecycleCommonUI<NormalItem>(PoolManagerUtils.PoolKey.Prefab_NormalItem, itemIcon.gameObject);
+            itemIcon = null;
         }
     }
 
