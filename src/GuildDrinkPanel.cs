@@ -60,6 +60,11 @@ public class GuildDrinkPanel : PanelLogic
         mSlider = null;
         mChooseWinePanel = null;
         mWineItemParent = null;
+        if (needCheckMove)
+        {
+            ObjectManager.mRole.SetTempMountState(true);
+            ObjectManager.mRole.DoAction(ActionName.BreakCollection);
+        }
         needCheckMove = false;
         ObjectManager.mRole.RemovePackDataUpdataCallBack(OnPackDataChange);
         // Kills the fill tween without running OnComplete; t is null if StartDrink never ran.
