@@ -2108,7 +2108,7 @@ public class GuildInfoPanel : PanelLogic
         // The record key arrives as a string, so it is compared with the SkillID converted to
         // text.
         string key = args[0].ToString();
-        if (key == curSelectItem.skillData.SkillID.ToString())
+        if (curSelectItem != null && key == curSelectItem.skillData.SkillID.ToString())
         {
             RefreshRightSkillInfo();
         }
@@ -2445,9 +2445,10 @@ public class GuildInfoPanel : PanelLogic
         {
             for (int i = curCount - list.Count - 1; i >= 0; --i)
             {
-                GameObject go = dicGuildAssistItems[i].gameObject;
-                dicGuildAssistItems.Remove(dicGuildAssistItems[i].Index);
-                PoolManagerUtils.PushPrefab(PoolManagerUtils.PoolKey.Prefab_RedPacketItem, go);
+                item = assistItemParent.GetChild(list.Count + i).GetComponent<GuildAssistItem>();
+                GameObject go = item.gameObject;
+                dicGuildAssistItems.Remove(item.Index);
+                PoolManagerUtils.PushPrefab(PoolManagerUtils.PoolKey.Prefab_GuildAssistItem, go);
             }
         }
 
