@@ -103,6 +103,7 @@ public class HangUpMachine
     {
         target = new HangUpTargetUnit();
 
+        if (hangupList == null) hangupList = new Dictionary<HangUPType, HangUpState>();
         hangupList[HangUPType.INTERRUPT] = new InterruptState(this);
         hangupList[HangUPType.SLEEP] = new SleepState(this);
         hangupList[HangUPType.FINDING_NPC] = new FindingNpcState(this);
@@ -124,12 +125,11 @@ public class HangUpMachine
     /// </summary>
     public void StartState()
     {
-        m_scene = GetScene();
-
         if (null == ObjectManager.mRole)
         {
             return;
         }
+        m_scene = GetScene();
         //重置当前状态
         cur_state = HangUPType.NULL;
         //取消强制睡眠
