@@ -89,6 +89,12 @@ public class HangUpManager
             machine = null;
         }
 
+        if (hangup)
+        {
+            TimerManager.Destroy("BloodBottleUpdate");
+            GameSceneManager.mSceneChanged.RemoveCalls(CloseHangup);
+            BindPropManager.UnBindProp(ObjectManager.mRole, "Dead", SetDead);
+        }
         // Sets the field directly, skipping the setter, whose null-skill guard would return before
         // this.
         hangup = false;
