@@ -1,5 +1,6 @@
 using System.Xml.Serialization;
 using System;
+using System.Globalization;
 using UnityEngine;
 using System.Collections.Generic;
 
@@ -41,7 +42,7 @@ public class HangUpPointTpl : ITemplate<int>
 
 	/// <summary>
 	/// Position is expected as "x,y,z". Any other number of parts leaves PositionVec at zero. A
-	/// non-numeric part makes float.Parse throw, and the parse depends on the current culture's
+	/// non-numeric part makes float.Parse throw, and the parse uses the invariant culture's
 	/// decimal separator.
 	/// </summary>
 	public void Init ()
@@ -49,7 +50,7 @@ public class HangUpPointTpl : ITemplate<int>
 		string[] data = Position.Split(',');
 		if (data.Length == 3)
 		{
-			PositionVec=new Vector3(float.Parse(data[0]),float.Parse(data[1]),float.Parse(data[2]));
+			PositionVec=new Vector3(float.Parse(data[0], CultureInfo.InvariantCulture),float.Parse(data[1], CultureInfo.InvariantCulture),float.Parse(data[2], CultureInfo.InvariantCulture));
 		}
 	}
 
