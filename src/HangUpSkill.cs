@@ -231,6 +231,10 @@ public class HangUpSkill
         }
         else
         {
+            if (comboIndex == 0)
+            {
+                return string.Empty;
+            }
             comboIndex = 0;
             return GetNor_Skill(distance, false);
         }
@@ -243,8 +247,8 @@ public class HangUpSkill
             comboIndex = 0;
             skillIndex = 0;//防止跳出循环
             // After every active skill has been tried, the combo restarts from slot 0; an empty
-            // string means nothing reaches. comboSkills[0] must not be null here.
-            if (comboSkills[comboIndex].MaxAttackDis < distance)
+            // string means nothing reaches or slot 0 is empty.
+            if (comboSkills[comboIndex] == null || comboSkills[comboIndex].MaxAttackDis < distance)
             {
                 return string.Empty;
             }
@@ -305,6 +309,7 @@ public class HangUpSkill
                 SkillInfo mSkillInfo = Instance.Get<SkillControl>().GetSkillInfo(ObjectManager.mRole.currentData.normalSkillList[i]);
                 if (mSkillInfo != null)
                 {
+                    skill.id = ObjectManager.mRole.currentData.normalSkillList[i];
                     skill.bSkill = false;
                     skill.combo_delay = mSkillInfo.BetterHitTime;
                     skill.sprintDis = mSkillInfo.SprintDis;
