@@ -11,6 +11,7 @@ using UnityEngine.UI;
 public class HttpTools : MonoBehaviour
 {
 	private bool downloading;
+	private int downloadServerId;
 
 	private void Start() {
 		string folderPath = HttpManager.GenerateSavePath();
@@ -172,6 +173,7 @@ public class HttpTools : MonoBehaviour
 					}
 				} else {
 					string picUrl = www.text;
+					downloadServerId = serverId;
 					yield return StartCoroutine(DownLoadPic(playerName, picUrl, OnSuccess, OnFail));
 				}
 				www.Dispose();
@@ -224,9 +226,8 @@ public class HttpTools : MonoBehaviour
 					}
 					Debug.LogErrorFormat("WWW success,picture error!");
 				} else {
-					// The cache name uses the local role's serverID, not the serverId of the
-					// request.
-					HttpManager.AddHeadIconCache(HttpManager.GetFinalFileName(playerName, ObjectManager.mRole.serverID), www.bytes);
+					// The cache name uses the serverId of the request.
+					HttpManager.AddHeadIconCache(HttpManager.GetFinalFileName(playerName, downloadServerId), www.bytes);
 					if (OnSuccess != null) {
 						OnSuccess(www.bytes);
 					}
