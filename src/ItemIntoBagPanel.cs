@@ -77,9 +77,9 @@ public class ItemIntoBagPanel : PanelLogic
     {
         for (int i = 0; i < itemList.Count; i++)
         {
-            // The index is copied to a local so each completion callback recycles its own item
+            // The item is copied to a local so each completion callback recycles its own item
             // rather than the final loop value.
-            int temp = i;
+            GameObject item = itemList[i];
             DG.Tweening.Sequence sequence = DOTween.Sequence();
             var tween1 = itemList[i].GetComponent<RectTransform>()
                 .DOMove(UIManager.GetPanelScript<PlayerMainPanel>().GetBagBtnTransform().position, 1.2f);
@@ -90,7 +90,10 @@ public class ItemIntoBagPanel : PanelLogic
             // it, and HasPanel guards the later calls.
             sequence.OnComplete(() =>
             {
-                UIManager.RecycleCommonUI<NormalItem>(PoolManagerUtils.PoolKey.Prefab_NormalItem, itemList[temp]);
+                if (itemList.Remove(item))
+                {
+                    UIManager.RecycleCommonUI<NormalItem>(PoolManagerUtils.PoolKey.Prefab_NormalItem, item);
+                }
                 if (UIManager.HasPanel<ItemIntoBagPanel>())
                 {
                     HideSelf();
