@@ -21,7 +21,7 @@ public class ItemPickUp : MonoBehaviour
 
     public static void DestroyAll()
     {
-        for (int i = 0; i < StaticList.Count; ++i)
+        for (int i = StaticList.Count - 1; i >= 0; --i)
         {
             if (StaticList[i] != null && StaticList[i].gameObject != null)
             {
