@@ -54,13 +54,14 @@ public class ItemTipPanel : PanelLogic
         if (curLinkItem != null)
         {
             UIManager.RecycleCommonUI<NormalItem>(PoolManagerUtils.PoolKey.Prefab_NormalItem, curLinkItem.gameObject);
+            curLinkItem = null;
         }
 
-        // The link rows are instantiated copies rather than pooled objects, so they are only
-        // deactivated here. They are not recycled.
+        // The link rows are instantiated copies rather than pooled objects, so they are
+        // destroyed here. They are not recycled.
         for (int i = 0; i < linkObjList.Count; i++)
         {
-            linkObjList[i].gameObject.SetActive(false);
+            UnityEngine.Object.Destroy(linkObjList[i].gameObject);
         }
 
         linkObjList.Clear();
@@ -95,7 +96,7 @@ public class ItemTipPanel : PanelLogic
             for (int i = 0; i < things.Length; i++)
             {
                 // The row is attached to the scroll view before its FuncRec lookup, so a row with
-                // an unknown id stays in the content as an inactive object.
+                // an unknown id stays in the content as an inactive object until the panel closes.
                 var obj = UnityEngine.Object.Instantiate(sourceItem);
                 obj.transform.AttachTo(scrollRect.content);
                 obj.FindChild<UIText>("Title").text = TextManager.GetString(things[i]);
@@ -103,6 +104,7 @@ public class ItemTipPanel : PanelLogic
                 if (funcRecTpl == null)
                 {
                     obj.SetActive(false);
+                    linkObjList.Add(obj);
                     continue;
                 }
 
@@ -119,13 +121,13 @@ public class ItemTipPanel : PanelLogic
                 if (funcRecTpl.UIPanel.Equals("SecretCloneEnterPanel") || funcRecTpl.UIPanel.Equals("DailyZonePanel"))
                 {
                     canDo = ObjectManager.mRole.cloneSceneRecordData.QueryCloneSceneDataBySceneID(
-                                UtilTools.IntParse(ps[i])) !=
+                                UtilTools.IntParse(i < ps.Length ? ps[i] : string.Empty)) !=
                             null;
                 }
                 obj.FindChild("Closed").SetActive(!canDo);
                 obj.FindChild("Button").SetActive(canDo);
                 // The param is captured per row so each button passes its own entry to GoToEvent.
-                var param = ps[i];
+                var param = i < ps.Length ? ps[i] : string.Empty;
                 BindButton(obj.FindChild<Button>("Button"), () =>
                 {
                     ObjectManager.mRole.GoToEvent(obj, funcRecTpl.UIPanel, itemID, param);
@@ -184,6 +186,7 @@ public class ItemTipPanel : PanelLogic
         if (curTipItem != null)
         {
             UIManager.RecycleCommonUI<NormalItem>(PoolManagerUtils.PoolKey.Prefab_NormalItem, curTipItem.gameObject);
+            curTipItem = null;
         }
     }
 
