@@ -152,7 +152,7 @@ public class LabelTool
     }
     public static string SkillDesString(string str)
     {
-        return UtilTools.StringBuilder("[CA2700]", str, "</color>");
+        return UtilTools.StringBuilder("<color=#CA2700>", str, "</color>");
     }
     /// <summary>
     /// Quality 0 and any unknown value are shown white; 1 to 5 go from green up to red.
