@@ -273,6 +273,7 @@ public class LimitActivityPanel : PanelLogic
             btnSelect.SetSiblingIndex(1);
             btnSelect.FindChild<Text>("ActiveText").text = TextManager.GetUIString(welfareInfo.name.Split(',')[0]);
             MessageHandler.OnLogicRequestWelfareState(activities[0]);
+            OpenWishAndPrincePanel(activities[0]);
         }
         MessageHandler.GetWishInfo();
         ObjectManager.mRole.getWishInfoCallback.AppendCalls(GetWishTimesCallBack);
@@ -392,7 +393,7 @@ public class LimitActivityPanel : PanelLogic
         int welfareId = int.Parse(key.Split('_')[0]);
         // Reacts only to changes of the currently selected activity. The key is read as
         // "<welfareId>_..." and the id is parsed from the part before the first underscore.
-        if (curSelectWelfareInfo.ID != welfareId)
+        if (curSelectWelfareInfo == null || curSelectWelfareInfo.ID != welfareId)
         {
             return;
         }
@@ -987,6 +988,22 @@ public class LimitActivityPanel : PanelLogic
         {
             bestAwardEffectList = new List<GameObject>();
         }
+        if (itemInsList != null)
+        {
+            for (int i = 0; i < itemInsList.Count; i++)
+            {
+                if (itemInsList[i] != null)
+                {
+                    UIManager.RecycleCommonUI<NormalItem>(PoolManagerUtils.PoolKey.Prefab_NormalItem, itemInsList[i].gameObject);
+                }
+            }
+            itemInsList.Clear();
+        }
+        for (int i = 0; i < bestAwardEffectList.Count; i++)
+        {
+            UnityEngine.Object.Destroy(bestAwardEffectList[i]);
+        }
+        bestAwardEffectList.Clear();
         for (int i = 0; i < list.Count; i++)
         {
             CreateWishAwardItem(list[i]);

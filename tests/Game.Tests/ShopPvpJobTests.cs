@@ -407,6 +407,8 @@ public class ShopPvpJobTests
         Assert.Equal(1, effects());
         GameHarness.Click(Reward + "CloseButton");
         Assert.True(GameHarness.StepUntil(() => !GameHarness.IsOpen<LuckyRewardPanel>(), 2));
+        // The pool, shown again after the draws, holds its two prizes once each.
+        Assert.Equal(2, GameHarness.Find(Limit + "SelectedItems").GetComponentsInChildren<NormalItem>().Length);
         // Ten draws cost 200 gold of the role's 100.
         RefusedForGold("CLIENT_CUSTOMMSG_ACT_WISH(275) [int 1", Limit + "TenBtn");
         GameHarness.Click(Limit + "CloseBtn");
