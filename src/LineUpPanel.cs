@@ -142,9 +142,9 @@ public class LineUpPanel:PanelLogic
                 int count = lastLineNum == 0 ? queneCount : (lastLineNum - queneCount);
                 float time = lastTime == 0 ? 3 : (Time.realtimeSinceStartup - lastTime);
                 // Seconds are estimated from the drop since the last report, e.g. 200 left after
-                // 300 with 10s between: 200/100/10 rounds to 0. Integer division happens first. A
-                // count of zero when the position rose divides by zero.
-                waitTime = (int)(queneCount / count / time + 0.5f);
+                // 300 with 10s between: 200*10/100 gives 20. The division is done in floats. A
+                // rise in position gives a negative estimate.
+                waitTime = (int)(queneCount * time / count + 0.5f);
             }
            
             // The countdown never starts below one second.
