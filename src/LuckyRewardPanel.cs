@@ -104,10 +104,11 @@ public class LuckyRewardPanel : PanelLogic
     /// <param name="pushSelf"></param>
     protected override void OnClose(bool pushSelf)
     {
-        // The effect pool is destroyed before ClearPools pushes effects back into it.
-        PoolManagerUtils.DestoryPools(PoolManagerUtils.PoolKey.Prefab_LuckyEffItem);
-        UIManager.RecycleCommonUI<NormalItem>(PoolManagerUtils.PoolKey.Prefab_NormalItem, baseRewardItem.gameObject);
+        // The effect pool is destroyed after ClearPools pushes effects back into it.
         ClearPools();
+        PoolManagerUtils.DestoryPools(PoolManagerUtils.PoolKey.Prefab_LuckyEffItem);
+        if (baseRewardItem != null)
+            UIManager.RecycleCommonUI<NormalItem>(PoolManagerUtils.PoolKey.Prefab_NormalItem, baseRewardItem.gameObject);
     }
 
     /// <summary>
@@ -121,6 +122,8 @@ public class LuckyRewardPanel : PanelLogic
         }
         luckEffectList.Clear();
 
+        if (rewardItems == null)
+            return;
         for (int i = 0; i < rewardItems.Count; i++)
         {
             // The explicit bool cast uses Unity's destroyed-object check, skipping items whose
