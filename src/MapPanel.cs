@@ -273,7 +273,10 @@ public class MapPanel : PanelLogic
         // npcPointName may be parented under a map mark, so it is moved back to the panel to keep
         // it out of that mark's lifetime.
         npcPointName.transform.AttachTo(base.transform);
-        mBigmapController.ClearRoutePoint(false);
+        if (mBigmapController != null)
+        {
+            mBigmapController.ClearRoutePoint(false);
+        }
         mBigmapController = null;
         TimerManager.Destroy("singleEscortIcon");
         TimerManager.Destroy("EscortTimeKey");
@@ -377,7 +380,7 @@ public class MapPanel : PanelLogic
 
     private void ShowLeftBtnState()
     {
-        if (sceneIdData.btnList.Count > 0)
+        if (sceneIdData != null && sceneIdData.btnList.Count > 0)
         {
             for (int i = 0; i < sceneIdData.btnList.Count; i++)
             {
@@ -397,7 +400,7 @@ public class MapPanel : PanelLogic
 
     private void ShowMapBaseInfo()
     {
-        if (MapConfigManager.GetSceneIDComparisionData(GameSceneManager.sceneID).types.Count >= 1)
+        if (sceneIdData != null && sceneIdData.types.Count >= 1)
         {
             TypeTagParent.SetActive(true);
             GenerateNationPart();
@@ -713,6 +716,10 @@ public class MapPanel : PanelLogic
 
     private void UpdatePlayerPos()
     {
+        if (mBigmapController == null)
+        {
+            return;
+        }
         for (int i = 0; i < ObjectManager.mRole.playerViewObjDic.Values.Count; i++)
         {
             CGameObject cgameObject = ObjectManager.mRole.playerViewObjDic.Values.ToList<CGameObject>()[i];
