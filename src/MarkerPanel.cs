@@ -816,6 +816,11 @@ public class MarkerPanel : PanelLogic
         {
             // curSelectData is the skin chosen in the icon list when the unlock ack arrives, so
             // the effect and message assume the unlocked skin is still the selected one.
+            if (result != MessageDefine.MarkerResult.MARKER_RESULT_SUCCESS)
+            {
+                MsgCallBackFail(result);
+                return;
+            }
             if (iconList.ContainsKey(curSelectData))
             {
                 GameObject go = iconList[curSelectData];
