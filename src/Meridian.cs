@@ -182,9 +182,12 @@ public class MeridianDataView : DataViewListener {
 	{
 		MeridianItem meridianData;
 		if (meridianPosItemDic.TryGetValue (int.Parse (obj.GetIdent ()), out meridianData)) {
-			// Removing any row empties only pack 1's list; other packs keep their ids.
-			if(meridianData.packageDic.ContainsKey( 1)){
-				meridianData.packageDic[1].Clear();
+			// Removing a row drops only that row's id from its own pack's list.
+			int id = 0, pak = 0;
+			obj.QueryTableInt ("random_pak_rec", nRow, 0, ref id);
+			obj.QueryTableInt ("random_pak_rec", nRow, 1, ref pak);
+			if(meridianData.packageDic.ContainsKey(pak)){
+				meridianData.packageDic[pak].Remove(id);
 			}
 		}
 		
