@@ -1116,7 +1116,7 @@ public partial class MessageHandler
         // Only code 1 shows a tip. Other codes show nothing.
         if (nCode == 1)
         {
-            SystemText.ShowNoneSystemText("CastPanel_Tip", true);
+            SystemText.ShowNoneSystemText(TextManager.GetUIString("CastPanel_Tip"), true);
         }
     }
 }
