@@ -305,7 +305,7 @@ public partial class MessageHandler
             CGameObject obj = ObjectManager.FindObject(strIdent);
             // Non-building NPCs of type 1 turn to face whoever hit them. This needs both NPC info
             // and a dynamic unit to be present.
-            if(bobj is CNpcObject && !((CNpcObject)bobj).mNpcInfo.Script.Equals("BuildingNpc") && ((CNpcObject)bobj).mNpcInfo.NpcType == 1 && obj != null)
+            if(bobj is CNpcObject && ((CNpcObject)bobj).mNpcInfo != null && bobj.mDynamicUnit != null && !((CNpcObject)bobj).mNpcInfo.Script.Equals("BuildingNpc") && ((CNpcObject)bobj).mNpcInfo.NpcType == 1 && obj != null)
             {
                 bobj.mDynamicUnit.LookAt(obj.Position);
             }
