@@ -659,7 +659,7 @@ public partial class MessageHandler
         }
 
         // The callback gets the activity's WelfareInfo after its award list has been rebuilt.
-        if (ShowActivityAwardCallBack != null)
+        if (ShowActivityAwardCallBack != null && info != null)
         {
             Debug.Log("Show Activity AwardCall Back:" + info.awardList.Count);
             ShowActivityAwardCallBack(info);
