@@ -131,6 +131,7 @@ public class MinimapController
                 UpdateMapRotate(info.OffsetRot.y - info.rotate);
             }
             OnStart();
+            if (info == null) return;
             isActive = true;
             inited = true;
             _instance = this;
@@ -348,9 +349,9 @@ public class MinimapController
             Vector3 vecOffset = vec2unitPos - rolePreviousPos;
             vecOffset = getCameraRotatePos(vecOffset);
             Vector2 vecSelf = m_playerIcon.anchoredPosition;
-            // Timed marks use the rotated world offset without dividing by mapToRealScale, unlike
-            // the unit icons above.
-            Vector2 posToPlayer = vecSelf + new Vector2(vecOffset.x, vecOffset.y);
+            // Timed marks use the rotated world offset scaled to map units, like the unit icons
+            // above.
+            Vector2 posToPlayer = vecSelf + new Vector2(vecOffset.x, vecOffset.y) / mapToRealScale;
             if (CheckInDistance(posToPlayer, vecSelf))
             {
                 go.SetActive(true);
@@ -682,7 +683,8 @@ public class MinimapController
     {
         if (!inited)
             return;
-        firstCameraControl.drugRotateAction = null;
+        if (firstCameraControl != null)
+            firstCameraControl.drugRotateAction = null;
         foreach (GameObject tempGo in unitsForMark.Keys)
         {
             GameObject.Destroy(tempGo);
