@@ -167,6 +167,7 @@ public class ModelFrameEvent : MonoBehaviour
 			this.mAttackBetterTime = 0f;
 			this.SetNextSkillName(string.Empty);
 		}
+		this.bClientSimulation = true;
 		if (skillInfo.deliverMethod == DeliveryMethod.Projectile)
 		{
 			SkillProjectile.hitIndex = -1;
