@@ -86,7 +86,7 @@ public class ModelLoader
                 m_markerObj = value;
                 markerBool = true;
 
-                if (!string.IsNullOrEmpty(this.markerSkinId))
+                if (!string.IsNullOrEmpty(this.markerSkinId) && m_markerObj != null)
                 {
                     // This needs the base model to exist and to have a "MarkNode" child.
                     Transform markerNode = fbxObj.FindChild("MarkNode").transform;
@@ -707,6 +707,15 @@ public class ModelLoader
                 DestroyUtils.GameDestory(mountModel, true);
                 return;
             }
+            if (mountModel == null)
+            {
+                LogSystem.LogWarning("AssembleMount LoadAsset", mountId, "is null");
+                if (DataObj.mstrAssembleMountSkin == mountId)
+                {
+                    DataObj.mstrAssembleMountSkin = string.Empty;
+                }
+                return;
+            }
             mountModel.name = MOUNT;
             Extensions.SetLayerRecursively(mountModel, CGameObject.GetLayer(DataObj), false);
             mountModel.transform.AttachTo(DataObj.mDynamicUnit.ins.transform);
@@ -762,6 +771,7 @@ public class ModelLoader
                 DataObj.moMark = null;
             }
 
+            DataObj.mstrAssembleMark = markerSkinId;
             if (!string.IsNullOrEmpty(markerSkinId))
             {
                 DataObj.mstrAssembleMark = markerSkinId;
@@ -1463,12 +1473,14 @@ public class ModelLoader
             return;
         }
 
-        // One assembler per ident is reused: on a reload its flags are cleared, so parts finishing
-        // from the earlier load are counted against the new request.
+        // On a reload the old assembler is cleared and a new one takes its place, so parts finishing
+        // from the earlier load are ignored.
         FashionAssembler fA = null;
         if (fashionAssemblers.TryGetValue(DataObj.mstrIdent, out fA))
         {
             fA.Clear();
+            fA = new FashionAssembler(DataObj.mstrIdent);
+            fashionAssemblers[DataObj.mstrIdent] = fA;
         }
         else
         {
@@ -1505,10 +1517,11 @@ public class ModelLoader
         }
         else
         {
-            // The "Resource" value overwrites the body prefix, so the head becomes
+            // The "Resource" value is read separately, so the head becomes
             // "<resource>_Head".
-            SceneObj.QueryPropString("Resource", ref _path_Body);
-            path_Head = UtilTools.StringBuilder(_path_Body, "_", RehandlePart.Head);
+            string _resource = _path_Body;
+            SceneObj.QueryPropString("Resource", ref _resource);
+            path_Head = UtilTools.StringBuilder(_resource, "_", RehandlePart.Head);
         }
 
         // Pet NPCs skip the head load, but their head bit may still be set, so for them the
@@ -1521,7 +1534,10 @@ public class ModelLoader
                 ResourceManagerEx.LoadFashionData(path_Head, (object[] args) =>
                 {
                     SkinMeshInfoSet set = (args[0]) as SkinMeshInfoSet;
-                    OnAssembleFashionComplete(set, root, DataObj, SceneObj, RehandlePart.Head, callback);
+                    if (IsCurrentAssembler(DataObj, fA))
+                    {
+                        OnAssembleFashionComplete(set, root, DataObj, SceneObj, RehandlePart.Head, callback);
+                    }
                 });
             }
         }
@@ -1531,7 +1547,10 @@ public class ModelLoader
             ResourceManagerEx.LoadFashionData(path_Body, (object[] args) =>
             {
                 SkinMeshInfoSet set = (args[0]) as SkinMeshInfoSet;
-                OnAssembleFashionComplete(set, root, DataObj, SceneObj, RehandlePart.Body, callback);
+                if (IsCurrentAssembler(DataObj, fA))
+                {
+                    OnAssembleFashionComplete(set, root, DataObj, SceneObj, RehandlePart.Body, callback);
+                }
             });
         }
         if (!string.IsNullOrEmpty(path_Weapon))
@@ -1539,7 +1558,10 @@ public class ModelLoader
             ResourceManagerEx.LoadFashionData(path_Weapon, (object[] args) =>
             {
                 SkinMeshInfoSet set = (args[0]) as SkinMeshInfoSet;
-                OnAssembleFashionComplete(set, root, DataObj, SceneObj, RehandlePart.Weapon, callback);
+                if (IsCurrentAssembler(DataObj, fA))
+                {
+                    OnAssembleFashionComplete(set, root, DataObj, SceneObj, RehandlePart.Weapon, callback);
+                }
             });
         }
 
@@ -1552,6 +1574,12 @@ public class ModelLoader
         dic.Add(RehandlePart.Body, _path_Body);
         dic.Add(RehandlePart.Weapon, _path_Weapon);
         LoadModelEff(dic, root, DataObj);
+    }
+
+    private static bool IsCurrentAssembler(CGameObject DataObj, FashionAssembler fA)
+    {
+        FashionAssembler cur = null;
+        return fashionAssemblers.TryGetValue(DataObj.mstrIdent, out cur) && cur == fA;
     }
 
     /// <summary>
