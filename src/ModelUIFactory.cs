@@ -173,6 +173,11 @@ public class ModelUIFactory
     public static string loadingRoleName = string.Empty;
 
     /// <summary>
+    /// stage of the last loading role
+    /// </summary>
+    private static UIModelInfo loadingRoleInfo = null;
+
+    /// <summary>
     /// last loading scene
     /// </summary>
     public static string loadingSceneName = string.Empty;
@@ -223,6 +228,7 @@ public class ModelUIFactory
                 // The name is recorded before the async load starts, so later requests can mark
                 // this one obsolete.
                 loadingRoleName = mInfo.HighModel;
+                loadingRoleInfo = info;
                 assem.strModel = mInfo.HighModel;
                 assem.path = ResourceDefine.ObjectPath;
                 assem.needAssemble = false;
@@ -238,12 +244,15 @@ public class ModelUIFactory
                     }
                     // loadingRoleName is static and holds the most recently requested model. A
                     // finished load whose name no longer matches has been superseded, so it
-                    // destroys both its model and the whole stage rather than showing the stale
-                    // character.
+                    // destroys its model, and the stage unless the newer request reuses it,
+                    // rather than showing the stale character.
                     if (mInfo.HighModel != loadingRoleName)
                     {
                         DestroyUtils.GameDestory(assemble.fbxObj, false);
-                        DestroryUIModel(info);
+                        if (info != loadingRoleInfo)
+                        {
+                            DestroryUIModel(info);
+                        }
                         return;
                     }
                     AssembleRoleModel(assemble.fbxObj, info, mouseSpinParent, type,RoleCareer);
@@ -256,6 +265,7 @@ public class ModelUIFactory
             else
             {
                 loadingRoleName = roleInfo.modelId;
+                loadingRoleInfo = info;
                 assem.needAssemble = true;
                 assem.needCombine = true;
                 assem.strModel = roleInfo.modelId;
@@ -277,7 +287,10 @@ public class ModelUIFactory
                     if (roleInfo.modelId != loadingRoleName)
                     {
                         DestroyUtils.GameDestory(assemble.fbxObj, false);
-                        DestroryUIModel(info);
+                        if (info != loadingRoleInfo)
+                        {
+                            DestroryUIModel(info);
+                        }
 						return;
                     }
 
@@ -513,12 +526,20 @@ public class ModelUIFactory
             return;
         }
         info.AddModel(modelIns, index);
-        // countNum is static and shared by every multi-model load. It is reset in LoadRoleModels,
-        // so two multi-model loads running at once count each other's completions.
+        // countNum is static and shared by every multi-model load, so completion is judged by
+        // this info's own filled slots instead.
         countNum++;
+        int filledNum = 0;
+        for (int i = 0, count = info.oModels.Length; i < count; i++)
+        {
+            if (info.oModels[i] != null)
+            {
+                filledNum++;
+            }
+        }
         // Assembly waits until every slot has reported, because AssembleRoleModels walks all of
         // oModels and reads each entry's transform.
-        if (countNum >= maxNum)
+        if (filledNum >= maxNum)
         {
             AssembleRoleModels(info, mouseSpinParent, type);
             OnLoadEnd(info, modelParent, type);
@@ -718,8 +739,8 @@ public class ModelUIFactory
                 AddSpinWithMouse(mouseSpinParent, mInfo, mType);
                 break;
 			case ModelRenderType.CreateRole:
-				// oModel is never set for a multi-model info, so this reads a null oModel.
-				GameObject model = mInfo.oModel;
+				// oModel is never set for a multi-model info, so the first model is used instead.
+				GameObject model = mInfo.oModel != null ? mInfo.oModel : mInfo.oModels[0];
 				var action = model.AddComponent<CreateRoleFrameEvent>();
 				ModelFrameEvent modelFrameEvent = model.AddComponent<ModelFrameEvent>();
 				modelFrameEvent.SetListenTarget(model);
