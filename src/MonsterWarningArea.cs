@@ -4,6 +4,8 @@ public class MonsterWarningArea : MonoBehaviour
 {
     private GameObject mIns = null;
 
+    private bool mActive = true;
+
     private Transform mTrans;
 
     private void Awake()
@@ -31,18 +33,22 @@ public class MonsterWarningArea : MonoBehaviour
                     mIns.transform.localScale = Vector3.one * 1.0f;
                     // The marker is parented to this object and raised 0.3 units above it.
                     mIns.transform.localPosition = Vector3.up * 0.3f;
-                    mIns.SetActive(true);
+                    mIns.SetActive(mActive);
                 }
             }
         }, LoadedWeight.Low, TYPERES.ETE_PREFAB);
     }
 
     /// <summary>
-    /// mIns is set only after the asynchronous load finishes, so calling this before then finds it
-    /// null.
+    /// mIns is set only after the asynchronous load finishes; until then the state is kept and
+    /// applied when it loads.
     /// </summary>
     public void SetWarningArea(bool b)
     {
-        mIns.SetActive(b);
+        mActive = b;
+        if (mIns != null)
+        {
+            mIns.SetActive(b);
+        }
     }
 }
