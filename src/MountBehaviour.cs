@@ -157,7 +157,7 @@ private void OnPlaySound(UnityEngine.AnimationEvent evt)
         if (mMountSkinVo == null)
         {
             mMountSkinVo = TemplateManager.GetTemplateData<MountSkinClientData>().GetMountSkinClient(mountSkin);
-            MountEffects = mMountSkinVo.Effects.Split(',');
+            MountEffects = mMountSkinVo != null ? mMountSkinVo.Effects.Split(',') : null;
         }
 
         this.ridePointTrans = this.transform.FindRecursively("RidePoint");
@@ -189,10 +189,14 @@ private void OnPlaySound(UnityEngine.AnimationEvent evt)
     }
 
     /// <summary>
-    /// This needs cObj, which only UpMountStart sets. It dereferences cObj without a null check.
+    /// This needs cObj, which UpMountStart sets or obj supplies. It dereferences cObj without a null check.
     /// </summary>
     protected virtual void UpMountEnd(CGameObject obj= null)
     {
+        if (obj != null)
+        {
+            cObj = obj;
+        }
         bSyncRidePos = true;
         cObj.AnimatorStateChange(IdleType.RideIdle, RunType.RideRun);
         cObj.ResetHeadPoint(true);
