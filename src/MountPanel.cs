@@ -1132,9 +1132,9 @@ public class MountPanel : PanelLogic
             }
             else
             {
-                // This branch is reached at level 0 with umlockConfig possibly null, which would
-                // throw here.
-                upgradeSkillTipTxt.text = LabelTool.RedString(TextManager.GetUIString("MountSkillTip"+umlockConfig.unlockStep));
+                // This branch is reached at level 0 with umlockConfig possibly null, in which case
+                // no tip is shown.
+                upgradeSkillTipTxt.text = umlockConfig != null ? LabelTool.RedString(TextManager.GetUIString("MountSkillTip"+umlockConfig.unlockStep)) : string.Empty;
             }
             
             upgradeInfo.SetActive(false);
