@@ -100,7 +100,10 @@ public class MountSkinItem : SubPanelLogic
                         .GetRedPointTipper(
                             RedPointTiperManager.RedPointTippperKind.MountRedPointTipper) as MountRedPointTipper;
                 mountRedPointTipper.ForceRefresh();
-                redPointIcon.gameObject.SetActive(false);
+                if (redPointIcon != null)
+                {
+                    redPointIcon.gameObject.SetActive(false);
+                }
             }
         });
         txtName.text = TextManager.GetNameString(skin.name);
