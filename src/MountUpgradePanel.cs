@@ -95,8 +95,8 @@ public class MountUpgradePanel : PanelLogic
     {
         base.OnInit();
 
-        // May be null if no mount is active. RefreshFeedsInfo tries again, but ShowPropPanelProp
-        // dereferences it without a check.
+        // May be null if no mount is active. RefreshFeedsInfo tries again, and ShowPropPanelProp
+        // skips the stats while it is null.
         remoteMount = Instance.Get<MountDataView>().GetActiveRemoteMount();
         itemDic = new Dictionary<string, GameObject>();
         normalList = new List<GameObject>();
@@ -384,6 +384,10 @@ public class MountUpgradePanel : PanelLogic
 
     private void ShowPropPanelProp()
     {
+        if (remoteMount == null)
+        {
+            return;
+        }
         PropPackNew pack1 = new PropPackNew();
         // pack1 is the stats at one more star and pack the current stats. Their difference is the
         // preview shown in the _1 texts.
