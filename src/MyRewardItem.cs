@@ -145,17 +145,17 @@ public class MyRewardItem : SubPanelLogic
         // hour format with 2 and 5.
         TimeSpan timeCount;
         timeCount = new TimeSpan(0, 0, (int)param.data.GetRemainTime());
-        // Branches use "> 1", so a field equal to 1 falls through to the next branch. When no
-        // branch matches, the label keeps its last text.
-        if (timeCount.Hours > 1)
+        // Hours come from TotalHours so whole days are kept. Any time left under a minute
+        // takes the last branch.
+        if (timeCount.TotalHours >= 1)
         {
-            txtTime.text = string.Format(TextManager.GetUIString("MyWantedItem_Time_H"), timeCount.Hours, timeCount.Minutes);
+            txtTime.text = string.Format(TextManager.GetUIString("MyWantedItem_Time_H"), (int)timeCount.TotalHours, timeCount.Minutes);
         }
-        else if (timeCount.Minutes > 1)
+        else if (timeCount.Minutes >= 1)
         {
             txtTime.text = string.Format(TextManager.GetUIString("MyWantedItem_Time_Min"), timeCount.Minutes, timeCount.Seconds);
         }
-        else if(timeCount.Seconds > 1)
+        else
         {
             txtTime.text = string.Format(TextManager.GetUIString("WantedPanel_RemainTime_Lessthen1min"));
         }
