@@ -204,6 +204,7 @@ public class MyTeamPanel : PanelLogic
 
         BindButton(conditionBackBtn, () =>
         {
+            currentSelectBtnID = CRoleObject.teamTargetID;
             teamConditionPanel.SetActive(false);
             RecycleTeamConditionBtn();
             RecycleTeamConditionSubBtn();

@@ -200,6 +200,9 @@ public class SocialJobTests
         Assert.True(SendsNothing("CLIENT_CUSTOMMSG_TEAM(215) [int " + (int)TeamPanel.SubMessageId.CLIENT_CUSTOMMSG_TEAM_SET_TEAM_OBJECT_ID + ",",
             () => GameHarness.Click(UI + "MyTeamPanel/teamConditionConfirmBtn")));
         GameHarness.Click(UI + "MyTeamPanel/conditionBackBtn");
+        // Backing out keeps the team's target (none yet, 0), not the editor's first choice: matching asks for it.
+        JobWire.Sends("CLIENT_CUSTOMMSG_TEAM(215) [int " + (int)TeamPanel.SubMessageId.CLIENT_CUSTOMMSG_TEAM_AUTO_MATCH + ", int 1, int 0]",
+            () => GameHarness.Click(UI + "MyTeamPanel/teamMatchBtn"));
         // Leaving: the server takes the role out of its team (TeamID 0, team_rec emptied) and the panel closes.
         JobWire.Sends("CLIENT_CUSTOMMSG_TEAM(215) [int 4]", () => GameHarness.Click(UI + "MyTeamPanel/LeaveTeamBtn"));
         Assert.True(GameHarness.StepUntil(() => !GameHarness.IsOpen<MyTeamPanel>() && ObjectManager.mRole.teamMemberRecordData.GetAllData().Count == 0, 2, 5));
