@@ -155,20 +155,21 @@ public class MyWantedItem : SubPanelLogic
                 TimeSpan timeCount;
                 timeCount = new TimeSpan(0, 0, (int)param.data.GetRemainTime());
                 // Example: 200000 s is 2 d 7 h 33 min, which takes the day format with 2 and 7.
-                // Any field equal to 1 falls through to the next branch.
-                if (timeCount.Days > 1)
+                // A field equal to 1 also takes its format; any time left under a minute takes the
+                // last branch.
+                if (timeCount.Days >= 1)
                 {
                     txtTime.text = string.Format(TextManager.GetUIString("WantedPanel_RemainTime_Day"), timeCount.Days, timeCount.Hours);
                 }
-                else if (timeCount.Hours > 1)
+                else if (timeCount.Hours >= 1)
                 {
                     txtTime.text = string.Format(TextManager.GetUIString("MyWantedItem_Time_H"), timeCount.Hours, timeCount.Minutes);
                 }
-                else if (timeCount.Minutes > 1)
+                else if (timeCount.Minutes >= 1)
                 {
                     txtTime.text = string.Format(TextManager.GetUIString("MyWantedItem_Time_Min"), timeCount.Minutes);
                 }
-                else if (timeCount.Seconds > 1)
+                else
                 {
                     txtTime.text = string.Format(TextManager.GetUIString("WantedPanel_RemainTime_Lessthen1min"));
                 }
