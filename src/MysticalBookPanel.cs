@@ -804,8 +804,13 @@ public class MysticalBookPanel : PanelLogic
 
             int count = Instance.Get<PackageDataView>().GetPackItemCountByItemId(tpldata.itemId);
             ItemInfo itemInfo = UtilsProp.GetItemInfo(tpldata.itemId, 0);
-            // A new pooled item is loaded each time a book is opened. Only the one held last is
-            // returned to the pool in OnCloseSubPanel.
+            // A new pooled item is loaded each time a book is opened. The one held before is
+            // returned to the pool first.
+            if (costNormalItem != null)
+            {
+                UIManager.RecycleCommonUI<NormalItem>(PoolManagerUtils.PoolKey.Prefab_NormalItem,
+                                                                   costNormalItem.gameObject);
+            }
             costNormalItem =
                   UIManager.LoadCommonUIs<NormalItem>(PoolManagerUtils.PoolKey.Prefab_NormalItem);
             costNormalItem.Open(new NormalItem.NormalItemParam()
@@ -1052,6 +1057,7 @@ public class MysticalBookPanel : PanelLogic
         {
             UIManager.RecycleCommonUI<NormalItem>(PoolManagerUtils.PoolKey.Prefab_NormalItem,
                                                                costNormalItem.gameObject);
+            costNormalItem = null;
         }
         RecycleEffect();
         ObjectManager.mRole.mysticalBookRecordData.UnRegisBookItemCallBack(MysticalBookChanged);
@@ -1128,15 +1134,15 @@ public class MysticalBookPanel : PanelLogic
         curSelectData = data;
         tipBookIcon.spriteName = data.BookIcon;
         tipBookName.spriteName = data.BookName;
-        // Task-type conditions show a level limit, level-type conditions show a power limit, and
-        // all others format the condition text with the value.
+        // Task-type and level-type conditions show a level limit, and all others format the
+        // condition text with the value.
         if (data.ActivityType == (int)TplMysticalBookActivity.MysticalBookType.MYSTICAL_BOOK_ACTIVITY_BY_TASK)
         {
             UIHelp.ShowLimitLevel(unLockTipCondition, data.ActivityValue, true, data.OpenCondition, true);
         }
         else if (data.ActivityType == (int)TplMysticalBookActivity.MysticalBookType.MYSTICAL_BOOK_ACTIVITY_BY_LEVEL)
         {
-            UIHelp.ShowLimitPower(unLockTipCondition, data.ActivityValue, data.OpenCondition, false);
+            UIHelp.ShowLimitLevel(unLockTipCondition, data.ActivityValue, true, data.OpenCondition, true);
         }
         else
         {

@@ -83,6 +83,12 @@ public class GrowthMountJobTests
         Assert.EndsWith("/20", book.FindChild<Text>("itemNum").text);
         GameHarness.Click(panel + "backPanelBtn");
         GameHarness.StepUntil(() => false, 1.5, 5);
+        // Opened again, the book's cost slot holds its one item, the earlier one back in the pool.
+        GameHarness.Click(panel + "mu");
+        GameHarness.StepUntil(() => false, 1.5, 5);
+        Assert.Single(book.FindChild<Transform>("normalItem").Cast<Transform>(), t => t.gameObject.activeSelf);
+        GameHarness.Click(panel + "backPanelBtn");
+        GameHarness.StepUntil(() => false, 1.5, 5);
         GameHarness.Click(panel + "shui");
         Assert.Equal("BookSkill2Name", GameHarness.TextAt(panel + "tipSkillName"));
         // The locked book's way: the power-up guide, with its rating and its ways.
