@@ -66,8 +66,12 @@ public class NoticeDataManager
             return;
         }
 
-        // Skips anything before the first '<'; with no '<', Substring(-1) throws.
+        // Skips anything before the first '<'; with no '<', the agreement is ignored.
         int index = xmlString.IndexOf('<');
+        if (index < 0)
+        {
+            return;
+        }
         xmlString = xmlString.Substring(index);
 
         // Trim's result is discarded, so trailing whitespace remains.
