@@ -3,6 +3,7 @@ using UnityEngine;
 public class ObjectFlash : MonoBehaviour
 {
     private Renderer[] mSkinnedMeshRender = null;
+    private MaterialPropertyBlock mShineBlock = null;
     /// <summary>
     /// 闪烁动画持续时间
     /// </summary>
@@ -47,7 +48,7 @@ public class ObjectFlash : MonoBehaviour
 
     void OnDestroy()
     {
-        // _ShineValue is zeroed on the cached materials so they don't stay lit.
+        // _ShineValue is zeroed on the cached renderers so they don't stay lit.
         RefreshShineEff(0);
         m_ShineValue = 0;
         m_ShineTimer = 0;
@@ -86,9 +87,9 @@ public class ObjectFlash : MonoBehaviour
                 {
                     continue;
                 }
-                // Reading materials gives this renderer its own material instances, so only this
-                // object flashes.
-                Material[] ms = mSkinnedMeshRender[i].materials;
+                // A property block on this renderer keeps the flash local to this object without
+                // copying its materials.
+                Material[] ms = mSkinnedMeshRender[i].sharedMaterials;
                 foreach (Material m in ms)
                 {
                     if (m != null)
@@ -96,7 +97,11 @@ public class ObjectFlash : MonoBehaviour
                         // Materials whose shader lacks _ShineValue are left untouched.
                         if (m.HasProperty("_ShineValue"))
                         {
-                            m.SetFloat("_ShineValue", shineValue);
+                            if (mShineBlock == null) mShineBlock = new MaterialPropertyBlock();
+                            mSkinnedMeshRender[i].GetPropertyBlock(mShineBlock);
+                            mShineBlock.SetFloat("_ShineValue", shineValue);
+                            mSkinnedMeshRender[i].SetPropertyBlock(mShineBlock);
+                            break;
                         }
                     }
                 }

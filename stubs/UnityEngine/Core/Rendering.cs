@@ -115,6 +115,16 @@ namespace UnityEngine
             get { if (m_shared.Length == 0) { m_shared = new[] { new Material(Shader.Find("Standard")) }; m_instanced = true; } return materials[0]; }
             set { if (m_shared.Length == 0) m_shared = new Material[1]; m_shared[0] = value; }
         }
+        MaterialPropertyBlock m_block = new MaterialPropertyBlock();
+        public void GetPropertyBlock(MaterialPropertyBlock dest) => dest.CopyFrom(m_block);
+        public void SetPropertyBlock(MaterialPropertyBlock properties) => m_block.CopyFrom(properties);
+    }
+    /// <summary>Values set on a renderer over its shared materials; kept, not drawn.</summary>
+    public class MaterialPropertyBlock
+    {
+        Dictionary<string, float> m_floats = new Dictionary<string, float>();
+        public void SetFloat(string n, float v) => m_floats[n] = v;
+        internal void CopyFrom(MaterialPropertyBlock other) => m_floats = other == null ? new Dictionary<string, float>() : new Dictionary<string, float>(other.m_floats);
     }
     public class MeshRenderer : Renderer { }
     public class SkinnedMeshRenderer : Renderer
