@@ -68,8 +68,9 @@ public class OfflineHangUpPanel : PanelLogic
 		if(showParams.Length > 0)
 		{
 			m_info = showParams[0] as OfflineInfo;	
-            // The reward view fills only on its first call, because initReward is set and never
-            // reset here.
+            // New info fills both views again, as the hidden panel is reused.
+            initReward = false;
+            initFight = false;
             ShowRewardView();
 		}
 	}
@@ -112,7 +113,7 @@ public class OfflineHangUpPanel : PanelLogic
 
     #region Init
     /// <summary>
-    /// Tab 0 is rewards and tab 1 is battle news; both views fill only once.
+    /// Tab 0 is rewards and tab 1 is battle news; both views fill once for each info.
     /// </summary>
     private List<System.Action> InitTabDic()
     {
@@ -174,6 +175,11 @@ public class OfflineHangUpPanel : PanelLogic
         // The empty marker depends on the entry count, even when some ids fail to resolve and show
         // nothing.
         nothing.SetActive(rewardList.Count <= 0);
+        for (int i = 0; i < _mAwardItems.Count; i++)
+        {
+            UIManager.RecycleCommonUI<NormalItem>(PoolManagerUtils.PoolKey.Prefab_NormalItem, _mAwardItems[i].gameObject);
+        }
+        _mAwardItems.Clear();
         var cnt = rewardList.Count;
         for (int i = 0; i < cnt; i++)
         {
