@@ -41,7 +41,7 @@ public class PackDataViewBaseItem
 			for (int i = 1; i <= level; ++i) {
 				exp+=bianStoneLevel.GetTemplate(i).NeedExp;
 			}
-			return bian.AddExp + bianStoneExp + exp;
+			return (bian != null ? bian.AddExp : 0) + bianStoneExp + exp;
 		}
 	}
 	public Dictionary<int,List<int>> packageDic = new Dictionary<int, List<int>>();            //key：背包ID , value:背包内ID
