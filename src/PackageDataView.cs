@@ -56,13 +56,15 @@ public class PackageDataView : DataViewListener
     }
 
     /// <summary>
-    /// Leaves mBindPackItems and mUnBindPackItems untouched, so they can still hold entries from
-    /// before a view is recreated.
+    /// Also empties mBindPackItems and mUnBindPackItems, so no entries survive from before a view
+    /// is recreated.
     /// </summary>
     public void Clear()
     {
         packageViewProp = new PackageDataViewItem();
         mPackItems.Clear();
+        mBindPackItems.Clear();
+        mUnBindPackItems.Clear();
         ClearFastDic();
     }
 	
@@ -84,16 +86,14 @@ public class PackageDataView : DataViewListener
         return null;
     }
     /// <summary>
-    /// Slots are numbered from 1, so the first gap between 1 and Count is returned; with items at
-    /// 1, 2 and 4 the answer is 3. Returns 0 when slots 1..Count are all filled, including on an
-    /// empty bag.
+    /// Slots are numbered from 1, so the first gap between 1 and Count plus the free boxes is
+    /// returned; with items at 1, 2 and 4 the answer is 3. Returns 0 when no such slot is free.
     /// </summary>
     public int GetFreeBagPos()
     {
-        for (int i = 0; i < mPackItems.Count; ++i)
+        for (int i = 0; i < mPackItems.Count + packageViewProp.FreePackBoxCount; ++i)
         {
-            // Always true inside this loop unless FreePackBoxCount is negative, so the scan never
-            // goes past Count.
+            // The scan covers the filled slots plus the free boxes.
             if (i < mPackItems.Count + packageViewProp.FreePackBoxCount)
             {
                 if(GetPackItemByIndex(i + 1) == null)
@@ -506,15 +506,17 @@ public class PackageDataView : DataViewListener
 
         mPackItems[iObjIndex] = item;
 
-        // The item goes into only one split map here, and a change of bind state does not clear
-        // the old entry, so after a bind change it can sit in both.
+        // The item goes into only one split map here, and its entry in the other map is dropped,
+        // so a bind change moves it across.
         if (item.bLock)
         {
             mBindPackItems[iObjIndex] = item;
+            mUnBindPackItems.Remove(iObjIndex);
         }
         else
         {
             mUnBindPackItems[iObjIndex] = item;
+            mBindPackItems.Remove(iObjIndex);
         }
     }
 }
