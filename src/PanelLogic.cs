@@ -364,7 +364,7 @@ public class PanelLogic : UIBase
     #region  FuncMethod
     public void HideSelf(bool backPanel)
     {
-        UIManager.HidePanel(this, true);
+        UIManager.HidePanel(this, backPanel);
     }
 
     public void HideSelf()
