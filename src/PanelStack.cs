@@ -56,9 +56,8 @@ public class PanelStack : MonoBehaviour
 
         if (GetTopPanel(out info) == true)
         {
-            // The stack entry found is not used for the result; UIManager supplies the panel
-            // returned.
-            return UIManager.GetPanelScript<PanelLogic>();
+            // The panel of the top stack entry is returned.
+            return info.panel;
         }
 
         return null;
