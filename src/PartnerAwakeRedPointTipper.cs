@@ -36,6 +36,8 @@ public class PartnerAwakeRedPointTipper : RPTTreeNode
             for (int j = 0; j < temp.Length; j++)
             {
                 string[] temp2 = temp[j].Split(new char[] { ':' });
+                if (temp2.Length < 2)
+                    continue;
 
                 // The first pair for a partner creates its inner map; later pairs add to it. An
                 // item ID repeated for the same partner makes Dictionary.Add throw.
