@@ -193,11 +193,15 @@ public class PartnerFightPanel : PanelLogic
             Extensions.AttachTo(item.transform, partnerItemList2, true);
             item.SetActive(true);
         }
-        // The list is hidden when empty, and nothing here shows it again. The slot click also uses
+        // The list is hidden when empty and shown again once it has items. The slot click also uses
         // childCount to decide whether the picker can open.
         if (partnerItemList2.childCount == 0)
         {
             partnerItemList2.gameObject.SetActive(false);
+        }
+        else
+        {
+            partnerItemList2.gameObject.SetActive(true);
         }
 
         partnerItemList2.GetComponent<GridLayoutGroup>().enabled = false;
