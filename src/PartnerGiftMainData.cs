@@ -19,8 +19,8 @@ public class PartnerGiftMainData : TemplateDict<string, PartnerGiftMainTpl>
 			PartnerGiftMainTpl TemplateItem = GetTemplate(key);
 
 			// Each entry may be "id:extra"; only the part before ':' is kept. An empty TalentList
-			// leaves giftArray null, and this loop then throws.
-			for (int i = 0; i < TemplateItem.giftArray.Length; ++i)
+			// leaves giftArray null, and this loop then adds nothing.
+			for (int i = 0; TemplateItem.giftArray != null && i < TemplateItem.giftArray.Length; ++i)
 			{
 				GiftIDList.Add(TemplateItem.giftArray[i].Split(':')[0]);
 			}
