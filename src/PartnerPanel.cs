@@ -236,11 +236,12 @@ public class PartnerPanel : PanelLogic
     {
         List<PartnerRecordItem> listPartnerItem = ObjectManager.mRole.partnerRecordDate.GetPartnerDataRecordList();
         PartnerRecordItem selectItem = null;
-        // HideSelf does not return, so the loop below still reads listPartnerItem and will throw
-        // on null.
+        // HideSelf does not return, so the method returns here before the loop below reads
+        // listPartnerItem.
         if (listPartnerItem == null)
         {
             this.HideSelf();
+            return;
         }
 
         List<PartnerRecordItem> copylList = new List<PartnerRecordItem>();
