@@ -419,8 +419,8 @@ public class PartnerMainData : TemplateDict<string, PartnerMainTpl>
 				result = 1;
 				return item.partnerID;
 			}
-			// Assumes at least two awaken items; a row with only one throws here.
-			if (itemID.Equals(substeItemIDs[1]))
+			// Rows with only one awaken item have no second item to check.
+			if (substeItemIDs.Length > 1 && itemID.Equals(substeItemIDs[1]))
 			{
 				result = 2;
 				return item.partnerID;
