@@ -36,7 +36,7 @@ public sealed class PassiveSkillRecordData : RecordData<int, PassiveSkillRecordI
 	{
 		if (callBack != null)
 		{
-			passivitySkillUnLock.ClearCalls();
+			passivitySkillUnLock.RemoveCalls(callBack);
 		}
 	}
 
@@ -52,7 +52,7 @@ public sealed class PassiveSkillRecordData : RecordData<int, PassiveSkillRecordI
 	{
 		if (callBack != null)
 		{
-			passivitySkillModify.ClearCalls();
+			passivitySkillModify.RemoveCalls(callBack);
 		}
 	}
 
@@ -68,7 +68,7 @@ public sealed class PassiveSkillRecordData : RecordData<int, PassiveSkillRecordI
 	{
 		if (callBack != null)
 		{
-			resetPassiveSkill.ClearCalls();
+			resetPassiveSkill.RemoveCalls(callBack);
 		}
 	}
 
@@ -82,7 +82,7 @@ public sealed class PassiveSkillRecordData : RecordData<int, PassiveSkillRecordI
 
 	public void UnRegistMountSkillUpgradeCallBack(UserDelegate.OnCallBack callBack)
 	{
-		mountSkillUpgrade.ClearCalls();
+		mountSkillUpgrade.RemoveCalls(callBack);
 	}
 
 	public void RegistGuildSkillUpgradeCallBack(UserDelegate.OnCallBack callBack)
