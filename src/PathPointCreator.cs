@@ -43,7 +43,7 @@ public class PathPointCreator : MonoBehaviour
         if (GameScene.mainScene == null)
             return;
         float height = GameScene.mainScene.SampleHeight(this.trans.position, 0, true);
-        GameObject prefab = null;
+        GameObject prefab = this.pointObj;
         GameObject gameObject =
             Object.Instantiate(prefab.gameObject, new Vector3(0, height, 0), Quaternion.identity) as GameObject;
         gameObject.transform.parent = this.trans;
