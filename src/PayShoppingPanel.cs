@@ -168,7 +168,7 @@ public class PayShoppingPanel : PanelLogic
     private List<LayoutElement> firstLevels;
     private Dictionary<string, GameObject> slp;
     /// <summary>
-    /// These lists only exist after CreatPanel. HideCommercePanel assumes it has run at least once.
+    /// These lists start empty in InitCommercePanel and are rebuilt by CreatPanel.
     /// </summary>
     private List<GameObject> secondList;
     private List<GameObject> firstList;
@@ -225,6 +225,8 @@ public class PayShoppingPanel : PanelLogic
         copperText = FindChild<Text>(commerceRoot, "CopperText");
 
         firstLevels = new List<LayoutElement>();
+        secondList = new List<GameObject>();
+        firstList = new List<GameObject>();
         ownedItems = new DictionaryEx<string, PackDataViewBaseItem>();
 
         sellRate = GameConfigManager.GetFloatVal("CommerceSellRate");
@@ -684,12 +686,11 @@ public class PayShoppingPanel : PanelLogic
             selecteItem.gameObject.SetActive(true);
             selecteItem.AttachTo(item.transform);
         }
-        // With nothing chosen, the first row that binds auto-selects itself. This reads info.rate,
-        // so that row's id must exist in commerceInfos.
-        if (string.IsNullOrEmpty(selectedBuyItemID) && index == 0) 
+        // With nothing chosen, the first row that binds auto-selects itself when its id exists in
+        // commerceInfos.
+        if (string.IsNullOrEmpty(selectedBuyItemID) && index == 0 && info != null) 
         {
-            // info is null here when the id has no server data, so the item needs an entry in
-            // commerceInfos.
+            // info is set here because the id has server data in commerceInfos.
             SelecteItem(itemInfo, info.rate, price, left, item.transform);
         }
     }
@@ -2665,7 +2666,7 @@ void HideVipPanel()
                     m_characterTabActions[3]();
                     break;
                 case ShopPanelTab.VIP:
-                    m_characterTabActions[0]();
+                    m_characterTabActions[2]();
                     break;
                 case ShopPanelTab.Commerce:
                     m_characterTabActions[1]();
