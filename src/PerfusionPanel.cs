@@ -142,11 +142,20 @@ public class PerfusionPanel : PanelLogic
         // The current, next and cost icons come from the shared NormalItem pool and are returned
         // to it here.
         if (curNormalItem != null)
+        {
             UIManager.RecycleCommonUI<NormalItem>(PoolManagerUtils.PoolKey.Prefab_NormalItem, curNormalItem.gameObject);
+            curNormalItem = null;
+        }
         if (nextNormalItem != null)
+        {
             UIManager.RecycleCommonUI<NormalItem>(PoolManagerUtils.PoolKey.Prefab_NormalItem, nextNormalItem.gameObject);
+            nextNormalItem = null;
+        }
         if (enchantCostItem != null)
+        {
             UIManager.RecycleCommonUI<NormalItem>(PoolManagerUtils.PoolKey.Prefab_NormalItem, enchantCostItem);
+            enchantCostItem = null;
+        }
 
     }
 
@@ -210,6 +219,8 @@ public class PerfusionPanel : PanelLogic
         List<System.Object> enchantProps = new List<System.Object>();
         if (!bNext)
         {
+            if (curNormalItem != null)
+                UIManager.RecycleCommonUI<NormalItem>(PoolManagerUtils.PoolKey.Prefab_NormalItem, curNormalItem.gameObject);
             curNormalItem = UIManager.CreateNormalItem(enchantingInfo, 1);
             curNormalItem.transform.AttachTo(ItemPoint);
             textName.text = ObjectManager.mRole.GetColorName(enchantingInfo);
@@ -234,6 +245,8 @@ public class PerfusionPanel : PanelLogic
             {
                 textName.text = ObjectManager.mRole.GetColorName(nextEnchantInfo);
                 enchantProps = UtilsProp.GetEnchantBaseProperty(nextEnchantInfo);
+                if (nextNormalItem != null)
+                    UIManager.RecycleCommonUI<NormalItem>(PoolManagerUtils.PoolKey.Prefab_NormalItem, nextNormalItem.gameObject);
                 nextNormalItem = UIManager.CreateNormalItem(nextEnchantInfo, 1);
                 nextNormalItem.transform.AttachTo(ItemPoint);
                 enchantMax.gameObject.SetActive(false);
@@ -293,7 +306,7 @@ public class PerfusionPanel : PanelLogic
             upgradePanel.gameObject.SetActive(false);
             normalPanel.gameObject.SetActive(true);
 
-            allPerfusionBagList = FreshAllEnchanting(); //获取所有可用灌注的魂石
+            allPerfusionBagList = FreshAllEnchanting() ?? new List<PackDataViewBaseItem>(); //获取所有可用灌注的魂石
             OnRefreshExp(bTween);   //刷新经验
             ShowSelectedPerfusion();    //显示灌注界面
         }
@@ -305,6 +318,7 @@ public class PerfusionPanel : PanelLogic
         if (enchantCostItem != null)
         {
             UIManager.RecycleCommonUI<NormalItem>(PoolManagerUtils.PoolKey.Prefab_NormalItem, enchantCostItem);
+            enchantCostItem = null;
         }
         enchantItem.SetActive(false);
 
@@ -488,9 +502,9 @@ public class PerfusionPanel : PanelLogic
              }
              else
              {
-                 // A stone may be added while the total is still below the need. The stone that
-                 // crosses the need is accepted, so the selection can overshoot it.
-                 if (IsNeedMoreExp(curSelectedDic))
+                 // A stone may be added while the total is still below the need and a slot is
+                 // free. The stone that crosses the need is accepted, so the selection can overshoot it.
+                 if (IsNeedMoreExp(curSelectedDic) && curSelectedDic.Count < perfusionNum)
                  {
                      curSelectedDic.Add(allPerfusionBagList[index].uniqueId, allPerfusionBagList[index]);
                      ImgSelect.SetActive(true);
@@ -725,8 +739,8 @@ public class PerfusionPanel : PanelLogic
     }
 
     /// <summary>
-    /// Lower class comes first. Within the comparison, the higher soul point comes first. It
-    /// returns 0 only when either template is missing.
+    /// Lower class comes first. Within the same class, the higher soul point comes first. It
+    /// returns 0 when either template is missing or both are equal.
     /// </summary>
     private int SortEnchantFunction(PackDataViewBaseItem enchant1, PackDataViewBaseItem enchant2)
     {
@@ -734,11 +748,9 @@ public class PerfusionPanel : PanelLogic
         EnchantingInfo enchantingInfo2 = TemplateManager.GetTemplateData<EnchantingData>().GetTemplate(enchant2.itemInfo.strID);
         if (enchantingInfo1 != null && enchantingInfo2 != null)
         {
-            if (enchantingInfo1.iSoulClass > enchantingInfo2.iSoulClass)
-                return 1;
-            if (enchantingInfo1.iSoulPoint > enchantingInfo2.iSoulPoint)
-                return -1;
-            return 1;
+            if (enchantingInfo1.iSoulClass != enchantingInfo2.iSoulClass)
+                return enchantingInfo1.iSoulClass.CompareTo(enchantingInfo2.iSoulClass);
+            return enchantingInfo2.iSoulPoint.CompareTo(enchantingInfo1.iSoulPoint);
         }
         return 0;
     }
