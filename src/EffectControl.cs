@@ -80,15 +80,20 @@ public class EffectControl : MonoBehaviour
     {
         foreach (List<CacheEffectObj> list in EffectControl.mObjEffectDic.Values)
         {
-            foreach (CacheEffectObj item in list)
-            {
-                if (item.effects != null)
-                {
-                    item.effects.Remove(o);
-                }
-            }
+            EffectControl.RemoveCachedEffect(list, o);
         }
         EffectControl.DestroyEffect(o);
+    }
+
+    private static void RemoveCachedEffect(List<CacheEffectObj> list, GameObject o)
+    {
+        foreach (CacheEffectObj item in list)
+        {
+            if (item.effects != null)
+            {
+                item.effects.Remove(o);
+            }
+        }
     }
 
     /// <summary>
@@ -113,13 +118,7 @@ public class EffectControl : MonoBehaviour
             List<CacheEffectObj> objList;
             if (cObj != null && EffectControl.mObjEffectDic.TryGetValue(cObj, out objList))
             {
-                foreach (CacheEffectObj item in objList)
-                {
-                    if (item.effects != null)
-                    {
-                        item.effects.Remove(o);
-                    }
-                }
+                EffectControl.RemoveCachedEffect(objList, o);
             }
         }
         // Keeps the counter from going negative, for example after EffectLoader.Clear zeroed it

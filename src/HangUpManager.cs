@@ -54,10 +54,8 @@ public class HangUpManager
             else
             {//关闭挂机
                 machine.target.target = null;
-                TimerManager.Destroy("BloodBottleUpdate");
-                GameSceneManager.mSceneChanged.RemoveCalls(CloseHangup);
+                RemoveHangupHooks();
                 TimerManager.Destroy("OnLineHangUp");
-                BindPropManager.UnBindProp(ObjectManager.mRole, "Dead", SetDead);
             }
             if (null != hangupCallback) hangupCallback(CRoleObject.QinggongLockType.HangUpLock, value);
 
@@ -79,6 +77,16 @@ public class HangUpManager
         Hangup = false;
     }
 
+    /// <summary>
+    /// Removes the potion timer and the scene-change and death hooks that starting hang-up adds.
+    /// </summary>
+    static void RemoveHangupHooks()
+    {
+        TimerManager.Destroy("BloodBottleUpdate");
+        GameSceneManager.mSceneChanged.RemoveCalls(CloseHangup);
+        BindPropManager.UnBindProp(ObjectManager.mRole, "Dead", SetDead);
+    }
+
     public static void UnInit()
     {
         finding = null;
@@ -91,9 +99,7 @@ public class HangUpManager
 
         if (hangup)
         {
-            TimerManager.Destroy("BloodBottleUpdate");
-            GameSceneManager.mSceneChanged.RemoveCalls(CloseHangup);
-            BindPropManager.UnBindProp(ObjectManager.mRole, "Dead", SetDead);
+            RemoveHangupHooks();
         }
         // Sets the field directly, skipping the setter, whose null-skill guard would return before
         // this.
