@@ -683,8 +683,7 @@ public class MinimapController
     {
         if (!inited)
             return;
-        if (firstCameraControl != null)
-            firstCameraControl.drugRotateAction = null;
+        firstCameraControl.drugRotateAction = null;
         foreach (GameObject tempGo in unitsForMark.Keys)
         {
             GameObject.Destroy(tempGo);

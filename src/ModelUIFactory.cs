@@ -182,10 +182,6 @@ public class ModelUIFactory
     /// </summary>
     public static string loadingSceneName = string.Empty;
 
-    /// <summary>
-    /// count 
-    /// </summary>
-    private static int countNum = 0;
     private static float renderTextureOffSet   = 1000;
     /// <summary>
     /// create main role model
@@ -490,7 +486,6 @@ public class ModelUIFactory
         // This destroys any models from the previous set and sizes the slot array to the new
         // count.
         info.InitModel(modelInfos.Length);
-        countNum = 0;
         for (int i = 0; i < modelInfos.Length; i++)
         {
             // A copy of the loop variable is taken so that each callback keeps its own slot index.
@@ -519,16 +514,15 @@ public class ModelUIFactory
     /// </summary>
     private static void LoadRoleModelsComplete(GameObject modelIns, int index, int maxNum, UIModelsInfo info, GameObject modelParent, GameObject mouseSpinParent, Action<UIModelsInfo> callback, ModelRenderType type)
     {
-        // A null model returns before countNum is incremented, so if any one load yields null the
+        // A null model returns before its slot is filled, so if any one load yields null the
         // count never reaches maxNum and neither the callback nor the assembly runs.
         if (modelIns == null)
         {
             return;
         }
         info.AddModel(modelIns, index);
-        // countNum is static and shared by every multi-model load, so completion is judged by
-        // this info's own filled slots instead.
-        countNum++;
+        // Completion is judged by this info's own filled slots, so two multi-model loads running
+        // at once do not count each other's completions.
         int filledNum = 0;
         for (int i = 0, count = info.oModels.Length; i < count; i++)
         {
