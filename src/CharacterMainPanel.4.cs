@@ -724,11 +724,11 @@ public partial class CharacterMainPanel : PanelLogic
         {
             if (info1.iSoulClass != info2.iSoulClass)
             {
-                return info1.iSoulClass > info2.iSoulClass ? -1 : 1;
+                return info2.iSoulClass.CompareTo(info1.iSoulClass);
             }
             else
             {
-                return info1.iSoulPoint > info2.iSoulPoint ? -1 : (info1.iSoulPoint < info2.iSoulPoint ? 1 : 0);
+                return info2.iSoulPoint.CompareTo(info1.iSoulPoint);
             }
         }
         return 0;
