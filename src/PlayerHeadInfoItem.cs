@@ -309,7 +309,7 @@ public class PlayerHeadInfoItem : SubPanelLogic
         {
             if (ObjectManager.mRole.npcsHeadState.ContainsKey(((CNpcObject)_obj).mNpcInfo.ID))
             {
-                SetTaskState(TaskStages.TASK_STAGE_NOTASK);
+                SetTaskState((TaskStages)ObjectManager.mRole.npcsHeadState[((CNpcObject)_obj).mNpcInfo.ID]);
             }
         }
 
@@ -397,6 +397,7 @@ public class PlayerHeadInfoItem : SubPanelLogic
             if (CNpcObject.bConvoyNpc(_obj))//护送比例
             {
                 BindPropManager.UnBindProp(_obj, "InccReward", RatioNumChanged);
+                BindPropManager.UnBindProp(_obj, "PrisName", PrisNameChanged);
             }
 
             // This exclusion list must match the one in SetBorderScore. Types that never bound
@@ -828,7 +829,7 @@ public class PlayerHeadInfoItem : SubPanelLogic
             }
             // Escorts and puppets handle their own enemy colour above, and custom NPCs and pets
             // never take the enemy colour here.
-            if (!isEscort && npco.mNpcInfo.Script != "PuppetNpc")
+            if (!isEscort && npco != null && npco.mNpcInfo != null && npco.mNpcInfo.Script != "PuppetNpc")
                 if (SkillDetermination.CheckIsEnemy(_obj) == MessageDefine.CampRela.NATION_BATTLE_ENEMY && npco.mNpcInfo.Script != "CustomNpc" && npco.mNpcInfo.Script != "PetNpc")
                 {
                     colorStr = "PlayerHeadText_1";
