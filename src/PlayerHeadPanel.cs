@@ -701,7 +701,7 @@ public class PlayerHeadPanel : PanelLogic
 
     public void SetRoleHIActive(bool bStart, bool bShowRole, bool bShowPlayer)
     {
-        // Players are shown only when both role and players are requested.
+        // During photo mode, players are shown only when both role and players are requested.
         bInShowRole = bShowRole && bShowPlayer;
 
         if (roleHeadInfo!=null)
@@ -722,7 +722,7 @@ public class PlayerHeadPanel : PanelLogic
                 {
                     if(ob is CPlayerObject)
                     {
-                        pair.Value.SetActive(bInShowRole);
+                        pair.Value.SetActive(bInShowRole || !bStart);
                     }
                     else if(ob is CNpcObject)
                     {
