@@ -288,7 +288,7 @@ public partial class PlayerMainPanel : PanelLogic
         selectedObjs = objs;
         // A null second slot means a single target, shown as the head; otherwise the list of names
         // is shown.
-        if (null == selectedObjs[1])
+        if (selectedObjs.Length == 1 || null == selectedObjs[1])
         {
             UpdateSelectedList(false);
             UpdateSelectedHead(true);
