@@ -519,7 +519,7 @@ public partial class PlayerMainPanel : PanelLogic
 
         // Keys that hold the activity-tip prefix are skipped; every other key must be a numeric
         // task id, and any entry whose task record is no longer valid is removed.
-        for (int i = 0; i < fastTaskInfos.mList.Count; i++)
+        for (int i = fastTaskInfos.mList.Count - 1; i >= 0; i--)
         {
             if (fastTaskInfos.mList[i].Contains(activityTipID))
                 continue;
@@ -713,7 +713,7 @@ public partial class PlayerMainPanel : PanelLogic
     {
         // The collect button hides itself once the role moves farther than collectdistance from
         // the target.
-        if (collectImage.transform.parent.parent.gameObject.activeInHierarchy && Vector2.Distance(collectTargetpos, ObjectManager.mRole.Position) > collectdistance)
+        if (collectImage.transform.parent.parent.gameObject.activeInHierarchy && MathUtils.Distance2D(collectTargetpos, ObjectManager.mRole.Position) > collectdistance)
         {
             collectImage.transform.parent.parent.gameObject.SetActive(false);
         }
@@ -796,7 +796,7 @@ public partial class PlayerMainPanel : PanelLogic
         ObjectManager.mRole.SetTempMountState(false);
         // A task whose collect image is "jz_02" goes through DoFire instead of the timed progress
         // bar, and the collect button's container is hidden first.
-        if (taskvo.CollectImage.Equals("jz_02"))
+        if ("jz_02".Equals(taskvo.CollectImage))
         {
             mbtnCollect.transform.parent.parent.gameObject.SetActive(false);
             ObjectManager.mRole.DoFire(taskvo, callFunc, taskdata, itemId);
@@ -835,12 +835,11 @@ public partial class PlayerMainPanel : PanelLogic
             // timers never drive the shared slider and progress fields.
             TimerManager.Destroy(collectTimerKey);
             collectSlider.value = 0;
-            // With a CDTime of zero the completion runs at once, yet the repeat timer below is
-            // still started with an end value of zero, so its first tick also reaches the end and
-            // calls OnCollectComplete with the same action.
+            // With a CDTime of zero the completion runs at once and no repeat timer is started.
             if (taskvo.CDTime == 0)
             {
                 OnCollectComplete(action);
+                return;
             }
             collectPro = 0f;
             collectProEndValue = taskvo.CDTime;
