@@ -40,30 +40,12 @@ public partial class PlayerMainPanel : PanelLogic {
         BindPropManager.UnBindProp(ObjectManager.mRole, "NationPost", CheckCallHelpState);
         BindPropManager.UnBindProp(ObjectManager.mRole, "GuildPosition", OnGuildPositionChange);
         BindPropManager.UnBindProp(ObjectManager.mRole, "Level", ShowFirstPayPanel);
-        BindPropManager.UnBindProp(ObjectManager.mRole, "PlayerFundFlag", (IGameSceneObject sceneObj) =>
-        {
-            RedPointHelp.UpdateRedPoint<PlayerMainPanel>(this);
-        });
-        BindPropManager.UnBindProp(ObjectManager.mRole, "SevenDailyChargeFlag", (IGameSceneObject sceneObj) =>
-        {
-            RedPointHelp.UpdateRedPoint<PlayerMainPanel>(this);
-        });
-        BindPropManager.UnBindProp(ObjectManager.mRole, "SevenConChargeProFalg", (IGameSceneObject sceneObj) =>
-        {
-            RedPointHelp.UpdateRedPoint<PlayerMainPanel>(this);
-        });
-        BindPropManager.UnBindProp(ObjectManager.mRole, "SevenConChargeGetFalg", (IGameSceneObject sceneObj) =>
-        {
-            RedPointHelp.UpdateRedPoint<PlayerMainPanel>(this);
-        });
-        BindPropManager.UnBindProp(ObjectManager.mRole, "CardPickedFlag", (IGameSceneObject sceneObj) =>
-        {
-            RedPointHelp.UpdateRedPoint<PlayerMainPanel>(this);
-        });
-        BindPropManager.UnBindProp(ObjectManager.mRole, "MonthCardEndDate", (IGameSceneObject sceneObj) =>
-        {
-            RedPointHelp.UpdateRedPoint<PlayerMainPanel>(this);
-        });
+        BindPropManager.UnBindProp(ObjectManager.mRole, "PlayerFundFlag", OnRedPointPropChange);
+        BindPropManager.UnBindProp(ObjectManager.mRole, "SevenDailyChargeFlag", OnRedPointPropChange);
+        BindPropManager.UnBindProp(ObjectManager.mRole, "SevenConChargeProFalg", OnRedPointPropChange);
+        BindPropManager.UnBindProp(ObjectManager.mRole, "SevenConChargeGetFalg", OnRedPointPropChange);
+        BindPropManager.UnBindProp(ObjectManager.mRole, "CardPickedFlag", OnRedPointPropChange);
+        BindPropManager.UnBindProp(ObjectManager.mRole, "MonthCardEndDate", OnRedPointPropChange);
         // Removes the pack-data callback added in OnRoleEnter so it does not fire after the scene
         // is left.
         ObjectManager.mRole.RemovePackDataUpdataCallBack(PackDataUpdataCallBack);
@@ -100,16 +82,21 @@ public partial class PlayerMainPanel : PanelLogic {
         BindPropManager.BindProp(ObjectManager.mRole, "GuildPosition", OnGuildPositionChange , true);
         // Level is the only property bound here with false as the last argument.
         BindPropManager.BindProp(ObjectManager.mRole, "Level", ShowFirstPayPanel , false);
-        BindPropManager.BindProp(ObjectManager.mRole, "PlayerFundFlag", (IGameSceneObject sceneObj) => { RedPointHelp.UpdateRedPoint<PlayerMainPanel>(this); }, true);
-        BindPropManager.BindProp(ObjectManager.mRole, "SevenDailyChargeFlag", (IGameSceneObject sceneObj) => { RedPointHelp.UpdateRedPoint<PlayerMainPanel>(this); }, true);
-        BindPropManager.BindProp(ObjectManager.mRole, "SevenConChargeProFalg", (IGameSceneObject sceneObj) => { RedPointHelp.UpdateRedPoint<PlayerMainPanel>(this); }, true);
-        BindPropManager.BindProp(ObjectManager.mRole, "SevenConChargeGetFalg", (IGameSceneObject sceneObj) => { RedPointHelp.UpdateRedPoint<PlayerMainPanel>(this); }, true);
-        BindPropManager.BindProp(ObjectManager.mRole, "CardPickedFlag", (IGameSceneObject sceneObj) => { RedPointHelp.UpdateRedPoint<PlayerMainPanel>(this); }, true);
-        BindPropManager.BindProp(ObjectManager.mRole, "MonthCardEndDate", (IGameSceneObject sceneObj) => { RedPointHelp.UpdateRedPoint<PlayerMainPanel>(this); }, true);
+        BindPropManager.BindProp(ObjectManager.mRole, "PlayerFundFlag", OnRedPointPropChange, true);
+        BindPropManager.BindProp(ObjectManager.mRole, "SevenDailyChargeFlag", OnRedPointPropChange, true);
+        BindPropManager.BindProp(ObjectManager.mRole, "SevenConChargeProFalg", OnRedPointPropChange, true);
+        BindPropManager.BindProp(ObjectManager.mRole, "SevenConChargeGetFalg", OnRedPointPropChange, true);
+        BindPropManager.BindProp(ObjectManager.mRole, "CardPickedFlag", OnRedPointPropChange, true);
+        BindPropManager.BindProp(ObjectManager.mRole, "MonthCardEndDate", OnRedPointPropChange, true);
 
         ObjectManager.mRole.taskRecordData.RegistCallback(OnNewTaskQG);
         ObjectManager.mRole.AddPackDataUpdataCallBack(PackDataUpdataCallBack);
 
+    }
+
+    private void OnRedPointPropChange(IGameSceneObject sceneObj)
+    {
+        RedPointHelp.UpdateRedPoint<PlayerMainPanel>(this);
     }
 
     /// <summary>
