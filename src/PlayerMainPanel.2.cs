@@ -479,6 +479,7 @@ public partial class PlayerMainPanel : PanelLogic
 
         // Running tweens are killed first so that an earlier slide cannot fight the slide back to
         // y = 0.
+        RightTopElem.gameObject.SetActive(true);
         RightTopElem.GetComponent<RectTransform>().DOKill();
         RightTopElem.GetComponent<RectTransform>().DOAnchorPosY(0, 0.2f);
     }
