@@ -148,6 +148,7 @@ public partial class PlayerMainPanel : PanelLogic
             }
             borderCollectSlider.gameObject.SetActive(false);
             GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_STATE_BANQUET, 3); // 解除交互状态
+            needCheckState = false;
         }
     }
 
@@ -508,6 +509,7 @@ public partial class PlayerMainPanel : PanelLogic
         WorldBossManager.SceneBossInfoCallBack.RemoveCalls(QuerySceneBossCallBack);
         WorldBossManager.SceneSingleBossInfoCallBack.RemoveCalls(SingleBossStateChangeCallBack);
         ObjectManager.mRole.CanUseQinggong(true);
+        GameSceneManager.mSceneChanged.RemoveCalls(OnExitBossScene);
     }
 
     public void OnInfoReceived(string npcId, int time)
