@@ -163,15 +163,18 @@ public partial class PlayerMainPanel : PanelLogic
         //死亡回调
         if (bossState == 3)
         {
-            // Teardown runs only when both the dynamic unit and the effect exist. If the effect
-            // has not finished loading, the collision unit is left in place.
-            if (mDynamic != null && effectObj != null)
+            // The dynamic unit and the effect are torn down separately, so a missing effect does
+            // not leave the collision unit in place.
+            if (mDynamic != null)
             {
                 mDynamic.SetCustomCollision(false);
                 GameSceneManager.scene.RemoveDynamicUnit(mDynamic, true, false);
+                mDynamic = null;
+            }
+            if (effectObj != null)
+            {
                 DestroyUtils.GameDestory(effectObj);
                 effectObj = null;
-                mDynamic = null;
             }
         }
         //开始回调
@@ -245,9 +248,9 @@ public partial class PlayerMainPanel : PanelLogic
                 GameObject effectTempObj = args[0] as GameObject;
                 if (effectTempObj != null)
                 {
-                    // The effect is only created when effectObj is null, so a repeated start
-                    // callback does not stack a second effect.
-                    if (effectObj == null)
+                    // The effect is only created when effectObj is null and the boss is not dead,
+                    // so a repeated start callback does not stack a second effect.
+                    if (effectObj == null && bossState != 3)
                     {
                         GameObject tempObj = CacheObjects.Instantiate(effectTempObj, Vector3.zero, Quaternion.identity) as GameObject;
                         Vector3 pos = Vector3.zero;
@@ -267,6 +270,11 @@ public partial class PlayerMainPanel : PanelLogic
                 }
             }, LoadedWeight.Low, TYPERES.ETE_PREFAB);
 
+        if (mDynamic != null)
+        {
+            mDynamic.SetCustomCollision(false);
+            GameSceneManager.scene.RemoveDynamicUnit(mDynamic, true, false);
+        }
         mDynamic = GameSceneManager.scene.CreateDynamicUnit(ObjectManager.mRole.Nation == (int)CampType.JIANG ? bossData.jianghuEffectPos : bossData.chaotingEffectPos,
                                    ResourceDefine.OtherPath + "RoleRoot", 0.2f, 0, -1);
 
@@ -584,13 +592,9 @@ public partial class PlayerMainPanel : PanelLogic
                         break;
                 }
             }
-            // RemoveListener is given a new lambda, which is not the same delegate as the one
-            // added earlier, so nothing is removed. Each call to this method adds one more click
+            // Earlier click handlers are cleared first, so each call leaves exactly one click
             // handler.
-            btn.onClick.RemoveListener(() =>
-            {
-                RePathfing(tempDatas);
-            });
+            btn.onClick.RemoveAllListeners();
             btn.onClick.AddListener(() =>
             {
                 RePathfing(tempDatas);
