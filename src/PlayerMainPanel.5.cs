@@ -160,11 +160,10 @@ public partial class PlayerMainPanel : PanelLogic
                             info.bufferID = bufferid;
                             info.bufferClient = TemplateManager.GetTemplateData<BufferClientData>().GetTemplate(bufferid);
                             // A buff whose template hides it from the UI is never added to
-                            // buffDataViewObjectItems. This return also ends the scan, so slots
-                            // after it are not read in this pass.
+                            // buffDataViewObjectItems. The scan then moves on to the next slot.
                             if (info.bufferClient.IfShowOnUI == 0)
                             {
-                                return;
+                                continue;
                             }
                             Instance.Get<BufferDataView>().buffDataViewObjectItems.Add(testobject.GetIdent(),info);
                             BuffAddCallBack(info);
@@ -694,7 +693,7 @@ public partial class PlayerMainPanel : PanelLogic
         long curStage = curExp;
         // The check is strictly greater than, so exactly 300 of 300 stays as a full stage instead
         // of wrapping to 0.
-        while (curStage > maxExp / 3)
+        while (maxExp / 3 > 0 && curStage > maxExp / 3)
         {
             curStage = curStage - maxExp / 3;
         }
@@ -703,7 +702,7 @@ public partial class PlayerMainPanel : PanelLogic
         expSlider.maxValue = maxExp / 3;
         // The integer expression multiplies before dividing, so the percentage is truncated rather
         // than rounded.
-        expNum.text = curStage * 300 / maxExp + "%";
+        expNum.text = (maxExp > 0 ? curStage * 300 / maxExp : 0) + "%";
         // Experience changes also rerun the full level refresh.
         OnLevelChanged(sceneObj);
     }
