@@ -272,12 +272,11 @@ public class PlayerSettingPanel : PanelLogic
             return;
         }
         bool music = (bool)args[0];
-        // When effects are turned off the slider is locked and the stored volume is passed on
-        // again rather than zero.
+        // When effects are turned off the slider is locked and the effect volume is set to zero.
         if(!music)
         {
             effectSlider.interactable = false;
-            Instance.Get<SoundControl>().BackSoundChange(SystemSetting.SoundVoice);
+            Instance.Get<SoundControl>().BackSoundChange(0f);
         }
         else
         {
