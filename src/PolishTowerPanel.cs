@@ -141,6 +141,7 @@ public class PolishTowerPanel : PanelLogic
     void TowerSweepNumCallBack(IGameSceneObject sceneObj)
     {
         curTower = Mathf.Clamp(ObjectManager.mRole.towerRecordData.GetCurFloor(), 1, TemplateManager.GetTemplateData<PolishTowerData>().GetAll().Length);
+        if (isShowing) ShowBaseInfo(curTower);
         ShowSweepState();
     }
 
