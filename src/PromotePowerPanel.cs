@@ -79,10 +79,10 @@ public class PromotePowerPanel : PanelLogic
     }
     private void InitTotalType()
     {
-        // Tab buttons are created on every open and never destroyed in OnClose, so they build up
-        // across opens; the first type must exist or types[0] throws.
+        // Tab buttons are kept across opens and only the missing ones are created; the first type
+        // must exist or types[0] throws.
         List<int> types = TemplateManager.GetTemplateData<PromoteActivityData>().GetTotalType();
-        for (int i = 0; i < types.Count; i++)
+        for (int i = btnPrefabList.Count; i < types.Count; i++)
         {
             // The loop value is copied into a local so each button's closure keeps its own type.
             int type = types[i];
@@ -124,10 +124,16 @@ public class PromotePowerPanel : PanelLogic
             evaluateText.text = TextManager.GetUIString("PromotePanel_Perfect");
         }
 
+        for (int i = 0; i < levelPrefabList.Count; i++)
+        {
+            GameObject.Destroy(levelPrefabList[i]);
+        }
+        levelPrefabList.Clear();
         TplPromoteStage[] list = TemplateManager.GetTemplateData<PromoteStageData>().data;
         for (int i = 0; i < list.Length; i++)
         {
             GameObject ins = GameObject.Instantiate(levelBtnPrefab);
+            levelPrefabList.Add(ins);
             ins.SetActive(true);
             ins.transform.AttachTo(prefabContainer);
             GameObject light = ins.FindChild("btnLight");
