@@ -203,7 +203,7 @@ public class CountDownPrompt : PanelLogic
         PromptType promptData = PoolManagerUtils.PopObject<PromptType>(PoolManagerUtils.PoolKey.Object_PromptType);
         // Fixed layer 3 for every countdown prompt.
         promptData.layer = 3;
-        // An empty title keeps whatever title the pooled object already holds.
+        // An empty title keeps the empty title that Reset left on the pooled object.
         if (!string.IsNullOrEmpty(strTitle))
         {
             promptData.title = strTitle;

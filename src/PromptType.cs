@@ -81,7 +81,8 @@ public class PromptType : IDisposable, IObject
     public void Dispose()
     {
         // Returns this instance to the pool for reuse by ShowMsgBox. The object must not be used
-        // after this call.
+        // after this call. Its fields are cleared first, so the next prompt starts fresh.
+        Reset();
         PoolManagerUtils.PushObject<PromptType>(PoolManagerUtils.PoolKey.Object_PromptType, this);
     }
 
@@ -95,5 +96,16 @@ public class PromptType : IDisposable, IObject
         callback_cancel = null;
         okParam = null;
         cancelParam = null;
+        inputParam = null;
+        countDownTime = 0;
+        maxValue = 0;
+        minValue = 0;
+        steps = 0;
+        sureText = null;
+        cancelText = null;
+        bSpaceCancel = false;
+        limitTimeType = default(LimitTimeType);
+        limitTimeToClose = 0;
+        limitTimeCallBack = null;
     }
 }

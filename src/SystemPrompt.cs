@@ -287,8 +287,7 @@ public class SystemPrompt : PanelLogic
         UIManager.CreatePanel<SystemPrompt>(true);
 
 
-        // Pooled instances pass through Reset, but Reset does not clear sureText, cancelText,
-        // bSpaceCancel or the countdown fields. Every field is therefore set explicitly below.
+        // Pooled instances pass through Reset when disposed; every field is still set below.
         PromptType data = PoolManagerUtils.PopObject<PromptType>(PoolManagerUtils.PoolKey.Object_PromptType);
         // Layer 3 is the value that setting top to false gives. It overrides the 5 that Reset
         // sets.
