@@ -24,6 +24,7 @@ public class ThirdRoleData
         bFinish = false;
         curCount = 0;
         mVarLists = new Dictionary<int, VarList>();
+        fullData = null;
     }
     /// <summary>
     /// Slot 1 of each part is the total part count and slot 2 its index; parts must arrive in order
