@@ -147,24 +147,24 @@ public class QualitySelectPanel : PanelLogic
         selectGo.gameObject.SetActive(true);
         // Picking a level resets the screen count to that level's default, and image effects are
         // set to match, off only for Super Low.
-        SystemSetting.ScreenCount = SystemSetting.GetDefaultScreenCount(quality);
+        if (bClick) SystemSetting.ScreenCount = SystemSetting.GetDefaultScreenCount(quality);
         switch (quality)
         {
             case GameQuality.SUPER_LOW:
                 selectGo.AttachTo(btnLevelSuperLow.transform, true);
-                SystemSetting.ImageEffectSwitch = false;
+                if (bClick) SystemSetting.ImageEffectSwitch = false;
                 break;
             case GameQuality.LOW:
                 selectGo.AttachTo(btnLevelLow.transform, true);
-                SystemSetting.ImageEffectSwitch = true;
+                if (bClick) SystemSetting.ImageEffectSwitch = true;
                 break;
             case GameQuality.MIDDLE:
                 selectGo.AttachTo(btnLevelMid.transform, true);
-                SystemSetting.ImageEffectSwitch = true;
+                if (bClick) SystemSetting.ImageEffectSwitch = true;
                 break;
             case GameQuality.HIGH:
                 selectGo.AttachTo(btnLevelHigh.transform, true);
-                SystemSetting.ImageEffectSwitch = true;
+                if (bClick) SystemSetting.ImageEffectSwitch = true;
                 break;
             default:
                 break;
