@@ -299,6 +299,7 @@ public class RankPanel : PanelLogic
         switch (selectedType.RankName)
         {
             case "pet_rank_list":
+            case "pet_rank_list_seven":
                 text1.text = UtilTools.StringBuilder(new object[] { ObjectManager.mRole.GetPartnerColorNameStr(data[index].petId), "(", roleName, ")" });
                 break;
             default:
@@ -318,6 +319,7 @@ public class RankPanel : PanelLogic
                     
                 break;
             case "pet_rank_list":
+            case "pet_rank_list_seven":
                 playerTitle.text = data[index].petScore.ToString();
                 break;
             case "player_fight_power_rank_list":
@@ -333,6 +335,7 @@ public class RankPanel : PanelLogic
         switch (selectedType.RankName)
         {
             case "pet_rank_list":
+            case "pet_rank_list_seven":
                 playerHeadInfo.SetActive(false);
                 petHeadInfo.SetActive(true);
                 string petId = data[index].petId;
@@ -424,8 +427,6 @@ public class RankPanel : PanelLogic
                     "player_nation", (Int32)CampType.CHAO);
                 break;
         }
-        //准备全服的排名数据
-        RankManager.QueryRankProp(1, selectedType.RankName, selectedType.Index + 1, selectedType.Count, on_rank_callback);
     }
 
     protected void on_rank_self_server_callback(VarList args, Int32 row, Int32 col, Int32 index, Int32 start)
