@@ -89,7 +89,7 @@ public class RankRewardTpl : ITemplate<int>
         string temp = string.Empty;
         // Item is optional, but Capital must be present; a null or empty Capital makes Split or
         // the count parse throw.
-        if (ItemReward != null)
+        if (!string.IsNullOrEmpty(ItemReward))
         {
             temp = TemplateUtilTools.StringBuilder(CapitalReward,  ",", ItemReward);
         }
