@@ -38,8 +38,8 @@ namespace RedPoint
                 return;
             }
 
-            // The unlock checked here is Melt, not the Enchant set in OnInit.
-            if (ObjectManager.mRole.CheckFuncActivity(CRoleObject.FuncType.Melt, false) == true)
+            // The unlock checked here is Enchant, the same as set in OnInit.
+            if (ObjectManager.mRole.CheckFuncActivity(CRoleObject.FuncType.Enchant, false) == true)
             {
                 // A null enchant info means the target has no enchant yet, so any matching
                 // enchanting item can be applied.
