@@ -146,6 +146,10 @@ namespace RedPoint
                     // UnlockItems has the form "itemId:count" and is read even when empty. A fee
                     // such as "1:500" needs 500 of currency type 1.
                     string[] arrString = dressInfo[i].UnlockItems.Split(":"[0]);
+                    if (arrString.Length < 2)
+                    {
+                        continue;
+                    }
                     long costValue = ObjectManager.mRole.GetItemCountByItemId(arrString[0]);
                     if (costValue < UtilTools.IntParse(arrString[1]))
                     {
