@@ -28,8 +28,7 @@ namespace RedPoint
                 ObjectManager.mRole.mDataObject.QueryPropString("GuildName", ref guildName);
                 // 添加事件响应监听
                 BindPropManager.BindProp(ObjectManager.mRole, "GuildName", OnGuildNameChange);
-                // The GuildName binding is never unbound in UnsetListeners; only this callback is
-                // removed.
+                // The GuildName binding and this callback are both removed in UnsetListeners.
                 ObjectManager.mRole.guildRedPointBossDonateCallBack.AppendCalls(OnRedPointChange);
 
             }
@@ -40,6 +39,7 @@ namespace RedPoint
         {
             if(ObjectManager.mRole!=null)
             {
+                BindPropManager.UnBindProp(ObjectManager.mRole, "GuildName", OnGuildNameChange);
                 ObjectManager.mRole.guildRedPointBossDonateCallBack.RemoveCalls(OnRedPointChange);
             }
         }
