@@ -44,7 +44,7 @@ namespace RedPoint
         }
         protected override void OnEvaluate()
         {
-            Update(true);
+            Update(fightList.Count > 0);
         }
 
         protected override void OnRefreshPanel()
@@ -133,7 +133,6 @@ namespace RedPoint
                             // while waiting.
                             if (curItem.bGetAward == 0)
                             {
-                                ForceRefresh();
                                 if (!fightList.Contains(curItem.apprenticeName))
                                 {
                                     fightList.Add(curItem.apprenticeName);
@@ -142,6 +141,7 @@ namespace RedPoint
                                         figthedList.Remove(curItem.apprenticeName);
                                     }
                                 }
+                                ForceRefresh();
                             }
                         }, 
                             item.apprenticeName);
