@@ -62,6 +62,7 @@ namespace RedPoint
             if (item.type != tpl.Type)
                 return;
             data = item;
+            SetRefreshTime();
             ForceRefresh();
         }
 
