@@ -17,20 +17,24 @@ namespace RedPoint
         protected override void OnEvaluate()
         {
             base.OnEvaluate();
-            // Once a task update has arrived, only that latest task decides the state.
+            bool anyFull = false;
+            List<TaskRecordItem> taskitems = ObjectManager.mRole.taskRecordData.GetTaskList(TaskType.Type.QUEST_TYPE_WEEK_CAMP);
+            for (int i = 0; i < taskitems.Count; i++)
+            {
+                // Any weekly task with full progress turns the badge on.
+                if (taskitems[i].curProgress == taskitems[i].totalProgress)
+                {
+                    anyFull = true;
+                }
+            }
+            // A task update that has arrived counts alongside every weekly task in the list.
             if (taskItem.Values.IsValid())
             {
-                Update(taskItem.curProgress == taskItem.totalProgress);
+                Update(anyFull || taskItem.curProgress == taskItem.totalProgress);
             }
             else
             {
-                List<TaskRecordItem> taskitems = ObjectManager.mRole.taskRecordData.GetTaskList(TaskType.Type.QUEST_TYPE_WEEK_CAMP);
-                for (int i = 0; i < taskitems.Count; i++)
-                {
-                    // Without a cached task, each task overwrites the result, so only the last
-                    // task in the list decides.
-                    Update(taskitems[i].curProgress == taskitems[i].totalProgress);
-                }
+                Update(anyFull);
             }
         }
 
