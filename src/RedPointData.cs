@@ -99,7 +99,8 @@ public class RedPointStrcut
 
     public void Release()
     {
-        PoolManagerUtils.PushPrefab(RedPointManage.redPointPath, RedPointManage.RedPrefab);
+        if (redObj != null)
+            PoolManagerUtils.PushPrefab(RedPointManage.redPointPath, redObj);
         parent = null;
         redObj = null;
         // With needShow cleared, UpdateShow does nothing until Add assigns a new condition.
