@@ -104,9 +104,9 @@ public class ResetEffectBehavior : MonoBehaviour
             for (int i = 0; i < psArray.Length; i++)
             {
                 ParticleSystem p = psArray[i];
-                // Systems that play on awake are left alone; the others are stopped, cleared,
-                // rewound and restarted.
-                if (p != null && !p.playOnAwake)
+                // Systems that play on awake are stopped, cleared, rewound and restarted; the
+                // others are left alone.
+                if (p != null && p.playOnAwake)
                 {
                     p.Stop();
                     p.Clear();
