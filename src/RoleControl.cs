@@ -432,6 +432,8 @@ public class RoleControl : MonoBehaviour
 			return;
 
 		mbAutoTargetPos = vDestPos;
+		mvAutoDestPos = vDestPos;
+		miBlockTick = 0;
 		mAutoCompleteBackFun = callbackFun;
 
 		mRole = ObjectManager.mRole;
@@ -570,7 +572,7 @@ public class RoleControl : MonoBehaviour
 		if(miBlockTick < 8)
 			return;
 
-		AutoFindPath(mvAutoDestPos, mAutoCompleteBackFun);
+		AutoFindPath(mvAutoDestPos, mAutoCompleteBackFun, true);
     }
 
 
