@@ -72,23 +72,22 @@ public class RoleEquipDataView : DataViewListener
         ItemInfo itemEquipInfo = UtilsProp.GetItemInfo(strTemplateID, 0);
         
         
-        // The cast to EquipItemInfo runs before the null check below, so a null lookup result
-        // fails here rather than being skipped.
+        // Equipment-specific fields are only written when the lookup returns EquipItemInfo.
         int addPackage = 0;
         itemObj.QueryPropInt("AddPackage", ref addPackage);
-        ((EquipItemInfo)itemEquipInfo).strAddPackage = addPackage;
+        if (itemEquipInfo is EquipItemInfo) ((EquipItemInfo)itemEquipInfo).strAddPackage = addPackage;
 
         string modifyAddPackage = string.Empty;
         itemObj.QueryPropString("ModifyAddPackage", ref modifyAddPackage);
-        ((EquipItemInfo)itemEquipInfo).strModifyPackage = modifyAddPackage;
+        if (itemEquipInfo is EquipItemInfo) ((EquipItemInfo)itemEquipInfo).strModifyPackage = modifyAddPackage;
 
 
-        if (itemEquipInfo != null)
+        if (itemEquipInfo is EquipItemInfo)
         {
             equipItem.index = UtilsProp.GetEquipPosition(((EquipItemInfo)itemEquipInfo).strEquipType);
         }
 
-        itemEquipInfo.strID = strTemplateID;
+        if (itemEquipInfo != null) itemEquipInfo.strID = strTemplateID;
         equipItem.itemInfo = itemEquipInfo;
         
         // Refine records are keyed by equip slot, so index must be set from the template before
@@ -114,7 +113,7 @@ public class RoleEquipDataView : DataViewListener
         }
         // Battle ability is computed after the entry is stored and before RoleEquipmentInfo is
         // notified, so handlers see the finished item.
-        equipItem.battleAbility = UtilsProp.GetSelfEquipBattleAbility((EquipItemInfo)itemEquipInfo, true);
+        if (itemEquipInfo is EquipItemInfo) equipItem.battleAbility = UtilsProp.GetSelfEquipBattleAbility((EquipItemInfo)itemEquipInfo, true);
         Instance.Get<RoleEquipmentInfo>().OnRoleEquipViewAddObject(view_id, obj_index);
     
     }
