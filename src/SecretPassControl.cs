@@ -390,9 +390,8 @@ public class SecretPassControl : MonoBehaviour
             return;
         }
 
-        // The distance is carried over from the arrow loop into the story loop. A story point is
-        // picked only if it is nearer than the nearest arrow point, so curCGTriggerStep can keep
-        // its earlier value.
+        // The arrow step and the story step are each set to the point of their own list that is
+        // nearest the player.
         float distant = maxDis;
         Vector2 test = new Vector2(mRole.Position.x, mRole.Position.z);
         for (int i = 0; i < mSecretPassData.arrowCricle.Length; i++)
@@ -409,6 +408,7 @@ public class SecretPassControl : MonoBehaviour
             return;
         }
 
+        distant = maxDis;
         for (int j = 0; j < mSecretPassData.cgCricle.Length; j++)
         {
             if ((test - mSecretPassData.cgCricle[j].pos).magnitude < distant)
@@ -623,6 +623,7 @@ public class SecretPassControl : MonoBehaviour
                     else if (data.IsLoop == (byte) SCENE_CG.SCR_IS_LOOP_CG) return;
                 }
             }
+            Instance.Get<SequenceControl>().StarCG(SequenceControl.CGMode.Single, cgList[curCGTriggerStep]);
         }
     }
 
