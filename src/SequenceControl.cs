@@ -141,6 +141,11 @@ public class SequenceControl : MonoBehaviour
             case CGMode.LocalCG:
             case CGMode.SceneCG:
                 GetCGList((int)args[0], ref list);
+                if (list.Count == 0)
+                {
+                    isTotlePlaying = false;
+                    return;
+                }
                 break;
             // The task template's CG field picks the first sequence. If no template exists, the
             // request is dropped and the running flag is cleared, so later requests are not
@@ -148,7 +153,7 @@ public class SequenceControl : MonoBehaviour
             case CGMode.TaskCG:
                 mCurTaskId = (int)args[0];
                 Task t = TemplateManager.GetTemplateData<TaskData>().GetTemplate(mCurTaskId);
-                TplCG temp = TemplateManager.GetTemplateData<CGData>().GetTemplate(t.CG);
+                TplCG temp = t == null ? null : TemplateManager.GetTemplateData<CGData>().GetTemplate(t.CG);
                 if (temp == null)
                 {
                     isTotlePlaying = false;
@@ -214,7 +219,7 @@ public class SequenceControl : MonoBehaviour
     bool bDoCallBack = false;
     bool bHasSound = false;
     /// <summary>
-    /// Queues each sequence whose resource is not yet in the map and starts its async load. Copying
+    /// Queues each sequence whose resource is not yet in the map and starts one async load per resource. Copying
     /// i into j gives each callback its own index.
     /// </summary>
     private void LoadCGPrefab(List<TplCG> curCGList)
@@ -224,7 +229,12 @@ public class SequenceControl : MonoBehaviour
             int j = i;
             if (mCGObjMap.ContainsKey(curCGList[j].Resource) == false)
             {
+                bool bQueued = mCGQue.Any(c => c.Resource == curCGList[j].Resource);
                 mCGQue.Enqueue(curCGList[j]);
+                if (bQueued)
+                {
+                    continue;
+                }
                 // The loaded object is placed at the template's pose. It is then passed on with
                 // the resource name and CG ID, in the order OnLoadCGModelsComplete expects.
                 ResourceManagerEx.LoadRes(ResourceDefine.MoviesPath + curCGList[j].Resource + "/Sequence", delegate(object[] param) {
@@ -358,15 +368,23 @@ public class SequenceControl : MonoBehaviour
 
     /// <summary>
     /// Expects the resource name, the loaded GameObject or null, and the CG ID. On a failed load,
-    /// completion handling runs straight away: it either moves to the next queued sequence or ends
-    /// the cutscene.
+    /// the sequences using that resource are dropped: the cutscene ends if none remain, otherwise
+    /// playback waits for the other loads.
     /// </summary>
     private void OnLoadCGModelsComplete(params object[] args)
     {
         if (args == null || args.Length < 3 || args[1] == null)
         {
             LogSystem.LogErrorFormat("CG:{0} load resource failed! Resource:{1} not found", args[2], args[0]);
-            SequenceMovieComplete(mCurTaskId);
+            mCGQue = new Queue<TplCG>(mCGQue.Where(c => c.Resource != (string)args[0]));
+            if (mCGQue.Count == 0)
+            {
+                SequenceMovieComplete(mCurTaskId);
+            }
+            else if (AllQueuedLoaded())
+            {
+                LoadCGAsset(true);
+            }
             return;
         }
         string s = (string)args[0];
@@ -374,10 +392,15 @@ public class SequenceControl : MonoBehaviour
         mCGObjMap[s] = model;
         // Playback of the first sequence is set up only once every queued resource has loaded. For
         // example, a chain of 3 sequences waits for 3 loads.
-        if (mCGObjMap.Count == mCGQue.Count)
+        if (AllQueuedLoaded())
         {
             LoadCGAsset(true);
         }
+    }
+
+    private bool AllQueuedLoaded()
+    {
+        return mCGObjMap.Count == mCGQue.Select(c => c.Resource).Distinct().Count();
     }
 
     /// <summary>
@@ -531,7 +554,7 @@ public class SequenceControl : MonoBehaviour
         // array length first. The female branch does not.
         if (ObjectManager.mRole.sex == 1)
         {
-            if (unit.animationControlMale.Length + 1 >= ObjectManager.mRole.job)
+            if (unit.animationControlMale.Length >= ObjectManager.mRole.job)
             {
                 ResourceManagerEx.LoadAnim(ResourceDefine.MovieAnimPath + unit.animationControlMale[ObjectManager.mRole.job - 1], delegate(object[] args) {
                     mainRole.GetComponent<Animator>().runtimeAnimatorController = args[0] as RuntimeAnimatorController;
@@ -714,7 +737,7 @@ public class SequenceControl : MonoBehaviour
         }
         if (obj.sex == 1)
         {
-            if (unit.animationControlMale.Length + 1 >= obj.job)
+            if (unit.animationControlMale.Length >= obj.job)
             {
                 ResourceManagerEx.LoadAnim(ResourceDefine.MovieAnimPath + unit.animationControlMale[obj.job - 1], delegate(object[] args)
                 {
@@ -743,7 +766,7 @@ public class SequenceControl : MonoBehaviour
     /// <summary>
     /// The monster shown depends on the player's current tower floor. loadCount is lowered only
     /// once the animation controller has loaded. If the tower or NPC template is missing, the count
-    /// stays raised.
+    /// is lowered at once.
     /// </summary>
     private void AssembleMonster(USeqDynamicUnits.USeqDynamicUnit unit, GameObject sequencer)
     {
@@ -771,6 +794,14 @@ public class SequenceControl : MonoBehaviour
                     model.SetLayerRecursively(GameLayer.Layer_Default);
                 }, npcTpl.Resource);
             }
+            else
+            {
+                loadCount--;
+            }
+        }
+        else
+        {
+            loadCount--;
         }
     }
 
@@ -893,9 +924,12 @@ public class SequenceControl : MonoBehaviour
                 FadeInOutPanel.OnCGOver();
             }
             UIManager.ShowLoadingPanel(false);
-            // The culling mask is saved before it is zeroed. Zeroing it at any other point would
-            // overwrite the saved mask with 0.
-            lastCullMark = Camera.main.cullingMask;
+            // The culling mask is saved before it is zeroed, unless a previous cutscene left it at 0.
+            // Saving it at any other point would overwrite the saved mask with 0.
+            if (Camera.main.cullingMask != 0)
+            {
+                lastCullMark = Camera.main.cullingMask;
+            }
             Camera.main.cullingMask = 0;
             UIManager.VisibleCG(true, false, false);
             UIManager.CreatePanel<CGPanel>(true, false);
@@ -993,12 +1027,14 @@ public class SequenceControl : MonoBehaviour
         
         UIManager.DelGuideNotHidePanel(typeof(TaskDialoguePanel).ToString());
         UIManager.DelGuideNotHidePanel(typeof(CGShowPanel).ToString());
-        if (movieQueue.Count > 0)
+        // A deferred request that StarCG drops (no template) leaves the flag clear: the next one
+        // starts, or the game view is restored.
+        while (movieQueue.Count > 0 && !isTotlePlaying)
         {
             SequenceParam sp = movieQueue.Dequeue();
             StarCG(sp.mode, sp.param);
         }
-        else
+        if (!isTotlePlaying)
         {
             OnCGCompleteState();
         }
