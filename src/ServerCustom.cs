@@ -673,6 +673,7 @@ public class ServerCustom
         gameCore.RemoveMainCustomListener((int)CMsgHeader.CLIENT_MSG_SPECIAL_EFFECT, SpecialCullingManager.AddForceVisualObj);
         gameCore.RemoveMainCustomListener((int)CMsgHeader.CLIENT_MSG_CHAT_SCENE, OnKingTransfer);
         gameCore.RemoveMainCustomListener((int)CMsgHeader.CLIENT_MSG_CONFIRM_INVITE_ADD_TEAM, ShowTeamInfo);
+        gameCore.RemoveMainCustomListener((int)CMsgHeader.CLIENT_MSG_CONFIRM_INVITE_ADD_TEAM, on_confirm_invite_team);
         gameCore.RemoveMainCustomListener((int)CMsgHeader.CLIENT_MSG_CLIENT_MARK_CONCISE, on_mark_concise);
         gameCore.RemoveMainCustomListener((int)CMsgHeader.CLIENT_MSG_GUILD_LIST_TABLE, OnMsgGuildListTable);
         gameCore.RemoveMainCustomListener((int)CMsgHeader.CLIENT_MSG_CHAT_SYSTEM, OnMsgChatSystem);
@@ -745,6 +746,7 @@ public class ServerCustom
         gameCore.RemoveMainCustomListener((int)CMsgHeader.MSG_SWITCH_ROLE, OnSwitchRole);
         gameCore.RemoveMainCustomListener((int)CMsgHeader.CLIENT_MSG_CAST_MESSAGE, MessageHandler.OnCastMessageCallback);
         gameCore.RemoveMainCustomListener((int)CMsgHeader.CLIENT_MSG_ACTION_SND, MessageHandler.OnResceiveWishMsg);
+        gameCore.RemoveMainCustomListener((int)CMsgHeader.CUSTOM_MSG_REQUEST_HELP, CallHelp);
         gameCore.RemoveMainCustomListener((int)CMsgHeader.CLIENT_MSG_PRINCESS_BLESS, MessageHandler.OnPrincessBless);
         gameCore.RemoveMainCustomListener((int)CMsgHeader.CLIENT_MSG_TO_SNATCH_TREASURE, MessageHandler.OnResceiveSnatchTreasureMsg);
         gameCore.RemoveMainCustomListener((int)CMsgHeader.CLIENT_PRACTICE_SECRET, MessageHandler.OnPracticeSecret);
