@@ -19,13 +19,11 @@ public class ServerRedPointManager
         if (reds == null) {
             reds = new DictionaryEx<ServerRedPointType, bool>();
         }        
-        // Keys are filled from 0 up to the enum's member count, not from the declared values. With
-        // ten members this seeds keys 0 through 9, so 14 to 19 are never seeded and SetRedValue
-        // ignores them.
+        // Keys are filled from the enum's declared values, one per member.
         int num = Enum.GetValues(typeof(ServerRedPointType)).Length;
         for (int i = 0; i < num; i++)
         {
-            ServerRedPointType keys = (ServerRedPointType)i;
+            ServerRedPointType keys = (ServerRedPointType)Enum.GetValues(typeof(ServerRedPointType)).GetValue(i);
             // Seeding every key to false matters because SetRedValue only writes keys already
             // present; an unseeded key can never be set.
             reds[keys] = false;
