@@ -49,10 +49,11 @@ public class SetAlpha : MonoBehaviour
   {
     if (callback != null && m_bUpdate)
     {
+      Action cb = callback;
       EndAlphaTween(needOverlay);
-      if (callback != null)
+      if (cb != null)
       {
-        callback();
+        cb();
       }
     }
   }
