@@ -390,12 +390,12 @@ public class SevenDayChargePanel : SubPanelLogic
     }
 
     /// <summary>
-    /// Expects dailyChargeItems to exist, since it is only bound in OnOpen; row i is treated as
+    /// Skips the rows while dailyChargeItems does not exist; row i is treated as
     /// level i + 1, as in OpenDailyCharge.
     /// </summary>
     void OnDailyPropChangeCallBack(IGameSceneObject sceneObj)
     {
-        for (int i = 0; i < dailyChargeItems.Count; i++)
+        for (int i = 0; dailyChargeItems != null && i < dailyChargeItems.Count; i++)
         {
             BtnType btnType = GetDailyBtnState(i + 1);
             SetBtnState(dailyChargeItems[i], btnType);
@@ -411,7 +411,8 @@ public class SevenDayChargePanel : SubPanelLogic
     BtnType GetDailyBtnState(int chargeLv)
     {
         //获取数据
-        SevenDailyChargeStruct charge = sdcData.Query(a => a.ChargeLevel == chargeLv);
+        int day = UtilTools.GetServerStartDays();
+        SevenDailyChargeStruct charge = sdcData.Query(a => a.Day == day && a.ChargeLevel == chargeLv);
         if (charge == null)
         {
             return BtnType.UnComplete;
@@ -449,7 +450,8 @@ public class SevenDayChargePanel : SubPanelLogic
                 if (dailyGiftItems != null && dailyGiftItems.Count > (giftItem.giftLv - 1))
                 {
                     GameObject giftObj = dailyGiftItems[giftItem.giftLv - 1];
-                    SevenDailyGiftStruct gift = sdgData.Query(a => a.ChargeLevel == giftItem.giftLv);
+                    int day = UtilTools.GetServerStartDays();
+                    SevenDailyGiftStruct gift = sdgData.Query(a => a.Day == day && a.ChargeLevel == giftItem.giftLv);
                     SetCountText(giftObj, gift);
                 }
             }
