@@ -30,6 +30,7 @@ public class SevenDayPanel : SubPanelLogic
 
     private List<GameObject> normalItemList = new List<GameObject>();
     private List<GameObject> sevenDayItemList = new List<GameObject>();
+    private List<GameObject> rankItemList = new List<GameObject>();
     private Dictionary<int, GameObject> sevenDayList = new Dictionary<int, GameObject>();
     private Dictionary<int, GameObject> dayRedPoint = new Dictionary<int, GameObject>();
 
@@ -376,8 +377,8 @@ public class SevenDayPanel : SubPanelLogic
     }
 
     /// <summary>
-    /// Returns everything built for the current list view to its pools: item icons, task rows and
-    /// rank rows all share sevenDayItemList. It also hides the rank-only widgets, so each list
+    /// Returns everything built for the current list view to its pools: item icons, task rows in
+    /// sevenDayItemList and rank rows in rankItemList. It also hides the rank-only widgets, so each list
     /// builder starts from an empty container.
     /// </summary>
     private void RecycleSevenDayItem()
@@ -395,6 +396,12 @@ public class SevenDayPanel : SubPanelLogic
             PoolManagerUtils.PushPrefab(PoolManagerUtils.PoolKey.Prefab_SevenDayItem, sevenDayItemList[i]);
         }
         sevenDayItemList.Clear();
+
+        for (int i = 0; i < rankItemList.Count; i++)
+        {
+            PoolManagerUtils.PushPrefab(PoolManagerUtils.PoolKey.Prefab_SevenDayPanel_RankInfo, rankItemList[i]);
+        }
+        rankItemList.Clear();
     }
 
     /// <summary>
@@ -639,7 +646,7 @@ public class SevenDayPanel : SubPanelLogic
     }
 
     /// <summary>
-    /// One row per returned entry is pooled into sevenDayItemList, so RecycleSevenDayItem also
+    /// One row per returned entry is pooled into rankItemList, so RecycleSevenDayItem also
     /// clears them. Field 2 of args is taken as the list name.
     /// </summary>
     private void on_rank_callback(VarList args, int row, int col, int index, int start)
@@ -672,7 +679,7 @@ public class SevenDayPanel : SubPanelLogic
                     },UIBase.ButtonAniType.shake);
                     break;
             }
-            sevenDayItemList.Add(item);
+            rankItemList.Add(item);
         }
     }
 
