@@ -45,7 +45,7 @@ public class ShapeCollision
             float round = a - angle;
             // Converts degrees to radians and takes the distance from the sector edge line, e.g.
             // 30 degrees past the edge at distance 4 gives 2.
-            float result = Mathf.Sin(round / 57.2957795f) * distace;
+            float result = round >= 90f ? distace : Mathf.Sin(round / 57.2957795f) * distace;
             if (result > circleRadius)
             {
                 return false;
