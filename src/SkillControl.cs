@@ -319,6 +319,10 @@ public class SkillControl : MonoBehaviour
 				strSkillID = strSkillName.Replace(strSkillName.Substring(3, 2), "02");
 			}
 			SkillInfo info = this.GetSkillInfo(strSkillID);
+			if (info == null)
+			{
+				return;
+			}
 			this.CastSkill(info, null);
 		}
 		else if (mRole.CanAttack)
@@ -555,10 +559,18 @@ public class SkillControl : MonoBehaviour
 				{
 					if (mRole.mDynamicUnit.yMoveControl.CanAttackDown() && this.GetbPublicCD() <= 0f)
 					{
-						// Replaces everything from index 3 with "02", e.g. "ABCDEF" becomes
-						// "ABC02"; a name shorter than 3 characters throws.
-						string text = strSkillName.Replace(strSkillName.Substring(3, strSkillName.Length - 3), "02");
+						// Replaces characters 3-4 with "02", e.g. "ABC01X" becomes
+						// "ABC02X"; a name shorter than 5 characters casts nothing.
+						if (strSkillName.Length < 5)
+						{
+							return;
+						}
+						string text = strSkillName.Substring(0, 3) + "02" + strSkillName.Substring(5);
 						SkillInfo info = this.GetSkillInfo(text);
+						if (info == null)
+						{
+							return;
+						}
 						this.CastSkill(info, null);
 					}
 				}
