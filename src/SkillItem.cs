@@ -92,11 +92,12 @@ public class SkillItem : SubPanelLogic
 	{
 		// A null or non-SkillDataViewObjectItem argument leaves the row unchanged, with no sound
 		// or effect.
-		info = (args[0] as SkillDataViewObjectItem);
-		if (info == null)
+		SkillDataViewObjectItem newInfo = args[0] as SkillDataViewObjectItem;
+		if (newInfo == null)
 		{
 			return;
 		}
+		info = newInfo;
 		InitSkillProp(info);
 		SoundControl.PlayUIAudio(135);
 		// Any earlier level-up effect is destroyed first so repeated refreshes do not stack
