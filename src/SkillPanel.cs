@@ -2319,7 +2319,7 @@ public class SkillPanel:PanelLogic
     //监听铜钱变化
     private void OnCopperChanged()
     {
-        if (passiveSkill == null)
+        if (passiveSkill == null || passiveSkillLvUp == null || passiveSkillLvUp.capitalType != 0)
         {
             return;
         }
@@ -2688,6 +2688,7 @@ public class SkillPanel:PanelLogic
         }
         if (level >= passiveSkill.maxLv)
         {
+            passiveSkillLvUp = null;
             maxlv.gameObject.SetActive(true);
             unMaxLv.SetActive(false);
         }
