@@ -359,14 +359,19 @@ public class SkillProcessControl
 			this.PlayObjActionDamage(cobj, targetObj, sRangeInfo);
 			return;
 		}
+		// The role's hit is reported by its skill's ID, so a skill with no asset goes no further.
+		if (skillInfo == null && cobj is CRoleObject)
+		{
+			return;
+		}
 		// Only the player's role reports hits, and it reports even when the list is empty; the hit
 		// sound plays only when something was hit.
 		List<CGameObject> skillTarget = this.GetSkillTarget(sRangeInfo, casterPos, cobj.Forward, skillInfo, cobj);
 		this.PlayObjActionDamage(skillTarget, skillInfo, sRangeInfo, cobj);
 		if (cobj is CRoleObject)
 		{
-			this.SendMsgToServer(skillInfo.ID, this.mUid, index, skillTarget, null, true);
-			if (skillTarget.Count > 0)
+			this.SendMsgToServer(skillInfo.ID, this.mUid, index, skillTarget, null, skillTarget != null);
+			if (skillTarget != null && skillTarget.Count > 0)
 			{
 				Instance.Get<PlayEffectContorl>().PlaySound(cobj, "4100015", true);
 			}
