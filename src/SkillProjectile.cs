@@ -71,7 +71,12 @@ public class SkillProjectile : MonoBehaviour
                 return;
             if (ObjectManager.mRole == null || ObjectManager.mRole.Dead)
             {
-                RecycleEffect(this.gameObject);
+                if (RecycleEffect != null)
+                {
+                    RecycleEffect(this.gameObject);
+                }
+                bDestroyed = true;
+                return;
             }
             List<CGameObject> listdest = spc.GetSkillTarget(skillRange, _tr.position, _tr.forward, skill, ObjectManager.mRole);
             if (listdest != null && listdest.Count > 0)
