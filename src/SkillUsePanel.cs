@@ -169,6 +169,7 @@ public class SkillUsePanel : PanelLogic
             if(data == null)
             {
                 nextnum.gameObject.SetActive(false);
+                objList.Add(obj);
             }else
             { 
                 nextnum.gameObject.SetActive(true);
@@ -176,8 +177,7 @@ public class SkillUsePanel : PanelLogic
                 // pack lacks this attribute, GetNextPropNum returns 0 and the gain is negative.
                 // Both values must be parseable as float.
                 nextnum.text = UtilTools.StringBuilder("+", (GetNextPropNum(level + 1, info.ValueName) - float.Parse(info.ValueNum)));
-                // Only rows with a next-level value are added to objList. A row where data is null
-                // is not tracked and is not removed by RecycleObj.
+                // Rows are added to objList in both branches, so RecycleObj removes every row.
                 objList.Add(obj);
             }
             
