@@ -715,9 +715,11 @@ public class SoundControl : MonoBehaviour
                     {
                         // A source is swept when it was destroyed or has stopped, unless its
                         // volume equals mfUnLoadSoundFlag; that exact volume keeps a stopped
-                        // source alive across sweeps.
+                        // source alive across sweeps. A source with no clip and a nonzero volume
+                        // is still loading and is kept.
                         if (audioList[j] == null ||
-                  (!audioList[j].isPlaying && audioList[j].volume != mfUnLoadSoundFlag))
+                  (!audioList[j].isPlaying && audioList[j].volume != mfUnLoadSoundFlag &&
+                   (audioList[j].clip != null || audioList[j].volume == 0)))
                         {
                             if (audioList[j] != null)
                             {
@@ -736,7 +738,7 @@ public class SoundControl : MonoBehaviour
 
                 // isNeedDel is reset to true after every object, so an entry is removed when it
                 // had no list or when every source in its list was swept.
-                if (isNeedDel && go != null)
+                if (isNeedDel && (object)go != null)
                 {
                     mDicAudio.Remove(go);
                 }
