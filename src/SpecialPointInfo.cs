@@ -32,8 +32,12 @@ public class SpecialPointInfo : MonoBehaviour {
             // hides the map panel, instead of selecting or routing.
             if(TypeTagInfo.curSelectTag.type==4)
             {
-                if(curSelectPoint == null)
+                if(curSelectPoint != this)
                 {
+                    if(curSelectPoint != null)
+                    {
+                        curSelectPoint.selectObj.SetActive(false);
+                    }
                     curSelectPoint = this;
                 }
                 curSelectPoint.selectObj.SetActive(true);
