@@ -148,7 +148,7 @@ public class SpyPanel : PanelLogic {
         if(questType != (int)TaskType.Type.QUEST_TYPE_SPY)
             return;
         // spyType is overwritten from the role property; if it changed, the panel is shown again
-        // through OnInitTaskInfo, otherwise it only redraws.
+        // through OnInitTaskInfo, otherwise it is shown and redrawn through OnUpdateTaskInfo.
         int tempType = spyType;
         ObjectManager.mRole.mDataObject.QueryPropInt("SpyType", ref spyType);
         if(tempType == spyType) {
@@ -175,6 +175,8 @@ public class SpyPanel : PanelLogic {
 
     private void OnUpdateTaskInfo(VarList list,int index)
     {
+        UIManager.SetJoyStickState(false);
+        gameObject.SetActive(true);
         TplSpyTaskInfo[] spyTaskInfos = TemplateManager.GetTemplateData<SpyTaskInfoData>().GetSpyTaskInfoByNation(ObjectManager.mRole.Nation);
 
         for (int i = 0; i < spyTaskInfos.Length; ++i)
