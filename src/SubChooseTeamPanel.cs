@@ -115,7 +115,10 @@ public class SubChooseTeamPanel : SubPanelLogic
         }
         else if (openType == OpenType.SignUp)
         {
-            // Unlike ChooseTeam mode, this path does not check for a null group list.
+            // Like ChooseTeam mode, this path stops when the group list is not loaded.
+            if (listGroupData == null)
+                return;
+
             for (int i = 0; i < listGroupData.Count; i++)
 			{
                 if ( i != listGroupData.Count - 1)
