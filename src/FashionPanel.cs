@@ -869,9 +869,8 @@ public class FashionPanel : PanelLogic
                 }
                 return;
             }
-            // Splitting on ':' takes the first pair's item ID but leaves count parsing to
-            // consIds[1]. With several comma pairs, that field holds "count,nextId".
-            string[] consIds = data.UnlockItems.Split(new char[] { ':' });
+            // The icon shows the first "itemId:count" pair of the comma-separated list.
+            string[] consIds = data.UnlockItems.Split(new char[] { ',' })[0].Split(new char[] { ':' });
             if (starDataTpl != null)
             {
                 consIds = starDataTpl.UpgradeItems.Split(new char[] { ':' });

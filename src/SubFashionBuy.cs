@@ -193,10 +193,8 @@ public class SubFashionBuy : SubPanelLogic {
     private void OnClickConfirmBtn()
     {
         if (curTpl == null) return;
-        // This splits on ':' alone, so only the first "itemId:count" pair is checked; with several
-        // items the count taken from itemArr[1] carries the rest of the string after the first
-        // colon.
-        string[] itemArr = curTpl.UnlockItems.Split(':');
+        // UnlockItems is split into its "itemId:count" pairs, and every pair is checked below.
+        string[] itemArr = curTpl.UnlockItems.Split(',');
 
         if (!string.IsNullOrEmpty(curTpl.PreFashionID))
         {
@@ -210,7 +208,16 @@ public class SubFashionBuy : SubPanelLogic {
             }
         }
 
-        bool isEnough = ObjectManager.mRole.HaveEnoughItem(itemArr[0], UtilTools.IntParse(itemArr[1]), true);
+        bool isEnough = true;
+        for (int i = 0; i < itemArr.Length; i++)
+        {
+            string[] temp = itemArr[i].Split(':');
+            if (!ObjectManager.mRole.HaveEnoughItem(temp[0], UtilTools.IntParse(temp[1]), true))
+            {
+                isEnough = false;
+                break;
+            }
+        }
         if (isEnough)
         {
             CheckMoneyEnough();
