@@ -37,8 +37,8 @@ public class SubGCFTipsPanel : SubPanelLogic
 
     private void UpdateDeadTimeDown(int count, params object[] args)
     {        
-        // When the count reaches zero the timer is removed and the countdown label is hidden;
-        // nothing here shows it again.
+        // When the count reaches zero the timer is removed, the countdown label is hidden
+        // and the tip text is shown again.
         if (count > 0)
         {
             BindText(textDeadTimeDown, count.ToString());
@@ -47,6 +47,7 @@ public class SubGCFTipsPanel : SubPanelLogic
         {
             TimerManager.Destroy(SUBGCFTIPDEADTIMEDOWN);
             textDeadTimeDown.gameObject.SetActive(false);
+            textTips.gameObject.SetActive(true);
         }
     }
 
@@ -58,6 +59,7 @@ public class SubGCFTipsPanel : SubPanelLogic
             // Calling this again while a countdown is running reuses the same timer key.
             TimerManager.AddTimerCount(SUBGCFTIPDEADTIMEDOWN, time, UpdateDeadTimeDown);
             textTips.gameObject.SetActive(false);
+            textDeadTimeDown.gameObject.SetActive(true);
         }
     }
 
