@@ -35,8 +35,8 @@ public class SubGloryAuraChoosePanel : SubPanelLogic
         {
             listGloryAruaInfos = args[0] as List<string>;
 
-            // The first open builds items from the pool; later opens reuse the existing items and
-            // only rebind their content.
+            // The first open builds items from the pool; later opens rebind any existing items and
+            // build or return the rest.
             if (!isOpened)
             {
                 GenerateGloryAuraItems();
@@ -80,7 +80,7 @@ public class SubGloryAuraChoosePanel : SubPanelLogic
         // Nothing is built for an empty list or when the item pool has not been created yet.
         if (listGloryAruaInfos.Count > 0 && PoolManagerUtils.HasPool(PoolManagerUtils.PoolKey.Prefab_GCFGloryAuraItem))
         {
-            for (int i = 0; i < listGloryAruaInfos.Count; i++)
+            for (int i = listGloryAuraItems.Count; i < listGloryAruaInfos.Count; i++)
             {
                 GloryAuraItem gloryAuraItem = PoolManagerUtils.PopPrefab(PoolManagerUtils.PoolKey.Prefab_GCFGloryAuraItem).GetComponent<GloryAuraItem>();
                 gloryAuraItem.Open(GloryAuraItem.GloryAuraType.CHOOSE ,listGloryAruaInfos[i]);
@@ -93,11 +93,17 @@ public class SubGloryAuraChoosePanel : SubPanelLogic
 
     private void RefreshGloryAuraItems()
     {
-        // Assumes the new list has no more entries than there are existing items, otherwise
-        // indexing items fails.
-        for (int i = 0; i < listGloryAruaInfos.Count; i++)
+        // Rebinds existing items, returns surplus items to the pool and builds any missing ones.
+        for (int i = 0; i < listGloryAruaInfos.Count && i < listGloryAuraItems.Count; i++)
         {
             listGloryAuraItems[i].ShowGloryAura(listGloryAruaInfos[i]);
         }
+        for (int i = listGloryAuraItems.Count - 1; i >= listGloryAruaInfos.Count; i--)
+        {
+            PoolManagerUtils.PushPrefab(PoolManagerUtils.PoolKey.Prefab_GCFGloryAuraItem,
+                listGloryAuraItems[i].gameObject);
+            listGloryAuraItems.RemoveAt(i);
+        }
+        GenerateGloryAuraItems();
     }
 }
