@@ -252,15 +252,24 @@ public class SubMALifePanel : SubPanelLogic
         if (mode == RecordMode.REMOVE)
         {
             DelItem(item);
-            // If the removed member was selected, the first remaining record is selected; with
-            // none left, the panel hides.
+            // If the removed member was selected, the first remaining record with a row is
+            // selected; with none left, the panel hides.
             if (item == curSelectItem)
             {
                 var tmpValueList = ObjectManager.mRole.masterApprenticeReccord.GetValueList();
-                if (tmpValueList.Count > 0)
+                MAMemberInfoItem nextItem = null;
+                for (int i = 0; i < tmpValueList.Count; ++i)
+                {
+                    if (dicSubMaLifeItems.ContainsKey(tmpValueList[i].name))
+                    {
+                        nextItem = tmpValueList[i];
+                        break;
+                    }
+                }
+                if (nextItem != null)
                 {
                     RefreshUI();
-                    SelectLeftItem(tmpValueList[0]);
+                    SelectLeftItem(nextItem);
                 }
                 else
                 {
