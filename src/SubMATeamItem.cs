@@ -163,6 +163,7 @@ public class SubMATeamItem : SubPanelLogic
             }
             else
             {
+                btnOperate.gameObject.SetActive(true);
                 // Remaining seconds come from end time minus now. For example, an end of 1000 at
                 // now 940 gives 60, and the button counts down 60, 59 and so on once per second.
                 long time = fightData.testEndTime - UtilTools.GetTotleSeconds();
