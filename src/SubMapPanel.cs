@@ -62,7 +62,7 @@ public class SubMapPanel : SubPanelLogic
 
     protected override void OnClose()
     {
-        // Unregisters without a role null check, unlike registration.
+        // Unregisters with the same role null check as registration.
         base.OnClose();
         gcfMap.Close();
         UnRegistCallBack();
@@ -104,6 +104,10 @@ public class SubMapPanel : SubPanelLogic
 
     private void UnRegistCallBack()
     {
+        if (ObjectManager.mRole == null)
+        {
+            return;
+        }
         ObjectManager.mRole.RemoveGCFMapObjectCallBack(OnGCFMapObjectCallBack);
         ObjectManager.mRole.GCFMapObjectPromptCallBack.RemoveCalls(OnGCFMapObjectPromptCallBack);
         ObjectManager.mRole.GCFCountDownCallBack.RemoveCalls(OnGCFCountDownCallBack);
@@ -174,9 +178,8 @@ public class SubMapPanel : SubPanelLogic
             return;
         }
         int currentIndex = (int)args[1];
-        // State and remaining time are both read from the same index, since the first read does
-        // not advance it.
-        MessageDefine.RoomState roomState = (MessageDefine.RoomState)var.GetInt32(currentIndex, 0);
+        // Fields are the room state, then the remaining time.
+        MessageDefine.RoomState roomState = (MessageDefine.RoomState)var.GetInt32(currentIndex++, 0);
         int lastTime = var.GetInt32(currentIndex++, 0);
         // While playing, the label is set now and a named timer then updates it every tick.
         if (lastTime > 0 && roomState == MessageDefine.RoomState.ROOM_STATE_PLAY_ING)
