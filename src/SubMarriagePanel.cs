@@ -354,9 +354,9 @@ public class SubMarriagePanel : SubPanelLogic
                     }
                     break;
                 case RecordMode.REMOVE:
-                    // REMOVE only takes effect when the record is the sole entry; with two or more
-                    // entries the list is left unchanged.
-                    if(ObjectManager.mRole.confessList.Count==1 && ObjectManager.mRole.confessList.Contains(confessRecordItem))
+                    // REMOVE takes the record out of the list whenever it is present, however many
+                    // entries there are.
+                    if(ObjectManager.mRole.confessList.Contains(confessRecordItem))
                     {
                         ObjectManager.mRole.confessList.Remove(confessRecordItem);
                     }
