@@ -35,6 +35,8 @@ public class SubPartnerAddProp : PartnerPanelLogic
 
     private int curType;
 
+    private bool callBacksRegistered = false;
+
     #region Main
     protected override void OnInit()
     {
@@ -78,9 +80,9 @@ public class SubPartnerAddProp : PartnerPanelLogic
             }
         }
 
-        // Callbacks are registered only on the first opening; OnClose removes them, so a reopen
-        // after a close depends on isOpened again being false.
-        if (!isOpened)
+        // Callbacks are registered when not already held; OnClose removes them and clears the
+        // flag, so a reopen after a close registers them again.
+        if (!callBacksRegistered)
         {
             FristOpenUI();
         }
@@ -92,6 +94,7 @@ public class SubPartnerAddProp : PartnerPanelLogic
     {
         base.OnClose();
         UnRegistCallBack();
+        callBacksRegistered = false;
         curType = 0;
         // Clears the pending auto-close so it cannot hide the panel after it has already closed.
         TimerManager.Destroy(SUBPARTNERADDPROPDEALY);
@@ -102,6 +105,7 @@ public class SubPartnerAddProp : PartnerPanelLogic
     void FristOpenUI()
     {
         RegistCallBack();
+        callBacksRegistered = true;
     }
 
     void HidePanel()

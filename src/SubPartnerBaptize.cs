@@ -147,9 +147,10 @@ public class SubPartnerBaptize : PartnerPanelLogic
                 rightGiftItemsParent.GetChild(i).GetComponent<PartnerGiftItem>().Close();
             }
         }
-        // Callbacks are removed on close. They are registered through FristOpen only when isOpened
-        // is false, so the two must stay paired.
+        // Callbacks are removed on close and isOpened is cleared, so the next open registers them
+        // again through FristOpen.
         UnRegistCallBack();
+        isOpened = false;
         leftGiftItem = null;
         rightGiftItem = null;
 
