@@ -85,8 +85,8 @@ public class SubPartnerAffection : PartnerPanelLogic
         btnVipVisit = starUpGo.FindChild<Button>("Right/SearchBtn02");
         textVipVisit = btnVipVisit.gameObject.FindChild<Text>("Text");
         btnRecruit = maxGo.FindChild<Button>("RecruitBtn");
-        textTokenName = gameObject.FindChild<Text>("Left/Item/Name");
-        textTokenNum = gameObject.FindChild<Text>("Left/Item/Num");
+        textTokenName = starUpGo.FindChild<Text>("Left/Item/Name");
+        textTokenNum = starUpGo.FindChild<Text>("Left/Item/Num");
         textFigthTimes = btnChallenge.gameObject.FindChild<Text>("FightTime");
         textFightLevelLimit = gameObject.FindChild<Text>("Top/Title/FightValueLimit");
         textMaxTip = maxGo.FindChild<Text>("Description");
@@ -181,6 +181,7 @@ public class SubPartnerAffection : PartnerPanelLogic
         {
             return;
         }
+        btnChallenge.gameObject.SetActive(value: true);
         textFightLevelLimit.gameObject.SetActive(curSelectPartnerData.state == 0);
         if (curSelectPartnerData.state == 0)
         {
@@ -224,6 +225,7 @@ public class SubPartnerAffection : PartnerPanelLogic
     private void RefreshVisitPart()
     {
         RedpointSearch();
+        RefreshMoneyPart();
         PartnerRecordItem curSelectPartnerData = partnerPublicData.CurSelectPartnerData;
         if (curSelectPartnerData != null && curSelectPartnerData.GetTpl() != null)
         {
