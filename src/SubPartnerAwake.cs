@@ -132,8 +132,8 @@ public class SubPartnerAwake : PartnerPanelLogic
         }
         rightNormalItem = null;
 
-        // Fresh arrays are made here because RefreshCostumeItems assigns the template's own arrays
-        // to these fields. RefreshItemCount then writes per-level costs into whichever arrays the
+        // Fresh arrays are made here so the next open does not start from this partner's costs.
+        // RefreshItemCount then writes per-level costs into whichever arrays the
         // fields hold.
         awakeItems = new string[2];
         awakeItemsCount = new int[2];
@@ -263,8 +263,8 @@ public class SubPartnerAwake : PartnerPanelLogic
             return;
         }
 
-        awakeItems = data.GetTpl().awakeItemIDs;
-        awakeItemsCount = data.GetTpl().awakeItemCounts;
+        awakeItems = (string[])data.GetTpl().awakeItemIDs.Clone();
+        awakeItemsCount = (int[])data.GetTpl().awakeItemCounts.Clone();
 
         ItemInfo item = null;
         // An empty id leaves that slot without a NormalItem, so no widget is created for it.
@@ -470,6 +470,7 @@ public class SubPartnerAwake : PartnerPanelLogic
     {
         var data = partnerPublicData.CurSelectPartnerData;
         Reset();
+        RefreshUI();
         // A partner that is not linked cannot use this tab, so the panel switches to the affection
         // tab after the layout has been reset.
         if (data.state != (int) EPartnerState.PartnerStateLinked)
