@@ -316,9 +316,9 @@ public class SubPartnerLearn : PartnerPanelLogic
     {
         PartnerRecordItem serverData = partnerPublicData.CurSelectPartnerData;
         PartnerGiftMainTpl mainTpl = TemplateManager.GetTemplateData<PartnerGiftMainData>().GetTpl(serverData.id);
-        // Index into the price table, clamped to its length. With 2 locks held, the price of the
+        // Index into the price table, clamped to its last entry. With 2 locks held, the price of the
         // third lock is lockCapitalsArr[2].
-        int showLen = lockCount > mainTpl.lockCapitalsArr.Length ? mainTpl.lockCapitalsArr.Length : lockCount;
+        int showLen = lockCount >= mainTpl.lockCapitalsArr.Length ? mainTpl.lockCapitalsArr.Length - 1 : lockCount;
         int maxLockCount = GameConfigManager.GetIntVal("PartnerGiftMaxLockCount");
         // At exactly the configured maximum, no further lock can be bought, so the price is hidden
         // and curCostMoney is left unchanged.
