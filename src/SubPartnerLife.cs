@@ -115,7 +115,7 @@ public class SubPartnerLife : PartnerPanelLogic {
                         //获取服务器数据
                         if (ObjectManager.mRole.partnerRecordDate.GetPartnerDataRecordItem(bondInfoList[i].bondPetArray[j]) == null)
                         {
-                            return;
+                            continue;
                         }
                         itemGo = PoolManagerUtils.PopPrefab(PoolManagerUtils.PoolKey.Prefab_PartnerPanelBondItem);
                         PartnerMainTpl partnerMainTpl = TemplateManager.GetTemplateData<PartnerMainData>().GetTemplate(bondInfoList[i].bondPetArray[j]);
@@ -201,12 +201,12 @@ public class SubPartnerLife : PartnerPanelLogic {
             // show a "level N" label with the level's bonus description.
             if (BondLevel == 0)
             {
-                BindText(gameObject.FindChild<Text>("Layer1/Layer1/Level", dicRoleShowBondItem[BondID]), TextManager.GetString("RolePanel_BondState_0"));
+                BindText(gameObject.FindChild<Text>("Layer1/Level", dicRoleShowBondItem[BondID]), TextManager.GetString("RolePanel_BondState_0"));
                 BindText(gameObject.FindChild<Text>("Layer3/BondDesc", dicRoleShowBondItem[BondID]), ObjectManager.mRole.ShowBondDesc(BondID, BondLevel));
             }
             else
             {
-                BindText(gameObject.FindChild<Text>("Layer1/Layer1/Level", dicRoleShowBondItem[BondID]), TextManager.GetString("MountPanel_LevelHead") + BondLevel);
+                BindText(gameObject.FindChild<Text>("Layer1/Level", dicRoleShowBondItem[BondID]), TextManager.GetString("MountPanel_LevelHead") + BondLevel);
                 BindText(gameObject.FindChild<Text>("Layer3/BondDesc", dicRoleShowBondItem[BondID]), ObjectManager.mRole.ShowBondAddDesc(BondID, BondLevel));
             }
         }
