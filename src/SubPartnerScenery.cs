@@ -90,9 +90,9 @@ public class SubPartnerScenery : PartnerPanelLogic
     {
         base.OnOpen(args);
 
-        // A reopen only rebinds existing items; the pool, callbacks and item list are built only
-        // on the first open.
-        if (IsOpened)
+        // A reopen only rebinds existing items; the pool, callbacks and item list are built again
+        // when no items are left from a previous close.
+        if (IsOpened && dicBondItems.Count > 0)
         {
             RefreshUI();
         }
@@ -123,9 +123,8 @@ public class SubPartnerScenery : PartnerPanelLogic
             dicBondItems.Clear();
         }
 
-        // Leaves the dictionary null, so a later RefreshUI or SetSelectBondItem before FirstOpenUI
-        // runs again would throw.
-        dicBondItems = null;
+        // Leaves the dictionary empty, so the next open runs FirstOpenUI again to rebuild the items.
+        dicBondItems = new DictionaryEx<string, PartnerBondItem>();
     }
 
     void FirstOpenUI()
