@@ -187,17 +187,16 @@ public class SubRPPanel : SubPanelLogic
     // 红包数量--点击按钮， 递增
     private void OnClickCountAddBtn()
     {
-        // The step is added only when the value is below the max, so the result can land past the
-        // max. For example, with max 100, step 30 and current 90, the result is 120; pressing
-        // again snaps it back to 100.
-        curRPCount = curRPCount >= arrRP[1] ? arrRP[1] : curRPCount+curRPStep;
+        // The step is added and the result is capped at the max. For example, with max 100,
+        // step 30 and current 90, the result is 100.
+        curRPCount = curRPCount+curRPStep >= arrRP[1] ? arrRP[1] : curRPCount+curRPStep;
         inputRPCount.text = curRPCount.ToString();
     }
 
     // 红包数量--点击按钮， 递减
     private void OnClickCountDecBtn()
     {
-        // Mirrors the add button: the value can drop below the min by up to one step before the
+        // Unlike the add button, the value can drop below the min by up to one step before the
         // next press snaps it back to the min.
         curRPCount = curRPCount <= arrRP[0] ? arrRP[0] : curRPCount-curRPStep;
         inputRPCount.text = curRPCount.ToString();
@@ -207,7 +206,7 @@ public class SubRPPanel : SubPanelLogic
     // 消耗数量--点击按钮， 递增
     private void OnClickConsumeAddBtn()
     {
-        curConsumeCount = curConsumeCount >= arrConsume[1] ? arrConsume[1] : curConsumeCount+curConsumeStep;
+        curConsumeCount = curConsumeCount+curConsumeStep >= arrConsume[1] ? arrConsume[1] : curConsumeCount+curConsumeStep;
         inputConsumeCount.text = curConsumeCount.ToString();
     }
 
