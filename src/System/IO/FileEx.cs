@@ -20,7 +20,7 @@ namespace System.IO
                 Directory.CreateDirectory(directoryPath);
             }
 
-            File.Copy(sourcePath, destPath, true);
+            File.Copy(sourcePath, destPath, overwrite);
 
         }
 
