@@ -94,12 +94,16 @@ namespace System.IO
             {
                 T data = new T();
                 // Public fields are matched to attributes by exact name. int and float fields are
-                // parsed; any other field gets the attribute text, or null when the attribute is
-                // absent.
+                // parsed; string fields get the attribute text, or null when the attribute is
+                // absent. A field whose type does not fit the text keeps its default value.
                 foreach (FieldInfo field in typeof(T).GetFields())  //遍历结构进行参数获取
                 {
                     string valueText = Property.HasAttribute(field.Name) ? Property.GetAttribute(field.Name) : null;
-                    field.SetValue(data, TrySetValue(valueText, field.FieldType));
+                    object value = TrySetValue(valueText, field.FieldType);
+                    if (value == null || field.FieldType.IsInstanceOfType(value))
+                    {
+                        field.SetValue(data, value);
+                    }
                 }
                 dataList.Add(data);
             }
