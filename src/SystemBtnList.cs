@@ -102,8 +102,8 @@ public class SystemBtnList : PanelLogic
         List<SystemBtnItem> items = null;
         bool errorFlag = false;
         Information info = null;
-        // Each check overwrites errorFlag, so only the third parameter decides the outcome. A true
-        // flag means the parameters are usable, not that an error occurred.
+        // Each check overwrites errorFlag, so the flag reflects only the third parameter; the first two
+        // are checked again below. A true flag means the parameters are usable, not that an error occurred.
         if (showParams[0] != null)
         {
             items = showParams[0] as List<SystemBtnItem>;
@@ -131,7 +131,7 @@ public class SystemBtnList : PanelLogic
         {
             errorFlag = false;
         }
-        if (errorFlag)
+        if (errorFlag && items != null && info != null)
         {
             GenerateButtons(items);
             UpdateRoleInfo(info);
