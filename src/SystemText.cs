@@ -594,11 +594,15 @@ public class SystemText : PanelLogic
         else
         {
             // The effect is added to the dictionary only when the load callback runs; a second
-            // call with the same ID before then starts another load, and the second Add throws on
-            // the duplicate key.
+            // call with the same ID before then starts another load, whose result is discarded.
             UtilTools.InstantiateUIEffect(effectLocation, effectID, Vector3.one, Vector3.zero,
             UIFlag, go =>
             {
+                if (dicEffects.ContainsKey(effectID))
+                {
+                    DestroyUtils.GameDestory(go);
+                    return;
+                }
                 if (pos != new Vector3())
                     go.transform.localPosition = pos;
                 go.SetActive(true);
