@@ -269,7 +269,12 @@ public class TakePhotoPanel : SubPanelLogic
     }
     private void ResetPhotoPart()
     {
+        Texture oldTexture = tmpImage.texture;
         tmpImage.texture = null;
+        if (oldTexture != null)
+        {
+            Destroy(oldTexture);
+        }
         tmpImage.GetComponent<RectTransform>().localScale = Vector3.one;
         savePart.SetActive(false);
     }
@@ -308,7 +313,7 @@ public class TakePhotoPanel : SubPanelLogic
                     playerMainPanel.QingGongSlider.transform.AttachTo(btnQingGong, true);
                 }
                 //是否显示额外的轻功
-                btnQingGong.gameObject.SetActive(skillQinggong.activeSelf);
+                btnQingGong.gameObject.SetActive(skillQinggong != null && skillQinggong.activeSelf);
             }
         }
 
