@@ -265,6 +265,8 @@ public class TaskPanel : PanelLogic
             noTask.SetActive(false);
             mainDesc.SetActive(true);
             tasks.SetActive(true);
+            bool hasFirstShown = false;
+            TaskRecordItem firstShown = default(TaskRecordItem);
             foreach (var data in taskList)
             {
                 Task task = TemplateManager.GetTemplateData<TaskData>().GetTemplate(data.taskNo);
@@ -281,6 +283,11 @@ public class TaskPanel : PanelLogic
                 if (null != go)
                 {
                     taskPrefabs.Add(data.taskNo, go);
+                    if (!hasFirstShown)
+                    {
+                        hasFirstShown = true;
+                        firstShown = data;
+                    }
                 }
             }
 
@@ -289,9 +296,16 @@ public class TaskPanel : PanelLogic
             // The shared Tasks container is moved under the chosen category's TaskNode, so the row
             // list appears beneath that button.
             container.AttachTo(Extensions.FindChild<Transform>(types[(int) type].gameObject, "TaskNode", null));
-            // The first item of the filtered list is selected even when it was skipped above and
-            // has no row, so no row is highlighted then.
-            SelectTask(taskList[0]);
+            // The first item that has a row is selected; with no row the no-task view is shown.
+            if (hasFirstShown)
+            {
+                SelectTask(firstShown);
+            }
+            else
+            {
+                noTask.SetActive(true);
+                mainDesc.SetActive(false);
+            }
         }
         else
         {
@@ -357,6 +371,18 @@ public class TaskPanel : PanelLogic
         MATask.GetComponent<LayoutElement>().preferredHeight = startY + peritemY * taskPrefabs.Count;
         noTask.SetActive(taskPrefabs.Count == 0);
         mainDesc.SetActive(taskPrefabs.Count != 0);
+        if (taskPrefabs.Count != 0)
+        {
+            foreach (var maType in new[] { TaskType.Type.QUEST_TYPE_APPRENTICE, TaskType.Type.QUEST_TYPE_MASTER, TaskType.Type.QUEST_TYPE_PROBATION })
+            {
+                var maList = ObjectManager.mRole.taskRecordData.GetTaskList(maType);
+                if (maList.Count != 0)
+                {
+                    SelectTask(maList[0]);
+                    break;
+                }
+            }
+        }
     }
 
     #endregion
