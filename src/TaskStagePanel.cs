@@ -90,6 +90,8 @@ public class TaskStagePanel : PanelLogic
         else
         {
             
+            Extensions.FindChild(gameObject, "Mid", null).SetActive(true);
+            escortBtn.gameObject.SetActive(false);
             int taskId = (int) showParams[1];
             Task task = TemplateManager.GetTemplateData<TaskData>().GetTemplate(taskId);
             taskTitle.text = TaskManager.GetString(task.Title);
