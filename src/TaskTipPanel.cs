@@ -62,7 +62,9 @@ public class TaskTipPanel : PanelLogic
     {
         // Closing also stops a pending readiness poll.
         TimerManager.Destroy("TaskTipCheckRpleReady");
-        TimerManager.Destroy("DelayNext");
+        if (talks != null)
+            for (int i = 0; i < talks.Count; i++)
+                TimerManager.Destroy("DelayNext" + i);
         if (modelLoader != null)
         {
             ModelUIFactory.DestroryUIModel(modelLoader);
