@@ -184,11 +184,11 @@ public class TeamInviteListPanel : PanelLogic
                 int online = data.GetInt32(begin++, 0);
 
                 //groupId  0--没队伍 1--有队伍
-                begin++;
+                int groupId = data.GetInt32(begin++, 0);
 
                 //groupDuty  0--队员 1--队长
                 int lGroupDuty = data.GetInt32(begin++, 0);
-                memberinfo.inTeam = lGroupDuty != 0;
+                memberinfo.inTeam = groupId != 0;
 
                 // Only online members are kept, since only they can be invited; offline records
                 // are still read so that begin stays aligned.
