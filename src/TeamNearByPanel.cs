@@ -112,13 +112,19 @@ public class TeamNearByPanel : PanelLogic
     //更新玩家附近的人 
     void NearPlayerChanged(params object[] args)
     {
-        ShowNearPlayer();
+        if (curSelectType == NearType.NearPlayer)
+        {
+            ShowNearPlayer();
+        }
     }
 
     //更新组队数据
     void TeamNearByChanged(params object[] args)
     {
-        ShowNearTeam();
+        if (curSelectType == NearType.NearTeam)
+        {
+            ShowNearTeam();
+        }
     }
 
     protected override void OnOpen(object[] showParams)
@@ -154,8 +160,9 @@ public class TeamNearByPanel : PanelLogic
     //显示附近组队
     void ShowNearTeam()
     {
-        // The list is replaced on every change. Rows are added to teamPrefabList here and go back
-        // to the pool only on a tab switch or on close.
+        // The list is replaced on every change. Rows are added to teamPrefabList here and the
+        // previous rows go back to the pool first.
+        RecycleTeamPrefabList();
         nearTeamList = ObjectManager.mRole.teamNearByRecordData.GetAllData().Values.ToList();
         for (int i = 0; i < nearTeamList.Count; i++)
         {
@@ -207,12 +214,13 @@ public class TeamNearByPanel : PanelLogic
             Text applyText = applyBtn.gameObject.FindChild<Text>("btnText");
             applyText.text = TextManager.GetUIString("GuildListPanel_Apply");
             // Copy of i so each row's click handler keeps its own index; capturing i directly
-            // would leave every handler with nearTeamList.Count. The handler indexes nearTeamList
-            // when clicked, so it reads whatever list is current then.
+            // would leave every handler with nearTeamList.Count. The handler keeps the record of
+            // its own row, so a later list does not change it.
             int temp = i;
+            TeamNearByRecordItem rowItem = nearTeamList[temp];
             BindButton(applyBtn, () =>
             {
-                GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_REQUEST, 1, WideStr.Make(nearTeamList[temp].name));
+                GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_REQUEST, 1, WideStr.Make(rowItem.name));
                 applyText.text = TextManager.GetUIString("HaveApply");
             }, UIBase.ButtonAniType.shake);
 
@@ -225,6 +233,7 @@ public class TeamNearByPanel : PanelLogic
     //显示附近的人
     void ShowNearPlayer()
     {
+        RecycleTeamPrefabList();
         nearPlayerList = ObjectManager.mRole.nearRecommendRecord.GetAllData().Values.ToList();
 
         for (int i = 0; i < nearPlayerList.Count; i++)
