@@ -311,6 +311,11 @@ public class TeleportFindRoad : FindRoadBase
             }
         }
 
+        if (isLandName == null)
+        {
+            isLandName = new List<string>();
+        }
+
         // Directed adjacency matrix: door from island A to island B sets [A,B] to 1, so D[end] is
         // the number of doors crossed.
         isLandGraph = new int[isLandName.Count, isLandName.Count];
@@ -474,6 +479,17 @@ public class TeleportFindRoad : FindRoadBase
     public bool FindCrossPath(Vector3 toPos)
     {
         pathList = new List<CrossMapControl.CrossPathInfo>();
+
+        if (doorList == null || doorList.Count == 0)
+        {
+            curIslandID = string.Empty;
+            findTargetIslandID = string.Empty;
+            CrossMapControl.CrossPathInfo directInfo = new CrossMapControl.CrossPathInfo();
+            directInfo.toSceneID = string.Empty;
+            directInfo.toPos = toPos;
+            pathList.Add(directInfo);
+            return true;
+        }
 
         // Nearest door within 1000 units decides the island; if none is that close, index stays 0
         // and the first door's island is used.
