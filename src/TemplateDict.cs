@@ -42,8 +42,8 @@ public class TemplateDict<K, T> : TemplateData
 		List<T> list = new List<T>();
 		if (text.Contains("="))
 		{
-			// Lines are split on CRLF only, so text with bare LF line endings arrives as one line.
-			string[] lines = text.Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
+			// Lines are split on CRLF or bare LF line endings.
+			string[] lines = text.Split(new string[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
 			for (int i = 0; i < lines.Length; i++)
 			{
 				T item = Activator.CreateInstance<T>();
@@ -67,7 +67,7 @@ public class TemplateDict<K, T> : TemplateData
 		else
 		{
 			// Text with no '=' at all stores each line as both key and value.
-			string[] lines = text.Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
+			string[] lines = text.Split(new string[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
 			for (int i = 0; i < lines.Length; i++)
 			{
 				T item = Activator.CreateInstance<T>();
