@@ -278,6 +278,7 @@ public class ThirdRolePanel : PanelLogic
         {
             equips = new List<NormalItem>();
         }
+        RecycleItems();
         int length = baseInfo.mRoleEquipments.Length;
         for (int i = 0; i < length; i++)
         {
@@ -313,7 +314,7 @@ public class ThirdRolePanel : PanelLogic
     }
 
     /// <summary>
-    /// Items are returned to the pool, but the list keeps its references.
+    /// Items are returned to the pool and the list is emptied.
     /// </summary>
     private void RecycleItems()
     {
@@ -321,6 +322,7 @@ public class ThirdRolePanel : PanelLogic
         {
             UIManager.RecycleCommonUI<NormalItem>(PoolManagerUtils.PoolKey.Prefab_NormalItem, equip.gameObject);
         }
+        equips.Clear();
 
     }
 
