@@ -36,6 +36,7 @@ public class ThirdRolePetInfo : ThirdRoleData
         }
         int index = 8;
         int count = args.GetCount();
+        petVo = new ThirdPartnerInfo();
         while (index < count)
         {
             string petID = args.GetString(index++, string.Empty);
