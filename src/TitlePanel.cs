@@ -256,11 +256,13 @@ public class TitlePanel : PanelLogic
     }
 
     /// <summary>
-    /// This requires curSelect and curTitle to be set. Package must parse as an integer, otherwise
+    /// This does nothing unless curSelect and curTitle are set. Package must parse as an integer, otherwise
     /// int.Parse throws.
     /// </summary>
     void RefreshTitleDetail()
     {
+        if (curSelect == null || curTitle == null)
+            return;
         if (conditionText != null)
         {
             conditionText.text = TextManager.GetPropsString(curSelect.ConditionText);
