@@ -51,9 +51,13 @@ public class TowerPassAwardPanel : PanelLogic
         {
             int state = ObjectManager.mRole.towerPassRecordData.GetFloorState(index);
             Text awardNumText = go.FindChild<Text>("awardNum");
-            // Unlike ShowAward, this indexes TowerPass directly, so a floor missing from that map
-            // throws instead of falling back.
-            awardNumText.text = string.Format(TextManager.GetUIString("Welfare_AwardNum"), TemplateManager.GetTemplateData<ServerPassData>().GetTemplate(index).LimitPeople - ServerCustom.TowerPass[index] + "/" + TemplateManager.GetTemplateData<ServerPassData>().GetTemplate(index).LimitPeople);
+            // As in ShowAward, a floor missing from TowerPass falls back to LimitPeople.
+            int awardTimes = 0;
+            if (!ServerCustom.TowerPass.TryGetValue(index, out awardTimes))
+            {
+                awardTimes = TemplateManager.GetTemplateData<ServerPassData>().GetTemplate(index).LimitPeople;
+            }
+            awardNumText.text = string.Format(TextManager.GetUIString("Welfare_AwardNum"), TemplateManager.GetTemplateData<ServerPassData>().GetTemplate(index).LimitPeople - awardTimes + "/" + TemplateManager.GetTemplateData<ServerPassData>().GetTemplate(index).LimitPeople);
             GameObject haveReceive = go.FindChild("haveReceiveBtn");
             // State 0 shows not complete, 1 shows the claim button and 2 shows already claimed;
             // exactly one of the three is active for those values.
@@ -149,6 +153,7 @@ public class TowerPassAwardPanel : PanelLogic
             GameObject.Destroy(prefabList[i]);
         }
         prefabList.Clear();
+        awardNumDic.Clear();
     }
 
     /// <summary>
