@@ -455,9 +455,9 @@ public class TreatPanel : PanelLogic
             return null;
         }
 
-        // Hours are shown as TotalHours minus one, so 2.5 h remaining shows "01:30:00". The
-        // formatted double is rounded, not truncated.
-        return UtilTools.StringBuilder((ts.TotalHours - 1).ToString("00"), ":", ts.Minutes.ToString("00"), ":", ts.Seconds.ToString("00"));
+        // Hours are shown as whole TotalHours, so 2.5 h remaining shows "02:30:00". The value is
+        // truncated, not rounded.
+        return UtilTools.StringBuilder(((int)ts.TotalHours).ToString("00"), ":", ts.Minutes.ToString("00"), ":", ts.Seconds.ToString("00"));
     }
 
     void Insult()
