@@ -16,15 +16,14 @@ public class TweenObject : MonoBehaviour
     {
         mTrans = transform;
         mvForward = (mvTarget - mTrans.position).normalized;
-        // The step is fixed from the first frame's deltaTime, so speed varies with frame rate
-        // afterwards.
-        mvAddDis = mvForward * (Time.deltaTime * mfSpeed);
+        // Distance moved per second; scaled by each frame's deltaTime in Update.
+        mvAddDis = mvForward * mfSpeed;
     }
 
     // Update is called once per frame
     void Update()
     {
-        mTrans.position = mTrans.position + mvAddDis;
+        mTrans.position = mTrans.position + mvAddDis * Time.deltaTime;
         if (GameScene.mainScene != null)
         {
             Vector3 pos = Vector3.zero;
