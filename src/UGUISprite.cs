@@ -49,7 +49,8 @@ public class UGUISprite : MonoBehaviour
                 mAtlas = value;
 
                 // If the material changed, but the texture stayed the same, update the dimensions and sprites
-                if (string.IsNullOrEmpty(mSpriteName) && mAtlas != null && mAtlas.spriteMap.Count > 0)
+                if (string.IsNullOrEmpty(mSpriteName) && mAtlas != null && mAtlas.spriteMap.Count > 0
+                    && mSprite != null && HasSprite(mSprite.name))
                 {
                     SetAtlasSprite(mAtlas.spriteMap[mSprite.name]);
                     mSpriteName = mSprite.name;
