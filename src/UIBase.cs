@@ -511,6 +511,7 @@ IPointerDownHandler, IPointerExitHandler, IPointerClickHandler,IDeselectHandler
         if (txtObj == null)
         {
             LogSystem.LogError(string.Format("cannot find child {0} in window {1}", name, gameObject.name));
+            return;
         }
         UnityEngine.UI.Text txt_component = txtObj.GetComponent<UnityEngine.UI.Text>();
         BindText(txt_component, text);
@@ -521,6 +522,7 @@ IPointerDownHandler, IPointerExitHandler, IPointerClickHandler,IDeselectHandler
         if (comObj == null)
         {
             LogSystem.LogError(string.Format("cannot find child {0} in window {1}", name, gameObject.name));
+            return;
         }
         Slider component = comObj.GetComponent<Slider>();
         if (component != null)
@@ -544,11 +546,13 @@ IPointerDownHandler, IPointerExitHandler, IPointerClickHandler,IDeselectHandler
         if (sliderObj == null)
         {
             LogSystem.LogError(string.Format("cannot find child {0} in window {1}", name, gameObject.name));
+            return;
         }
         Slider slider_component = sliderObj.GetComponent<Slider>();
         if (slider_component == null)
         {
             LogSystem.Log(string.Format("cannot find Slider component for child {0}", name));
+            return;
         }
         slider_component.onValueChanged.AddListener(action);
     }
@@ -578,11 +582,13 @@ IPointerDownHandler, IPointerExitHandler, IPointerClickHandler,IDeselectHandler
         if (sliderObj == null)
         {
             LogSystem.LogError(string.Format("cannot find child {0} in window {1}", name, gameObject.name));
+            return;
         }
         Toggle toggle_component = sliderObj.GetComponent<Toggle>();
         if (toggle_component == null)
         {
             LogSystem.Log(string.Format("cannot find Toggle component for child {0}", name));
+            return;
         }
         toggle_component.onValueChanged.AddListener(action);
     }
@@ -593,6 +599,7 @@ IPointerDownHandler, IPointerExitHandler, IPointerClickHandler,IDeselectHandler
         if (buttonObj == null)
         {
             LogSystem.LogError(string.Format("cannot find child {0} in window {1}", name, gameObject.name));
+            return null;
         }
         Button toggle_component = buttonObj.GetComponent<Button>();
         if (toggle_component == null)
@@ -608,6 +615,7 @@ IPointerDownHandler, IPointerExitHandler, IPointerClickHandler,IDeselectHandler
         if (buttonObj == null)
         {
             LogSystem.LogError(string.Format("cannot find child {0} in window {1}", name, gameObject.name));
+            return null;
         }
         Text txt_component = buttonObj.GetComponent<Text>();
         if (txt_component == null)
