@@ -235,7 +235,7 @@ public class ExpSlider
             {
                 maxLevel = pair.Key;
             }
-            if(exp < pair.Value)
+            if(exp < pair.Value && curLevel == 0)
             {
                 curLevel = pair.Key;
             }
