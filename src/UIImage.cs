@@ -68,9 +68,9 @@ public class UIImage : Image
         // Copies normalMaterial as it is at this moment, so the mask material must be chosen
         // before the first Get for a key.
         mat.mat = new Material(this.normalMaterial);
-        // The shader reads _isGray as 0 for grey and 1 for normal, so a true key (enabled) gives 0
+        // The shader reads _isGray as 0 for grey and 1 for normal, so a true key (enabled) gives 1
         // exactly as the summary above describes.
-        mat.mat.SetFloat("_isGray", key.Item2 ? 0 : 1);
+        mat.mat.SetFloat("_isGray", key.Item2 ? 1 : 0);
         // The offset is baked in only when the material is first created; later sprite changes
         // with the same key reuse the old offset.
         mat.mat.SetVector("_MainOffset", mainUVOffset);
@@ -164,8 +164,13 @@ public class UIImage : Image
     /// <param name="sprite"></param>
     public void SetSprite(Sprite sprite)
     {
+        if (isMask && this.sprite != null && this.sprite.packed)
+        {
+            RemoveMaskSpriteMaterial(Tuple.Create(this.sprite, isEnabled));
+        }
         this.sprite = sprite;
         OnImageSpriteChanged();
+        ChangeMaterial();
     }
 
     //当image.sprite改变时
