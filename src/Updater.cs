@@ -77,7 +77,8 @@ public class Updater : MonoBehaviour
         Destroy(configUpdater);
         configUpdater = null;
         var guideUi = Instance.Get<GuideUI>();
-        guideUi.ShowInfo(Config.GetUdpateLangage("CheckABUpdate"));
+        if (guideUi != null)
+            guideUi.ShowInfo(Config.GetUdpateLangage("CheckABUpdate"));
         if (Config.assetLoadFrom == AssetLoadFrom.Resource || Config.resourceUpdateMethod != global::ResourceUpdateMethod.Launch)
         {
             OnABUpdateCallback(true);
