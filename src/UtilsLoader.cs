@@ -117,6 +117,10 @@ public class UtilsLoader
 			{
 				TimerManager.Destroy("UtilsLoader");
 			}
+			if( mCallList.Count <= 0)
+			{
+				OnCallBack(string.Empty, null);
+			}
 			return;
 		}
 		
