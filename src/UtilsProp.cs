@@ -92,7 +92,7 @@ public class UtilsProp
         EnchantingInfo enchantItem = Instance.Get<RoleEquipmentInfo>().GetEnchantInfo(pos);
         if (enchantItem != null)
         {
-            enchantPkg = int.Parse(equipInfo.strBasePackage);
+            enchantPkg = int.Parse(enchantItem.strBasePackage);
         }
 
         float battleAbility = 0;
@@ -1880,7 +1880,7 @@ public class UtilsProp
     public static PropPackNew CombineRefinePropPkg(PropPackNew propPack, int[] refineData)
     {
         int index = 0;
-        PropPackNew result = new PropPackNew();
+        PropPackNew result = new PropPackNew().CombinePack(propPack);
         if (propPack.Str != 0 && index < refineData.Length)
         {
             result.Str = propPack.Str + refineData[index];
