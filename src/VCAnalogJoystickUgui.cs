@@ -109,7 +109,9 @@ public class VCAnalogJoystickUgui : VCAnalogJoystickBase {
 		_movingPartVisible = visible && !hideMovingPart && !_isUI && !isUI;
 		_movingPartSprite.enabled = _movingPartVisible;
 		// Also enable any inner sprites
-		basePart.transform.GetComponentInChildren<Image>().enabled = _movingPartVisible;
+		foreach(Image innerSprite in movingPart.GetComponentsInChildren<Image>()) {
+			innerSprite.enabled = _movingPartVisible;
+		}
 
 		_visible = visible;
 		_isUI = isUI;
