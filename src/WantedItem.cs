@@ -148,19 +148,19 @@ public class WantedItem : SubPanelLogic
             // gives Day 3 and Hour 7, shown as 2 days 7 hours.
             DateTime time = new DateTime();
             time = time.AddSeconds(secend);
-            if (time.Day - 1 > 1)
+            if (time.Day - 1 >= 1)
             {
                 txtTime.text = string.Format(TextManager.GetUIString("WantedPanel_RemainTime_Day"), time.Day - 1, time.Hour);
             }
-            else if (time.Hour > 1)
+            else if (time.Hour >= 1)
             {
                 txtTime.text = string.Format(TextManager.GetUIString("WantedPanel_RemainTime_H"), time.Hour, time.Minute);
             }
-            else if (time.Minute > 1)
+            else if (time.Minute >= 1)
             {
                 txtTime.text = string.Format(TextManager.GetUIString("WantedPanel_RemainTime_Min"), time.Minute, time.Second);
             }
-            else if (time.Second > 1)
+            else if (time.Second >= 1)
             {
                 txtTime.text = string.Format(TextManager.GetUIString("WantedPanel_RemainTime_Lessthen1min"));
             }
