@@ -125,7 +125,7 @@ public class WeatherControl : MonoBehaviour
                 {
                     // The load finishes later. If another weather was set in the meantime, this
                     // instance is discarded.
-                    if (info.Id == this.mCurWeather.Id)
+                    if (this.mCurWeather != null && info.Id == this.mCurWeather.Id)
                     {
                         gObj.transform.parent = mTrans;
                         gObj.transform.localPosition = info.Position;
@@ -152,5 +152,6 @@ public class WeatherControl : MonoBehaviour
             SystemSetting.imageQualityCallback.RemoveCalls( this.QualityChange );
         }
         mTrans = null;
+        mCurWeather = null;
     }
 }
