@@ -55,8 +55,7 @@ public class WelfareItem : SubPanelLogic
         buyItemText = gameObject.FindChild<Text>("buyItemText");
         originalPriceTxt = gameObject.FindChild<Text>("OldPrice");
 
-        // The claim key is recorded before the request so that the next OnOpen shows one fewer
-        // remaining even if the refreshed count has not yet arrived.
+        // The claim key is recorded before the request is sent.
         BindButton(receiveBtn, () =>
         {
             list.Add(info.ID + "_" + welfare.ID);
@@ -157,9 +156,8 @@ public class WelfareItem : SubPanelLogic
             RefreshBtnState();
             // The count is shown only when the reward has a total cap.
             awardNum.gameObject.SetActive(welfare.totalNum > 0);
-            // If this row was claimed earlier in this session, one is taken off the remaining
-            // count.
-            awardNum.text = string.Format(TextManager.GetUIString("Welfare_AwardNum"), (list.Contains(info.ID + "_" + welfare.ID) ? welfare.surplusNum - 1 : welfare.surplusNum) + "/" + welfare.totalNum);
+            // The remaining count is shown as the server reports it.
+            awardNum.text = string.Format(TextManager.GetUIString("Welfare_AwardNum"), welfare.surplusNum + "/" + welfare.totalNum);
         }
         //设置奖励
         List<PackDataViewBaseItem> awardItemList = AwardManager.ConvertToList(welfare.awardItems);
