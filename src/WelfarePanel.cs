@@ -132,7 +132,7 @@ public class WelfarePanel : PanelLogic
     }
     protected override void OnHide()
     {
-        if (welfareRedPoint != null)
+        if (welfareTipper != null)
         {
             welfareTipper.SetPanelAction(null);
         }
@@ -145,7 +145,10 @@ public class WelfarePanel : PanelLogic
     }
     protected override void OnClose(bool forceClose)
     {
-        welfareTipper.SetPanelAction(null);
+        if (welfareTipper != null)
+        {
+            welfareTipper.SetPanelAction(null);
+        }
         base.OnClose(forceClose);
         for (int i = 0; i < subUIs.Length; i++)
         {
