@@ -1134,9 +1134,9 @@ public partial class WonderfulActivityPanel : PanelLogic
 
     void RecycleBtnList()
     {
-        foreach (var item in btnList)
+        foreach (var item in btnList.Values.Distinct().ToList())
         {
-            PoolManagerUtils.PushPrefab(PoolManagerUtils.PoolKey.Prefab_LimitActivityBtn, item.Value);
+            PoolManagerUtils.PushPrefab(PoolManagerUtils.PoolKey.Prefab_LimitActivityBtn, item);
         }
 
         btnList.Clear();
@@ -1325,6 +1325,10 @@ public partial class WonderfulActivityPanel : PanelLogic
         {
             return -1;
         }
+        else if (award01.ID > award02.ID)
+        {
+            return 1;
+        }
         else
         {
             return 0;
@@ -1427,7 +1431,7 @@ public partial class WonderfulActivityPanel : PanelLogic
             btnSelect.SetSiblingIndex(1);
             btnSelect.FindChild<Text>("ActiveText").text = TextManager.GetUIString("Welfare_Sign");
         });
-        BindPropManager.BindProp(ObjectManager.mRole, "VipLevel ", VipLvChange);
+        BindPropManager.BindProp(ObjectManager.mRole, "VipLevel", VipLvChange);
         BindPropManager.BindProp(ObjectManager.mRole, "FillCheckTimes", RetroactiveCallBack);
         BindPropManager.BindProp(ObjectManager.mRole, "CumulativeDay", CumulativeDayCallBack);
         BindPropManager.BindProp(ObjectManager.mRole, "CumulativeAwardsTimes", CumulativeAwardsTimesCallBack);
@@ -1525,7 +1529,11 @@ public partial class WonderfulActivityPanel : PanelLogic
                 index++;
                 int curDay = args.GetInt32(index++);
                 // curDay is 1-based, and signItemList is keyed by zero-based row index.
-                signItemList[curDay - 1].Open(signItemList[curDay - 1].signUp, 1);
+                SignUpItem signedItem;
+                if (signItemList.TryGetValue(curDay - 1, out signedItem))
+                {
+                    signedItem.Open(signedItem.signUp, 1);
+                }
                 signDays.text = String.Format(TextManager.GetUIString("SignPanel_Time"), days);
                 // After a sign there is no day left to sign, so the canSign == 0 layout applies to
                 // rows drawn from now on.
@@ -1592,6 +1600,10 @@ public partial class WonderfulActivityPanel : PanelLogic
         SignUpItem signItem = obj.GetComponent<SignUpItem>();
         // Items are keyed by row index, not by day. The sign-success handler therefore looks up
         // curDay - 1.
+        foreach (int staleKey in signItemList.Where(p => p.Value == signItem).Select(p => p.Key).ToList())
+        {
+            signItemList.Remove(staleKey);
+        }
         signItemList[index] = signItem;
         signItem.gameObject.SetActive(true);
         signItem.transform.AttachTo(itemContent);
@@ -1645,9 +1657,9 @@ public partial class WonderfulActivityPanel : PanelLogic
     void HideSignPanel()
     {
         selectImage.AttachTo(transform);
-        for (int i = 0; i < signItemList.Count; i++)
+        foreach (var signItem in signItemList.Values.Distinct().ToList())
         {
-            UIManager.RecycleCommonUI<SignUpItem>(PoolManagerUtils.PoolKey.Prefab_SignUpitem, signItemList[i].gameObject);
+            UIManager.RecycleCommonUI<SignUpItem>(PoolManagerUtils.PoolKey.Prefab_SignUpitem, signItem.gameObject);
         }
         signItemList.Clear();
         RecycleCumulateAward();
