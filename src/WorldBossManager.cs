@@ -270,7 +270,7 @@ public class WorldBossManager
         settle.rank = args.GetInt32(index++);       //排名
         settle.hitNum = args.GetInt32(index++);     //总伤害
         string tt = args.GetWideStr(index++);       //奖励
-        string[] sArray = tt.Split(',');
+        string[] sArray = tt.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
         for (int i = 0; i < sArray.Length; i++)
         {
             string id = sArray[i].Split(':')[0];
