@@ -37,6 +37,10 @@ public static class XmlDataSetEx
     public static void SetSubInfo<T>(string text, string AttachedProperties, ref List<T> info) where T : class, new()
     {
         string logMsg = string.Empty;
+        if (text.IsNullOrEmpty())
+        {
+            return;
+        }
         // ';' separates records, and each record is handled by a recursive call.
         var textArray = text.Split(';');
         if (textArray.Length > 1)
@@ -146,7 +150,7 @@ public static class XmlDataSetEx
                 float floatValue = 0;
                 if (!string.IsNullOrEmpty(value))
                 {
-                    float.TryParse(value, out floatValue);
+                    float.TryParse(value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out floatValue);
                 }
                 field.SetValue(obj, floatValue);
                 break;
