@@ -375,7 +375,7 @@ public class YMoveControl
             case QinggongStage.FlowDown:
                 {
                     //动画剪辑调整为持续扣脚【站立状态】
-                    obj.AnimatorStateChange(IdleType.NormalIdle, RunType.NormalRun);
+                    if (obj != null) obj.AnimatorStateChange(IdleType.NormalIdle, RunType.NormalRun);
 
                     position = GetJumpStepWithAcc(position);
 
@@ -409,7 +409,7 @@ public class YMoveControl
             case QinggongStage.Sprint:
                 {
                     //动画剪辑调整为跑酷动作[持续]
-                    obj.AnimatorStateChange(IdleType.None, RunType.FastRun);
+                    if (obj != null) obj.AnimatorStateChange(IdleType.None, RunType.FastRun);
 
                     // Sprint keeps the unit glued to the terrain; it has no vertical arc.
                     position.y = GameScene.mainScene.SampleHeight(position, out floor, mUnit.CanMoveHeight, true);
