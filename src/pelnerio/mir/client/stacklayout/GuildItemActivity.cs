@@ -156,7 +156,7 @@ namespace pelnerio.mir.client.stacklayout
         /// </summary>
         public void RefreshedPoint(params object[] args)
         {
-            if (redPointGo == null)
+            if (redPointGo == null || data == null)
                 return;
             switch (data.Type)
             {
