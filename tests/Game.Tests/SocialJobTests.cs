@@ -176,6 +176,12 @@ public class SocialJobTests
         Assert.True(GameHarness.StepUntil(() => GameHarness.TextAt(UI + "RankPanel/InfoTitle") == "RankTitle_Power", 2, 5));
         Text[] names = Cells(scroll).Where(t => t.name == "PlayerName").ToArray();
         Assert.Equal(3, names.Length);
+        // A faction filter asks for the filtered list only, not the whole list as well.
+        Assert.True(SendsNothing("string \"player_fight_power_rank_list\", int 3, int 10, int 0]",
+            () => UnityEngine.Headless.Pointer.Click(Panel<RankPanel>().gameObject.FindChild("JH"))));
+        UnityEngine.Headless.Pointer.Click(Panel<RankPanel>().gameObject.FindChild("ALL"));
+        Assert.True(GameHarness.StepUntil(() => Cells(scroll).Count(t => t.name == "PlayerName") == 3, 2, 5));
+        names = Cells(scroll).Where(t => t.name == "PlayerName").ToArray();
         // Viewing a player: the row asks the server for that player's data.
         Button row = names.First(t => t.text.Contains("Bai")).GetComponentInParent<Button>();
         JobWire.Sends("CLIENT_CUSTOMMSG_SNS_DATA(14) [int 9, widestr \"Bai\"]", () => WorldJobTests.Click(row));
