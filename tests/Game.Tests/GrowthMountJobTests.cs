@@ -61,6 +61,10 @@ public class GrowthMountJobTests
         GameHarness.StepUntil(() => false, 1.5, 5);
         GameHarness.Click(panel + "Root/PanelShow/Top/BtnSearch");
         Assert.True(Job.Sends(() => GameHarness.Click(panel + "Root/PanelShow/Right/SearchPanel/Bottom02/RecruitBtn"), "CLIENT_CUSTOMMSG_PET(233) [int 0, string \"Pet2\"]"));
+        // Back on Pet1, its search page shows the challenge button again.
+        GameHarness.Click(panel + "Root/PanelShow/Left/Scroll View/Viewport/Content/" + items.First(i => i != pet2).name);
+        GameHarness.StepUntil(() => false, 1.5, 5);
+        Assert.True(GameHarness.StepUntil(() => GameHarness.Find(challenge).activeSelf, 3, 5));
         Job.Close<PartnerPanel>();
     }
 
