@@ -200,6 +200,10 @@ public class ActivitySettingJobTests
         GameObject part = GameHarness.Find(HUD + "RootNode/Root/LeftCenterPanel/LeftCenterPanelTweenNode/LeftBtnAni/WorldBossMoudle");
         Assert.True(part.activeInHierarchy);
         Assert.Equal(("2", "1200"), (GameHarness.TextAt(HUD + "BossRankPanel/MyRank"), GameHarness.TextAt(HUD + "BossRankPanel/MyHit")));
+        // The boss's award (ACTOR_AWARD: rank, damage, reward) with no items earned still shows the settlement.
+        JobWire.Feed(CMsgHeader.CLIENT_WORLD_BOSS_COMMON, (int)WorldBossManager.SC_WORLD_BOSS_MSG.SC_WORLD_BOSS_ACTIVE_ACTOR_AWARD, 2, 1200, WideStr.Make(""));
+        Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<WorldBossSettlementPanel>(), 2, 5));
+        Job.Close<WorldBossSettlementPanel>();
         // The leave asks first; its OK brings the role back home.
         GameHarness.Click(HUD + "FightTime/QuitActivity");
         Assert.True(GameHarness.StepUntil(() => GameHarness.IsOpen<SystemPrompt>(), 2, 2));
