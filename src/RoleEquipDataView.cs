@@ -70,21 +70,22 @@ public class RoleEquipDataView : DataViewListener
             strTemplateID = new string(array1);
         }
         ItemInfo itemEquipInfo = UtilsProp.GetItemInfo(strTemplateID, 0);
+        EquipItemInfo equipInfo = itemEquipInfo as EquipItemInfo;
         
         
         // Equipment-specific fields are only written when the lookup returns EquipItemInfo.
         int addPackage = 0;
         itemObj.QueryPropInt("AddPackage", ref addPackage);
-        if (itemEquipInfo is EquipItemInfo) ((EquipItemInfo)itemEquipInfo).strAddPackage = addPackage;
+        if (equipInfo != null) equipInfo.strAddPackage = addPackage;
 
         string modifyAddPackage = string.Empty;
         itemObj.QueryPropString("ModifyAddPackage", ref modifyAddPackage);
-        if (itemEquipInfo is EquipItemInfo) ((EquipItemInfo)itemEquipInfo).strModifyPackage = modifyAddPackage;
+        if (equipInfo != null) equipInfo.strModifyPackage = modifyAddPackage;
 
 
-        if (itemEquipInfo is EquipItemInfo)
+        if (equipInfo != null)
         {
-            equipItem.index = UtilsProp.GetEquipPosition(((EquipItemInfo)itemEquipInfo).strEquipType);
+            equipItem.index = UtilsProp.GetEquipPosition(equipInfo.strEquipType);
         }
 
         if (itemEquipInfo != null) itemEquipInfo.strID = strTemplateID;
@@ -113,7 +114,7 @@ public class RoleEquipDataView : DataViewListener
         }
         // Battle ability is computed after the entry is stored and before RoleEquipmentInfo is
         // notified, so handlers see the finished item.
-        if (itemEquipInfo is EquipItemInfo) equipItem.battleAbility = UtilsProp.GetSelfEquipBattleAbility((EquipItemInfo)itemEquipInfo, true);
+        if (equipInfo != null) equipItem.battleAbility = UtilsProp.GetSelfEquipBattleAbility(equipInfo, true);
         Instance.Get<RoleEquipmentInfo>().OnRoleEquipViewAddObject(view_id, obj_index);
     
     }
