@@ -20,10 +20,8 @@ public class ServerRedPointManager
             reds = new DictionaryEx<ServerRedPointType, bool>();
         }        
         // Keys are filled from the enum's declared values, one per member.
-        int num = Enum.GetValues(typeof(ServerRedPointType)).Length;
-        for (int i = 0; i < num; i++)
+        foreach (ServerRedPointType keys in Enum.GetValues(typeof(ServerRedPointType)))
         {
-            ServerRedPointType keys = (ServerRedPointType)Enum.GetValues(typeof(ServerRedPointType)).GetValue(i);
             // Seeding every key to false matters because SetRedValue only writes keys already
             // present; an unseeded key can never be set.
             reds[keys] = false;
