@@ -10,12 +10,6 @@ using ClientDataModel;
 public class WelfareItem : SubPanelLogic
 {
 
-    /// <summary>
-    /// Static, so it is shared by every row and outlives panel closes; entries are
-    /// "infoID_welfareID" keys of claims sent this session and are never removed.
-    /// </summary>
-    static List<string> list = new List<string>();
-
     Transform awardList;            //奖励物品列表
     Text desc;                      //奖励描述
     Button receiveBtn;              //领取按钮
@@ -55,10 +49,8 @@ public class WelfareItem : SubPanelLogic
         buyItemText = gameObject.FindChild<Text>("buyItemText");
         originalPriceTxt = gameObject.FindChild<Text>("OldPrice");
 
-        // The claim key is recorded before the request is sent.
         BindButton(receiveBtn, () =>
         {
-            list.Add(info.ID + "_" + welfare.ID);
             MessageHandler.OnLogicRequestGetWelfareAward(info.ID, welfare.ID);
         }, UIBase.ButtonAniType.shake);
         BindButton(buyItemBtn, () =>
