@@ -35,8 +35,6 @@ public class SubPartnerAddProp : PartnerPanelLogic
 
     private int curType;
 
-    private bool callBacksRegistered = false;
-
     #region Main
     protected override void OnInit()
     {
@@ -80,9 +78,9 @@ public class SubPartnerAddProp : PartnerPanelLogic
             }
         }
 
-        // Callbacks are registered when not already held; OnClose removes them and clears the
-        // flag, so a reopen after a close registers them again.
-        if (!callBacksRegistered)
+        // Callbacks are registered while isOpened is false; OnClose removes them and clears it, so
+        // a reopen after a close registers them again.
+        if (!isOpened)
         {
             FristOpenUI();
         }
@@ -94,7 +92,7 @@ public class SubPartnerAddProp : PartnerPanelLogic
     {
         base.OnClose();
         UnRegistCallBack();
-        callBacksRegistered = false;
+        isOpened = false;
         curType = 0;
         // Clears the pending auto-close so it cannot hide the panel after it has already closed.
         TimerManager.Destroy(SUBPARTNERADDPROPDEALY);
@@ -105,7 +103,6 @@ public class SubPartnerAddProp : PartnerPanelLogic
     void FristOpenUI()
     {
         RegistCallBack();
-        callBacksRegistered = true;
     }
 
     void HidePanel()
