@@ -51,13 +51,7 @@ public class TowerPassAwardPanel : PanelLogic
         {
             int state = ObjectManager.mRole.towerPassRecordData.GetFloorState(index);
             Text awardNumText = go.FindChild<Text>("awardNum");
-            // As in ShowAward, a floor missing from TowerPass falls back to LimitPeople.
-            int awardTimes = 0;
-            if (!ServerCustom.TowerPass.TryGetValue(index, out awardTimes))
-            {
-                awardTimes = TemplateManager.GetTemplateData<ServerPassData>().GetTemplate(index).LimitPeople;
-            }
-            awardNumText.text = string.Format(TextManager.GetUIString("Welfare_AwardNum"), TemplateManager.GetTemplateData<ServerPassData>().GetTemplate(index).LimitPeople - awardTimes + "/" + TemplateManager.GetTemplateData<ServerPassData>().GetTemplate(index).LimitPeople);
+            awardNumText.text = AwardNumText(TemplateManager.GetTemplateData<ServerPassData>().GetTemplate(index));
             GameObject haveReceive = go.FindChild("haveReceiveBtn");
             // State 0 shows not complete, 1 shows the claim button and 2 shows already claimed;
             // exactly one of the three is active for those values.
@@ -68,6 +62,25 @@ public class TowerPassAwardPanel : PanelLogic
             notCompleteBtn.SetActive(state == 0);
         }
         
+    }
+
+    /// <summary>
+    /// When the server has no count for a floor, awardTimes becomes LimitPeople and the row
+    /// shows 0 of LimitPeople; e.g. LimitPeople 100 with a count of 30 shows "70/100".
+    /// </summary>
+    string AwardNumText(TplServerPass tpl)
+    {
+        int awardTimes = 0;
+        int passNum = 0;
+        if (ServerCustom.TowerPass.TryGetValue(tpl.TowerFloor, out passNum))
+        {
+            awardTimes = passNum;
+        }
+        else
+        {
+            awardTimes = tpl.LimitPeople;
+        }
+        return string.Format(TextManager.GetUIString("Welfare_AwardNum"), tpl.LimitPeople - awardTimes + "/" + tpl.LimitPeople);
     }
 
     protected override void OnOpen(object[] showParams)
@@ -104,19 +117,7 @@ public class TowerPassAwardPanel : PanelLogic
             Text awardDesc = tmpPrefab.FindChild<Text>("awardDesc");
             awardDesc.text = string.Format(TextManager.GetUIString("TowerIndex"), itemList[i].TowerFloor);
             Text awardNum = tmpPrefab.FindChild<Text>("awardNum");
-            int awardTimes = 0;
-            int passNum = 0;
-            // When the server has no count for a floor, awardTimes becomes LimitPeople and the row
-            // shows 0 of LimitPeople; e.g. LimitPeople 100 with a count of 30 shows "70/100".
-            if (ServerCustom.TowerPass.TryGetValue(itemList[i].TowerFloor, out passNum))
-            {
-                awardTimes = passNum;
-            }
-            else
-            {
-                awardTimes = itemList[i].LimitPeople;
-            }
-            awardNum.text = string.Format(TextManager.GetUIString("Welfare_AwardNum"), itemList[i].LimitPeople - awardTimes + "/" + itemList[i].LimitPeople);
+            awardNum.text = AwardNumText(itemList[i]);
             Transform awardContainer = tmpPrefab.FindChild<Transform>("AwardList");
             // The server first-clear reward is the fourth id (index 3) in the floor's Award
             // string.
