@@ -1,4 +1,4 @@
-// The PvP, nation/camp, activity and dungeon jobs (JOBS.md 3.8, 3.9) through the game's own panels and handlers, on GameHarness.
+// The PvP, nation/camp, activity and dungeon jobs through the game's own panels and handlers, on GameHarness.
 using System;
 using System.Linq;
 using Galletro.Client.Core;

@@ -1,4 +1,4 @@
-// The daily activity, secret dungeon, field boss, quiz and hang-up jobs (JOBS.md 3.9, 3.12) through the game's own panels and handlers, on GameHarness.
+// The daily activity, secret dungeon, field boss, quiz and hang-up jobs through the game's own panels and handlers, on GameHarness.
 using Galletro.Client.Core;
 using UnityEngine;
 using UnityEngine.UI;

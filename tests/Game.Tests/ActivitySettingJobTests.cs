@@ -1,4 +1,4 @@
-// The activity, dungeon, boss, settings and sound jobs (JOBS.md 3.9, 3.11, 3.12) the user's way: the HUD
+// The activity, dungeon, boss, settings and sound jobs the user's way: the HUD
 // button, the panel's own buttons, the request in the server's log and the fed reply on the panel, on GameHarness.
 using System;
 using System.Linq;

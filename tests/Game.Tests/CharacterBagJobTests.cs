@@ -1,4 +1,4 @@
-// The character and bag jobs (JOBS.md 3.3, 3.4) the user's way: HUD buttons, the panels' own
+// The character and bag jobs the user's way: HUD buttons, the panels' own
 // buttons and fields, on GameHarness with the default world's bag (world.json).
 using System.Linq;
 using UnityEngine;

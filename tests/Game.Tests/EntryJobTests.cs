@@ -1,4 +1,4 @@
-// The account and entry jobs (JOBS.md 3.1: choose a role, switch/exit role, reconnect, server choice, SDK login off) through the game's own panels, on GameHarness.
+// The account and entry jobs (choose a role, switch/exit role, reconnect, server choice, SDK login off) through the game's own panels, on GameHarness.
 using System.Linq;
 using Galletro.Client.Logic;
 using Xunit;

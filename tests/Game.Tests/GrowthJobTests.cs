@@ -1,4 +1,4 @@
-// The skills-and-growth jobs (JOBS.md 3.5) through the game's own panels and handlers, on GameHarness.
+// The skills-and-growth jobs through the game's own panels and handlers, on GameHarness.
 using System;
 using System.Linq;
 using Galletro.Client.Core;

@@ -1,4 +1,4 @@
-// The skills, growth, mount and partner jobs (JOBS.md 3.5, 3.10) the user's way: HUD button, the panel's own buttons, on GameHarness.
+// The skills, growth, mount and partner jobs the user's way: HUD button, the panel's own buttons, on GameHarness.
 using System.Linq;
 using Galletro.Client.Core;
 using Galletro.Client.Core.Util;

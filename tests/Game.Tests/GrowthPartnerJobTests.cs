@@ -1,4 +1,4 @@
-// The meridian, mystical book, power-up guide, forge, compose and partner jobs (JOBS.md 3.3, 3.5, 3.10) through the game's own panels and handlers, on GameHarness.
+// The meridian, mystical book, power-up guide, forge, compose and partner jobs through the game's own panels and handlers, on GameHarness.
 using System.Collections.Generic;
 using System.Linq;
 using Galletro.Client.Core;

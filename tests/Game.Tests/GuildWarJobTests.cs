@@ -1,4 +1,4 @@
-// Guild war (JOBS.md 3.8, issue 25) the user's way: the activity calendar's entry opens GuildFightPanel, out of a
+// Guild war the user's way: the activity calendar's entry opens GuildFightPanel, out of a
 // guild and in one (the server's change of the role's GuildName, as world.json writes properties), on GameHarness.
 using System.Linq;
 using Galletro.Client.Core;

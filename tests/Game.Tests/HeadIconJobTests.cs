@@ -1,4 +1,4 @@
-// The head-icon job (JOBS.md 3.13: ChangeHeadIconPanel, HttpTools) the user's way: the character panel's change-head
+// The head-icon job (ChangeHeadIconPanel, HttpTools) the user's way: the character panel's change-head
 // button, the phone's picture picker, the upload to the head-picture service and the HUD's head from it, on GameHarness.
 using System.IO;
 using System.Linq;

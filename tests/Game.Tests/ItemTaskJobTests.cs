@@ -1,4 +1,4 @@
-// The character, bag, item, equipment and task jobs (JOBS.md 3.3, 3.4) through the game's own panels and handlers, on GameHarness.
+// The character, bag, item, equipment and task jobs through the game's own panels and handlers, on GameHarness.
 using Galletro.Client.Core;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,4 @@
-// The seven-day goals and charge tabs and the HUD's limited gift (issue 24) the user's way: the HUD button, the
+// The seven-day goals and charge tabs and the HUD's limited gift the user's way: the HUD button, the
 // panel's own buttons, the request in the server's log and the default world's answer on the panel, on GameHarness.
 using System.Linq;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// The shop, mall, pay (unpaid), auction, lottery and PvP jobs (JOBS.md 3.7, 3.8) the user's way: the HUD's
+// The shop, mall, pay (unpaid), auction, lottery and PvP jobs the user's way: the HUD's
 // buttons and the panels' own buttons and fields, on GameHarness. The billing stand-in answers unpaid.
 using System.Linq;
 using Galletro.Client.Core;

@@ -1,4 +1,4 @@
-// The skill panel's skills and passive tree, meridian souls, mystical books, mount skins and the role model's weapon (issue 23) the user's way, on GameHarness.
+// The skill panel's skills and passive tree, meridian souls, mystical books, mount skins and the role model's weapon the user's way, on GameHarness.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// The social jobs (JOBS.md 3.6: chat, friends, viewing a player, mail, team, guild, marriage,
+// The social jobs (chat, friends, viewing a player, mail, team, guild, marriage,
 // master-apprentice, sworn, red packets, ranking) the user's way: the HUD's buttons and the
 // panels' own buttons and fields, on GameHarness with the default world (friends, a team, mails).
 using System.Linq;

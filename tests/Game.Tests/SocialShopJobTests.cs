@@ -1,4 +1,4 @@
-// The social jobs (JOBS.md 3.6) and the shop, mall, auction and payment jobs (3.7) through the
+// The social jobs and the shop, mall, auction and payment jobs through the
 // game's own panels and handlers, on GameHarness. Payment: the billing stand-in never pays.
 using System.Linq;
 using Galletro.Client.Core;

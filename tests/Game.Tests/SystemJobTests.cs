@@ -1,4 +1,4 @@
-// The non-UI jobs (JOBS.md 3.12) in the running game on GameHarness: the tables the start loaded,
+// The non-UI jobs in the running game on GameHarness: the tables the start loaded,
 // the image quality setting and path-finding on the flat scene, through the game's own classes.
 using System.Globalization;
 using System.Linq;

@@ -1,4 +1,4 @@
-// The system and world jobs of JOBS.md 3.1/3.2/3.12 not covered elsewhere (sound, new-player guide) through the game's own code, on GameHarness.
+// The system and world jobs not covered elsewhere (sound, new-player guide) through the game's own code, on GameHarness.
 using System.Linq;
 using Galletro.Client.Core;
 using Galletro.Client.Core.Util;

@@ -1,4 +1,4 @@
-// The task and NPC jobs (issues 15, 16) the user's way on GameHarness: the HUD's task track and
+// The task and NPC jobs the user's way on GameHarness: the HUD's task track and
 // task panel, the walk to the world's NPC (Npc1001 of world.json), its dialogue and the task stage panel.
 using Galletro.Client.Core;
 using Galletro.Client.Core.Util;

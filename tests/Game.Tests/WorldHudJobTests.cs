@@ -1,4 +1,4 @@
-// The world and HUD jobs (issue 15: move, map and path-finding, combat, qinggong, cut-scenes, loot, red points, notices) the user's way, on GameHarness.
+// The world and HUD jobs (move, map and path-finding, combat, qinggong, cut-scenes, loot, red points, notices) the user's way, on GameHarness.
 using System;
 using System.Linq;
 using Galletro.Client.Core;

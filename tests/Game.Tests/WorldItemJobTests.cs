@@ -1,4 +1,4 @@
-// The world and item jobs of JOBS.md 3.2/3.3 not covered elsewhere (loot, move, teleport, NPC talk, bag, equip, character) through the game's own panels and handlers, on GameHarness.
+// The world and item jobs not covered elsewhere (loot, move, teleport, NPC talk, bag, equip, character) through the game's own panels and handlers, on GameHarness.
 using System.Collections.Generic;
 using System.Text.Json;
 using Galletro.Client.Core;

@@ -1,4 +1,4 @@
-// The main HUD and world jobs (JOBS.md 3.2) through the game's own panels and handlers, on GameHarness.
+// The main HUD and world jobs through the game's own panels and handlers, on GameHarness.
 using System.Linq;
 using Galletro.Client.Core;
 using Galletro.Client.Core.Util;
