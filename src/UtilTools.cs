@@ -329,7 +329,7 @@ public static class UtilTools
     }
 
     /// <summary>"mm:ss" of a number of seconds (its callers' count-downs and spans); from an hour on "HH:mm:ss", so
-    /// the callers that pass a time of day (CRoleObject.8.cs, the guild's booked times) read one.</summary>
+    /// the callers that pass a time of day (CRoleObject.Guild.cs, the guild's booked times) read one.</summary>
     public static string ConvertSecsToMinute(long seconds)
     {
         if (seconds < 0) seconds = 0;
