@@ -567,16 +567,16 @@ public class GuildInfoPanel : PanelLogic
     /// 设置公会申请的滑动列表
     /// </summary>
 
-    private void SetApplyScrollRect(int num)
+    private void SetApplyScrollRect(int count)
     {
-        if (num == 0)
+        if (count == 0)
         {
             mApplyScrollRect.ClearCells();
             noApplyGo.SetActive(true);
         }
         else
         {
-            mApplyScrollRect.GetComponent<LoopScrollRect>().totalCount = num;
+            mApplyScrollRect.GetComponent<LoopScrollRect>().totalCount = count;
             LoopScrollManager.RefreshData(mApplyScrollRect);
             noApplyGo.SetActive(false);
         }
@@ -666,11 +666,11 @@ public class GuildInfoPanel : PanelLogic
         // reads one slot and advances the cursor, so the read order must match the server message
         // field for field.
         int offset = (int)args[1];
-        int num = varList.GetInt32(offset++);
-        if (num > 0)
+        int applyCount = varList.GetInt32(offset++);
+        if (applyCount > 0)
         {
             applyList.Clear();
-            for (int i = 0; i < num; ++i)
+            for (int i = 0; i < applyCount; ++i)
             {
                 GuildApplyMemberUnit unit = new GuildApplyMemberUnit();
                 unit.name = varList.GetWideStr(offset++);
@@ -885,10 +885,10 @@ public class GuildInfoPanel : PanelLogic
     /// <summary>
     /// 设置成员滑动列表
     /// </summary>
-    /// <param name="num"></param>
-    private void InitMemberLoopScrollRect(int num)
+    /// <param name="count"></param>
+    private void InitMemberLoopScrollRect(int count)
     {
-        LoopScrollManager.Start(memberScrollRect, num, RefreshMemberItem, (item, index) =>
+        LoopScrollManager.Start(memberScrollRect, count, RefreshMemberItem, (item, index) =>
         {
             PoolManagerUtils.PushPrefab(PoolManagerUtils.PoolKey.Prefab_GuildMemberItem, item.gameObject);
         }, () =>
@@ -900,26 +900,26 @@ public class GuildInfoPanel : PanelLogic
     /// <summary>
     /// 重置公会成员滑动列表
     /// </summary>
-    /// <param name="num"></param>
-    private void ReStartMemberLoopScrollRect(int num)
+    /// <param name="count"></param>
+    private void ReStartMemberLoopScrollRect(int count)
     {
         LoopScrollManager.Clear(memberScrollRect);
-        InitMemberLoopScrollRect(num);
+        InitMemberLoopScrollRect(count);
     }
 
     /// <summary>
     /// 设置公会成员滚动列表
     /// </summary>
-    /// <param name="Num"></param>
-    private void SetMemberLoopScrollRect(int Num)
+    /// <param name="count"></param>
+    private void SetMemberLoopScrollRect(int count)
     {
-        if (Num == 0)
+        if (count == 0)
         {
             memberScrollRect.ClearCells();
         }
         else
         {
-            memberScrollRect.totalCount = Num;
+            memberScrollRect.totalCount = count;
         }
         LoopScrollManager.RefreshData(memberScrollRect);
     }
@@ -1291,12 +1291,12 @@ public class GuildInfoPanel : PanelLogic
         // requestNum and current are read only to move the cursor past them.
         int requestNum = varList.GetInt32(offset++);
         int current = varList.GetInt32(offset++);
-        int num = varList.GetInt32(offset++);
-        if (num > 0)
+        int memberCount = varList.GetInt32(offset++);
+        if (memberCount > 0)
         {
             // Members are appended without clearing the list, so callers clear it first
             // (ShowGuildMember). If that step is skipped, members are listed twice.
-            for (int i = 0; i < num; ++i)
+            for (int i = 0; i < memberCount; ++i)
             {
                 GuildMemberUnit unit = new GuildMemberUnit();
                 unit.guildPosition = varList.GetInt32(offset++);
@@ -1678,16 +1678,16 @@ public class GuildInfoPanel : PanelLogic
     /// <summary>
     /// 设置公会商店滚动列表[更新商店滚动条的数据]
     /// </summary>
-    /// <param name="num"></param>
-    private void SetShopScrollRect(int num)
+    /// <param name="count"></param>
+    private void SetShopScrollRect(int count)
     {
-        if (num == 0)
+        if (count == 0)
         {
             mShopLoopScroll.ClearCells();
         }
         else
         {
-            mShopLoopScroll.totalCount = num;
+            mShopLoopScroll.totalCount = count;
         }
     }
 
@@ -1749,10 +1749,10 @@ public class GuildInfoPanel : PanelLogic
         // leaves the scroll count unchanged.
         shopList.Clear();
         int offset = (int)args[1];
-        int num = varList.GetInt32(offset++);
-        if (num > 0)
+        int shopCount = varList.GetInt32(offset++);
+        if (shopCount > 0)
         {
-            for (int i = 0; i < num; ++i)
+            for (int i = 0; i < shopCount; ++i)
             {
                 GuildShopUnit unit = new GuildShopUnit();
                 unit.index = varList.GetInt32(offset++);
@@ -1802,12 +1802,12 @@ public class GuildInfoPanel : PanelLogic
             int index = varList.GetInt32(offset++);
             string itemID = varList.GetString(offset++);
             int covetNum = varList.GetInt32(offset++);
-            int num = varList.GetInt32(offset++);
+            int itemNum = varList.GetInt32(offset++);
             int covet = varList.GetInt32(offset++);
             // Contribution is taken from the server's reply, not computed as old value minus cost.
             ObjectManager.mRole.guildInfo.contribution = covet;
             UpdateMemberUnit(playerName, MemberUnitMode.CONTRIB, ObjectManager.mRole.guildInfo.contribution);
-            UpdateShopUnit(index, itemID, num);
+            UpdateShopUnit(index, itemID, itemNum);
             RefreshGuildShopInfos();
             RefreshGuildMoneyValue();
             UpdateBuyView();
@@ -2603,9 +2603,9 @@ public class GuildInfoPanel : PanelLogic
         listGuildAssistRankInfos.Clear();
         MessageHandler.OnLogicRequestGuildAssistRankList();
     }
-    private void InitGuildAssistRankLoopScrollRect(int num)
+    private void InitGuildAssistRankLoopScrollRect(int count)
     {
-        LoopScrollManager.Start(subAssistRankScrollRect, num, RefreshGuildAssistRankItem, (item, index) =>
+        LoopScrollManager.Start(subAssistRankScrollRect, count, RefreshGuildAssistRankItem, (item, index) =>
         {
             PoolManagerUtils.PushPrefab(PoolManagerUtils.PoolKey.Prefab_GuildAssistRankItem, item.gameObject);
         }, () =>
@@ -2640,15 +2640,15 @@ public class GuildInfoPanel : PanelLogic
         item.SetActive(true);
     }
 
-    private void SetGuildAssistRankLoopScrollRect(int Num)
+    private void SetGuildAssistRankLoopScrollRect(int count)
     {
-        if (Num == 0)
+        if (count == 0)
         {
             subAssistRankScrollRect.ClearCells();
         }
         else
         {
-            subAssistRankScrollRect.totalCount = Num;
+            subAssistRankScrollRect.totalCount = count;
         }
         LoopScrollManager.RefreshData(subAssistRankScrollRect);
     }
@@ -2880,12 +2880,12 @@ public class GuildInfoPanel : PanelLogic
         {
             listItems.Add(UtilsProp.GetItemInfo(items[i]));
         }
-        // res is the number of award slots to add (when positive) or to recycle (when negative).
+        // slotDiff is the number of award slots to add (when positive) or to recycle (when negative).
         // For example, 3 awards with 5 slots gives -2.
-        int res = listItems.Count - listBossAwards.Count;
-        for (int i = 0; i < Mathf.Abs(res); ++i)
+        int slotDiff = listItems.Count - listBossAwards.Count;
+        for (int i = 0; i < Mathf.Abs(slotDiff); ++i)
         {
-            if (res > 0)
+            if (slotDiff > 0)
             {
                 NormalItem curItem = UIManager.LoadCommonUIs<NormalItem>(PoolManagerUtils.PoolKey.Prefab_NormalItem);
                 curItem.Init();
@@ -2893,7 +2893,7 @@ public class GuildInfoPanel : PanelLogic
                 curItem.transform.AttachTo(bossAwardsParent);
                 listBossAwards.Add(curItem);
             }
-            else if (res < 0)
+            else if (slotDiff < 0)
             {
                 NormalItem curItem = listBossAwards[i];
                 listBossAwards.RemoveAt(i);
@@ -3368,8 +3368,7 @@ public class GuildInfoPanel : PanelLogic
         if (sliderDonateExp != null)
         {
             // The bar shows exp divided by maxExp. For example, 450 / 900 gives 0.5.
-            float temp = (float)ObjectManager.mRole.guildInfo.exp / (float)ObjectManager.mRole.guildInfo.maxExp;
-            sliderDonateExp.value = temp;
+            sliderDonateExp.value = (float)ObjectManager.mRole.guildInfo.exp / (float)ObjectManager.mRole.guildInfo.maxExp;
         }
     }
     /// <summary>
@@ -3660,16 +3659,16 @@ public class GuildInfoPanel : PanelLogic
     /// 设置公会日志的滑动列表
     /// </summary>
 
-    private void SetGuildLogScrollRect(int num)
+    private void SetGuildLogScrollRect(int count)
     {
-        if (num == 0)
+        if (count == 0)
         {
             noLogGo.SetActive(true);
             mGuildLogScrollRect.ClearCells();
         }
         else
         {
-            mGuildLogScrollRect.totalCount = num;
+            mGuildLogScrollRect.totalCount = count;
             LoopScrollManager.RefreshData(mGuildLogScrollRect);
             noLogGo.SetActive(false);
         }
@@ -3748,11 +3747,11 @@ public class GuildInfoPanel : PanelLogic
         }
         int offset = (int)args[1];
         logPage = varList.GetInt32(offset++);
-        int num = varList.GetInt32(offset++);
+        int logEntryCount = varList.GetInt32(offset++);
         // A page with no entries leaves the list and the scroll count as they were.
-        if (num > 0)
+        if (logEntryCount > 0)
         {
-            for (int i = 0; i < num; ++i)
+            for (int i = 0; i < logEntryCount; ++i)
             {
                 GuildLogUnit unit = new GuildLogUnit();
                 unit.type = (GuildLogType)varList.GetInt32(offset++);
