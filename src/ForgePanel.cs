@@ -349,8 +349,8 @@ public class ForgePanel : PanelLogic
             }
         }
 
-        EquipSubObject temp = new EquipSubObject();
-        temp.Init(item, mAllEquipCacheList[index], bSelected, delegate(bool arg)
+        EquipSubObject subObject = new EquipSubObject();
+        subObject.Init(item, mAllEquipCacheList[index], bSelected, delegate(bool arg)
         {
             if (!arg)
             {
@@ -360,17 +360,17 @@ public class ForgePanel : PanelLogic
                 }
                 else
                 {
-                    temp.Selected = true;
+                    subObject.Selected = true;
                     mEquipForFusesCacheList.Add(mAllEquipCacheList[index]);
                 }
             }
             else
             {
-                temp.Selected = false;
+                subObject.Selected = false;
                 mEquipForFusesCacheList.Remove(mAllEquipCacheList[index]);
             }
         });
-        equipSubList.Add(index, temp);
+        equipSubList.Add(index, subObject);
     }
 
     /// <summary>
@@ -390,12 +390,12 @@ public class ForgePanel : PanelLogic
             return;
         }
 
-        var flag = false;
+        var hasOrange = false;
         for (var i = 0; i < mEquipForFusesList.Count; i++)
         {
             if (mEquipForFusesList[i].itemInfo.quality == ItemQuality.Orange)
             {
-                flag = true;
+                hasOrange = true;
             }
 
             var strID = mEquipForFusesList[i].itemInfo.strID;
@@ -405,18 +405,18 @@ public class ForgePanel : PanelLogic
                 return;
             }
 
-            if (flag)
+            if (hasOrange)
             {
                 break;
             }
         }
 
-        if (flag)
+        if (hasOrange)
         {
             var promptType = PoolManagerUtils.PopObject<PromptType>(PoolManagerUtils.PoolKey.Object_PromptType);
             promptType.layer = 3;
             promptType.title = TextManager.GetUIString("ForgePanel_Tip1");
-            if (flag)
+            if (hasOrange)
             {
                 promptType.content = TextManager.GetUIString("ForgePanel_Tip2");
             }
@@ -426,7 +426,7 @@ public class ForgePanel : PanelLogic
             UIManager.CreatePanel<SystemPrompt>(true, promptType);
         }
 
-        if (!flag)
+        if (!hasOrange)
         {
             FuseRequest();
         }
@@ -462,10 +462,10 @@ public class ForgePanel : PanelLogic
     private void ChooseEquipForDefaultRule()
     {
         mEquipForFusesList.Clear();
-        var num = 0;
+        var chosenCount = 0;
         for (var i = 0; i < mAllEquipList.Count; i++)
         {
-            if (num >= 6)
+            if (chosenCount >= 6)
             {
                 break;
             }
@@ -479,7 +479,7 @@ public class ForgePanel : PanelLogic
             }
 
             mEquipForFusesList.Add(mAllEquipList[i]);
-            num++;
+            chosenCount++;
         }
     }
 
@@ -533,9 +533,9 @@ public class ForgePanel : PanelLogic
                     });
                 }
 
-                var gameObject = UnityEngine.Object.Instantiate(meltEff1);
-                gameObject.transform.AttachTo(meltEff1.transform.parent, true);
-                gameObject.SetActive(true);
+                var meltEffect = UnityEngine.Object.Instantiate(meltEff1);
+                meltEffect.transform.AttachTo(meltEff1.transform.parent, true);
+                meltEffect.SetActive(true);
             }
         }
     }
@@ -554,16 +554,16 @@ public class ForgePanel : PanelLogic
     private void HandleFuseMsg(VarList args)
     {
         var i = 1;
-        var num = 0;
+        var result = 0;
         var count = args.GetCount();
         if (count <= 1 || !ObjectManager.mRole.mItemPickPanel)
         {
             return;
         }
 
-        num = args.GetInt32(i++, 0);
+        result = args.GetInt32(i++, 0);
 
-        var dictionary = new Dictionary<string, PackDataViewBaseItem>();
+        var rewardsByName = new Dictionary<string, PackDataViewBaseItem>();
         if (count - i > 0)
         {
             for (var j = i; j < count; j += 3)
@@ -573,13 +573,13 @@ public class ForgePanel : PanelLogic
                 i++;
                 // Rewards with the same name are merged into one entry, and its stack count goes
                 // up by one for each repeat. The id from the first one is kept.
-                if (dictionary.ContainsKey(itemName))
+                if (rewardsByName.ContainsKey(itemName))
                 {
-                    dictionary[itemName].stackNumber++;
+                    rewardsByName[itemName].stackNumber++;
                 }
                 else
                 {
-                    dictionary[itemName] = new PackDataViewBaseItem
+                    rewardsByName[itemName] = new PackDataViewBaseItem
                     {
                         itemInfo = UtilsProp.GetItemInfo(itemName, itemId),
                         stackNumber = 1
@@ -587,7 +587,7 @@ public class ForgePanel : PanelLogic
                 }
             }
 
-            foreach (var current in dictionary)
+            foreach (var current in rewardsByName)
             {
                 ObjectManager.mRole.mItemPickPanel.AddItem(current.Value);
             }
@@ -631,42 +631,42 @@ public class ForgePanel : PanelLogic
     /// </summary>
     private int EquipSort(object x, object y)
     {
-        var packDataViewBaseItem = (PackDataViewBaseItem) x;
-        var packDataViewBaseItem2 = (PackDataViewBaseItem) y;
-        if (packDataViewBaseItem != null && packDataViewBaseItem2 != null)
+        var itemX = (PackDataViewBaseItem) x;
+        var itemY = (PackDataViewBaseItem) y;
+        if (itemX != null && itemY != null)
         {
-            if (packDataViewBaseItem.itemInfo.quality > packDataViewBaseItem2.itemInfo.quality)
+            if (itemX.itemInfo.quality > itemY.itemInfo.quality)
             {
                 return 1;
             }
 
-            if (packDataViewBaseItem.itemInfo.quality < packDataViewBaseItem2.itemInfo.quality)
+            if (itemX.itemInfo.quality < itemY.itemInfo.quality)
             {
                 return -1;
             }
 
-            var equipItemInfo =
+            var equipX =
                 TemplateManager.GetTemplateData<EquipClientData>()
-                    .GetEquipItemInfo(packDataViewBaseItem.itemInfo.strID);
-            if (equipItemInfo == null)
+                    .GetEquipItemInfo(itemX.itemInfo.strID);
+            if (equipX == null)
             {
                 return 0;
             }
 
-            var equipItemInfo2 =
+            var equipY =
                 TemplateManager.GetTemplateData<EquipClientData>()
-                    .GetEquipItemInfo(packDataViewBaseItem2.itemInfo.strID);
-            if (equipItemInfo2 == null)
+                    .GetEquipItemInfo(itemY.itemInfo.strID);
+            if (equipY == null)
             {
                 return 0;
             }
 
-            if (equipItemInfo.iLimitLevel > equipItemInfo2.iLimitLevel)
+            if (equipX.iLimitLevel > equipY.iLimitLevel)
             {
                 return 1;
             }
 
-            if (equipItemInfo.iLimitLevel < equipItemInfo2.iLimitLevel)
+            if (equipX.iLimitLevel < equipY.iLimitLevel)
             {
                 return -1;
             }
@@ -715,25 +715,25 @@ public class ForgePanel : PanelLogic
     /// </summary>
     private void SmeltExpCallBack(IGameSceneObject sceneObj)
     {
-        var num = 0L;
-        sceneObj.QueryPropInt64("SmeltCurExp", ref num);
+        var smeltExp = 0L;
+        sceneObj.QueryPropInt64("SmeltCurExp", ref smeltExp);
         long upgradeExp = 0L;
         sceneObj.QueryPropInt64("SmeltUpgradeExp", ref upgradeExp);
-        var num2 = 0;
-        sceneObj.QueryPropInt("SmeltLevel", ref num2);
+        var smeltLevel = 0;
+        sceneObj.QueryPropInt("SmeltLevel", ref smeltLevel);
         // Fill ratio of the bar. For example, 150 exp out of 600 needed gives 0.25.
-        var num3 = num / (float) upgradeExp;
-        mlblForgeLv.text = string.Format(TextManager.GetString("ForgePanel_ForgeLv"), num2);
-        var smeltLevelProperty = UtilsProp.GetSmeltLevelProperty(num2);
+        var expRatio = smeltExp / (float) upgradeExp;
+        mlblForgeLv.text = string.Format(TextManager.GetString("ForgePanel_ForgeLv"), smeltLevel);
+        var smeltLevelProperty = UtilsProp.GetSmeltLevelProperty(smeltLevel);
         var fightAbilityFromProps = UtilsProp.CalcBattleAbility(smeltLevelProperty);
         // This is added after battle ability has been computed, so it appears in the list but does
         // not change the shown ability. At level 5 it is 3000 + 100 = 3100, which shows as 31%
         // because the key contains "Rate".
-        smeltLevelProperty.Add("GaintDecHurtRate", 3000 + 20 * num2);
+        smeltLevelProperty.Add("GaintDecHurtRate", 3000 + 20 * smeltLevel);
         if (mForgeLvValue < 0 || mForgeSliderValue < 0f || mForgePropList == null || mForgeBattleAbility < 0)
         {
-            BindSlider(mSliderForge, num3);
-            BindText(_mlblSmelt0, string.Format(TextManager.GetUIString("ForgePanel_ExpValue"), num, upgradeExp));
+            BindSlider(mSliderForge, expRatio);
+            BindText(_mlblSmelt0, string.Format(TextManager.GetUIString("ForgePanel_ExpValue"), smeltExp, upgradeExp));
             SetSmeltProps(smeltLevelProperty);
             mlblBattleAbility.text = fightAbilityFromProps.ToString();
             mForgeLvUp.SetActive(false);
@@ -741,7 +741,7 @@ public class ForgePanel : PanelLogic
         else
         {
             var tempValue = mForgeExp;
-            DOTween.To(() => tempValue, delegate(float x) { tempValue = x; }, num, 1f)
+            DOTween.To(() => tempValue, delegate(float x) { tempValue = x; }, smeltExp, 1f)
                 .SetEase(Ease.InCubic)
                 .OnUpdate(new TweenCallback(() =>
                 {
@@ -759,7 +759,7 @@ public class ForgePanel : PanelLogic
                 }));
             TweenSmeltProps(smeltLevelProperty);
             TweenBattleAbility(fightAbilityFromProps);
-            if (num2 > mForgeLvValue)
+            if (smeltLevel > mForgeLvValue)
             {
                 mForgeLvUp.SetActive(true);
             }
@@ -777,12 +777,12 @@ public class ForgePanel : PanelLogic
         }
         else
         {
-            BindText(mlblForgeExp, string.Format("{0}/{1}", (int) num, upgradeExp));
-            mForgeExp = num;
+            BindText(mlblForgeExp, string.Format("{0}/{1}", (int) smeltExp, upgradeExp));
+            mForgeExp = smeltExp;
         }
 
-        mForgeLvValue = num2;
-        mForgeSliderValue = num3;
+        mForgeLvValue = smeltLevel;
+        mForgeSliderValue = expRatio;
         mForgeBattleAbility = fightAbilityFromProps;
         mForgePropList = smeltLevelProperty;
     }
@@ -795,22 +795,22 @@ public class ForgePanel : PanelLogic
     {
         foreach (var current in propList)
         {
-            var gameObject = UnityEngine.Object.Instantiate(mPropItem);
-            gameObject.transform.AttachTo(mPropsGrid.transform, true);
-            gameObject.transform.gameObject.FindChild<Text>("PropName", null).text =
+            var propRow = UnityEngine.Object.Instantiate(mPropItem);
+            propRow.transform.AttachTo(mPropsGrid.transform, true);
+            propRow.transform.gameObject.FindChild<Text>("PropName", null).text =
                 TextManager.GetString(current.Key);
             // Keys containing "Rate" are stored in hundredths of a percent, so 250 shows as 2.5%.
             if (!current.Key.Contains("Rate"))
             {
-                gameObject.transform.gameObject.FindChild<Text>("PropNum", null).text = current.Value.ToString();
+                propRow.transform.gameObject.FindChild<Text>("PropNum", null).text = current.Value.ToString();
             }
             else
             {
-                gameObject.transform.gameObject.FindChild<Text>("PropNum", null).text =
+                propRow.transform.gameObject.FindChild<Text>("PropNum", null).text =
                     $"{(float) current.Value / 100f}%";
             }
 
-            gameObject.SetActive(true);
+            propRow.SetActive(true);
         }
     }
 
@@ -821,18 +821,18 @@ public class ForgePanel : PanelLogic
     /// </summary>
     private void TweenSmeltProps(Dictionary<string, int> propList)
     {
-        GameObject gameObject = null;
-        var num = 0;
+        GameObject propRow = null;
+        var rowIndex = 0;
         foreach (var current in propList)
         {
             if (mForgePropList.ContainsKey(current.Key))
             {
-                gameObject = mPropsGrid.transform.GetChild(num).gameObject;
+                propRow = mPropsGrid.transform.GetChild(rowIndex).gameObject;
                 if (mForgePropList[current.Key] < current.Value)
                 {
-                    var upObj = gameObject.transform.gameObject.FindChild("UP", null).gameObject;
+                    var upObj = propRow.transform.gameObject.FindChild("UP", null).gameObject;
                     upObj.SetActive(true);
-                    var propNumObj = gameObject.FindChild<Text>("PropNum", null);
+                    var propNumObj = propRow.FindChild<Text>("PropNum", null);
                     var tempValue = (float) mForgePropList[current.Key];
                     var tempProp = current;
                     DOTween.To(() => tempValue, delegate(float x) { tempValue = x; }, current.Value, 1f)
@@ -850,19 +850,19 @@ public class ForgePanel : PanelLogic
                 }
                 else
                 {
-                    gameObject.transform.gameObject.FindChild("UP", null).gameObject.SetActive(false);
+                    propRow.transform.gameObject.FindChild("UP", null).gameObject.SetActive(false);
                 }
             }
             else
             {
-                gameObject = UnityEngine.Object.Instantiate(mPropItem);
-                gameObject.transform.AttachTo(mPropsGrid.transform, true);
+                propRow = UnityEngine.Object.Instantiate(mPropItem);
+                propRow.transform.AttachTo(mPropsGrid.transform, true);
             }
 
-            gameObject.transform.gameObject.FindChild<Text>("PropName", null).text =
+            propRow.transform.gameObject.FindChild<Text>("PropName", null).text =
                 TextManager.GetString(current.Key);
-            gameObject.SetActive(true);
-            num++;
+            propRow.SetActive(true);
+            rowIndex++;
         }
     }
 
@@ -1017,14 +1017,14 @@ public class ForgePanel : PanelLogic
             for (var j = 0; j < extraPropField.Count; j++)
             {
                 var basePackInfo = extraPropField[j] as BasePackInfo;
-                var gameObject = UnityEngine.Object.Instantiate(lblExtraProp.gameObject);
-                gameObject.transform.AttachTo(lblExtraProp.transform.parent, true);
-                gameObject.SetActive(true);
-                mlblPropList.Add(gameObject);
-                var component = gameObject.GetComponent<Text>();
-                if (component != null)
+                var propLine = UnityEngine.Object.Instantiate(lblExtraProp.gameObject);
+                propLine.transform.AttachTo(lblExtraProp.transform.parent, true);
+                propLine.SetActive(true);
+                mlblPropList.Add(propLine);
+                var propLabel = propLine.GetComponent<Text>();
+                if (propLabel != null)
                 {
-                    component.text = string.Format("{0} {1}", TextManager.GetString(basePackInfo.ValueName),
+                    propLabel.text = string.Format("{0} {1}", TextManager.GetString(basePackInfo.ValueName),
                         basePackInfo.ValueNum);
                 }
             }
@@ -1061,21 +1061,21 @@ public class ForgePanel : PanelLogic
                 var count = info.Count;
                 for (var i = 0; i < count; i++)
                 {
-                    string text;
+                    string propText;
                     var basePackInfo = info[i] as BasePackInfo;
-                    var @string = TextManager.GetString(basePackInfo.ValueName);
-                    var str = UtilTools.StringBuilder(" ", basePackInfo.ValueNum);
+                    var propName = TextManager.GetString(basePackInfo.ValueName);
+                    var propValue = UtilTools.StringBuilder(" ", basePackInfo.ValueNum);
                     var empty = string.Empty;
                     if (basePackInfo.ValueName == "BreakDefendRate")
                     {
-                        text = string.Format("{0}{1}{2}", @string, str, empty);
+                        propText = string.Format("{0}{1}{2}", propName, propValue, empty);
                     }
                     else
                     {
-                        text = string.Format("{0}{1}{2}", @string, str, empty);
+                        propText = string.Format("{0}{1}{2}", propName, propValue, empty);
                     }
 
-                    list.Add(text);
+                    list.Add(propText);
                 }
             }
 
