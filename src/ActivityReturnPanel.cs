@@ -150,20 +150,20 @@ public class ActivityReturnPanel : PanelLogic
         int count = list.GetInt32(index++);
         for (int i = 0; i < count; i++)
         {
-            int num = 0;
+            int runCount = 0;
             ActivityReturnInfo info = new ActivityReturnInfo();
             info.type = (CompensateType)list.GetInt32(index++);
-            num = list.GetInt32(index++);
-            info.num = num;
+            runCount = list.GetInt32(index++);
+            info.num = runCount;
             long exp = list.GetInt64(index++);
-            // Zero exp or copper adds no icon; amounts are scaled by num, e.g. 200 exp × 3 runs =
+            // Zero exp or copper adds no icon; amounts are scaled by runCount, e.g. 200 exp × 3 runs =
             // 600.
             if (exp != 0)
             {
                 NormalItem.NormalItemParam param = new NormalItem.NormalItemParam();
                 ItemInfo itemInfo = UtilsProp.GetItemInfo("Exp");
                 param.itemInfo = itemInfo;
-                param.num = (exp * num);
+                param.num = (exp * runCount);
                 param.btnAction = () =>
                 {
                     Instance.Get<ShowTip>().ShowItemTip(UtilsProp.GetItemInfo("Exp"), ShowTip.OpenType.Others);
@@ -175,7 +175,7 @@ public class ActivityReturnPanel : PanelLogic
             {
                 NormalItem.NormalItemParam param = new NormalItem.NormalItemParam();
                 param.itemInfo = UtilsProp.GetItemInfo("CapitalCopper");
-                param.num = (capitalCopper * num);
+                param.num = (capitalCopper * runCount);
                 param.btnAction = () =>
                 {
                     Instance.Get<ShowTip>().ShowItemTip(param.itemInfo, ShowTip.OpenType.Others);
@@ -188,7 +188,7 @@ public class ActivityReturnPanel : PanelLogic
             for (int j = 0; j < itemCount; j++)
             {
                 string itemID = list.GetString(index++);
-                int num1 = list.GetInt32(index++);
+                int itemNum = list.GetInt32(index++);
                 NormalItem.NormalItemParam param = new NormalItem.NormalItemParam();
                 param.itemInfo = UtilsProp.GetItemInfo(itemID);
                 // The lambda captures this iteration's param, so each icon's tip shows its own
@@ -197,7 +197,7 @@ public class ActivityReturnPanel : PanelLogic
                     {
                         Instance.Get<ShowTip>().ShowItemTip(param.itemInfo, ShowTip.OpenType.Others);
                     };
-                param.num = (num1 * num);
+                param.num = (itemNum * runCount);
                 info.itemList.Add(param);
             }
             info.silverCost = list.GetInt32(index++);
@@ -281,18 +281,18 @@ public class ActivityReturnPanel : PanelLogic
         int count = list.GetInt32(index++);
         for (int i = 0; i < count; i++)
         {
-            int num = 0;
+            int runCount = 0;
             ActivityReturnInfo info = new ActivityReturnInfo();
             info.type = (CompensateType)list.GetInt32(index++);
-            num = list.GetInt32(index++);
-            info.num = num;
+            runCount = list.GetInt32(index++);
+            info.num = runCount;
             long exp = list.GetInt64(index++);
             if (exp != 0)
             {
                 NormalItem.NormalItemParam param = new NormalItem.NormalItemParam();
                 ItemInfo itemInfo = UtilsProp.GetItemInfo("Exp");
                 param.itemInfo = itemInfo;
-                param.num = (exp * num);
+                param.num = (exp * runCount);
                 param.btnAction = () =>
                 {
                     Instance.Get<ShowTip>().ShowItemTip(UtilsProp.GetItemInfo("Exp"), ShowTip.OpenType.Others);
@@ -304,7 +304,7 @@ public class ActivityReturnPanel : PanelLogic
             {
                 NormalItem.NormalItemParam param = new NormalItem.NormalItemParam();
                 param.itemInfo = UtilsProp.GetItemInfo("CapitalCopper");
-                param.num = (capitalCopper * num);
+                param.num = (capitalCopper * runCount);
                 param.btnAction = () =>
                 {
                     Instance.Get<ShowTip>().ShowItemTip(param.itemInfo, ShowTip.OpenType.Others);
@@ -316,14 +316,14 @@ public class ActivityReturnPanel : PanelLogic
             for (int j = 0; j < itemCount; j++)
             {
                 string itemID = list.GetString(index++);
-                int num1 = list.GetInt32(index++);
+                int itemNum = list.GetInt32(index++);
                 NormalItem.NormalItemParam param = new NormalItem.NormalItemParam();
                 param.itemInfo = UtilsProp.GetItemInfo(itemID);
                 param.btnAction = () =>
                 {
                     Instance.Get<ShowTip>().ShowItemTip(param.itemInfo, ShowTip.OpenType.Others);
                 };
-                param.num = (num1 * num);
+                param.num = (itemNum * runCount);
                 info.itemList.Add(param);
             }
             info.silverCost = list.GetInt32(index++);
