@@ -481,13 +481,13 @@ public partial class CRoleObject : CGameObject
 
         while (index < count)
         {
-            CampPanel.OfficialInfoData temp = new CampPanel.OfficialInfoData();
-            temp.name = args.GetWideStr(index++);
-            temp.sex = args.GetInt32(index++);
-            temp.job = args.GetInt32(index++);
-            temp.officail = args.GetInt32(index++);
+            CampPanel.OfficialInfoData official = new CampPanel.OfficialInfoData();
+            official.name = args.GetWideStr(index++);
+            official.sex = args.GetInt32(index++);
+            official.job = args.GetInt32(index++);
+            official.officail = args.GetInt32(index++);
 
-            officialDic[(MessageDefine.ENationOfficialType)temp.officail] = temp;  
+            officialDic[(MessageDefine.ENationOfficialType)official.officail] = official;  
         }
         // Official types 1 to 5 always get an entry; empty posts get a default record with only
         // the type set.
@@ -495,10 +495,10 @@ public partial class CRoleObject : CGameObject
         {
             if (!officialDic.ContainsKey((MessageDefine.ENationOfficialType)i))
             {
-                CampPanel.OfficialInfoData temp = new CampPanel.OfficialInfoData();
-                temp.officail = i;
+                CampPanel.OfficialInfoData official = new CampPanel.OfficialInfoData();
+                official.officail = i;
 
-                officialDic[(MessageDefine.ENationOfficialType)temp.officail] = temp;
+                officialDic[(MessageDefine.ENationOfficialType)official.officail] = official;
             }
         }
 
@@ -604,12 +604,12 @@ public partial class CRoleObject : CGameObject
 
     public void OnMsgApplySelectionCallBack(VarList args, int index)
     {
-        int flag = args.GetInt32(index++);
+        int applyVisible = args.GetInt32(index++);
         PlayerMainPanel panel = UIManager.GetPanelScript<PlayerMainPanel>();
         if (panel == null) return;
-        if (flag == 1)
+        if (applyVisible == 1)
         {
-            // The extra state field is present only when flag is 1.
+            // The extra state field is present only when applyVisible is 1.
             int state = args.GetInt32(index++);
             if (UIManager.HasPanel<CampSelectionPanel>())
                 UIManager.GetPanelScript<CampSelectionPanel>().SetApplyBtn(true, state == 1);
@@ -732,8 +732,8 @@ public partial class CRoleObject : CGameObject
         for(int i = 0; i < count; i++)
         {
             MessageDefine.ENationOfficialType pair = (MessageDefine.ENationOfficialType)args.GetInt32(index++);
-            long num = args.GetInt64(index++);
-            authorityList.Add(pair, num);
+            long authority = args.GetInt64(index++);
+            authorityList.Add(pair, authority);
         }
 
         // Types 1 to 5 without a value default to 0.
@@ -752,9 +752,9 @@ public partial class CRoleObject : CGameObject
     public void OnMsgCampActivity(VarList args, int index)
     {
         int id = args.GetInt32(index++);
-        long num = args.GetInt64(index++);
+        long time = args.GetInt64(index++);
 
-        VisialActivity(id, num);
+        VisialActivity(id, time);
     }
 
     public void OnMsgAllCampActivity(VarList args, int index)
@@ -763,8 +763,8 @@ public partial class CRoleObject : CGameObject
         for (int i = 0; i < count; i++)
         {
             int type = args.GetInt32(index++);
-            long num = args.GetInt64(index++);
-            VisialActivity(type, num);
+            long time = args.GetInt64(index++);
+            VisialActivity(type, time);
         }
     }
 
