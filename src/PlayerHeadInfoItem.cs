@@ -502,19 +502,19 @@ public class PlayerHeadInfoItem : SubPanelLogic
 
     void CurTitleChanged(IGameSceneObject sceneObj)
     {
-        int str = 0;
-        sceneObj.QueryPropInt("CurTitle", ref str);
+        int titleId = 0;
+        sceneObj.QueryPropInt("CurTitle", ref titleId);
 
-        if (str == 0)
+        if (titleId == 0)
         {
             titleImage.gameObject.SetActive(false);
         }
         else
         {
             TitleData data = TemplateManager.GetTemplateData<TitleData>();
-            if (data != null && data.HasTemplate(str))
+            if (data != null && data.HasTemplate(titleId))
             {
-                string res = data.GetTemplate(str).TitleIcon;
+                string res = data.GetTemplate(titleId).TitleIcon;
                 titleImage.spriteName = res;
             }
             titleImage.gameObject.SetActive(true);
@@ -553,9 +553,9 @@ public class PlayerHeadInfoItem : SubPanelLogic
 
     void BeWorshipNumChanged(IGameSceneObject sceneObj)
     {
-        int num = 0;
-        sceneObj.QueryPropInt("WorshipValue", ref num);
-        beWorshipNumText.text = string.Format(TextManager.GetUIString("WorshipPanel_Desc01"), num);
+        int worshipValue = 0;
+        sceneObj.QueryPropInt("WorshipValue", ref worshipValue);
+        beWorshipNumText.text = string.Format(TextManager.GetUIString("WorshipPanel_Desc01"), worshipValue);
     }
 
     void ChaseStateChanged(IGameSceneObject sceneObj)
@@ -575,40 +575,40 @@ public class PlayerHeadInfoItem : SubPanelLogic
 
     void PleadNumChanged(IGameSceneObject sceneObj)
     {
-        int num = 0;
-        sceneObj.QueryPropInt("PleadNum", ref num);
+        int pleadNum = 0;
+        sceneObj.QueryPropInt("PleadNum", ref pleadNum);
         // The plead mark is shown until the count reaches the configured maximum. A missing config
         // value parses to 0.
-        plead.gameObject.SetActive(num != UtilTools.IntParse(GameConfigManager.GetConfigDataById("PleadNumMax"), 0));
+        plead.gameObject.SetActive(pleadNum != UtilTools.IntParse(GameConfigManager.GetConfigDataById("PleadNumMax"), 0));
         insult.gameObject.SetActive(false);
     }
 
     void InsultNumChanged(IGameSceneObject sceneObj)
     {
-        int num = 0;
-        sceneObj.QueryPropInt("InsultNum", ref num);
+        int insultNum = 0;
+        sceneObj.QueryPropInt("InsultNum", ref insultNum);
         plead.gameObject.SetActive(false);
-        insult.gameObject.SetActive(num != UtilTools.IntParse(GameConfigManager.GetConfigDataById("PleadInsultNumMax"), 0));
+        insult.gameObject.SetActive(insultNum != UtilTools.IntParse(GameConfigManager.GetConfigDataById("PleadInsultNumMax"), 0));
     }
 
     void RatioNumChanged(IGameSceneObject sceneObj)
     {
-        float num = 0;
-        sceneObj.QueryPropFloat("InccReward", ref num);
+        float inccReward = 0;
+        sceneObj.QueryPropFloat("InccReward", ref inccReward);
 
         // The ratio is a fraction. For example, 0.15 shows as "15%", and a value of 0 hides the
         // whole block.
-        ratioNum.transform.parent.gameObject.SetActive(num != 0);
-        ratioNum.text = num * 100 + "%";
+        ratioNum.transform.parent.gameObject.SetActive(inccReward != 0);
+        ratioNum.text = inccReward * 100 + "%";
     }
 
     void PrisNameChanged(IGameSceneObject sceneObj)
     {
-        string str = string.Empty;
-        sceneObj.QueryPropWideStr("PrisName", ref str);
-        if (!string.IsNullOrEmpty(str))
+        string prisonerName = string.Empty;
+        sceneObj.QueryPropWideStr("PrisName", ref prisonerName);
+        if (!string.IsNullOrEmpty(prisonerName))
         {
-            name_text.text = string.Format(TextManager.GetSysString(colorStr), string.Format(TextManager.GetString("EscortVan_Name"), str));
+            name_text.text = string.Format(TextManager.GetSysString(colorStr), string.Format(TextManager.GetString("EscortVan_Name"), prisonerName));
         }
     }
 
