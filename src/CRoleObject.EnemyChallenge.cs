@@ -294,8 +294,8 @@ public partial class CRoleObject : CGameObject {
         // The first field selects the event. Later fields are read in order through index++, and
         // C# evaluates arguments left to right, so the order of the calls must match the message
         // layout.
-        int flag = args.GetInt32(index++);
-        switch (flag) {
+        int eventType = args.GetInt32(index++);
+        switch (eventType) {
             case 0://战斗准备
                 this.isInChallenge = true;
                 OnFightReady(args, index);
@@ -730,8 +730,8 @@ RevengeArenaConfig.targetPos, 4, () => {
     /// <param name="context"></param>
     public void OnEscortServerMsgReceive(int nid, Galletro.Client.Core.Util.VarList args, object context) {
         int index = 0;
-        int flag = args.GetInt32(index++);
-        switch (flag) {
+        int msgType = args.GetInt32(index++);
+        switch (msgType) {
             case 1://开启或刷新护送面板
                 if (escortCountCallBack != null) {
                     escortCountCallBack.ExecuteCalls(args, index);
