@@ -388,7 +388,7 @@ public partial class PlayerMainPanel : PanelLogic
     {
         if (type == ChatType.World || type == ChatType.Country || type == ChatType.Guild || type == ChatType.Team || type == ChatType.None)
         {
-            string str = string.Empty;
+            string channelTextKey = string.Empty;
             bool success = false;
             switch (type)
             {
@@ -404,7 +404,7 @@ public partial class PlayerMainPanel : PanelLogic
                     }
                     else
                     {
-                        str = "Chat_BtnWorldPMP";
+                        channelTextKey = "Chat_BtnWorldPMP";
                         success = true;
                     }
                     break;
@@ -415,7 +415,7 @@ public partial class PlayerMainPanel : PanelLogic
                     }
                     else
                     {
-                        str = "Chat_BtnCampPMP";
+                        channelTextKey = "Chat_BtnCampPMP";
                         success = true;
                     }
                     break;
@@ -426,7 +426,7 @@ public partial class PlayerMainPanel : PanelLogic
                     }
                     else
                     {
-                        str = "Chat_BtnGuildPMP";
+                        channelTextKey = "Chat_BtnGuildPMP";
                         success = true;
                     }
                     break;
@@ -437,19 +437,19 @@ public partial class PlayerMainPanel : PanelLogic
                     }
                     else
                     {
-                        str = "Chat_BtnTeamPMP";
+                        channelTextKey = "Chat_BtnTeamPMP";
                         success = true;
                     }
                    break;
                 case ChatType.None:
-                    str = "Chat_BtnTeamNotOpen";
+                    channelTextKey = "Chat_BtnTeamNotOpen";
                     success = true;
                     break;
             }
             if (success)
             {
                 ChatModule.CurPmpVoiceChannel = type;
-                BindText(textVoiceBtnChannel, TextManager.GetUIString(str));
+                BindText(textVoiceBtnChannel, TextManager.GetUIString(channelTextKey));
             }
 
             // Height 97 matches the size used by OnClickVoiceBtns; a width of 0 collapses the
@@ -576,47 +576,47 @@ public partial class PlayerMainPanel : PanelLogic
     //聊天广播启闭检查
     private void CheckVoiceOpenState()
     {
-        bool b = false;
-        bool b2 = false;
+        bool anyChannelOpen = false;
+        bool channelChosen = false;
         int teamid = 0;
         ObjectManager.mRole.mDataObject.QueryPropInt("TeamID", ref teamid);
 
         // This uses the configured level limit, while OnClickVoiceBtn checks level 15 directly, so
         // the two must agree for World to be selected.
-        b |= ObjectManager.mRole.mLevel >= GameConfigManager.GetIntVal("ChatWorldLevelLimit");
-        if (b && !b2)
+        anyChannelOpen |= ObjectManager.mRole.mLevel >= GameConfigManager.GetIntVal("ChatWorldLevelLimit");
+        if (anyChannelOpen && !channelChosen)
         {
             OnClickVoiceBtn(ChatType.World);
-            b2 = true;
+            channelChosen = true;
         }
 
-        b |= ObjectManager.mRole.Nation != 0;
-        if (b && !b2)
+        anyChannelOpen |= ObjectManager.mRole.Nation != 0;
+        if (anyChannelOpen && !channelChosen)
         {
             OnClickVoiceBtn(ChatType.Country);
-            b2 = true;
+            channelChosen = true;
         }
 
-        b |= !string.IsNullOrEmpty(ObjectManager.mRole.GuildName);
-        if (b && !b2)
+        anyChannelOpen |= !string.IsNullOrEmpty(ObjectManager.mRole.GuildName);
+        if (anyChannelOpen && !channelChosen)
         {
             OnClickVoiceBtn(ChatType.Guild);
-            b2 = true;
+            channelChosen = true;
         }
 
-        b |= teamid > 0;
-        if (b && !b2)
+        anyChannelOpen |= teamid > 0;
+        if (anyChannelOpen && !channelChosen)
         {
             OnClickVoiceBtn(ChatType.Team);
-            b2 = true;
+            channelChosen = true;
         }
 
-        if (!b2)
+        if (!channelChosen)
         {
             OnClickVoiceBtn(ChatType.None);
         }
 
-        SetVoiceBtnState(b);
+        SetVoiceBtnState(anyChannelOpen);
     }
 
     private void SetVoiceBtnState(bool b)
