@@ -719,9 +719,9 @@ public partial class CRoleObject : CGameObject
         campBattleWinning = (float)Math.Round(args.GetFloat(index) * 100, 2);
         index++;
         campBattleHistoriesData.Clear();
-        int num = args.GetInt32(index);
+        int historyCount = args.GetInt32(index);
         // Each history entry is three consecutive slots: a date string, the camp and the result.
-        for (int i = 0; i < num; i++)
+        for (int i = 0; i < historyCount; i++)
         {
             MessageDefine.CampBattleHistory history = new MessageDefine.CampBattleHistory();
             index++;
@@ -862,7 +862,7 @@ public partial class CRoleObject : CGameObject
         // One int packs two shorts: the flag index and the holding camp.
         MathUtils.SplitShort((UInt32)args.GetInt32(index), ref flagIndex, ref HolderCamp);
 
-        string index2 = TextManager.GetUIString(string.Format("CampBattle_{0}", flagIndex));
+        string flagName = TextManager.GetUIString(string.Format("CampBattle_{0}", flagIndex));
         string campId;
         if (HolderCamp == ObjectManager.mRole.Nation)
         {
@@ -873,19 +873,19 @@ public partial class CRoleObject : CGameObject
             campId = TextManager.GetString("CampBattle_Enemy");
         }
 
-        SystemText.ShowNoneSystemText(string.Format(TextManager.GetString("CampBattle_CatchFlag"), index2, campId));
+        SystemText.ShowNoneSystemText(string.Format(TextManager.GetString("CampBattle_CatchFlag"), flagName, campId));
     }
 
     public void OnMsgFlagWarning(VarList args, int index)
     {
-        string flagIndex = TextManager.GetUIString(string.Format("CampBattle_{0}", args.GetInt32(index)));
-        SystemText.ShowNoneSystemText(string.Format(TextManager.GetString("CampBattle_FlagWarning"), flagIndex));
+        string flagName = TextManager.GetUIString(string.Format("CampBattle_{0}", args.GetInt32(index)));
+        SystemText.ShowNoneSystemText(string.Format(TextManager.GetString("CampBattle_FlagWarning"), flagName));
     }
 
     public void OnMsgSyncMapInfo(VarList args, int index)
     {
-        int num = args.GetInt32(index++);
-        for (int i = 0; i < num; i++)
+        int entryCount = args.GetInt32(index++);
+        for (int i = 0; i < entryCount; i++)
         {
             bool bCatch = args.GetInt32(index++) == 1;
 
@@ -969,8 +969,8 @@ public partial class CRoleObject : CGameObject
         int defScore = 0;
         // Each packed entry splits into a camp type and a score. Type 1 is attack and type 2 is
         // defend, and other types are ignored.
-        int num = args.GetInt32(index, 0);
-        for (int i = 0; i < num; i++)
+        int entryCount = args.GetInt32(index, 0);
+        for (int i = 0; i < entryCount; i++)
         {
             index++;
             short CampType = 0;
