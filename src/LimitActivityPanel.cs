@@ -199,28 +199,28 @@ public class LimitActivityPanel : PanelLogic
             btnObj.transform.AttachTo(btnContainer);
             btnList[item.Key] = btnObj;
             Button btn = btnObj.GetComponent<Button>();
-            Text text = btnObj.FindChild<Text>("Text");
+            Text btnText = btnObj.FindChild<Text>("Text");
             GameObject redPoint = btnObj.FindChild("redPoint");
             redPoint.SetActive(ObjectManager.mRole.dynamicActivityRecordData.GetBtnState(item.Value.ID) == 1);
             redPointDic[item.Value.ID] = redPoint;
-            text.text = TextManager.GetUIString(item.Value.name.Split(',')[0]);
-            int temp = item.Value.ID;
+            btnText.text = TextManager.GetUIString(item.Value.name.Split(',')[0]);
+            int activityId = item.Value.ID;
             string btnName = item.Value.name.Split(',')[0];
             BindButton(btn, () =>
             {
                 btnSelect.transform.AttachTo(btnObj.transform);
                 btnSelect.FindChild<Text>("ActiveText").text = TextManager.GetUIString(btnName);
                 btnSelect.SetSiblingIndex(1);
-                MessageHandler.OnLogicRequestWelfareState(temp);
-                OpenWishAndPrincePanel(temp);
-                if (temp == 5)
+                MessageHandler.OnLogicRequestWelfareState(activityId);
+                OpenWishAndPrincePanel(activityId);
+                if (activityId == 5)
                 {
-                    GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_DYNAMIC_ACTIVITY, 5, temp);
+                    GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_DYNAMIC_ACTIVITY, 5, activityId);
                 }
-                ShowPartUI(temp);
+                ShowPartUI(activityId);
                 // Activities 10 to 12 open on the first tab, so the selected marker is reset to
                 // tab 0.
-                if (temp == 10 || temp == 11 || temp == 12)
+                if (activityId == 10 || activityId == 11 || activityId == 12)
                 {
                     tabs[0].m_ActiveObj.SetActive(true);
                     tabs[1].m_ActiveObj.SetActive(false);
@@ -1304,9 +1304,9 @@ public class LimitActivityPanel : PanelLogic
         isOpened = true;
     }
 
-    private void SureBuyWish(int num)
+    private void SureBuyWish(int buyCount)
     {
-        MessageHandler.OnClientBuyBlees(num);
+        MessageHandler.OnClientBuyBlees(buyCount);
     }
 
     public void PrincessWishConfigInfo(int state, int seconds, long start, long end, int players, int price, string bigAwardInfo, string normalAwardInfo)
@@ -1447,13 +1447,13 @@ public class LimitActivityPanel : PanelLogic
         }
     }
 
-    public void PrincessWishInfo(int num, int needNum, int state,int luck, string basic)
+    public void PrincessWishInfo(int buyCount, int needNum, int state,int luck, string basic)
     {
         maxBuyCount = needNum;
         luckyAward = luck;
-        myBuyCount = num;
+        myBuyCount = buyCount;
         needCount.text = string.Format(tempNeedStr, needNum);
-        myCount.text = string.Format(tempMyCountStr, num);
+        myCount.text = string.Format(tempMyCountStr, buyCount);
         getAwardState = state;
         if (getAwardState == 2)
         {
