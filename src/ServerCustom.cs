@@ -201,17 +201,17 @@ public class ServerCustom
         {
             case 0:
                 {
-                    string str = string.Format(TextManager.GetString("scenes_box_sys_info_4"), argList.GetWideStr(argIndex++), MapConfigManager.GetNationNameAndSceneNameBySceneId(argList.GetInt32(argIndex++)));
-                    SystemText.ShowMsgTips(str);
-                    ChatModule.AddSpeechInfos(ChatType.System, TextManager.GetUIString("Chat_BtnSystem"), str, 0, String.Empty, 0, 0, 0,
+                    string boxMsg = string.Format(TextManager.GetString("scenes_box_sys_info_4"), argList.GetWideStr(argIndex++), MapConfigManager.GetNationNameAndSceneNameBySceneId(argList.GetInt32(argIndex++)));
+                    SystemText.ShowMsgTips(boxMsg);
+                    ChatModule.AddSpeechInfos(ChatType.System, TextManager.GetUIString("Chat_BtnSystem"), boxMsg, 0, String.Empty, 0, 0, 0,
                         String.Empty, UtilTools.GetTotleSeconds(), 0, String.Empty, String.Empty, 0);
                 }
                 break;
             case 1:
                 {
-                    string str = string.Format(TextManager.GetString("scenes_box_sys_info_3"), MapConfigManager.GetNationNameAndSceneNameBySceneId(argList.GetInt32(argIndex++)));
-                    SystemText.ShowMsgTips(str);
-                    ChatModule.AddSpeechInfos(ChatType.System, TextManager.GetUIString("Chat_BtnSystem"), str, 0, String.Empty, 0, 0, 0,
+                    string boxMsg = string.Format(TextManager.GetString("scenes_box_sys_info_3"), MapConfigManager.GetNationNameAndSceneNameBySceneId(argList.GetInt32(argIndex++)));
+                    SystemText.ShowMsgTips(boxMsg);
+                    ChatModule.AddSpeechInfos(ChatType.System, TextManager.GetUIString("Chat_BtnSystem"), boxMsg, 0, String.Empty, 0, 0, 0,
                         String.Empty, UtilTools.GetTotleSeconds(), 0, String.Empty, String.Empty, 0);
                 }
                 break;
@@ -346,9 +346,9 @@ public class ServerCustom
                     // Each entry takes three ints: id, pass count and scene. The scene is read
                     // only to keep the index aligned. A repeated id keeps the last count.
                     int id = argList.GetInt32(argIndex++);
-                    int num = argList.GetInt32(argIndex++);
+                    int passCount = argList.GetInt32(argIndex++);
                     int scene = argList.GetInt32(argIndex++);
-                    TowerPass[id] = num;
+                    TowerPass[id] = passCount;
                 }
                 break;
             case S2C_Tower_SubMsg.S2C_TOWER_SUBMSG_CHALLENGE_FAILUER:
@@ -894,9 +894,9 @@ public class ServerCustom
             // Each item takes three values: an id, one skipped value and a count. They are joined
             // as "id:count", separated by commas, for example "a:2,b:5".
             case 1:
-                string str = string.Empty;
-                int num = args.GetInt32(argIndex++);
-                for (int i = 0; i < num; i++)
+                string awardStr = string.Empty;
+                int itemCount = args.GetInt32(argIndex++);
+                for (int i = 0; i < itemCount; i++)
                 {
                     string id = args.GetString(argIndex++);
                     // Skips the value between the id and the count.
@@ -904,14 +904,14 @@ public class ServerCustom
                     int count = args.GetInt32(argIndex++);
                     if (i == 0)
                     {
-                        str = string.Format("{0}:{1}", id, count);
+                        awardStr = string.Format("{0}:{1}", id, count);
                     }
                     else
                     {
-                        str = string.Format("{0},{1}:{2}", str, id, count);
+                        awardStr = string.Format("{0},{1}:{2}", awardStr, id, count);
                     }
                 }
-                var itemList = AwardManager.ConvertToList(str, true);
+                var itemList = AwardManager.ConvertToList(awardStr, true);
                 // An open award panel is refreshed in place instead of stacking a second one.
                 if (UIManager.HasPanel<TaskAwardPanel>())
                 {
@@ -1095,8 +1095,8 @@ public class ServerCustom
                 }
                 break;
             case TeamWorkMsg.TEAM_ACTIVITY_INVITE_QUEST://邀请队员参加组队玩法
-                TplTeamType tType1 = TemplateManager.GetTemplateData<TeamTypeData>().GetTemplate(args.GetInt32(argIndex++));
-                UIManager.CreatePanel<SystemHintPrompt>(true, TextManager.GetUIString(tType1.Name));
+                TplTeamType inviteTeamType = TemplateManager.GetTemplateData<TeamTypeData>().GetTemplate(args.GetInt32(argIndex++));
+                UIManager.CreatePanel<SystemHintPrompt>(true, TextManager.GetUIString(inviteTeamType.Name));
                 break;
             case TeamWorkMsg.TEAM_ACTIVITY_BOSS_COMMING://boss出现
                 break;
@@ -1685,8 +1685,8 @@ public class ServerCustom
         int srcState = args.GetInt32(index++);
         float srcX = args.GetFloat(index++);
         float srcZ = args.GetFloat(index++);
-        int num = args.GetInt32(index++);
-        for (int i = 0; i < num; ++i)
+        int targetCount = args.GetInt32(index++);
+        for (int i = 0; i < targetCount; ++i)
         {
             Galletro.Client.Core.Util.ObjectID id = args.GetObject(index++);
             if (id.IsNull()) continue;
