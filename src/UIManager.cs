@@ -1575,8 +1575,8 @@ public sealed class UIManager : MonoBehaviour {
             {
                 if (logic is SystemText)
                 {
-                    SystemText text = logic as SystemText;
-                    text.ClearEffectIDic();
+                    SystemText systemText = logic as SystemText;
+                    systemText.ClearEffectIDic();
                 }
                 else if (!(logic is ItemPickPanel) && !(logic is MoneyTitlePanel) && !(logic is BackgroundPanel) && !(logic is UILoadingPanel) && !(logic is LoadingPanel))
                 {
@@ -1654,9 +1654,9 @@ public sealed class UIManager : MonoBehaviour {
     /// Call with false before true. The mask is saved on false and restored on true, so two false
     /// calls in a row overwrite the saved mask with Mask_Nothing.
     /// </summary>
-    public static void SetUICameraCullMask(bool flag)
+    public static void SetUICameraCullMask(bool show)
     {
-        if (flag)
+        if (show)
         {
             uiCamera.cullingMask = preCullMask;
         }
