@@ -255,41 +255,41 @@ public class RankPanel : PanelLogic
         rankItem.SetActive(true);
         int rank = data[index].localNum;
 
-        var rankTr = rankItem.FindChild("1");
-        var rankTr1 = rankItem.FindChild("2");
-        var rankTr2 = rankItem.FindChild("3");
+        var rank1Marker = rankItem.FindChild("1");
+        var rank2Marker = rankItem.FindChild("2");
+        var rank3Marker = rankItem.FindChild("3");
 
-        var text = rankItem.FindChild<Text>("RankText");
-        var text1 = rankItem.FindChild<Text>("PlayerName");
+        var rankText = rankItem.FindChild<Text>("RankText");
+        var playerNameText = rankItem.FindChild<Text>("PlayerName");
         var playerTitle = rankItem.FindChild<Text>("Info");
         GameObject playerHeadInfo = rankItem.FindChild("MyHeadInfo");
         GameObject petHeadInfo = rankItem.FindChild("PetHeadInfo");
-        UGUISprite temp = playerHeadInfo.FindChild<UGUISprite>("headmask/head");
-        UGUISprite tempPet = petHeadInfo.FindChild<UGUISprite>("head");
+        UGUISprite headSprite = playerHeadInfo.FindChild<UGUISprite>("headmask/head");
+        UGUISprite petHeadSprite = petHeadInfo.FindChild<UGUISprite>("head");
 
         // Items are pooled and reused, so every rank marker is reset before the one for this row
         // is turned on.
-        rankTr.SetActive(false);
-        rankTr1.SetActive(false);
-        rankTr2.SetActive(false);
-        text.gameObject.SetActive(false);
+        rank1Marker.SetActive(false);
+        rank2Marker.SetActive(false);
+        rank3Marker.SetActive(false);
+        rankText.gameObject.SetActive(false);
 
         // Places 1 to 3 use their own marker objects, and every other place shows its number as
         // text.
         switch (rank)
         {
             case 1:
-                rankTr.SetActive(true);
+                rank1Marker.SetActive(true);
                 break;
             case 2:
-                rankTr1.SetActive(true);
+                rank2Marker.SetActive(true);
                 break;
             case 3:
-                rankTr2.SetActive(true);
+                rank3Marker.SetActive(true);
                 break;
             default:
-                text.gameObject.SetActive(true);
-                text.text = rank.ToString();
+                rankText.gameObject.SetActive(true);
+                rankText.text = rank.ToString();
                 break;
         }
         string roleName = data[index].roleName;
@@ -300,10 +300,10 @@ public class RankPanel : PanelLogic
         {
             case "pet_rank_list":
             case "pet_rank_list_seven":
-                text1.text = UtilTools.StringBuilder(new object[] { ObjectManager.mRole.GetPartnerColorNameStr(data[index].petId), "(", roleName, ")" });
+                playerNameText.text = UtilTools.StringBuilder(new object[] { ObjectManager.mRole.GetPartnerColorNameStr(data[index].petId), "(", roleName, ")" });
                 break;
             default:
-                text1.text = UtilTools.StringBuilder(new object[] { roleName, "(", ObjectManager.mRole.GetCampName((CampType)data[index].nation), ")" });
+                playerNameText.text = UtilTools.StringBuilder(new object[] { roleName, "(", ObjectManager.mRole.GetCampName((CampType)data[index].nation), ")" });
                 break;
         }		
         switch (selectedType.RankName)
@@ -342,7 +342,7 @@ public class RankPanel : PanelLogic
                 // An empty petId keeps whatever portrait the reused item had.
                 if (!string.IsNullOrEmpty(petId))
                 {			
-                    tempPet.spriteName = petId;
+                    petHeadSprite.spriteName = petId;
                 }
                 // The click handler is rebound on every refresh because the item may have shown
                 // another row before. The lambda captures this row's roleName and petId.
@@ -356,7 +356,7 @@ public class RankPanel : PanelLogic
                 playerHeadInfo.SetActive(true);
                 petHeadInfo.SetActive(false);
                 // The player portrait is set through HttpManager from name, job and sex.
-                HttpManager.SetPlayerHeadIcon(tmpRankData.roleName, tmpRankData.job, tmpRankData.sex, temp);
+                HttpManager.SetPlayerHeadIcon(tmpRankData.roleName, tmpRankData.job, tmpRankData.sex, headSprite);
                 BindButton(rankItem.GetComponent<Button>(), () =>
                 {
                     ThirdRolePanel.Show(roleName);
@@ -646,39 +646,39 @@ public class RankPanel : PanelLogic
         }
         rankItem.SetActive(true);
         int rank = info.localNum;
-        var rankTr = rankItem.FindChild("1");
-        var rankTr1 = rankItem.FindChild("2");
-        var rankTr2 = rankItem.FindChild("3");
+        var rank1Marker = rankItem.FindChild("1");
+        var rank2Marker = rankItem.FindChild("2");
+        var rank3Marker = rankItem.FindChild("3");
 
-        var text = rankItem.FindChild<Text>("RankText");
-        var text1 = rankItem.FindChild<Text>("PlayerName");
+        var rankText = rankItem.FindChild<Text>("RankText");
+        var playerNameText = rankItem.FindChild<Text>("PlayerName");
         var playerTitle = rankItem.FindChild<Text>("Info");
         GameObject playerHeadInfo = rankItem.FindChild("MyHeadInfo");
         GameObject petHeadInfo = rankItem.FindChild("PetHeadInfo");
         // The head sprite is looked up directly under MyHeadInfo here, while the panel callback
         // uses headmask/head.
-        UGUISprite temp = playerHeadInfo.FindChild<UGUISprite>("head");
-        UGUISprite tempPet = petHeadInfo.FindChild<UGUISprite>("head");
+        UGUISprite headSprite = playerHeadInfo.FindChild<UGUISprite>("head");
+        UGUISprite petHeadSprite = petHeadInfo.FindChild<UGUISprite>("head");
 
-        rankTr.SetActive(false);
-        rankTr1.SetActive(false);
-        rankTr2.SetActive(false);
-        text.gameObject.SetActive(false);
+        rank1Marker.SetActive(false);
+        rank2Marker.SetActive(false);
+        rank3Marker.SetActive(false);
+        rankText.gameObject.SetActive(false);
 
         switch (rank)
         {
             case 1:
-                rankTr.SetActive(true);
+                rank1Marker.SetActive(true);
                 break;
             case 2:
-                rankTr1.SetActive(true);
+                rank2Marker.SetActive(true);
                 break;
             case 3:
-                rankTr2.SetActive(true);
+                rank3Marker.SetActive(true);
                 break;
             default:
-                text.gameObject.SetActive(true);
-                text.text = rank.ToString();
+                rankText.gameObject.SetActive(true);
+                rankText.text = rank.ToString();
                 break;
         }
         string roleName = info.roleName;
@@ -687,10 +687,10 @@ public class RankPanel : PanelLogic
         {
             case "pet_rank_list":
             case "pet_rank_list_seven":
-                text1.text = UtilTools.StringBuilder(new object[] { ObjectManager.mRole.GetPartnerColorNameStr(info.petId), "(", roleName, ")" });
+                playerNameText.text = UtilTools.StringBuilder(new object[] { ObjectManager.mRole.GetPartnerColorNameStr(info.petId), "(", roleName, ")" });
                 break;
             default:
-                text1.text = UtilTools.StringBuilder(new object[] { roleName, "(", ObjectManager.mRole.GetCampName((CampType)info.nation), ")" });
+                playerNameText.text = UtilTools.StringBuilder(new object[] { roleName, "(", ObjectManager.mRole.GetCampName((CampType)info.nation), ")" });
                 break;
         }
         switch (rankName)
@@ -728,7 +728,7 @@ public class RankPanel : PanelLogic
                 string petId = info.petId;
                 if (!string.IsNullOrEmpty(petId))
                 {			
-                    tempPet.spriteName = petId;
+                    petHeadSprite.spriteName = petId;
                 }
                 break;
             default:
@@ -739,7 +739,7 @@ public class RankPanel : PanelLogic
                 string roleIcon = UtilTools.GetSpriteName(info.job, info.sex);
                 if (!string.IsNullOrEmpty(roleIcon))
                 {
-                    temp.spriteName = roleIcon;
+                    headSprite.spriteName = roleIcon;
                 }
                 break;
         }
