@@ -136,8 +136,8 @@ public class HttpManager
 		char[] chs = input.ToCharArray();
 		string s16 = string.Empty;
 		foreach (var v in chs) {
-			int num = System.Convert.ToInt32(v);
-			string res = string.Format("{0:X}", num);
+			int charCode = System.Convert.ToInt32(v);
+			string res = string.Format("{0:X}", charCode);
 			s16 += res.ToString() + "_";
 		}
 		s16 = s16.Remove(s16.Length - 1);
