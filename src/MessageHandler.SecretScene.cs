@@ -16,9 +16,9 @@ public partial class MessageHandler
     /// </summary>
     /// <param name="num">点券数</param>
     /// <returns>发送成功</returns>
-    public static bool OnClientBuyBlees(int num)
+    public static bool OnClientBuyBlees(int buyCount)
     {
-        return GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_ACT_PRINCESS_BLESS, 1, num);
+        return GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_ACT_PRINCESS_BLESS, 1, buyCount);
     }
 
     /// <summary>客户端请求领取今日活动奖励
@@ -861,11 +861,11 @@ public partial class MessageHandler
         {
             
             Skill findTemp = null;
-            foreach (Skill temp in ObjectManager.mRole.currentData.skills)
+            foreach (Skill skill in ObjectManager.mRole.currentData.skills)
             {
-                if (temp.oldSkillID.Equals(id))
+                if (skill.oldSkillID.Equals(id))
                 {
-                    findTemp = temp;
+                    findTemp = skill;
                     break;
                 }
             }
@@ -917,13 +917,13 @@ public partial class MessageHandler
         // One int packs four signed bytes; for the begin stage the first is the type and the
         // second the sprint value.
         uint TypeSprint = (uint)args.GetInt32(index++);
-        sbyte sByte_0 = 0;
-        sbyte sByte_1 = 0;
+        sbyte typeByte = 0;
+        sbyte sprintByte = 0;
         sbyte sByte_2 = 0;
         sbyte sByte_3 = 0;
-        MathUtils.SplitByte(TypeSprint, ref sByte_0, ref sByte_1, ref sByte_2, ref sByte_3);
-        Int32 Type = sByte_0;
-        cast_skill_info_.iSprint = sByte_1;
+        MathUtils.SplitByte(TypeSprint, ref typeByte, ref sprintByte, ref sByte_2, ref sByte_3);
+        Int32 Type = typeByte;
+        cast_skill_info_.iSprint = sprintByte;
         cast_skill_info_.Uid = args.GetInt64(index++);
         cast_skill_info_.SkillID = args.GetString(index++);
         ObjectID CasterIdent = args.GetObject(index++);
@@ -963,13 +963,13 @@ public partial class MessageHandler
     public static void StageEffectHandle(VarList args, int index)
     {
         uint TypeSprint = (uint)args.GetInt32(index++);
-        sbyte sByte_0 = 0;
-        sbyte sByte_1 = 0;
+        sbyte eventTypeByte = 0;
+        sbyte effectTypeByte = 0;
         sbyte sByte_2 = 0;
         sbyte sByte_3 = 0;
         // The first packed byte is the event type and the second the effect type passed on.
-        MathUtils.SplitByte(TypeSprint, ref sByte_0, ref sByte_1, ref sByte_2, ref sByte_3);
-        DataDefine.ESkillEventType eSkillEventType = (DataDefine.ESkillEventType)sByte_0;
+        MathUtils.SplitByte(TypeSprint, ref eventTypeByte, ref effectTypeByte, ref sByte_2, ref sByte_3);
+        DataDefine.ESkillEventType eSkillEventType = (DataDefine.ESkillEventType)eventTypeByte;
         switch (eSkillEventType)
         {
             //技能施法阶段，这个时候会有一段技能准备阶段
@@ -978,7 +978,7 @@ public partial class MessageHandler
             case DataDefine.ESkillEventType.SKILL_HIT_DAMAGE:       
                 //技能命中
             case DataDefine.ESkillEventType.SKILL_AFTER_HIT:    
-                HandEffect(args,index, (DataDefine.ESkillStageEffectType)sByte_1);
+                HandEffect(args,index, (DataDefine.ESkillStageEffectType)effectTypeByte);
                 break;
             default:
                 LogSystem.Log(eSkillEventType," no define type");
