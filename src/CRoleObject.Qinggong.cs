@@ -457,9 +457,9 @@ public partial class CRoleObject : CGameObject
             }
             else
             {
-                PlayerMainPanel s = UIManager.GetPanelScript<PlayerMainPanel>();
-                if(s != null && s.GetMainTaskInfo() != null)
-                    s.GetMainTaskInfo().OnClick();
+                PlayerMainPanel mainPanel = UIManager.GetPanelScript<PlayerMainPanel>();
+                if(mainPanel != null && mainPanel.GetMainTaskInfo() != null)
+                    mainPanel.GetMainTaskInfo().OnClick();
             }
         });
     }
