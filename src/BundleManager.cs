@@ -246,8 +246,7 @@ public class BundleManager
         //可加载资源
         if (IsContainAsset(strFileName))
         {
-            var r = mAssetMaps[strFileName];
-            return r;
+            return mAssetMaps[strFileName];
         }
 
         if (IsContainDirAsset(strFileName))
@@ -389,18 +388,18 @@ public class BundleManager
                                                {
                                                    AssetBundle ab = para[0] as AssetBundle;
 
-                                                   LoadMainAssetInfo info1 = null;
+                                                   LoadMainAssetInfo mainInfo = null;
 
                                                    // The entry can be gone if the load already finished
                                                    // through another path, in which case the arrived
                                                    // bundle is neither cached nor used.
-                                                   if (mainAssetInfoMap.TryGetValue(aInfo.mstrAssetName, out info1))
+                                                   if (mainAssetInfoMap.TryGetValue(aInfo.mstrAssetName, out mainInfo))
                                                    {
-                                                       info1.mainAB = ab;
+                                                       mainInfo.mainAB = ab;
 
-                                                       AddAssetBundleCache(info1.mainABInfo.mstrBundleName, info1.mainAB, info1.mainABInfo.mstrAssetName.Contains(".bytes"));
+                                                       AddAssetBundleCache(mainInfo.mainABInfo.mstrBundleName, mainInfo.mainAB, mainInfo.mainABInfo.mstrAssetName.Contains(".bytes"));
 
-                                                       info1.loadMainAsset();
+                                                       mainInfo.loadMainAsset();
                                                    }
                                                },
                                               weight);
