@@ -65,24 +65,24 @@ public class SubAMTaskPanel : SubPanelLogic
 
     private void GenerateAMTastItems()
     {
-        MasterarptcTaskTpl[] array = TemplateManager.GetTemplateData<MasterarptcTaskData>().data;
-        if (array != null)
+        MasterarptcTaskTpl[] taskTpls = TemplateManager.GetTemplateData<MasterarptcTaskData>().data;
+        if (taskTpls != null)
         {
-            GameObject gameObject = null;
-            for (int i = 0; i < array.Length; i++)
+            GameObject itemObj = null;
+            for (int i = 0; i < taskTpls.Length; i++)
             {
                 // Instantiates from the in-scene AMTaskItem template, which is itself never
                 // opened.
-                gameObject = UnityEngine.Object.Instantiate<GameObject>(this.amTaskItem);
-                gameObject.transform.AttachTo(this.amTaskItemParent, true);
-                SubAMTaskItem subAMTaskItem = gameObject.AddComponent<SubAMTaskItem>();
+                itemObj = UnityEngine.Object.Instantiate<GameObject>(this.amTaskItem);
+                itemObj.transform.AttachTo(this.amTaskItemParent, true);
+                SubAMTaskItem subAMTaskItem = itemObj.AddComponent<SubAMTaskItem>();
                 // Init must run before Open, because Open reads the child references that Init
                 // looks up.
                 subAMTaskItem.Init();
                 subAMTaskItem.subAMTaskPanel = this;
                 subAMTaskItem.Open(new object[]
                 {
-                    array[i]
+                    taskTpls[i]
                 });
             }
         }
