@@ -9,7 +9,7 @@ public class MapFindRoad : CrossSceneFindRoad
     public MapFindRoad() : base() { }
     protected override bool RefreshMovePath()
     {
-        bool flag = false;
+        bool foundPath = false;
 
         if (findTargetPos != NullVector.NULL_VECTOR3)
         {
@@ -18,11 +18,11 @@ public class MapFindRoad : CrossSceneFindRoad
             mapControl.SetRolePos(mCurPos);
             mapControl.OnEnterScene(curScene);
 
-            flag = mapControl.FindCrossPath(findTargetSceneId, findTargetPos, out mPathList);
+            foundPath = mapControl.FindCrossPath(findTargetSceneId, findTargetPos, out mPathList);
         }
 
         // pathList中，最后一个场景id固定为目标所属场景，所以去掉 数据中第二个场景不需要再跳转
-        if (flag)
+        if (foundPath)
         {
             if (mPathList != null && mPathList.Count > 2)
             {
@@ -33,6 +33,6 @@ public class MapFindRoad : CrossSceneFindRoad
                 return false;
             }
         }
-        return flag;
+        return foundPath;
     }
 }
