@@ -32,26 +32,26 @@ public class EffectLoader
         {
             if (PoolManagerUtils.HasPool(strEffectUrl))
             {
-                GameObject obj2 = PoolManagerUtils.PopPrefab(strEffectUrl);
+                GameObject instance = PoolManagerUtils.PopPrefab(strEffectUrl);
                 if (loadComplete != null)
                 {
-                    loadComplete(obj2);
+                    loadComplete(instance);
                 }
             }
             else
             {
-                GameObject gameObject = arg[0] as GameObject;
-                if (gameObject != null)
+                GameObject loadedPrefab = arg[0] as GameObject;
+                if (loadedPrefab != null)
                 {
                     // One instance serves as the pool's template, and the caller gets a separate
                     // instance popped from the pool.
-                    GameObject prefab = CacheObjects.Instantiate(gameObject, Vector3.zero, Quaternion.identity) as GameObject;
+                    GameObject prefab = CacheObjects.Instantiate(loadedPrefab, Vector3.zero, Quaternion.identity) as GameObject;
                     PoolManagerUtils.CreatePrefabPool(strEffectUrl, prefab, false);
-                    GameObject gameObject2 = PoolManagerUtils.PopPrefab(strEffectUrl);
+                    GameObject instance = PoolManagerUtils.PopPrefab(strEffectUrl);
                     EffectLoader.poolKey.Add(strEffectUrl);
                     if (loadComplete != null)
                     {
-                        loadComplete(gameObject2);
+                        loadComplete(instance);
                     }
                 }
             }
