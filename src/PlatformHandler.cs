@@ -54,20 +54,20 @@ public class PlatformHandler : IPlatformHandler
         }
         else
         {
-            string str =
+            string logMsg =
                  string.Format("login failed(reason:{0}", json);
-            LogSystem.Log(str);
+            LogSystem.Log(logMsg);
             PlatformInfo.CurPlatform = PlatformUtils.sdkChannelInfo.channelName;
             Instance.Get<Galletro.Client.Logic.Game>().TerminateGame(false);
             LogSystem.LogError("login third party error:" + json);//如果登录不正常,直接报错
         }
     }
 
-    public void OnLoginResult(bool flag, string json)
+    public void OnLoginResult(bool success, string json)
     {
         string token = string.Empty;
         string uid = string.Empty;
-        if (flag)
+        if (success)
         {
             Dictionary<string, string> loginJsonToDictionary = JsonUtil.JsonParamsToDictionary(json);
             if (!loginJsonToDictionary.TryGetValue("accountId", out uid))
@@ -92,9 +92,9 @@ public class PlatformHandler : IPlatformHandler
         }
         else
         {
-            string str =
+            string logMsg =
                 String.Format("login failed(reason:{0}", json);
-            LogSystem.Log(str);
+            LogSystem.Log(logMsg);
             PlatformInfo.CurPlatform = PlatformUtils.sdkChannelInfo.channelName;
             Instance.Get<Galletro.Client.Logic.Game>().TerminateGame(false);
             LogSystem.LogError("login third party error:" + json);//如果登录不正常,直接报错
@@ -102,14 +102,14 @@ public class PlatformHandler : IPlatformHandler
     }
 
  
-    public void OnLogoutResult(bool flag, string json)
+    public void OnLogoutResult(bool success, string json)
     {
         currentContext = JsonUtil.JsonParamsToDictionary(json);
-        if (flag)
+        if (success)
         {
-            string str =
+            string logMsg =
              string.Format("login out(result:{0}", json);
-            LogSystem.Log(str);
+            LogSystem.Log(logMsg);
             PlatformUtils.currentSDKUser.Clean();
             PlatformInfo.CurPlatform = PlatformUtils.sdkChannelInfo.channelName;
             Instance.Get<Galletro.Client.Logic.Game>().TerminateGame(true);
@@ -130,9 +130,9 @@ public class PlatformHandler : IPlatformHandler
         result = currentContext["result"];
         if (result == "0")
         {
-            string str =
+            string logMsg =
              string.Format("login out(result:{0}", json);
-            LogSystem.Log(str);
+            LogSystem.Log(logMsg);
             PlatformUtils.currentSDKUser.Clean();
             PlatformInfo.CurPlatform = PlatformUtils.sdkChannelInfo.channelName;
             Instance.Get<Galletro.Client.Logic.Game>().TerminateGame((UIManager.HasPanel<CreateRolePanel>() || UIManager.HasPanel<ChooseRolePanel>() || UIManager.HasPanel<LoginPanel>()) ? false : true);
@@ -166,8 +166,8 @@ public class PlatformHandler : IPlatformHandler
             PlatformUtils.currentSDKUser.token = token;
             PlatformUtils.currentSDKUser.uid = uid;
 
-            string str = string.Format("switch user success(uid:{0})", uid);
-            LogSystem.Log(str);
+            string logMsg = string.Format("switch user success(uid:{0})", uid);
+            LogSystem.Log(logMsg);
             PlatformInfo.CurPlatform = PlatformUtils.sdkChannelInfo.channelName;
             Instance.Get<Galletro.Client.Logic.Game>().TerminateGame(true);
             UIManager.CallPanelFunc<LoginPanel>((panel, param) => {
