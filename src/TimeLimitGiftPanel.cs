@@ -139,11 +139,11 @@ public class TimeLimitGiftPanel : PanelLogic
         Text giftDiscount = go.FindChild<Text>("discount");
         giftDiscount.text = string.Format(TextManager.GetUIString("PayShoppingPanel_Discount"), data.Discount);
 
-        Text tempText1 = go.FindChild<Text>("OldPrice");
-        tempText1.text = data.Price.ToString();
+        Text oldPriceText = go.FindChild<Text>("OldPrice");
+        oldPriceText.text = data.Price.ToString();
 
-        Text tempText2 = go.FindChild<Text>("Cost");
-        tempText2.text = data.RealPrice.ToString();
+        Text costText = go.FindChild<Text>("Cost");
+        costText.text = data.RealPrice.ToString();
 
         Transform sencondPrefabContainer = go.FindChild<Transform>("GiftItemIcon");
         NormalItem normalItem = UIManager.CreateNormalItem(UtilsProp.GetItemInfo(data.GiftId), 0, null, 0, string.Empty);
