@@ -102,10 +102,10 @@ namespace System
                     return result;
                 }
 
-                var array = value.Split(',');
-                for (var i = 0; i < array.Length; i++)
+                var parts = value.Split(',');
+                for (var i = 0; i < parts.Length; i++)
                 {
-                    if (int.TryParse(array[i], out item))
+                    if (int.TryParse(parts[i], out item))
                     {
                         result += item;
                     }
