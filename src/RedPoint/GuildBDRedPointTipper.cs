@@ -55,10 +55,10 @@ namespace RedPoint
                 return;
 
             // 能否捐献的状态发生变化
-            int flag = (int)args[0];
+            int canDonate = (int)args[0];
             // A donate flag alone is not enough; guild level must also be at least 2, otherwise
             // the badge is cleared.
-            if(flag == 1 && ObjectManager.mRole.guildInfo.level>=2)
+            if(canDonate == 1 && ObjectManager.mRole.guildInfo.level>=2)
             {
                 ForceRefresh();
             }
