@@ -60,12 +60,12 @@ public class ExchangePanel : PanelLogic
 		BindButtons();
 
 		// Rates are read once at init: trade silver→copper, gold→copper and gold→trade silver.
-		CapitalExchangeTpl temp = ObjectManager.mRole.GetExchangeRatio(MoneyRecordData.CapitalType.CAPITAL_TRADE_SILVER, MoneyRecordData.CapitalType.CAPITAL_COPPER);
-		mTsToCRate = temp.ExchangeRate;
-		temp = ObjectManager.mRole.GetExchangeRatio(MoneyRecordData.CapitalType.CAPITAL_Gold, MoneyRecordData.CapitalType.CAPITAL_COPPER);
-		mSToCRate = temp.ExchangeRate;
-		temp = ObjectManager.mRole.GetExchangeRatio(MoneyRecordData.CapitalType.CAPITAL_Gold, MoneyRecordData.CapitalType.CAPITAL_TRADE_SILVER);
-		mSToTsRate = temp.ExchangeRate;
+		CapitalExchangeTpl exchangeTpl = ObjectManager.mRole.GetExchangeRatio(MoneyRecordData.CapitalType.CAPITAL_TRADE_SILVER, MoneyRecordData.CapitalType.CAPITAL_COPPER);
+		mTsToCRate = exchangeTpl.ExchangeRate;
+		exchangeTpl = ObjectManager.mRole.GetExchangeRatio(MoneyRecordData.CapitalType.CAPITAL_Gold, MoneyRecordData.CapitalType.CAPITAL_COPPER);
+		mSToCRate = exchangeTpl.ExchangeRate;
+		exchangeTpl = ObjectManager.mRole.GetExchangeRatio(MoneyRecordData.CapitalType.CAPITAL_Gold, MoneyRecordData.CapitalType.CAPITAL_TRADE_SILVER);
+		mSToTsRate = exchangeTpl.ExchangeRate;
 		MessageHandler.onExchangeSuccess.AppendCalls(ExchangSuccess);
 	}
 	#endregion
@@ -243,13 +243,13 @@ public class ExchangePanel : PanelLogic
 
 				break;
 			case MoneyRecordData.CapitalType.CAPITAL_TRADE_SILVER:
-				CapitalExchangeTpl temp = ObjectManager.mRole.GetExchangeRatio(MoneyRecordData.CapitalType.CAPITAL_Gold, MoneyRecordData.CapitalType.CAPITAL_TRADE_SILVER);
+				CapitalExchangeTpl exchangeTpl = ObjectManager.mRole.GetExchangeRatio(MoneyRecordData.CapitalType.CAPITAL_Gold, MoneyRecordData.CapitalType.CAPITAL_TRADE_SILVER);
 				ShowCapitalIcon(MoneyRecordData.CapitalType.CAPITAL_Gold, ImgCur);
-				if (null != temp)
+				if (null != exchangeTpl)
 				{
-					this.curExchangeTpl = temp;
+					this.curExchangeTpl = exchangeTpl;
 					// Preview of what will be received: rate times amount.
-					lblNextNum.text = (temp.ExchangeRate * int.Parse(lblInput.text)).GetBigNum();
+					lblNextNum.text = (exchangeTpl.ExchangeRate * int.Parse(lblInput.text)).GetBigNum();
 				}
 				break;
 		}
@@ -282,21 +282,21 @@ public class ExchangePanel : PanelLogic
 
 	void ToggleExchangeCopper()
 	{
-		CapitalExchangeTpl temp = null;
+		CapitalExchangeTpl exchangeTpl = null;
 		if (tradeSilverToggle.isOn)
 		{
 			ShowCapitalIcon(MoneyRecordData.CapitalType.CAPITAL_TRADE_SILVER, ImgCur);
-			temp = ObjectManager.mRole.GetExchangeRatio(MoneyRecordData.CapitalType.CAPITAL_TRADE_SILVER, MoneyRecordData.CapitalType.CAPITAL_COPPER);
+			exchangeTpl = ObjectManager.mRole.GetExchangeRatio(MoneyRecordData.CapitalType.CAPITAL_TRADE_SILVER, MoneyRecordData.CapitalType.CAPITAL_COPPER);
 		}
 		else
 		{
 			ShowCapitalIcon(MoneyRecordData.CapitalType.CAPITAL_Gold, ImgCur);
-			temp = ObjectManager.mRole.GetExchangeRatio(MoneyRecordData.CapitalType.CAPITAL_Gold, MoneyRecordData.CapitalType.CAPITAL_COPPER);
+			exchangeTpl = ObjectManager.mRole.GetExchangeRatio(MoneyRecordData.CapitalType.CAPITAL_Gold, MoneyRecordData.CapitalType.CAPITAL_COPPER);
 		}
-		if (null != temp)
+		if (null != exchangeTpl)
 		{
-			this.curExchangeTpl = temp;
-			lblNextNum.text = (temp.ExchangeRate * int.Parse(lblInput.text)).GetBigNum();
+			this.curExchangeTpl = exchangeTpl;
+			lblNextNum.text = (exchangeTpl.ExchangeRate * int.Parse(lblInput.text)).GetBigNum();
 		}
 	}
 
@@ -352,7 +352,7 @@ public class ExchangePanel : PanelLogic
 	public void ExchangSuccess(object[] args)
 	{
 		int capitalType = (int)args[0]; // 兑换得到的货币类型
-		int num = (int)args[1];
+		int amount = (int)args[1];
 		// 添加到物品获得界面
 		ItemPickPanel pickPanel = ObjectManager.mRole.mItemPickPanel;
 		if (null != pickPanel)
@@ -362,10 +362,10 @@ public class ExchangePanel : PanelLogic
 				default:
 					break;
 				case (int)MoneyRecordData.CapitalType.CAPITAL_COPPER:
-					pickPanel.AddExpOrCopper(num);
+					pickPanel.AddExpOrCopper(amount);
 					break;
 				case (int)MoneyRecordData.CapitalType.CAPITAL_TRADE_SILVER:
-					pickPanel.AddItem("CapitalTradeSilver", num);
+					pickPanel.AddItem("CapitalTradeSilver", amount);
 					break;
 			}
 		}
