@@ -125,8 +125,8 @@ public class SubAMTaskItem : SubPanelLogic
         {
             return;
         }
-        int childCount2 = this.awardItemParent.childCount;
-        for (int j = childCount2 - 1; j >= 0; j--)
+        int awardCount = this.awardItemParent.childCount;
+        for (int j = awardCount - 1; j >= 0; j--)
         {
             UIManager.RecycleCommonUI<NormalItem>(PoolManagerUtils.PoolKey.Prefab_NormalItem, this.awardItemParent.GetChild(j).gameObject);
         }
