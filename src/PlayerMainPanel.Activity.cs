@@ -368,10 +368,10 @@ public partial class PlayerMainPanel : PanelLogic
 
         if (activityUnit.state == ATDState.Opening)
         {
-            Text text = activityUnit.timeDonwItem.FindChild<Text>("Time");
-            if (text != null)
+            Text timeText = activityUnit.timeDonwItem.FindChild<Text>("Time");
+            if (timeText != null)
             {
-                text.text = TextManager.GetString("PlayerMainPanel_Opening");
+                timeText.text = TextManager.GetString("PlayerMainPanel_Opening");
             }
         }
         else
@@ -391,8 +391,8 @@ public partial class PlayerMainPanel : PanelLogic
 
         string strText = string.Empty;
 
-        Text text = param.timeDonwItem.FindChild<Text>("Time");
-        if (text != null)
+        Text timeText = param.timeDonwItem.FindChild<Text>("Time");
+        if (timeText != null)
         {
             // States other than Prepare and RestTime format an empty string, so the label is
             // cleared.
@@ -406,7 +406,7 @@ public partial class PlayerMainPanel : PanelLogic
                     break;
             }
 
-            text.text = string.Format(strText, UtilTools.ConvertSecsToHours(count));
+            timeText.text = string.Format(strText, UtilTools.ConvertSecsToHours(count));
         }
 
         // At zero the end callback runs before the unit is destroyed, then the role is asked to
