@@ -824,11 +824,11 @@ public partial class PlayerMainPanel : PanelLogic
         for (int i = 0; i < mbtnSkillAttacks.Length; i++)
         {
             // Copy the index so each button looks up its own game object when clicked.
-            int temp = i;
+            int btnIndex = i;
             BindButton(mbtnSkillAttacks[i].GetComponent<Button>(), () =>
             {
                 //快捷键处理
-                CustomKeyCode keyCode = Instance.Get<VirtualKeyControl>().GetKeyCodeByGo(mbtnSkillAttacks[temp]);
+                CustomKeyCode keyCode = Instance.Get<VirtualKeyControl>().GetKeyCodeByGo(mbtnSkillAttacks[btnIndex]);
                 VirtualKeyLock isLock = Instance.Get<VirtualKeyControl>().GetSkillLockStateByKeyCode(keyCode);
 
                 // Skill8, Skill9 and Skill10 skip the lock check below and use their own rules.
