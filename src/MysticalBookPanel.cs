@@ -606,27 +606,27 @@ public class MysticalBookPanel : PanelLogic
 
         for (int i = 0; i < activeBtns.Length; i++)
         {
-            int temp = i;
+            int btnIndex = i;
             BindButton(activeBtns[i], () =>
             {
                 int level = ObjectManager.mRole.mysticalBookRecordData.GetMysticalBookLevel(bookId);
                 // A confirm box appears only when the tier is above the book's current level and
                 // there are unsaved reroll results. Otherwise the activation request is sent at
                 // once.
-                if (level < (temp + 1) && attrResultList.Count > 0)
+                if (level < (btnIndex + 1) && attrResultList.Count > 0)
                 {
 
                     SystemPrompt.ShowMsgBox(string.Empty, TextManager.GetUIString("MysticalBookLevelUp"), PromptType.Style.CANCEL_OK,
                         (PromptType data) =>
                         {
                             GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_MYSTICAL_BOOK,
-                            (int)MysticalBooKBaptiseType.MYSTICAL_BOOK_BAPTISE_ACTIVATE, bookId, temp + 1);
+                            (int)MysticalBooKBaptiseType.MYSTICAL_BOOK_BAPTISE_ACTIVATE, bookId, btnIndex + 1);
                         });
                 }
                 else
                 {
                     GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_MYSTICAL_BOOK,
-                            (int)MysticalBooKBaptiseType.MYSTICAL_BOOK_BAPTISE_ACTIVATE, bookId, temp + 1);
+                            (int)MysticalBooKBaptiseType.MYSTICAL_BOOK_BAPTISE_ACTIVATE, bookId, btnIndex + 1);
                 }
             }, UIBase.ButtonAniType.shake, true, 0, 118);
         }
