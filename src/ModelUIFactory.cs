@@ -292,10 +292,10 @@ public class ModelUIFactory
 
                     AssembleEffect(assem);
                     AssembleRoleModel(assemble.fbxObj, info, mouseSpinParent, type, RoleCareer);
-					Dictionary<RehandlePart, string> dictionary = new Dictionary<RehandlePart, string>();
-					dictionary.Add(RehandlePart.Weapon, assem.weaponId);
-					dictionary.Add(RehandlePart.Body, assem.clothId);
-					ModelLoader.LoadModelEffForUI(dictionary, info);
+					Dictionary<RehandlePart, string> partIds = new Dictionary<RehandlePart, string>();
+					partIds.Add(RehandlePart.Weapon, assem.weaponId);
+					partIds.Add(RehandlePart.Body, assem.clothId);
+					ModelLoader.LoadModelEffForUI(partIds, info);
 
                     if (callback != null)
                     {
