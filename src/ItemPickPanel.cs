@@ -78,8 +78,8 @@ public class ItemPickPanel : PanelLogic
     /// </summary>
     public void ClearListData(params object[] args)
     {
-        bool flag = (bool)args[0];
-        if (!flag)
+        bool clear = (bool)args[0];
+        if (!clear)
             return;
         // Only notices still waiting in the lists are pushed here; ones already animating push
         // themselves when their tween completes.
