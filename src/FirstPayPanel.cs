@@ -107,23 +107,23 @@ public class FirstPayPanel : PanelLogic {
         markerTran = gameObject.FindChild<Transform>("MarkerAward");
 
         payBtn = gameObject.FindChild<Button>("RechargeBtn");
-        UIText text = payBtn.GetComponentInChildren<UIText>();
+        UIText payBtnText = payBtn.GetComponentInChildren<UIText>();
         ObjectManager.mRole.mDataObject.QueryPropInt64("PlayerGlobalFlag", ref PlayerGlobalFlag);
         // Bit 1 of PlayerGlobalFlag switches the button between claiming the reward and opening
         // the charge page.
         if ((PlayerGlobalFlag & 1) > 0)
         {
-            if (text != null)
+            if (payBtnText != null)
             {
                 //领取奖励
-                text.text = TextManager.GetString("AwardPanel_GetAward");
+                payBtnText.text = TextManager.GetString("AwardPanel_GetAward");
             }
         }
         else
         {
-            if (text != null)
+            if (payBtnText != null)
             {
-                text.text = TextManager.GetString("VIPPanel_GoBtnText");
+                payBtnText.text = TextManager.GetString("VIPPanel_GoBtnText");
             }
         }
         BindButton(payBtn, () =>
