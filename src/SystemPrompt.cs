@@ -280,9 +280,9 @@ public class SystemPrompt : PanelLogic
     {
         // An open prompt is closed through its outside-tap path first, so its OK or cancel
         // callback still fires before it is replaced.
-        SystemPrompt s = UIManager.GetPanelScript<SystemPrompt>();
-        if (s != null)
-            s.OnClickSpaceClose();
+        SystemPrompt prompt = UIManager.GetPanelScript<SystemPrompt>();
+        if (prompt != null)
+            prompt.OnClickSpaceClose();
 
         UIManager.CreatePanel<SystemPrompt>(true);
 
