@@ -140,9 +140,9 @@ public class PetActivityPanel : PanelLogic
 
         foreach(var item in itemRewards)
         {
-            foreach (var temp in item.Value)
+            foreach (var awardItem in item.Value)
             {
-                UIManager.RecycleCommonUI<NormalItem>(PoolManagerUtils.PoolKey.Prefab_NormalItem, temp.gameObject);
+                UIManager.RecycleCommonUI<NormalItem>(PoolManagerUtils.PoolKey.Prefab_NormalItem, awardItem.gameObject);
             }
 
             PoolManagerUtils.PushPrefab(PoolManagerUtils.PoolKey.Prefab_PetActivityRank, item.Key);
