@@ -996,9 +996,9 @@ public class ModelLoader
                     NpcClientTpl npctmpl = npcData.mNpcInfo;
                     if (npctmpl.Script.Equals("SpyNpc"))
                     {
-                        int val = 0;
-                        SceneObj.QueryPropInt("SpyDamageValue", ref val);
-                        npctmpl.Resource = TemplateManager.GetTemplateData<SpyNpcModelData>().GetSpyModelPath(npctmpl.ID, val);
+                        int spyDamage = 0;
+                        SceneObj.QueryPropInt("SpyDamageValue", ref spyDamage);
+                        npctmpl.Resource = TemplateManager.GetTemplateData<SpyNpcModelData>().GetSpyModelPath(npctmpl.ID, spyDamage);
                     }
                     else if (npctmpl.Script.Equals("BuildingNpc"))
                     {
@@ -1417,8 +1417,7 @@ public class ModelLoader
         if (npc.mNpcInfo != null && npc.mNpcInfo.Resource.Contains("Mount"))
         {
             string key = UtilTools.StringBuilder("mount_vip", DataObj.vipLevel).ToLower();
-            string str = GameConfigManager.GetStrVal(key);
-            string[] skinIds = UtilTools.FormatStringDot(str);
+            string[] skinIds = UtilTools.FormatStringDot(GameConfigManager.GetStrVal(key));
             // Random.Range with ints leaves out the upper bound, so the index always lies within
             // the list; an empty list would make it fail.
             int index = UnityEngine.Random.Range(0, skinIds.Length);
@@ -1442,8 +1441,7 @@ public class ModelLoader
             if (npc.mNpcInfo.Resource.Contains("Fashion") && part != RehandlePart.Weapon)
             {
                 string key = UtilTools.StringBuilder(part, "_", RoleInfo.Convert(DataObj.job), "_", (EnumSex)(DataObj.sex)).ToLower();
-                string str = GameConfigManager.GetStrVal(key);
-                string[] fashionIds = UtilTools.FormatStringDot(str);
+                string[] fashionIds = UtilTools.FormatStringDot(GameConfigManager.GetStrVal(key));
                 int index = UnityEngine.Random.Range(0, fashionIds.Length);
                 res = fashionIds[index];
             }
