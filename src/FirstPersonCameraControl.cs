@@ -331,12 +331,12 @@ public class FirstPersonCameraControl : MonoBehaviour {
             }
             // Euler y runs 0 to 360; folding it into -180 to 180 keeps the value close to what
             // LerpAngle and the reset-button check compare against, e.g. 350 becomes -10.
-            float temp = target.eulerAngles.y;
+            float yaw = target.eulerAngles.y;
             if(target.eulerAngles.y > 180)
             {
-                temp = target.eulerAngles.y - 360;
+                yaw = target.eulerAngles.y - 360;
             }
-            Rotation =  temp;
+            Rotation =  yaw;
         }
 
         if (Smoothing)
