@@ -223,9 +223,9 @@ public class CharacterCombineControl : MonoBehaviour
         // stays at 21. The 12 passed to the constructor is only an initial capacity.
         if (cacheQue.Count > 20)
         {
-            SkinMeshInfoSet s = cacheQue.Dequeue();
+            SkinMeshInfoSet cacheSet = cacheQue.Dequeue();
             if(DestroyCache!=null)
-                DestroyCache(s);
+                DestroyCache(cacheSet);
             cacheQue.Enqueue(set);
         }
         else
