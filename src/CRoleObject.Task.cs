@@ -84,10 +84,10 @@ public partial class CRoleObject : CGameObject
 
     public void OnSnatchTreasureAward(VarList args, int index)
 	{
-		string str = args.GetString(index++, string.Empty);
+		string awardStr = args.GetString(index++, string.Empty);
 		if (snatchTreasureAwardCallback != null)
 		{
-			snatchTreasureAwardCallback.ExecuteCalls(str);
+			snatchTreasureAwardCallback.ExecuteCalls(awardStr);
 		}
 	}
 
@@ -837,10 +837,10 @@ public partial class CRoleObject : CGameObject
 		// Unlisted criteria types are looked up in the task link table and opened as a UI link if
 		// one exists.
 		default:
-			TaskLink linkTemplate1 = TemplateManager.GetTemplateData<TaskLinkData>().GetTemplate(taskVo.CriteriaType);
-			if (linkTemplate1 != null)
+			TaskLink criteriaLink = TemplateManager.GetTemplateData<TaskLinkData>().GetTemplate(taskVo.CriteriaType);
+			if (criteriaLink != null)
 			{
-				GotoLinkTarget(linkTemplate1.LinkID);
+				GotoLinkTarget(criteriaLink.LinkID);
 			}
 			break;
 		}
