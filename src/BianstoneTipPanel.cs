@@ -188,8 +188,8 @@ public class BianstoneTipPanel : PanelLogic
             GameObject randomPackage = CacheObjects.Instantiate(attrPrefab) as GameObject;
             randomPackage.SetActive(true);
             randomPackage.transform.AttachTo(randomPackageContainer);
-            Text text = randomPackage.GetComponent<Text>();
-            text.text = "????";
+            Text randomText = randomPackage.GetComponent<Text>();
+            randomText.text = "????";
             objList.Add(randomPackage);
         }
     }
@@ -260,25 +260,25 @@ public class BianstoneTipPanel : PanelLogic
         {
             GameObject go = CacheObjects.Instantiate(attrPrefab) as GameObject;
             go.SetActive(true);
-            Text text = go.GetComponent<Text>();
+            Text propText = go.GetComponent<Text>();
             BasePackInfo bi = propList[i] as BasePackInfo;
 
-            text.text = TextManager.GetUIString(bi.ValueName) + ":+" +
+            propText.text = TextManager.GetUIString(bi.ValueName) + ":+" +
                         (bi.ValueName.Contains("Rate") ? bi.ValueNum + "%" : bi.ValueNum);
             switch (type)
             {
                 case 0:
-                    text.text = LabelTool.WhiteString(text.text);
+                    propText.text = LabelTool.WhiteString(propText.text);
                     go.transform.AttachTo(basePackageContainer);
                     break;
                 case 1:
                     //绿色：可变异
-                    text.text = LabelTool.GreenString(text.text);
+                    propText.text = LabelTool.GreenString(propText.text);
                     go.transform.AttachTo(randomPackageContainer);
                     break;
                 case 2:
                     //黄色:专属
-                    text.text = LabelTool.YellowString(text.text);
+                    propText.text = LabelTool.YellowString(propText.text);
                     go.transform.AttachTo(specialPackageContainer);
                     break;
             }
