@@ -241,8 +241,8 @@ public class ActivityPanel : PanelLogic
         Text limitLevel = obj.FindChild<Text>("limitLevel");
         UIHelp.ShowLimitLevel(limitLevel, data.LimitLevel, false, "ActivityOpenLevel");
         limitLevel.gameObject.SetActive(ObjectManager.mRole.mLevel < data.LimitLevel);
-        Text text = goBtn.gameObject.FindChild<Text>("Text");
-        text.text = TextManager.GetUIString("PromotePowerPanel_GoDo");
+        Text goBtnText = goBtn.gameObject.FindChild<Text>("Text");
+        goBtnText.text = TextManager.GetUIString("PromotePowerPanel_GoDo");
         //个人boss
         if (type == (int)BossClientData.BossType.Personal)
         {
@@ -383,13 +383,13 @@ public class ActivityPanel : PanelLogic
 
                 Button btn = activity.GetComponent<Button>();
                 // Copied per iteration so the click handler reads its own activity ID.
-                int temp = j;
+                int activityIndex = j;
                 BindButton(
             btn,
             () =>
             {
                 // Shows the role's live record for the activity, not the calendar template.
-                ShowActivityDes(ObjectManager.mRole.activityRecordData.GetValue(tplData.Ids[temp]));
+                ShowActivityDes(ObjectManager.mRole.activityRecordData.GetValue(tplData.Ids[activityIndex]));
             },
             UIBase.ButtonAniType.shake
             );
