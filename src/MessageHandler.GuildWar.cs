@@ -55,10 +55,10 @@ public partial class MessageHandler
 	#endregion
 
 	#region 军团处理
-	public static bool OnLogicQueryGuildLog(int flag)
+	public static bool OnLogicQueryGuildLog(int logPage)
 	{
-		// The flag is passed through to the server unchanged to select which log is wanted.
-		return GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_GUILD, (int)C2S_GuildLogic_SubMsg.C2S_GUILDLOGIC_SUBMSG_QUERY_LOG, flag);
+		// The page is passed through to the server unchanged to select which log is wanted.
+		return GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_GUILD, (int)C2S_GuildLogic_SubMsg.C2S_GUILDLOGIC_SUBMSG_QUERY_LOG, logPage);
 	}
 
 	public static bool OnLogicQueryGuildDonateLog()
