@@ -237,7 +237,7 @@ public class BufferDataView : DataViewListener
         }
     }
     
-    public void SetMoveEffectState(bool flag)
+    public void SetMoveEffectState(bool active)
     {
         // Does nothing unless a move buff is currently tracked.
         if (!IsContainMoveBuff())
@@ -245,7 +245,7 @@ public class BufferDataView : DataViewListener
         GameObject obj = EffectControl.GetEffectObjByEffectName(ObjectManager.mRole, "EBuff_Buff05");
         if (obj != null)
         {
-            obj.SetActive(flag);
+            obj.SetActive(active);
         }
     }
 
