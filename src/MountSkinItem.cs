@@ -114,23 +114,23 @@ public class MountSkinItem : SubPanelLogic
         frame.spriteName = ((skin.ColorLevel >= 0 && skin.ColorLevel <= 4) ? skin.ColorLevel : 0).ToString();
     }
 
-    public void SetSelected(bool val)
+    public void SetSelected(bool isSelected)
     {
         if (selected != null)
         {
-            selected.gameObject.SetActive(val);
+            selected.gameObject.SetActive(isSelected);
         }
     }
 
     /// <summary>
-    /// Returns state 0 and flag 0 without touching anything when the red point image is absent.
+    /// Returns state 0 and newSkinFlag 0 without touching anything when the red point image is absent.
     /// With no skin data it returns state -1 and flag 1, so an unowned skin is never sent as newly
     /// seen.
     /// </summary>
-    public void ShowRedPoint(string id, out int state, out int flag)
+    public void ShowRedPoint(string id, out int state, out int newSkinFlag)
     {
         state = 0;
-        flag = 0;
+        newSkinFlag = 0;
         if (redPointIcon == null)
         {
             return;
@@ -142,12 +142,12 @@ public class MountSkinItem : SubPanelLogic
         if (data == null)
         {
             state = -1;
-            flag = 1;
+            newSkinFlag = 1;
         }
         else
         {
             state = data.state;
-            flag = data.newSkinFlag;
+            newSkinFlag = data.newSkinFlag;
             if (data.newSkinFlag == 0)
             {
                 redPointIcon.gameObject.SetActive(true);
