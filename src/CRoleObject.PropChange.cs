@@ -664,13 +664,13 @@ public partial class CRoleObject : CGameObject
 
     public void OnPropEscortStateChange(string strPropName)
     {
-        int n = 0;
+        int escortState = 0;
 
-        mDataObject.QueryPropInt("EscortState", ref n);
+        mDataObject.QueryPropInt("EscortState", ref escortState);
 
         // Only escort state 4 resolves the escort NPC object. If the object is not found locally,
         // the previous EscortNpc reference is kept.
-        if (n == 4)
+        if (escortState == 4)
         {
             ObjectID id = new ObjectID();
             mDataObject.QueryPropObject("EscortNpc", ref id);
