@@ -201,7 +201,7 @@ namespace RedPoint
                 return;
             }
 
-            bool r = real;
+            bool anyRed = real;
             for (int i = 0; i < childList.Length; i++)
             {
                 if (childList[i] == null)
@@ -209,14 +209,14 @@ namespace RedPoint
                     continue;
                 }
 
-                r |= childList[i].ShowRed;
-                if (r)
+                anyRed |= childList[i].ShowRed;
+                if (anyRed)
                 {
                     break;
                 }
             }
 
-            ShowRed = r;
+            ShowRed = anyRed;
         }
         /// <summary>
         /// Upward propagation: the parent learns which child changed, then this node redraws.
