@@ -324,17 +324,17 @@ public class MapPanel : PanelLogic
                 continue;
             }
 
-            GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(SpecialPointPrefab);
-            gameObject.SetActive(true);
-            gameObject.FindRecursively("Select", false).SetActive(false);
-            gameObject.transform.AttachTo(cloneContainer);
-            SpecialPointInfo specialPointInfo = gameObject.AddComponent<SpecialPointInfo>();
+            GameObject pointObj = UnityEngine.Object.Instantiate<GameObject>(SpecialPointPrefab);
+            pointObj.SetActive(true);
+            pointObj.FindRecursively("Select", false).SetActive(false);
+            pointObj.transform.AttachTo(cloneContainer);
+            SpecialPointInfo specialPointInfo = pointObj.AddComponent<SpecialPointInfo>();
             specialPointInfo.OnInit();
             specialPointInfo.OnOpen(new object[]
             {
                 specialInfoList[i]
             });
-            objList[specialInfoList[i].REM2] = gameObject;
+            objList[specialInfoList[i].REM2] = pointObj;
         }
     }
 
@@ -343,8 +343,8 @@ public class MapPanel : PanelLogic
         // Each entry takes 50 units of height, capped at 350. For example, 3 entries give a height
         // of 150 and a y offset of 50; 0 entries give a height of 0 and a y of -25; 10 entries
         // give 350 and 150, because 225 is clamped.
-        int num = list.Count * 50;
-        viewPoint.GetComponent<RectTransform>().sizeDelta = new Vector2(232f, Mathf.Clamp(num, 0, 350));
+        int listHeight = list.Count * 50;
+        viewPoint.GetComponent<RectTransform>().sizeDelta = new Vector2(232f, Mathf.Clamp(listHeight, 0, 350));
         // The panel sits under the selected tag's object, so typeTagList must already hold this
         // type; tags come from GenerateTags, which only runs when the scene config lists types.
         viewPoint.transform.AttachTo(typeTagList[type].gameObject.transform);
@@ -356,11 +356,11 @@ public class MapPanel : PanelLogic
         List<SpecialPoint> list = new List<SpecialPoint>();
         for (int i = 0; i < ObjectManager.mRole.playerViewObjDic.Count; i++)
         {
-            CGameObject cgameObject = ObjectManager.mRole.playerViewObjDic.Values.ToList<CGameObject>()[i];
-            if (cgameObject is CPlayerObject)
+            CGameObject viewObj = ObjectManager.mRole.playerViewObjDic.Values.ToList<CGameObject>()[i];
+            if (viewObj is CPlayerObject)
             {
                 SpecialPoint specialPoint = new SpecialPoint();
-                specialPoint.REM2 = cgameObject.Name;
+                specialPoint.REM2 = viewObj.Name;
                 list.Add(specialPoint);
             }
         }
@@ -432,9 +432,9 @@ public class MapPanel : PanelLogic
 
 
 
-    private void SetBtnState(int flag)
+    private void SetBtnState(int mapLevel)
     {//1区域 2国家 3大世界
-        if (flag == 2)
+        if (mapLevel == 2)
         {
             nationMap.SetActive(true);
             // Alpha is reset to 0 before the fade, so each switch replays the fade from zero.
@@ -442,7 +442,7 @@ public class MapPanel : PanelLogic
             nationMap.GetComponent<CanvasGroup>().DOFade(1, 0.5f);
             regionMap.SetActive(false);
         }
-        else if (flag == 1)
+        else if (mapLevel == 1)
         {
             regionMap.SetActive(true);
             nationMap.SetActive(false);
@@ -452,10 +452,10 @@ public class MapPanel : PanelLogic
             nationMap.SetActive(false);
             regionMap.SetActive(false);
         }
-        backRegionBtn.gameObject.FindRecursively("Select", false).SetActive(flag == 1);
-        nationBtn.gameObject.FindRecursively("Select", false).SetActive(flag == 2);
-        rightTags.SetActive(flag == 1);
-        if (flag == 1)
+        backRegionBtn.gameObject.FindRecursively("Select", false).SetActive(mapLevel == 1);
+        nationBtn.gameObject.FindRecursively("Select", false).SetActive(mapLevel == 2);
+        rightTags.SetActive(mapLevel == 1);
+        if (mapLevel == 1)
         {
             mapName.text = MapConfigManager.GetNationNameAndSceneNameBySceneId(GameSceneManager.sceneID);
         }
@@ -464,7 +464,7 @@ public class MapPanel : PanelLogic
             mapName.text = TextManager.GetUIString("MapPanel_mapName");
         }
 
-        if (flag == 3)
+        if (mapLevel == 3)
         {
             for (int i = 0; i < select.Length; i++)
             {
@@ -478,10 +478,10 @@ public class MapPanel : PanelLogic
         List<int> types = MapConfigManager.GetSceneIDComparisionData(GameSceneManager.sceneID).types;
         for (int i = 0; i < types.Count; i++)
         {
-            GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(TypeTagPrefab);
-            gameObject.SetActive(true);
-            gameObject.transform.AttachTo(TypeTagParent.transform);
-            TypeTagInfo typeTagInfo = gameObject.AddComponent<TypeTagInfo>();
+            GameObject tagObj = UnityEngine.Object.Instantiate<GameObject>(TypeTagPrefab);
+            tagObj.SetActive(true);
+            tagObj.transform.AttachTo(TypeTagParent.transform);
+            TypeTagInfo typeTagInfo = tagObj.AddComponent<TypeTagInfo>();
             typeTagInfo.OnInit();
             typeTagInfo.OnOpen(new object[]
             {
@@ -508,18 +508,18 @@ public class MapPanel : PanelLogic
     {
         // monsterStateDic is keyed by NpcIndex and is filled only in world-boss scenes. Any index
         // passed in must match a monster placed there.
-        UGUISprite component = monsterStateDic[index].GetComponent<UGUISprite>();
-        component.spriteName = "deathmark";
+        UGUISprite stateSprite = monsterStateDic[index].GetComponent<UGUISprite>();
+        stateSprite.spriteName = "deathmark";
     }
 
     private void FreshAllMonsterState()
     {
         Dictionary<int, bool> monsterState = UIManager.GetPanelScript<PlayerMainPanel>().monsterState;
-        foreach (KeyValuePair<int, bool> keyValuePair in monsterState)
+        foreach (KeyValuePair<int, bool> state in monsterState)
         {
             // Every key in the main panel's monsterState is marked as dead, whatever its bool
             // value.
-            monsterStateDic[keyValuePair.Key].GetComponent<UGUISprite>().spriteName = "deathmark";
+            monsterStateDic[state.Key].GetComponent<UGUISprite>().spriteName = "deathmark";
         }
     }
 
@@ -544,11 +544,10 @@ public class MapPanel : PanelLogic
             if (!String.IsNullOrEmpty(taskUrl))
             {
                 // The NPC id is the first comma-separated field of the task URL.
-                string str = taskUrl.Split(new char[]
+                return taskUrl.Split(new char[]
                 {
                 ','
                 })[0];
-                return str;
             }
         }
         return null;
@@ -556,8 +555,8 @@ public class MapPanel : PanelLogic
 
     public void ShowNpcPointName(SpecialPoint info)
     {
-        GameObject gameObject;
-        if (npcPointDic.TryGetValue(info.REM2, out gameObject))
+        GameObject pointObj;
+        if (npcPointDic.TryGetValue(info.REM2, out pointObj))
         {
             if (lastSelect != null)
             {
@@ -567,13 +566,13 @@ public class MapPanel : PanelLogic
             // 0.625 = 1), so the label keeps its size. The previously selected mark is reset to
             // scale 1 first.
             mBigmapController.mousePos.SetActive(true);
-            mBigmapController.mousePos.transform.AttachTo(gameObject.transform);
+            mBigmapController.mousePos.transform.AttachTo(pointObj.transform);
             npcPointName.gameObject.SetActive(true);
-            npcPointName.transform.AttachTo(gameObject.transform);
+            npcPointName.transform.AttachTo(pointObj.transform);
             npcPointName.text = LabelTool.GetStringColorByType(TextManager.GetNameString(info.REM2), info.Type);
             npcPointName.GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, 20f);
-            lastSelect = gameObject;
-            gameObject.transform.localScale = Vector3.one * 1.6f;
+            lastSelect = pointObj;
+            pointObj.transform.localScale = Vector3.one * 1.6f;
             npcPointName.transform.localScale *= 0.625f;
         }
     }
@@ -587,29 +586,27 @@ public class MapPanel : PanelLogic
             List<TplBossSceneMonster> monsterListByScene = TemplateManager.GetTemplateData<BossSceneMonsterData>().GetMonsterListByScene(GameSceneManager.sceneID);
             for (int i = 0; i < monsterListByScene.Count; i++)
             {
-                GameObject gameObject = CacheObjects.Instantiate(markPos, default(Vector3), default(Quaternion)) as GameObject;
-                gameObject.SetActive(true);
-                gameObject.transform.AttachTo(markContainer);
-                gameObject.name = UtilTools.StringBuilder(new object[]
+                GameObject markObj = CacheObjects.Instantiate(markPos, default(Vector3), default(Quaternion)) as GameObject;
+                markObj.SetActive(true);
+                markObj.transform.AttachTo(markContainer);
+                markObj.name = UtilTools.StringBuilder(new object[]
                 {
                 "SpecialPoint",
                 i.ToString()
                 });
-                gameObject.GetComponent<Image>().SetNativeSize();
-                UGUISprite component = gameObject.GetComponent<UGUISprite>();
-                component.spriteName = monsterListByScene[i].SpritName;
+                markObj.GetComponent<Image>().SetNativeSize();
+                UGUISprite markSprite = markObj.GetComponent<UGUISprite>();
+                markSprite.spriteName = monsterListByScene[i].SpritName;
                 Vector2 posAfterCameraRotate = MapConfigManager.GetPosAfterCameraRotate(new Vector2(monsterListByScene[i].PosX, monsterListByScene[i].PosZ));
                 // A world (x, z) position is rotated, divided by rate, then offset. For example, a
                 // rotated point of (400, 200) with rate 2 and offset (100, 50) lands at (300, 150)
                 // on the map.
-                Vector2 vector = posAfterCameraRotate / rate + sceneOffset;
-                Vector2 vector2 = new Vector2();
-                Vector2 vector3 = vector2;
-                vector3.x = vector.x;
-                vector3.y = vector.y;
-                vector2 = vector3;
-                gameObject.GetComponent<RectTransform>().anchoredPosition = vector2;
-                monsterStateDic[monsterListByScene[i].NpcIndex] = gameObject;
+                Vector2 mapPos = posAfterCameraRotate / rate + sceneOffset;
+                Vector2 anchoredPos = new Vector2();
+                anchoredPos.x = mapPos.x;
+                anchoredPos.y = mapPos.y;
+                markObj.GetComponent<RectTransform>().anchoredPosition = anchoredPos;
+                monsterStateDic[monsterListByScene[i].NpcIndex] = markObj;
             }
             FreshAllMonsterState();
             return;
@@ -629,17 +626,17 @@ public class MapPanel : PanelLogic
                 GameObject mark = CacheObjects.Instantiate(markPos, default(Vector3), default(Quaternion)) as GameObject;
                 if (mark != null)
                 {
-                    string text = GetMainTaskNpcID();
+                    string mainTaskNpcId = GetMainTaskNpcID();
                     // The task label and sprite attach to this mark only when it is the main quest
                     // NPC and the quest's target scene, formatted with no decimals, equals the
                     // current scene id.
-                    if (point.REM2.Equals(text))
+                    if (point.REM2.Equals(mainTaskNpcId))
                     {
-                        TargetPosition template = TemplateManager.GetTemplateData<TargetPositionData>().GetTemplate(text);
+                        TargetPosition template = TemplateManager.GetTemplateData<TargetPositionData>().GetTemplate(mainTaskNpcId);
                         if (template != null)
                         {
-                            string text2 = Expression.Express(template.SceneID).ToString("F0");
-                            if (text2.Equals(GameSceneManager.sceneID.ToString()))
+                            string targetSceneId = Expression.Express(template.SceneID).ToString("F0");
+                            if (targetSceneId.Equals(GameSceneManager.sceneID.ToString()))
                             {
                                 taskPointName.gameObject.SetActive(true);
                                 taskPointName.transform.AttachTo(mark.transform);
@@ -658,12 +655,10 @@ public class MapPanel : PanelLogic
                     mark.SetActive(true);
                     mark.transform.AttachTo(markContainer);
                     Vector2 posAfterCameraRotate2 = MapConfigManager.GetPosAfterCameraRotate(new Vector2(point.PosX, point.PosZ));
-                    Vector2 vector = posAfterCameraRotate2 / rate + sceneOffset;
-                    Vector2 vector2 = new Vector2();
-                    Vector2 vector3 = vector2;
-                    vector3.x = vector.x;
-                    vector3.y = vector.y;
-                    vector2 = vector3;
+                    Vector2 mapPos = posAfterCameraRotate2 / rate + sceneOffset;
+                    Vector2 anchoredPos = new Vector2();
+                    anchoredPos.x = mapPos.x;
+                    anchoredPos.y = mapPos.y;
                     BindButton(btn, delegate ()
                     {
                         if (lastSelectPoint == null)
@@ -681,16 +676,16 @@ public class MapPanel : PanelLogic
                             lastSelectPoint = mark;
                             ShowNpcPointName(point);
                         }
-                        GameObject gameObject2;
+                        GameObject selectedObj;
                         // Any highlight on the list entry chosen in the side panel is cleared, so
                         // only the clicked mark appears selected.
-                        if (SpecialPointInfo.curSelectPoint != null && objList.TryGetValue(SpecialPointInfo.curSelectPoint.specialPoint.REM2, out gameObject2))
+                        if (SpecialPointInfo.curSelectPoint != null && objList.TryGetValue(SpecialPointInfo.curSelectPoint.specialPoint.REM2, out selectedObj))
                         {
-                            gameObject2.FindChild("Select", null).SetActive(false);
+                            selectedObj.FindChild("Select", null).SetActive(false);
                         }
                     }, UIBase.ButtonAniType.none, true, 0f, 118);
-                    RectTransform component = mark.GetComponent<RectTransform>();
-                    component.anchoredPosition = vector2;
+                    RectTransform markRect = mark.GetComponent<RectTransform>();
+                    markRect.anchoredPosition = anchoredPos;
                     // Marks are keyed by REM2. A later point with the same REM2 replaces the
                     // earlier one here.
                     npcPointDic[mark.name] = mark;
@@ -703,14 +698,12 @@ public class MapPanel : PanelLogic
     {
         wantedUI.SetActive(true);
         Vector2 posAfterCameraRotate = MapConfigManager.GetPosAfterCameraRotate(new Vector2(v.x, v.z));
-        Vector2 vector = posAfterCameraRotate / rate + sceneOffset;
-        Vector2 vector2;
-        vector2 = new Vector2();
-        Vector2 vector3 = vector2;
-        vector3.x = vector.x;
-        vector3.y = vector.y;
-        vector2 = vector3;
-        wantedUI.GetComponent<RectTransform>().anchoredPosition = vector2;
+        Vector2 mapPos = posAfterCameraRotate / rate + sceneOffset;
+        Vector2 anchoredPos;
+        anchoredPos = new Vector2();
+        anchoredPos.x = mapPos.x;
+        anchoredPos.y = mapPos.y;
+        wantedUI.GetComponent<RectTransform>().anchoredPosition = anchoredPos;
         mBigmapController.CreateRoute(v, true);
     }
 
@@ -722,33 +715,33 @@ public class MapPanel : PanelLogic
         }
         for (int i = 0; i < ObjectManager.mRole.playerViewObjDic.Values.Count; i++)
         {
-            CGameObject cgameObject = ObjectManager.mRole.playerViewObjDic.Values.ToList<CGameObject>()[i];
-            if (cgameObject is CPlayerObject)
+            CGameObject viewObj = ObjectManager.mRole.playerViewObjDic.Values.ToList<CGameObject>()[i];
+            if (viewObj is CPlayerObject)
             {
-                GameObject gameObject = null;
+                GameObject playerMark = null;
                 // Player marks are created once per identity and reused on later ticks.
                 // CreateActivePlayer removes those that have left view.
-                if (CPlayerObj.TryGetValue(cgameObject.mstrIdent, out gameObject))
+                if (CPlayerObj.TryGetValue(viewObj.mstrIdent, out playerMark))
                 {
                 }
                 else
                 {
-                    gameObject = (CacheObjects.Instantiate(markPos, default(Vector3), default(Quaternion)) as GameObject);
-                    CPlayerObj[cgameObject.mstrIdent] = gameObject;
-                    if (gameObject != null)
+                    playerMark = (CacheObjects.Instantiate(markPos, default(Vector3), default(Quaternion)) as GameObject);
+                    CPlayerObj[viewObj.mstrIdent] = playerMark;
+                    if (playerMark != null)
                     {
-                        gameObject.GetComponent<UGUISprite>().spriteName = "friendrole";
+                        playerMark.GetComponent<UGUISprite>().spriteName = "friendrole";
                     }
                 }
-                if (gameObject != null)
+                if (playerMark != null)
                 {
-                    gameObject.SetActive(true);
+                    playerMark.SetActive(true);
                     // Player marks are positioned through the controller's TranslateVecter, not
                     // the rate and offset formula used for the other marks.
-                    gameObject.transform.AttachTo(regionMap.transform);
-                    Vector3 position = cgameObject.Position;
-                    Vector3 vector = mBigmapController.TranslateVecter(position);
-                    gameObject.GetComponent<RectTransform>().anchoredPosition = vector;
+                    playerMark.transform.AttachTo(regionMap.transform);
+                    Vector3 position = viewObj.Position;
+                    Vector3 mapPos = mBigmapController.TranslateVecter(position);
+                    playerMark.GetComponent<RectTransform>().anchoredPosition = mapPos;
                 }
             }
         }
@@ -769,19 +762,19 @@ public class MapPanel : PanelLogic
         }
         for (int j = 0; j < removeList.Count; j++)
         {
-            string key2 = removeList[j];
-            if (CPlayerObj.ContainsKey(key2))
+            string staleKey = removeList[j];
+            if (CPlayerObj.ContainsKey(staleKey))
             {
-                DestroyUtils.GameDestory(CPlayerObj[key2], false, null);
-                CPlayerObj.Remove(key2);
+                DestroyUtils.GameDestory(CPlayerObj[staleKey], false, null);
+                CPlayerObj.Remove(staleKey);
             }
         }
     }
 
     private void SetSprite(SpecialPoint sp, GameObject go)
     {
-        UGUISprite component = go.GetComponent<UGUISprite>();
-        component.spriteName = sp.Sprite;
+        UGUISprite sprite = go.GetComponent<UGUISprite>();
+        sprite.spriteName = sp.Sprite;
     }
 
     private void GenerateNationPart()
@@ -793,14 +786,14 @@ public class MapPanel : PanelLogic
             if (ObjectManager.mRole.Nation == regionBound.Nation || regionBound.Nation == 0)
             {
                 SceneClient sc = TemplateManager.GetTemplateData<SceneClientData>().GetTemplate(regionBound.SceneID);
-                GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(hillBtn.gameObject);
-                gameObject.SetActive(true);
-                UGUISprite ugui = gameObject.GetComponent<UGUISprite>();
+                GameObject regionObj = UnityEngine.Object.Instantiate<GameObject>(hillBtn.gameObject);
+                regionObj.SetActive(true);
+                UGUISprite ugui = regionObj.GetComponent<UGUISprite>();
                 ugui.spriteName = ((GameSceneManager.sceneID == regionBound.SceneID) ? regionBound.SpritePress : regionBound.spriteNormal);
-                UGUISprite component = gameObject.FindChild<UGUISprite>("Icon", null);
-                component.spriteName = ((regionBound.PVP == 0f) ? "biaoji02" : "biaoji01");
-                GameObject lockSp = gameObject.FindChild("lockSp", null);
-                Text lockLv = gameObject.FindChild<Text>("lockLv", null);
+                UGUISprite pvpIcon = regionObj.FindChild<UGUISprite>("Icon", null);
+                pvpIcon.spriteName = ((regionBound.PVP == 0f) ? "biaoji02" : "biaoji01");
+                GameObject lockSp = regionObj.FindChild("lockSp", null);
+                Text lockLv = regionObj.FindChild<Text>("lockLv", null);
                 // The lock compares raw levels, while the text shows both bounds multiplied by
                 // UIShowLevelTimes.
                 if (ObjectManager.mRole.mLevel >= sc.LowLevel)
@@ -812,12 +805,12 @@ public class MapPanel : PanelLogic
                     lockSp.SetActive(true);
                     lockLv.text = string.Format(TextManager.GetUIString("MapPanel_LimitLv"), sc.LowLevel * UIHelp.UIShowLevelTimes, sc.HighLevel * UIHelp.UIShowLevelTimes);
                 }
-                Text componentInChildren = gameObject.GetComponentInChildren<Text>();
-                componentInChildren.text = TextManager.GetString(regionBound.Name);
-                gameObject.transform.AttachTo(nationMap.transform);
-                gameObject.transform.localScale = Vector3.one;
-                gameObject.GetComponent<RectTransform>().anchoredPosition = new Vector2(regionBound.posX, regionBound.posY);
-                Button btn = gameObject.GetComponent<Button>();
+                Text nameText = regionObj.GetComponentInChildren<Text>();
+                nameText.text = TextManager.GetString(regionBound.Name);
+                regionObj.transform.AttachTo(nationMap.transform);
+                regionObj.transform.localScale = Vector3.one;
+                regionObj.GetComponent<RectTransform>().anchoredPosition = new Vector2(regionBound.posX, regionBound.posY);
+                Button btn = regionObj.GetComponent<Button>();
                 BindButton(btn, delegate ()
                 {
                     // The level is checked again on click, so a locked region shows a message
@@ -942,16 +935,14 @@ public class MapPanel : PanelLogic
 
     public void ShowEscortPos(CRoleObject.EscortScanInfo info)
     {
-        GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(escortUI);
-        gameObject.SetActive(true);
+        GameObject escortObj = UnityEngine.Object.Instantiate<GameObject>(escortUI);
+        escortObj.SetActive(true);
         Vector2 posAfterCameraRotate = MapConfigManager.GetPosAfterCameraRotate(new Vector2(info.x, info.z));
-        Vector2 vector = posAfterCameraRotate / rate + sceneOffset;
-        Vector2 vector2;
-        vector2 = new Vector2();
-        Vector2 vector3 = vector2;
-        vector3.x = vector.x;
-        vector3.y = vector.y;
-        vector2 = vector3;
+        Vector2 mapPos = posAfterCameraRotate / rate + sceneOffset;
+        Vector2 anchoredPos;
+        anchoredPos = new Vector2();
+        anchoredPos.x = mapPos.x;
+        anchoredPos.y = mapPos.y;
         // The marker's colour depends on whether the escort's nation matches the player's, and it
         // is set on the shared singleEscortIcon, not on the new marker.
         if (info.nation == ObjectManager.mRole.Nation)
@@ -962,9 +953,9 @@ public class MapPanel : PanelLogic
         {
             singleEscortIcon.spriteName = "qiuche_01";
         }
-        gameObject.transform.AttachTo(regionMap.transform);
-        gameObject.GetComponent<RectTransform>().anchoredPosition = vector2;
-        escortobjs.Add(gameObject);
+        escortObj.transform.AttachTo(regionMap.transform);
+        escortObj.GetComponent<RectTransform>().anchoredPosition = anchoredPos;
+        escortobjs.Add(escortObj);
     }
 
     public void ShowSingleEscortPos(int nation, float x, float y)
@@ -984,15 +975,13 @@ public class MapPanel : PanelLogic
         // The y parameter is passed as the z of the world position, then mapped with the same rate
         // and offset formula.
         Vector2 posAfterCameraRotate = MapConfigManager.GetPosAfterCameraRotate(new Vector2(x, y));
-        Vector2 vector = posAfterCameraRotate / rate + sceneOffset;
-        Vector2 vector2;
-        vector2 = new Vector2();
-        Vector2 vector3 = vector2;
-        vector3.x = vector.x;
-        vector3.y = vector.y;
-        vector2 = vector3;
+        Vector2 mapPos = posAfterCameraRotate / rate + sceneOffset;
+        Vector2 anchoredPos;
+        anchoredPos = new Vector2();
+        anchoredPos.x = mapPos.x;
+        anchoredPos.y = mapPos.y;
         singleEscortIcon.transform.AttachTo(regionMap.transform);
-        singleEscortIcon.GetComponent<RectTransform>().anchoredPosition = vector2;
+        singleEscortIcon.GetComponent<RectTransform>().anchoredPosition = anchoredPos;
         TimerManager.AddTimerCount("singleEscortIcon", 5f, delegate (int count, object[] args)
         {
             if (count <= 0)
