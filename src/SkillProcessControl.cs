@@ -39,8 +39,8 @@ public class SkillProcessControl
 		{
 			return;
 		}
-		int num = effectInfo.Effects.Length;
-		if (index >= num)
+		int effectCount = effectInfo.Effects.Length;
+		if (index >= effectCount)
 		{
 			return;
 		}
@@ -125,16 +125,16 @@ public class SkillProcessControl
 			return;
 		}
 		AttackedEffT attackedEffT = (rangeInfo != null) ? (AttackedEffT)rangeInfo.attackedT : AttackedEffT.None;
-		bool flag = cObj is CNpcObject;
-		bool flag2 = false;
+		bool isNpc = cObj is CNpcObject;
+		bool isBattleNpc = false;
 		// "BattleNpc" NPCs are handled as players, not as NPCs.
-		if (flag && (cObj as CNpcObject).mstrScript.Equals("BattleNpc"))
+		if (isNpc && (cObj as CNpcObject).mstrScript.Equals("BattleNpc"))
 		{
-			flag2 = true;
-			flag = false;
+			isBattleNpc = true;
+			isNpc = false;
 		}
-		bool flag3 = cObj is CPlayerObject;
-		bool flag4 = cObj is CRoleObject;
+		bool isPlayer = cObj is CPlayerObject;
+		bool isRole = cObj is CRoleObject;
 		bool isOnMount = cObj.isOnMount;
 		if (cObj.mFBX != null)
 		{
@@ -152,7 +152,7 @@ public class SkillProcessControl
 		int action = 0;
 		if (rangeInfo != null)
 		{
-			if (flag)
+			if (isNpc)
 			{
 				CNpcObject cNpcObject = cObj as CNpcObject;
 				// NPC types 2 and 3, and every NPC in SingleCampBattleScene, never play a reaction
@@ -173,10 +173,10 @@ public class SkillProcessControl
 					}
 				}
 			}
-			else if (flag3 || flag4 || flag2)
+			else if (isPlayer || isRole || isBattleNpc)
 			{
 				// The role ignores hits from its own partner.
-				if (flag4 && ((CRoleObject)cObj).mPartner == attackerObj)
+				if (isRole && ((CRoleObject)cObj).mPartner == attackerObj)
 				{
 					return;
 				}
@@ -187,9 +187,9 @@ public class SkillProcessControl
 				if (!rangeInfo.bForcePlayEffect || GameSceneManager.GetSceneMode() == SceneMode.SingleCampBattleScene)
 				{
 					attackedEffT = AttackedEffT.Normal;
-					if (flag4 || flag3)
+					if (isRole || isPlayer)
 					{
-						if (flag4)
+						if (isRole)
 						{
 							ObjectManager.mRole.BreakCaiJi(true);
 						}
@@ -207,9 +207,9 @@ public class SkillProcessControl
 				// the reaction, otherwise the range's configured reaction is used.
 				if (attackerObj is CPlayerObject || attackerObj is CRoleObject || (attackerObj is CNpcObject && ((CNpcObject)attackerObj).mstrScript.Equals("BattleNpc")))
 				{
-					int num = 0;
-					cObj.mDataObject.QueryPropInt("GaintVal", ref num);
-					if (num > 0)
+					int giantVal = 0;
+					cObj.mDataObject.QueryPropInt("GaintVal", ref giantVal);
+					if (giantVal > 0)
 					{
 						attackedEffT = AttackedEffT.None;
 					}
@@ -295,9 +295,9 @@ public class SkillProcessControl
 		{
 			return bcObj.Position;
 		}
-		Vector3 vector = bcObj.Position - cObj.Position;
-		Vector3 vector2 = vector.normalized * dist;
-		return bcObj.Position + vector2;
+		Vector3 direction = bcObj.Position - cObj.Position;
+		Vector3 repelOffset = direction.normalized * dist;
+		return bcObj.Position + repelOffset;
 	}
 
 	/// <summary>
@@ -306,10 +306,10 @@ public class SkillProcessControl
 	/// </summary>
 	public void SendMsgToServer(string skillID, long uid, int hitNum, List<CGameObject> listGo, CGameObject cObj = null, bool multiple = true)
 	{
-		VarList varList = VarList.GetVarList();
-		VarList varList2 = VarList.GetVarList();
-		int num = 0;
-		int num2 = 0;
+		VarList repelTargets = VarList.GetVarList();
+		VarList otherTargets = VarList.GetVarList();
+		int repelCount = 0;
+		int otherCount = 0;
 		if (multiple)
 		{
 			for (int i = 0; i < listGo.Count; i++)
@@ -322,16 +322,16 @@ public class SkillProcessControl
 				if (listGo[i] is CNpcObject && (listGo[i] as CNpcObject).mNpcInfo.NpcType == 1)
 				{
 					CNpcObject cNpcObject = (CNpcObject)listGo[i];
-					varList.AddObject(ObjectID.FromString(strVal));
-					varList.AddFloat(cNpcObject.atkRepelDis.x);
-					varList.AddFloat(cNpcObject.atkRepelDis.z);
-					varList.AddFloat(cNpcObject.mBeReachSpeed);
-					num++;
+					repelTargets.AddObject(ObjectID.FromString(strVal));
+					repelTargets.AddFloat(cNpcObject.atkRepelDis.x);
+					repelTargets.AddFloat(cNpcObject.atkRepelDis.z);
+					repelTargets.AddFloat(cNpcObject.mBeReachSpeed);
+					repelCount++;
 				}
 				else
 				{
-					varList2.AddObject(ObjectID.FromString(strVal));
-					num2++;
+					otherTargets.AddObject(ObjectID.FromString(strVal));
+					otherCount++;
 				}
 			}
 		}
@@ -340,14 +340,14 @@ public class SkillProcessControl
 			skillID,
 			uid,
 			hitNum + 1,
-			num2,
-			varList2,
-			num,
-			varList
+			otherCount,
+			otherTargets,
+			repelCount,
+			repelTargets
 		});
 		// Both pooled lists are returned only after the send, as the message still refers to them.
-		varList.Collect();
-		varList2.Collect();
+		repelTargets.Collect();
+		otherTargets.Collect();
 	}
 
 	private void CalculateDamage(SkillRangeInfo sRangeInfo, int index, CGameObject cobj, CGameObject targetObj, Vector3 casterPos, SkillInfo skillInfo)
@@ -434,11 +434,11 @@ public class SkillProcessControl
 		for (int i = 0; i < enemyList.Count; i++)
 		{
 			CGameObject cGameObject = enemyList[i];
-			float num = Mathf.Abs(cGameObject.Position.y - currentObj.Position.y);
+			float heightDiff = Mathf.Abs(cGameObject.Position.y - currentObj.Position.y);
 			// Objects more than 3.5 units above or below the caster are ignored. The Position read
 			// comes before the null check, so a null entry throws.
-			bool flag = num < 3.5f;
-			if (cGameObject != null && flag)
+			bool closeInHeight = heightDiff < 3.5f;
+			if (cGameObject != null && closeInHeight)
 			{
 				Vector3 position = enemyList[i].Position;
 				if (cGameObject.mDynamicUnit != null && ShapeCollision.CheckCricleInSector(currentPos, targetPos, currentForward, position, cGameObject.mDynamicUnit.collisionSize, sRange.HitRangeCylinder))
@@ -466,12 +466,12 @@ public class SkillProcessControl
 		Vector3 forward = currentObj.Forward;
 		// The rectangle is centred fDistance ahead of the caster, using its forward before the
 		// vertical part is flattened out.
-		Vector3 v = position + forward * (float)sRange.HitRangeRectangular.fDistance;
+		Vector3 rectCenter = position + forward * sRange.HitRangeRectangular.fDistance;
 		forward.y = 0f;
 		forward.Normalize();
 		Vector2 center = Vector2.zero;
-		center.x = v.x;
-		center.y = v.z;
+		center.x = rectCenter.x;
+		center.y = rectCenter.z;
 		Vector2 axis = Vector2.zero;
 		axis.x = forward.x;
 		axis.y = forward.z;
@@ -479,17 +479,17 @@ public class SkillProcessControl
 		for (int i = 0; i < enemyList.Count; i++)
 		{
 			CGameObject cGameObject = enemyList[i];
-			float num = Mathf.Abs(cGameObject.Position.y - currentObj.Position.y);
-			bool flag = num < 3.5f;
-			if (cGameObject != null && flag)
+			float heightDiff = Mathf.Abs(cGameObject.Position.y - currentObj.Position.y);
+			bool closeInHeight = heightDiff < 3.5f;
+			if (cGameObject != null && closeInHeight)
 			{
-				Vector3 position2 = cGameObject.Position;
+				Vector3 targetPos = cGameObject.Position;
 				if (cGameObject.mDynamicUnit != null)
 				{
-					Vector2 center2 = Vector2.zero;
-					center2.x = position2.x;
-					center2.y = position2.z;
-					Cricle2D c = new Cricle2D(center2, (float)cGameObject.mDynamicUnit.collisionSize);
+					Vector2 targetCenter = Vector2.zero;
+					targetCenter.x = targetPos.x;
+					targetCenter.y = targetPos.z;
+					Cricle2D c = new Cricle2D(targetCenter, cGameObject.mDynamicUnit.collisionSize);
 					if (ShapeCollision.CheckCricleInRectangle(c, rectangle))
 					{
 						list.Add(cGameObject);
@@ -514,15 +514,15 @@ public class SkillProcessControl
 			if (cGameObject != null)
 			{
 				Vector3 position = enemyList[i].Position;
-				Vector2 v = Vector2.zero;
-				v.x = position.x;
-				v.y = position.z;
-				Vector2 v2 = Vector2.zero;
-				v2.x = casterPos.x;
-				v2.y = casterPos.z;
+				Vector2 targetPoint = Vector2.zero;
+				targetPoint.x = position.x;
+				targetPoint.y = position.z;
+				Vector2 casterPoint = Vector2.zero;
+				casterPoint.x = casterPos.x;
+				casterPoint.y = casterPos.z;
 				// Circle check on the x/z plane around casterPos, using centre points only;
 				// collision size is not used.
-				if (ShapeCollision.CheckPointToPointLessDist(v, v2, (float)sRange.iHitRangePosCylinder))
+				if (ShapeCollision.CheckPointToPointLessDist(targetPoint, casterPoint, (float)sRange.iHitRangePosCylinder))
 				{
 					list.Add(cGameObject);
 				}
