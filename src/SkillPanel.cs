@@ -445,8 +445,8 @@ public class SkillPanel:PanelLogic
         if (curDescPack != null && curDescPack.mProps != null)
         {
             curDescPack.Sort();
-            int num = curDescPack.mProps.Count;
-            string[] args = new string[num];
+            int propCount = curDescPack.mProps.Count;
+            string[] args = new string[propCount];
             int i = 0;
             foreach (var item in curDescPack.mProps.Values)
             {
@@ -467,7 +467,7 @@ public class SkillPanel:PanelLogic
                 {
                     args[i] = UtilTools.StringBuilder(args[i], LabelTool.RedString(UtilTools.StringBuilder("(", item, ")")));
                     i++;
-                    if (i >= num)
+                    if (i >= propCount)
                     {
                         break;
                     }
@@ -850,10 +850,10 @@ public class SkillPanel:PanelLogic
         // MixSuccess, which reads them inside a one-second delayed timer after this callback has
         // returned.
         VarList args1 = args.Clone();
-        int temp = 0;
-        // The first value is the result type. temp is left at 1, so MixSuccess starts reading the
+        int readIndex = 0;
+        // The first value is the result type. readIndex is left at 1, so MixSuccess starts reading the
         // attribute list from the second value.
-        MeridianS2CMsg retType = (MeridianS2CMsg)args.GetInt32(temp++);
+        MeridianS2CMsg retType = (MeridianS2CMsg)args.GetInt32(readIndex++);
 
         switch (retType)
         {
@@ -882,7 +882,7 @@ public class SkillPanel:PanelLogic
                 }
                 break;
             case MeridianS2CMsg.MERIDIAN_S2C_BIANSTONE_EXTRACT_SUC:
-                MixSuccess(args1, temp);
+                MixSuccess(args1, readIndex);
                 CloseTipPanel();
                 break;
             default:
@@ -1019,8 +1019,8 @@ public class SkillPanel:PanelLogic
         if (Instance.Get<MeridianDataView>().meridianPosItemDic.TryGetValue(merdian.pos, out item))
         {
             posItem = item;
-            BianstoneInfo temp = TemplateManager.GetTemplateData<BianstoneData>().GetTemplate(item.itemID);
-            BindImage(selectNormalPic, UtilTools.StringBuilder(ResourceDefine.IconItemPath, temp.strPhoto));
+            BianstoneInfo stoneInfo = TemplateManager.GetTemplateData<BianstoneData>().GetTemplate(item.itemID);
+            BindImage(selectNormalPic, UtilTools.StringBuilder(ResourceDefine.IconItemPath, stoneInfo.strPhoto));
             selectNormalFrame.spriteName = item.color.ToString();
             bianStoneLv.gameObject.SetActive(item.totalLevel > 0);
             bianStoneLv.text = UtilTools.StringBuilder("Lv.", item.totalLevel);
@@ -1072,17 +1072,17 @@ public class SkillPanel:PanelLogic
 
             if (seconedForgeItem[i].param.itemInfo is BianstoneInfo)
             {
-                TplBianStoneMain temp =
+                TplBianStoneMain stoneMain =
                     TemplateManager.GetTemplateData<BianstoneMainData>().GetTemplate(UtilTools.StringBuilder(seconedForgeItem[i].param.itemInfo.strID, seconedForgeItem[i].param.itemInfo.iColorLevel));
                 // A stone without a main template stops the whole auto-selection, not just this
                 // item.
-                if (temp == null)
+                if (stoneMain == null)
                 {
                     return;
                 }
                 // Only stones with no extraction library and colour level 1 or below are fed
                 // automatically. Higher or special stones must be placed by hand.
-                if (temp.ExtractionLib <= 0 && seconedForgeItem[i].param.itemInfo.iColorLevel <= 1)
+                if (stoneMain.ExtractionLib <= 0 && seconedForgeItem[i].param.itemInfo.iColorLevel <= 1)
                 {
                     int freepos = GetFreePos();
                     // Slot numbers run from 1 to 5, and 0 means all five slots are full, which
@@ -1112,15 +1112,15 @@ public class SkillPanel:PanelLogic
 
     public int GetPosItemCount()
     {
-        int num = 0;
+        int filledCount = 0;
         foreach (var item in posItemDic)
         {
             if (item.Value != null)
             {
-                num += 1;
+                filledCount += 1;
             }
         }
-        return num;
+        return filledCount;
     }
 
     private void CloseForgePanel()
@@ -1342,13 +1342,13 @@ public class SkillPanel:PanelLogic
             go.SetActive(true);
             go.transform.AttachTo(container);
             Text val = Extensions.FindChild<Text>(go, "attrValue");
-            BasePackInfo temp = propList[i] as BasePackInfo;
-            val.text = UtilTools.StringBuilder(TextManager.GetUIString(temp.ValueName), ":+", temp.ValueNum);
+            BasePackInfo prop = propList[i] as BasePackInfo;
+            val.text = UtilTools.StringBuilder(TextManager.GetUIString(prop.ValueName), ":+", prop.ValueNum);
             Slider slider = Extensions.FindChild<Slider>(go, "progressSlider");
             // The bar shows the value as a share of the maximum this attribute can reach for the
             // stone's extraction library. For example, 30 against a maximum of 120 fills a
             // quarter.
-            slider.value = float.Parse(temp.ValueNum) / UtilsProp.GetMaxAttrValue(temp.ValueName, bianstoneMain.ExtractionLib, 0);
+            slider.value = float.Parse(prop.ValueNum) / UtilsProp.GetMaxAttrValue(prop.ValueName, bianstoneMain.ExtractionLib, 0);
             mixNewAttrList.Add(go);
         }
     }
@@ -1371,10 +1371,10 @@ public class SkillPanel:PanelLogic
             go.SetActive(true);
             go.transform.AttachTo(container);
             Text val = Extensions.FindChild<Text>(go, "attrValue");
-            BasePackInfo temp = propList[i] as BasePackInfo;
-            val.text = UtilTools.StringBuilder(TextManager.GetUIString(temp.ValueName), ":+", temp.ValueNum);
+            BasePackInfo prop = propList[i] as BasePackInfo;
+            val.text = UtilTools.StringBuilder(TextManager.GetUIString(prop.ValueName), ":+", prop.ValueNum);
             Slider slider = Extensions.FindChild<Slider>(go, "progressSlider");
-            slider.value = float.Parse(temp.ValueNum) / UtilsProp.GetMaxAttrValue(temp.ValueName, bianstoneMain.ExtractionLib, 0);
+            slider.value = float.Parse(prop.ValueNum) / UtilsProp.GetMaxAttrValue(prop.ValueName, bianstoneMain.ExtractionLib, 0);
             mixAttrList.Add(go);
         }
     }
@@ -1397,8 +1397,8 @@ public class SkillPanel:PanelLogic
             bianstoneMain = TemplateManager.GetTemplateData<BianstoneMainData>().GetTemplate(UtilTools.StringBuilder(item.itemID, item.color));
             sourceItemLv.gameObject.SetActive(item.totalLevel > 0);
             sourceItemLv.text = UtilTools.StringBuilder("Lv.", item.totalLevel);
-            BianstoneInfo temp = TemplateManager.GetTemplateData<BianstoneData>().GetTemplate(item.itemID);
-            BindImage(sourcePic, UtilTools.StringBuilder(ResourceDefine.IconItemPath, temp.strPhoto));
+            BianstoneInfo stoneInfo = TemplateManager.GetTemplateData<BianstoneData>().GetTemplate(item.itemID);
+            BindImage(sourcePic, UtilTools.StringBuilder(ResourceDefine.IconItemPath, stoneInfo.strPhoto));
             sourceItemFrame.spriteName = item.color.ToString();
             mixBtn.gameObject.SetActive(true);
             saveBtn.gameObject.SetActive(false);
@@ -1635,10 +1635,10 @@ public class SkillPanel:PanelLogic
             GameObject go = CacheObjects.Instantiate(attrPrefab) as GameObject;
             go.SetActive(true);
             Text val = go.GetComponent<Text>();
-            BasePackInfo temp = propList[i] as BasePackInfo;
+            BasePackInfo prop = propList[i] as BasePackInfo;
             // Attributes whose name contains "Rate" are percentages, so a "%" is appended to the
             // number.
-            val.text = UtilTools.StringBuilder(TextManager.GetUIString(temp.ValueName), ":+", temp.ValueName.Contains("Rate") ? UtilTools.StringBuilder(temp.ValueNum, "%") : temp.ValueNum);
+            val.text = UtilTools.StringBuilder(TextManager.GetUIString(prop.ValueName), ":+", prop.ValueName.Contains("Rate") ? UtilTools.StringBuilder(prop.ValueNum, "%") : prop.ValueNum);
             switch (type)
             {
                 case 0:
@@ -2338,9 +2338,9 @@ public class SkillPanel:PanelLogic
 
     private void SkillPointChangeCallBack(IGameSceneObject sceneObj)
     {
-        int ccc = 0;
-        sceneObj.QueryPropInt("SkillPoint", ref ccc);
-        skillPoint.text = ccc.ToString();
+        int points = 0;
+        sceneObj.QueryPropInt("SkillPoint", ref points);
+        skillPoint.text = points.ToString();
         if (passiveSkill == null)
         {
             return;
@@ -2519,10 +2519,10 @@ public class SkillPanel:PanelLogic
         }
         // An acupoint may require this skill, so its cell is refreshed to show the change in lock
         // state.
-        AcupointTemplate temp = TemplateManager.GetTemplateData<AcupointData>().GetAcupointByPrevId(info.passiveSkill.id);
-        if (temp != null)
+        AcupointTemplate nextAcupoint = TemplateManager.GetTemplateData<AcupointData>().GetAcupointByPrevId(info.passiveSkill.id);
+        if (nextAcupoint != null)
         {
-            Meridian merdian = ObjectManager.mRole.GetMeridianInfo(temp.id);
+            Meridian merdian = ObjectManager.mRole.GetMeridianInfo(nextAcupoint.id);
             jingMaiContainer[merdian.type].acupointItems[merdian.index].Refresh(merdian.pos);
         }
         MeridianBAChanged(ObjectManager.mRole.passiveSkillRecordData.GetPassiveSkillInfoList());
@@ -2611,10 +2611,10 @@ public class SkillPanel:PanelLogic
             {
                 MeridianItem mItem = Instance.Get<MeridianDataView>().meridianPosItemDic[meridian.pos];
                 string itemIndex = UtilTools.StringBuilder(mItem.itemID, mItem.color);
-                TplBianStoneMain temp = TemplateManager.GetTemplateData<BianstoneMainData>().GetTemplate(itemIndex);
+                TplBianStoneMain stoneMain = TemplateManager.GetTemplateData<BianstoneMainData>().GetTemplate(itemIndex);
                 // Fusion needs the mounted stone to have an extraction library and a colour of at
                 // least 4. Otherwise the tab stays closed with a notice.
-                if (temp.ExtractionLib <= 0 || mItem.color < 4)
+                if (stoneMain.ExtractionLib <= 0 || mItem.color < 4)
                 {
                     SystemText.ShowNoneSystemText(TextManager.GetUIString("MeridianHaveNoSoulBianStone"));
                     return false;
@@ -2902,11 +2902,11 @@ public class SkillPanel:PanelLogic
             foreach (var item in mCurrentPackageData.GetCertainKindOfItems(ItemInfoType.BianStone))
             {
                 string itemIndex = UtilTools.StringBuilder(item.Value.itemInfo.strID, item.Value.itemInfo.iColorLevel);
-                TplBianStoneMain temp =
+                TplBianStoneMain stoneMain =
                     TemplateManager.GetTemplateData<BianstoneMainData>().GetTemplate(itemIndex);
                 // For mounting, only stones whose template allows this acupoint position are
                 // listed.
-                if (temp.posList.Contains(meridian.pos))
+                if (stoneMain.posList.Contains(meridian.pos))
                 {
                     bianStoneList.Add(item.Value);
                 }
@@ -3230,8 +3230,8 @@ public class SkillPanel:PanelLogic
             GameObject go = CacheObjects.Instantiate(tipAttrPrefab) as GameObject;
             go.SetActive(true);
             Text val = go.GetComponent<Text>();
-            BasePackInfo temp = propList[i] as BasePackInfo;
-            val.text = UtilTools.StringBuilder(TextManager.GetUIString(temp.ValueName), ":+", temp.ValueName.Contains("Rate") ? UtilTools.StringBuilder(temp.ValueNum, "%") : temp.ValueNum);
+            BasePackInfo prop = propList[i] as BasePackInfo;
+            val.text = UtilTools.StringBuilder(TextManager.GetUIString(prop.ValueName), ":+", prop.ValueName.Contains("Rate") ? UtilTools.StringBuilder(prop.ValueNum, "%") : prop.ValueNum);
             switch (type)
             {
                 case 0:
@@ -3437,9 +3437,9 @@ public class SkillPanel:PanelLogic
 
     private void MoneyChangedCallBack(RecordMode mode, int itemKey, MoneyRecordData.MoneyRecordItem ItemData)
     {
-        MoneyRecordData.CapitalType flag = ((MoneyRecordData.CapitalType)ItemData.m_flag);
+        MoneyRecordData.CapitalType capitalType = ((MoneyRecordData.CapitalType)ItemData.m_flag);
 
-        switch (flag)
+        switch (capitalType)
         {
             case MoneyRecordData.CapitalType.CAPITAL_COPPER:
                 // Copper changes also recolour both cost labels for active and passive skills.
@@ -3470,9 +3470,9 @@ public class SkillPanel:PanelLogic
         }
     }
 
-    private void UpdateSkillPanelRedPoint(int arg1, bool arg2)
+    private void UpdateSkillPanelRedPoint(int index, bool isActive)
     {
-        skillRedPoint[arg1].SetActive(arg2);
+        skillRedPoint[index].SetActive(isActive);
     }
 
     protected override void OnOpen(object[] showParams)
