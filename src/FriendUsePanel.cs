@@ -226,28 +226,28 @@ public class WantedPublishPanel : PanelLogic
     /// </summary>
     void OnInputValueEnd(string awardNum)
     {
-        int num = UtilTools.IntParse(awardNum);
+        int rewardNum = UtilTools.IntParse(awardNum);
 
-        if (num < minNum)
+        if (rewardNum < minNum)
         {
             SystemText.ShowMsgTips(TextManager.GetUIString("WantedPublishPanel_LessThanLimiteNum"), PromptType.Style.FAILED);
-            num = minNum;
+            rewardNum = minNum;
         }
-        else if (num > maxNum)
+        else if (rewardNum > maxNum)
         {
             SystemText.ShowMsgTips(TextManager.GetUIString("WantedPublishPanel_OutLimiteNum"), PromptType.Style.FAILED);
-            num = maxNum;
+            rewardNum = maxNum;
         }
 
-        if (num > ObjectManager.mRole.moneyData.MGold)
+        if (rewardNum > ObjectManager.mRole.moneyData.MGold)
         {
             SystemText.ShowMsgTips(TextManager.GetUIString("WantedPublishPanel_YuanbaoNontEnough"), PromptType.Style.FAILED);
             // MGold is a long and is truncated to int here.
-            num = (int)ObjectManager.mRole.moneyData.MGold;
+            rewardNum = (int)ObjectManager.mRole.moneyData.MGold;
         }
 
-        inputNum.text = num.ToString();
-        targetReward = num;
+        inputNum.text = rewardNum.ToString();
+        targetReward = rewardNum;
     }
 }
 
@@ -463,7 +463,7 @@ public class CycleAwardPanel : SubPanelLogic
         // count are skipped.
         string[] awardList = list[day].awardItems.Split(',');
         int curAwardIndex = 0;
-        int num = 0;
+        int awardCount = 0;
         for (int i = 0; i < awardList.Length; i++)
         {
             string[] award = awardList[i].Split(':');
@@ -471,7 +471,7 @@ public class CycleAwardPanel : SubPanelLogic
             if (!string.IsNullOrEmpty(award[0]) && !string.IsNullOrEmpty(award[1]))
             {
                 info = UtilsProp.GetItemInfo(award[0], UtilTools.IntParse(award[1]));
-                num = UtilTools.IntParse(award[1]);
+                awardCount = UtilTools.IntParse(award[1]);
             }
             else
             {
@@ -492,7 +492,7 @@ public class CycleAwardPanel : SubPanelLogic
                 // for shown items, so visible rewards fill slots from the left with no gaps.
                 if (UtilsProp.CheckSuitEquip(roleTpl.Job, equip.iClasslimit))
                 {
-                    RefreshNormItem(curAwardIndex, info, num);
+                    RefreshNormItem(curAwardIndex, info, awardCount);
                     curAwardIndex++;
                 }
                 else
@@ -502,7 +502,7 @@ public class CycleAwardPanel : SubPanelLogic
             }
             else
             {
-                RefreshNormItem(curAwardIndex, info, num);
+                RefreshNormItem(curAwardIndex, info, awardCount);
                 curAwardIndex++;
             }
         }
@@ -576,11 +576,11 @@ public class CycleAwardPanel : SubPanelLogic
         // pool.
         if (normalItems[index] != null)
         {
-            NormalItem.NormalItemParam param1 = new NormalItem.NormalItemParam();
-            param1.itemInfo = item;
-            param1.showTip = true;
-            param1.num = count;
-            normalItems[index].Open(param1);
+            NormalItem.NormalItemParam itemParam = new NormalItem.NormalItemParam();
+            itemParam.itemInfo = item;
+            itemParam.showTip = true;
+            itemParam.num = count;
+            normalItems[index].Open(itemParam);
         }
         else
         {
@@ -858,10 +858,10 @@ public class LuckyBagItem : SubPanelLogic
         },UIBase.ButtonAniType.shake, true, 0f, 118);
     }
 
-    void OnBuyBtn(int num)
+    void OnBuyBtn(int buyCount)
     {
         // The quantity chosen in the prompt is sent with the welfare and award ids.
-        MessageHandler.OnLogiBuyWelfareAward(info.ID, award.ID, num);
+        MessageHandler.OnLogiBuyWelfareAward(info.ID, award.ID, buyCount);
     }
 
     protected override void OnClose()
@@ -919,12 +919,12 @@ public class RankAwardPanel : PanelLogic
     void ShowAwards(int day)
     {
         // This stays empty when the day has no template, which adds no rows.
-        Dictionary<string, Dictionary<ItemInfo, int>> dictionary = new Dictionary<string, Dictionary<ItemInfo, int>>();
+        Dictionary<string, Dictionary<ItemInfo, int>> dayAwards = new Dictionary<string, Dictionary<ItemInfo, int>>();
         var awards = TemplateManager.GetTemplateData<seven_rank_list_rewardData>();
         if (awards != null && awards.HasTemplate(day))
-            dictionary = awards.GetAward(day);
+            dayAwards = awards.GetAward(day);
 
-        foreach (var item in dictionary)
+        foreach (var item in dayAwards)
         {
             GameObject obj = PoolManagerUtils.PopPrefab("AwardItem");
             if (obj != null)
