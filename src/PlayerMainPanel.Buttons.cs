@@ -435,9 +435,9 @@ public partial class PlayerMainPanel : PanelLogic
         rideBtn.gameObject.SetActive(isShow);
     }
 
-    public void SetReturnBtnState(bool flag)
+    public void SetReturnBtnState(bool show)
     {
-        returnBtn.gameObject.SetActive(flag);
+        returnBtn.gameObject.SetActive(show);
     }
 
     /// <summary>
@@ -480,7 +480,7 @@ public partial class PlayerMainPanel : PanelLogic
     /// <summary>
     /// 打开主界面活动菜单,相关的活动里面处理
     /// </summary>
-    public void SetFunctionState(bool flag)
+    public void SetFunctionState(bool showFunction)
     {
         // Clicks during the half-second slide are dropped; animationEnd is set back to true only
         // in the tween's OnComplete, so two slides never overlap.
@@ -490,16 +490,16 @@ public partial class PlayerMainPanel : PanelLogic
         }
 
         animationEnd = false;
-        showingFunction = flag;
+        showingFunction = showFunction;
         if (GameSceneManager.IsSecretScene())
         {
             SetSecretTimePartActive(!showingFunction);
         }
-        if (flag)
+        if (showFunction)
         {
-            btnFollowRole.gameObject.SetActive(!flag);
-            hideRightTop.SetActive(!flag);
-            hideLeftTop.SetActive(!flag);
+            btnFollowRole.gameObject.SetActive(!showFunction);
+            hideRightTop.SetActive(!showFunction);
+            hideLeftTop.SetActive(!showFunction);
             if (GameSceneManager.GetSceneMode() == SceneMode.Border)
             {
                 borderPanel.SetActive(false);
@@ -547,9 +547,9 @@ public partial class PlayerMainPanel : PanelLogic
                 }
                 // The follow button comes back only when at least one partner exists, rather than
                 // copying the state from before the menu opened.
-                btnFollowRole.gameObject.SetActive(!flag && Instance.Get<PartnerDataView>().dicPartnerDataViewObject.Count > 0);
-                hideRightTop.SetActive(!flag);
-                hideLeftTop.SetActive(!flag);
+                btnFollowRole.gameObject.SetActive(!showFunction && Instance.Get<PartnerDataView>().dicPartnerDataViewObject.Count > 0);
+                hideRightTop.SetActive(!showFunction);
+                hideLeftTop.SetActive(!showFunction);
             });
         }
     }
@@ -830,12 +830,12 @@ public partial class PlayerMainPanel : PanelLogic
         }
     }
 
-    private void StopAnimation(GameObject[] array)
+    private void StopAnimation(GameObject[] animObjs)
     {
-        for (int i = 0; i < array.Length; i++)
+        for (int i = 0; i < animObjs.Length; i++)
         {
-            array[i].transform.localScale = Vector3.one;
-            array[i].transform.DOKill(false);
+            animObjs[i].transform.localScale = Vector3.one;
+            animObjs[i].transform.DOKill(false);
         }
     }
 
