@@ -363,15 +363,15 @@ public class GuildListPanel : PanelLogic
     }
 
     //刷新行会列表数量是否需要增加或减少
-    void RefreshGuildListCount(int num)
+    void RefreshGuildListCount(int countChange)
     {
-        if (num > 0)
+        if (countChange > 0)
         {
-            AddGuildItem(num);
+            AddGuildItem(countChange);
         }
-        else if (num < 0)
+        else if (countChange < 0)
         {
-            DelGuildItem(Mathf.Abs(num));
+            DelGuildItem(Mathf.Abs(countChange));
         }
     }
 
@@ -407,11 +407,11 @@ public class GuildListPanel : PanelLogic
 
     #region 增减列表项数量
     //实例化行会列表
-    private void AddGuildItem(int num)
+    private void AddGuildItem(int addCount)
     {
         // Pooled rows are re-initialised and reparented under the list group on every pop.
         GuildListItem guildListItem;
-        for (int i = 0; i < num; i++)
+        for (int i = 0; i < addCount; i++)
         {
             guildListItem = PoolManagerUtils.PopPrefab(PoolManagerUtils.PoolKey.Prefab_GuildListItem).GetComponent<GuildListItem>();
             guildListItem.Init();
@@ -422,11 +422,11 @@ public class GuildListPanel : PanelLogic
     }
 
     //销毁行会列表
-    void DelGuildItem(int num)
+    void DelGuildItem(int delCount)
     {
         // Rows are always removed from the end, so the remaining rows keep lining up with data
         // indices.
-        for (int i = 0; i < num; i++)
+        for (int i = 0; i < delCount; i++)
         {
             PoolManagerUtils.PushPrefab(PoolManagerUtils.PoolKey.Prefab_GuildListItem, listGuildItems[listGuildItems.Count - 1].gameObject);
             listGuildItems.RemoveAt(listGuildItems.Count - 1);
@@ -832,10 +832,10 @@ public class GuildListPanel : PanelLogic
         ObjectManager.mRole.mDataObject.QueryPropInt64("QuitGuildDate", ref time);
         // QuitGuildCD is in hours and converted to seconds. For example, a quit at time T with a
         // CD of 24 blocks until T + 86400.
-        long num = time + (int)GameConfigManager.GetIntVal("QuitGuildCD") * 60 * 60 - UtilTools.GetTotleSeconds();
-        if (num > 0)
+        long secondsLeft = time + GameConfigManager.GetIntVal("QuitGuildCD") * 60 * 60 - UtilTools.GetTotleSeconds();
+        if (secondsLeft > 0)
         {
-            string numStr = UtilTools.ConvertSecsToHours((int)num);
+            string numStr = UtilTools.ConvertSecsToHours((int)secondsLeft);
             SystemText.ShowNoneSystemText(string.Format(TextManager.GetUIString("GuildListPanel_ApplyTimeDown"), numStr), true);
             return false;
         }
