@@ -29,11 +29,11 @@ public class TemplateUtilTools
         {
             return Vector3.zero;
         }
-        Vector3 vector3 = Vector3.zero;
-        vector3.x = float.Parse(arr[0]);
-        vector3.y = float.Parse(arr[1]);
-        vector3.z = float.Parse(arr[2]);
-        return vector3;
+        Vector3 result = Vector3.zero;
+        result.x = float.Parse(arr[0]);
+        result.y = float.Parse(arr[1]);
+        result.z = float.Parse(arr[2]);
+        return result;
     }
 
     /// <summary>
@@ -90,10 +90,10 @@ public class TemplateUtilTools
             string[] arr = str.Split(new char[] { ',' });
             if (0 == arr.Length % 2)
             {
-                int num = arr.Length / 2;
-                retArr = new int[num, 2];
+                int pairCount = arr.Length / 2;
+                retArr = new int[pairCount, 2];
                 int index = 0;
-                for (int i = 0; i < num; i++)
+                for (int i = 0; i < pairCount; i++)
                 {
                     retArr[i, 0] = int.Parse(arr[2 * index]);
                     retArr[i, 1] = int.Parse(arr[2 * index + 1]);
@@ -112,10 +112,10 @@ public class TemplateUtilTools
         int[,] retArr = null;
         if (0 == arr.Length % 2)
         {
-            int num = arr.Length / 2;
-            retArr = new int[num, 2];
+            int pairCount = arr.Length / 2;
+            retArr = new int[pairCount, 2];
             int index = 0;
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < pairCount; i++)
             {
                 retArr[i, 0] = arr[2 * index];
                 retArr[i, 1] = arr[2 * index + 1];
