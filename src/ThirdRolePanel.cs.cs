@@ -360,10 +360,10 @@ public class ThirdRolePanel : PanelLogic
         BindImage(go.FindChild("RoleIconImage", null).GetComponent<Image>(), ResourceDefine.IconItemPath + "901/" + piv.partnerID);
         BindImage(go.FindChild("RoleIconBG", null).GetComponent<Image>(), ObjectManager.mRole.GeneratePartnerFrameStr(piv.GetPetMainTpl().activeItemID));
         BindText(gameObject.FindChild<Text>("RoleNameText", go), string.Format(TextManager.GetString("RolePanel_Quality_" + UtilsProp.GetItemInfo(piv.GetPetMainTpl().activeItemID).iColorLevel.ToString()), TextManager.GetNameString(piv.GetPetMainTpl().partnerName)));
-        float num = (float)ObjectManager.mRole.GetFightValueByPetInfo(piv, PartnerAwakePropAdd.Add);
+        float fightValue = ObjectManager.mRole.GetFightValueByPetInfo(piv, PartnerAwakePropAdd.Add);
         // This lookup and the three type icons below search the whole panel rather than the new
         // row.
-        BindText(gameObject.FindChild<Text>("PowerText"), num.ToString());
+        BindText(gameObject.FindChild<Text>("PowerText"), fightValue.ToString());
         gameObject.FindChild("ImageKindGong").SetActive(piv.GetPetMainTpl().partnerType == 1);
         gameObject.FindChild("ImageKindFang").SetActive(piv.GetPetMainTpl().partnerType == 2);
         gameObject.FindChild("ImageKindFu").SetActive(piv.GetPetMainTpl().partnerType == 3);
