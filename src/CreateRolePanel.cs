@@ -114,8 +114,8 @@ public class CreateRolePanel : PanelLogic
 		}, UIBase.ButtonAniType.shake, true, 0f, 118);
 		this.btnCreateRole = base.gameObject.FindChild<Button>("DownPanel/BtnCreateRole", this.step1);
 		this.BindButton(this.btnCreateRole, new UnityAction(this.CreateRoleAndEnterGame), UIBase.ButtonAniType.shake, true, 0f, 118);
-		Button component = base.gameObject.FindChild<Button>("DownPanel/BackBtn", this.step1);
-		this.BindButton(component, delegate()
+		Button backBtn = base.gameObject.FindChild<Button>("DownPanel/BackBtn", this.step1);
+		this.BindButton(backBtn, delegate()
 		{
 			// For a brand-new account with no roles, Back logs the player out. Otherwise it
 			// returns to the role list.
@@ -265,8 +265,8 @@ public class CreateRolePanel : PanelLogic
 
 	private void CreateRoleAndEnterGame()
 	{
-		string text = this.curRoleName;
-		if (text.Length == 0)
+		string roleName = this.curRoleName;
+		if (roleName.Length == 0)
 		{
 			// An empty name stops creation here, before any slot search or server call.
 			PromptType data = PoolManagerUtils.PopObject<PromptType>(PoolManagerUtils.PoolKey.Object_PromptType);
@@ -288,83 +288,83 @@ public class CreateRolePanel : PanelLogic
 			return;
 		}
 		// Collect the slot index of every existing role so the first unused index can be found.
-		int[] array = new int[roleCount];
+		int[] usedSlots = new int[roleCount];
 		for (int i = 0; i < roleCount; i++)
 		{
-			array[i] = Instance.Get<Game>().GetCore().GetRole(i).getRoleIndex();
+			usedSlots[i] = Instance.Get<Game>().GetCore().GetRole(i).getRoleIndex();
 		}
-		int num = -1;
+		int freeSlot = -1;
 		// Pick the lowest slot in 0 to 3 that no existing role holds. For example, with roles in
-		// slots 0 and 2, num becomes 1.
+		// slots 0 and 2, freeSlot becomes 1.
 		for (int j = 0; j < 4; j++)
 		{
-			bool flag = false;
+			bool slotTaken = false;
 			for (int k = 0; k < roleCount; k++)
 			{
-				if (j == array[k])
+				if (j == usedSlots[k])
 				{
-					flag = true;
+					slotTaken = true;
 					break;
 				}
 			}
-			if (!flag)
+			if (!slotTaken)
 			{
-				num = j;
+				freeSlot = j;
 				break;
 			}
 		}
 		// This is reached only when the existing roles already cover all four indices. No prompt
 		// is shown here either.
-		if (num < 0)
+		if (freeSlot < 0)
 		{
 			return;
 		}
 		// The banned-word check runs only after a free slot is found, so a full account never sees
 		// the name error.
-		if (FilterManager.IsContainFilterWords(text))
+		if (FilterManager.IsContainFilterWords(roleName))
 		{
-			PromptType data2 = PoolManagerUtils.PopObject<PromptType>(PoolManagerUtils.PoolKey.Object_PromptType);
-			data2.layer = 3;
-			data2.title = TextManager.GetUIString("UI_Tips");
-			data2.content = TextManager.GetString("CreateRole_RoleNameError");
-			data2.style = PromptType.Style.OK;
-			data2.callback_ok = new PromptType.CallFunction(this.OnPromptTypeOk);
+			PromptType namePrompt = PoolManagerUtils.PopObject<PromptType>(PoolManagerUtils.PoolKey.Object_PromptType);
+			namePrompt.layer = 3;
+			namePrompt.title = TextManager.GetUIString("UI_Tips");
+			namePrompt.content = TextManager.GetString("CreateRole_RoleNameError");
+			namePrompt.style = PromptType.Style.OK;
+			namePrompt.callback_ok = new PromptType.CallFunction(this.OnPromptTypeOk);
 			UIManager.CreatePanel<SystemPrompt>(true, new object[]
 			{
-				data2
+				namePrompt
 			});
 			return;
 		}
 		if (Config.useLoginLog)
 		{
-			Dictionary<string, string> dictionary = new Dictionary<string, string>();
-			dictionary.Add("RoleName", text);
-			LoginLogicLog.GetInstance().StartLog(LoginLogicLog.LogType.Login_create_role_begin, dictionary, false, false, true);
+			Dictionary<string, string> logParams = new Dictionary<string, string>();
+			logParams.Add("RoleName", roleName);
+			LoginLogicLog.GetInstance().StartLog(LoginLogicLog.LogType.Login_create_role_begin, logParams, false, false, true);
 		}
 		// OnCreateRole returning false means the request could not be sent. On success, the login
 		// logic is flagged to auto-enter the new role by name, and the name is saved locally.
-		if (!Instance.Get<Game>().GetCore().GetMainRequester().OnCreateRole(num, text, (int)this.curSelectCareer, (int)this.curSelectSex, 0))
+		if (!Instance.Get<Game>().GetCore().GetMainRequester().OnCreateRole(freeSlot, roleName, (int)this.curSelectCareer, (int)this.curSelectSex, 0))
 		{
-			PromptType data3 = PoolManagerUtils.PopObject<PromptType>(PoolManagerUtils.PoolKey.Object_PromptType);
-			data3.layer = 3;
-			data3.title = TextManager.GetUIString("UI_Tips");
-			data3.content = TextManager.GetString("CantProcessRequest");
-			data3.style = PromptType.Style.OK;
-			data3.callback_ok = new PromptType.CallFunction(this.OnPromptTypeOk);
+			PromptType failPrompt = PoolManagerUtils.PopObject<PromptType>(PoolManagerUtils.PoolKey.Object_PromptType);
+			failPrompt.layer = 3;
+			failPrompt.title = TextManager.GetUIString("UI_Tips");
+			failPrompt.content = TextManager.GetString("CantProcessRequest");
+			failPrompt.style = PromptType.Style.OK;
+			failPrompt.callback_ok = new PromptType.CallFunction(this.OnPromptTypeOk);
 			UIManager.CreatePanel<SystemPrompt>(true, new object[]
 			{
-				data3
+				failPrompt
 			});
 		}
 		else
 		{
 			LogicLogin logicLogin = (LogicLogin)Instance.Get<Game>().GetLogic(EmLogicType.EM_LOGIC_TYPE_LOGIN);
 			logicLogin.IsNewRoleEntry = true;
-			logicLogin.SelectedRole = text;
+			logicLogin.SelectedRole = roleName;
 			logicLogin.IsAutoEntrySelectedRole = true;
 			Config.isNorLogin = true;
 			Config.isChangeRole = true;
-			Config.SaveRoleName(text);
+			Config.SaveRoleName(roleName);
 		}
 	}
 
