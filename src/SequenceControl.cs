@@ -153,13 +153,13 @@ public class SequenceControl : MonoBehaviour
             case CGMode.TaskCG:
                 mCurTaskId = (int)args[0];
                 Task t = TemplateManager.GetTemplateData<TaskData>().GetTemplate(mCurTaskId);
-                TplCG temp = t == null ? null : TemplateManager.GetTemplateData<CGData>().GetTemplate(t.CG);
-                if (temp == null)
+                TplCG firstCG = t == null ? null : TemplateManager.GetTemplateData<CGData>().GetTemplate(t.CG);
+                if (firstCG == null)
                 {
                     isTotlePlaying = false;
                     return;
                 }
-                GetCGList(temp.ID, ref list);
+                GetCGList(firstCG.ID, ref list);
                 break;
             case CGMode.Single:
                 TplCG single = args[0] as TplCG;
@@ -488,27 +488,27 @@ public class SequenceControl : MonoBehaviour
                     // used. With 1 the model named by maDialogName is used. With any other value
                     // the unit stays empty.
                     case USeqDynamicUnits.CGUnitType.Master:
-                        int eventId1 = 0;
-                        ObjectManager.mRole.mDataObject.QueryPropInt("MasterAprtc", ref eventId1);
-                        if(eventId1==2)
+                        int maRoleForMaster = 0;
+                        ObjectManager.mRole.mDataObject.QueryPropInt("MasterAprtc", ref maRoleForMaster);
+                        if(maRoleForMaster==2)
                         {
                             AssembleMainRole(units.mDynamicUnitList[i], sequencer);
                             break;
                         }
-                        else if(eventId1==1)
+                        else if(maRoleForMaster==1)
                             AssembleMasterApprentice(units.mDynamicUnitList[i], sequencer,ObjectManager.mRole.maDialogName);
                         break;
                     // The role mapping here is the reverse of the Master case. With 1 the player's
                     // own model is used, and with 2 the named model is used.
                     case USeqDynamicUnits.CGUnitType.Apprentice:
-                        int eventId2 = 0;
-                        ObjectManager.mRole.mDataObject.QueryPropInt("MasterAprtc", ref eventId2);
-                        if (eventId2 == 1)
+                        int maRoleForApprentice = 0;
+                        ObjectManager.mRole.mDataObject.QueryPropInt("MasterAprtc", ref maRoleForApprentice);
+                        if (maRoleForApprentice == 1)
                         {
                             AssembleMainRole(units.mDynamicUnitList[i], sequencer);
                             break;
                         }
-                        else if (eventId2 == 2)
+                        else if (maRoleForApprentice == 2)
                             AssembleMasterApprentice(units.mDynamicUnitList[i], sequencer,ObjectManager.mRole.maDialogName);
                         break;
                     case USeqDynamicUnits.CGUnitType.Monster:
@@ -712,11 +712,11 @@ public class SequenceControl : MonoBehaviour
         }
         else
         {
-            foreach (KeyValuePair<string, CGameObject> obj1 in ObjectManager.mObjects)
+            foreach (KeyValuePair<string, CGameObject> entry in ObjectManager.mObjects)
             {
-                if (obj1.Value.Name.Equals(modelName))
+                if (entry.Value.Name.Equals(modelName))
                 {
-                    obj = obj1.Value;
+                    obj = entry.Value;
                     break;
                 }
             }
