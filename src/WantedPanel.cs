@@ -453,14 +453,14 @@ public class WantedPanel : PanelLogic
 	/// List replies can arrive after the panel has closed. They are dropped then, because the
 	/// scroll views and pools have already been released in OnClose.
 	/// </summary>
-	void CallBackWantedInit (int num) 
+	void CallBackWantedInit (int count) 
 	{
 		if(!UIManager.HasPanel<WantedPanel>() || mLoopScrollRect == null) {
 			return;
 		}
 		LoopScrollManager.Clear(mLoopScrollRect);
 		// A count of 0 shows the empty text in place of rows.
-		if(num > 0)
+		if(count > 0)
 		{
 			ShowWantedListPanel();
             txtNull.gameObject.SetActive(false);
@@ -540,14 +540,14 @@ public class WantedPanel : PanelLogic
     /// Shows the most hunted ranking. It hides the reward title, then selects the first sort tab,
     /// which sorts and fills the list.
     /// </summary>
-    void CallbackWantedRankInit(int num)
+    void CallbackWantedRankInit(int count)
 	{
 		if(!UIManager.HasPanel<WantedPanel>() || rankLoopScrollRect == null) {
 			return;
 		}
 		mRewardRankTitle.SetActive(false);
 		LoopScrollManager.Clear(rankLoopScrollRect);
-		if(num > 0)
+		if(count > 0)
 		{
 			mWantedRankTitle.SetActive(true);
 			// The tab buttons are bound again on every reply, and index 0 is the sort by times
@@ -634,14 +634,14 @@ public class WantedPanel : PanelLogic
     /// Mirrors CallbackWantedRankInit for the reward earners ranking. The two rankings share
     /// rankLoopScrollRect and the rank item pool.
     /// </summary>
-    void CallbackRewardInit(int num)
+    void CallbackRewardInit(int count)
 	{
 		if(!UIManager.HasPanel<WantedPanel>() || rankLoopScrollRect == null) {
 			return;
 		}
 		mWantedRankTitle.SetActive(false);
 		LoopScrollManager.Clear(rankLoopScrollRect);
-		if(num > 0)
+		if(count > 0)
 		{
 			mRewardRankTitle.SetActive(true);
 			InitRewardRankTab()[0].Invoke();
@@ -726,14 +726,14 @@ public class WantedPanel : PanelLogic
 	/// Redraws the player's posted bounties. It is public so other code can refresh it after a
 	/// change.
 	/// </summary>
-	public void CallbackMyWanted(int num)
+	public void CallbackMyWanted(int count)
 	{
 		if(!UIManager.HasPanel<WantedPanel>() || mLoopScrollRect == null) {
 			return;
 		}
 		LoopScrollManager.Clear(mLoopScrollRect);
 		UIManager.CreateUIPrefabPool<MyWantedItem>(PoolManagerUtils.PoolKey.Prefab_MyWantedItem, myWantedItemObj);
-		if(num > 0)
+		if(count > 0)
 		{
             txtNull.gameObject.SetActive(false);
 			LoopScrollManager.Start(mLoopScrollRect, ObjectManager.mRole.myWantedItemList.Count, MyWantedLoopScrollViewCallback, 
@@ -788,14 +788,14 @@ public class WantedPanel : PanelLogic
 	/// <summary>
 	/// Redraws the bounties the player accepted. An empty list shows its own empty text.
 	/// </summary>
-	void CallbackMyReward(int num)
+	void CallbackMyReward(int count)
 	{
 		if(!UIManager.HasPanel<WantedPanel>() || mLoopScrollRect == null) {
 			return;
 		}
 		LoopScrollManager.Clear(mLoopScrollRect);
 		UIManager.CreateUIPrefabPool<MyRewardItem>(PoolManagerUtils.PoolKey.Prefab_MyRewardItem, myRewardItemObj);
-		if(num > 0)
+		if(count > 0)
 		{
             txtNull.gameObject.SetActive(false);
 
@@ -874,29 +874,29 @@ public class WantedPanel : PanelLogic
 	/// </summary>
 	static long GetRepeatDuration(long secend)
 	{
-		long temp = secend;
+		long duration = secend;
 		// The cast to int runs before the division, so a value past int range wraps before hours
 		// are counted.
 		int hour = (int)secend / 3600;
 		if(hour > 0)
 		{
-			temp = secend % 3600;
-			if(temp == 0)
+			duration = secend % 3600;
+			if(duration == 0)
 			{
-				temp = 1;
+				duration = 1;
 			}
 		}
 		else
 		{
-			temp = secend % 60;
+			duration = secend % 60;
 			// Only a zero input can still return 0 here, and AddRepeat reads that as "expired".
-			if(secend > 0 && temp == 0)
+			if(secend > 0 && duration == 0)
 			{
-				temp = 1;
+				duration = 1;
 			}
 		}
 
-		return temp;
+		return duration;
 	}
 
 	/// <summary>
