@@ -91,10 +91,10 @@ public partial class PlayerMainPanel : PanelLogic
         }
         eventBuffItemDic.Clear();
     }
-    void ShowBuffContainer(bool flag)
+    void ShowBuffContainer(bool visible)
     {
-        buffListContainer.SetActive(flag);
-        rootNode.GetComponent<Image>().enabled = flag;
+        buffListContainer.SetActive(visible);
+        rootNode.GetComponent<Image>().enabled = visible;
     }
 
     private void AddTimerListener(object[] args)
@@ -482,15 +482,15 @@ public partial class PlayerMainPanel : PanelLogic
 
     GameObject GetBuffItem(BufferDataViewObjectItem buffItem)
     {
-        GameObject item;
-        if (curBuffDic.TryGetValue(buffItem, out item))
+        GameObject buffIcon;
+        if (curBuffDic.TryGetValue(buffItem, out buffIcon))
         {
-            return item;
+            return buffIcon;
         }
-        GameObject item2;
-        if (curDeBuffDic.TryGetValue(buffItem, out item2))
+        GameObject debuffIcon;
+        if (curDeBuffDic.TryGetValue(buffItem, out debuffIcon))
         {
-            return item2;
+            return debuffIcon;
         }
 
         return null;
@@ -507,10 +507,10 @@ public partial class PlayerMainPanel : PanelLogic
     {
         if (ObjectManager.mRole == null)
             return;
-        string image = UtilTools.GetSpriteName(ObjectManager.mRole.job, ObjectManager.mRole.sex);
-        if (!string.IsNullOrEmpty(image))
+        string headSprite = UtilTools.GetSpriteName(ObjectManager.mRole.job, ObjectManager.mRole.sex);
+        if (!string.IsNullOrEmpty(headSprite))
         {
-            headPic.spriteName = image;
+            headPic.spriteName = headSprite;
         }
     }
 
@@ -522,10 +522,10 @@ public partial class PlayerMainPanel : PanelLogic
             HttpManager.SetPlayerHeadIcon(role.Name, role.job, role.sex, headPic, true); 
         }
     }
-    void ShowDevice(bool flag)
+    void ShowDevice(bool visible)
     {
-        wifiBg.SetActive(flag);
-        time.gameObject.SetActive(flag);
+        wifiBg.SetActive(visible);
+        time.gameObject.SetActive(visible);
     }
 
     void begin_refreshTime_Battery_Ping()
@@ -610,12 +610,12 @@ public partial class PlayerMainPanel : PanelLogic
 
         int vipLevel = 0;
         sceneObj.QueryPropInt("VipLevel", ref vipLevel);
-        string image = UtilTools.GetHpSpriteByVipLevel(vipLevel);
+        string hpSprite = UtilTools.GetHpSpriteByVipLevel(vipLevel);
         // The unlock panel opens only when the VIP sprite differs from the one on the skill
         // button. InitVipInfo above runs first, so the sprite has normally been updated already.
-        if (mbtnSkillAttacks[7].FindChild<UGUISprite>("Skill6").spriteName != image)
+        if (mbtnSkillAttacks[7].FindChild<UGUISprite>("Skill6").spriteName != hpSprite)
         {
-            UIManager.CreatePanel<FuncActivityPanel>(true, (int)FuncActivityPanel.FuncActivityPanelType.HPSkill, image, TextManager.GetUIString(image));
+            UIManager.CreatePanel<FuncActivityPanel>(true, (int)FuncActivityPanel.FuncActivityPanelType.HPSkill, hpSprite, TextManager.GetUIString(hpSprite));
         }
     }
     void InitVipInfo()
