@@ -232,17 +232,13 @@ public class FreezeUI : MonoBehaviour
     //技能CD
     public float GetSkillCD()
     {
-        float skillCD = SkillControl.GetSkillCD(mstrSkillID);
-
-        return skillCD;
+        return SkillControl.GetSkillCD(mstrSkillID);
     }
 
     //技能Total CD
     public float GetSkillTotalCD()
     {
-        float skillCD = SkillControl.GetSkillTotalCD(mstrSkillID);
-
-        return skillCD;
+        return SkillControl.GetSkillTotalCD(mstrSkillID);
     }
 
 
@@ -349,22 +345,22 @@ public class FreezeUI : MonoBehaviour
         }
     }
 
-    protected void SetGoActive(Component mono, bool flag)
+    protected void SetGoActive(Component mono, bool active)
     {
         if (mono != null && mono.gameObject != null)
         {
-            if (mono.gameObject.activeSelf != flag)
+            if (mono.gameObject.activeSelf != active)
             {
-                mono.gameObject.SetActive(flag);
+                mono.gameObject.SetActive(active);
             }
         }
     }
 
-    protected virtual void SetMaskActive(bool flag)
+    protected virtual void SetMaskActive(bool active)
     {
-        SetGoActive(mask, flag);
+        SetGoActive(mask, active);
 
-        if (flag)
+        if (active)
         {
             if (mask == null) return;
             // The fill is reset to full only if the mask was already active before this call
@@ -375,13 +371,13 @@ public class FreezeUI : MonoBehaviour
 
     }
 
-    protected void SetGoEnabled(Collider collider, bool flag)
+    protected void SetGoEnabled(Collider collider, bool enabled)
     {
         if (collider != null)
         {
-            if (collider.enabled != flag)
+            if (collider.enabled != enabled)
             {
-                collider.enabled = flag;
+                collider.enabled = enabled;
             }
         }
     }
