@@ -537,15 +537,15 @@ public partial class MessageHandler
         {
             // For guild system messages, content is a text key. It is followed by a count and that
             // many format arguments.
-            List<object> varList = new List<object>();
+            List<object> formatArgs = new List<object>();
 
-            int num = args.GetInt32(index++);
-            for (int i = 0; i < num; ++i)
+            int argCount = args.GetInt32(index++);
+            for (int i = 0; i < argCount; ++i)
             {
-                varList.Add(UtilTools.GetVarList(args, index++));
+                formatArgs.Add(UtilTools.GetVarList(args, index++));
             }
 
-            content = TextManager.GetString(content, varList.ToArray());
+            content = TextManager.GetString(content, formatArgs.ToArray());
         }
 
         if (chatType == ChatType.Speaker)
@@ -737,14 +737,14 @@ public partial class MessageHandler
         }
         else if (chatType == ChatType.Guild_System)
         {
-            List<object> varList = new List<object>();
-            int num = args.GetInt32(index++);
-            for (int i = 0; i < num; ++i)
+            List<object> formatArgs = new List<object>();
+            int argCount = args.GetInt32(index++);
+            for (int i = 0; i < argCount; ++i)
             {
-                varList.Add(UtilTools.GetVarList(args, index++));
+                formatArgs.Add(UtilTools.GetVarList(args, index++));
             }
 
-            content = TextManager.GetString(content, varList.ToArray());
+            content = TextManager.GetString(content, formatArgs.ToArray());
         }
 
         if (!BlackNameInfo.IsBlackFriend(srcPlayerName))
@@ -834,9 +834,9 @@ public partial class MessageHandler
     public static void OnMsgGemComposeResult(int nid, VarList args, object context)
     {
         int index = 0;
-        int flag = args.GetInt32(index++);
-        // Only flag 1 carries an item id and count to show as picked up.
-        if (flag == 1)
+        int composeResult = args.GetInt32(index++);
+        // Only composeResult 1 carries an item id and count to show as picked up.
+        if (composeResult == 1)
         {
             string itemId = args.GetString(index++);
             int cnt = args.GetInt32(index++);
