@@ -188,13 +188,13 @@ public partial class PlayerMainPanel
     /// 设置跟随状态
     /// </summary>
     /// <param name="flag"></param>
-    public void SetFollowState(bool flag)
+    public void SetFollowState(bool follow)
     {
         TeamMemeberRecordItem leader = ObjectManager.mRole.teamMemberRecordData.GetTeamLeader();
         if (leader == null)
             return;
 
-        if(flag)
+        if(follow)
         {
             if(ObjectManager.mRole.linkNPC != null)
             {
@@ -206,7 +206,7 @@ public partial class PlayerMainPanel
             {
                 if (leader.guildName == ObjectManager.mRole.GuildName)
                 {
-                    CRoleObject.followState = flag;
+                    CRoleObject.followState = follow;
                     TeamLeaderPosChanged(leader);
                 }
                 else
@@ -230,15 +230,15 @@ public partial class PlayerMainPanel
                     GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAMOFFER, 2);
                 }
 
-                CRoleObject.followState = flag;
+                CRoleObject.followState = follow;
                 TeamLeaderPosChanged(leader);
             }
         }
 
         // Reached for both true and false once no check has refused. This is the only place the
         // server gets message 25 and the Lock/Free icons are updated.
-        CRoleObject.followState = flag;
-        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, 25 ,flag ? 1 : 0);
+        CRoleObject.followState = follow;
+        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, 25 ,follow ? 1 : 0);
         followObj.SetActive(CRoleObject.followState);
         cancelFollowObj.SetActive(!CRoleObject.followState);
     }
