@@ -271,7 +271,7 @@ public partial class MessageHandler
         }
     }
 
-    public static void OnMsgMount(int nid, VarList args, object text)
+    public static void OnMsgMount(int nid, VarList args, object context)
     {
         int index = 0;
         // The first Int32 selects the sub-handler. Sub-ids that are not registered are dropped
@@ -307,9 +307,9 @@ public partial class MessageHandler
     /// </summary>
     /// <param name="quality">进阶品质</param>
     /// <param name="num">消耗果实的个数</param>
-    public static void OnMountRaise(int quality, int num)
+    public static void OnMountRaise(int quality, int feedCount)
     {
-        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_RIDE, new object[] { (int)MessageDefine.C2S_Mount_Sub_Msg.CS_MOUNT_SINGLE_FEED, quality, num});
+        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_RIDE, new object[] { (int)MessageDefine.C2S_Mount_Sub_Msg.CS_MOUNT_SINGLE_FEED, quality, feedCount});
     }
 
 
@@ -466,9 +466,9 @@ public partial class MessageHandler
     /// 预制体兑换
     /// </summary>
     /// <param name="exchangeId">桃金币兑换预制体的主键编号</param>
-    public static void OnLogicExchange(int exchangeId, int num)
+    public static void OnLogicExchange(int exchangeId, int exchangeCount)
     {
-        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_EXCHANGE_CAPITAL, new object[] { exchangeId, num });
+        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_EXCHANGE_CAPITAL, new object[] { exchangeId, exchangeCount });
     }
 
     public static void RequestPVP(CGameObject obj)
@@ -879,15 +879,15 @@ public partial class MessageHandler
                 {
                     // The reward list is length-prefixed, and exactly count strings follow it.
                     int count = args.GetInt32(index++, 0);
-                    string[] str = new string[count];
-                    for (int i = 0; i < str.Length; i++)
+                    string[] rewardList = new string[count];
+                    for (int i = 0; i < rewardList.Length; i++)
                     {
-                        str[i] = args.GetString(index++, string.Empty);
+                        rewardList[i] = args.GetString(index++, string.Empty);
                     }
                     LimitActivityPanel lap = UIManager.GetPanelScript<LimitActivityPanel>();
                     if (lap != null)
                     {
-                        lap.GetAwardList(str);
+                        lap.GetAwardList(rewardList);
                     }
                 }
                 break;
