@@ -192,16 +192,16 @@ public class ObjectManager
 		});
 
 		//取出来，给客户端攻击列表
-		CGameObject[] array = new CGameObject[objNum];
-		for (int i = 0; i < array.Length; i++)
+		CGameObject[] targets = new CGameObject[objNum];
+		for (int i = 0; i < targets.Length; i++)
 		{
 			if (i < findObjList.Count)
 			{
-				array[i] = findObjList[i];
+				targets[i] = findObjList[i];
 			}
 		}
 
-		return array;
+		return targets;
 	}
 
 	public static CGameObject FindObject(Transform trans)
