@@ -332,15 +332,15 @@ IPointerDownHandler, IPointerExitHandler, IPointerClickHandler,IDeselectHandler
     /// Loads frames "rootPath/0" to "rootPath/num-1". Loads may finish in any order, so each
     /// callback writes its own slot and the movie is filled only once no slot is null.
     /// </summary>
-    public void BindFrameMovie(FrameMovie component, string rootPath, int num)
+    public void BindFrameMovie(FrameMovie component, string rootPath, int frameCount)
     {
         if (component == null)
         {
             LogSystem.LogError("cannot bind image for null component");
             return;
         }
-        UnityEngine.Object[] materials = new UnityEngine.Object[num];
-        for (int i = 0; i < num; i++)
+        UnityEngine.Object[] materials = new UnityEngine.Object[frameCount];
+        for (int i = 0; i < frameCount; i++)
         {
             int index = i;
             string assetPath = string.Format("{0}/{1}", rootPath,index);
@@ -524,10 +524,10 @@ IPointerDownHandler, IPointerExitHandler, IPointerClickHandler,IDeselectHandler
             LogSystem.LogError(string.Format("cannot find child {0} in window {1}", name, gameObject.name));
             return;
         }
-        Slider component = comObj.GetComponent<Slider>();
-        if (component != null)
+        Slider slider = comObj.GetComponent<Slider>();
+        if (slider != null)
         {
-            BindSlider(component,val);
+            BindSlider(slider,val);
         }
         else
         {
