@@ -224,14 +224,14 @@ public class SevenDayChargePanel : SubPanelLogic
     {
         go.SetActive(true);
 
-        Text text = go.FindChild<Text>("Desc");
+        Text descText = go.FindChild<Text>("Desc");
         GameObject itemGrop = go.FindChild("root/Items/Group");
         // If the row lacks its text or item group, no button is returned and the row gets no click
         // handler.
-        if (text == null || itemGrop == null)
+        if (descText == null || itemGrop == null)
             return;
 
-        text.text = TextManager.GetUIString(title);
+        descText.text = TextManager.GetUIString(title);
         Dictionary<ItemInfo, int> dic = new Dictionary<ItemInfo, int>();
         if (!UtilsProp.GetItemInfoByStr(awardId, ref dic))
             return;
@@ -442,8 +442,8 @@ public class SevenDayChargePanel : SubPanelLogic
         if (vars.Length > 1)
         {
             SevenGiftRecordItem giftItem = (SevenGiftRecordItem)vars[0];
-            RecordMode flag = (RecordMode)vars[1];
-            if (flag == RecordMode.UPDATE)
+            RecordMode mode = (RecordMode)vars[1];
+            if (mode == RecordMode.UPDATE)
             {
                 // giftLv is 1-based and maps to row giftLv - 1; updates for rows not shown are
                 // ignored.
