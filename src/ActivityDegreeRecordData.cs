@@ -126,27 +126,27 @@ public class ActivityDegreeRecordData : RecordData<int, ActivityDegreeRecordItem
         // A row in state 1 means its reward can be claimed. The loop stops at the first such row.
         List<ActivityDegreeRecordItem> listState = datas.Values.ToList();
 
-        bool flag = false;
+        bool canClaim = false;
 
         for (int i = 0; i < listState.Count; i++)
         {
             // State  1：可领取
             if (listState[i].state == 1)
             {
-                flag = true;
+                canClaim = true;
                 break;
             }
             else
             {
-                flag = false;
+                canClaim = false;
             }
         }
         // The callback fires with false even when the table is empty.
         if (ShowRedPointCallback != null)
         {
-            ShowRedPointCallback(flag);
+            ShowRedPointCallback(canClaim);
         }
 
-        return flag;
+        return canClaim;
     }
 }
