@@ -110,16 +110,16 @@ public class MUsePanel : PanelLogic
             }
             ShowSellPrice();
         });
-        numField.onEndEdit.AddListener((arg0) =>
+        numField.onEndEdit.AddListener((input) =>
         {
-            int num;
-            // Input that does not parse, or is below 1, resets to 1. TryParse leaves num at 0 on
+            int useCount;
+            // Input that does not parse, or is below 1, resets to 1. TryParse leaves useCount at 0 on
             // failure, so the upper clamp below does not fire afterwards.
-            if (!int.TryParse(arg0, out num) || num < 1)
+            if (!int.TryParse(input, out useCount) || useCount < 1)
             {
                 numField.text = "1";
             }
-            if (num > limitNum)
+            if (useCount > limitNum)
             {
                 numField.text = limitNum.ToString();
             }
@@ -165,7 +165,7 @@ public class MUsePanel : PanelLogic
         lblTitle.text = TextManager.GetUIString("ItemTipPanel_Muse");
         // The level requirement is checked before any binding happens. If it fails, the player
         // sees a message and the panel closes at once.
-        if (ObjectManager.mRole.mLevel >= (int) itemInfo.itemInfo.iLimitLevel)
+        if (ObjectManager.mRole.mLevel >= itemInfo.itemInfo.iLimitLevel)
         {
             // Batch use is capped at 50 per request. For example, a stack of 80 allows up to 50.
             limitNum = itemInfo.StackNumber > 50 ? 50 : itemInfo.StackNumber;
@@ -197,7 +197,7 @@ public class MUsePanel : PanelLogic
 
     private void SellItem(PackDataViewBaseItem itemInfo)
     {
-        price = (int) itemInfo.itemInfo.iSellPrice;
+        price = itemInfo.itemInfo.iSellPrice;
         lblTitle.text = TextManager.GetUIString("ItemTipPanel_Sell");
         // Selling allows up to the whole stack, with no cap.
         limitNum = itemInfo.StackNumber;
