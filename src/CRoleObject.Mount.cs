@@ -455,9 +455,9 @@ public partial class CRoleObject : CGameObject
                 var mount_skill_unlock = TemplateManager.GetTemplateData<MountSkillUnlockData>().GetMountSkillUnlockConfig(skillID);
                 int _NeedNum = mount_skill_unlock.needNum;
                 string item_id = mount_skill_unlock.itemId;
-                int num = ObjectManager.mRole.GetItemCountByItemId(item_id);
+                int ownedCount = ObjectManager.mRole.GetItemCountByItemId(item_id);
                 var _ActivieData1 = Instance.Get<MountDataView>().GetActiveRemoteMount();
-                return num >= _NeedNum && _ActivieData1.stepLevel >= mount_skill_unlock.unlockStep;
+                return ownedCount >= _NeedNum && _ActivieData1.stepLevel >= mount_skill_unlock.unlockStep;
             }
             else
             {
@@ -1208,8 +1208,7 @@ public partial class CRoleObject : CGameObject
     /// <returns></returns>
     public int GetItemCountByItemId(string itemId)
     {
-        int num = Instance.Get<PackageDataView>().GetPackItemCountByItemId(itemId);
-        return num;
+        return Instance.Get<PackageDataView>().GetPackItemCountByItemId(itemId);
     }
     /// <summary>
     /// 获取包裹第一个物品uid根据物品id
