@@ -336,11 +336,11 @@ public class DynamicUnit : GameObjectUnit
         SetMoving(true);
     }
 
-    void SetMoving(bool flag)
+    void SetMoving(bool isMoving)
     {
-        if (moving == flag) return;
-        moving = flag;
-        if (moveListener != null) moveListener(flag);
+        if (moving == isMoving) return;
+        moving = isMoving;
+        if (moveListener != null) moveListener(isMoving);
     }
 
     bool HitsBlock(Vector3 p)
