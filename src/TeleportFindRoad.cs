@@ -63,13 +63,13 @@ public class TeleportFindRoad : FindRoadBase
 
     protected bool RefreshMovePath()
     {
-        bool flag = false;
+        bool found = false;
 
         if (findTargetPos != NullVector.NULL_VECTOR3)
         {
-            flag = FindCrossPath(findTargetPos);
+            found = FindCrossPath(findTargetPos);
         }
-        return flag;
+        return found;
     }
 
     protected Vector3 GetNextTargetPoint()
