@@ -151,7 +151,7 @@ public partial class MessageHandler
 
     #region 行会
 
-    public static void OnMsgGuildInfoCallBack(int nid, VarList args, object text)
+    public static void OnMsgGuildInfoCallBack(int nid, VarList args, object context)
     {
         int index = 0;
         MessageDefine.SCGuildMsg type = (MessageDefine.SCGuildMsg)args.GetInt32(index++);
@@ -467,7 +467,7 @@ public partial class MessageHandler
         }
     }
 
-    public static void OnMsgGuildActivityCallBack(int nid, VarList args, object text)
+    public static void OnMsgGuildActivityCallBack(int nid, VarList args, object context)
     {
         int index = 0;
         MessageDefine.SC_GUILD_DEFEND type = (MessageDefine.SC_GUILD_DEFEND)args.GetInt32(index++);
@@ -504,10 +504,10 @@ public partial class MessageHandler
                 }
                 break;
             case MessageDefine.SC_GUILD_DEFEND.SC_GUILD_DEFEND_RUNNING:
-                int flag = args.GetInt32(index++);
+                int running = args.GetInt32(index++);
                 if (ObjectManager.mRole.GuildActivityOpenPromptCallBack != null)
                 {
-                    ObjectManager.mRole.GuildActivityOpenPromptCallBack.ExecuteCalls(flag == 1);
+                    ObjectManager.mRole.GuildActivityOpenPromptCallBack.ExecuteCalls(running == 1);
                 }
                 break;
             case MessageDefine.SC_GUILD_DEFEND.SC_GUILD_DEFEND_WARNING:
@@ -521,7 +521,7 @@ public partial class MessageHandler
         }
     }
 
-    public static void OnMsgGuildDineCallBack(int nid, VarList args, object text)
+    public static void OnMsgGuildDineCallBack(int nid, VarList args, object context)
     {
         int index = 0;
         int type = args.GetInt32(index++);
@@ -569,7 +569,7 @@ public partial class MessageHandler
             case 17:
             {//17主动推送红绿灯倒计时
                 ATDState ATDType = ATDState.None;
-                long endTime = (long) args.GetInt64(index++);
+                long endTime = args.GetInt64(index++);
                 if (type == 14)
                 {
                     ObjectManager.mRole.SetGuildActivityState(GuildActivityMode.DINNER, GuildActivitysState.DancesWillOpen,0);
@@ -680,7 +680,7 @@ public partial class MessageHandler
         List<GuildListUnit> datasInfo = new List<GuildListUnit>();
 
         int count = args.GetCount();
-        int datacount = (int)((count - index) / 10);
+        int datacount = (count - index) / 10;
         for (int i = 0; i < datacount; i++)
         {
             GuildListUnit unit = new GuildListUnit();
