@@ -31,8 +31,8 @@ namespace RedPoint
             if (args.Length == 0)
                 return;
 
-            int flag = (int)args[0];
-            if(flag == 1)
+            int state = (int)args[0];
+            if(state == 1)
             {
                 ForceRefresh();
             }
