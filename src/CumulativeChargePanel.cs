@@ -96,11 +96,11 @@ public class CumulativeChargePanel : PanelLogic
         for (int i = 0; i < awardList.Count; i++)
         {
             // Each award's name is its pay threshold and must parse as an integer.
-            int num = int.Parse(awardList[i].name);
+            int threshold = int.Parse(awardList[i].name);
             int state = ObjectManager.mRole.dynamicActivityRecordData.GetAwardState(8, awardList[i].ID);
-            if (state == 1 && nextChargeNum >= num)
+            if (state == 1 && nextChargeNum >= threshold)
             {
-                nextChargeNum = num;
+                nextChargeNum = threshold;
             }
         }
         haveCharge.text = string.Format(TextManager.GetUIString("HaveChargeMoney"), ObjectManager.mRole.TotalPay);
