@@ -505,8 +505,8 @@ public partial class MessageHandler
         // them come a count and then that many x,y float pairs.
         index++;                    //技能人 ObjectID
         index++;                    //DestPos
-        int num = args.GetInt32(index++, 0);        //VarList 长度
-        for (int i = 0; i < num; i++)
+        int pointCount = args.GetInt32(index++, 0);        //VarList 长度
+        for (int i = 0; i < pointCount; i++)
         {
             float x = args.GetFloat(index++, 0f);
             float y = args.GetFloat(index++, 0f);
