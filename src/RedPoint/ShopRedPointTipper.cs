@@ -13,14 +13,14 @@ namespace RedPoint
 		{
 			base.OnInit ();
 
-			(Instance.Get<RedPointTiperManager>() as RedPointTiperManager).RegistRedPointTipper (RedPointTiperManager.RedPointTippperKind.ChildShopRedPointTipper, this, (int)(target > 0 ? target : 0));
+			Instance.Get<RedPointTiperManager>().RegistRedPointTipper (RedPointTiperManager.RedPointTippperKind.ChildShopRedPointTipper, this, (int)(target > 0 ? target : 0));
 		}
 		
 		protected override void OnRelease()
 		{
 			base.OnRelease();
 
-			(Instance.Get<RedPointTiperManager>() as RedPointTiperManager).UnRegistRedPointTipper(RedPointTiperManager.RedPointTippperKind.ChildShopRedPointTipper, (int)target);
+			Instance.Get<RedPointTiperManager>().UnRegistRedPointTipper(RedPointTiperManager.RedPointTippperKind.ChildShopRedPointTipper, (int)target);
 		}
 
 		protected override void SetListeners()
@@ -91,14 +91,14 @@ namespace RedPoint
 				AddChild (childshop, (int)index);
 			}
             
-			(Instance.Get<RedPointTiperManager>() as RedPointTiperManager).RegistRedPointTipper(RedPointTiperManager.RedPointTippperKind.ShopRedPointTipper, this);
+			Instance.Get<RedPointTiperManager>().RegistRedPointTipper(RedPointTiperManager.RedPointTippperKind.ShopRedPointTipper, this);
 		}
 		
 		protected override void OnRelease()
 		{
 			base.OnRelease();
 			
-			(Instance.Get<RedPointTiperManager>() as RedPointTiperManager).UnRegistRedPointTipper(RedPointTiperManager.RedPointTippperKind.ShopRedPointTipper);
+			Instance.Get<RedPointTiperManager>().UnRegistRedPointTipper(RedPointTiperManager.RedPointTippperKind.ShopRedPointTipper);
 		}
 		
 		protected override void OnEvaluate()
