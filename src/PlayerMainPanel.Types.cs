@@ -202,9 +202,9 @@ public partial class PlayerMainPanel : PanelLogic
         public Text lblDropItem;
         public string dropItemId;
 
-        public void AddDropNum(int num)
+        public void AddDropNum(int dropCount)
         {
-            lblDropItem.text = string.Format(TextManager.GetUIString("SecretDailyGetItem"), TextManager.GetNameString(dropItemId), num);
+            lblDropItem.text = string.Format(TextManager.GetUIString("SecretDailyGetItem"), TextManager.GetNameString(dropItemId), dropCount);
             dropItemObj.SetActive(true);
         }
     }
