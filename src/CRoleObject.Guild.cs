@@ -610,7 +610,7 @@ public partial class CRoleObject : CGameObject
         if (AllDay(unit)) return UtilTools.StringBuilder(TextManager.GetString("Day" + unit.Week), TextManager.GetUIString("GuildActivity_Tips4"));
         return UtilTools.StringBuilder(
                 string.Format(TextManager.GetString("GuildActivity_Tips1"), TextManager.GetString("Day" + unit.Week)),
-                string.Format(TextManager.GetString("GuildActivity_Tips3"), UtilTools.StringBuilder("(", UtilTools.ConvertSecsToMinute((long)unit.start), "--", UtilTools.ConvertSecsToMinute((long)unit.end), ")")));
+                string.Format(TextManager.GetString("GuildActivity_Tips3"), UtilTools.StringBuilder("(", UtilTools.ConvertSecsToMinute(unit.start), "--", UtilTools.ConvertSecsToMinute(unit.end), ")")));
     }
 
     public string GetActivityDetailTime(GuildActivityMode mode, DayOfWeek day)
@@ -619,7 +619,7 @@ public partial class CRoleObject : CGameObject
         // Indexes Units by the weekday number, so this is correct only when the list holds all
         // seven days in Sunday-first order.
         if (AllDay(tempUnit.Units[(int)day])) return string.Empty;
-        return UtilTools.StringBuilder("(", UtilTools.ConvertSecsToMinute((long)tempUnit.Units[(int)day].start), "--", UtilTools.ConvertSecsToMinute((long)tempUnit.Units[(int)day].end), ")");
+        return UtilTools.StringBuilder("(", UtilTools.ConvertSecsToMinute(tempUnit.Units[(int)day].start), "--", UtilTools.ConvertSecsToMinute(tempUnit.Units[(int)day].end), ")");
     }
     public int GetSurplusDrinkTimes()
     {
@@ -745,7 +745,7 @@ public partial class CRoleObject : CGameObject
             argS.Add(modif.Month.ToString());
             argS.Add(modif.Day.ToString());
             // Time of day without seconds, converted in minute form.
-            argS.Add(UtilTools.ConvertSecsToMinute((long)(modif.Hour * 3600 + modif.Minute * 60)));
+            argS.Add(UtilTools.ConvertSecsToMinute(modif.Hour * 3600 + modif.Minute * 60));
             if (!string.IsNullOrEmpty(unit.content))
             {
                 string[] args = unit.content.Split(',');
