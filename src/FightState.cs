@@ -41,12 +41,12 @@ public class FightState : HangUpState
             return false;
         }
 
-        bool flag = Instance.Get<SkillControl>().HangUpCastSkill(machine.target.skillID, machine.target.target);
+        bool cast = Instance.Get<SkillControl>().HangUpCastSkill(machine.target.skillID, machine.target.target);
 
         // A per-skill delay of zero or less falls back to 0.8 s.
         float delay = HangUpManager.Skill[machine.target.skillID] > 0 ? HangUpManager.Skill[machine.target.skillID] : 0.8f;
 
-        if (!flag)
+        if (!cast)
         {
             // Failed cast: retries the search after 0.5 s.
             machine.SetCurState(machine.GetHangupFindingState(), 0.5f, false);
