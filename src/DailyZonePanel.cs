@@ -192,7 +192,7 @@ public class DailyZonePanel : PanelLogic
         });
     }
 
-    private void OnScrollRectChange(Vector2 vector2)
+    private void OnScrollRectChange(Vector2 scrollPos)
     {
         // Content moves left as x drops below zero. The right arrow hides once x reaches -width,
         // e.g. a width of 800 hides it at x = -800.
