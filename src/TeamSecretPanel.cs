@@ -468,8 +468,8 @@ public class TeamSecretPanel : PanelLogic
             GameObject go = GameObject.Instantiate(levelTabPrefab);
             go.SetActive(true);
             go.transform.AttachTo(levelTabContainer);
-            Text text = go.FindChild<Text>("TextSelected");
-            text.text = TextManager.GetUIString(data[i].Name);
+            Text selectedText = go.FindChild<Text>("TextSelected");
+            selectedText.text = TextManager.GetUIString(data[i].Name);
             Button btn = go.GetComponent<Button>();
             int temp = i;
             BindButton(btn, () =>
