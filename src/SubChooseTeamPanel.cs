@@ -170,15 +170,15 @@ public class SubChooseTeamPanel : SubPanelLogic
         // The list is read at index before the bounds check on the next line.
         GroupData groupData = ObjectManager.mRole.groupList[index];
 
-        String str = ObjectManager.mRole.lockPeopleName;
+        String lockName = ObjectManager.mRole.lockPeopleName;
 
         if (index < ObjectManager.mRole.groupList.Count && curSelectGroupMember != null)
         {
             // A move is sent only when someone holds the lock and that someone is this player.
             // Otherwise the lock holder's name, or a "need lock" notice, is shown.
-            if (!string.IsNullOrEmpty(str))
+            if (!string.IsNullOrEmpty(lockName))
             {
-                if (str.Equals(ObjectManager.mRole.Name))
+                if (lockName.Equals(ObjectManager.mRole.Name))
                 {
                     if (groupData.groupType == (int)GUILD_MATCH_GROUP_TYPE.TEMP)
                     {
@@ -198,7 +198,7 @@ public class SubChooseTeamPanel : SubPanelLogic
                         MessageHandler.OnLogicRequestGCFChangeGroup(curSelectGroupMember.playerName, index);
                 }
                 else
-                    SystemText.ShowNoneSystemText(string.Format(TextManager.GetString("GuildCrossFightLocked"), str));
+                    SystemText.ShowNoneSystemText(string.Format(TextManager.GetString("GuildCrossFightLocked"), lockName));
             }
             else
                 SystemText.ShowNoneSystemText(TextManager.GetSysString("GuildCrossFightNeedLock"));
