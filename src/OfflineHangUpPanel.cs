@@ -348,18 +348,18 @@ public class OfflineHangUpPanel : PanelLogic
     private void CreateFightInfoObj(int flag, FightUnit fUnit)
     {
         // The copy is not tracked in fightTipList, so DestoryTipObject does not remove it.
-        GameObject temp = CacheObjects.Instantiate(m_fightInfoItemObj, default(Vector3), default(Quaternion)) as GameObject;
-        temp.transform.parent = m_fightInfoItemRoot.transform;
-        temp.transform.localScale = Vector3.one;
-        temp.transform.localPosition = Vector3.zero;
-        temp.SetActive(true);
+        GameObject infoObj = CacheObjects.Instantiate(m_fightInfoItemObj, default(Vector3), default(Quaternion)) as GameObject;
+        infoObj.transform.parent = m_fightInfoItemRoot.transform;
+        infoObj.transform.localScale = Vector3.one;
+        infoObj.transform.localPosition = Vector3.zero;
+        infoObj.SetActive(true);
 
-        Text killerName = Extensions.FindChild<Text>(base.gameObject, "KillerName", temp);
+        Text killerName = Extensions.FindChild<Text>(base.gameObject, "KillerName", infoObj);
         if (killerName != null)
         {
             killerName.text = fUnit.name;
         }
-        Text killedCount = Extensions.FindChild<Text>(base.gameObject, "KilledCount", temp);
+        Text killedCount = Extensions.FindChild<Text>(base.gameObject, "KilledCount", infoObj);
         if (killedCount != null)
         {
             killedCount.text = fUnit.count.ToString();
