@@ -311,7 +311,7 @@ public partial class FriendPanel : PanelLogic {
 		RecycleAttachments();
 		// Command 7 asks the server for the mail; the reply is expected to come back through
 		// OnReadMail.
-		GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_SYSTEM_MAIL, new object[] { 7, (string)index});
+		GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_SYSTEM_MAIL, new object[] { 7, index});
 	}
 
 	//选中某个邮件
@@ -321,11 +321,11 @@ public partial class FriendPanel : PanelLogic {
 		sTime.text = UtilTools.ConvertSecsToSecend(mailData.sendTime);
 		// The first field is a text key and the rest are format arguments. For example, "k,a,b"
 		// becomes GetString("k", "a", "b").
-		var temp = mailData.text.Split(',');
-		var namekey = temp[0];
-		object[] objArr = new object[temp.Length - 1];
-		for (int i = 1; i < temp.Length; i++)
-			objArr[i - 1] = temp[i];
+		var mailParts = mailData.text.Split(',');
+		var namekey = mailParts[0];
+		object[] objArr = new object[mailParts.Length - 1];
+		for (int i = 1; i < mailParts.Length; i++)
+			objArr[i - 1] = mailParts[i];
 		sDesc.text = TextManager.GetString(namekey, objArr);
 
 		//取消之前选择的邮件
@@ -388,10 +388,10 @@ public partial class FriendPanel : PanelLogic {
 	{
 		for ( int i = 0;i < awards.Count;i++ )
 		{
-			PackDataViewBaseItem temp = CheckItemHave (awards [i]);
-			if (temp != null) 
+			PackDataViewBaseItem sameItem = CheckItemHave (awards [i]);
+			if (sameItem != null) 
 			{
-				temp.stackNumber += awards [i].StackNumber;
+				sameItem.stackNumber += awards [i].StackNumber;
 			} 
 			else 
 			{
@@ -410,24 +410,24 @@ public partial class FriendPanel : PanelLogic {
 	//设置邮件保存时长
 	public string SetBorderWeeklyCountDownTime(int count)
 	{
-		string str = string.Empty;
+		string countdownText = string.Empty;
 		UtilTools.ConvertSecondToDate(count, ref weeklyCountDownday, ref weeklyCountDownhour, ref weeklyCountDownmin, ref weeklyCountDowndaysec);
 		// Shows days and hours when at least one day is left, hours and minutes when at least one
 		// hour is left, and a fixed text otherwise. Zero or negative counts fall into the fixed
 		// text.
 		if (weeklyCountDownday > 0)
 		{
-			str = string.Format(dayText, weeklyCountDownday, weeklyCountDownhour);
+			countdownText = string.Format(dayText, weeklyCountDownday, weeklyCountDownhour);
 		}
 		else if (weeklyCountDownhour > 0)
 		{
-			str = string.Format(hourText, weeklyCountDownhour, weeklyCountDownmin);
+			countdownText = string.Format(hourText, weeklyCountDownhour, weeklyCountDownmin);
 		}
 		else
 		{
-			str = TextManager.GetString("MailPanel_LessThenOneHour");
+			countdownText = TextManager.GetString("MailPanel_LessThenOneHour");
 		}
-		return str;
+		return countdownText;
 	}
 
 	/// <summary>
@@ -453,8 +453,7 @@ public partial class FriendPanel : PanelLogic {
 	/// <returns></returns>
 	public List<PackDataViewBaseItem> GetAttachments(MailData mailData)
 	{
-		List<PackDataViewBaseItem> packDataViewBaseItems = AwardManager.ConvertToList(mailData.capital, mailData.items);
-		return packDataViewBaseItems;
+		return AwardManager.ConvertToList(mailData.capital, mailData.items);
 	}
 
 	private void RecycleAttachments()
