@@ -385,9 +385,9 @@ public class EquipTipPanel : PanelLogic
                 for (int i = 0; i < len; i++)
                 {
                     BasePackInfo info = propList[i] as BasePackInfo;
-                    string str = TextManager.GetString(info.ValueName);
+                    string propName = TextManager.GetString(info.ValueName);
                     string strValue = UtilTools.StringBuilder(" ", info.ValueNum);
-                    infoStrings.Add(string.Format("{0}{1}", str, strValue));
+                    infoStrings.Add(string.Format("{0}{1}", propName, strValue));
                 }
 
             }
@@ -408,7 +408,7 @@ public class EquipTipPanel : PanelLogic
                 for (int i = 0; i < len; i++)
                 {
                     BasePackInfo info = propList[i] as BasePackInfo;
-                    string str = TextManager.GetString(info.ValueName);
+                    string propName = TextManager.GetString(info.ValueName);
                     string strValue = UtilTools.StringBuilder(" ", info.ValueNum);
                     string strLvValue = string.Empty;
                     // BreakDefendRate never gets a strengthen increment, even when strLv is above
@@ -422,7 +422,7 @@ public class EquipTipPanel : PanelLogic
                             strLvValue = string.Format("<color=green>({0})</color>", strProp.ValueNum);
                         }
                     }
-                    string strText = string.Format("{0}{1}{2}", str, strValue, strLvValue);
+                    string strText = string.Format("{0}{1}{2}", propName, strValue, strLvValue);
                     infoStrings.Add(strText);
                 }
             }
@@ -466,18 +466,18 @@ public class EquipTipPanel : PanelLogic
 
             for (int i = 0; i < gemStrs.Count; i++)
             {
-                string str = gemStrs[i];
-                if (string.IsNullOrEmpty(str))
+                string gemId = gemStrs[i];
+                if (string.IsNullOrEmpty(gemId))
                 {
                     ItemInfo nullInfo = new ItemInfo();
                     infoList.Add(nullInfo);
                 }
                 else
                 {
-                    ItemInfo info = UtilsProp.GetItemInfo(str);
+                    ItemInfo info = UtilsProp.GetItemInfo(gemId);
                     if (info == null)
                     {
-                        LogSystem.Log("EquipmentTipsPanel:: can not fetch ", str, " config");
+                        LogSystem.Log("EquipmentTipsPanel:: can not fetch ", gemId, " config");
                         continue;
                     }
                     infoList.Add(info);
@@ -507,8 +507,8 @@ public class EquipTipPanel : PanelLogic
                 }
                 else if (this.packInfo is PackDataViewEquipmentItem && ((PackDataViewEquipmentItem)this.packInfo).enchantBasePack != 0)
                 {
-                    var temp = TemplateManager.GetTemplateData<EnchantBasePackData>().GetTemplate(((PackDataViewEquipmentItem)(this.packInfo)).enchantBasePack);
-                    prop = UtilsProp.GetPropList(temp);
+                    var enchantPack = TemplateManager.GetTemplateData<EnchantBasePackData>().GetTemplate(((PackDataViewEquipmentItem)(this.packInfo)).enchantBasePack);
+                    prop = UtilsProp.GetPropList(enchantPack);
                 }
                 // Only the first enchant property is shown, written as a percent; for example a
                 // ValueNum of 5 shows "+5%".
