@@ -813,11 +813,11 @@ public class PayShoppingPanel : PanelLogic
         LoopScrollManager.Clear(bagItemScroll);
         LoopScrollManager.Start(bagItemScroll, ownedItems.Count, FreshBagItemCallBack,
         (item, index)=>{
-            Transform transform = item.FindChild<Transform>("SelecteSellItem");
-            if (transform != null)
+            Transform selectMark = item.FindChild<Transform>("SelecteSellItem");
+            if (selectMark != null)
             {
-                transform.AttachTo(this.transform);
-                transform.gameObject.SetActive(false);
+                selectMark.AttachTo(this.transform);
+                selectMark.gameObject.SetActive(false);
             }
             UIManager.RecycleCommonUI<NormalItem>(PoolManagerUtils.PoolKey.Prefab_NormalItem, item.gameObject);
         },
@@ -1765,8 +1765,8 @@ public class PayShoppingPanel : PanelLogic
         GameObject labelNone = FindChild(obj, "LabelNone");
         GameObject maskNoGoods = FindChild(obj, "MaskNoGoods");
         Text discountValue = FindChild<Text>(obj, "LabelDiscount/Text");
-        Text price = FindChild<Text>(obj, "PayBuyBtn/OldPrice");
-        Text price2 = FindChild<Text>(obj, "PayBuyBtn/NewPrice");
+        Text oldPrice = FindChild<Text>(obj, "PayBuyBtn/OldPrice");
+        Text newPrice = FindChild<Text>(obj, "PayBuyBtn/NewPrice");
 
         Button touchBtn = FindChild<Button>(obj, "Button");
         //剩余时间
@@ -1813,17 +1813,17 @@ public class PayShoppingPanel : PanelLogic
         //折扣
         if (curPayGoodInfos[index].discount != 100)
         {
-            price.gameObject.SetActive(true);
+            oldPrice.gameObject.SetActive(true);
 
             // The old price is recovered from the discount percent. For example, a price of 80 at
             // discount 80 shows 100. Discount 0 would divide by zero.
-            price.text = (curPayGoodInfos[index].price * 100 / curPayGoodInfos[index].discount).ToString();
+            oldPrice.text = (curPayGoodInfos[index].price * 100 / curPayGoodInfos[index].discount).ToString();
         }
         else
         {
-            price.gameObject.SetActive(false);
+            oldPrice.gameObject.SetActive(false);
         }
-        price2.text = curPayGoodInfos[index].price.ToString();
+        newPrice.text = curPayGoodInfos[index].price.ToString();
 
         //是gift的才显示时间
         time.gameObject.SetActive(curPayGoodInfos[index].strId.StartsWith("Gift_"));
@@ -2088,16 +2088,16 @@ public class PayShoppingPanel : PanelLogic
 	{
 		// t is in seconds. For example, 93784 gives 1 day and 2 hours. Under a day it shows hours
 		// and minutes instead.
-		int d = Convert.ToInt16(t / 24 / 60 / 60);//转换天数
-		int n = Convert.ToInt16(t % 86400 / 3600);//转换小时
-		if (d <= 0)
+		int days = Convert.ToInt16(t / 24 / 60 / 60);//转换天数
+		int hours = Convert.ToInt16(t % 86400 / 3600);//转换小时
+		if (days <= 0)
 		{
-			int m = Convert.ToInt16(t % 86400 % 3600 / 60);//转换分钟
-			return n + TextManager.GetString("PayShoppingPanel_Hour") + m + TextManager.GetString("PayShoppingPanel_minute");
+			int minutes = Convert.ToInt16(t % 86400 % 3600 / 60);//转换分钟
+			return hours + TextManager.GetString("PayShoppingPanel_Hour") + minutes + TextManager.GetString("PayShoppingPanel_minute");
 		}
 		else
 		{
-			return d + TextManager.GetUIString("PayShoppingPanel_Day") + n + TextManager.GetString("PayShoppingPanel_Hour");
+			return days + TextManager.GetUIString("PayShoppingPanel_Day") + hours + TextManager.GetString("PayShoppingPanel_Hour");
 		}
 	}
 
@@ -2716,9 +2716,9 @@ void HideVipPanel()
                             {
                                 isFind = true;
                                 int tempIndex = 0;
-                                foreach (var item1 in ObjectManager.mRole.shopTypeDic)
+                                foreach (var shopType in ObjectManager.mRole.shopTypeDic)
                                 {
-                                    if (item1.Value == item.Key)
+                                    if (shopType.Value == item.Key)
                                     {
                                         this.curShopTabType = tempIndex;
                                     }
