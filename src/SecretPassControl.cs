@@ -828,9 +828,9 @@ public class SecretPassControl : MonoBehaviour
 
     private void BossDeadCallBack(IGameSceneObject sceneObj)
     {
-        int v = 0;
-        sceneObj.QueryPropInt("Dead", ref v);
-        if(v == 1)
+        int dead = 0;
+        sceneObj.QueryPropInt("Dead", ref dead);
+        if(dead == 1)
         {
             HangUpManager.CloseHangup();
             // The boss death plays in slow motion at 0.2 scale for a 1.2 s timer. The timer name
