@@ -141,8 +141,8 @@ public class FindRoadTool
     public static Vector3 TryMoveToTarget(Vector3 target)
     {
         GameScene gs = GameSceneManager.scene;
-        bool b = gs.IsValidForWalk(target);
-        if (b)
+        bool walkable = gs.IsValidForWalk(target);
+        if (walkable)
         {
             return target;
         }
