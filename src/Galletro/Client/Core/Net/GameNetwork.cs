@@ -357,21 +357,21 @@ namespace Galletro.Client.Core.Net
                         }
                         break;
                     case SocketEvent.EM_SOCKET_EVENT_SEND:
-                        SocketEventData dataEvent2 = socketBaseData as SocketEventData;
-                        if (dataEvent2 != null)
+                        SocketEventData sendEvent = socketBaseData as SocketEventData;
+                        if (sendEvent != null)
                         {
-                            if (dataEvent2.data != null)
+                            if (sendEvent.data != null)
                             {
                                 // pbuf-clear, may be resized
-                                if (dataEvent2.data.Capacity == m_pSndbufPool.GetBufferSize())
+                                if (sendEvent.data.Capacity == m_pSndbufPool.GetBufferSize())
                                 {
-                                    dataEvent2.data.Rewind();
-                                    m_pSndbufPool.Destory(dataEvent2.data);
+                                    sendEvent.data.Rewind();
+                                    m_pSndbufPool.Destory(sendEvent.data);
                                 }
                             }
 
-                            dataEvent2.data = null;
-                            m_pEvtDataPool.Destory(dataEvent2);
+                            sendEvent.data = null;
+                            m_pEvtDataPool.Destory(sendEvent);
                         }
                         break;
                     case SocketEvent.EM_SOCKET_EVENT_LOG:
@@ -740,8 +740,7 @@ namespace Galletro.Client.Core.Net
 
                 public BufferData Create()
                 {
-                    BufferData data = new BufferData(BuffSize);
-                    return data;
+                    return new BufferData(BuffSize);
                 }
             }
         }
