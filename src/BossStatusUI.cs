@@ -293,11 +293,11 @@ public class BossStatusUI : MonoBehaviour
                     panel.OnHideTopBtnClick();
             firstShow = false;
         }
-        int lineNum1 = 0;
-        float rate1 = 0;
+        int hpLineNum = 0;
+        float hpRate = 0;
 
-        GetLineNumAndRate(curHP, out lineNum1, out rate1);
-        this.m_SliderHP.value = rate1;
+        GetLineNumAndRate(curHP, out hpLineNum, out hpRate);
+        this.m_SliderHP.value = hpRate;
 
 		if( this.m_SliderGaint != null){
 			// The gaint slider is optional. The division assumes maxGaintVal is not zero.
@@ -305,8 +305,8 @@ public class BossStatusUI : MonoBehaviour
 		}
         // The displayed count rounds up a partial line; for example 2 full lines plus 40% shows as
         // 3.
-        int lineNum = lineNum1;
-        if (rate1 > 0)
+        int lineNum = hpLineNum;
+        if (hpRate > 0)
         {
             lineNum++;
         }
@@ -342,11 +342,11 @@ public class BossStatusUI : MonoBehaviour
             m_GageCountObj.SetActive(false);
         }
 
-        int index1 = lineNum1 % m_GageColorList.Count;
-        m_SpriteFrontHP.color = m_GageColorList[index1];
+        int colorIndex = hpLineNum % m_GageColorList.Count;
+        m_SpriteFrontHP.color = m_GageColorList[colorIndex];
         // The back sprite takes the colour of the line beneath the front one, and is hidden when
         // only one line remains.
-        if (lineNum1 < 1)
+        if (hpLineNum < 1)
         {
             if (m_BackHPObj != null && m_BackHPObj.activeSelf)
             {
@@ -359,10 +359,10 @@ public class BossStatusUI : MonoBehaviour
             {
                 m_BackHPObj.SetActive(true);
             }
-            index1 = (lineNum1 - 1) % m_GageColorList.Count;
-            m_SpriteBackHP.color = m_GageColorList[index1];
+            colorIndex = (hpLineNum - 1) % m_GageColorList.Count;
+            m_SpriteBackHP.color = m_GageColorList[colorIndex];
         }
-        UpdateYellowGageHP(rate1, curHP, maxHP);
+        UpdateYellowGageHP(hpRate, curHP, maxHP);
     }
 
     /// <summary>
@@ -396,22 +396,22 @@ public class BossStatusUI : MonoBehaviour
                 m_YellowTime = 0f;
             }
         }
-        int lineNum1 = 0;
-        float rate1 = 0;
-        GetLineNumAndRate(hp, out lineNum1, out rate1);
-        int lineNum2 = 0;
-        float rate2 = 0;
+        int hpLineNum = 0;
+        float hpRate = 0;
+        GetLineNumAndRate(hp, out hpLineNum, out hpRate);
+        int yellowLineNum = 0;
+        float yellowRate = 0;
 
 
-        GetLineNumAndRate(m_YellowHP, out lineNum2, out rate2);
+        GetLineNumAndRate(m_YellowHP, out yellowLineNum, out yellowRate);
 
         // If the trail value sits on a higher line than the current HP, the yellow fill is held at
         // the full bar.
-        if (lineNum1 != 0 && lineNum1 != lineNum2)
+        if (hpLineNum != 0 && hpLineNum != yellowLineNum)
         {
-            rate2 = 1;
+            yellowRate = 1;
         }
-        m_SpriteYellowHP.fillAmount = rate * (1 - m_YellowTime) + rate2 * m_YellowTime;
+        m_SpriteYellowHP.fillAmount = rate * (1 - m_YellowTime) + yellowRate * m_YellowTime;
         m_PrevHP = m_ActiveObj.mHp * m_RateForLowHp;
     }
 
