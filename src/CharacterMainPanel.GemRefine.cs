@@ -640,8 +640,7 @@ public partial class CharacterMainPanel : PanelLogic
         // Each equipment position owns five consecutive child nodes under the equipment tipper,
         // and the cast node is the third of them. For example, index 3 gives (3 - 1) * 5 + 2 = 12.
         int typeIndex = (index - 1) * 5 + 2;
-        RedPoint.RPTTreeNode castTipper = tipper.GetChild<RedPoint.RPTTreeNode>(typeIndex);
-        return castTipper;
+        return tipper.GetChild<RedPoint.RPTTreeNode>(typeIndex);
     }
     #endregion
 
