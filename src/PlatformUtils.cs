@@ -381,8 +381,7 @@ public class PlatformUtils : MonoBehaviour
 			byte[] bs = androidUtils.CallStatic<byte[]>("loadFromStreamingAssets", subPath);
 			if (bs == null)
 				return null;
-			string json = System.Text.Encoding.UTF8.GetString(bs);
-			return json;
+			return System.Text.Encoding.UTF8.GetString(bs);
 		}
 		catch (Exception)
 		{
