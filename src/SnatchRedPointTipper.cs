@@ -11,8 +11,8 @@ public class SnatchRedPointTipper : RPTTreeNode
 
     protected override void OnInit()
     {
-        var tmp = TemplateManager.GetTemplateData<SnatchTresureData>().GetAll();
-        int count = tmp.Length;
+        var templates = TemplateManager.GetTemplateData<SnatchTresureData>().GetAll();
+        int count = templates.Length;
         // No templates means no registration and no children.
         if (count == 0)
             return;
@@ -23,7 +23,7 @@ public class SnatchRedPointTipper : RPTTreeNode
         {
             RedPoint.SnatchItemRedPointTipper tipper = new RedPoint.SnatchItemRedPointTipper();
             // The target is set before Init so listeners and evaluation have a template.
-            tipper.SetTarget(tmp[i]);
+            tipper.SetTarget(templates[i]);
             tipper.Init(this, i);
 
             this.AddChild(tipper, i);
@@ -63,17 +63,17 @@ public class SnatchRedPointTipper : RPTTreeNode
     /// <param name="action"></param>
     public void SetPanelAction(Action<List<bool>> action)
     {
-        bool flag = true;
+        bool notAdded = true;
         for (int i = 0; i < minePanelAction.Count; ++i)
         {
             if (minePanelAction[i] == action)
             {
                 minePanelAction[i] = action;
-                flag = false;
+                notAdded = false;
                 break;
             }
         }
-        if (flag)
+        if (notAdded)
         {
             minePanelAction.Add(action);
         }
