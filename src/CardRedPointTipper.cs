@@ -57,18 +57,18 @@ public class CardRedPointTipper : RedPoint.RPTTreeNode
     /// </summary>
     public void SetPanelAction(Action<List<bool>> action)
     {
-        bool flag = true;
+        bool notAdded = true;
         for (int i = 0; i < minePanelAction.Count; ++i)
         {
             if (minePanelAction[i] == action)
             {
                 minePanelAction[i] = action;
-                flag = false;
+                notAdded = false;
                 break;
             }
         }
 
-        if (flag)
+        if (notAdded)
         {
             minePanelAction.Add(action);
         }
