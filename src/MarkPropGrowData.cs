@@ -353,7 +353,7 @@ public class MarkPropGrowInfo
 	/// </summary>
 	public bool CanBreak(int level)
 	{
-		bool flag = true;
+		bool allCanBreak = true;
 		if (!attrDic.ContainsKey(level))
         {
 			return false;
@@ -362,11 +362,11 @@ public class MarkPropGrowInfo
         {
 			if (!attrDic[level][i].canBreak)
 			{
-				flag = false;
+				allCanBreak = false;
 				break;
 			}
 		}
-		return flag;
+		return allCanBreak;
 	}
 
 
