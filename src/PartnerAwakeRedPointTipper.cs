@@ -31,12 +31,12 @@ public class PartnerAwakeRedPointTipper : RPTTreeNode
         {
             // AwakenItems is read as "item:count" pairs separated by commas, e.g.
             // "ItemA:3,ItemB:5" gives {ItemA:3, ItemB:5}.
-            string[] temp = allPartners[i].AwakenItems.Split(new char[] {','});
+            string[] itemPairs = allPartners[i].AwakenItems.Split(new char[] {','});
 
-            for (int j = 0; j < temp.Length; j++)
+            for (int j = 0; j < itemPairs.Length; j++)
             {
-                string[] temp2 = temp[j].Split(new char[] { ':' });
-                if (temp2.Length < 2)
+                string[] itemAndCount = itemPairs[j].Split(new char[] { ':' });
+                if (itemAndCount.Length < 2)
                     continue;
 
                 // The first pair for a partner creates its inner map; later pairs add to it. An
@@ -44,12 +44,12 @@ public class PartnerAwakeRedPointTipper : RPTTreeNode
                 if (!dicCount.ContainsKey(allPartners[i].partnerID))
                 {
                     var dic = new Dictionary<string, int>();
-                    dic.Add(temp2[0], UtilTools.IntParse(temp2[1]));
+                    dic.Add(itemAndCount[0], UtilTools.IntParse(itemAndCount[1]));
                     dicCount.Add(allPartners[i].partnerID, dic);
                 }
                 else
                 {
-                    dicCount[allPartners[i].partnerID].Add(temp2[0], UtilTools.IntParse(temp2[1]));
+                    dicCount[allPartners[i].partnerID].Add(itemAndCount[0], UtilTools.IntParse(itemAndCount[1]));
                 }
             }
         }
