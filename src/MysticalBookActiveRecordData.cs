@@ -66,12 +66,12 @@ public class MysticalBookActiveRecordData : RecordData<int, MysticalBookActiveRe
         /// </summary>
         public bool IsBookRedPoint()
         {
-            bool flag = false;
+            bool anyActive = false;
             for (int i = 1; i <= 5; i++)
             {
-                flag |= this.IsHaveActive(i);
+                anyActive |= this.IsHaveActive(i);
             }
-            return flag;
+            return anyActive;
 
         }
 
@@ -80,16 +80,16 @@ public class MysticalBookActiveRecordData : RecordData<int, MysticalBookActiveRe
         /// </summary>
         public bool IsHaveActive(int id)
         {
-            bool flag = false;
+            bool hasActive = false;
             for (int i = 1; i <= 5; i++)
             {
                 if (this.IsCanActive(id, i) == 1)
                 {
-                    flag = true;
+                    hasActive = true;
                     break;
                 }
             }
-            return flag;
+            return hasActive;
         }
 
         /// <summary>
