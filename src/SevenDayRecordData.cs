@@ -145,17 +145,17 @@ public class SevenDayRecordData : RecordData<string, SevenDayRecordItem>
                 return true;
             }
         }
-		int num = ObjectManager.mRole.SevenDayObjStarNum;
+		int stars = ObjectManager.mRole.SevenDayObjStarNum;
 		TplSevenDayAward[] all = TemplateManager.GetTemplateData<SevenDayAwardData>().GetAll();
 		for (int j = 0; j < all.Length; j++)
 		{
-			if (num >= all[j].Stars)
+			if (stars >= all[j].Stars)
 			{
 				// Bit ID of the star-award mask is set once that award has been claimed; for ID 3
 				// the mask tested is 8.
-				int num2 = 1 << all[j].ID;
-				num2 &= ObjectManager.mRole.SevenDayObjStarAward;
-				if (num2 == 0)
+				int claimedBit = 1 << all[j].ID;
+				claimedBit &= ObjectManager.mRole.SevenDayObjStarAward;
+				if (claimedBit == 0)
 				{
 					return true;
 				}
@@ -182,9 +182,9 @@ public class SevenDayRecordData : RecordData<string, SevenDayRecordItem>
             {
                 if (ObjectManager.mRole.SevenDayObjStarNum >= list[i].Stars)
                 {
-                    int num = 1 << list[i].ID;
-                    num &= ObjectManager.mRole.SevenDayObjStarAward;
-                    if (num == 0)
+                    int claimedBit = 1 << list[i].ID;
+                    claimedBit &= ObjectManager.mRole.SevenDayObjStarAward;
+                    if (claimedBit == 0)
                     {
                         return true;
                     }
