@@ -140,7 +140,7 @@ public class MarryTypePanel: PanelLogic
         if (curType != MarryType.None)
         {
             MarryStruct mStruct = TemplateManager.GetTemplateData<MarryData>().GetTemplate((int)curType);
-            int num             = Instance.Get<PackageDataView>().GetPackItemCountByItemId(mStruct.RingID);
+            int ringCount             = Instance.Get<PackageDataView>().GetPackItemCountByItemId(mStruct.RingID);
             if (ObjectManager.mRole.HaveEnoughItem(mStruct.RingID, 1))
             {
                 MessageHandler.OnLogicPropose((int)curType);
