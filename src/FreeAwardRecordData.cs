@@ -83,8 +83,7 @@ public class FreeAwardRecordData : RecordData<int, FreeAwardRecordItem> {
     public FreeAwardRecordItem[] GetRecordItems()
     {
         // Returns a copied array, so callers may change it without touching the store.
-        var temp= new List<FreeAwardRecordItem>(datas.Values);
-        return temp.ToArray();
+        return new List<FreeAwardRecordItem>(datas.Values).ToArray();
     }
 
 }
