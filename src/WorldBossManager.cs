@@ -269,17 +269,17 @@ public class WorldBossManager
         WorldBossSettleData settle = new WorldBossSettleData();
         settle.rank = args.GetInt32(index++);       //排名
         settle.hitNum = args.GetInt32(index++);     //总伤害
-        string tt = args.GetWideStr(index++);       //奖励
-        string[] sArray = tt.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+        string rewardText = args.GetWideStr(index++);       //奖励
+        string[] sArray = rewardText.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
         for (int i = 0; i < sArray.Length; i++)
         {
             string id = sArray[i].Split(':')[0];
             // Each pair needs a ':' and an integer count; otherwise Split returns too few parts or
             // int.Parse throws, and the panel is never created.
-            int num = int.Parse(sArray[i].Split(':')[1]);
+            int count = int.Parse(sArray[i].Split(':')[1]);
             NormalItem.NormalItemParam param = new NormalItem.NormalItemParam();
             ItemInfo tplItem = UtilsProp.GetItemInfo(id, 0);
-            param.num = num;
+            param.num = count;
             param.itemInfo = tplItem;
             param.showTip = true;
             settle.itemList.Add(param);
