@@ -453,17 +453,17 @@ public class YMoveControl
     {
         mActionQue.Clear();
 
-        int[] array = null;
+        int[] stages = null;
         this.isSpec = isSpec;
 
         if (isSpec)
-            array = mSpecStateArray;
+            stages = mSpecStateArray;
         else
-            array = mStateArray;
+            stages = mStateArray;
 
-        for (int i = 0; i < array.Length; i++)
+        for (int i = 0; i < stages.Length; i++)
         {
-            mActionQue.Enqueue((QinggongStage)array[i]);
+            mActionQue.Enqueue((QinggongStage)stages[i]);
         }
     }
 
@@ -486,10 +486,10 @@ public class YMoveControl
         {
             bool isBreakOff = false;
 
-            QinggongInfo tempInfo = GetQinggongInfo(mActionQue.Peek());
+            QinggongInfo queuedInfo = GetQinggongInfo(mActionQue.Peek());
 
             // Strength left after paying for the next stage must not go below zero.
-            isBreakOff = (remainderStrengthValue - tempInfo.useStrengthValue) >= 0;
+            isBreakOff = (remainderStrengthValue - queuedInfo.useStrengthValue) >= 0;
 
             //打断状态直接跳出 
             if (isBreakOff)
@@ -777,7 +777,7 @@ public class YMoveControl
 
                         result = true;
 
-                        QinggongInfo tempInfo = GetQinggongInfo(lastStage);
+                        QinggongInfo lastInfo = GetQinggongInfo(lastStage);
 
                         mCurYMoveUpType = QinggongYMoveUpType.Jump;
 
@@ -788,7 +788,7 @@ public class YMoveControl
                         mPerJumpHeight = 0;
                         mInitialUpRate = 0;
 
-                        mGravityAcce = tempInfo.yMovnDownGravityAcce;
+                        mGravityAcce = lastInfo.yMovnDownGravityAcce;
 
                         mJumpFactor = 1 / mGravityAcce;
 
@@ -801,10 +801,10 @@ public class YMoveControl
                         {
                             qinggongCallback.ExecuteCalls(QinggongCallbackType.FlowDownCallback,
                                 lastStage,
-                                tempInfo.yUpMoveType == QinggongYMoveUpType.Fly);
+                                lastInfo.yUpMoveType == QinggongYMoveUpType.Fly);
                         }
 
-                        SetEffectState(tempInfo.flowDownEffectType);
+                        SetEffectState(lastInfo.flowDownEffectType);
                     }
                 }
                 break;
