@@ -17,14 +17,14 @@ public static class XmlDataSetEx
             return;
         }
 
-        var array = text.Split(',');
-        if (array.Length == 0)
+        var parts = text.Split(',');
+        if (parts.Length == 0)
         {
             return;
         }
 
         // Appends to info without clearing it, so "3,7" adds two items with Id "3" and "7".
-        foreach (var item in array)
+        foreach (var item in parts)
         {
             info.Add(CreateSubItem<T>(item));
         }
@@ -52,8 +52,8 @@ public static class XmlDataSetEx
             return;
         }
 
-        var array = text.Split(',');
-        if (array.Length == 0)
+        var idAndValues = text.Split(',');
+        if (idAndValues.Length == 0)
         {
             return;
         }
@@ -61,16 +61,16 @@ public static class XmlDataSetEx
         // The first comma part is the Id, and the following parts fill the fields named in
         // AttachedProperties in order. For example, "5,2,1.5" with "Count,Rate" gives Id 5, Count
         // 2, Rate 1.5. Extra values are ignored, and fields without a value keep their defaults.
-        var info_0 = CreateSubItem<T>(array[0]);
+        var info_0 = CreateSubItem<T>(idAndValues[0]);
         var properties = AttachedProperties.Split(',');
         for (int i = 0; i < properties.Length; i++)
         {
-            if (i + 1 < array.Length)
+            if (i + 1 < idAndValues.Length)
             {
                 var field = typeof(T).GetField(properties[i]);
                 if (field != null)
                 {
-                    field.SetStringValue(info_0, array[i + 1]);
+                    field.SetStringValue(info_0, idAndValues[i + 1]);
                 }
                 else
                 {
@@ -100,12 +100,12 @@ public static class XmlDataSetEx
         // varsText is "<table id>,<attribute name>". Every row of that table whose attribute
         // equals text exactly becomes an item keyed by the row id. XmlDataSet.Instance must be
         // set.
-        var array = varsText.Split(',');
-        var data = System.IO.XmlHelp.LoadDataSetXml(XmlDataSet.Instance.GetDataSetPath(array[0]));
+        var tableAndAttribute = varsText.Split(',');
+        var data = System.IO.XmlHelp.LoadDataSetXml(XmlDataSet.Instance.GetDataSetPath(tableAndAttribute[0]));
         foreach (var kv in data)
         {
             string value = string.Empty;
-            if (kv.Value.TryGetValue(array[1], out value) && value == text)
+            if (kv.Value.TryGetValue(tableAndAttribute[1], out value) && value == text)
             {
                 info.Add(CreateSubItem<T>(kv.Key));
             }
