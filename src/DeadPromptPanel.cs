@@ -169,8 +169,8 @@ public class DeadPromptPanel : PanelLogic
 		}
 		// Only records whose offline field is 0 count, so a mentor list where every entry is
 		// offline leaves the button disabled.
-		int num = offlineList.Count(x => x.offline == 0);
-		if (num <= 0)
+		int activeMentors = offlineList.Count(x => x.offline == 0);
+		if (activeMentors <= 0)
 		{
 			return false;
 		}
@@ -185,15 +185,15 @@ public class DeadPromptPanel : PanelLogic
 			return false;
 		}
 		FriendRecordItem[] friends = ObjectManager.mRole.friendRecord.GetAllData().Values.Where(x => x.relation == 1).ToArray();
-		int num = friends.Count();
-		if (num == 0)
+		int swornCount = friends.Count();
+		if (swornCount == 0)
 		{
 			return false;
 		}
 		// A sworn ally counts only once sowrnAisTime is at or before the current tick and the ally
 		// is online.
-		int num1 = friends.Where(x => x.sowrnAisTime - UtilTools.tick <= 0 && x.online == 1).Count();
-		if (num1 <= 0)
+		int readySworn = friends.Where(x => x.sowrnAisTime - UtilTools.tick <= 0 && x.online == 1).Count();
+		if (readySworn <= 0)
 		{
 			return false;
 		}
@@ -207,13 +207,13 @@ public class DeadPromptPanel : PanelLogic
 		{
 			return false;
 		}
-		int num = ObjectManager.mRole.friendRecord.GetAllData().Values.Count;
-		if (num == 0)
+		int friendCount = ObjectManager.mRole.friendRecord.GetAllData().Values.Count;
+		if (friendCount == 0)
 		{
 			return false;
 		}
-		int num1 = ObjectManager.mRole.friendRecord.GetAllData().Values.Count(x => x.online == 1);
-		if (num1 <= 0)
+		int onlineFriends = ObjectManager.mRole.friendRecord.GetAllData().Values.Count(x => x.online == 1);
+		if (onlineFriends <= 0)
 		{
 			return false;
 		}
@@ -356,7 +356,7 @@ public class DeadPromptPanel : PanelLogic
 
 				string option = optionResult[i];
 				int intType = UtilTools.IntParse(option);
-				string text = string.Empty;
+				string label = string.Empty;
 
 				instantiateObj.FindChild("YuanBao").SetActive(false);
 
@@ -367,7 +367,7 @@ public class DeadPromptPanel : PanelLogic
 							if (GameSceneManager.IsSecretScene())
 							{
 								bCost = true;
-								text = TextManager.GetUIString("DeadPromptPanel_COIN_REVIVE");
+								label = TextManager.GetUIString("DeadPromptPanel_COIN_REVIVE");
 							}
 							else 
 							{
@@ -384,7 +384,7 @@ public class DeadPromptPanel : PanelLogic
 								{
 									bCost = true;
 								}
-								text = TextManager.GetUIString("DeadPromptPanel_LOCAL_REVIVE");
+								label = TextManager.GetUIString("DeadPromptPanel_LOCAL_REVIVE");
 							}
 							if (cost > 0)
 							{
@@ -395,7 +395,7 @@ public class DeadPromptPanel : PanelLogic
 						}
 						break;
 					case (int)ReviveButtonType.NEAR_REVIVE:
-						text = TextManager.GetUIString("DeadPromptPanel_NEAR_REVIVE");
+						label = TextManager.GetUIString("DeadPromptPanel_NEAR_REVIVE");
 						break;
 					case (int)ReviveButtonType.KING_CITY_REVIVE:
 						{
@@ -403,19 +403,19 @@ public class DeadPromptPanel : PanelLogic
 							// a return to the king city.
 							if (GameSceneManager.IsSecretScene())
 							{
-								text = TextManager.GetUIString("DeadPromptPanel_CANCEL");
+								label = TextManager.GetUIString("DeadPromptPanel_CANCEL");
 
 							}
 							else
 							{
-								text = TextManager.GetUIString("DeadPromptPanel_KING_CITY_REVIVE");
+								label = TextManager.GetUIString("DeadPromptPanel_KING_CITY_REVIVE");
 
 							}
 
 						}
 						break;
 					case (int)ReviveButtonType.CANCEL:
-						text = TextManager.GetUIString("DeadPromptPanel_CANCEL");
+						label = TextManager.GetUIString("DeadPromptPanel_CANCEL");
 						break;
 					case (int)ReviveButtonType.NO_REVIVE:
 						{
@@ -429,12 +429,12 @@ public class DeadPromptPanel : PanelLogic
 						}
 						break;
 					case (int)ReviveButtonType.EXIT_SECRET:
-						text = TextManager.GetUIString("DeadPromptPanel_ExitSecret");
+						label = TextManager.GetUIString("DeadPromptPanel_ExitSecret");
 						break;
 					default:
 						break;
 				}
-				btnText.text = text;
+				btnText.text = label;
 
 				// In ScreenSecret scenes, cancel, king city and exit options fall to the general
 				// branch; the rest skip the Border spawn-point check.
