@@ -47,8 +47,8 @@ public class SubCallMemberPanel : SubPanelLogic
         // The row template in the scene gets its CallMemberItem component once and then becomes
         // the source of the row pool.
         GameObject callMemberItemPerfab = gameObject.FindChild("Root/Scroll View/Viewport/CallMemberItem");
-        var tmp = callMemberItemPerfab.AddComponent<CallMemberItem>();
-        tmp.Init();
+        var memberItem = callMemberItemPerfab.AddComponent<CallMemberItem>();
+        memberItem.Init();
 
         PoolManagerUtils.CreatePrefabPool(PoolManagerUtils.PoolKey.Prefab_GCFCallMemberItem, callMemberItemPerfab, false);
     }
@@ -194,12 +194,12 @@ public class SubCallMemberPanel : SubPanelLogic
         int startIndex = (int)args[1];
         // The first value is a sub-command, and only the list reply is read. Each member takes
         // eight values after the count, in the order shown.
-        int flag = vars.GetInt32(startIndex++);
-        if (flag == (int)GM_BOARD_REQ_CMD.GM_BOARD_REQ_SUB_LIST)
+        int subCmd = vars.GetInt32(startIndex++);
+        if (subCmd == (int)GM_BOARD_REQ_CMD.GM_BOARD_REQ_SUB_LIST)
         {
             listCallMemeberInfos.Clear();
-            int num = vars.GetInt32(startIndex++);
-            for (int i = 0; i < num; ++i)
+            int memberCount = vars.GetInt32(startIndex++);
+            for (int i = 0; i < memberCount; ++i)
             {
                 GuildCallMemberInfo info = new GuildCallMemberInfo();
 
