@@ -27,7 +27,7 @@ public class RequestSwornPanel : PanelLogic
     /// A friend qualifies only when intimacyLevel is at least this value; 14 is not enough, 15 is.
     /// </summary>
     readonly int maxLevel = 15;//亲密度需达到该等级才能结义
-    int num;
+    int ownedCount;
     string item;//消耗道具
     public RequestSwornPanel() : base("RequestSwornPanel")
     {
@@ -98,18 +98,18 @@ public class RequestSwornPanel : PanelLogic
         // Requesting the player's own sex consumes one item, the other sex a different one; the
         // same test picks the bond and gender strings below.
         item = sex == ObjectManager.mRole.sex ? "Item8590001" : "Item8590002";
-        num = ObjectManager.mRole.GetItemCountByItemId(item);
+        ownedCount = ObjectManager.mRole.GetItemCountByItemId(item);
         var info = UtilsProp.GetItemInfo(item, 0);
         NormalItem.NormalItemParam param = new NormalItem.NormalItemParam
         {
-            name = UtilTools.BuildConsumeString(num, 1),
+            name = UtilTools.BuildConsumeString(ownedCount, 1),
             itemInfo = info,
-            num = num,
+            num = ownedCount,
             btnAction = () =>
             {
                 UIManager.CreatePanel<ItemTipPanel>(true, new object[] { info, true });
             },
-            showLink = num > 0 ? false : true
+            showLink = ownedCount > 0 ? false : true
         };
         var normalDrop = UIManager.LoadCommonUIs<NormalItem>(PoolManagerUtils.PoolKey.Prefab_NormalItem);
         normalDrop.Open(new object[] { param });
