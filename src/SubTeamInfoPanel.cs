@@ -63,15 +63,15 @@ public class SubTeamInfoPanel : SubPanelLogic
 
         curSelectGroupMember = new GroupMemberData();
 
-        Transform t1 = gameObject.FindChild<Transform>("Up/Left");
+        Transform teamsRoot = gameObject.FindChild<Transform>("Up/Left");
 
-        for (int i = 0; i < t1.childCount; ++i)
+        for (int i = 0; i < teamsRoot.childCount; ++i)
         {
-            teams[i] = t1.GetChild(i).gameObject;
+            teams[i] = teamsRoot.GetChild(i).gameObject;
             // Copy the index so each lambda captures its own value rather than the loop variable's
             // final value.
-            int tmp = i;
-            BindButton(teams[i].GetComponent<Button>(),()=> { OnClickTeamItem(tmp); },
+            int teamIndex = i;
+            BindButton(teams[i].GetComponent<Button>(),()=> { OnClickTeamItem(teamIndex); },
                 UIBase.ButtonAniType.shake);
         }
 
@@ -182,11 +182,11 @@ public class SubTeamInfoPanel : SubPanelLogic
                 BindText(teams[gd.groupIndex].FindChild<Text>("ImgAvgPower/AvgPowerValue"),
                     gd.avaBattle.ToString());
 
-                string num = string.Format(TextManager.GetUIString("GuildCrossFightTeamPlayerCount"), gd.memberCount, ObjectManager.mRole.GetGuildCrossConst(GuildCrossConsts.GCFGroupPlayerNum));
+                string playerCountText = string.Format(TextManager.GetUIString("GuildCrossFightTeamPlayerCount"), gd.memberCount, ObjectManager.mRole.GetGuildCrossConst(GuildCrossConsts.GCFGroupPlayerNum));
 
                 teams[gd.groupIndex].FindChild("TeamPlayerCountStr").SetActive(true);
 
-                BindText(teams[gd.groupIndex].FindChild<Text>("TeamPlayerCountStr"), num);
+                BindText(teams[gd.groupIndex].FindChild<Text>("TeamPlayerCountStr"), playerCountText);
 
                 teams[gd.groupIndex].FindChild("TipStr").SetActive(false);
                 teams[gd.groupIndex].FindChild("ImgLock").SetActive(false);
@@ -256,11 +256,11 @@ public class SubTeamInfoPanel : SubPanelLogic
         UpdateGroupMembersInfo();
     }
 
-    private void AddGroupMemberGo(int num)
+    private void AddGroupMemberGo(int count)
     {
         GameObject go = null;
 
-        for(int i=0; i<num; ++i)
+        for(int i=0; i<count; ++i)
         {
             go = PoolManagerUtils.PopPrefab(PoolManagerUtils.PoolKey.Prefab_GCFMemberItem);
             go.SetActive(true);
@@ -269,9 +269,9 @@ public class SubTeamInfoPanel : SubPanelLogic
         }
     }
 
-    private void DelGroupMemberGo(int num)
+    private void DelGroupMemberGo(int count)
     {
-        for(int i=0; i<num; ++i)
+        for(int i=0; i<count; ++i)
         {
             PoolManagerUtils.PushPrefab(PoolManagerUtils.PoolKey.Prefab_GCFMemberItem, groupMembers[groupMembers.Count - 1]);
             groupMembers.RemoveAt(groupMembers.Count-1);
