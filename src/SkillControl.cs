@@ -188,11 +188,11 @@ public class SkillControl : MonoBehaviour
 			{
 				if (item.Values.IsValid())
 				{
-					float num = 0f;
-					num = item.GetSkillCd();
-					if (num > 0f)
+					float skillCd = 0f;
+					skillCd = item.GetSkillCd();
+					if (skillCd > 0f)
 					{
-						Instance.Get<VirtualKeyControl>().FreezeKey(item.miCooldownType, num);
+						Instance.Get<VirtualKeyControl>().FreezeKey(item.miCooldownType, skillCd);
 					}
 					if (ObjectManager.mRole.currentData == null)
 					{
@@ -205,7 +205,7 @@ public class SkillControl : MonoBehaviour
 						SkillInfo skillInfo = this.GetSkillInfo(ObjectManager.mRole.currentData.skillList[i]);
 						if (skillInfo != null && skillInfo.iCoolDownCategory == item.miCooldownType)
 						{
-							HangUpManager.CastSkill(i, num);
+							HangUpManager.CastSkill(i, skillCd);
 						}
 					}
 				}
@@ -426,19 +426,19 @@ public class SkillControl : MonoBehaviour
 	public bool CastSkill(SkillInfo info, CGameObject cg = null)
 	{
 		CRoleObject mRole = ObjectManager.mRole;
-		string text = string.Empty;
+		string targetIdent = string.Empty;
 		Vector3 position = mRole.Position;
-		Vector3 cggos = position;
+		Vector3 targetPos = position;
 		mRole.StopMove();
 		if (cg != null)
 		{
 			cg = this.FindLockTarget(mRole, cg);
-			cggos = cg.Position;
-			Vector3 position2 = cg.Position;
-			position2.y = mRole.Position.y;
-			mRole.mVisualTrans.LookAt(position2);
+			targetPos = cg.Position;
+			Vector3 lookAtPoint = cg.Position;
+			lookAtPoint.y = mRole.Position.y;
+			mRole.mVisualTrans.LookAt(lookAtPoint);
 			mRole.mDynamicUnit.SetRotation(mRole.Rotation);
-			text = cg.mstrIdent;
+			targetIdent = cg.mstrIdent;
 			// Within 2 units of an NPC of type 2, 3 or 8, a skill without AttackMove does not step
 			// forward.
 			if (cg is CNpcObject && !info.AttackMove && MathUtils.Distance2D(mRole.Position, cg.Position) < 2f)
@@ -463,7 +463,7 @@ public class SkillControl : MonoBehaviour
 			mRole.SetAttackMove(true);
 		}
 		mRole.CaseSkill();
-		bool flag = false;
+		bool useAddEffect = false;
 		if (info.SprintDis > 0f)
 		{
 			if (cg != null)
@@ -473,13 +473,13 @@ public class SkillControl : MonoBehaviour
 				// server is told through the flag.
 				if (!MathUtils.Distance2DLessEqual(mRole.Position, cg.Position, info.AtkDistance))
 				{
-					bool flag2 = this.GetDisplacePoint3(mRole, cg.Position, info.SprintSpacing, out position);
+					bool foundDashPoint = this.GetDisplacePoint3(mRole, cg.Position, info.SprintSpacing, out position);
 					mRole.telporationPos = position;
 					if (!string.IsNullOrEmpty(info.AddEffect))
 					{
 						if (SkillControl.GetSkillCD(info.AddEffect) <= 0f)
 						{
-							flag = true;
+							useAddEffect = true;
 							info = this.GetSkillInfo(info.AddEffect);
 							if (HangUpManager.Hangup)
 							{
@@ -497,8 +497,7 @@ public class SkillControl : MonoBehaviour
 			else
 			{
 				// With no target the dash goes along world forward, not the role's facing.
-				Vector3 vector = ObjectManager.mRole.Position + Vector3.forward * info.SprintDis;
-				mRole.telporationPos = vector;
+				mRole.telporationPos = ObjectManager.mRole.Position + Vector3.forward * info.SprintDis;
 			}
 		}
 		this.PlaySkill(info, mRole, cg, position);
@@ -513,10 +512,10 @@ public class SkillControl : MonoBehaviour
 			position.x,
 			position.y,
 			position.z,
-			cggos.x,
-			cggos.z,
-			ObjectID.FromString(text),
-			flag ? 1 : 0,
+			targetPos.x,
+			targetPos.z,
+			ObjectID.FromString(targetIdent),
+			useAddEffect ? 1 : 0,
 			battleFlag
 		});
 		// battleFlag is used for one cast only and then reset to -1.
@@ -565,8 +564,8 @@ public class SkillControl : MonoBehaviour
 						{
 							return;
 						}
-						string text = strSkillName.Substring(0, 3) + "02" + strSkillName.Substring(5);
-						SkillInfo info = this.GetSkillInfo(text);
+						string variantSkillId = strSkillName.Substring(0, 3) + "02" + strSkillName.Substring(5);
+						SkillInfo info = this.GetSkillInfo(variantSkillId);
 						if (info == null)
 						{
 							return;
@@ -621,16 +620,16 @@ public class SkillControl : MonoBehaviour
 			return false;
 		}
 		Vector3 normalized = (pos - mRole.Position).normalized;
-		float num = MathUtils.Distance2D(mRole.Position, pos) - dis;
-		if (num <= 0f)
+		float moveDistance = MathUtils.Distance2D(mRole.Position, pos) - dis;
+		if (moveDistance <= 0f)
 		{
 			point = mRole.Position;
 			return true;
 		}
-		Vector3 targetPosition = num * normalized + mRole.Position;
+		Vector3 targetPosition = moveDistance * normalized + mRole.Position;
 		bool canMove = false;
-		bool flag = false;
-		point = mRole.mDynamicUnit.TryMove(targetPosition, out canMove, out flag, true, false);
+		bool blockedTurn = false;
+		point = mRole.mDynamicUnit.TryMove(targetPosition, out canMove, out blockedTurn, true, false);
 		return canMove;
 	}
 
