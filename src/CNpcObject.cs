@@ -153,10 +153,10 @@ public class CNpcObject : CGameObject
 		// collides; the same nation marks it as own camp with no collision.
 		if (null != mDynamicUnit && this.mstrScript == "BattleNpc")
 		{
-			bool flag = ObjectManager.mRole.Nation != Nation;
-			mDynamicUnit.isEnemy = flag;
-			mDynamicUnit.isCamp = !flag;
-			mDynamicUnit.isCollider = flag;
+			bool isEnemy = ObjectManager.mRole.Nation != Nation;
+			mDynamicUnit.isEnemy = isEnemy;
+			mDynamicUnit.isCamp = !isEnemy;
+			mDynamicUnit.isCollider = isEnemy;
 		}
 	}
 
@@ -165,9 +165,9 @@ public class CNpcObject : CGameObject
 		base.OnPropDeadChange(strPropName);
 		if (1 == mDead)
 		{
-			int num = 0;
-			mDataObject.QueryPropInt("NpcDeadTime", ref num);
-			if (0 < num)
+			int deadTime = 0;
+			mDataObject.QueryPropInt("NpcDeadTime", ref deadTime);
+			if (0 < deadTime)
 			{
 				// Death of an NPC with a positive "NpcDeadTime" slows the whole game to 30% speed.
 				// The timer restores 1.0 after 2 seconds. The key includes the object id, so each
@@ -309,21 +309,21 @@ public class CNpcObject : CGameObject
 	{
 		if (mNpcInfo != null && mNpcInfo.Script.Equals("SpyNpc"))
 		{
-			int num = 0;
-			mDataObject.QueryPropInt("SpyDamageValue", ref num);
+			int spyDamage = 0;
+			mDataObject.QueryPropInt("SpyDamageValue", ref spyDamage);
 			// The model path depends on the accumulated spy damage. The old model is torn down and
 			// rebuilt only when the NPC is already active and the path has changed. Before
 			// activation only mstrModel is updated, and the first activation then loads the new
 			// path.
-			if (mbCanActive && this.mstrModel != TemplateManager.GetTemplateData<SpyNpcModelData>().GetSpyModelPath(mNpcInfo.ID, num))
+			if (mbCanActive && this.mstrModel != TemplateManager.GetTemplateData<SpyNpcModelData>().GetSpyModelPath(mNpcInfo.ID, spyDamage))
 			{
 				DeleteObjModel();
-				this.mstrModel = TemplateManager.GetTemplateData<SpyNpcModelData>().GetSpyModelPath(mNpcInfo.ID, num);
+				this.mstrModel = TemplateManager.GetTemplateData<SpyNpcModelData>().GetSpyModelPath(mNpcInfo.ID, spyDamage);
 				base.OnActive(true);
 			}
 			// Always stored, even when no reload happened, so the next comparison and the next
 			// activation use the current damage stage.
-			this.mstrModel = TemplateManager.GetTemplateData<SpyNpcModelData>().GetSpyModelPath(mNpcInfo.ID, num);
+			this.mstrModel = TemplateManager.GetTemplateData<SpyNpcModelData>().GetSpyModelPath(mNpcInfo.ID, spyDamage);
 		}
 	}
 
@@ -382,27 +382,27 @@ public class CNpcObject : CGameObject
 
 	private void OnPropWorshipTypeChange(string strPropName)
 	{
-		int num = 0;
-		mDataObject.QueryPropInt("WorshipType", ref num);
-		worshipType = (EmWorshipType)num;
+		int worshipTypeValue = 0;
+		mDataObject.QueryPropInt("WorshipType", ref worshipTypeValue);
+		worshipType = (EmWorshipType)worshipTypeValue;
 	}
 
 	private void OnPropIsTalkChange(string strPropName)
 	{
-		int num = 0;
-		mDataObject.QueryPropInt("IsTalk", ref num);
-		if (num != 0 && cNpcTalk != null)
+		int talk = 0;
+		mDataObject.QueryPropInt("IsTalk", ref talk);
+		if (talk != 0 && cNpcTalk != null)
 		{
 			// The talk value is reduced to 0–2 before being shown, e.g. 4 shows entry 1. 0 means
 			// no talk.
-			cNpcTalk.ShowTalk(num % 3);
+			cNpcTalk.ShowTalk(talk % 3);
 		}
 	}
 
 	private void OnPropTruePrisonerChange(string strPropName)
 	{
-		int num = 0;
-		mDataObject.QueryPropInt("TruePrisoner", ref num);
+		int truePrisoner = 0;
+		mDataObject.QueryPropInt("TruePrisoner", ref truePrisoner);
 		// Runs only once per object: after the prisoner model has started loading,
 		// convoyProsonerAssem is non-null and later changes to "TruePrisoner" do not swap the
 		// models back. It also needs mFBX, so OnAssembleReady calls this again once the convoy
@@ -415,14 +415,14 @@ public class CNpcObject : CGameObject
 				// With a true prisoner (1) the default prisoner and the "M5000136" child are
 				// hidden. With 0 both are shown. Any other value hides the default prisoner but
 				// keeps the child visible.
-				prefabsRootGO.SetActive(num == 0);
+				prefabsRootGO.SetActive(truePrisoner == 0);
 			}
 			GameObject child = mFBX.FindRecursively("M5000136", false);
 			if (null != child)
 			{
-				child.SetActive(num != 1);
+				child.SetActive(truePrisoner != 1);
 			}
-			if (1 == num)
+			if (1 == truePrisoner)
 			{
 				RoleModel roleModel = new RoleModel();
 				int job = 0;
@@ -1225,17 +1225,17 @@ public class CNpcObject : CGameObject
 		{
 			return;
 		}
-		GameObject obj1 = Extensions.FindChild(go, "Zhanqi_bai", null);
-		GameObject obj2 = Extensions.FindChild(go, "Zhanqi_hong", null);
-		GameObject obj3 = Extensions.FindChild(go, "Zhanqi_lan", null);
+		GameObject whiteFlag = Extensions.FindChild(go, "Zhanqi_bai", null);
+		GameObject redFlag = Extensions.FindChild(go, "Zhanqi_hong", null);
+		GameObject blueFlag = Extensions.FindChild(go, "Zhanqi_lan", null);
 		// All three flag variants must exist; otherwise the visibility is left untouched, so a
 		// flag model is never left half switched.
-		if (obj1 != null && obj2 != null && obj3 != null)
+		if (whiteFlag != null && redFlag != null && blueFlag != null)
 		{
 			int color = GetColor();
-			obj1.SetActive(color == 0);
-			obj2.SetActive(color == 1);
-			obj3.SetActive(color == 2);
+			whiteFlag.SetActive(color == 0);
+			redFlag.SetActive(color == 1);
+			blueFlag.SetActive(color == 2);
 		}
 	}
 
