@@ -60,7 +60,7 @@ public partial class CharacterMainPanel : PanelLogic
 			// button is disabled. The list is read by the same index as the four lock states.
 			if (blLockStates[i] == 0)
 			{
-				GameObject gameObject = _mRefinePropItems[i].FindChild("UnLock");
+				GameObject unlockObj = _mRefinePropItems[i].FindChild("UnLock");
 				if (updatas[i] >= 0)
 				{
 					_mPropUpValue[i].text = $"+<color=green>{updatas[i]}</color>";
@@ -69,7 +69,7 @@ public partial class CharacterMainPanel : PanelLogic
 				{
 					_mPropUpValue[i].text = $"<color=red>{updatas[i]}</color>";
 				}
-				gameObject.SetActive(false);
+				unlockObj.SetActive(false);
 				_mPropUpValue[i].gameObject.SetActive(true);
 			}
 			else if (blLockStates[i] == 1)
@@ -125,31 +125,31 @@ public partial class CharacterMainPanel : PanelLogic
 
 	private int GetLockNums()
 	{
-		int num = 0;
+		int lockCount = 0;
 		for (int i = 0; i < blLockStates.Count; i++)
 		{
 			if (blLockStates[i] == 1)
 			{
-				num++;
+				lockCount++;
 			}
 		}
-		return num;
+		return lockCount;
 	}
 
 	private void ShowLocks(int lockIndex, GameObject parentItem)
 	{
-		Button button = parentItem.FindChild<Button>("Lock");
-		Button button2 = parentItem.FindChild<Button>("UnLock");
-		BindButton(button, delegate
+		Button lockButton = parentItem.FindChild<Button>("Lock");
+		Button unlockButton = parentItem.FindChild<Button>("UnLock");
+		BindButton(lockButton, delegate
 		{
 			OnClickLockEvent(lockIndex);
 		}, UIBase.ButtonAniType.shake);
-		BindButton(button2, delegate
+		BindButton(unlockButton, delegate
 		{
 			OnClickLockEvent(lockIndex);
 		}, UIBase.ButtonAniType.shake);
-		button.gameObject.SetActive(blLockStates[lockIndex] == 1);
-		button2.gameObject.SetActive(blLockStates[lockIndex] == 0);
+		lockButton.gameObject.SetActive(blLockStates[lockIndex] == 1);
+		unlockButton.gameObject.SetActive(blLockStates[lockIndex] == 0);
 	}
 
 	private void OnClickLockEvent(int index)
@@ -219,8 +219,8 @@ public partial class CharacterMainPanel : PanelLogic
 		// Flips the slot's state, 0 to 1 and 1 to 0, and sends the wanted state; the slot goes
 		// over the wire one-based (index 0 is sent as 1). The local list is not changed here and
 		// is rebuilt only when the refine record changes.
-		int num = Math.Abs(blLockStates[index] - 1);
-		GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_EQUIP_Refine_LOCK_Click, (int)mNowRefineType, _mSelectedEquipIndex, index + 1, num);
+		int wantedState = Math.Abs(blLockStates[index] - 1);
+		GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_EQUIP_Refine_LOCK_Click, (int)mNowRefineType, _mSelectedEquipIndex, index + 1, wantedState);
 	}
 
 	private void OnShowStrengthenProp(NormalItem normalItem, int equipIndex)
@@ -370,28 +370,28 @@ public partial class CharacterMainPanel : PanelLogic
 	{
 		List<object> equipBaseProperty = UtilsProp.GetEquipBaseProperty(packinfo.itemInfo.strID, (int)packinfo.itemInfo.quality);
 		List<object> equipStrengthenIncrementByLv = UtilsProp.GetEquipStrengthenIncrementByLv(packinfo, currentLv);
-		List<object> equipStrengthenIncrementByLv2 = UtilsProp.GetEquipStrengthenIncrementByLv(packinfo, currentLv + 1);
+		List<object> equipStrengthenIncrementByNextLv = UtilsProp.GetEquipStrengthenIncrementByLv(packinfo, currentLv + 1);
 		if (equipBaseProperty.Count == 0)
 		{
 			LogSystem.Log("equip does not have base prop.");
 			return;
 		}
-		int num = equipBaseProperty.Count;
+		int shownCount = equipBaseProperty.Count;
 		// At most three base stats are shown.
-		if (num >= 3)
+		if (shownCount >= 3)
 		{
-			num = 3;
+			shownCount = 3;
 		}
 		// At level 0 the current increment is taken as zero instead of being read from the level-0
 		// table, so the current value is the bare base value.
-		bool flag = ((currentLv != 0) ? false : true);
-		for (int i = 0; i < num; i++)
+		bool isLevelZero = ((currentLv != 0) ? false : true);
+		for (int i = 0; i < shownCount; i++)
 		{
 			BasePackInfo basePackInfo = (BasePackInfo)equipBaseProperty[i];
-			string text = UtilTools.StringBuilder(TextManager.GetUIString(basePackInfo.ValueName), TextManager.GetUIString("Colon"));
+			string propName = UtilTools.StringBuilder(TextManager.GetUIString(basePackInfo.ValueName), TextManager.GetUIString("Colon"));
 			string valueNum = basePackInfo.ValueNum;
-			int num2 = 0;
-			if (!flag)
+			int curIncrement = 0;
+			if (!isLevelZero)
 			{
 				// The loop stops at the first stat with no current or next increment, so fewer
 				// than three lines can show even when the base list has more.
@@ -399,46 +399,46 @@ public partial class CharacterMainPanel : PanelLogic
 				{
 					break;
 				}
-				BasePackInfo basePackInfo2 = (BasePackInfo)equipStrengthenIncrementByLv[i];
-				num2 = UtilTools.IntParse(basePackInfo2.ValueNum);
+				BasePackInfo curIncrementInfo = (BasePackInfo)equipStrengthenIncrementByLv[i];
+				curIncrement = UtilTools.IntParse(curIncrementInfo.ValueNum);
 			}
-			if (i >= equipStrengthenIncrementByLv2.Count)
+			if (i >= equipStrengthenIncrementByNextLv.Count)
 			{
 				break;
 			}
-			BasePackInfo basePackInfo3 = (BasePackInfo)equipStrengthenIncrementByLv2[i];
-			int num3 = UtilTools.IntParse(basePackInfo3.ValueNum);
-			string text2 = string.Empty;
-			string text3 = string.Empty;
+			BasePackInfo nextIncrementInfo = (BasePackInfo)equipStrengthenIncrementByNextLv[i];
+			int nextIncrement = UtilTools.IntParse(nextIncrementInfo.ValueNum);
+			string curValue = string.Empty;
+			string nextValue = string.Empty;
 			if (basePackInfo.ValueName.Equals("Attack"))
 			{
-				string[] array = valueNum.Split('~');
-				if (array.Length == 2)
+				string[] range = valueNum.Split('~');
+				if (range.Length == 2)
 				{
 					// An "Attack" base value is a "min~max" range and the same flat increment is
 					// added to both ends; for example "10~20" with an increment of 5 shows as
 					// "15-25". A value without exactly two parts leaves both texts empty.
-					int num4 = UtilTools.IntParse(array[0]) + num2;
-					int num5 = UtilTools.IntParse(array[1]) + num2;
-					text2 = UtilTools.StringBuilder(num4.ToString(), "-", num5.ToString());
-					int num6 = UtilTools.IntParse(array[0]) + num3;
-					int num7 = UtilTools.IntParse(array[1]) + num3;
-					text3 = UtilTools.StringBuilder(num6.ToString(), "-", num7.ToString());
+					int curMin = UtilTools.IntParse(range[0]) + curIncrement;
+					int curMax = UtilTools.IntParse(range[1]) + curIncrement;
+					curValue = UtilTools.StringBuilder(curMin.ToString(), "-", curMax.ToString());
+					int nextMin = UtilTools.IntParse(range[0]) + nextIncrement;
+					int nextMax = UtilTools.IntParse(range[1]) + nextIncrement;
+					nextValue = UtilTools.StringBuilder(nextMin.ToString(), "-", nextMax.ToString());
 				}
 			}
 			else
 			{
-				int num8 = UtilTools.IntParse(valueNum) + num2;
-				text2 = num8.ToString();
-				int num9 = UtilTools.IntParse(valueNum) + num3;
-				text3 = num9.ToString();
+				int curTotal = UtilTools.IntParse(valueNum) + curIncrement;
+				curValue = curTotal.ToString();
+				int nextTotal = UtilTools.IntParse(valueNum) + nextIncrement;
+				nextValue = nextTotal.ToString();
 			}
 			if (isMaxLv)
 			{
-				text3 = string.Empty;
+				nextValue = string.Empty;
 			}
 			// Every pass writes the same labels, so only the last stat shown stays on screen.
-			SetPropSlotContent(text, text2, text3);
+			SetPropSlotContent(propName, curValue, nextValue);
 		}
 	}
 
@@ -501,8 +501,8 @@ public partial class CharacterMainPanel : PanelLogic
 
 	private void StrengthenRequest(int nStrengthenType)
 	{
-		int num = 0;
-		ObjectManager.GetRoleDataObj().QueryPropInt("Level", ref num);
+		int roleLevel = 0;
+		ObjectManager.GetRoleDataObj().QueryPropInt("Level", ref roleLevel);
 		int equipBoxLvByIndex = Instance.Get<RoleEquipmentInfo>().GetEquipBoxLvByIndex(_mSelectedEquipIndex);
 		EquipItemInfo equipItemInfo = TemplateManager.GetTemplateData<EquipClientData>().GetEquipItemInfo(m_packItemInfo.itemInfo.strID);
 		if (equipItemInfo != null)
@@ -512,7 +512,7 @@ public partial class CharacterMainPanel : PanelLogic
 				// For wings the strengthen level must stay below the role level; other equipment
 				// is checked against the level config table. A failed check returns without a
 				// message.
-				if (equipBoxLvByIndex >= num)
+				if (equipBoxLvByIndex >= roleLevel)
 				{
 					return;
 				}
@@ -608,18 +608,18 @@ public partial class CharacterMainPanel : PanelLogic
 			return;
 		}
 		root.SetActive(value: true);
-		Text text = root.FindChild<Text>("Name");
-		Text text2 = root.FindChild<Text>("Title");
-		Text text3 = root.FindChild<Text>("State");
-		GameObject gameObject = root.FindChild("Props");
-		int childCount = gameObject.transform.childCount;
+		Text nameText = root.FindChild<Text>("Name");
+		Text titleText = root.FindChild<Text>("Title");
+		Text stateText = root.FindChild<Text>("State");
+		GameObject propsRoot = root.FindChild("Props");
+		int childCount = propsRoot.transform.childCount;
 		// Destroy only takes effect at the end of the frame, so the old children still exist while
 		// this loop runs and the count stays steady.
 		for (int i = 0; i < childCount; i++)
 		{
-			UnityEngine.Object.Destroy(gameObject.transform.GetChild(i).gameObject);
+			UnityEngine.Object.Destroy(propsRoot.transform.GetChild(i).gameObject);
 		}
-		int num = 0;
+		int reachedCount = 0;
 		// Counts the equip slots 1 to 8 whose strengthen level reaches the suit's lower level;
 		// this is the progress shown for both the current and the next suit.
 		for (int j = 1; j < 9; j++)
@@ -627,34 +627,34 @@ public partial class CharacterMainPanel : PanelLogic
 			int equipBoxLvByIndex = Instance.Get<RoleEquipmentInfo>().GetEquipBoxLvByIndex(j);
 			if (equipBoxLvByIndex >= suitTpl.StrLowerLvl)
 			{
-				num++;
+				reachedCount++;
 			}
 		}
 		if (next)
 		{
-			text.text = string.Format(TextManager.GetUIString("StrengthenPanel_NextSuitTitle"));
-			text3.text = string.Format(TextManager.GetUIString("StrengthenPanel_SuitN"), num);
+			nameText.text = string.Format(TextManager.GetUIString("StrengthenPanel_NextSuitTitle"));
+			stateText.text = string.Format(TextManager.GetUIString("StrengthenPanel_SuitN"), reachedCount);
 		}
 		else
 		{
-			text.text = string.Format(TextManager.GetUIString("StrengthenPanel_SuitTitle"));
-			text3.text = string.Format(TextManager.GetUIString("StrengthenPanel_SuitY"), num);
+			nameText.text = string.Format(TextManager.GetUIString("StrengthenPanel_SuitTitle"));
+			stateText.text = string.Format(TextManager.GetUIString("StrengthenPanel_SuitY"), reachedCount);
 		}
-		text2.text = string.Format(TextManager.GetUIString("StrengthenPanel_SuitLvTilte"), suitTpl.StrLowerLvl);
+		titleText.text = string.Format(TextManager.GetUIString("StrengthenPanel_SuitLvTilte"), suitTpl.StrLowerLvl);
 		List<object> equipSuitBaseProperty = UtilsProp.GetEquipSuitBaseProperty(suitTpl.StrActivePkg);
 		for (int k = 0; k < equipSuitBaseProperty.Count; k++)
 		{
 			BasePackInfo basePackInfo = equipSuitBaseProperty[k] as BasePackInfo;
-			GameObject gameObject2 = UnityEngine.Object.Instantiate(lblSuitProp.gameObject);
-			gameObject2.transform.AttachTo(gameObject.transform, toZero: true);
-			gameObject2.SetActive(value: true);
+			GameObject propLabel = UnityEngine.Object.Instantiate(lblSuitProp.gameObject);
+			propLabel.transform.AttachTo(propsRoot.transform, toZero: true);
+			propLabel.SetActive(value: true);
 			if (next)
 			{
-				gameObject2.GetComponent<Text>().text = LabelTool.EquipWhiteGreyString(UtilTools.StringBuilder(TextManager.GetUIString(basePackInfo.ValueName), "+", basePackInfo.ValueNum));
+				propLabel.GetComponent<Text>().text = LabelTool.EquipWhiteGreyString(UtilTools.StringBuilder(TextManager.GetUIString(basePackInfo.ValueName), "+", basePackInfo.ValueNum));
 			}
 			else
 			{
-				gameObject2.GetComponent<Text>().text = LabelTool.EquipWhiteString(UtilTools.StringBuilder(TextManager.GetUIString(basePackInfo.ValueName), "+", basePackInfo.ValueNum));
+				propLabel.GetComponent<Text>().text = LabelTool.EquipWhiteString(UtilTools.StringBuilder(TextManager.GetUIString(basePackInfo.ValueName), "+", basePackInfo.ValueNum));
 			}
 		}
 	}
