@@ -343,8 +343,8 @@ public partial class CRoleObject : CGameObject
         // The on and off times are sent as 32-bit values and widened to long.
         long onTime = args.GetInt32(index++);
         long offTime = args.GetInt32(index++);
-        int num = args.GetInt32(index++);
-        for (int i = 0; i < num; i++)
+        int subItemCount = args.GetInt32(index++);
+        for (int i = 0; i < subItemCount; i++)
         {
             MessageDefine.ActivitySubItem subitem = new MessageDefine.ActivitySubItem();
             subitem.level = args.GetInt32(index++);
@@ -381,8 +381,8 @@ public partial class CRoleObject : CGameObject
 
     public void OnMsgReceivePickWelfareCardBack(Galletro.Client.Core.Util.VarList args, int index)
     {
-        int num = args.GetInt32(index++);
-        switch ((MessageDefine.EmPickWelfareResult)num)
+        int pickResult = args.GetInt32(index++);
+        switch ((MessageDefine.EmPickWelfareResult)pickResult)
         {
             case MessageDefine.EmPickWelfareResult.EM_PICK_WELFARE_RESULT_SUCCEED:
                 SystemText.ShowMsgTips("TextPickCardSucceed", PromptType.Style.OK);
@@ -1041,11 +1041,11 @@ public partial class CRoleObject : CGameObject
     /// <returns>技能信息</returns>
     public Skill GetSkillInfo(string skillID)
     {
-        foreach (Skill temp in currentData.skills)
+        foreach (Skill skill in currentData.skills)
         {
-            if (skillID.Equals(temp.oldSkillID))
+            if (skillID.Equals(skill.oldSkillID))
             {
-                return temp;
+                return skill;
             }
         }
 
