@@ -113,10 +113,10 @@ public class CampManager
 
         for (int i = 0, rowCount = table.GetRowCount(); i < rowCount; i++)
         {
-            string StrTemp = string.Empty;
-            table.GetWideStr(i, 1, ref StrTemp);
-            if (!string.IsNullOrEmpty(StrTemp))
-                if (StrTemp == obj2.Name)
+            string memberName = string.Empty;
+            table.GetWideStr(i, 1, ref memberName);
+            if (!string.IsNullOrEmpty(memberName))
+                if (memberName == obj2.Name)
                     return true;
         }
         return false;
