@@ -647,13 +647,13 @@ public class CGameObject :
     {
         if (null != mDynamicUnit)
         {
-            string temp = string.Empty;
-            mDataObject.QueryPropString("Weapon", ref temp);
+            string weaponId = string.Empty;
+            mDataObject.QueryPropString("Weapon", ref weaponId);
             // The fashion is reloaded only when the weapon id actually differs, to avoid
             // rebuilding the model on repeated identical pushes.
-            if (temp != weaponIdForFashion)
+            if (weaponId != weaponIdForFashion)
             {
-                weaponIdForFashion = temp;
+                weaponIdForFashion = weaponId;
                 ModelLoader.LoadFashion(mDynamicUnit.ins, this, mDataObject);
             }
         }
@@ -663,12 +663,12 @@ public class CGameObject :
     {
         if (null != mDynamicUnit)
         {
-            string temp = string.Empty;
-            mDataObject.QueryPropString("Cloth", ref temp);
+            string clothId = string.Empty;
+            mDataObject.QueryPropString("Cloth", ref clothId);
             // Same rule as the weapon: the fashion is reloaded only when the cloth id changes.
-            if (temp != bodyIdForFashion)
+            if (clothId != bodyIdForFashion)
             {
-                bodyIdForFashion = temp;
+                bodyIdForFashion = clothId;
                 ModelLoader.LoadFashion(mDynamicUnit.ins, this, mDataObject);
             }
         }
@@ -1111,14 +1111,14 @@ public class CGameObject :
 
     public void OnPropChangeSkinChange(string strPropName)
     {
-        int temp = 0;
-        mDataObject.QueryPropInt("ChangeSkin", ref temp);
+        int changeSkin = 0;
+        mDataObject.QueryPropInt("ChangeSkin", ref changeSkin);
         
-        if (temp == 0)
+        if (changeSkin == 0)
         {
             ModelLoader.LoadModel(mDynamicUnit.ins, this, mDataObject);
         }
-        else if (temp == 1)
+        else if (changeSkin == 1)
         {
             this.DeleteObjModel();
             // Switching to the changed skin deletes the current model and plays a transform effect
@@ -2250,10 +2250,10 @@ public class CGameObject :
         if (mFBX != null)
         {
             CharacterCombineCustom.RoleTypeForCombine roleTp = CharacterCombineCustom.RoleTypeForCombine.MainRole;
-            bool flag = false;
+            bool combine = false;
             if (miType == OBJECT_TYPES_ENUM.TYPE_PLAYER)
             {
-                flag = true;
+                combine = true;
                 if (this is CPlayerObject)
                 {
                     roleTp = CharacterCombineCustom.RoleTypeForCombine.Other;
@@ -2267,13 +2267,13 @@ public class CGameObject :
             {
                 if (CNpcObject.bBattleNpc(this) || CNpcObject.bPuppetNpc(this) || CNpcObject.bPrisonerNpc(this) || CNpcObject.bCustomNpc(this))
                 {
-                    flag = true;
+                    combine = true;
                     roleTp = CharacterCombineCustom.RoleTypeForCombine.Other;
                 }
             }
             // Only players and battle, puppet, prisoner or custom NPCs are combined; other objects
             // keep their separate meshes.
-            if (flag)
+            if (combine)
             {
                 char_combine_custom = mFBX.GetComponent<CharacterCombineCustom>();
                 if (char_combine_custom == null)
@@ -3493,8 +3493,8 @@ public class CGameObject :
         int appearance = 0;
         mDataObject.QueryPropInt("Appearance", ref appearance);
 
-        string temp = string.Empty;
-        mDataObject.QueryPropString("SoulWeapon", ref temp);
+        string soulWeaponEffect = string.Empty;
+        mDataObject.QueryPropString("SoulWeapon", ref soulWeaponEffect);
         
         // The previous weapon effect is destroyed before the new one loads, so at most one exists
         // per part.
@@ -3505,7 +3505,7 @@ public class CGameObject :
         }
 
         {
-            Instance.Get<EffectControl>().PlayAttachPointEffect(temp, mFBX.transform, AttachmentPoint.Slot.None, (GameObject o) =>
+            Instance.Get<EffectControl>().PlayAttachPointEffect(soulWeaponEffect, mFBX.transform, AttachmentPoint.Slot.None, (GameObject o) =>
                 {
                     enchantEffDic[EnchantEffPart.Weapon] = o;
                     if (this is CRoleObject)
@@ -3526,8 +3526,8 @@ public class CGameObject :
         int appearance = 0;
         mDataObject.QueryPropInt("Appearance", ref appearance);
 
-        string temp = string.Empty;
-        mDataObject.QueryPropString("SoulCloth", ref temp);
+        string soulClothEffect = string.Empty;
+        mDataObject.QueryPropString("SoulCloth", ref soulClothEffect);
         
         if (enchantEffDic.ContainsKey(EnchantEffPart.LeftCloth))
         {
@@ -3541,7 +3541,7 @@ public class CGameObject :
         }
 
         {
-            Instance.Get<EffectControl>().PlayAttachPointEffect(temp, mFBX.transform, AttachmentPoint.Slot.LeftShoulders, (GameObject o) =>
+            Instance.Get<EffectControl>().PlayAttachPointEffect(soulClothEffect, mFBX.transform, AttachmentPoint.Slot.LeftShoulders, (GameObject o) =>
                 {
                     enchantEffDic[EnchantEffPart.LeftCloth] = o;
                     if (this is CRoleObject)
@@ -3549,7 +3549,7 @@ public class CGameObject :
                         Extensions.SetLayerRecursively(enchantEffDic[EnchantEffPart.LeftCloth], GameLayer.Layer_Player, false);
                     }
                 }, this);
-            Instance.Get<EffectControl>().PlayAttachPointEffect(temp, mFBX.transform, AttachmentPoint.Slot.RightShoulders, (GameObject o) =>
+            Instance.Get<EffectControl>().PlayAttachPointEffect(soulClothEffect, mFBX.transform, AttachmentPoint.Slot.RightShoulders, (GameObject o) =>
                 {
                     enchantEffDic[EnchantEffPart.RightCloth] = o;
                     if (this is CRoleObject)
