@@ -40,18 +40,18 @@ public partial class PlayerMainPanel : PanelLogic
 
     public void CheckAltarBtn(string btnName, string strId)
     {
-        CGameObject tempRole;
-        if (ObjectManager.mObjects.TryGetValue(strId, out tempRole))
+        CGameObject altarObj;
+        if (ObjectManager.mObjects.TryGetValue(strId, out altarObj))
         {
-            if (tempRole is CNpcObject)
+            if (altarObj is CNpcObject)
             {
-                var altarNPC = (CNpcObject)tempRole;
-                int flag = 0;
-                altarNPC.mDataObject.QueryPropInt("Nation", ref flag);
+                var altarNPC = (CNpcObject)altarObj;
+                int altarNation = 0;
+                altarNPC.mDataObject.QueryPropInt("Nation", ref altarNation);
                 GameObject go;
                 // The button shows only for an altar of the player's own nation. An id not in the
                 // object table, or a non-NPC object, leaves the button as it was.
-                if (flag == ObjectManager.mRole.Nation && npcBtns.TryGetValue(btnName, out go))
+                if (altarNation == ObjectManager.mRole.Nation && npcBtns.TryGetValue(btnName, out go))
                 {
                     go.SetActive(true);
                     BindButton(go.GetComponentInChildren<Button>(), delegate() { UseAltar(altarNPC.mstrIdent); }, ButtonAniType.shake);
@@ -102,11 +102,11 @@ public partial class PlayerMainPanel : PanelLogic
         if (go != null)
         {
             curSaveNpc = go as CNpcObject;
-            int flag = 0;
+            int isRescuing = 0;
             // A nonzero IsRescueing flag means the prisoner is already being rescued, so no
             // request is sent.
-            curSaveNpc.mDataObject.QueryPropInt("IsRescueing", ref flag);
-            if (flag == 0)
+            curSaveNpc.mDataObject.QueryPropInt("IsRescueing", ref isRescuing);
+            if (isRescuing == 0)
             {
                 GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_STATE_BANQUET, 2, WideStr.Make(curSaveNpc.Name));
             }
@@ -194,14 +194,14 @@ public partial class PlayerMainPanel : PanelLogic
         }
     }
 
-    public void SetWelfarePMPState(bool b)
+    public void SetWelfarePMPState(bool visible)
     {
         if (rightTopBtnContainer != null)
-            rightTopBtnContainer.SetActive(b);
+            rightTopBtnContainer.SetActive(visible);
         if (hideTopBtn != null)
-            hideTopBtn.gameObject.SetActive(b);
+            hideTopBtn.gameObject.SetActive(visible);
         if (welfareTimeDown != null)
-            welfareTimeDown.SetActive(!b);
+            welfareTimeDown.SetActive(!visible);
     }
 
     public void OnEnterTimeLimitScene()
@@ -305,12 +305,12 @@ public partial class PlayerMainPanel : PanelLogic
 
     private void KillMonsterNumCallBack(params object[] args)
     {
-        int num = (int) args[0];
+        int killCount = (int) args[0];
         killMonsterNum.text =
             string.Format(TextManager.GetUIString("KillMonsterNum"),
-                UtilTools.StringBuilder((num > GameConfigManager.GetIntVal("KillMonsterMaxNum")
+                UtilTools.StringBuilder((killCount > GameConfigManager.GetIntVal("KillMonsterMaxNum")
                     ? GameConfigManager.GetIntVal("KillMonsterMaxNum")
-                    : num),
+                    : killCount),
                     "/", GameConfigManager.GetIntVal("KillMonsterMaxNum")));
     }
 
@@ -393,11 +393,11 @@ public partial class PlayerMainPanel : PanelLogic
                     TextManager.GetNameString(infos[i].Name));
                 // The element is copied to a local so each button's delegate keeps its own boss
                 // instead of sharing the loop variable.
-                BossClient temp = infos[i];
+                BossClient boss = infos[i];
                 BindButton(btn, delegate 
                     {
                         HangUpManager.CloseHangup();
-                        FindRoadTool.FindPath(temp.SceneID.ToString(), temp.bossPos, 2,
+                        FindRoadTool.FindPath(boss.SceneID.ToString(), boss.bossPos, 2,
                         () =>
                         {
                             HangUpManager.SetHangUp();
@@ -623,9 +623,9 @@ public partial class PlayerMainPanel : PanelLogic
         GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_BOSS_INVADE, 0);
     }
 
-    public void ShowBossAwardBtn(bool flag)
+    public void ShowBossAwardBtn(bool visible)
     {
-        bossAwardBtn.gameObject.SetActive(flag);
+        bossAwardBtn.gameObject.SetActive(visible);
     }
 
     public void EnterBossInvadeScene()
@@ -721,12 +721,12 @@ public partial class PlayerMainPanel : PanelLogic
         var tmpStageDatas = TemplateManager.GetTemplateData<BossInvadeStageData>();
         for (int i = 0; i < tmpStageDatas.GetAll().Length; i++)
         {
-            var tmp = tmpStageDatas.GetAll()[i];
+            var stage = tmpStageDatas.GetAll()[i];
             // Stage ids pack the nation in the tens digit and the stage kind in the units digit.
             // For id 23, the nation is 2 and the kind is 3. Boss stages are left out.
-            if(tmp.ID/10 == startNation && tmp.ID % 10 != (int)MonsterRefreshState.boss)
+            if(stage.ID/10 == startNation && stage.ID % 10 != (int)MonsterRefreshState.boss)
             {
-                stageDatas.Add(tmp);
+                stageDatas.Add(stage);
             }
         }
 
