@@ -51,7 +51,7 @@ public partial class WonderfulActivityPanel : PanelLogic
     System.Action<SnatchTresureTpl> buyFunc;
     bool bInSnatch;
 
-    bool flag;
+    bool anySnatchRedPoint;
 
     void OnInitSnatchPanel()
     {
@@ -497,16 +497,16 @@ public partial class WonderfulActivityPanel : PanelLogic
     }
     void UpdateSnatchRedPoints(List<bool> stateBools)
     {
-        flag = false;
+        anySnatchRedPoint = false;
         for (int i = 0; i < stateBools.Count; i++)
         {
             // stateBools must follow the order of snatchRedList. That list is filled in
             // RefreshSingle in template order, left then right.
             snatchRedList[i].SetActive(stateBools[i]);
-            flag |= stateBools[i];
+            anySnatchRedPoint |= stateBools[i];
         }
         // The tab's red dot is on if any draw button's dot is on.
-        Extensions.FindChild(btnList[100], "redPoint").SetActive(flag);
+        Extensions.FindChild(btnList[100], "redPoint").SetActive(anySnatchRedPoint);
     }
     void ClearSnatchRedPoint()
     {
@@ -1078,7 +1078,7 @@ public partial class WonderfulActivityPanel : PanelLogic
             // The welfare name is comma-separated. Its first part is the text key for the tab
             // label.
             btnText.text = TextManager.GetUIString(item.Value.name.Split(new char[] { ',' })[0]);
-            int temp = item.Value.ID;
+            int welfareId = item.Value.ID;
             string btnName = item.Value.name.Split(new char[] { ',' })[0];
 
             BindButton(btn, () =>
@@ -1090,7 +1090,7 @@ public partial class WonderfulActivityPanel : PanelLogic
                 btnSelect.AttachTo(obj.transform);
                 btnSelect.SetSiblingIndex(1);
                 btnSelect.FindChild<Text>("ActiveText").text = TextManager.GetUIString(btnName);
-                MessageHandler.OnLogicRequestWelfareState(temp);
+                MessageHandler.OnLogicRequestWelfareState(welfareId);
             }, UIBase.ButtonAniType.none);
         }
         if (selectID > 0)
