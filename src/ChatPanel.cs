@@ -522,10 +522,10 @@ public class ChatPanel : PanelLogic
                 // nothing.
                 if (subData.Length == 4)
                 {
-                    string str1 = subData[1];
-                    int str2 = int.Parse(subData[2]);
-                    string str3 = subData[3];
-                    FlowerRankPanel.ShowFlowerSendPanel(str3, str1, str2);
+                    string roleName = subData[1];
+                    int roleSex = int.Parse(subData[2]);
+                    string roleUid = subData[3];
+                    FlowerRankPanel.ShowFlowerSendPanel(roleUid, roleName, roleSex);
                 }
             }
             else if (subData.Length - 1 > 0)
@@ -752,16 +752,16 @@ public class ChatPanel : PanelLogic
     void SendSpeak()
     {
         //处理发送文本
-        string str = gameObject.FindChild<InputField>("AllPanel/Content/Input").text;
+        string inputText = gameObject.FindChild<InputField>("AllPanel/Content/Input").text;
         // Empty speaker text is rejected before filtering, and the panel stays open.
-        if (string.IsNullOrEmpty(str))
+        if (string.IsNullOrEmpty(inputText))
         {
             SystemText.ShowNoneSystemText(TextManager.GetUIString("GuildInfoPanel_Err_WordLess"));
             return;
         }
-        FilterManager.FilterWords(ref str);
+        FilterManager.FilterWords(ref inputText);
 
-        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_CHAT, 6, 0, Galletro.Client.Core.WideStr.Make(str));
+        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_CHAT, 6, 0, Galletro.Client.Core.WideStr.Make(inputText));
         speakerPanel.gameObject.SetActive(false);
         gameObject.FindChild<InputField>("AllPanel/Content/Input").text = string.Empty;
     }
@@ -785,9 +785,9 @@ public class ChatPanel : PanelLogic
     /// <param name="chat"></param>
     public void Add(ChatInfo chat, bool isSingleAdd = false)
     {
-        GameObject b = null;
-        ChatItem c = null;
-        TextPic d = null;
+        GameObject itemGo = null;
+        ChatItem chatItem = null;
+        TextPic itemText = null;
 
         //处理上线系统频道
         if ((ChatModule.CurChatChannel == ChatType.Complex && ChatModule.CheckChannelState((int)chat.type))
@@ -797,53 +797,53 @@ public class ChatPanel : PanelLogic
             //如果预设总数大于64个时清除第一个
             if (mPrefabsList.Count >= 64)
             {
-                c = mPrefabsList[0];
+                chatItem = mPrefabsList[0];
 
-                mPrefabsList.Remove(c);
+                mPrefabsList.Remove(chatItem);
 
-                c.DestroySelf();
+                chatItem.DestroySelf();
             }
 
             //区分左右聊天
             if (chat.IsMainPlayer)
             {
-                b = PoolManagerUtils.PopPrefab(PoolManagerUtils.PoolKey.Prefab_RightChatItemU);
+                itemGo = PoolManagerUtils.PopPrefab(PoolManagerUtils.PoolKey.Prefab_RightChatItemU);
 
-                c = b.GetComponent<RightChatItemU>();
+                chatItem = itemGo.GetComponent<RightChatItemU>();
 
                 // Only text containing "<url" gets the link click handler. Plain messages skip the
                 // lookup of the text component.
                 if (chat.text.Contains("<url"))
                 {
-                    d = b.transform.Find("Content/RealContent/Text").GetComponent<TextPic>();
-                    d.onHrefClick.AddListener(OnClickChatItemUrl);
+                    itemText = itemGo.transform.Find("Content/RealContent/Text").GetComponent<TextPic>();
+                    itemText.onHrefClick.AddListener(OnClickChatItemUrl);
                 }
 
             }
             else
             {
-                b = PoolManagerUtils.PopPrefab(PoolManagerUtils.PoolKey.Prefab_LeftChatItemU);
+                itemGo = PoolManagerUtils.PopPrefab(PoolManagerUtils.PoolKey.Prefab_LeftChatItemU);
 
-                c = b.GetComponent<LeftChatItem>();
+                chatItem = itemGo.GetComponent<LeftChatItem>();
 
                 if (chat.text.Contains("<url"))
                 {
-                    d = b.transform.Find("Content/RealContent/Text").GetComponent<TextPic>();
-                    d.onHrefClick.AddListener(OnClickChatItemUrl);
+                    itemText = itemGo.transform.Find("Content/RealContent/Text").GetComponent<TextPic>();
+                    itemText.onHrefClick.AddListener(OnClickChatItemUrl);
                 }
             }
 
             // Items come from a pool, so they are reattached and activated, and then Init runs
             // before SetContent for every use.
-            b.transform.AttachTo(chatItemParent);
+            itemGo.transform.AttachTo(chatItemParent);
 
-            b.SetActive(true);
+            itemGo.SetActive(true);
 
-            c.Init();
+            chatItem.Init();
 
-            c.SetContent(chat);
+            chatItem.SetContent(chat);
 
-            mPrefabsList.Add(c);
+            mPrefabsList.Add(chatItem);
         }
     }
 
@@ -855,15 +855,15 @@ public class ChatPanel : PanelLogic
         // The left and right items in the scene act as templates for the two pools, one for the
         // player's own messages (right) and one for others (left). The pools are destroyed in
         // OnClose.
-        Transform obj = gameObject.FindChild<Transform>("ChatItem", chatItemParent.transform.parent.gameObject);
+        Transform chatItemRoot = gameObject.FindChild<Transform>("ChatItem", chatItemParent.transform.parent.gameObject);
 
-        GameObject itemLeft = obj.gameObject.FindChild("LeftChatItem").gameObject;
+        GameObject itemLeft = chatItemRoot.gameObject.FindChild("LeftChatItem").gameObject;
         
         itemLeft.AddComponent<LeftChatItem>();
 
         PoolManagerUtils.CreatePrefabPool(PoolManagerUtils.PoolKey.Prefab_LeftChatItemU, itemLeft);
 
-        GameObject itemRight = obj.gameObject.FindChild("RightChatItem").gameObject;
+        GameObject itemRight = chatItemRoot.gameObject.FindChild("RightChatItem").gameObject;
 
         itemRight.AddComponent<RightChatItemU>();
 
@@ -1026,17 +1026,17 @@ public class ChatPanel : PanelLogic
     /// </summary>
     public void ReLocationContent()
     {
-        RectTransform t = chatItemParent.GetComponent<RectTransform>();
+        RectTransform contentRect = chatItemParent.GetComponent<RectTransform>();
 
         // Content 360 high or less fits without scrolling, so its position is left alone.
-        if (t.sizeDelta.y <= 360)
+        if (contentRect.sizeDelta.y <= 360)
         {
             return;
         }
 
         // Moves the content so its bottom lines up with the view. For example, content 900 high in
         // a 360-high view is placed at y = 540.
-        t.anchoredPosition = new Vector2(t.anchoredPosition.x, t.sizeDelta.y - scrollRectHeight);
+        contentRect.anchoredPosition = new Vector2(contentRect.anchoredPosition.x, contentRect.sizeDelta.y - scrollRectHeight);
     }
 
     /// <summary>
@@ -1126,10 +1126,10 @@ public class ChatPanel : PanelLogic
     /// <summary>
     /// 聊天内容输入框值发生改变时
     /// </summary>
-    /// <param name="str"></param>
-    void OnInputValueChanged(string str)
+    /// <param name="inputText"></param>
+    void OnInputValueChanged(string inputText)
     {
-        ChatModule.CurInputContent = str;
+        ChatModule.CurInputContent = inputText;
     }
 
     /// <summary>
