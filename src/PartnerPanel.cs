@@ -1083,11 +1083,11 @@ public class PartnerPanel : PanelLogic
         RefreshTabsRedPoint();
     }
 
-    private void UpdateHelpBtnRP(bool b)
+    private void UpdateHelpBtnRP(bool visible)
     {
         if (helpRP != null)
         {
-            helpRP.SetActive(b);
+            helpRP.SetActive(visible);
         }
     }
 
@@ -1110,7 +1110,7 @@ public class PartnerPanel : PanelLogic
         RefreshTabsRedPoint();
     }
 
-    private void UpdateVipVisitRedPoint(bool b)
+    private void UpdateVipVisitRedPoint(bool visible)
     {
         UpdatePartnerItemRedPoint();
         RefreshTabsRedPoint();
