@@ -113,9 +113,9 @@ public partial class CRoleObject : CGameObject
             wantedItemList = new List<MessageDefine.WantedItemData>();
         }
 
-        int num = args.GetInt32(index++, 0);
+        int wantedCount = args.GetInt32(index++, 0);
         int i = index;
-        for (int j = 0; j < num; j++)
+        for (int j = 0; j < wantedCount; j++)
         {
             MessageDefine.WantedItemData itemData = new MessageDefine.WantedItemData();
             itemData.uID = args.GetString(i++, string.Empty);
@@ -523,7 +523,7 @@ public partial class CRoleObject : CGameObject
         wishAwardItemPool.Clear();
         for (int i = 0; i < wishAwardItemNum; i++)
         {
-            WishAwardItemInfo temp = new WishAwardItemInfo();
+            WishAwardItemInfo awardInfo = new WishAwardItemInfo();
 
             // Each entry is three args: an "itemId:num" string, a level and a pool index. A string
             // without exactly one colon leaves itemId null and num 0. A non-numeric count makes
@@ -532,14 +532,14 @@ public partial class CRoleObject : CGameObject
             string[] itemparam = itemstr.Split(':');
             if (itemparam != null && itemparam.Length == 2)
             {
-                temp.itemId = itemparam[0];
-                temp.num = int.Parse(itemparam[1]);
+                awardInfo.itemId = itemparam[0];
+                awardInfo.num = int.Parse(itemparam[1]);
             }
 
-            temp.lv = (WishAwardLv)args.GetInt32(index++, 0);
-            temp.index = args.GetInt32(index++, 0);
+            awardInfo.lv = (WishAwardLv)args.GetInt32(index++, 0);
+            awardInfo.index = args.GetInt32(index++, 0);
 
-            wishAwardItemPool.Add(temp);
+            wishAwardItemPool.Add(awardInfo);
         }
 
         if (getWishAwardItemCallback != null)
@@ -864,13 +864,13 @@ public partial class CRoleObject : CGameObject
         ActivityTip data = null;
         // This picks the highest Level among open activities. On equal levels the earliest entry
         // stays. A null result ends the fill loop.
-        foreach (ActivityTip temp in tipdatas)//找到当前等级最高的数据
+        foreach (ActivityTip tip in tipdatas)//找到当前等级最高的数据
         {
-            if (data == null || data.Level < temp.Level)//优先级高的
+            if (data == null || data.Level < tip.Level)//优先级高的
             {
-                if (ObjectManager.mRole.ActivityIsOpen(temp.ActivityID))//对应的活动开启中
+                if (ObjectManager.mRole.ActivityIsOpen(tip.ActivityID))//对应的活动开启中
                 {
-                    data = temp;
+                    data = tip;
                 }
             }
         }
@@ -886,12 +886,12 @@ public partial class CRoleObject : CGameObject
             while (item.MoveNext())
             {
                 KeyValuePair<int, TaskRecordItem> data = item.Current;
-                Task tempTask = TemplateManager.GetTemplateData<TaskData>().GetTemplate(data.Key);
+                Task taskTpl = TemplateManager.GetTemplateData<TaskData>().GetTemplate(data.Key);
                 // Every recorded task whose TransformResource matches is started, not only the
                 // first.
-                if (tempTask.TransformResource.Equals(resID))
+                if (taskTpl.TransformResource.Equals(resID))
                 {
-                    DoTask(tempTask.ID, false);
+                    DoTask(taskTpl.ID, false);
                 }
             }
         }
@@ -938,9 +938,9 @@ public partial class CRoleObject : CGameObject
                 }
                 else
                 {
-                    List<TplTeamType> tempList = new List<TplTeamType>();
-                    tempList.Add(allDate[i]);
-                    dict[allDate[i].Value] = tempList;
+                    List<TplTeamType> teamTypes = new List<TplTeamType>();
+                    teamTypes.Add(allDate[i]);
+                    dict[allDate[i].Value] = teamTypes;
                 }
             }
         }
@@ -1116,7 +1116,7 @@ public partial class CRoleObject : CGameObject
     {
         if (role == null)
             return string.Empty;
-        string temp = string.Empty;
+        string dialogue = string.Empty;
         if (string.IsNullOrEmpty(custemString))
         {
             // Horde text falls back to Content when Content1 is empty. Any other nation uses
@@ -1124,36 +1124,36 @@ public partial class CRoleObject : CGameObject
             switch (role.Nation)//根据阵营选择对话内容
             {
                 case (int)Guide.GuideNation.League://联盟
-                    temp = data.Content;
+                    dialogue = data.Content;
                     break;
                 case (int)Guide.GuideNation.Horde://部落 
-                    temp = data.Content1;
-                    if (string.IsNullOrEmpty(temp))
-                        temp = data.Content;
+                    dialogue = data.Content1;
+                    if (string.IsNullOrEmpty(dialogue))
+                        dialogue = data.Content;
                     break;
                 default:
-                    temp = data.Content;
+                    dialogue = data.Content;
                     break;
             }
         }
         else
-            temp = custemString;
+            dialogue = custemString;
 
         // For sex 1 only the "@" markers are stripped. Any other sex applies every replaceText
         // pair in turn.
         if (role.sex == 1)//男性
-            temp = temp.Replace("@", string.Empty);
+            dialogue = dialogue.Replace("@", string.Empty);
         else
         {
             foreach (var replaceKeyValue in replaceText)
-                temp = temp.Replace(replaceKeyValue.Key, replaceKeyValue.Value);
+                dialogue = dialogue.Replace(replaceKeyValue.Key, replaceKeyValue.Value);
         }
 
         // Square-bracket tags become angle-bracket rich-text tags, so "[b]" renders as "<b>".
-        temp = temp.Replace("[", "<");
-        temp = temp.Replace("]", ">");
+        dialogue = dialogue.Replace("[", "<");
+        dialogue = dialogue.Replace("]", ">");
 
-        return temp;
+        return dialogue;
     }
     #endregion
 
@@ -1208,11 +1208,11 @@ public partial class CRoleObject : CGameObject
     /// </summary>
     public void DoEscortTask()
     {
-        List<TaskRecordItem> temp = taskRecordData.GetTaskList(TaskType.Type.QUEST_TYPE_ESCORT);
-        if (temp.Count > 0)
+        List<TaskRecordItem> escortTasks = taskRecordData.GetTaskList(TaskType.Type.QUEST_TYPE_ESCORT);
+        if (escortTasks.Count > 0)
         {
             // Only the first escort task in the record list is started.
-            DoTask(temp[0].taskNo, false);
+            DoTask(escortTasks[0].taskNo, false);
         }
     }
     public string GetCapitalIcon(MoneyRecordData.CapitalType curCapitalType)
