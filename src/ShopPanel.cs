@@ -665,21 +665,21 @@ public class ShopPanel : PanelLogic
 
         }, UIBase.ButtonAniType.shake);
         BindButton(addNumBtn, delegate {
-            int num = int.Parse(lblBuyNum.text);
+            int buyNum = int.Parse(lblBuyNum.text);
             // The quantity stays within 1 and info.count. The cost is recomputed even when the
             // bound stops the change.
-            if (num < info.count)
+            if (buyNum < info.count)
             {
-                lblBuyNum.text = (num + 1).ToString();
+                lblBuyNum.text = (buyNum + 1).ToString();
             }
             RefreshCost(info.costNomal * int.Parse(this.lblBuyNum.text), myCampital);
             });
         BindButton(subNumBtn, delegate
         {
-            int num = int.Parse(lblBuyNum.text);
-            if (num > 1)
+            int buyNum = int.Parse(lblBuyNum.text);
+            if (buyNum > 1)
             {
-                lblBuyNum.text = (num - 1).ToString();
+                lblBuyNum.text = (buyNum - 1).ToString();
             }
             RefreshCost(info.costNomal * int.Parse(this.lblBuyNum.text), myCampital);
         });
