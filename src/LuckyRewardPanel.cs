@@ -284,21 +284,21 @@ public class LuckyRewardPanel : PanelLogic
             return;
         // The rotation runs from -90 to 0 degrees around Z over tweenTime, alongside the move and
         // the scale.
-        float tempValue = -90f;
-        var tempTran = rewardItems[0].GetComponent<RectTransform>();
+        float angle = -90f;
+        var itemRect = rewardItems[0].GetComponent<RectTransform>();
         // Both anchors are zeroed so the anchored position is measured from the parent's
         // bottom-left, the same frame as the target point.
-        tempTran.anchorMax = Vector2.zero;
-        tempTran.anchorMin = Vector2.zero;
-        tempTran.DOAnchorPos(itemCentrePoint.anchoredPosition, tweenTime);
-        tempTran.transform.DOScale(Vector3.one, tweenTime);
+        itemRect.anchorMax = Vector2.zero;
+        itemRect.anchorMin = Vector2.zero;
+        itemRect.DOAnchorPos(itemCentrePoint.anchoredPosition, tweenTime);
+        itemRect.transform.DOScale(Vector3.one, tweenTime);
         DOTween.To(() =>
         {
-            return tempValue;
-        }, x => tempValue = x , 0, tweenTime)
+            return angle;
+        }, x => angle = x , 0, tweenTime)
             .OnUpdate(() => 
             {
-                tempTran.localEulerAngles = new Vector3(0, 0, tempValue);
+                itemRect.localEulerAngles = new Vector3(0, 0, angle);
             });
     }
 
@@ -315,26 +315,26 @@ public class LuckyRewardPanel : PanelLogic
         if (tenItemPoint == null || index >= tenItemPoint.Count)
             return;
 
-        float tempValue = -90f;
-        var tempTran = rewardItems[index].GetComponent<RectTransform>();
-        tempTran.anchorMax = Vector2.zero;
-        tempTran.anchorMin = Vector2.zero;
+        float angle = -90f;
+        var itemRect = rewardItems[index].GetComponent<RectTransform>();
+        itemRect.anchorMax = Vector2.zero;
+        itemRect.anchorMin = Vector2.zero;
 
         // The next item starts only when this move completes, so items appear one at a time, 0.2 s
         // apart.
-        tempTran.DOAnchorPos(tenItemPoint[index].anchoredPosition, tweenTime).OnComplete(() =>
+        itemRect.DOAnchorPos(tenItemPoint[index].anchoredPosition, tweenTime).OnComplete(() =>
         {
             index++;
             TweenItemTen(index);
         });
-        tempTran.transform.DOScale(Vector3.one, tweenTime);
+        itemRect.transform.DOScale(Vector3.one, tweenTime);
         DOTween.To(() =>
         {
-            return tempValue;
-        }, x => tempValue = x, 0, tweenTime)
+            return angle;
+        }, x => angle = x, 0, tweenTime)
             .OnUpdate(() =>
             {
-                tempTran.localEulerAngles = new Vector3(0, 0, tempValue);
+                itemRect.localEulerAngles = new Vector3(0, 0, angle);
             });
     }
 
@@ -384,10 +384,10 @@ public class LuckyRewardPanel : PanelLogic
     /// </summary>
     /// <param name="moneyType">钱类型</param>
     /// <param name="moneyNum">钱数量</param>
-    /// <param name="num">抽奖次数</param>
-    private void UpdateBuyAgainBtn(MoneyRecordData.CapitalType moneyType, int moneyNum, int num)
+    /// <param name="drawCount">抽奖次数</param>
+    private void UpdateBuyAgainBtn(MoneyRecordData.CapitalType moneyType, int moneyNum, int drawCount)
     {
-        buyAgainTitle.text = TextManager.GetUIString( num > 1 ? "LuckRewardPanel_TenAgain" : "LuckRewardPanel_OneAgain");
+        buyAgainTitle.text = TextManager.GetUIString( drawCount > 1 ? "LuckRewardPanel_TenAgain" : "LuckRewardPanel_OneAgain");
         var sprite = string.Empty;
         var backImage = string.Empty;
         // Currency types other than gold and trade silver leave both sprite names empty.
