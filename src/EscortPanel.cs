@@ -60,7 +60,7 @@ public class EscortPanel : PanelLogic
         this.BindButton("ComposeBtn", ()=>
         {
             int itemtype = GameConfigManager.GetIntVal("EscortItemType");
-            bool flag = false;
+            bool opened = false;
 
             // Opens the compose panel on the first pack item of the configured escort item type
             // that GetRidOfItem reports false for. If none matches, it opens with no preselected
@@ -70,12 +70,12 @@ public class EscortPanel : PanelLogic
                 if (kv.Value.itemInfo.iItemType == itemtype && ObjectManager.mRole.GetRidOfItem(kv.Value) == false)
                 {
                     UIManager.CreatePanel<ComposePanel>(true, kv.Value, false);
-                    flag = true;
+                    opened = true;
                     break;
                 }
             }
 
-            if (!flag)
+            if (!opened)
             {
                 UIManager.CreatePanel<ComposePanel>(true);
             }
