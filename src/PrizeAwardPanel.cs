@@ -126,9 +126,7 @@ public class PrizeAwardPanel : PanelLogic
         //购买奖励
         foreach (var item in buyAwardList)
         {
-            var num = item.Value;
-
-            var itemRes = UIManager.CreateNormalItem(item.Key, num, null, 0, string.Empty, true);
+            var itemRes = UIManager.CreateNormalItem(item.Key, item.Value, null, 0, string.Empty, true);
             itemRes.transform.AttachTo(buyItemPoint, true);
             buyNormalList.Add(itemRes);
         }
@@ -138,13 +136,13 @@ public class PrizeAwardPanel : PanelLogic
         {
             // Each prize entry is "itemId:count". Entries without exactly one colon are skipped,
             // and int.Parse throws if the count is not numeric.
-            string[] temp = str.Split(':');
-            if (temp.Length != 2)
+            string[] idAndCount = str.Split(':');
+            if (idAndCount.Length != 2)
                 continue;
-            var itemInfo = UtilsProp.GetItemInfo(temp[0]);
-            int num = int.Parse(temp[1]);
+            var itemInfo = UtilsProp.GetItemInfo(idAndCount[0]);
+            int count = int.Parse(idAndCount[1]);
 
-            var item = UIManager.CreateNormalItem(itemInfo, num, null, 0, string.Empty, true);
+            var item = UIManager.CreateNormalItem(itemInfo, count, null, 0, string.Empty, true);
             item.transform.AttachTo(awardParent.content, true);
             var itemRect = item.GetComponent<RectTransform>();
             if (itemRect != null)
@@ -182,15 +180,15 @@ public class PrizeAwardPanel : PanelLogic
         if (index >= normalList.Count)
             return;
         // Start angle in degrees, tweened down to 0.
-        float tempValue = 90f;
-        var tempTran = normalList[index].GetComponent<RectTransform>();
-        tempTran.transform.DOScale(Vector3.one, tweenTime).SetEase(Ease.OutBack);
+        float angle = 90f;
+        var itemRect = normalList[index].GetComponent<RectTransform>();
+        itemRect.transform.DOScale(Vector3.one, tweenTime).SetEase(Ease.OutBack);
         // Rotation runs from 90 to 0 degrees alongside the scale tween; its OnComplete starts the
         // next item, so items pop in one at a time, e.g. 5 prizes finish about 0.1 + 5 × 0.3 = 1.6
         // seconds after opening.
-        DOTween.To(() => tempValue, x => tempValue = x, 0f, tweenTime)
+        DOTween.To(() => angle, x => angle = x, 0f, tweenTime)
                             .OnUpdate(() => {
-                                tempTran.localEulerAngles = new Vector3(0, 0, tempValue);
+                                itemRect.localEulerAngles = new Vector3(0, 0, angle);
                             })
                             .OnComplete(() =>
                             {
