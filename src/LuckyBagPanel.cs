@@ -96,13 +96,13 @@ public class LuckyBagPanel : PanelLogic
             // here, so a second reply appends to them.
             foreach(var item in info.awardList)
             {
-                var item1 = PoolManagerUtils.PopPrefab("LuckyBagItem");
-                item1.SetActive(true);
-                var component = item1.GetOrAddComponent<LuckyBagItem>();
-                component.Init();
-                component.Open(info, item);
-                itemList.Add(component);
-                item1.transform.AttachTo(itemParent.transform);
+                var itemGo = PoolManagerUtils.PopPrefab("LuckyBagItem");
+                itemGo.SetActive(true);
+                var bagItem = itemGo.GetOrAddComponent<LuckyBagItem>();
+                bagItem.Init();
+                bagItem.Open(info, item);
+                itemList.Add(bagItem);
+                itemGo.transform.AttachTo(itemParent.transform);
             }
             // The remaining-time text is set only when activity 27 arrives, so it stays at its
             // prefab value until then.
