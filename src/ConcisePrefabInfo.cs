@@ -95,20 +95,20 @@ public class ConcisePrefabInfo : SubPanelLogic
         time = 0;
         // The float gain is cut down to an int, so a gain below 1 counts as zero and hides the
         // label.
-        int num = (int)getConciseProp(attr);
-        if(num > 0)
+        int gain = (int)getConciseProp(attr);
+        if(gain > 0)
         {
             addProp.gameObject.SetActive(true);
             if (panel.critical > 1)
             {
                 addProp.transform.localScale = Vector3.one * 1.2f;
-                addProp.text = "+" + num * panel.critical;
+                addProp.text = "+" + gain * panel.critical;
                 addProp.text = LabelTool.YellowString(addProp.text);
             }
             else
             {
                 addProp.transform.localScale = Vector3.one;
-                addProp.text = "+" + num;
+                addProp.text = "+" + gain;
                 addProp.text = LabelTool.GreenString(addProp.text);
             }
         }
