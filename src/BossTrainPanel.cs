@@ -163,22 +163,22 @@ public class BossTrainPanel : PanelLogic
         // Both options' rewards and costs are read from fixed templates 0 and 1; a missing
         // template throws here.
         copperData = TemplateManager.GetTemplateData<BossInvadeTrainData>().GetTemplate(0);
-        List<PackDataViewBaseItem> list = AwardManager.ActivityToAward(copperData.Reward);
-        for (int i = 0; i < list.Count; i++)
+        List<PackDataViewBaseItem> copperAwards = AwardManager.ActivityToAward(copperData.Reward);
+        for (int i = 0; i < copperAwards.Count; i++)
         {
-            NormalItem item = UIManager.CreateNormalItem(list[i].itemInfo
-                , list[i].StackNumber);
+            NormalItem item = UIManager.CreateNormalItem(copperAwards[i].itemInfo
+                , copperAwards[i].StackNumber);
             item.gameObject.SetActive(true);
             item.transform.AttachTo(copperItems);
             itemList.Add(item.gameObject);
         }
 
         silverData = TemplateManager.GetTemplateData<BossInvadeTrainData>().GetTemplate(1);
-        List<PackDataViewBaseItem> list2 = AwardManager.ActivityToAward(silverData.Reward);
-        for (int i = 0; i < list2.Count; i++)
+        List<PackDataViewBaseItem> silverAwards = AwardManager.ActivityToAward(silverData.Reward);
+        for (int i = 0; i < silverAwards.Count; i++)
         {
-            NormalItem item = UIManager.CreateNormalItem(list2[i].itemInfo
-                , list2[i].StackNumber);
+            NormalItem item = UIManager.CreateNormalItem(silverAwards[i].itemInfo
+                , silverAwards[i].StackNumber);
             item.gameObject.SetActive(true);
             item.transform.AttachTo(silverItems);
             itemList.Add(item.gameObject);
