@@ -106,18 +106,18 @@ public partial class PlayerMainPanel : PanelLogic {
     {
         // One factor scales every screen area and the joystick alike, keeping their relative sizes
         // fixed.
-        float value = UtilTools.GetModiUIScale();
-        LeftTopElem.localScale = new Vector3(value, value, 1f);
-        LeftElem.localScale = new Vector3(value, value, 1f);
-        TopElem.localScale = new Vector3(value, value, 1f);
-        LeftBottomElem.localScale = new Vector3(value, value, 1f);
-        RightTopElem.localScale = new Vector3(value, value, 1f);
-        CenterElem.localScale = new Vector3(value, value, 1f);
+        float uiScale = UtilTools.GetModiUIScale();
+        LeftTopElem.localScale = new Vector3(uiScale, uiScale, 1f);
+        LeftElem.localScale = new Vector3(uiScale, uiScale, 1f);
+        TopElem.localScale = new Vector3(uiScale, uiScale, 1f);
+        LeftBottomElem.localScale = new Vector3(uiScale, uiScale, 1f);
+        RightTopElem.localScale = new Vector3(uiScale, uiScale, 1f);
+        CenterElem.localScale = new Vector3(uiScale, uiScale, 1f);
         // The right-bottom area gets an extra 10 percent, so a factor of 0.9 gives 0.99 here.
-        RightBottomElem.localScale = new Vector3(value * 1.1f, value * 1.1f, 1f);
-        BottomElem.localScale = new Vector3(value, value, 1f);
-        UIManager.m_joystick.transform.localScale = new Vector3(value, value, 1f);
-        this.functionPanel.transform.localScale = new Vector3(value, value, 1f);
+        RightBottomElem.localScale = new Vector3(uiScale * 1.1f, uiScale * 1.1f, 1f);
+        BottomElem.localScale = new Vector3(uiScale, uiScale, 1f);
+        UIManager.m_joystick.transform.localScale = new Vector3(uiScale, uiScale, 1f);
+        this.functionPanel.transform.localScale = new Vector3(uiScale, uiScale, 1f);
     }
 
     #region 血战隔天赛
@@ -755,9 +755,9 @@ public partial class PlayerMainPanel : PanelLogic {
         }
     }
 
-    public void SetLimitGiftBtnState(bool flag)
+    public void SetLimitGiftBtnState(bool visible)
     {
-        limitGiftBtn.gameObject.SetActive(flag);
+        limitGiftBtn.gameObject.SetActive(visible);
     }
 
     #endregion
@@ -860,19 +860,19 @@ public partial class PlayerMainPanel : PanelLogic {
         GameSceneManager.mSceneChanged.RemoveCalls(ExitSecret);
     }
 
-    public void HideOrShowFuncBtnAndTask(bool b)
+    public void HideOrShowFuncBtnAndTask(bool visible)
     {
-        rightTopBtnContainer.SetActive(b);
-        if (b)
+        rightTopBtnContainer.SetActive(visible);
+        if (visible)
         {
             bordScore.SetActive(false);
         }
-        this.taskContainer.SetActive(b);
+        this.taskContainer.SetActive(visible);
         // The root nodes are always turned on whatever the flag, only the listed parts follow it.
         rootNode.gameObject.SetActive(true);
-        this.LeftElem.gameObject.SetActive(b);
+        this.LeftElem.gameObject.SetActive(visible);
         CanShowRideBtn();
-        hideTopBtn.gameObject.SetActive(b);
+        hideTopBtn.gameObject.SetActive(visible);
         root.SetActive(true);
         ClearRoleRedPoint();
     }
