@@ -97,16 +97,16 @@ public class NormalItem : SubPanelLogic
                 itemFrameName = string.Format("pinzhi_0{0}_1", itemFrameName);
 
             /* 编级钻额外处理 */
-            PackDataViewBaseItem tempItem = ObjectManager.mRole.GetItemByUID(param.itemInfo.uniqueId);
+            PackDataViewBaseItem ownedItem = ObjectManager.mRole.GetItemByUID(param.itemInfo.uniqueId);
             // No owned copy means there is no level to show.
-            if(tempItem == null)
+            if(ownedItem == null)
             {
                 bianStoneLv.text = string.Empty;
             }
-            else if(tempItem.itemInfo.itemType == ItemInfoType.BianStone)
+            else if(ownedItem.itemInfo.itemType == ItemInfoType.BianStone)
             {
-                if (tempItem.level > 0)
-                    bianStoneLv.text = UtilTools.StringBuilder("Lv.", tempItem.level);
+                if (ownedItem.level > 0)
+                    bianStoneLv.text = UtilTools.StringBuilder("Lv.", ownedItem.level);
                 else
                     bianStoneLv.text = string.Empty;
             }
