@@ -1105,64 +1105,64 @@ public partial class FriendPanel : PanelLogic
 			_friendItem.InitUI();
 		}
 		// Captured per row, so each button acts on the record shown at bind time.
-		var tempData = friendDatas [index];
+		var record = friendDatas [index];
         switch (currentTab)
         {
             case FriendPanelTab.friend:
-                _friendItem.InitFriendItem(tempData.job, tempData.sex, tempData.name, tempData.level, tempData.power,
-                    tempData.intimacyLevel, tempData.intimacyExp, tempData.online == 1, tempData.lastTime, delegate
+                _friendItem.InitFriendItem(record.job, record.sex, record.name, record.level, record.power,
+                    record.intimacyLevel, record.intimacyExp, record.online == 1, record.lastTime, delegate
                 {
-                    ApplyMore(tempData);
+                    ApplyMore(record);
                 });
                 break;
             case FriendPanelTab.enemy:
-                _friendItem.InitApplyEnemy(tempData.job, tempData.sex, tempData.name, tempData.level, tempData.power, tempData.hatred, delegate
+                _friendItem.InitApplyEnemy(record.job, record.sex, record.name, record.level, record.power, record.hatred, delegate
                 {
-                    EnemyMore(tempData);
+                    EnemyMore(record);
 
                 });
                 break;
             case FriendPanelTab.nearby:
-                _friendItem.InitRecommondFriend(tempData.job, tempData.sex, tempData.name, tempData.level, tempData.power, delegate
+                _friendItem.InitRecommondFriend(record.job, record.sex, record.name, record.level, record.power, delegate
                 {
-                    FriendRecommendMore(tempData);
+                    FriendRecommendMore(record);
                 }, delegate
                 {
-                    OnClickAddFriend(tempData);
+                    OnClickAddFriend(record);
                 });
                 break;
             case FriendPanelTab.blackList:
-                _friendItem.InitBlackList(tempData.job, tempData.sex, tempData.name, delegate
+                _friendItem.InitBlackList(record.job, record.sex, record.name, delegate
                 {
-                    BlackListMore(tempData);
+                    BlackListMore(record);
                 });
                 break;
             case FriendPanelTab.friendApply:
-                _friendItem.InitApplyFriend(tempData.job, tempData.sex, tempData.name, tempData.level, tempData.power, delegate
+                _friendItem.InitApplyFriend(record.job, record.sex, record.name, record.level, record.power, delegate
                 {
-                    ApplyMore2(tempData);
+                    ApplyMore2(record);
                 }, delegate
                 {
-                    OnClickConfirmApply(tempData);
+                    OnClickConfirmApply(record);
                 }, delegate
                 {
-                    OnClickRefuseApply(tempData);
+                    OnClickRefuseApply(record);
                 });
                 break;
             case FriendPanelTab.friendRecommond:
-                _friendItem.InitRecommondFriend(tempData.job, tempData.sex, tempData.name, tempData.level, tempData.power, delegate
+                _friendItem.InitRecommondFriend(record.job, record.sex, record.name, record.level, record.power, delegate
                 {
-                    FriendRecommendMore(tempData);
+                    FriendRecommendMore(record);
                 }, delegate
                 {
-                    OnClickAddFriend(tempData);
+                    OnClickAddFriend(record);
                 });
                 break;
         }
     }
 
 
-    void ApplyMore(FriendRecordItem tempData)
+    void ApplyMore(FriendRecordItem record)
     {
         List<SystemBtnItem> itemlist = new List<SystemBtnItem>();
         itemlist.Add(new SystemBtnItem(TextManager.GetUIString("GuildInfoPanel_MemberSee"), OnClickLookRoleBtn));
@@ -1172,12 +1172,12 @@ public partial class FriendPanel : PanelLogic
         itemlist.Add(new SystemBtnItem(TextManager.GetUIString("FriendPanel_Title_DeleteFriend"), OnClickDeleteFriendBtn));
         itemlist.Add(new SystemBtnItem(TextManager.GetUIString("FriendPanel_Title_BlackList"), OnClickBlackListBtn));
         Information info = null;
-        info = new Information(tempData.name, 0, tempData.level, tempData.guildname, tempData.sex, tempData.job, false);
-        UIManager.CreatePanel<SystemBtnList>(true, itemlist, info, tempData);
+        info = new Information(record.name, 0, record.level, record.guildname, record.sex, record.job, false);
+        UIManager.CreatePanel<SystemBtnList>(true, itemlist, info, record);
     }
 
 
-    void EnemyMore(FriendRecordItem tempData)
+    void EnemyMore(FriendRecordItem record)
     {
         List<SystemBtnItem> itemlist = new List<SystemBtnItem>();
         itemlist.Add(new SystemBtnItem(TextManager.GetUIString("GuildInfoPanel_MemberSee"), OnClickLookRoleBtn));
@@ -1191,18 +1191,18 @@ public partial class FriendPanel : PanelLogic
         itemlist.Add(new SystemBtnItem(TextManager.GetUIString("FriendPanel_Title_Remove"), OnClickDeleteEnemyBtn));
         itemlist.Add(new SystemBtnItem(TextManager.GetUIString("FriendPanel_Title_BlackList"), OnClickBlackListBtn));
         Information info = null;
-        info = new Information(tempData.name, 0, tempData.level, tempData.guildname, tempData.sex, tempData.job, false);
-        UIManager.CreatePanel<SystemBtnList>(true, itemlist, info, tempData);
+        info = new Information(record.name, 0, record.level, record.guildname, record.sex, record.job, false);
+        UIManager.CreatePanel<SystemBtnList>(true, itemlist, info, record);
     }
 
-    void BlackListMore(FriendRecordItem tempData)
+    void BlackListMore(FriendRecordItem record)
     {
         List<SystemBtnItem> itemlist = new List<SystemBtnItem>();
         itemlist.Add(new SystemBtnItem(TextManager.GetUIString("GuildInfoPanel_MemberSee"), OnClickLookRoleBtn));
         itemlist.Add(new SystemBtnItem(TextManager.GetUIString("FriendPanel_Title_Remove"), OnClickDeleteBlackListBtn));
         Information info = null;
-        info = new Information(tempData.name, 0, tempData.level, tempData.guildname, tempData.sex, tempData.job, false);
-        UIManager.CreatePanel<SystemBtnList>(true, itemlist, info, tempData);
+        info = new Information(record.name, 0, record.level, record.guildname, record.sex, record.job, false);
+        UIManager.CreatePanel<SystemBtnList>(true, itemlist, info, record);
     }
 
     void OnClickDeleteBlackListBtn(object data)
@@ -1300,14 +1300,14 @@ public partial class FriendPanel : PanelLogic
         HideSelf(true);
     }
 
-    void ApplyMore2(FriendRecordItem tempData)
+    void ApplyMore2(FriendRecordItem record)
     {
         List<SystemBtnItem> itemlist = new List<SystemBtnItem>();
         itemlist.Add(new SystemBtnItem(TextManager.GetUIString("GuildInfoPanel_MemberSee"), OnClickLookRoleBtn));
         itemlist.Add(new SystemBtnItem(TextManager.GetUIString("GuildInfoPanel_MemberChat"), OnClickChatRoleBtn));
         Information info = null;
-        info = new Information(tempData.name, 0, tempData.level, tempData.guildname, tempData.sex, tempData.job, false);
-        UIManager.CreatePanel<SystemBtnList>(true, itemlist, info, tempData);
+        info = new Information(record.name, 0, record.level, record.guildname, record.sex, record.job, false);
+        UIManager.CreatePanel<SystemBtnList>(true, itemlist, info, record);
     }
 
     void OnClickLookRoleBtn(object data)
@@ -1358,7 +1358,7 @@ public partial class FriendPanel : PanelLogic
         });
     }
 
-    void FriendRecommendMore(FriendRecordItem tempData)
+    void FriendRecommendMore(FriendRecordItem record)
     {
         List<SystemBtnItem> itemlist = new List<SystemBtnItem>();
         itemlist.Add(new SystemBtnItem(TextManager.GetUIString("GuildInfoPanel_MemberSee"), OnClickLookRoleBtn));
@@ -1366,8 +1366,8 @@ public partial class FriendPanel : PanelLogic
         itemlist.Add(new SystemBtnItem(TextManager.GetUIString("FriendPanel_Title_GetTeam"), OnClickGetTeamBtn));
         itemlist.Add(new SystemBtnItem(TextManager.GetUIString("FriendPanel_Title_AddFriend"), OnClickAddFriend));
         Information info = null;
-        info = new Information(tempData.name, 0, tempData.level, tempData.guildname, tempData.sex, tempData.job, false);
-        UIManager.CreatePanel<SystemBtnList>(true, itemlist, info, tempData);
+        info = new Information(record.name, 0, record.level, record.guildname, record.sex, record.job, false);
+        UIManager.CreatePanel<SystemBtnList>(true, itemlist, info, record);
     }
 
     public void OnClickAddFriend(object data)
@@ -1588,8 +1588,8 @@ public partial class FriendPanel : PanelLogic
 		{
 			return;
 		}
-		GiftHistoryRecordItem tempData = giftHistory[index];
-		string strIconName = UtilTools.GetSpriteName (tempData.job, tempData.sex);
+		GiftHistoryRecordItem gift = giftHistory[index];
+		string strIconName = UtilTools.GetSpriteName (gift.job, gift.sex);
 		if (!string.IsNullOrEmpty (strIconName)) 
 		{
 			friendItem.FindChild<UGUISprite> ("HeadIcon").spriteName = strIconName;
@@ -1599,26 +1599,26 @@ public partial class FriendPanel : PanelLogic
 			// On the receive list, the unit text follows the player's own sex; on the send list it
 			// follows the receiver's sex.
 			friendItem.FindChild<Text> ("Desc").text = string.Format(TextManager.GetString ("FriendPanel_Title_ReceiveGiftDesc"), 
-				tempData.name,
-				string.Format(TextManager.GetString (ObjectManager.mRole.sex == 1 ? "FriendPanel_Title_WineCount" : "FriendPanel_Title_FlowerCount"), tempData.count)
+				gift.name,
+				string.Format(TextManager.GetString (ObjectManager.mRole.sex == 1 ? "FriendPanel_Title_WineCount" : "FriendPanel_Title_FlowerCount"), gift.count)
 			);
 		}
 		else
 		{
 			friendItem.FindChild<Text> ("Desc").text = string.Format(TextManager.GetString ("FriendPanel_Title_SendGiftDesc"), 
-				tempData.name,
-				string.Format(TextManager.GetString (tempData.sex == 1 ? "FriendPanel_Title_WineCount" : "FriendPanel_Title_FlowerCount"), tempData.count)
+				gift.name,
+				string.Format(TextManager.GetString (gift.sex == 1 ? "FriendPanel_Title_WineCount" : "FriendPanel_Title_FlowerCount"), gift.count)
 			);
 		}
 		friendItem.FindChild<Text> ("GoOnBtnText").text = TextManager.GetString (selectGiftHistoryType == GiftHistoryType.receive ? "FriendPanel_Title_ReceiveGiftBtn" : "FriendPanel_Title_SendGiftBtn");
-		FriendRecordItem tempItem = null;
+		FriendRecordItem friendEntry = null;
 		// Resending works only while the name is still in the friend record; otherwise the button
 		// shows a tip.
-		if (ObjectManager.mRole.friendRecord.GetAllData ().TryGetValue (tempData.name, out tempItem))
+		if (ObjectManager.mRole.friendRecord.GetAllData ().TryGetValue (gift.name, out friendEntry))
 		{
 			// Rebound on each refresh because pooled rows are reused for different entries.
 			BindButton(friendItem.FindChild<Button>("GoOnBtn"), delegate {
-				SendGift(tempItem);
+				SendGift(friendEntry);
 			}, UIBase.ButtonAniType.none);
 		}
 		else
