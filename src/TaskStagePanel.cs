@@ -162,26 +162,25 @@ public class TaskStagePanel : PanelLogic
             {
                 foreach (var backBaseItem in showItems)
                 {
-                    var tempData = backBaseItem;
                     //刷新边境防线比率
                     if (task.Type == 4)
                     {
                         if (ObjectManager.mRole.isInBorderActivityTime)
                         {
-                            tempData.ratio = 2f; //边疆防线双倍经验奖励
+                            backBaseItem.ratio = 2f; //边疆防线双倍经验奖励
                         }
                         else
                         {
-                            tempData.ratio = 1;
+                            backBaseItem.ratio = 1;
                         }
                     }
 
                     var item = UIManager.LoadCommonUIs<NormalItem>(PoolManagerUtils.PoolKey.Prefab_NormalItem);
                     NormalItem.NormalItemParam param = new NormalItem.NormalItemParam()
                     {
-                        itemInfo = tempData.itemInfo,
-                        num = tempData.StackNumber,
-                        ratio = tempData.ratio,
+                        itemInfo = backBaseItem.itemInfo,
+                        num = backBaseItem.StackNumber,
+                        ratio = backBaseItem.ratio,
                         showTip = true,
                     };
                     item.Open(param);
