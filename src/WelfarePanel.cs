@@ -85,9 +85,9 @@ public class WelfarePanel : PanelLogic
         // 12. Any other argument count opens the first tab with no selection.
         if (showParams.Length == 1)
         {
-            string str = showParams[0] as string;
-            activity = int.Parse(str.Split(':')[0]);
-            selectID = int.Parse(str.Split(':')[1]);
+            string activityAndId = showParams[0] as string;
+            activity = int.Parse(activityAndId.Split(':')[0]);
+            selectID = int.Parse(activityAndId.Split(':')[1]);
         }
 
         // The limited-time tab falls back to the first tab, with a notice, when welfareDic has no
