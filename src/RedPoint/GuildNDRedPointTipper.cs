@@ -48,9 +48,9 @@ namespace RedPoint
             if (args.Length == 0)
                 return;
 
-            int flag = (int) args[0];
+            int donateState = (int) args[0];
             // 如果是可捐献状态
-            if(flag == 1)
+            if(donateState == 1)
             {
                 ForceRefresh();
             }
