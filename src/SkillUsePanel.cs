@@ -161,8 +161,8 @@ public class SkillUsePanel : PanelLogic
             BasePackInfo info = propList[i] as BasePackInfo;
             attrName.text = TextManager.GetUIString(info.ValueName);
 
-            Text num = FindChild<Text>(obj, "attrNum");
-            num.text = info.ValueNum.ToString();
+            Text numText = FindChild<Text>(obj, "attrNum");
+            numText.text = info.ValueNum.ToString();
             Text nextnum = FindChild<Text>(obj, "attrLv");
             // When no row exists for level + 1, the next-level column is hidden.
             TplMeridianLevel data = TemplateManager.GetTemplateData<MeridianLevelData>().GetTemplate(level + 1);
