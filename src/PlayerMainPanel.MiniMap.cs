@@ -287,15 +287,15 @@ public partial class PlayerMainPanel : PanelLogic
         {
             // The rescue target is found through the check position the player is in now, not
             // through activeNpcID.
-            CGameObject gameObject = ObjectManager.FindObject(CheckPosManager.NowEnterCheckPos().NPCstrID);
-            if (gameObject != null)
+            CGameObject prisoner = ObjectManager.FindObject(CheckPosManager.NowEnterCheckPos().NPCstrID);
+            if (prisoner != null)
             {
-                int temp = 0;
-                gameObject.mDataObject.QueryPropInt("Nation", ref temp);
+                int prisonerNation = 0;
+                prisoner.mDataObject.QueryPropInt("Nation", ref prisonerNation);
 
                 // Only prisoners of the player's own nation can be rescued; for any other nation
                 // the button hides, any running tween t is killed and a failure message is shown.
-                if (temp != ObjectManager.mRole.Nation)
+                if (prisonerNation != ObjectManager.mRole.Nation)
                 {
                     npcBtns["Prisoner"].SetActive(false);
                     if (t != null)
@@ -305,7 +305,7 @@ public partial class PlayerMainPanel : PanelLogic
                 }
                 else
                 {
-                    ShowSavePrisonerSlider(gameObject);
+                    ShowSavePrisonerSlider(prisoner);
                 }
 
             }
@@ -439,12 +439,12 @@ public partial class PlayerMainPanel : PanelLogic
 
     public void UpdateNpcBtnsTemp(string name, bool isShow)
     {
-        GameObject gameObject = null;
-        if (npcBtns.TryGetValue(name, out gameObject))
+        GameObject npcBtn = null;
+        if (npcBtns.TryGetValue(name, out npcBtn))
         {
             // Only the first child is toggled, so the outer quick-button object keeps its own
             // active state.
-            gameObject.transform.GetChild(0).gameObject.SetActive(isShow);
+            npcBtn.transform.GetChild(0).gameObject.SetActive(isShow);
         }
     }
     public void HideAllFunction()
@@ -493,20 +493,20 @@ public partial class PlayerMainPanel : PanelLogic
     #endregion
     #endregion
     #region 按钮快捷入口
-    public void SetFastBtnState(string key, bool b)
+    public void SetFastBtnState(string key, bool visible)
     {
         if (npcBtns.ContainsKey(key))
         {
-            npcBtns[key].SetActive(b);
+            npcBtns[key].SetActive(visible);
         }
     }
 
-    public void SetCollectSlider(bool b)
+    public void SetCollectSlider(bool visible)
     {
         // Hiding the collect bar also kills its tween, so an unfinished fill cannot fire its
         // completion callback later.
-        collectSlider.gameObject.SetActive(b);
-        if (!b)
+        collectSlider.gameObject.SetActive(visible);
+        if (!visible)
         {
             collectSlider.DOKill();
         }
@@ -761,8 +761,7 @@ public partial class PlayerMainPanel : PanelLogic
             mRoleImage.gameObject.SetActive(false);
             // With no partner fighting, a partner that can fight now shows the ready state;
             // otherwise the shortest cooldown is shown.
-            var flag = ObjectManager.mRole.HasPartnerCanFight();
-            if (flag)
+            if (ObjectManager.mRole.HasPartnerCanFight())
             {
                 ObjectManager.mRole.UnRegistFightTimeCallBack(RoleTimeDown);
                 mRoleTimeDownText.gameObject.SetActive(false);
