@@ -311,8 +311,8 @@ public class PartnerSlotItem : PartnerItemMask
         }
     }
 
-    public void SetSelect(bool b)
+    public void SetSelect(bool selected)
     {
-        selectGo.SetActive(b);
+        selectGo.SetActive(selected);
     }
 }
