@@ -448,8 +448,8 @@ public class ChatModule
         showList = ChatModule.GetShowList(ChatType.Complex);
         if (showList.Count >= MAXCHATITEMS)
         {
-            ChatInfo tmpInfo = showList[0];
-            showList.Remove(tmpInfo);
+            ChatInfo oldestInfo = showList[0];
+            showList.Remove(oldestInfo);
         }
         if (!showList.Contains(info))
         {
@@ -759,7 +759,7 @@ public class ChatModule
             string strTag = strT.Groups[0].Value;
             int s = strTag.IndexOf('{');
             int e = strTag.IndexOf('}');
-            string oo = string.Empty;
+            string emojiCode = string.Empty;
             string replace = string.Empty;
             // Substring(s+1, e-1) is correct only because the regex match always starts with '{'
             // (s=0). For "{ab}", e=3, so the code is "ab". A tag whose code is not in the list is
@@ -770,9 +770,9 @@ public class ChatModule
             }
             else
             {
-                oo = strTag.Substring(s + 1, e - 1);
+                emojiCode = strTag.Substring(s + 1, e - 1);
                 replace = string.Format(TextManager.GetUIString("ChatFormatExpressionCode"),
-                                        oo, expressSize, expressSize, expressWidth);
+                                        emojiCode, expressSize, expressSize, expressWidth);
             }
             text = text.Replace(strTag, replace);
         }
@@ -859,34 +859,34 @@ public class ChatModule
             }
             FilterManager.FilterWords(ref text);
             //添加链接
-            string temp = string.Empty;
-            string tmpText = string.Empty;
-            int p = 0;
+            string linkedText = string.Empty;
+            string textWithLinks = string.Empty;
+            int linkEnd = 0;
             // Links are substituted in the order they sit in mUrlList, and each search starts just
             // after the previous match. Link text missing from the message is skipped.
             for (int i = 0; i < mUrlList.Count; i++)
             {
-                p = text.IndexOf(mUrlList[i].mText);
-                if (p < 0)
+                linkEnd = text.IndexOf(mUrlList[i].mText);
+                if (linkEnd < 0)
                     continue;
-                p += mUrlList[i].mText.Length;
-                temp = text.Substring(0, p);
-                temp = temp.Replace(mUrlList[i].mText,mUrlList[i].ToString());
-                tmpText += temp;
+                linkEnd += mUrlList[i].mText.Length;
+                linkedText = text.Substring(0, linkEnd);
+                linkedText = linkedText.Replace(mUrlList[i].mText,mUrlList[i].ToString());
+                textWithLinks += linkedText;
                 // When the match reaches the second-to-last character or later, the rest of the
                 // text is dropped, so one trailing character after a link can be lost.
-                if (p + 1 < text.Length)
+                if (linkEnd + 1 < text.Length)
                 {
-                    text = text.Substring(p);
+                    text = text.Substring(linkEnd);
                 }
                 else
                 {
                     text = string.Empty;
                 }
             }
-            tmpText += text;
+            textWithLinks += text;
             mUrlList.Clear();
-            tmpText = tmpText.TrimStart(new char[] { });
+            textWithLinks = textWithLinks.TrimStart(new char[] { });
 			if (CurChatChannel == ChatType.Private)
 			{
 
@@ -894,9 +894,9 @@ public class ChatModule
              {
                 SystemText.ShowNoneSystemText(TextManager.GetSysString("can_not_chatwith_blacklist"), true);
              }
-				else if (string.IsNullOrEmpty(tmpText) == false && string.IsNullOrEmpty(CurSelectRoleName) == false)
+				else if (string.IsNullOrEmpty(textWithLinks) == false && string.IsNullOrEmpty(CurSelectRoleName) == false)
 				{
-						GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_CHAT, new object[] { (int)ChatModule.CurChatChannel, 0, WideStr.Make(tmpText), WideStr.Make(CurSelectRoleName) });
+						GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_CHAT, new object[] { (int)ChatModule.CurChatChannel, 0, WideStr.Make(textWithLinks), WideStr.Make(CurSelectRoleName) });
 						Galletro.Client.Logic.Game game = Instance.Get<Galletro.Client.Logic.Game>();
 						IGameObject obj = game.GetCore().GetCurrentPlayer();
 						string playName = string.Empty;
@@ -913,7 +913,7 @@ public class ChatModule
 						// echoed.
 						if( ObjectManager.mRole!= null )
 						{
-							ChatModule.AddSpeechInfos(ChatModule.CurChatChannel, playName , tmpText, ObjectManager.mRole.mLevel, ObjectManager.mRole.GuildName,vipLv, 0, 0, resource, UtilTools.GetTotleSeconds(), 0, CurSelectRoleName);
+							ChatModule.AddSpeechInfos(ChatModule.CurChatChannel, playName , textWithLinks, ObjectManager.mRole.mLevel, ObjectManager.mRole.GuildName,vipLv, 0, 0, resource, UtilTools.GetTotleSeconds(), 0, CurSelectRoleName);
 						}
 				}
 				else
@@ -925,11 +925,11 @@ public class ChatModule
 			{
 				// The Complex view has no server channel of its own, so messages typed there go
 				// out as World.
-				GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_CHAT, new object[] { (int)ChatType.World, 0, WideStr.Make(tmpText) });
+				GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_CHAT, new object[] { (int)ChatType.World, 0, WideStr.Make(textWithLinks) });
 			}
 			else
 			{
-				GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_CHAT, new object[] { (int)ChatModule.CurChatChannel, 0, WideStr.Make(tmpText)});
+				GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_CHAT, new object[] { (int)ChatModule.CurChatChannel, 0, WideStr.Make(textWithLinks)});
 			}
 			ChatModule.StartSendTimeDown();
 		}
@@ -979,12 +979,12 @@ public class ChatModule
                         {
                             while (true)
                             {
-                                string str = pStreamReader.ReadLine();
-                                if (string.IsNullOrEmpty(str))
+                                string line = pStreamReader.ReadLine();
+                                if (string.IsNullOrEmpty(line))
                                 {
                                     break;
                                 }
-                                GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_GM, WideStr.Make(str.Substring(1)));
+                                GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_GM, WideStr.Make(line.Substring(1)));
                             }
                             pStreamReader.Close();
                         }
@@ -1041,9 +1041,9 @@ public class ChatModule
     {
         // Voice flags sit six slots above the text flags, so channel type t uses slot t for text
         // and slot t+6 for voice. An index outside the array counts as open.
-        int n = voice ? type + 6 : type;
-        if (n >= 0 && n < chatOpenState.Length)
-            return chatOpenState[n];
+        int slot = voice ? type + 6 : type;
+        if (slot >= 0 && slot < chatOpenState.Length)
+            return chatOpenState[slot];
         else
             return true;
     }
@@ -1172,39 +1172,39 @@ public class ChatModule
     }
     public static void OnClickItemOrEquipIUrl(string url)
     {
-        string[] str = url.Split(',');
-        if (UtilTools.IntParse(str[0]) == 1 ||UtilTools.IntParse(str[0]) == 2)
+        string[] urlFields = url.Split(',');
+        if (UtilTools.IntParse(urlFields[0]) == 1 ||UtilTools.IntParse(urlFields[0]) == 2)
         {
-            MessageHandler.OnMsgChatEquipCallBack(str);
+            MessageHandler.OnMsgChatEquipCallBack(urlFields);
         }
     }
     public static void OnClickBianStoneUrl(string url)
     {
-        string[] str = url.Split(',');
+        string[] urlFields = url.Split(',');
         // The fields are type 6, item id, level, experience, then two colon-separated lists that
         // fill the slots keyed 0 and 1. An empty list field leaves its key out of the dictionary.
-        if (str.Length > 5 && UtilTools.IntParse(str[0]) == 6)
+        if (urlFields.Length > 5 && UtilTools.IntParse(urlFields[0]) == 6)
         {
             PackDataViewBaseItem viewItem = new PackDataViewBaseItem();
-            ItemInfo item = UtilsProp.GetItemInfo(str[1],0);
+            ItemInfo item = UtilsProp.GetItemInfo(urlFields[1],0);
             viewItem.itemInfo = item;
-            viewItem.level = UtilTools.IntParse(str[2]);
-            viewItem.bianStoneExp = UtilTools.IntParse(str[3]);
+            viewItem.level = UtilTools.IntParse(urlFields[2]);
+            viewItem.bianStoneExp = UtilTools.IntParse(urlFields[3]);
             Dictionary<int, List<int>> dic = new Dictionary<int, List<int>>();
             string[] subStr = null;
-            if (!string.IsNullOrEmpty(str[4]))
+            if (!string.IsNullOrEmpty(urlFields[4]))
             {
                 dic.Add(0, new List<int>());
-                subStr = str[4].Split(':');
+                subStr = urlFields[4].Split(':');
                 for (int i = 0; i < subStr.Length; i++)
                 {
                     if (!string.IsNullOrEmpty(subStr[i])) dic[0].Add(UtilTools.IntParse(subStr[i]));
                 }
             }
-            if (!string.IsNullOrEmpty(str[5]))
+            if (!string.IsNullOrEmpty(urlFields[5]))
             {
                 dic.Add(1, new List<int>());
-                subStr = str[5].Split(':');
+                subStr = urlFields[5].Split(':');
                 for (int i = 0; i < subStr.Length; i++)
                 {
                     if (!string.IsNullOrEmpty(subStr[i])) dic[1].Add(UtilTools.IntParse(subStr[i]));
@@ -1216,12 +1216,12 @@ public class ChatModule
     }
     public static void OnClickTeamUrl(string url)
     {
-        string[] str = url.Split(',');
-        if (str.Length < 2)
+        string[] urlFields = url.Split(',');
+        if (urlFields.Length < 2)
         {
             return;
         }
-        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_REQUEST, new object[] { 1, WideStr.Make(str[1]) });
+        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_REQUEST, new object[] { 1, WideStr.Make(urlFields[1]) });
     }
     public static void OnClickEsortUrl(string url)
     {
@@ -1269,20 +1269,20 @@ public class ChatModule
     }
     public static void AddUrl(UrlAddWay type,ChatUrl.UrlType urlType, string formatContent, string url, string urlContent, string urlColor = "AA9B9B")
     {
-        ChatUrl tmp = new ChatUrl(urlType, formatContent, urlContent, url, urlColor);
+        ChatUrl chatUrl = new ChatUrl(urlType, formatContent, urlContent, url, urlColor);
         switch (type)
         {
             case UrlAddWay.AddToChatInput:
                 ChatPanel pChat = UIManager.GetPanelScript<ChatPanel>();
                 mUrlList.Clear();
-                mUrlList.Add(tmp);
+                mUrlList.Add(chatUrl);
                 if (pChat != null)
                 {
-                    pChat.AddUrl(tmp);
+                    pChat.AddUrl(chatUrl);
                 }
                 else
                 {
-                    UIManager.CreatePanel<ChatPanel>(true, MessageDefine.ChatOpenType.forUrl, null, tmp);
+                    UIManager.CreatePanel<ChatPanel>(true, MessageDefine.ChatOpenType.forUrl, null, chatUrl);
                 }
                 break;
             case UrlAddWay.SendToServer:
@@ -1298,9 +1298,9 @@ public class ChatModule
                 if (CanSpeek() == true)
                 {
                     // The link is queued before SendMessage so the link loop there can replace
-                    // tmp.mText with its markup. SendMessage clears mUrlList afterwards.
-                    mUrlList.Add(tmp);
-                    ChatModule.SendMessage(tmp.mText);
+                    // chatUrl.mText with its markup. SendMessage clears mUrlList afterwards.
+                    mUrlList.Add(chatUrl);
+                    ChatModule.SendMessage(chatUrl.mText);
                     SystemText.ShowNoneSystemText(TextManager.GetUIString("Team_CallInfoAddSuccess"),true);
                 }
                 else
@@ -1309,7 +1309,7 @@ public class ChatModule
                 }
                 break;
             case UrlAddWay.AddToChatPanel:
-                ChatModule.AddSpeechInfos(ChatType.Country,TextManager.GetUIString("Chat_BtnSystem"),tmp.ToString(),0,string.Empty,0,0,0,string.Empty,0,0);
+                ChatModule.AddSpeechInfos(ChatType.Country,TextManager.GetUIString("Chat_BtnSystem"),chatUrl.ToString(),0,string.Empty,0,0,0,string.Empty,0,0);
                 break;
             default:
                 break;
@@ -1322,9 +1322,9 @@ public class ChatModule
         {
             return;
         }
-        string[] str = url.Split(',');
+        string[] urlFields = url.Split(',');
         // The first comma field picks the link type. A type with no registered handler is ignored.
-        ChatUrl.UrlType urlType = (ChatUrl.UrlType)UtilTools.IntParse(str[0]);
+        ChatUrl.UrlType urlType = (ChatUrl.UrlType)UtilTools.IntParse(urlFields[0]);
         if (dicUrlCallBacks.ContainsKey(urlType))
         {
             dicUrlCallBacks[urlType].Invoke(url);
