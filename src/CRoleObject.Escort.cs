@@ -75,8 +75,8 @@ public partial class CRoleObject : CGameObject
     {
         // Formats the team-type label into the team chat text and appends {0}, which the URL fills
         // with the joined name.
-        string temp = string.Format(TextManager.GetUIString("TeamChat"), TextManager.GetUIString(TemplateManager.GetTemplateData<TeamTypeData>().GetTemplate(GameConfigManager.GetIntVal("EscortTeamId")).Name)) + "{0}";
-        ChatModule.AddUrl(UrlAddWay.SendToServer, ChatUrl.UrlType.Team, temp, UtilTools.StringBuilder(3, ",", name), TextManager.GetUIString("Team_ClickToJoin"), "#0036FF");
+        string chatText = string.Format(TextManager.GetUIString("TeamChat"), TextManager.GetUIString(TemplateManager.GetTemplateData<TeamTypeData>().GetTemplate(GameConfigManager.GetIntVal("EscortTeamId")).Name)) + "{0}";
+        ChatModule.AddUrl(UrlAddWay.SendToServer, ChatUrl.UrlType.Team, chatText, UtilTools.StringBuilder(3, ",", name), TextManager.GetUIString("Team_ClickToJoin"), "#0036FF");
     }
     void OnTeamEscortConfirm()
     {
@@ -122,8 +122,8 @@ public partial class CRoleObject : CGameObject
         {
             campName = LabelTool.RedString(ObjectManager.mRole.GetCampName((CampType)camp));
         }
-        string text = string.Format(TextManager.GetString("Escort_Tips_Pos"), nation, xPos, zPos, campName, TextManager.GetString("EscortNPC_" + color));
-        ChatModule.AddSpeechInfos(ChatType.System, string.Empty, text, 0, string.Empty, 0, 0, 0, string.Empty, UtilTools.GetTotleSeconds(), 0, string.Empty, string.Empty, 0);
+        string tipText = string.Format(TextManager.GetString("Escort_Tips_Pos"), nation, xPos, zPos, campName, TextManager.GetString("EscortNPC_" + color));
+        ChatModule.AddSpeechInfos(ChatType.System, string.Empty, tipText, 0, string.Empty, 0, 0, 0, string.Empty, UtilTools.GetTotleSeconds(), 0, string.Empty, string.Empty, 0);
     }
     void OnHaveReleaseTaskReceive(int result, int escort)
     {
@@ -513,8 +513,8 @@ public partial class CRoleObject : CGameObject
         int base2 = 100;
         while (limit != 0)
         {
-            int num = limit / base2;
-            if (num == org)
+            int leadingPart = limit / base2;
+            if (leadingPart == org)
             {
                 return true;
             }
@@ -634,8 +634,8 @@ public partial class CRoleObject : CGameObject
     void EnemyOnlineChange(object[] args)
     {
         FriendRecordItem record = args[0] as FriendRecordItem;
-        var temp = record.online == 1 ? "FriendPanel_EnemyOnline" : "FriendPanel_EnemyOffline";
-        SystemText.ShowMsgTips(string.Format(TextManager.GetString(temp), record.name), PromptType.Style.OK);
+        var tipKey = record.online == 1 ? "FriendPanel_EnemyOnline" : "FriendPanel_EnemyOffline";
+        SystemText.ShowMsgTips(string.Format(TextManager.GetString(tipKey), record.name), PromptType.Style.OK);
     }
 
     public void AddFriend(string name)
@@ -755,48 +755,48 @@ public partial class CRoleObject : CGameObject
     {
         // Copies the member into the apply-info shape so both overloads build the same button
         // list.
-        MAApplyMemberInfo temp = new MAApplyMemberInfo();
-        temp.uid = data.uid;
-        temp.name = data.name;
-        temp.sex = data.sex;
-        temp.job = data.job;
-        temp.lv = data.lv;
-        temp.content = data.content;
-        temp.nation = data.nation;
-        temp.fight = data.fight;
-        temp.guildName = data.guildName;
-        ShowMASystemBtnList(temp, appendList);
+        MAApplyMemberInfo applicant = new MAApplyMemberInfo();
+        applicant.uid = data.uid;
+        applicant.name = data.name;
+        applicant.sex = data.sex;
+        applicant.job = data.job;
+        applicant.lv = data.lv;
+        applicant.content = data.content;
+        applicant.nation = data.nation;
+        applicant.fight = data.fight;
+        applicant.guildName = data.guildName;
+        ShowMASystemBtnList(applicant, appendList);
     }
 
 
     void OnClickGetTeamBtn(object data)
     {
-        MAApplyMemberInfo temp = data as MAApplyMemberInfo;
-        TeamPanel.InviteFriendCreateTeam((temp).name);
+        MAApplyMemberInfo applicant = data as MAApplyMemberInfo;
+        TeamPanel.InviteFriendCreateTeam(applicant.name);
     }
 
     void OnClickLookRoleBtn(object data)
     {
         if (data != null)
         {
-            MAApplyMemberInfo temp = data as MAApplyMemberInfo;
-            ThirdRolePanel.Show(temp.name);
+            MAApplyMemberInfo applicant = data as MAApplyMemberInfo;
+            ThirdRolePanel.Show(applicant.name);
         }
     }
     void OnClickPrivateChatBtn(object data)
     {
         if (data != null)
         {
-            MAApplyMemberInfo temp = data as MAApplyMemberInfo;
-            ChatModule.OpenChatForPrivate(temp.name);
+            MAApplyMemberInfo applicant = data as MAApplyMemberInfo;
+            ChatModule.OpenChatForPrivate(applicant.name);
         }
     }
     void OnClickAddFriendListBtn(object data)
     {
         if (data != null)
         {
-            MAApplyMemberInfo temp = data as MAApplyMemberInfo;
-            ObjectManager.mRole.AddFriend(temp.name);
+            MAApplyMemberInfo applicant = data as MAApplyMemberInfo;
+            ObjectManager.mRole.AddFriend(applicant.name);
         }
     }
 
