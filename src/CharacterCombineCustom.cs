@@ -237,13 +237,12 @@ public class CharacterCombineCustom : MonoBehaviour
         // The set is kept until the combine finishes, then passed to the control's cache queue and
         // dropped.
         sets.Add(set);
-        SkinnedMeshRendererData[] tmpDatas = new SkinnedMeshRendererData[set.infos.Count];
+        SkinnedMeshRendererData[] partDatas = new SkinnedMeshRendererData[set.infos.Count];
         for (int i = 0; i < set.infos.Count; i++)
         {
-            SkinnedMeshRendererData data = new SkinnedMeshRendererData(this, set.infos[i]);
-            tmpDatas[i] = data;
+            partDatas[i] = new SkinnedMeshRendererData(this, set.infos[i]);
         }
-        AddData(tmpDatas, part);
+        AddData(partDatas, part);
     }
 
     /// <summary>
@@ -447,22 +446,22 @@ public class CharacterCombineCustom : MonoBehaviour
                 {
                     if (args != null)
                     {
-                        Material m = Instantiate(args[0] as Material);
+                        Material material = Instantiate(args[0] as Material);
                         // A part is matched by the substring of its renderer name. Only the first
                         // match fills each slot, and a part matching none still instantiates a
                         // material that is not kept.
                         if (bodyMat == null && smrd.meshRendererName.Contains("body"))
                         {
-                            bodyMat = m;
+                            bodyMat = material;
                         }
                         else if (hairMat == null && smrd.meshRendererName.Contains("head"))
                         {
-                            hairMat = m;
+                            hairMat = material;
                         }
                         //默认没有武器，有武器的时候再继续
                         else if (weaponMat == null && smrd.meshRendererName.Contains("wuqi"))
                         {
-                            weaponMat = m;
+                            weaponMat = material;
                         }
                         if (finishResetMat)
                         {
