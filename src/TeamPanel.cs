@@ -554,10 +554,10 @@ public class TeamPanel : PanelLogic
         SoundControl.PlayUIAudio(120);
         RecycleSubTeamTypeBtn();
         subTypeBtn.Clear();
-        var templist = ObjectManager.mRole.GetTeamType(type);
-        for (int j = 0; j < templist.Count; j++)
+        var teamTypes = ObjectManager.mRole.GetTeamType(type);
+        for (int j = 0; j < teamTypes.Count; j++)
         {
-            var team = templist[j];
+            var team = teamTypes[j];
 
             // Sub-types above the role's level get no button, so subTypeBtn may lack an id that
             // the template list has.
