@@ -223,7 +223,7 @@ public class SubPartnerLearn : PartnerPanelLogic
             }
         }
 
-        PartnerGiftItem tempGiftItem = null;
+        PartnerGiftItem giftItem = null;
         // The grid always has 8 cells. While the parent does not hold exactly 8 children, each
         // pass pops and attaches a new cell; once it holds 8, the existing children are reused by
         // index.
@@ -231,13 +231,13 @@ public class SubPartnerLearn : PartnerPanelLogic
         {
             if (giftItemParent.childCount != 8)
             {
-                tempGiftItem = PoolManagerUtils.PopPrefab(PoolManagerUtils.PoolKey.Prefab_PartnerGiftItem).GetComponent<PartnerGiftItem>();
-                tempGiftItem.transform.AttachTo(giftItemParent);
-                tempGiftItem.Init(partnerPublicData);
+                giftItem = PoolManagerUtils.PopPrefab(PoolManagerUtils.PoolKey.Prefab_PartnerGiftItem).GetComponent<PartnerGiftItem>();
+                giftItem.transform.AttachTo(giftItemParent);
+                giftItem.Init(partnerPublicData);
             }
             else
             {
-                tempGiftItem = giftItemParent.GetChild(i).GetComponent<PartnerGiftItem>();
+                giftItem = giftItemParent.GetChild(i).GetComponent<PartnerGiftItem>();
             }
             // The first canOpenGiftRecordItems.Count cells show a talent in dictionary order; the
             // rest are opened empty. With 3 open slots, cells 0 to 2 show talents and cells 3 to 7
@@ -250,11 +250,11 @@ public class SubPartnerLearn : PartnerPanelLogic
                 // Always true here, because the list holds only records whose slotState is 1.
                 param.slotActive = canOpenGiftRecordItems[i].slotState == 1 ? true : false;
                 param.giftID = canOpenGiftRecordItems[i].id;
-                tempGiftItem.Open(param);
+                giftItem.Open(param);
             }
             else
             {
-                tempGiftItem.Open();
+                giftItem.Open();
             }
         }
     }
