@@ -328,22 +328,22 @@ public class SecretCloneOverPanel : PanelLogic
 
         // Counts the shown money up from 0 to the final value over 1 second. It starts after 2.5
         // seconds so it runs after the win intro. The exp tween below uses the same timing.
-        long tempScore = 0;
-        DOTween.To(() => tempScore, (x) =>
+        long shownMoney = 0;
+        DOTween.To(() => shownMoney, (x) =>
         {
-            tempScore = x;
+            shownMoney = x;
         }, money, 1).SetEase(Ease.InCubic).SetDelay(2.5f).OnUpdate(() =>
         {
-            mlabMoney.text = string.Format(TextManager.GetString("SecretOverPanel_Value"), tempScore);
+            mlabMoney.text = string.Format(TextManager.GetString("SecretOverPanel_Value"), shownMoney);
         });
 
-        long temoScore1 = 0;
-        DOTween.To(() => temoScore1, (x) =>
+        long shownExp = 0;
+        DOTween.To(() => shownExp, (x) =>
         {
-            temoScore1 = x;
+            shownExp = x;
         }, exp, 1).SetEase(Ease.InCubic).SetDelay(2.5f).OnUpdate(() =>
         {
-            mlabExp.text = string.Format(TextManager.GetString("SecretOverPanel_Value"), temoScore1);
+            mlabExp.text = string.Format(TextManager.GetString("SecretOverPanel_Value"), shownExp);
         });
         InitItems();
         BindUpgradeBtnEvent(true);
@@ -458,8 +458,8 @@ public class SecretCloneOverPanel : PanelLogic
 
         for (i = 0; i < mWin.transform.childCount; ++i)
         {
-            var f = mWin.transform.GetChild(i).GetComponent<RectTransform>();
-            f.localScale = new Vector3(coe, coe, 1);
+            var childRect = mWin.transform.GetChild(i).GetComponent<RectTransform>();
+            childRect.localScale = new Vector3(coe, coe, 1);
         }
     }
 
