@@ -496,17 +496,16 @@ public class TaskPanel : PanelLogic
         BindText(selectedTaskTitle,TaskManager.GetString(task.Title));
         // The full description receives the current count as {0} and the total as {1}.
         BindText(selectedTaskDesc,string.Format(task.GetDesc(), cur, total));
-        string s = SetTatgetString(task.GetSimpleDesc());
-        var tempText = s;
+        string simpleDesc = SetTatgetString(task.GetSimpleDesc());
         // Only text containing {0} is formatted, so a target description without placeholders is
         // shown as is.
-        if (tempText.Contains("{0}"))
+        if (simpleDesc.Contains("{0}"))
         {
-            BindText(selectedTaskSimpleDesc,string.Format(tempText, cur, total));
+            BindText(selectedTaskSimpleDesc,string.Format(simpleDesc, cur, total));
         }
         else
         {
-            BindText(selectedTaskSimpleDesc,tempText);
+            BindText(selectedTaskSimpleDesc,simpleDesc);
         }
         
         
@@ -528,12 +527,11 @@ public class TaskPanel : PanelLogic
                 List<PackDataViewBaseItem> showitemlist = AwardManager.ConvertToList(award,true);
                 foreach (var backBaseItem in showitemlist)
                 {
-                    var tempData = backBaseItem;
                     var item = UIManager.LoadCommonUIs<NormalItem>(PoolManagerUtils.PoolKey.Prefab_NormalItem);
                     NormalItem.NormalItemParam param = new NormalItem.NormalItemParam()
                     {
-                        itemInfo = tempData.itemInfo,
-                        num = tempData.StackNumber,
+                        itemInfo = backBaseItem.itemInfo,
+                        num = backBaseItem.StackNumber,
                         showTip = true,
                     };
 
@@ -581,7 +579,7 @@ public class TaskPanel : PanelLogic
     //提取目标描述
     public string SetTatgetString(string text)
     {
-        string str = string.Empty;
+        string targetDesc = string.Empty;
 
         int beginPoint = text.IndexOf("<size=18>", 0);
         if (beginPoint != -1)
@@ -590,17 +588,17 @@ public class TaskPanel : PanelLogic
             int endPoint = text.IndexOf("</size>", beginPoint);
             if (endPoint != -1)
             {
-                str = text.Substring(beginPoint, endPoint - beginPoint);
+                targetDesc = text.Substring(beginPoint, endPoint - beginPoint);
                 // If the source text has a {2} slot, a "（{0}/{1}）" progress suffix is appended for
                 // the caller to fill.
                 if (text.Contains("{2}"))
                 {
-                    str = str + "（{0}/{1}）";
+                    targetDesc = targetDesc + "（{0}/{1}）";
                 }
             }
         }
 
-        return str;
+        return targetDesc;
     }
 
     #endregion
