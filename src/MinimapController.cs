@@ -442,13 +442,13 @@ public class MinimapController
     /// </summary>
     Vector2 getCameraRotatePos(Vector2 pos)
     {
-        Vector2 vec2 = new Vector2();
+        Vector2 rotatedPos = new Vector2();
         SceneConfig info = SceneConfigManager.GetCameraInfo(GameSceneManager.mstrSceneID);
         if (info != null)
         {
-            vec2.x = pos.x * cosCameraRotate - pos.y * sinCameraRotate;
-            vec2.y = pos.x * sinCameraRotate + pos.y * cosCameraRotate;
-            return vec2;
+            rotatedPos.x = pos.x * cosCameraRotate - pos.y * sinCameraRotate;
+            rotatedPos.y = pos.x * sinCameraRotate + pos.y * cosCameraRotate;
+            return rotatedPos;
         }
         return pos;
     }
@@ -551,10 +551,10 @@ public class MinimapController
             markGo.name = "SpecialPoint" + i;
             UGUISprite image = markGo.GetComponent<UGUISprite>();
             SetSprite(image, m_regionData.SpecialPoints[i].Sprite);
-            Vector2 tempPos = MapConfigManager.GetPosAfterCameraRotate(new Vector2(data.SpecialPoints[i].PosX, data.SpecialPoints[i].PosZ)) / mapToRealScale + sceneOffset;
-            markGo.GetComponent<RectTransform>().anchoredPosition = tempPos;
+            Vector2 markPos = MapConfigManager.GetPosAfterCameraRotate(new Vector2(data.SpecialPoints[i].PosX, data.SpecialPoints[i].PosZ)) / mapToRealScale + sceneOffset;
+            markGo.GetComponent<RectTransform>().anchoredPosition = markPos;
             markGo.SetActive(true);
-            unitsForMark.Add(markGo, tempPos);
+            unitsForMark.Add(markGo, markPos);
         }
     }
 
@@ -569,10 +569,10 @@ public class MinimapController
         int count = unitsForDisplay.mList.Count;
         for (int i = 0; i < count; i++)
         {
-            string temp = unitsForDisplay.mList[i];
-            if (!activeUnits.ContainsKey(temp))
+            string unitId = unitsForDisplay.mList[i];
+            if (!activeUnits.ContainsKey(unitId))
             {
-                removeList.Add(temp);
+                removeList.Add(unitId);
             }
         }
         for (int i = 0; i < removeList.Count; i++)
@@ -587,23 +587,23 @@ public class MinimapController
         count = activeUnits.mList.Count;
         for (int i = 0; i < count; i++)
         {
-            string temp = activeUnits.mList[i];
-            if (!unitsForDisplay.ContainsKey(temp))
+            string unitId = activeUnits.mList[i];
+            if (!unitsForDisplay.ContainsKey(unitId))
             {
-                addList.Add(temp);
+                addList.Add(unitId);
             }
         }
         for (int i = 0; i < addList.Count; i++)
         {
-            string temp = addList[i];
-            GameObject go = CreativeUnitSprite(activeUnits[temp]);
-            CGameObject cgo = activeUnits[temp];
+            string unitId = addList[i];
+            GameObject go = CreativeUnitSprite(activeUnits[unitId]);
+            CGameObject cgo = activeUnits[unitId];
             UnitInfo info = new UnitInfo
             {
                 go = go,
                 cgo = cgo
             };
-            unitsForDisplay.Add(temp, info);
+            unitsForDisplay.Add(unitId, info);
         }
     }
 
