@@ -186,16 +186,16 @@ public class CampBattleOverPanel : PanelLogic
     void TweenText(Text mText, int endValue, TweenCallback action)
     {
         mText.gameObject.SetActive(true);
-        int tempValue = 0;
+        int shownValue = 0;
         DOTween.To(() =>
         {
-            return tempValue;
+            return shownValue;
         }, x =>
         {
-            tempValue = x;
+            shownValue = x;
         }, endValue, 0.5f).SetEase(Ease.InCubic).OnUpdate(() =>
         {
-            mText.text = tempValue.ToString();
+            mText.text = shownValue.ToString();
         }).OnComplete(action);
     }
 
