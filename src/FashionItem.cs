@@ -167,20 +167,20 @@ public class FashionItem : SubPanelLogic
         }
     }
 
-    public void SetSelected(bool b)
+    public void SetSelected(bool selected)
     {
         if (selectGo != null)
         {
-            selectGo.SetActive(b);
+            selectGo.SetActive(selected);
         }
     }
 
-    public void RefreshRedpoint(bool b)
+    public void RefreshRedpoint(bool show)
     {
         if (redpointGo != null && fashionPanel != null && data != null)
         {
             // A preview item never shows the notification dot, whatever is passed in.
-            redpointGo.SetActive(b && !bPre);
+            redpointGo.SetActive(show && !bPre);
         }
     }
 }
