@@ -252,20 +252,20 @@ public partial class PlayerMainPanel : PanelLogic
                     // so a repeated start callback does not stack a second effect.
                     if (effectObj == null && bossState != 3)
                     {
-                        GameObject tempObj = CacheObjects.Instantiate(effectTempObj, Vector3.zero, Quaternion.identity) as GameObject;
+                        GameObject effectObjInstance = CacheObjects.Instantiate(effectTempObj, Vector3.zero, Quaternion.identity) as GameObject;
                         Vector3 pos = Vector3.zero;
                         // Only the x scale changes with the player's faction. y and z stay at 1.
                         pos.x = ObjectManager.mRole.Nation == (int)CampType.JIANG ? bossData.jianghuEffectScale : bossData.chaotingEffectScale;
                         pos.y = 1f;
                         pos.z = 1f;
-                        tempObj.transform.localScale = pos;
-                        tempObj.transform.rotation = Quaternion.Euler(0, ObjectManager.mRole.Nation == (int)CampType.JIANG ? bossData.jinghuEffectRot : bossData.chaotingEffectRot, 0);
+                        effectObjInstance.transform.localScale = pos;
+                        effectObjInstance.transform.rotation = Quaternion.Euler(0, ObjectManager.mRole.Nation == (int)CampType.JIANG ? bossData.jinghuEffectRot : bossData.chaotingEffectRot, 0);
                         Vector3 position = ObjectManager.mRole.Nation == (int)CampType.JIANG ? bossData.jianghuEffectPos : bossData.chaotingEffectPos;
                         // The configured height is replaced by the sampled terrain height, so the
                         // effect sits on the ground.
                         position.y = GameScene.mainScene.SampleHeight(position, true);
-                        tempObj.transform.position = position;
-                        effectObj = tempObj;
+                        effectObjInstance.transform.position = position;
+                        effectObj = effectObjInstance;
                     }
                 }
             }, LoadedWeight.Low, TYPERES.ETE_PREFAB);
@@ -549,7 +549,7 @@ public partial class PlayerMainPanel : PanelLogic
             hp.text = LabelTool.WhiteGrey(string.Format("{0}%", mapInfo.Hp));
         }
 
-        BattleBuilding tempDatas = TemplateManager.GetTemplateData<BattleBuildingData>().Query(
+        BattleBuilding flagBuilding = TemplateManager.GetTemplateData<BattleBuildingData>().Query(
             building =>
             {
                 if (building.ID == mapInfo.FlagIndex)
@@ -557,12 +557,12 @@ public partial class PlayerMainPanel : PanelLogic
                 return false;
             });
 
-        if (tempDatas != null)
+        if (flagBuilding != null)
         {
             // A building type of 1 is read with the flag state texts. Every other type is read
             // with the blacksmith state texts. A state that has no case in its branch leaves the
             // previous text in place.
-            if (tempDatas.BuildingType == 1)
+            if (flagBuilding.BuildingType == 1)
             {
                 switch (mapInfo.State)
                 {
@@ -597,14 +597,14 @@ public partial class PlayerMainPanel : PanelLogic
             btn.onClick.RemoveAllListeners();
             btn.onClick.AddListener(() =>
             {
-                RePathfing(tempDatas);
+                RePathfing(flagBuilding);
             });
         }
     }
 
-    void RePathfing(BattleBuilding tempDatas)
+    void RePathfing(BattleBuilding flagBuilding)
     {
-        PathFinding(string.Format("{0}_{1}", tempDatas.NpcID, GameSceneManager.sceneID));
+        PathFinding(string.Format("{0}_{1}", flagBuilding.NpcID, GameSceneManager.sceneID));
     }
 
     public void ChangeName(Text name, MessageDefine.CampBattleMapInfo mapInfo)
