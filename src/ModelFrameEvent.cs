@@ -225,11 +225,11 @@ public class ModelFrameEvent : MonoBehaviour
 		this.mCObj = cObj;
 		if (this.mCObj.mDataObject != null)
 		{
-			int num = 0;
-			this.mCObj.mDataObject.QueryPropInt("Dead", ref num);
+			int dead = 0;
+			this.mCObj.mDataObject.QueryPropInt("Dead", ref dead);
 			// A normalized time of 0.95 jumps almost to the end of the death clip, so an already
 			// dead unit appears lying down straight away.
-			if (num == 1 && this._animator != null)
+			if (dead == 1 && this._animator != null)
 			{
 				this._animator.CrossFade(ActionName.AC_DIE, 0f, 0, 0.95f);
 			}
@@ -283,10 +283,10 @@ public class ModelFrameEvent : MonoBehaviour
 					this.OnRoleRideEnd();
 				};
 			}
-			RunBehaviour[] array = this.runBehaviours;
-			for (int i = 0; i < array.Length; i++)
+			RunBehaviour[] runs = this.runBehaviours;
+			for (int i = 0; i < runs.Length; i++)
 			{
-				RunBehaviour runBehaviour = array[i];
+				RunBehaviour runBehaviour = runs[i];
 				runBehaviour.bMyRole = this.bMyRole;
 				if (this.bMyRole)
 				{
@@ -417,17 +417,17 @@ public class ModelFrameEvent : MonoBehaviour
 					Instance.Get<EffectControl>().LoadEffectAsset("EPublic_Dust01", new AssetCallBack(this.OnLoadRunEffAssetCallback), true);
 					Instance.Get<EffectControl>().LoadEffectAsset("EPublic_Water01", new AssetCallBack(this.OnLoadRunEffAssetCallback), true);
 				}
-				CollectionBehaviour behaviour2 = this._animator.GetBehaviour<CollectionBehaviour>();
-				if (behaviour2 != null)
+				CollectionBehaviour collectionBehaviour = this._animator.GetBehaviour<CollectionBehaviour>();
+				if (collectionBehaviour != null)
 				{
-					behaviour2.Enter = delegate
+					collectionBehaviour.Enter = delegate
 					{
 						Instance.Get<EffectControl>().PlayEffect("EModel_TaskItem01", ObjectManager.mRole, -1f, 1f, 0f, delegate(GameObject arg)
 						{
 							this.effectObj = arg;
 						});
 					};
-					behaviour2.Exit = delegate
+					collectionBehaviour.Exit = delegate
 					{
 						if (this.effectObj != null)
 						{
@@ -435,10 +435,10 @@ public class ModelFrameEvent : MonoBehaviour
 						}
 					};
 				}
-				IdleBehaviour[] array2 = this.idleBehaviours;
-				for (int i = 0; i < array2.Length; i++)
+				IdleBehaviour[] idles = this.idleBehaviours;
+				for (int i = 0; i < idles.Length; i++)
 				{
-					IdleBehaviour idleBehaviour = array2[i];
+					IdleBehaviour idleBehaviour = idles[i];
 					if (idleBehaviour == null)
 					{
 						break;
@@ -490,10 +490,10 @@ public class ModelFrameEvent : MonoBehaviour
 			}
 			else
 			{
-				AttackBehaviour[] array3 = this.attackBehaviours;
-				for (int i = 0; i < array3.Length; i++)
+				AttackBehaviour[] attacks = this.attackBehaviours;
+				for (int i = 0; i < attacks.Length; i++)
 				{
-					AttackBehaviour attackBehaviour = array3[i];
+					AttackBehaviour attackBehaviour = attacks[i];
 					if (attackBehaviour != null)
 					{
 						// Other units get their attack callbacks removed. Combo timing is only
@@ -501,13 +501,13 @@ public class ModelFrameEvent : MonoBehaviour
 						attackBehaviour.ac = null;
 					}
 				}
-				IdleBehaviour[] array4 = this.idleBehaviours;
-				for (int i = 0; i < array4.Length; i++)
+				IdleBehaviour[] idles = this.idleBehaviours;
+				for (int i = 0; i < idles.Length; i++)
 				{
-					IdleBehaviour idleBehaviour2 = array4[i];
-					if (idleBehaviour2 != null)
+					IdleBehaviour idleBehaviour = idles[i];
+					if (idleBehaviour != null)
 					{
-						idleBehaviour2.OnAnimatorIdleEnter = delegate
+						idleBehaviour.OnAnimatorIdleEnter = delegate
 						{
 							if (this.mCObj != null)
 							{
@@ -766,24 +766,24 @@ public class ModelFrameEvent : MonoBehaviour
 		{
 			skillInfoByName = Instance.Get<SkillControl>().GetSkillInfo(effectInfo.skillId);
 		}
-		int num = 0;
+		int hitIndex = 0;
 		if (this.HitIndexDict.ContainsKey(effectInfo.skillId))
 		{
-			num = this.HitIndexDict[effectInfo.skillId];
+			hitIndex = this.HitIndexDict[effectInfo.skillId];
 		}
 		else
 		{
-			num = -1;
+			hitIndex = -1;
 		}
-		num++;
-		this.HitIndexDict[effectInfo.skillId] = num;
-		this._CurrentHitIndex = num;
+		hitIndex++;
+		this.HitIndexDict[effectInfo.skillId] = hitIndex;
+		this._CurrentHitIndex = hitIndex;
 		if (this.spc != null)
 		{
-			this.spc.OnSkillHit(this.mCObj, this.mTargetObj, skillInfoByName, num, this.mDest, effectInfo, evt.intParameter);
+			this.spc.OnSkillHit(this.mCObj, this.mTargetObj, skillInfoByName, hitIndex, this.mDest, effectInfo, evt.intParameter);
 		}
 		AttackedData data;
-		if (!this.bMyRole && this.attackedDataDic.TryGetValue(num, out data))
+		if (!this.bMyRole && this.attackedDataDic.TryGetValue(hitIndex, out data))
 		{
 			MessageHandler.PlayEffect(data.objectId, data.targetObjId, data.hurt, data.type);
 		}
@@ -1003,20 +1003,20 @@ public class ModelFrameEvent : MonoBehaviour
 		{
 			return;
 		}
-		int num = 0;
+		int invisible = 0;
 		if (evt != null)
 		{
-			num = evt.intParameter;
+			invisible = evt.intParameter;
 		}
-		if (num == 1)
+		if (invisible == 1)
 		{
 			this.skillExit = (OnSkillExit)Delegate.Combine(this.skillExit, new OnSkillExit(this.OnFBXInvisible));
 		}
-		else if (num == 0)
+		else if (invisible == 0)
 		{
 			this.skillExit = (OnSkillExit)Delegate.Remove(this.skillExit, new OnSkillExit(this.OnFBXInvisible));
 		}
-		if (num == 1)
+		if (invisible == 1)
 		{
 			this.mCObj.SkillHideName();
 		}
@@ -1024,12 +1024,12 @@ public class ModelFrameEvent : MonoBehaviour
 		{
 			this.mCObj.SkillShowName();
 		}
-		base.gameObject.SetLayerRecursively(((num == 1) ? GameLayer.Layer_Invisible : CGameObject.GetLayer(this.mCObj)), false);
+		base.gameObject.SetLayerRecursively(((invisible == 1) ? GameLayer.Layer_Invisible : CGameObject.GetLayer(this.mCObj)), false);
 		if (this._animator != null)
 		{
 			// While hidden the animator keeps animating even though nothing renders, so events
 			// still fire and the invisible phase can end.
-			this._animator.cullingMode = ((num == 1) ? AnimatorCullingMode.AlwaysAnimate : AnimatorCullingMode.CullUpdateTransforms);
+			this._animator.cullingMode = ((invisible == 1) ? AnimatorCullingMode.AlwaysAnimate : AnimatorCullingMode.CullUpdateTransforms);
 		}
 	}
 
@@ -1100,10 +1100,10 @@ public class ModelFrameEvent : MonoBehaviour
 		this.skillExit = (OnSkillExit)Delegate.Remove(this.skillExit, new OnSkillExit(this.OnDisableMotionBlur));
 		if (!this.HandleAnimatorEvent && this.bMyRole)
 		{
-			MotionBlur component = GameScene.mainScene.mainCamera.GetComponent<MotionBlur>();
-			if (component != null)
+			MotionBlur motionBlur = GameScene.mainScene.mainCamera.GetComponent<MotionBlur>();
+			if (motionBlur != null)
 			{
-				component.enabled = false;
+				motionBlur.enabled = false;
 			}
 		}
 	}
@@ -1208,10 +1208,10 @@ public class ModelFrameEvent : MonoBehaviour
 			{
 				return;
 			}
-			AttackBehaviour[] array = this.attackBehaviours;
-			for (int i = 0; i < array.Length; i++)
+			AttackBehaviour[] attacks = this.attackBehaviours;
+			for (int i = 0; i < attacks.Length; i++)
 			{
-				AttackBehaviour attackBehaviour = array[i];
+				AttackBehaviour attackBehaviour = attacks[i];
 				// Before skill cleanup runs, speed evaluation is stopped on every attack state and
 				// the animator speed is restored.
 				attackBehaviour.StopEvaluateSpeed(false);
@@ -1271,12 +1271,12 @@ public class ModelFrameEvent : MonoBehaviour
 		{
 			if (Mathf.Repeat(currentAnimatorStateInfo.normalizedTime, 1f) > 0.9f)
 			{
-				int num = 0;
+				int fightState = 0;
 				if (this.mCObj != null && this.mCObj.mDataObject != null)
 				{
-					this.mCObj.mDataObject.QueryPropInt("FightState", ref num);
+					this.mCObj.mDataObject.QueryPropInt("FightState", ref fightState);
 				}
-				if (num == 0)
+				if (fightState == 0)
 				{
 					this.mCObj.AnimatorStateChange(IdleType.NormalIdle, RunType.NormalRun);
 					this.mCObj.ap.PlayAnim(ActionName.AC_Put, AnimatorControllerParameterType.Trigger);
@@ -1365,12 +1365,12 @@ public class ModelFrameEvent : MonoBehaviour
 				animation = Camera.main.gameObject.AddComponent<Animation>();
 				animation.playAutomatically = false;
 			}
-			string text = "Animation/CameraAnim/";
+			string clipFolder = "Animation/CameraAnim/";
 			// The clip is loaded on first use. It is added and played in the load callback, so the
 			// first play is delayed until loading finishes.
 			if (animation.GetClip(cameraName) == null)
 			{
-				ResourceManagerEx.LoadRes(text + cameraName, delegate(object[] args)
+				ResourceManagerEx.LoadRes(clipFolder + cameraName, delegate(object[] args)
 				{
 					if (args[0] == null)
 					{
@@ -1428,19 +1428,19 @@ public class ModelFrameEvent : MonoBehaviour
 			{
 				return;
 			}
-			int num = 0;
+			int enable = 0;
 			if (evt != null)
 			{
-				num = evt.intParameter;
+				enable = evt.intParameter;
 			}
 			// 1 turns the blur on and registers this handler as cleanup. A null event from
 			// BreakCurrentSkill reads as 0 and turns it off.
-			if (num == 1)
+			if (enable == 1)
 			{
 				this.skillExit = (OnSkillExit)Delegate.Combine(this.skillExit, new OnSkillExit(this.OnRadialBlur));
 				radialBlur.enabled = true;
 			}
-			else if (num == 0)
+			else if (enable == 0)
 			{
 				this.skillExit = (OnSkillExit)Delegate.Remove(this.skillExit, new OnSkillExit(this.OnRadialBlur));
 				radialBlur.enabled = false;
@@ -1454,32 +1454,32 @@ public class ModelFrameEvent : MonoBehaviour
 		{
 			return;
 		}
-		int num = 0;
+		int ignore = 0;
 		if (evt != null)
 		{
-			num = evt.intParameter;
+			ignore = evt.intParameter;
 		}
 		// 1 makes NPC types 3 and 2 non-colliding, both on their units and in the map path. Any
 		// other value restores collision. Only 0 unregisters the cleanup.
 		if (this.mCObj != null)
 		{
-			if (num == 1)
+			if (ignore == 1)
 			{
 				this.skillExit = (OnSkillExit)Delegate.Combine(this.skillExit, new OnSkillExit(this.OnIgnoreCollision));
 			}
-			else if (num == 0)
+			else if (ignore == 0)
 			{
 				this.skillExit = (OnSkillExit)Delegate.Remove(this.skillExit, new OnSkillExit(this.OnIgnoreCollision));
 			}
-			foreach (CGameObject current in ObjectManager.mObjects.Values)
+			foreach (CGameObject sceneObj in ObjectManager.mObjects.Values)
 			{
-				if (current is CNpcObject)
+				if (sceneObj is CNpcObject)
 				{
-					CNpcObject cNpcObject = current as CNpcObject;
+					CNpcObject cNpcObject = sceneObj as CNpcObject;
 					if (cNpcObject.mNpcInfo.NpcType == 3 || cNpcObject.mNpcInfo.NpcType == 2)
 					{
-						cNpcObject.mDynamicUnit.isCollider = (num != 1);
-						GameScene.mainScene.mapPath.SetDynamicCollisionForDynamic(cNpcObject.mDynamicUnit, num == 1);
+						cNpcObject.mDynamicUnit.isCollider = (ignore != 1);
+						GameScene.mainScene.mapPath.SetDynamicCollisionForDynamic(cNpcObject.mDynamicUnit, ignore == 1);
 					}
 				}
 			}
@@ -1488,12 +1488,12 @@ public class ModelFrameEvent : MonoBehaviour
 
 	public void PlayerWinDefeatSound(AnimationEvent evt)
 	{
-		int num = 0;
+		int win = 0;
 		if (evt != null)
 		{
-			num = evt.intParameter;
+			win = evt.intParameter;
 		}
-		if (num == 1)
+		if (win == 1)
 		{
 			SoundControl.PlayUIAudio(144);
 		}
