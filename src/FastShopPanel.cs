@@ -89,9 +89,9 @@ public class FastShopPanel : PanelLogic
 		{
 			// Both sources hide the panel until prices arrive. Commerce reads them locally at
 			// once, while Shop waits for the shop query to answer through ShowMallInfo.
-			if (this.fastShopTpl.SalePlace != 1)
+			if (this.fastShopTpl.SalePlace != (int)FastShopPanel.EnumSalePlace.Commerce)
 			{
-				if (this.fastShopTpl.SalePlace != 2)
+				if (this.fastShopTpl.SalePlace != (int)FastShopPanel.EnumSalePlace.Shop)
 				{
 					this.HideSelf();
 				}
@@ -104,13 +104,13 @@ public class FastShopPanel : PanelLogic
 			else
 			{
 				base.gameObject.SetActive(false);
-				long num;
-				int num2;
-				ObjectManager.mRole.GetCommerceInfo(this.fastShopTpl.ItemId, out num, out num2);
+				long price;
+				int leftCount;
+				ObjectManager.mRole.GetCommerceInfo(this.fastShopTpl.ItemId, out price, out leftCount);
 				// GetCommerceInfo returns the price as a long and the remaining count as an int.
 				// They are swapped into ShowDetailInfo's (leftNum, price) order here, and the
 				// price is narrowed to int.
-				this.ShowDetailInfo(num2, (int)num);
+				this.ShowDetailInfo(leftCount, (int)price);
             }
         }
         else
@@ -207,17 +207,17 @@ public class FastShopPanel : PanelLogic
             {
                 break;
             }
-            int num = 0;
-            while (num < keyValuePair.Value.Count)
+            int index = 0;
+            while (index < keyValuePair.Value.Count)
             {
-                if (keyValuePair.Value[num].strId == this.fastShopTpl.ItemId)
+                if (keyValuePair.Value[index].strId == this.fastShopTpl.ItemId)
                 {
-                    payGoodInfo = keyValuePair.Value[num];
+                    payGoodInfo = keyValuePair.Value[index];
                     break;
                 }
                 else
                 {
-                    num++;
+                    index++;
                 }
             }
         }
@@ -254,10 +254,10 @@ public class FastShopPanel : PanelLogic
 		// Starts the quantity at the number still missing, capped by the stock. With reqNum 5, 2
 		// owned and leftNum 10, it shows 3. If the player already owns enough, the value can be 0
 		// or negative.
-		int num = this.reqNum - ObjectManager.mRole.GetItemCountByItemId(this.fastShopTpl.ItemId);
+		int missing = this.reqNum - ObjectManager.mRole.GetItemCountByItemId(this.fastShopTpl.ItemId);
 		// A stock of 0 counts as 1 here, so the cap is never 0.
-		int num2 = (leftNum > 0) ? leftNum : 1;
-		this.lblInput.text = ((num > num2) ? num2.ToString() : num.ToString());
+		int cap = (leftNum > 0) ? leftNum : 1;
+		this.lblInput.text = ((missing > cap) ? cap.ToString() : missing.ToString());
 		this.RefreshCost();
 		if (this.fastShopTpl.SalePlace != (int)FastShopPanel.EnumSalePlace.Shop)
 		{
@@ -383,36 +383,36 @@ public class FastShopPanel : PanelLogic
 	/// </summary>
 	private void RefreshCost()
 	{
-		int num = this.unitPrice * int.Parse(this.lblInput.text);
-		int num2 = 0;
+		int cost = this.unitPrice * int.Parse(this.lblInput.text);
+		int balance = 0;
 		if (this.fastShopTpl.SalePlace != (int)FastShopPanel.EnumSalePlace.Shop)
 		{
 			if (this.fastShopTpl.SalePlace == (int)FastShopPanel.EnumSalePlace.Commerce)
 			{
-				num2 = (int)ObjectManager.mRole.moneyData.MCTradeSilver;
+				balance = (int)ObjectManager.mRole.moneyData.MCTradeSilver;
 			}
 		}
 		else
 		{
-			num2 = (int)ObjectManager.mRole.moneyData.MGold;
+			balance = (int)ObjectManager.mRole.moneyData.MGold;
 		}
-		if (num > num2)
+		if (cost > balance)
 		{
-			this.lblCost.text = LabelTool.RedString(num.ToString());
+			this.lblCost.text = LabelTool.RedString(cost.ToString());
 		}
 		else
 		{
-			this.lblCost.text = num.ToString();
+			this.lblCost.text = cost.ToString();
 		}
-		this.lblOwn.text = num2.ToString();
+		this.lblOwn.text = balance.ToString();
 	}
 
 	public void ExchangSuccess(object[] args)
 	{
-		int num = (int)args[0];
+		int replyCode = (int)args[0];
 		// This reacts only to exchange replies with code 7 while a Commerce item is shown. Other
 		// exchanges raised during this panel's life are ignored.
-		if (this.fastShopTpl.SalePlace == 1 && num == 7)
+		if (this.fastShopTpl.SalePlace == (int)FastShopPanel.EnumSalePlace.Commerce && replyCode == 7)
 		{
 			MessageHandler.OnCommerceBuy(this.fastShopTpl.ItemId, UtilTools.IntParse(this.lblInput.text, 0));
 		}
