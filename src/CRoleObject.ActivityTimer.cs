@@ -77,11 +77,11 @@ public partial class CRoleObject : CGameObject
         else if (type == 2)
         {
             //故障恢复 任务恢复
-            string[] temp = splits[1].Split(';');//名字|位置|国家
+            string[] nationEntries = splits[1].Split(';');//名字|位置|国家
             // The payload is split on ';' and indexed by nation minus one, so it needs at least as
             // many entries as the highest nation value; a nation of 0 gives index -1 and throws.
             // The value read here is the entry used for pathing.
-            string des = temp[ObjectManager.mRole.Nation - 1];
+            string des = nationEntries[ObjectManager.mRole.Nation - 1];
             // The nation's ';' entry is used for pathing, as "sceneId|position"; the position
             // text goes through UtilTools.ParseVector3.
             string sceneid = des.Split('|')[0];
@@ -821,8 +821,8 @@ public partial class CRoleObject : CGameObject
         {
             auctionItems.Clear();
 
-            int num = args.GetInt32(index++, 0);
-            for (int i = 0; i < num; i++)
+            int count = args.GetInt32(index++, 0);
+            for (int i = 0; i < count; i++)
             {
                 long ID = args.GetInt64(index++, 0);
                 AuctionItem item = new AuctionItem(ID,
@@ -917,12 +917,12 @@ public partial class CRoleObject : CGameObject
         //获取已经上架的物品
         else if (type == 5)
         {
-            int num = args.GetInt32(index++, 0);
+            int count = args.GetInt32(index++, 0);
             // Results are keyed by stall slot index, so a repeated slot in one reply would throw
             // on Add.
             myAuctionItems.Clear();
 
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < count; i++)
             {
                 int putOnIndex = args.GetInt32(index++, 0);
                 AuctionItem item = new AuctionItem(0,
@@ -947,10 +947,10 @@ public partial class CRoleObject : CGameObject
             // The first field of a preview reply is skipped.
             index++;
 
-            int num = args.GetInt32(index++, 0);
+            int count = args.GetInt32(index++, 0);
             showAuctionItems.Clear();
 
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < count; i++)
             {
                 long ID = args.GetInt64(index++, 0);
                 showAuctionItems.Add(ID, new AuctionItem(ID,
@@ -988,8 +988,8 @@ public partial class CRoleObject : CGameObject
         if (type == 8)
         {
             List<string> history = new List<string>();
-            int num = args.GetInt32(index++, 0);
-            for (int i = 0; i < num; i++)
+            int count = args.GetInt32(index++, 0);
+            for (int i = 0; i < count; i++)
             {
                 string des = args.GetString(index++, string.Empty);
                 int price = args.GetInt32(index++, 0);
@@ -1007,10 +1007,10 @@ public partial class CRoleObject : CGameObject
         //关注列表
         if (type == 7)
         {
-            int num = args.GetInt32(index++, 0);
+            int count = args.GetInt32(index++, 0);
             favAuctionItems.Clear();
 
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < count; i++)
             {
                 long ID = args.GetInt64(index++, 0);
                 AuctionItem item = new AuctionItem(ID,
@@ -1075,9 +1075,9 @@ public partial class CRoleObject : CGameObject
 
         if (type == 11)
         {
-            int num = args.GetInt32(index++, 0);
+            int count = args.GetInt32(index++, 0);
             Dictionary<long, int> dic = new Dictionary<long, int>();
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < count; i++)
             {
                 dic.Add(args.GetInt64(index++, 0), args.GetInt32(index++, 0));
             }
