@@ -12,41 +12,41 @@ namespace pelnerio.mir.client.stacklayout
     public class GuildItemApplyMember : SubPanelLogic
     {
         private Image head;                 //头像
-        private Text text1;                  //名字
-        private Text text2;                  //性别
-        private Text text3;                  //等级
-        private Text text4;                  //职业
-        private Text text5;                  //战力
+        private Text nameText;                  //名字
+        private Text sexText;                  //性别
+        private Text levelText;                  //等级
+        private Text careerText;                  //职业
+        private Text fightText;                  //战力
 
-        private Button btn1;            //添加
-        private Button btn2;            //拒绝
+        private Button agreeBtn;            //添加
+        private Button refuseBtn;            //拒绝
 
         private GuildApplyMemberUnit applyData;
         protected override void OnInit()
         {
             base.OnInit();
             head = this.gameObject.FindChild<Image>("HeadBg/Head");
-            text1 = this.gameObject.FindChild<Text>("Text1");
-            text2 = this.gameObject.FindChild<Text>("Text2");
-            text3 = this.gameObject.FindChild<Text>("Text3");
-            text4 = this.gameObject.FindChild<Text>("Text4");
-            text5 = this.gameObject.FindChild<Text>("Text5");
-            btn1 = this.gameObject.FindChild<Button>("Btn1");
-            btn2 = this.gameObject.FindChild<Button>("Btn2");
+            nameText = this.gameObject.FindChild<Text>("Text1");
+            sexText = this.gameObject.FindChild<Text>("Text2");
+            levelText = this.gameObject.FindChild<Text>("Text3");
+            careerText = this.gameObject.FindChild<Text>("Text4");
+            fightText = this.gameObject.FindChild<Text>("Text5");
+            agreeBtn = this.gameObject.FindChild<Button>("Btn1");
+            refuseBtn = this.gameObject.FindChild<Button>("Btn2");
 
-            BindButton(btn1, OnClickAgreeBtn, UIBase.ButtonAniType.shake , true , 0f , 118);
-            BindButton(btn2, OnClickRefuseBtn, UIBase.ButtonAniType.shake, true, 0f, 118);
+            BindButton(agreeBtn, OnClickAgreeBtn, UIBase.ButtonAniType.shake , true , 0f , 118);
+            BindButton(refuseBtn, OnClickRefuseBtn, UIBase.ButtonAniType.shake, true, 0f, 118);
         }
         protected override void OnClose()
         {
-            text1 = null;
-            text2 = null;
-            text3 = null;
-            text4 = null;
-            text5 = null;
+            nameText = null;
+            sexText = null;
+            levelText = null;
+            careerText = null;
+            fightText = null;
 
-            btn1 = null;
-            btn2 = null;
+            agreeBtn = null;
+            refuseBtn = null;
         }
         /// <summary>
         ///  更新
@@ -68,13 +68,13 @@ namespace pelnerio.mir.client.stacklayout
 
             applyData = _data;
             BindMaskIcon(head, UtilTools.GetPhotoByJobAndSex(applyData.jobPosition, applyData.sex), null);
-            BindText(text1, applyData.name);
+            BindText(nameText, applyData.name);
             // The text keys are built from raw field values. Career joins "0" to the job, so job 3
             // gives "CreateRole_Career_03".
-            BindText(text2, TextManager.GetUIString("CreateRole_Sex_" + applyData.sex));
-            BindText(text3, applyData.level.ToString());
-            BindText(text4, TextManager.GetUIString("CreateRole_Career_0" + applyData.jobPosition));
-            BindText(text5, applyData.fight.ToString());
+            BindText(sexText, TextManager.GetUIString("CreateRole_Sex_" + applyData.sex));
+            BindText(levelText, applyData.level.ToString());
+            BindText(careerText, TextManager.GetUIString("CreateRole_Career_0" + applyData.jobPosition));
+            BindText(fightText, applyData.fight.ToString());
         }
 
         private void OnClickAgreeBtn()
