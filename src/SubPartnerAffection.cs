@@ -393,13 +393,13 @@ public class SubPartnerAffection : PartnerPanelLogic
                 BindText(textTimeString, string.Format(TextManager.GetUIString("PartnerNeedStarUp"), needCount));
                 break;
         }
-        bool flag = itemCountByItemId >= needCount;
+        bool hasEnough = itemCountByItemId >= needCount;
         Text text = btnVisit.gameObject.FindChild<Text>("Text");
         // tempTimes is the smaller of the owned count and the needed count. For example, owning 3
         // tokens when 5 are needed gives 3, and owning 8 gives 5.
-        tempTimes = (flag ? needCount : itemCountByItemId);
+        tempTimes = (hasEnough ? needCount : itemCountByItemId);
         BindText(text, string.Format(TextManager.GetUIString("PartnerSearch"), tempTimes));
-        return flag;
+        return hasEnough;
     }
 
     /// <summary>
@@ -468,9 +468,9 @@ public class SubPartnerAffection : PartnerPanelLogic
         {
             return;
         }
-        int num = 0;
-        ObjectManager.mRole.mDataObject.QueryPropInt("JoustNum", ref num);
-        if (GameConfigManager.GetIntVal("MaxPartnerFightTime") - num <= 0)
+        int joustNum = 0;
+        ObjectManager.mRole.mDataObject.QueryPropInt("JoustNum", ref joustNum);
+        if (GameConfigManager.GetIntVal("MaxPartnerFightTime") - joustNum <= 0)
         {
             SystemText.ShowNoneSystemText(TextManager.GetUIString("PartnerErrorNoFightTimeLess"));
         }
@@ -610,9 +610,9 @@ public class SubPartnerAffection : PartnerPanelLogic
     /// </summary>
     private void RefreshFightTime(IGameSceneObject obj)
     {
-        int num = 0;
-        ObjectManager.mRole.mDataObject.QueryPropInt("JoustNum", ref num);
-        BindText(textFigthTimes, UtilTools.BuildConsumeString(GameConfigManager.GetIntVal("MaxPartnerFightTime") - num, GameConfigManager.GetIntVal("MaxPartnerFightTime")));
+        int joustNum = 0;
+        ObjectManager.mRole.mDataObject.QueryPropInt("JoustNum", ref joustNum);
+        BindText(textFigthTimes, UtilTools.BuildConsumeString(GameConfigManager.GetIntVal("MaxPartnerFightTime") - joustNum, GameConfigManager.GetIntVal("MaxPartnerFightTime")));
     }
 
     private void OnCardVisitTimeChange(IGameSceneObject obj)
@@ -682,19 +682,19 @@ public class SubPartnerAffection : PartnerPanelLogic
         activeRedPoint = btnRecruit.gameObject.FindChild("RedPoint");
         vipVisitRedPoint = btnVipVisit.gameObject.FindChild("RedPoint");
     }
-    public void SetVisitRedPoint(bool b)
+    public void SetVisitRedPoint(bool show)
     {
         if (visitRedPoint != null)
         {
-            visitRedPoint.SetActive(b);
+            visitRedPoint.SetActive(show);
         }
     }
 
-    public void SetVipRedPoint(bool b)
+    public void SetVipRedPoint(bool show)
     {
         if (vipVisitRedPoint != null)
         {
-            vipVisitRedPoint.SetActive(b);
+            vipVisitRedPoint.SetActive(show);
         }
     }
 
@@ -702,12 +702,12 @@ public class SubPartnerAffection : PartnerPanelLogic
     /// The star-up and recruit red points are toggled together, and only when both objects were
     /// found.
     /// </summary>
-    public void SetStarRedPoint(bool b)
+    public void SetStarRedPoint(bool show)
     {
         if (starRedPoint != null && activeRedPoint != null)
         {
-            starRedPoint.SetActive(b);
-            activeRedPoint.SetActive(b);
+            starRedPoint.SetActive(show);
+            activeRedPoint.SetActive(show);
         }
     }
     #endregion
