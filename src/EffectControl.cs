@@ -64,10 +64,10 @@ public class EffectControl : MonoBehaviour
 
     public static void Clear()
     {
-        EffectControl component = Instance.Get<EffectControl>();
-        if (component != null)
+        EffectControl control = Instance.Get<EffectControl>();
+        if (control != null)
         {
-            component.mTransAttachPoint.Clear();
+            control.mTransAttachPoint.Clear();
         }
     }
 
@@ -144,11 +144,11 @@ public class EffectControl : MonoBehaviour
     /// </summary>
     public GameObject GetEffectObj(string effectName)
     {
-        foreach (KeyValuePair<GameObject, EffectInfo> current in EffectControl.mDictCastEffects)
+        foreach (KeyValuePair<GameObject, EffectInfo> pair in EffectControl.mDictCastEffects)
         {
-            if ((current.Value as EffectInfo).strName == effectName)
+            if (pair.Value.strName == effectName)
             {
-                return current.Key;
+                return pair.Key;
             }
         }
         return null;
@@ -260,11 +260,11 @@ public class EffectControl : MonoBehaviour
                     // and rotation.
                     if (effectInfo.parentT == 11)
                     {
-                        GameObject gameObject2 = trans.gameObject.FindChild(effectInfo.DummyPointName, null);
+                        GameObject dummy = trans.gameObject.FindChild(effectInfo.DummyPointName, null);
                         Transform inTrans = null;
-                        if (gameObject2 != null)
+                        if (dummy != null)
                         {
-                            inTrans = gameObject2.transform;
+                            inTrans = dummy.transform;
                         }
                         attachmentPoint = this.GetAttactPoint((AttachmentPoint.Slot)effectInfo.parentT, inTrans);
                     }
@@ -285,9 +285,9 @@ public class EffectControl : MonoBehaviour
                 else
                 {
                     Vector3 position = Vector3.zero;
-                    position.x = vpos.x + (float)effectInfo.OffsetX;
-                    position.y = vpos.y + (float)effectInfo.OffsetY;
-                    position.z = vpos.z + (float)effectInfo.OffsetZ;
+                    position.x = vpos.x + effectInfo.OffsetX;
+                    position.y = vpos.y + effectInfo.OffsetY;
+                    position.z = vpos.z + effectInfo.OffsetZ;
                     gameObject.transform.position = position;
                     // In this branch trans is always null, so a following effect keeps the pooled
                     // object's rotation.
@@ -300,7 +300,7 @@ public class EffectControl : MonoBehaviour
                     }
                     else
                     {
-                        gameObject.transform.rotation = Quaternion.Euler((float)effectInfo.OffsetRX, 0f, 0f);
+                        gameObject.transform.rotation = Quaternion.Euler(effectInfo.OffsetRX, 0f, 0f);
                     }
                 }
                 if (layer != -1)
@@ -350,11 +350,11 @@ public class EffectControl : MonoBehaviour
                 }
                 gameObject.SetActive(true);
                 Vector3 position = Vector3.zero;
-                position.x = pos.x + (float)info.OffsetX;
-                position.y = pos.y + (float)info.OffsetY;
-                position.z = pos.z + (float)info.OffsetZ;
+                position.x = pos.x + info.OffsetX;
+                position.y = pos.y + info.OffsetY;
+                position.z = pos.z + info.OffsetZ;
                 gameObject.transform.position = position;
-                gameObject.transform.rotation = Quaternion.Euler((float)info.OffsetRX, 0f, 0f);
+                gameObject.transform.rotation = Quaternion.Euler(info.OffsetRX, 0f, 0f);
                 gameObject.transform.localScale = Vector3.one;
                 BezierMove bezierMove = gameObject.GetComponent<BezierMove>();
                 if (bezierMove == null)
@@ -368,10 +368,10 @@ public class EffectControl : MonoBehaviour
                 {
                     return;
                 }
-                GameObject gameObject2 = target.mFBX.FindRecursively("Bip001 Spine1", false);
-                if (gameObject2 != null)
+                GameObject spine = target.mFBX.FindRecursively("Bip001 Spine1", false);
+                if (spine != null)
                 {
-                    bezierMove.end = gameObject2.transform;
+                    bezierMove.end = spine.transform;
                 }
                 else
                 {
@@ -380,9 +380,9 @@ public class EffectControl : MonoBehaviour
                 bezierMove.callBack = callBack;
                 // About 8 units per second with a floor of 1 second: a distance of 20 gives 20/8 =
                 // 2.5 s, and a distance of 5 gives 1 s. The distance is truncated to an int first.
-                int num = (int)Vector3.Distance(pos, target.Position);
-                float num2 = (float)num / 8f;
-                bezierMove.time = Mathf.Clamp(num2, 1f, num2);
+                int distance = (int)Vector3.Distance(pos, target.Position);
+                float seconds = distance / 8f;
+                bezierMove.time = Mathf.Clamp(seconds, 1f, seconds);
                 gameObject = null;
             }
         }, true);
@@ -525,11 +525,11 @@ public class EffectControl : MonoBehaviour
         Transform tApplyTransform = cObj.mVisualTrans;
         if ((int)slot == 0)
         {
-            Vector3 v3Estimation = Vector3.zero;
-            v3Estimation.x = (float)info.OffsetX;
-            v3Estimation.y = (float)info.OffsetY;
-            v3Estimation.z = (float)info.OffsetZ;
-            goEffect.transform.position = Bullet.GetNoTargetDist(cObj.Rotation, cObj.Position, v3Estimation);
+            Vector3 offset = Vector3.zero;
+            offset.x = info.OffsetX;
+            offset.y = info.OffsetY;
+            offset.z = info.OffsetZ;
+            goEffect.transform.position = Bullet.GetNoTargetDist(cObj.Rotation, cObj.Position, offset);
             // A nonzero deg rotates relative to the pooled rotation instead of taking the owner's
             // rotation.
             if (deg != 0f)
@@ -603,20 +603,20 @@ public class EffectControl : MonoBehaviour
         {
             if (cObj.mFBX != null && cObj.mFBX.activeInHierarchy)
             {
-                Transform transform2 = cObj.mFBX.transform.FindRecursively(info.DummyPointName);
-                if (transform2 != null)
+                Transform dummyPoint = cObj.mFBX.transform.FindRecursively(info.DummyPointName);
+                if (dummyPoint != null)
                 {
-                    goEffect.transform.position = transform2.position;
+                    goEffect.transform.position = dummyPoint.position;
                     if (info.bFollow)
                     {
-                        FollowTarget followTarget2 = goEffect.GetComponent<FollowTarget>();
-                        if (followTarget2 == null)
+                        FollowTarget followTarget = goEffect.GetComponent<FollowTarget>();
+                        if (followTarget == null)
                         {
-                            followTarget2 = goEffect.AddComponent<FollowTarget>();
+                            followTarget = goEffect.AddComponent<FollowTarget>();
                         }
-                        if (followTarget2 != null)
+                        if (followTarget != null)
                         {
-                            followTarget2.mTarget = transform2;
+                            followTarget.mTarget = dummyPoint;
                         }
                     }
                 }
@@ -644,13 +644,12 @@ public class EffectControl : MonoBehaviour
         // world position, and FBXBody keeps AttachTo's placement.
         if (slot != AttachmentPoint.Slot.FBXBody && (int)slot != 0 && slot != AttachmentPoint.Slot.DummyPoint)
         {
-            Vector3 v3Estimation2 = Vector3.zero;
-            v3Estimation2.x = (float)info.OffsetX;
-            v3Estimation2.y = (float)info.OffsetY;
-            v3Estimation2.z = (float)info.OffsetZ;
-            Vector3 localPosition = v3Estimation2;
-            goEffect.transform.localPosition = localPosition;
-            goEffect.transform.localRotation = Quaternion.Euler((float)info.OffsetRX, 0f, 0f);
+            Vector3 offset = Vector3.zero;
+            offset.x = info.OffsetX;
+            offset.y = info.OffsetY;
+            offset.z = info.OffsetZ;
+            goEffect.transform.localPosition = offset;
+            goEffect.transform.localRotation = Quaternion.Euler(info.OffsetRX, 0f, 0f);
         }
         goEffect.transform.localScale = Vector3.one * scaleV;
         if (cObj != null)
@@ -674,12 +673,12 @@ public class EffectControl : MonoBehaviour
         {
             return attachPoint;
         }
-        AttachmentPoint[] componentsInChildren = trans.GetComponentsInChildren<AttachmentPoint>(true);
+        AttachmentPoint[] points = trans.GetComponentsInChildren<AttachmentPoint>(true);
         int i = 0;
-        int num = componentsInChildren.Length;
-        while (i < num)
+        int count = points.Length;
+        while (i < count)
         {
-            AttachmentPoint attachmentPoint = componentsInChildren[i];
+            AttachmentPoint attachmentPoint = points[i];
             if (attachmentPoint.slot == inparent)
             {
                 this.AddAttachPointDic(trans, inparent, attachmentPoint);
@@ -819,13 +818,13 @@ public class EffectControl : MonoBehaviour
         }
         else
         {
-            List<CacheEffectObj> list2 = new List<CacheEffectObj>();
+            List<CacheEffectObj> list = new List<CacheEffectObj>();
             CacheEffectObj item = default(CacheEffectObj);
             item.effectName = strEffect;
             item.effects = new List<GameObject>();
             item.effects.Add(go);
-            list2.Add(item);
-            EffectControl.mObjEffectDic.Add(cObj, list2);
+            list.Add(item);
+            EffectControl.mObjEffectDic.Add(cObj, list);
         }
         return true;
     }
@@ -849,13 +848,12 @@ public class EffectControl : MonoBehaviour
                 {
                     while (enumerator.MoveNext())
                     {
-                        CacheEffectObj current = enumerator.Current;
-                        using (List<GameObject>.Enumerator enumerator2 = current.effects.GetEnumerator())
+                        CacheEffectObj cacheEffect = enumerator.Current;
+                        using (List<GameObject>.Enumerator effectEnumerator = cacheEffect.effects.GetEnumerator())
                         {
-                            while (enumerator2.MoveNext())
+                            while (effectEnumerator.MoveNext())
                             {
-                                GameObject current2 = enumerator2.Current;
-                                EffectControl.DestroyEffect(current2);
+                                EffectControl.DestroyEffect(effectEnumerator.Current);
                             }
                         }
                     }
