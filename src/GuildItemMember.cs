@@ -6,22 +6,22 @@ using UnityEngine.UI;
 /// One row of the guild member list; clicking it opens an action menu for that member.
 /// </summary>
 public class GuildItemMember : SubPanelLogic{
-    private Text text1;
-    private Text text2;
-    private Text text3;
-    private Text text4;
-    private Text text5;
+    private Text nameText;
+    private Text levelText;
+    private Text positionText;
+    private Text contributionText;
+    private Text onlineText;
 
     GuildMemberUnit memberData;
 
     protected override void OnInit()
     {
         base.OnInit();
-        text1 = gameObject.FindChild<Text>("Text1");
-        text2 = gameObject.FindChild<Text>("Text2");
-        text3 = gameObject.FindChild<Text>("Text3");
-        text4 = gameObject.FindChild<Text>("Text4");
-        text5 = gameObject.FindChild<Text>("Text5");
+        nameText = gameObject.FindChild<Text>("Text1");
+        levelText = gameObject.FindChild<Text>("Text2");
+        positionText = gameObject.FindChild<Text>("Text3");
+        contributionText = gameObject.FindChild<Text>("Text4");
+        onlineText = gameObject.FindChild<Text>("Text5");
         BindButton(gameObject.GetComponent<Button>(), OnClickOperateBtn, UIBase.ButtonAniType.none);
     }
 
@@ -40,12 +40,12 @@ public class GuildItemMember : SubPanelLogic{
             memberData = new GuildMemberUnit();
         }
         memberData = _data as GuildMemberUnit;
-        this.BindText(text1, memberData.name);
-        UIHelp.ShowOtherLevel(text2, memberData.level, false, string.Empty);
+        this.BindText(nameText, memberData.name);
+        UIHelp.ShowOtherLevel(levelText, memberData.level, false, string.Empty);
         // The rank text key is built by appending the numeric position, so position 2 reads
         // "GuildInfoPanel_Memeber_Position2"; every position in use needs a matching entry.
-        this.BindText(text3, string.Format(TextManager.GetUIString("GuildInfoPanel_Memeber_Position" + memberData.guildPosition)));
-        this.BindText(text4, memberData.maxContribution.ToString());
+        this.BindText(positionText, string.Format(TextManager.GetUIString("GuildInfoPanel_Memeber_Position" + memberData.guildPosition)));
+        this.BindText(contributionText, memberData.maxContribution.ToString());
         string online = string.Empty;
         // Online wins over offline hours. Otherwise under 1 hour shows a fixed text, under 24
         // shows the hours, and longer shows whole days by integer division, so 47 hours shows 1.
@@ -65,7 +65,7 @@ public class GuildItemMember : SubPanelLogic{
         {
             online = string.Format(TextManager.GetUIString("GuildInfoPanel_Memeber_OnLineState3"),memberData.offlinehours/24);
         }
-        this.BindText(text5, online);
+        this.BindText(onlineText, online);
     }
 
     /// <summary>
@@ -157,16 +157,16 @@ public class GuildItemMember : SubPanelLogic{
 
     void OnClickGetTeamBtn(object data)
     {
-        GuildMemberUnit tempData = data as GuildMemberUnit;
-        TeamPanel.InviteFriendCreateTeam(tempData.name);
+        GuildMemberUnit member = data as GuildMemberUnit;
+        TeamPanel.InviteFriendCreateTeam(member.name);
     }
 
     void OnClickAddFriendListBtn(object data)
     {
         if (data != null)
         {
-            GuildMemberUnit tempData = data as GuildMemberUnit;
-            ObjectManager.mRole.AddFriend(tempData.name);
+            GuildMemberUnit member = data as GuildMemberUnit;
+            ObjectManager.mRole.AddFriend(member.name);
         }
     }
 
@@ -194,8 +194,8 @@ public class GuildItemMember : SubPanelLogic{
     {
         if (ObjectManager.mRole != null)
         {
-            GuildMemberUnit tempData = data as GuildMemberUnit;
-            ObjectManager.mRole.AddFriend(tempData.name);
+            GuildMemberUnit member = data as GuildMemberUnit;
+            ObjectManager.mRole.AddFriend(member.name);
         }
     }
 
