@@ -493,11 +493,11 @@ public partial class MessageHandler
         // belong types survive. BELONG_TYPE_ALL drops everything.
         ClearWelfareDic(type);
 
-        int num = args.GetInt32(index++);
+        int count = args.GetInt32(index++);
 
         // A count of zero or less leaves the dictionary cleared for that belong type, and the
         // callback still fires.
-        for (int i = 0; i < num; i++)
+        for (int i = 0; i < count; i++)
         {
             WelfareInfo info = new WelfareInfo();
             info.ID = args.GetInt32(index++);
@@ -611,9 +611,9 @@ public partial class MessageHandler
                 // The list is cleared before refilling, so each message replaces the whole award
                 // list rather than adding to it.
                 info.awardList.Clear();
-                int num = args.GetInt32(index++);
-                Debug.Log(string.Format("183:" + num));
-                for (int i = 0; i < num; i++)
+                int count = args.GetInt32(index++);
+                Debug.Log(string.Format("183:" + count));
+                for (int i = 0; i < count; i++)
                 {
                     WelfareAward award = new WelfareAward();
                     award.ID = args.GetInt32(index++);
@@ -635,9 +635,9 @@ public partial class MessageHandler
             if (welfareDic.TryGetValue(actID, out info))
             {
                 info.awardList.Clear();
-                int num = args.GetInt32(index++);
-                Debug.Log(string.Format("206:" + num));
-                for (int i = 0; i < num; i++)
+                int count = args.GetInt32(index++);
+                Debug.Log(string.Format("206:" + count));
+                for (int i = 0; i < count; i++)
                 {
                     WelfareAward award = new WelfareAward();
                     award.ID = args.GetInt32(index++);
