@@ -379,42 +379,42 @@ public class BossClient : ITemplate<string>
         }
         if (this.EffectPos != null)
         {
-            string[] array = this.EffectPos.Split(new char[]
+            string[] posParts = this.EffectPos.Split(new char[]
             {
                 ';'
             });
             // Both halves, split on ';', are needed; a string without exactly one ';' leaves the
             // effect values at their defaults.
-            if (array.Length == 2)
+            if (posParts.Length == 2)
             {
-                TemplateUtilTools.TryParseVector3(array[0], out this.jianghuEffectPos);
-                TemplateUtilTools.TryParseVector3(array[1], out this.chaotingEffectPos);
+                TemplateUtilTools.TryParseVector3(posParts[0], out this.jianghuEffectPos);
+                TemplateUtilTools.TryParseVector3(posParts[1], out this.chaotingEffectPos);
             }
         }
         if (this.EffectRot != null)
         {
-            string[] array2 = this.EffectRot.Split(new char[]
+            string[] rotParts = this.EffectRot.Split(new char[]
             {
                 ';'
             });
-            if (array2.Length == 2)
+            if (rotParts.Length == 2)
             {
                 // float.Parse throws on malformed text and follows the current culture's decimal
                 // separator.
-                this.jinghuEffectRot = float.Parse(array2[0]);
-                this.chaotingEffectRot = float.Parse(array2[1]);
+                this.jinghuEffectRot = float.Parse(rotParts[0]);
+                this.chaotingEffectRot = float.Parse(rotParts[1]);
             }
         }
         if (this.EffectXScale != null)
         {
-            string[] array3 = this.EffectXScale.Split(new char[]
+            string[] scaleParts = this.EffectXScale.Split(new char[]
             {
                 ';'
             });
-            if (array3.Length == 2)
+            if (scaleParts.Length == 2)
             {
-                this.jianghuEffectScale = float.Parse(array3[0]);
-                this.chaotingEffectScale = float.Parse(array3[1]);
+                this.jianghuEffectScale = float.Parse(scaleParts[0]);
+                this.chaotingEffectScale = float.Parse(scaleParts[1]);
             }
         }
         // After Init the string properties read empty, so code needing positions must use the
