@@ -306,10 +306,10 @@ public class CampBattlePanel : SubPanelLogic
     }
     void InitTask()
     {
-        List<TaskRecordItem> tisk = ObjectManager.mRole.taskRecordData.GetTaskList(TaskType.Type.QUEST_TYPE_CAMP_BATTLE);
-        if (tisk.Count > 0)
+        List<TaskRecordItem> tasks = ObjectManager.mRole.taskRecordData.GetTaskList(TaskType.Type.QUEST_TYPE_CAMP_BATTLE);
+        if (tasks.Count > 0)
         {
-            OnUpdateTask(RecordMode.ADD, 0, tisk[0]);
+            OnUpdateTask(RecordMode.ADD, 0, tasks[0]);
         }
         else
         {
@@ -382,10 +382,10 @@ public class CampBattlePanel : SubPanelLogic
             }
         }
     }
-    public void ComboCountDown(int num, int ms)
+    public void ComboCountDown(int combo, int ms)
     {
-        _mlblCombo.text = TranslateHurtText(num.ToString(), "ComboText_");
-        if (ms > 0 && num > 0)
+        _mlblCombo.text = TranslateHurtText(combo.ToString(), "ComboText_");
+        if (ms > 0 && combo > 0)
         {
             _mComboObj.SetActive(true);
             _mComboFill.fillAmount = 1;
