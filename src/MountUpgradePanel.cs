@@ -204,7 +204,7 @@ public class MountUpgradePanel : PanelLogic
         }
     }
 
-    private void OnFeedBtnClick(int level, int num)
+    private void OnFeedBtnClick(int level, int count)
     {
         if (remoteMount != null)
         {
@@ -214,7 +214,7 @@ public class MountUpgradePanel : PanelLogic
                 SystemText.ShowMsgTips(TextManager.GetUIString("MountPanel_GetMaxStep"), PromptType.Style.FAILED);
                 return;
             }
-            MessageHandler.OnMountRaise(level, num);
+            MessageHandler.OnMountRaise(level, count);
         }
     }
 
@@ -281,14 +281,14 @@ public class MountUpgradePanel : PanelLogic
                 go.SetActive(false);
                 return;
             }
-            Text num = FindChild<Text>(go, "ItemCount");
-            num.gameObject.SetActive(true);
+            Text countText = FindChild<Text>(go, "ItemCount");
+            countText.gameObject.SetActive(true);
             int count = Instance.Get<PackageDataView>().GetPackItemCountByItemId(info.itemInfo.strID);
             // A count of 0 on add or change leaves the current visibility as it is.
             if (count > 0)
             {
                 go.SetActive(true);
-                num.text = count.ToString();
+                countText.text = count.ToString();
             }
         }
     }
@@ -388,10 +388,10 @@ public class MountUpgradePanel : PanelLogic
         {
             return;
         }
-        PropPackNew pack1 = new PropPackNew();
-        // pack1 is the stats at one more star and pack the current stats. Their difference is the
+        PropPackNew nextStarPack = new PropPackNew();
+        // nextStarPack is the stats at one more star and pack the current stats. Their difference is the
         // preview shown in the _1 texts.
-        ObjectManager.mRole.GetMountPropPack(remoteMount.mountId, remoteMount.rideStar + 1, remoteMount.stepLevel, ref pack1);
+        ObjectManager.mRole.GetMountPropPack(remoteMount.mountId, remoteMount.rideStar + 1, remoteMount.stepLevel, ref nextStarPack);
         PropPackNew pack = new PropPackNew();
         ObjectManager.mRole.GetMountPropPack(remoteMount.mountId, remoteMount.rideStar, remoteMount.stepLevel, ref pack);
         PropPackNew skinPack = new PropPackNew();
@@ -414,9 +414,9 @@ public class MountUpgradePanel : PanelLogic
             pack = pack.CombinePack(skinPack);
         }
 
-        if (pack1 != null && skinPack != null)
+        if (nextStarPack != null && skinPack != null)
         {
-            pack1 = pack1.CombinePack(skinPack);
+            nextStarPack = nextStarPack.CombinePack(skinPack);
         }
 
         if (pack != null)
@@ -427,31 +427,31 @@ public class MountUpgradePanel : PanelLogic
             txtProp_Miss.text = pack.MissAdd.ToString();
         }
 
-        if (pack1 != null)
+        if (nextStarPack != null)
         {
-            txtProp_HP1.text = GetPropString(pack1.AttackAdd - pack.AttackAdd);
-            txtProp_DEF1.text = GetPropString(pack1.DefendAdd - pack.DefendAdd);
-            txtProp_Toug1.text = GetPropString(pack1.HitAdd - pack.HitAdd);
-            txtProp_Miss1.text = GetPropString(pack1.MissAdd - pack.MissAdd);
+            txtProp_HP1.text = GetPropString(nextStarPack.AttackAdd - pack.AttackAdd);
+            txtProp_DEF1.text = GetPropString(nextStarPack.DefendAdd - pack.DefendAdd);
+            txtProp_Toug1.text = GetPropString(nextStarPack.HitAdd - pack.HitAdd);
+            txtProp_Miss1.text = GetPropString(nextStarPack.MissAdd - pack.MissAdd);
         }
     }
 
-    private string GetPropString(float num)
+    private string GetPropString(float value)
     {
         string val = string.Empty;
-        if (num > 0)
+        if (value > 0)
         {
             // A positive difference shows green with "+", a negative one red with "-" and its
             // magnitude, and zero shows grey.
-            val = string.Format("<color=#258838FF>{0}</color>",  UtilTools.StringBuilder("+", num));
+            val = string.Format("<color=#258838FF>{0}</color>",  UtilTools.StringBuilder("+", value));
         }
-        else if (num < 0)
+        else if (value < 0)
         {
-            val = string.Format("<color=#CE504D>{0}</color>", UtilTools.StringBuilder("-", -num));
+            val = string.Format("<color=#CE504D>{0}</color>", UtilTools.StringBuilder("-", -value));
         }
         else
         {
-            val = string.Format("<color=#BCBDBD>{0}</color>", num);
+            val = string.Format("<color=#BCBDBD>{0}</color>", value);
         }
         return val;
     }
