@@ -183,7 +183,7 @@ public sealed class PassiveSkillRecordData : RecordData<int, PassiveSkillRecordI
 	{
 		// Sums the skill points spent on every skill of the given type, counting each level from 1
 		// up to the current level.
-		int num = 0;
+		int points = 0;
 		for (int i = 0; i < passiveSkillInfoDic.Values.ToList().Count; i++)
 		{
 			PassiveSkillInfo passiveSkillInfo = passiveSkillInfoDic.Values.ToList()[i];
@@ -194,11 +194,11 @@ public sealed class PassiveSkillRecordData : RecordData<int, PassiveSkillRecordI
 					// The grade key is the skill id, then "00", then the level; for skill 12 at
 					// level 3 the keys read are "12001", "12002" and "12003".
 					PassiveSkillLvUpTemplate passivitySkillGradeInfo = TemplateManager.GetTemplateData<PassiveSkillLvUpData>().GetPassivitySkillGradeInfo(UtilTools.StringBuilder(passiveSkillInfo.passiveSkill.id, "00", j));
-					num += passivitySkillGradeInfo.costSkillPoint;
+					points += passivitySkillGradeInfo.costSkillPoint;
 				}
 			}
 		}
-		return num;
+		return points;
 	}
 
 	public override void OnRecordValueChanged(CGameObject obj, GameTable table, int nRow, int nCol)
@@ -316,12 +316,12 @@ public sealed class PassiveSkillRecordData : RecordData<int, PassiveSkillRecordI
 	/// </summary>
 	public int GetGuildSkillLevel()
 	{
-		int num = 0;
+		int total = 0;
 		foreach (KeyValuePair<string, int> guildSkill in guildSkillDic)
 		{
-			num += guildSkill.Value;
+			total += guildSkill.Value;
 		}
-		return num;
+		return total;
 	}
 
 	public override void OnRecordRemovRow(CGameObject obj, GameTable table, int nRow)
@@ -337,17 +337,17 @@ public sealed class PassiveSkillRecordData : RecordData<int, PassiveSkillRecordI
 	{
 		passiveSkillPropDic.Clear();
 		List<PassiveSkillInfo> list = passiveSkillInfoDic.Values.ToList();
-		List<PassiveSkillInfo> list2 = new List<PassiveSkillInfo>();
+		List<PassiveSkillInfo> typeSkills = new List<PassiveSkillInfo>();
 		for (int i = 0; i < list.Count; i++)
 		{
 			if (type == list[i].passiveSkill.type)
 			{
-				list2.Add(list[i]);
+				typeSkills.Add(list[i]);
 			}
 		}
-		for (int j = 0; j < list2.Count; j++)
+		for (int j = 0; j < typeSkills.Count; j++)
 		{
-			PassiveSkillLvUpTemplate passivitySkillGradeInfo = TemplateManager.GetTemplateData<PassiveSkillLvUpData>().GetPassivitySkillGradeInfo(list2[j].GetPassiveSkillUpId());
+			PassiveSkillLvUpTemplate passivitySkillGradeInfo = TemplateManager.GetTemplateData<PassiveSkillLvUpData>().GetPassivitySkillGradeInfo(typeSkills[j].GetPassiveSkillUpId());
 			// Only the first attribute of each grade entry counts; entries without a name are
 			// skipped.
 			if (passivitySkillGradeInfo == null || passivitySkillGradeInfo.attrNames.Count == 0 || string.IsNullOrEmpty(passivitySkillGradeInfo.attrNames[0]))
