@@ -476,16 +476,16 @@ public class UtilsProp
 
     static bool BOperation(char cchar)
     {
-        bool flag = false;
+        bool isOperator = false;
         for (int i = 0; i < allYunsf.Length; i++)
         {
             if (cchar == allYunsf[i])
             {
-                flag = true;
+                isOperator = true;
                 break;
             }
         }
-        return flag;
+        return isOperator;
     }
 
     static int beforeStack(string befSta)
