@@ -108,25 +108,25 @@ public partial class PartnerSlotPanel:PanelLogic
         BindToggle(toggleAutoFight, OnToggleChanged);
 
         //属性
-        Transform temp = gameObject.FindChild<Transform>("Root/BG/PropPart/HelpProp/PropertyNameTextList");
-        for (int i = 0; i < temp.childCount; i++)
+        Transform textList = gameObject.FindChild<Transform>("Root/BG/PropPart/HelpProp/PropertyNameTextList");
+        for (int i = 0; i < textList.childCount; i++)
         {
-            listHelpPropName.Add(temp.GetChild(i).GetComponent<Text>());
+            listHelpPropName.Add(textList.GetChild(i).GetComponent<Text>());
         }
-        temp = gameObject.FindChild<Transform>("Root/BG/PropPart/HelpProp/PropertyValueTextList");
-        for (int i = 0; i < temp.childCount; i++)
+        textList = gameObject.FindChild<Transform>("Root/BG/PropPart/HelpProp/PropertyValueTextList");
+        for (int i = 0; i < textList.childCount; i++)
         {
-            listHelpPropValue.Add(temp.GetChild(i).GetComponent<Text>());
+            listHelpPropValue.Add(textList.GetChild(i).GetComponent<Text>());
         }
-        temp = gameObject.FindChild<Transform>("Root/BG/PropPart/FightProp/PropertyNameTextList");
-        for (int i = 0; i < temp.childCount; i++)
+        textList = gameObject.FindChild<Transform>("Root/BG/PropPart/FightProp/PropertyNameTextList");
+        for (int i = 0; i < textList.childCount; i++)
         {
-            listFightPropName.Add(temp.GetChild(i).GetComponent<Text>());
+            listFightPropName.Add(textList.GetChild(i).GetComponent<Text>());
         }
-        temp = gameObject.FindChild<Transform>("Root/BG/PropPart/FightProp/PropertyValueTextList");
-        for (int i = 0; i < temp.childCount; i++)
+        textList = gameObject.FindChild<Transform>("Root/BG/PropPart/FightProp/PropertyValueTextList");
+        for (int i = 0; i < textList.childCount; i++)
         {
-            listFightPropValue.Add(temp.GetChild(i).GetComponent<Text>());
+            listFightPropValue.Add(textList.GetChild(i).GetComponent<Text>());
         }
 
         helpRedPoint = gameObject.FindChild("Root/BG/HelpBtn/RedPoint");
@@ -201,7 +201,7 @@ public partial class PartnerSlotPanel:PanelLogic
     {
         ClearPartnerItems();
 
-        PartnerSlotItem temp = null;
+        PartnerSlotItem slotItem = null;
         foreach(var kvp in Instance.Get<PartnerDataView>().dicPartnerDataViewObject)
         {
             // Only partners that are out of cooldown, not in the array and not helping appear in
@@ -210,12 +210,12 @@ public partial class PartnerSlotPanel:PanelLogic
             if (kvp.Value.cdRemainSeconds <= 0 && !ObjectManager.mRole.partnerArrayRecordData.CheckPartnerInArray(kvp.Value.partnerID)
                 && !ObjectManager.mRole.partnerHelpRecordData.CheckPartnerIsHelping(kvp.Value.partnerID))
             {
-                temp = PoolManagerUtils.PopPrefab (PoolManagerUtils.PoolKey.Prefab_PartnerPanelSlot).GetComponent<PartnerSlotItem>();
-                temp.partnerSlotPanel = this;
+                slotItem = PoolManagerUtils.PopPrefab (PoolManagerUtils.PoolKey.Prefab_PartnerPanelSlot).GetComponent<PartnerSlotItem>();
+                slotItem.partnerSlotPanel = this;
 
-                temp.Init();
-                temp.Open(PartnerSlotItem.SlotType.Noraml,kvp.Key);
-                temp.transform.AttachTo(partnerItemParent);
+                slotItem.Init();
+                slotItem.Open(PartnerSlotItem.SlotType.Noraml,kvp.Key);
+                slotItem.transform.AttachTo(partnerItemParent);
             }
         }
 
@@ -256,23 +256,23 @@ public partial class PartnerSlotPanel:PanelLogic
         
         if (arrayPartnerSlotCnt > 0)
         {
-            PartnerSlotItem temp = null;
+            PartnerSlotItem slotItem = null;
             for (int i = 0; i < arrayPartnerSlotCnt; i++)
             {
-                temp = PoolManagerUtils.PopPrefab(PoolManagerUtils.PoolKey.Prefab_PartnerPanelSlot).GetComponent<PartnerSlotItem>();
-                temp.partnerSlotPanel = this;
-                temp.Init();
-                temp.transform.AttachTo(arraySlotItemParent);
+                slotItem = PoolManagerUtils.PopPrefab(PoolManagerUtils.PoolKey.Prefab_PartnerPanelSlot).GetComponent<PartnerSlotItem>();
+                slotItem.partnerSlotPanel = this;
+                slotItem.Init();
+                slotItem.transform.AttachTo(arraySlotItemParent);
                 if (i < list.Count)
                 {
-                    temp.Open(PartnerSlotItem.SlotType.Array,list[i].id);
+                    slotItem.Open(PartnerSlotItem.SlotType.Array,list[i].id);
                 }
                 else
                 {
-                    temp.Open(PartnerSlotItem.SlotType.Array, string.Empty);
+                    slotItem.Open(PartnerSlotItem.SlotType.Array, string.Empty);
                 }
 
-                arrPartnerSlotItems[i] = temp;
+                arrPartnerSlotItems[i] = slotItem;
             }
         }
 
@@ -316,12 +316,12 @@ public partial class PartnerSlotPanel:PanelLogic
         helpPartnerSlotItems = new PartnerSlotItem[recordlist.Count];
         if (recordlist != null)
         {
-            GameObject temp = null;
+            GameObject slotGo = null;
             for (int i = 0; i < recordlist.Count; i++)
             {
-                temp = PoolManagerUtils.PopPrefab(PoolManagerUtils.PoolKey.Prefab_PartnerPanelSlot);
-                temp.name = "HelpPartnerSlot" + i;
-                PartnerSlotItem partnerSlotItem = temp.GetComponent<PartnerSlotItem>();
+                slotGo = PoolManagerUtils.PopPrefab(PoolManagerUtils.PoolKey.Prefab_PartnerPanelSlot);
+                slotGo.name = "HelpPartnerSlot" + i;
+                PartnerSlotItem partnerSlotItem = slotGo.GetComponent<PartnerSlotItem>();
                 partnerSlotItem.partnerSlotPanel = this;
                 partnerSlotItem.Init();
                 // Help slots are keyed by their 1-based position as a string, not by a partner ID.
@@ -445,10 +445,10 @@ public partial class PartnerSlotPanel:PanelLogic
 
     #region 事件
 
-    private void OnToggleChanged(bool b)
+    private void OnToggleChanged(bool isOn)
     {
         // The toggle is sent back with the inverted mapping: on becomes 0 and off becomes 1.
-        int autoFight = (b ? 0 : 1);
+        int autoFight = (isOn ? 0 : 1);
 
         MessageHandler.OnLogicRequestSetAutoArrayOn(autoFight);
     }
@@ -458,11 +458,11 @@ public partial class PartnerSlotPanel:PanelLogic
         return bArrEditMode || bHelpEditMode;
     }
 
-    private void ChangeArrEditMode(bool b)
+    private void ChangeArrEditMode(bool editing)
     {
         // Entering array edit mode masks the help group and enlarges the array group by 8% to show
         // which group is active. curMode decides which record callbacks refresh slots.
-        if (b)
+        if (editing)
         {
             selectedTabGo.AttachTo(btnArrayTab.transform);
             btnArrayTab.gameObject.FindChild<Text>("Text").text = TextManager.GetUIString("PartnerCancelSlotEdit");
@@ -489,9 +489,9 @@ public partial class PartnerSlotPanel:PanelLogic
         }
     }
 
-    private void ChangeHelpEditMode(bool b)
+    private void ChangeHelpEditMode(bool editing)
     {
-        if (b)
+        if (editing)
         {
             selectedTabGo.AttachTo(btnHelpTab.transform);
             btnHelpTab.gameObject.FindChild<Text>("Text").text = TextManager.GetUIString("PartnerCancelSlotEdit");
@@ -789,11 +789,11 @@ public partial class PartnerSlotPanel:PanelLogic
         partnerHelpRedPointTipper.DelPanelAction(UpdateHelpBtnRP);
     }
 
-    private void UpdateHelpBtnRP(bool b)
+    private void UpdateHelpBtnRP(bool show)
     {
         if(helpRedPoint != null)
         {
-            helpRedPoint.SetActive(b);
+            helpRedPoint.SetActive(show);
         }
     }
     #endregion
