@@ -132,22 +132,22 @@ public class PanelLogic : UIBase
 
     #endregion
 
-    private void UpdateUIFlag(UILayer flag)
+    private void UpdateUIFlag(UILayer layer)
     {
-        if (flag == UILayer.Top)
+        if (layer == UILayer.Top)
         {
             // Top panels are offset by their index so later ones sort above earlier ones, e.g.
             // index 2 gives Top plus 2.
-            flag = flag + UIManager.GetTopPanelIndex(this);
+            layer = layer + UIManager.GetTopPanelIndex(this);
         }
-        this.UIFlag = (int)flag;
+        this.UIFlag = (int)layer;
     }
 
     
     public void UpdateUIFlag()
     {
-        UILayer flag = UIManager.GetPanelLayer(this);
-        UpdateUIFlag(flag);
+        UILayer layer = UIManager.GetPanelLayer(this);
+        UpdateUIFlag(layer);
     }
 
 
