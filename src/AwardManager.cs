@@ -33,38 +33,38 @@ public class AwardManager
 
 		if (vo.CapitalSilver != 0 && value)
 		{
-			ItemInfo itemInfo2 = UtilsProp.GetItemInfo("CapitalSilver", 0);
-			if (itemInfo2 != null)
+			ItemInfo silverInfo = UtilsProp.GetItemInfo("CapitalSilver", 0);
+			if (silverInfo != null)
 			{
-				list.Add(new PackDataViewBaseItem { itemInfo = itemInfo2, stackNumber = vo.CapitalSilver, ratio = ratio });
+				list.Add(new PackDataViewBaseItem { itemInfo = silverInfo, stackNumber = vo.CapitalSilver, ratio = ratio });
 			}
 		}
 
 		if (vo.Exp != 0 && value)
 		{
-			ItemInfo itemInfo3 = UtilsProp.GetItemInfo("Exp", 0);
-			if (itemInfo3 != null)
+			ItemInfo expInfo = UtilsProp.GetItemInfo("Exp", 0);
+			if (expInfo != null)
 			{
-				list.Add(new PackDataViewBaseItem { itemInfo = itemInfo3, stackNumber = vo.Exp, ratio = ratio });
+				list.Add(new PackDataViewBaseItem { itemInfo = expInfo, stackNumber = vo.Exp, ratio = ratio });
 			}
 		}
 
 		if (vo.CapitalSmelt != 0 && value)
 		{
-			ItemInfo itemInfo4 = UtilsProp.GetItemInfo("CapitalSmelt", 0);
-			if (itemInfo4 != null)
+			ItemInfo smeltInfo = UtilsProp.GetItemInfo("CapitalSmelt", 0);
+			if (smeltInfo != null)
 			{
-				list.Add(new PackDataViewBaseItem { itemInfo = itemInfo4, stackNumber = vo.CapitalSmelt, ratio = ratio });
+				list.Add(new PackDataViewBaseItem { itemInfo = smeltInfo, stackNumber = vo.CapitalSmelt, ratio = ratio });
 			}
 		}
 
 		if (vo.CapitalHonor != 0 && value)
 		{
 			// CapitalHonor is shown with the "CapitalExploit" item.
-			ItemInfo itemInfo5 = UtilsProp.GetItemInfo("CapitalExploit", 0);
-			if (itemInfo5 != null)
+			ItemInfo honorInfo = UtilsProp.GetItemInfo("CapitalExploit", 0);
+			if (honorInfo != null)
 			{
-				list.Add(new PackDataViewBaseItem { itemInfo = itemInfo5, stackNumber = vo.CapitalHonor, ratio = ratio });
+				list.Add(new PackDataViewBaseItem { itemInfo = honorInfo, stackNumber = vo.CapitalHonor, ratio = ratio });
 			}
 		}
 
@@ -72,52 +72,52 @@ public class AwardManager
 		{
 			// Format "type:amount,type:amount" with type 1 to 4; other types add nothing. An entry
 			// without ':' would make a[1] throw, as no length check is done here.
-			string[] array2 = vo.CapitalGuildGongxian.Split(new char[]
+			string[] guildEntries = vo.CapitalGuildGongxian.Split(new char[]
 				{
 					','
 				});
 
 			string[] a;
-			for (int j = 0; j < array2.Length; j++)
+			for (int j = 0; j < guildEntries.Length; j++)
 			{
-				a = array2[j].Split(new char[]
+				a = guildEntries[j].Split(new char[]
 					{
 						':'
 					});
-				ItemInfo itemInfo6 = null;
+				ItemInfo guildInfo = null;
 				switch (a[0])
 				{
 					case "1":
-						itemInfo6 = UtilsProp.GetItemInfo("CapitalGuild", 0);
+						guildInfo = UtilsProp.GetItemInfo("CapitalGuild", 0);
 						break;
 					case "2":
-						itemInfo6 = UtilsProp.GetItemInfo("GuildBossExp", 0);
+						guildInfo = UtilsProp.GetItemInfo("GuildBossExp", 0);
 						break;
 					case "3":
-						itemInfo6 = UtilsProp.GetItemInfo("GuildMoney", 0);
+						guildInfo = UtilsProp.GetItemInfo("GuildMoney", 0);
 						break;
 					case "4":
-						itemInfo6 = UtilsProp.GetItemInfo("GuildExp", 0);
+						guildInfo = UtilsProp.GetItemInfo("GuildExp", 0);
 						break;
 				}
-				if (itemInfo6 != null)
+				if (guildInfo != null)
 				{
-					list.Add(new PackDataViewBaseItem { itemInfo = itemInfo6, stackNumber = UtilTools.IntParse(a[1], 0), ratio = ratio });
+					list.Add(new PackDataViewBaseItem { itemInfo = guildInfo, stackNumber = UtilTools.IntParse(a[1], 0), ratio = ratio });
 				}
 			}
 		}
 
 		if (!string.IsNullOrEmpty(vo.Capitals) && value)
 		{
-			string[] array3 = vo.Capitals.Split(new char[]
+			string[] capitalEntries = vo.Capitals.Split(new char[]
 				{
 					','
 				});
 
 			string[] a;
-			for (int k = 0; k < array3.Length; k++)
+			for (int k = 0; k < capitalEntries.Length; k++)
 			{
-				a = array3[k].Split(new char[]
+				a = capitalEntries[k].Split(new char[]
 					{
 						':'
 					});
@@ -126,45 +126,45 @@ public class AwardManager
 				{
 					continue;
 				}
-				ItemInfo itemInfo7 = null;
+				ItemInfo capitalInfo = null;
 				switch (a[0])
 				{
 
 					case "0":
-						itemInfo7 = UtilsProp.GetItemInfo("CapitalCopper", 0);
+						capitalInfo = UtilsProp.GetItemInfo("CapitalCopper", 0);
 						break;
 					case "1":
-						itemInfo7 = UtilsProp.GetItemInfo("CapitalSilver", 0);
+						capitalInfo = UtilsProp.GetItemInfo("CapitalSilver", 0);
 						break;
 					case "2":
-						itemInfo7 = UtilsProp.GetItemInfo("CapitalSmelt", 0);
+						capitalInfo = UtilsProp.GetItemInfo("CapitalSmelt", 0);
 						break;
 					case "3":
-						itemInfo7 = UtilsProp.GetItemInfo("CapitalExploit", 0);
+						capitalInfo = UtilsProp.GetItemInfo("CapitalExploit", 0);
 						break;
 					case "4":
-						itemInfo7 = UtilsProp.GetItemInfo("CapitalBattleSoul", 0);
+						capitalInfo = UtilsProp.GetItemInfo("CapitalBattleSoul", 0);
 						break;
 					case "5":
-						itemInfo7 = UtilsProp.GetItemInfo("CapitalBattleHonor", 0);
+						capitalInfo = UtilsProp.GetItemInfo("CapitalBattleHonor", 0);
 						break;
 					case "6":
-						itemInfo7 = UtilsProp.GetItemInfo("CapitalChivalry", 0);
+						capitalInfo = UtilsProp.GetItemInfo("CapitalChivalry", 0);
 						break;
 					case "7":
-						itemInfo7 = UtilsProp.GetItemInfo("CapitalTradeSilver", 0);
+						capitalInfo = UtilsProp.GetItemInfo("CapitalTradeSilver", 0);
 						break;
 					case "8":
-						itemInfo7 = UtilsProp.GetItemInfo("CapitalCampvalue", 0);
+						capitalInfo = UtilsProp.GetItemInfo("CapitalCampvalue", 0);
 						break;
 				}
 
-				if (itemInfo7 != null)
+				if (capitalInfo != null)
 				{
 					int number = UtilTools.IntParse(a[1], 0);
 					if (number != 0)
 					{
-						list.Add(new PackDataViewBaseItem { itemInfo = itemInfo7, stackNumber = number, ratio = ratio });
+						list.Add(new PackDataViewBaseItem { itemInfo = capitalInfo, stackNumber = number, ratio = ratio });
 					}
 				}
 			}
