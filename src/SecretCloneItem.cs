@@ -31,12 +31,9 @@ public class SecretCloneItem : SubPanelLogic
         this.m_enter = GetButton("BtnEnter");
         this.m_award = GetButton("BtnFirstPassAward");
         this.stars = new GameObject[3];
-        GameObject go = this.gameObject.FindChild("Stars/Star1");
-        stars[0] = go;
-        GameObject go2 = this.gameObject.FindChild("Stars/Star2");
-        stars[1] = go2;
-        GameObject go3 = this.gameObject.FindChild("Stars/Star3");
-        stars[2] = go3;
+        stars[0] = this.gameObject.FindChild("Stars/Star1");
+        stars[1] = this.gameObject.FindChild("Stars/Star2");
+        stars[2] = this.gameObject.FindChild("Stars/Star3");
         giftRedPoint = this.gameObject.FindChild("BtnFirstPassAward/RedPoint");
     }
 
@@ -166,13 +163,13 @@ public class SecretCloneItem : SubPanelLogic
         m_condition = null;
     }
 
-    private void ShowStar(int num)
+    private void ShowStar(int starCount)
     {
         for (int i = 0; i < stars.Length; i++)
         {
             bool isChecked = false;
 
-            if (i < num)
+            if (i < starCount)
             {
                 isChecked = true;
             }
