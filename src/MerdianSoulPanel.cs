@@ -68,11 +68,11 @@ public class MerdianSoulPanel : PanelLogic{
         }
     }
 
-    private string GetSoulAttr(int soulType,int num) {
+    private string GetSoulAttr(int soulType,int stoneCount) {
         string attrDesc=string.Empty;
         // The template key joins soul type and stone count with an underscore, for example type 3
         // at 4 stones looks up "3_4". A pack id of zero or less yields an empty description.
-        int soulPackID= TemplateManager.GetTemplateData<BianstoneSoulData>().GetTemplate(soulType + "_" + num).SoulPackageId;
+        int soulPackID= TemplateManager.GetTemplateData<BianstoneSoulData>().GetTemplate(soulType + "_" + stoneCount).SoulPackageId;
         if(soulPackID>0) {
             PropPackNew soulPack = PropManager.GetMeridianPack(soulPackID);
             for (int i = 0; i < UtilsProp.GetPropList(soulPack).Count; i++) {
