@@ -164,9 +164,9 @@ public partial class PlayerMainPanel
 
     #region  计时器相关
 
-    private void SetSecretTimePartActive(bool b)
+    private void SetSecretTimePartActive(bool active)
     {
-        timePart.SetActive(b);
+        timePart.SetActive(active);
     }
     #endregion
 
@@ -770,16 +770,16 @@ public partial class PlayerMainPanel    {
             // "a,b" yields b; a single value yields that value. For example, "3,10" gives 10 and
             // "7" gives 7.
             string[] numStrArr = progressString.Split(',');
-            int num = 0;
+            int progressNum = 0;
             if (numStrArr.Length >= 2)
             {
-                num = UtilTools.IntParse(numStrArr[1]);
+                progressNum = UtilTools.IntParse(numStrArr[1]);
             }
             else
             {
-                num = UtilTools.IntParse(numStrArr[0]);
+                progressNum = UtilTools.IntParse(numStrArr[0]);
             }
-            return num;
+            return progressNum;
         }
 
         public void OnClick()
