@@ -308,10 +308,10 @@ public partial class CharacterMainPanel : PanelLogic
     /// raised to 0, and the maximum is never shown below the minimum. For example, -5 and -10
     /// display as "0 ~ 0", and 20 and 15 display as "20 ~ 20".
     /// </summary>
-    public void OnATKChanged(int value1, int value2)
+    public void OnATKChanged(int minValue, int maxValue)
     {
-        mRoleInfo.minATK = value1;
-        mRoleInfo.maxATK = value2;
+        mRoleInfo.minATK = minValue;
+        mRoleInfo.maxATK = maxValue;
         int minatk = mRoleInfo.minATK;
         int maxatk = mRoleInfo.maxATK;
         if (minatk < 0)
