@@ -42,15 +42,15 @@ public class TitleClientData : TemplateDict<int, TplTitle>
     /// </summary>
     public int GetHaveTitleCount(int type)
     {
-        int num = 0;
+        int count = 0;
         for (int i = 0; i < this.data.Length; i++)
         {
             if(this.data[i].Type == type && (this.data[i].state == (int)TitleState.Have || this.data[i].state == (int)TitleState.Wear))
             {
-                num++;
+                count++;
             }
         }
-        return num;
+        return count;
     }
     /// <summary>
     /// 某一类型称号里面是否有新的
@@ -73,16 +73,16 @@ public class TitleClientData : TemplateDict<int, TplTitle>
     /// </summary>
     public int GetTotalType()
     {
-        int type1 = 0;
+        int typeCount = 0;
         int lastType = 0;
         for (int i = 0; i < this.data.Length; i++)
         {
             if (this.data[i].Type != lastType)
             {
-                type1++;
+                typeCount++;
                 lastType = this.data[i].Type;
             }
         }
-        return type1;
+        return typeCount;
     }
 }
