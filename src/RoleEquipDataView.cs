@@ -56,18 +56,18 @@ public class RoleEquipDataView : DataViewListener
         itemObj.QueryPropString("Config", ref strTemplateID);
         int colorLevel = 0;
         itemObj.QueryPropInt("ColorLevel", ref colorLevel);
-        char[] array1 = strTemplateID.ToCharArray();
+        char[] idChars = strTemplateID.ToCharArray();
         // Template ids longer than nine characters get their tenth character replaced by the first
         // digit of ColorLevel, so the looked-up template matches the item's colour tier; shorter
         // ids are used unchanged.
-        if (array1.Length > 9)
+        if (idChars.Length > 9)
         {
-            char[] tmparray1 = colorLevel.ToString().ToCharArray();
-            if (tmparray1.Length > 0)
+            char[] colorChars = colorLevel.ToString().ToCharArray();
+            if (colorChars.Length > 0)
             {
-                array1[9] = tmparray1[0];
+                idChars[9] = colorChars[0];
             }
-            strTemplateID = new string(array1);
+            strTemplateID = new string(idChars);
         }
         ItemInfo itemEquipInfo = UtilsProp.GetItemInfo(strTemplateID, 0);
         EquipItemInfo equipInfo = itemEquipInfo as EquipItemInfo;
