@@ -369,11 +369,11 @@ public partial class PlayerMainPanel : PanelLogic
     /// <summary>
     /// 设置标志按钮状态
     /// </summary>
-    /// <param name="flag"></param>
-    public void SetMarkBtnState(bool flag)
+    /// <param name="show"></param>
+    public void SetMarkBtnState(bool show)
     {
         // This only toggles visibility; what the button opens is decided on click by activeMarkID.
-        markBtn.gameObject.SetActive(flag);
+        markBtn.gameObject.SetActive(show);
     }
 
     /// <summary>
@@ -686,7 +686,7 @@ public partial class PlayerMainPanel : PanelLogic
         UpdateRoleRedPoints();
     }
 
-    private void SetFuncBtnState(CRoleObject.FuncType key, FuncActivityTpl tpl, bool b = true)
+    private void SetFuncBtnState(CRoleObject.FuncType key, FuncActivityTpl tpl, bool show = true)
     {
         GameObject obj;
         // Buttons are found by the sprite name from the FuncRecData template. A function whose
@@ -705,8 +705,8 @@ public partial class PlayerMainPanel : PanelLogic
                 btnWeeklyActivity.gameObject.SetActive(true);
             }
             // The team tab and the weekly activity button are switched on whenever the object is
-            // found, even when b is false. Only obj itself follows b.
-            obj.SetActive(b);
+            // found, even when show is false. Only obj itself follows show.
+            obj.SetActive(show);
         }
     }
 
