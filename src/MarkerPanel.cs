@@ -242,17 +242,17 @@ public class MarkerPanel : PanelLogic
     {
     }
 
-    private void MarkAppearanceRedPointCallBack(int arg1, bool arg2)
+    private void MarkAppearanceRedPointCallBack(int index, bool show)
     {
-        markAppearnceRedPoints[arg1].SetActive(arg2);
+        markAppearnceRedPoints[index].SetActive(show);
     }
 
-    private void MarkGrowRedPointCallBack(int arg1, bool arg2)
+    private void MarkGrowRedPointCallBack(int index, bool show)
     {
         // Growth red points are all set together; the index argument is not used.
         for (int i = 0; i < markGrowRedPoints.Length; i++)
         {
-            markGrowRedPoints[i].SetActive(arg2);
+            markGrowRedPoints[i].SetActive(show);
         }
     }
 
@@ -770,13 +770,13 @@ public class MarkerPanel : PanelLogic
                 tempAddList.Clear();
                 // The count is followed by that many (attribute name string, int value) pairs;
                 // each pair advances startIndex by two.
-                int num = varList.GetInt32(startIndex++);
-                for (int i = 0; i < num; i++)
+                int attriCount = varList.GetInt32(startIndex++);
+                for (int i = 0; i < attriCount; i++)
                 {
-                    Attri temp = new Attri();
-                    temp.type = CRoleObject.getAttType(varList.GetString(startIndex++));
-                    temp.value = varList.GetInt32(startIndex++);
-                    tempAddList.Add(temp);
+                    Attri attri = new Attri();
+                    attri.type = CRoleObject.getAttType(varList.GetString(startIndex++));
+                    attri.value = varList.GetInt32(startIndex++);
+                    tempAddList.Add(attri);
                 }
 
                 foreach (var item in concisePrefabDic.Values)
