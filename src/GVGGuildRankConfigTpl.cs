@@ -70,14 +70,14 @@ public class GVGGuildRankConfigTpl : ITemplate<int>
 
     /// <summary>
     /// Start is inclusive and a negative End means no upper bound. With Start 10 and End 20, 20
-    /// matches and 21 does not. With Start 10 and End -1, every num from 10 up matches.
+    /// matches and 21 does not. With Start 10 and End -1, every rank from 10 up matches.
     /// </summary>
-    public bool Contains(int num)
+    public bool Contains(int rank)
     {
         if (End < 0)
         {
-            return num >= Start;
+            return rank >= Start;
         }
-        return num >= Start && num <= End;
+        return rank >= Start && rank <= End;
     }
 }
