@@ -158,12 +158,12 @@ public class SetAlpha : MonoBehaviour
       {
         if (renders[i] == null)
           continue;
-        int num = shareMats[renders[i].name].Length + 1;
+        int matCount = shareMats[renders[i].name].Length + 1;
         Material mat = new Material(CookShaders.Find(overlayShaderName));
         if (mat.HasProperty("_TransparentColor"))
           mat.SetColor("_TransparentColor", overLayColor);
-        Material[] allMat = new Material[num];
-        for (int j = 0; j < num; j++)
+        Material[] allMat = new Material[matCount];
+        for (int j = 0; j < matCount; j++)
         {
           if (j < shareMats[renders[i].name].Length)
             allMat[j] = shareMats[renders[i].name][j];
