@@ -682,13 +682,13 @@ public partial class PlayerMainPanel : PanelLogic
     /// The weight ordering is descending, so heavier entries sort first and so sit higher among
     /// their siblings.
     /// </summary>
-    private int TaskComparison(FastTaskInfo go1, FastTaskInfo go2)
+    private int TaskComparison(FastTaskInfo task1, FastTaskInfo task2)
     {
-        if (go1.GetWeight() > go2.GetWeight())
+        if (task1.GetWeight() > task2.GetWeight())
         {
             return -1;
         }
-        else if (go1.GetWeight() < go2.GetWeight())
+        else if (task1.GetWeight() < task2.GetWeight())
         {
             return 1;
         }
