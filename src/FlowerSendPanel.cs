@@ -128,17 +128,17 @@ public class FlowerSendPanel : PanelLogic
                 continue;
 
             NormalItem item = UIManager.LoadCommonUIs<NormalItem>(PoolManagerUtils.PoolKey.Prefab_NormalItem);
-            int num = ObjectManager.mRole.GetItemCountByItemId(itemId);
+            int ownedCount = ObjectManager.mRole.GetItemCountByItemId(itemId);
 
             NormalItem.NormalItemParam param = new NormalItem.NormalItemParam()
             {
                 itemInfo = info,
-                num = num,
+                num = ownedCount,
                 btnAction = () =>
                 {
                     SelectedGift(index);
                 },
-                showLink = num <= 0,
+                showLink = ownedCount <= 0,
             };
 
             item.Open(param);
