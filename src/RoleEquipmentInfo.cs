@@ -408,18 +408,18 @@ public class RoleEquipmentInfo
             if (item.strModifyPackage != null)
             {
                 string[] basePacks = item.strModifyPackage.Split(",".ToCharArray());
-                int num = basePacks.Length;
-                for (int i = 0; i < num; ++i)
+                int packCount = basePacks.Length;
+                for (int i = 0; i < packCount; ++i)
                 {
                     BasePackInfo basePack = PropManager.GetBaseInfo(int.Parse(basePacks[i]));
                     // Refine records are read by position index - 1, assuming slot 1 maps to the
                     // first record; slots beyond the record count add nothing.
                     if (!string.IsNullOrEmpty(basePack.ValueName) && index - 1 < ObjectManager.mRole.refineApplyRecordData.Data.Count)
-                        Power += (float)UtilsProp.BaseCalcPower(basePack.ValueName, ObjectManager.mRole.refineApplyRecordData.Data[index - 1].GetRefine(i));
+                        Power += UtilsProp.BaseCalcPower(basePack.ValueName, ObjectManager.mRole.refineApplyRecordData.Data[index - 1].GetRefine(i));
                 }
             }
         }
-        return (int)Mathf.FloorToInt(Power);
+        return Mathf.FloorToInt(Power);
     }
 
 
