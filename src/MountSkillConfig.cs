@@ -81,11 +81,11 @@ public class MountSkillConfig : ITemplate<string>
             return;
         }
         //解析道具信息
-        string[] temp = upgradeItem.Split(':');
-        itemId = temp[0];
-        needNum = int.Parse(temp[1]);
+        string[] itemParts = upgradeItem.Split(':');
+        itemId = itemParts[0];
+        needNum = int.Parse(itemParts[1]);
         //解析货币信息
-        string[] temp2 = upgradeCapitals.Split(':');
-        needGoldCoin = int.Parse(temp2[1]);
+        string[] capitalParts = upgradeCapitals.Split(':');
+        needGoldCoin = int.Parse(capitalParts[1]);
     }
 }
