@@ -223,9 +223,9 @@ public class FastUsePanel : PanelLogic
         }
     }
 
-    private void FastUseItem(PackDataViewBaseItem itemInfo, int num)
+    private void FastUseItem(PackDataViewBaseItem itemInfo, int count)
     {
-        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TOOL_BOX, (int)CustomSubClientMsg.REMOVE_TOOL, itemInfo.uniqueId, num,(int)LogOpType.ItemUse);
+        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TOOL_BOX, (int)CustomSubClientMsg.REMOVE_TOOL, itemInfo.uniqueId, count,(int)LogOpType.ItemUse);
         // Every use removes the head of the queue and shows the next entry, so callers must not
         // remove it again.
         mItemInfoDic.RemoveAt(0);
