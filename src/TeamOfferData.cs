@@ -84,10 +84,10 @@ public class TeamOfferData : TemplateDict<int, TplTeamOffer>
         TplTeamOffer[] tpls = GetAll();
         for (int i = 0; i < tpls.Length; i++)
         {
-            TplTeamOffer temp = tpls[i];
-            if (temp.EntryNpc.Equals(id))
+            TplTeamOffer tpl = tpls[i];
+            if (tpl.EntryNpc.Equals(id))
             {
-                return temp;
+                return tpl;
             }
         }
         return null;
