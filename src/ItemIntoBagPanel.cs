@@ -81,11 +81,11 @@ public class ItemIntoBagPanel : PanelLogic
             // rather than the final loop value.
             GameObject item = itemList[i];
             DG.Tweening.Sequence sequence = DOTween.Sequence();
-            var tween1 = itemList[i].GetComponent<RectTransform>()
+            var moveTween = itemList[i].GetComponent<RectTransform>()
                 .DOMove(UIManager.GetPanelScript<PlayerMainPanel>().GetBagBtnTransform().position, 1.2f);
-            sequence.Append(tween1);
-            var tween2 = itemList[i].GetComponent<RectTransform>().DOScale(0.3f, 1.2f);
-            sequence.Join(tween2);
+            sequence.Append(moveTween);
+            var scaleTween = itemList[i].GetComponent<RectTransform>().DOScale(0.3f, 1.2f);
+            sequence.Join(scaleTween);
             // Each sequence's completion hides the panel. Whichever tween finishes first closes
             // it, and HasPanel guards the later calls.
             sequence.OnComplete(() =>
