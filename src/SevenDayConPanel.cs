@@ -199,10 +199,10 @@ public class SevenDayConPanel : SubPanelLogic
         SetBtnState(go,btnType);
         
 
-        var b = go.FindChild<Button>("root/Btns/GetBtn");
-        if (b != null)
+        var getBtn = go.FindChild<Button>("root/Btns/GetBtn");
+        if (getBtn != null)
         {
-            btn = b;
+            btn = getBtn;
         }
     }
 
