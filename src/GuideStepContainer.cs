@@ -892,14 +892,14 @@ public class GuideStepContainer {
             }
         }
 
-        int i2 = 0;
+        int effectCount = 0;
         // The effect is destroyed and the key removed only when the stored count is 1 at this
         // point. Any other count leaves both in place.
-        if (effectDic.TryGetValue(BuildEffectDicKey(currentStep), out i2))
+        if (effectDic.TryGetValue(BuildEffectDicKey(currentStep), out effectCount))
         {
-            --i2;
-            effectDic[BuildEffectDicKey(currentStep)] = i2;
-            if (i2 == 0)
+            --effectCount;
+            effectDic[BuildEffectDicKey(currentStep)] = effectCount;
+            if (effectCount == 0)
             {
                 if (btnEffect != null)
                 {
