@@ -93,13 +93,13 @@ public class CacheObjects
     {
         if (o != null)
         {
-            GameObject m = o as GameObject;
-            if (m != null)
+            GameObject prefab = o as GameObject;
+            if (prefab != null)
             {
                 // The prefab's scale is applied again because a reused instance may come back with
                 // a changed scale.
-                Vector3 oldScale = m.transform.localScale;
-                var tran = PoolManagerUtils.dynamicUnitPool.Spawn(m.transform, postion, rotation, 5, 60, 10);
+                Vector3 oldScale = prefab.transform.localScale;
+                var tran = PoolManagerUtils.dynamicUnitPool.Spawn(prefab.transform, postion, rotation, 5, 60, 10);
 
                 if (tran != null)
                 {
@@ -121,23 +121,23 @@ public class CacheObjects
     {
         if (o != null)
         {
-            GameObject m = o as GameObject;
-            if (m != null)
+            GameObject prefab = o as GameObject;
+            if (prefab != null)
             {
                 // The first request for a pool name creates it from this prefab; later prefabs
                 // under the same name reuse that pool.
                 if (!PoolManagerUtils.HasPool(poolName))
                 {
-                    PoolManagerUtils.CreatePrefabPool(poolName, m, false);
+                    PoolManagerUtils.CreatePrefabPool(poolName, prefab, false);
                 }
 
-                Vector3 oldScale = m.transform.localScale;
+                Vector3 oldScale = prefab.transform.localScale;
 
-                GameObject tr = PoolManagerUtils.PopPrefab(poolName);
-                if (tr != null)
+                GameObject instance = PoolManagerUtils.PopPrefab(poolName);
+                if (instance != null)
                 {
-                    tr.transform.localScale = oldScale;
-                    return tr;
+                    instance.transform.localScale = oldScale;
+                    return instance;
                 }
             }
         }
@@ -148,28 +148,28 @@ public class CacheObjects
     {
         if (o != null)
         {
-            GameObject tr = GameObject.Instantiate(o, postion, rotation) as GameObject;
+            GameObject instance = GameObject.Instantiate(o, postion, rotation) as GameObject;
             // Only clones of cached assets are registered, so destroying them later lowers the
             // asset's use count.
             if (mCacheMaps.ContainsKey(o))
             {
                 //只有GameObject的才有可能会变成nul.
-                if (tr != null)
+                if (instance != null)
                 {
                     CacheInfo cache = mCacheMaps[o];
-                    mObjToCacheMaps.Add(tr, cache);
-                    if (!tr.activeInHierarchy)
+                    mObjToCacheMaps.Add(instance, cache);
+                    if (!instance.activeInHierarchy)
                     {
-                        tr.SetActive(true);
+                        instance.SetActive(true);
                     }
                 }
             }
             else //非缓存的话，不存储.
-            if (tr != null && !tr.activeInHierarchy)
+            if (instance != null && !instance.activeInHierarchy)
             {
-                tr.SetActive(true);
+                instance.SetActive(true);
             }
-            return tr;
+            return instance;
         }
         return null;
     }
