@@ -34,7 +34,7 @@ public class BorderAwardPanel : PanelLogic
         // showParams[0] must be a boxed int rank; any other type throws on the cast.
         int curRank = (int)showParams[0];
         BindText("MyRank", string.Format(TextManager.GetString("MyRank"), curRank), false);
-        BorderRankRewards nowTemp = null;
+        BorderRankRewards rankReward = null;
         objs = new List<GameObject>();
         maxLine = TemplateManager.GetTemplateData<BorderRankRewardsData>().data.Length;
         // The first bracket whose MinRank..MaxRank holds the rank wins, so overlapping brackets
@@ -43,13 +43,13 @@ public class BorderAwardPanel : PanelLogic
         {
             if (curRank >= item.MinRank && curRank <= item.MaxRank)
             {
-                nowTemp = item;
+                rankReward = item;
                 break;
             }
         }
         // With no matching bracket the panel stays open but unbound: no buttons, no items, and
         // objs stays empty for OnClose.
-        if (nowTemp == null)
+        if (rankReward == null)
         {
             LogSystem.LogError("borderRankRewards has no data with rank:"+curRank);
             return;
@@ -84,7 +84,7 @@ public class BorderAwardPanel : PanelLogic
             }
             this.ShowReward(nextConfig);
         });
-        ShowReward(nowTemp);
+        ShowReward(rankReward);
     }
 
     /// <summary>
