@@ -175,16 +175,16 @@ public partial class CharacterMainPanel : PanelLogic
         // OutputEquip is either one id or a comma list with one id per job; with three or more
         // entries the role's job picks the entry, so job must start at 1 and not exceed the list
         // length or this indexes out of range.
-        var temps = outputId.Split(',');
-        if (temps.Length >= 3)
+        var jobIds = outputId.Split(',');
+        if (jobIds.Length >= 3)
         {
-            return temps[ObjectManager.mRole.job - 1];
+            return jobIds[ObjectManager.mRole.job - 1];
         }
         else
         {
             // With fewer than three entries the first id is used for every job, so a two-entry
             // list never reaches its second value.
-            return temps[0];
+            return jobIds[0];
         }
     }
 
@@ -461,20 +461,20 @@ public partial class CharacterMainPanel : PanelLogic
         enchantMatericalItem.SetActive(false);
         if (!string.IsNullOrEmpty(enchantingInfo.iAdvanceItem))
         {
-            string[] temps = enchantingInfo.iAdvanceItem.Split(',');
+            string[] itemParts = enchantingInfo.iAdvanceItem.Split(',');
             // iAdvanceItem is expected as "itemId,count"; any other shape shows no material cost,
             // and a non-numeric count makes int.Parse throw.
-            if (temps.Length == 2)
+            if (itemParts.Length == 2)
             {
                 NormalItem.NormalItemParam param = new NormalItem.NormalItemParam();
-                param.itemInfo = UtilsProp.GetItemInfo(temps[0]);
+                param.itemInfo = UtilsProp.GetItemInfo(itemParts[0]);
                 param.showTip = true;
                 NormalItem normalItem = UIManager.LoadCommonUIs<NormalItem>(PoolManagerUtils.PoolKey.Prefab_NormalItem);
                 normalItem.Open(param);
                 normalItem.transform.AttachTo(enchantMatericalPoint);
                 enchantCostItem = normalItem.gameObject;
 
-                lblEnchantMaterical.text = UtilTools.BuildConsumeString(ObjectManager.mRole.GetItemCountByItemId(temps[0]), int.Parse(temps[1]));
+                lblEnchantMaterical.text = UtilTools.BuildConsumeString(ObjectManager.mRole.GetItemCountByItemId(itemParts[0]), int.Parse(itemParts[1]));
                 enchantMatericalItem.SetActive(true);
             }
         }
