@@ -323,9 +323,9 @@ public class BossPanel : PanelLogic
         // Previous drop items are recycled first so repeated calls do not pile up items.
         RecycleAwardItem();
 
-        List<PackDataViewBaseItem> tempList = AwardManager.ConvertToList(info.tplBoss.AwardID);
+        List<PackDataViewBaseItem> awardItems = AwardManager.ConvertToList(info.tplBoss.AwardID);
 
-        for (int i = 0; i < tempList.Count; i++)
+        for (int i = 0; i < awardItems.Count; i++)
         {
             var item = UIManager.LoadCommonUIs<NormalItem>(PoolManagerUtils.PoolKey.Prefab_NormalItem);
             item.gameObject.SetActive(true);
@@ -333,8 +333,8 @@ public class BossPanel : PanelLogic
 
             NormalItem.NormalItemParam param = new NormalItem.NormalItemParam
             {
-                itemInfo = tempList[i].itemInfo,
-                name = ObjectManager.mRole.GetColorName(tempList[i].itemInfo),
+                itemInfo = awardItems[i].itemInfo,
+                name = ObjectManager.mRole.GetColorName(awardItems[i].itemInfo),
                 showTip = true,
             };
 
@@ -434,13 +434,13 @@ public class BossPanel : PanelLogic
         {
             if (bossAwardData.HasTemplate(info.tplBoss.SceneID))
             {
-                List<BossAward> tempList = bossAwardData.GetTemplate(info.tplBoss.SceneID).bossAwardList;
-                for (int i = 0; i < tempList.Count; i++)
+                List<BossAward> bossAwards = bossAwardData.GetTemplate(info.tplBoss.SceneID).bossAwardList;
+                for (int i = 0; i < bossAwards.Count; i++)
                 {
                     BossAwardItem _item = UIManager.LoadCommonUIs<BossAwardItem>(PoolManagerUtils.PoolKey.Prefab_BossAwardItem);
                     _item.gameObject.transform.AttachTo(worldBossAwardContainer);
                     _item.gameObject.SetActive(true);
-                    _item.Open(tempList[i]);
+                    _item.Open(bossAwards[i]);
                     awardList.Add(_item.gameObject);
                 }
             }
