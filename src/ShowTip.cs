@@ -422,7 +422,7 @@ public class ShowTip:UIBase
         {
             // The equipment branch reads enchant and gem data for the role's own slot of this
             // equipment type, not from the linked item itself.
-            EquipItemInfo itemInfo = (object)item as EquipItemInfo;
+            EquipItemInfo itemInfo = item as EquipItemInfo;
             int index = UtilsProp.GetEquipPosition(itemInfo.strEquipType);
             List<string> boxGemList = Instance.Get<RoleEquipmentInfo>().GetBoxGemList(index);
             string enchantingID = Instance.Get<RoleEquipmentInfo>().GetEnchantingIdByIndex(index);
