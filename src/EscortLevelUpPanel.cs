@@ -56,7 +56,7 @@ public class EscortLevelUpPanel : PanelLogic
         int endCount = Random.Range(6, 8);
         // Per-lap slowdown: with endCount 6 it is 0.15/2 = 0.075 s, so lap 5 waits 0.05 + 0.075*5
         // = 0.425 s per slot.
-        float temeTice = 0.15f/(endCount - 4);
+        float lapSlowdown = 0.15f/(endCount - 4);
         while (true)
         {
             selected.transform.position = colors[random].transform.position;
@@ -67,7 +67,7 @@ public class EscortLevelUpPanel : PanelLogic
             }
             else
             {
-                yield return new WaitForSeconds(0.05f+temeTice*lineCount);
+                yield return new WaitForSeconds(0.05f+lapSlowdown*lineCount);
             }
             random++;
             if (random >= 5)
