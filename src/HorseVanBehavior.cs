@@ -38,19 +38,19 @@ public class HorseVanBehavior : MountBehaviour
 			this.UpdateSeats();
 			this.tick = 0;
 		}
-		foreach (KeyValuePair<CGameObject, HorseVanBehavior.HorseVanData> current in this.mfbxs)
+		foreach (KeyValuePair<CGameObject, HorseVanBehavior.HorseVanData> entry in this.mfbxs)
 		{
-			CGameObject key = current.Key;
-			HorseVanBehavior.HorseVanData value = current.Value;
+			CGameObject passenger = entry.Key;
+			HorseVanBehavior.HorseVanData seat = entry.Value;
 			// Each passenger model is moved onto its seat every call, and animator values are only
 			// written when they differ from the stored ones.
-			if (key != null && !(key.mFBX == null) && value != null)
+			if (passenger != null && !(passenger.mFBX == null) && seat != null)
 			{
-				key.mFBX.transform.position = value.fbxPoint.position;
-				if (key.ap != null && (key.ap.GetInt(ActionName.AC_IdleT) != value.idleType || key.ap.GetInt(ActionName.AC_RunT) != value.runType))
+				passenger.mFBX.transform.position = seat.fbxPoint.position;
+				if (passenger.ap != null && (passenger.ap.GetInt(ActionName.AC_IdleT) != seat.idleType || passenger.ap.GetInt(ActionName.AC_RunT) != seat.runType))
 				{
-					key.ap.PlayAnim(ActionName.AC_IdleT, AnimatorControllerParameterType.Int, value.idleType);
-					key.ap.PlayAnim(ActionName.AC_RunT, AnimatorControllerParameterType.Int, value.runType);
+					passenger.ap.PlayAnim(ActionName.AC_IdleT, AnimatorControllerParameterType.Int, seat.idleType);
+					passenger.ap.PlayAnim(ActionName.AC_RunT, AnimatorControllerParameterType.Int, seat.runType);
 				}
 			}
 		}
@@ -71,28 +71,28 @@ public class HorseVanBehavior : MountBehaviour
 
 	private void UpdateSeats()
 	{
-		foreach (KeyValuePair<CGameObject, HorseVanBehavior.HorseVanData> current in this.mfbxs)
+		foreach (KeyValuePair<CGameObject, HorseVanBehavior.HorseVanData> entry in this.mfbxs)
 		{
-			CGameObject key = current.Key;
-			if (key.IsEscortLeader())
+			CGameObject passenger = entry.Key;
+			if (passenger.IsEscortLeader())
 			{
-				key.AnimatorStateChange(IdleType.SitLeader, RunType.SitRunLeader);
+				passenger.AnimatorStateChange(IdleType.SitLeader, RunType.SitRunLeader);
 				// These numbers match the values UpMountEnd stores for each role, so the per-frame
 				// check sees no change.
-				current.Value.idleType = 3;
-				current.Value.runType = 4;
+				entry.Value.idleType = 3;
+				entry.Value.runType = 4;
 			}
-			else if (key.IsEscortMumber())
+			else if (passenger.IsEscortMumber())
 			{
-				key.AnimatorStateChange(IdleType.SitMumber, RunType.SitRunMumber);
-				current.Value.idleType = 4;
-				current.Value.runType = 5;
+				passenger.AnimatorStateChange(IdleType.SitMumber, RunType.SitRunMumber);
+				entry.Value.idleType = 4;
+				entry.Value.runType = 5;
 			}
 			else
 			{
-				key.AnimatorStateChange(IdleType.RideIdle, RunType.RideRun);
-				current.Value.idleType = 1;
-				current.Value.runType = 1;
+				passenger.AnimatorStateChange(IdleType.RideIdle, RunType.RideRun);
+				entry.Value.idleType = 1;
+				entry.Value.runType = 1;
 			}
 		}
 	}
