@@ -79,9 +79,9 @@ public class SubPartnerBaptize : PartnerPanelLogic
         BindButton(gameObject.GetComponent<Button>(), () => OnClickCloseBtn(true), UIBase.ButtonAniType.none, true, 0);
         BindButton(gameObject.FindChild<Button>("Root"), () => OnClickCloseBtn(false), UIBase.ButtonAniType.none, true, 0);
         BindButton(gameObject.FindChild<Button>("BtnHelp"), () => {
-            PartnerPanel value = partnerPublicData.PartnerPanel;
-            if (value != null)
-                value.SetHelpText("PartnerHelpString3");
+            PartnerPanel panel = partnerPublicData.PartnerPanel;
+            if (panel != null)
+                panel.SetHelpText("PartnerHelpString3");
         }, UIBase.ButtonAniType.shake, true, 0);
 
         eff = gameObject.FindChild("Root/BG/Up/EUI_Partner01");
