@@ -220,7 +220,7 @@ public class ActivityPanel : PanelLogic
                 // The timer is keyed by prefix + type + boss ID, so CloseBossPanel's
                 // "ActivityBoss_" prefix clears every boss countdown. The count is the remaining
                 // whole seconds.
-                TimerManager.AddTimerCount("ActivityBoss_" + type + data.ID, (int)bossRemainTimeDic[data.ID] - (int)Time.realtimeSinceStartup, (count, args) =>
+                TimerManager.AddTimerCount("ActivityBoss_" + type + data.ID, bossRemainTimeDic[data.ID] - (int)Time.realtimeSinceStartup, (count, args) =>
                 {
                     if (count > 0)
                     {
