@@ -37,7 +37,7 @@ public class ActivityTimeDownData : TemplateDict<int,ActivityTimeDownTpl>
             // Returns null for a weekday with no row, so callers must check for null.
             if (HasTemplate(day))
             {
-                return GetTemplate(day) as ActivityTimeDownTpl;
+                return GetTemplate(day);
             }
             return null;
         }
@@ -51,7 +51,7 @@ public class ActivityTimeDownData : TemplateDict<int,ActivityTimeDownTpl>
             // reached.
             if (HasTemplate(day))
             {
-                List<ActivityUnit> units = (GetTemplate(day) as ActivityTimeDownTpl).Units;
+                List<ActivityUnit> units = GetTemplate(day).Units;
                 // Units must not be null for a day that exists.
                 for (int i = 0; i < units.Count; i++)
                 {
