@@ -251,7 +251,7 @@ public class BossStatusUI : MonoBehaviour
                 {
                     lineNum++;
                 }
-                m_RateForLowHp =(float )(m_HPPERLINE * lineNum/maxHP);
+                m_RateForLowHp =m_HPPERLINE * lineNum/maxHP;
             }
 
             // Starts the trail at the current HP so a freshly selected target does not play a
