@@ -1268,7 +1268,7 @@ public class CGameObject :
                 {
                     if (ObjectManager.mRole != null)
                     {
-                        CRoleObject role = ObjectManager.mRole as CRoleObject;
+                        CRoleObject role = ObjectManager.mRole;
                         if (role != null)
                         {
                             role.BreakAutoMove();
