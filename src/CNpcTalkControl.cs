@@ -123,7 +123,7 @@ public class CNpcTalkControl : MonoBehaviour
         }
         if (npc is CNpcObject)
         {
-            CNpcObject cno = (CNpcObject)npc;
+            CNpcObject cno = npc;
             if (dicNpc.ContainsKey(cno.mstrIdent))
             {
                 dicNpc.Remove(cno.mstrIdent);
