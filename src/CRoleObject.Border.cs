@@ -845,10 +845,10 @@ public partial class CRoleObject : CGameObject
         switch (choose)
         {
             case MessageDefine.EnumJobChoose.Atk:
-                Instance.Get<EffectControl>().PlayEffect("EModel_Revive", (CGameObject)ObjectManager.mRole);              
+                Instance.Get<EffectControl>().PlayEffect("EModel_Revive", ObjectManager.mRole);              
                 break;
             case MessageDefine.EnumJobChoose.Def:
-                Instance.Get<EffectControl>().PlayEffect("EModel_Revive", (CGameObject)ObjectManager.mRole);
+                Instance.Get<EffectControl>().PlayEffect("EModel_Revive", ObjectManager.mRole);
                 break;
             default:
                 break;
