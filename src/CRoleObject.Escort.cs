@@ -300,7 +300,7 @@ public partial class CRoleObject : CGameObject
         string rewardItem = ObjectManager.mRole.GetReward(reward);
         // The coin amount is put in front as a fixed item entry so it shows among the rewards. The
         // split on ',' below depends on GetReward returning comma-separated entries.
-        rewardItem = string.Format("Item2080002:{0},{1}", (object)rewardCoin, (object)rewardItem);
+        rewardItem = string.Format("Item2080002:{0},{1}", rewardCoin, rewardItem);
         string[] cnt = rewardItem.Split(new char[] { ',' });
         float[] args = new float[cnt.Length];
         // Each entry gets its own scale. The box item and the coin entry always stay at 1.0, and
