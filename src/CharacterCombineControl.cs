@@ -24,7 +24,7 @@ public class SkinMeshCombineData
     public Vector3[] norms = new Vector3[2000];
     public Vector2[] uvs = new Vector2[2000];
     public BoneWeight[] weights = new BoneWeight[2000];
-    public int[] count = new int[(int)SkinMeshCombineData.Length];
+    public int[] count = new int[SkinMeshCombineData.Length];
 }
 
 /// <summary>
