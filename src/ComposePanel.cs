@@ -1173,7 +1173,7 @@ public class ComposePanel : PanelLogic
                 subTabStruct.tabObj.transform.AttachTo(subContainerTrans);
                 Text txtSubItem = subTabStruct.tabObj.FindChild<Text>("BG/Text");
                 Text txtSubItemSelect = subTabStruct.tabObj.FindChild<Text>("SelectedBG/Text");
-                txtSubItem.text = TextManager.GetNameString(UtilTools.StringBuilder("Compose_SubTab", (int)item.Key));
+                txtSubItem.text = TextManager.GetNameString(UtilTools.StringBuilder("Compose_SubTab", item.Key));
                 txtSubItemSelect.text = txtSubItem.text;
                 VisibleSelected(subTabStruct.tabObj, !string.IsNullOrEmpty(curItemInfo.itemInfo.strID) && curItemInfo.itemInfo.iItemType == item.Key);
                 BindButton(subTabStruct.tabObj.GetComponent<Button>(), () => {
