@@ -31,7 +31,7 @@ public class ConcisePrefabInfo : SubPanelLogic
         attrList = new List<Attri>();
         base.OnInit();
         panel = UIManager.GetPanelScript<MarkerPanel>();
-        tplMark = TemplateManager.GetTemplateData<MarkData>().GetTemplate(ObjectManager.mRole.activeMarkID) as Mark;
+        tplMark = TemplateManager.GetTemplateData<MarkData>().GetTemplate(ObjectManager.mRole.activeMarkID);
         // Child names must match the prefab hierarchy. FindChild looks up each part by name.
         propName = base.gameObject.FindChild<UIText>("propName");
         propNum = base.gameObject.FindChild<Text>("propNum");
