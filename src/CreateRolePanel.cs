@@ -176,7 +176,7 @@ public class CreateRolePanel : PanelLogic
 		// Career values start at 1, so subtracting PoJun gives a 0-based index: PoJun 0, XiaYin 1,
 		// QiSha 2. Passing Career.None gives 3, which matches no slot, so every career image,
 		// ability panel and Select marker is hidden.
-		int i = (int)(c - CreateRolePanel.Career.PoJun);
+		int i = c - CreateRolePanel.Career.PoJun;
 		this.curSelectCareer = c;
 		switch (c)
 		{
