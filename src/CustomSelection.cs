@@ -38,10 +38,10 @@ public class CustomSelection
 
     private static void OnCallPlayerMainViewPanel(PanelLogic view, params object[] args)
     {
-        if ((UnityEngine.Object)view != (UnityEngine.Object)null)
+        if (view != null)
         {
             PlayerMainPanel pp = view as PlayerMainPanel;
-            if ((UnityEngine.Object)pp != (UnityEngine.Object)null )
+            if (pp != null )
             {
                 pp.OnSelectionThirdPlayer(findobj, mSelectObj);
             }
@@ -118,12 +118,12 @@ public class CustomSelection
 
     public static void OnCallPlayerMainViewPanel_no_findobj(PanelLogic view, params object[] args)
     {
-        if ((UnityEngine.Object)view == null)
+        if (view == null)
         {
             return;
         }
         PlayerMainPanel pp = view as PlayerMainPanel;
-        if ((UnityEngine.Object)pp != null )
+        if (pp != null )
         {
             pp.HidingThirdPlayerView();
         }
