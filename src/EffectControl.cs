@@ -209,7 +209,7 @@ public class EffectControl : MonoBehaviour
                 Extensions.SetTagRecusively(gameObject, "Effect", null);
                 Extensions.SetLayerRecursively(gameObject, GameLayer.Layer_Effect, false);
                 // A caller-given slot overrides effectInfo.parentT.
-                AttachmentPoint attactPoint = this.GetAttactPoint((AttachmentPoint.Slot)((int)slotInfo == 0 ? effectInfo.parentT : (int)slotInfo), trans);
+                AttachmentPoint attactPoint = this.GetAttactPoint((AttachmentPoint.Slot)(slotInfo == AttachmentPoint.Slot.None ? effectInfo.parentT : (int)slotInfo), trans);
                 if (attactPoint != null)
                 {
                     attactPoint.AttachEffect(gameObject);
@@ -523,7 +523,7 @@ public class EffectControl : MonoBehaviour
             return;
         }
         Transform tApplyTransform = cObj.mVisualTrans;
-        if ((int)slot == 0)
+        if (slot == AttachmentPoint.Slot.None)
         {
             Vector3 offset = Vector3.zero;
             offset.x = info.OffsetX;
@@ -642,7 +642,7 @@ public class EffectControl : MonoBehaviour
         }
         // Local offsets only make sense for parented slots; slot 0 and DummyPoint already set a
         // world position, and FBXBody keeps AttachTo's placement.
-        if (slot != AttachmentPoint.Slot.FBXBody && (int)slot != 0 && slot != AttachmentPoint.Slot.DummyPoint)
+        if (slot != AttachmentPoint.Slot.FBXBody && slot != AttachmentPoint.Slot.None && slot != AttachmentPoint.Slot.DummyPoint)
         {
             Vector3 offset = Vector3.zero;
             offset.x = info.OffsetX;
