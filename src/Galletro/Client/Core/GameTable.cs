@@ -418,7 +418,7 @@ namespace Galletro.Client.Core
                 // The listener hears the change only after the write succeeds; every early return
                 // above skips it.
                 if (Listener != null)
-                    Listener.OnTableValueChanged(this, (int)row, (int)col);
+                    Listener.OnTableValueChanged(this, row, col);
 
                 return true;
             }
@@ -945,7 +945,7 @@ namespace Galletro.Client.Core
                 if (varRow.SetInt64(col, lValue))
                 {
                     if (Listener != null)
-                        Listener.OnTableValueChanged(this, (int)row, (int)col);
+                        Listener.OnTableValueChanged(this, row, col);
                     return true;
                 }
             }
@@ -1047,7 +1047,7 @@ namespace Galletro.Client.Core
                 if (varRow.SetObject(col, oValue))
                 {
                     if (Listener != null)
-                        Listener.OnTableValueChanged(this, (int)row, (int)col);
+                        Listener.OnTableValueChanged(this, row, col);
                     return true;
                 }
             }
