@@ -133,7 +133,7 @@ namespace Galletro.Client.Core.Net
                         {
                             byte[] pTempBuffer = new byte[m_RecvBuf.Length + 1024];
 
-                            Array.Copy((System.Array)m_RecvBuf, pTempBuffer, m_RecvBuf.Length);
+                            Array.Copy(m_RecvBuf, pTempBuffer, m_RecvBuf.Length);
                             m_RecvBuf = null;
                             m_RecvBuf = pTempBuffer;
                             m_RecvBuf[m_nRecvCount++] = data[i];
@@ -238,7 +238,7 @@ namespace Galletro.Client.Core.Net
                             }
                         }
 
-                        nPrior = (byte)data[i];
+                        nPrior = data[i];
                     }
                 }
 
