@@ -75,7 +75,7 @@ namespace Galletro.Client.Logic
             {
                 if (null != m_uiText)
                 {
-                    string szNew = string.Format("{0}({1}s)", m_strOrigText, (int)m_nElapsed/1000);
+                    string szNew = string.Format("{0}({1}s)", m_strOrigText, m_nElapsed/1000);
                     m_uiText.text = szNew;
                 }
             }
