@@ -10,9 +10,9 @@ namespace Galletro.Client.Logic
 		{
             // Flags are tested in order, so a type with both error and warning bits is logged as
             // an error.
-            if ((nLogType & (int)LOG_TYPE.ErrorLog) == (int)LOG_TYPE.ErrorLog || (nLogType & (int)LOG_TYPE.DebugFileLog) == (int)LOG_TYPE.DebugFileLog) {
+            if ((nLogType & LOG_TYPE.ErrorLog) == LOG_TYPE.ErrorLog || (nLogType & LOG_TYPE.DebugFileLog) == LOG_TYPE.DebugFileLog) {
                 LogSystem.LogErrorFormat(format, args);
-            } else if ((nLogType & (int)LOG_TYPE.WarnningLog) == (int)LOG_TYPE.WarnningLog) {
+            } else if ((nLogType & LOG_TYPE.WarnningLog) == LOG_TYPE.WarnningLog) {
                 LogSystem.LogWarningFormat(format, args);
             } else {
                 LogSystem.LogFormat(format, args);
