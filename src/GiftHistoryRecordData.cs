@@ -12,32 +12,32 @@ public struct GiftHistoryRecordItem
     
     public string id 
     {
-        get { return VarListHelper.GetString(Values.m_pValues, (int)0, string.Empty) ; }
-        set { VarListHelper.SetString(Values.m_pValues, (int)0, value); }
+        get { return VarListHelper.GetString(Values.m_pValues, 0, string.Empty) ; }
+        set { VarListHelper.SetString(Values.m_pValues, 0, value); }
     }
     
     public string name 
     {
-        get { return VarListHelper.GetWideStr(Values.m_pValues, (int)1, string.Empty) ; }
-        set { VarListHelper.SetWideStr(Values.m_pValues, (int)1, value); }
+        get { return VarListHelper.GetWideStr(Values.m_pValues, 1, string.Empty) ; }
+        set { VarListHelper.SetWideStr(Values.m_pValues, 1, value); }
     }
     
     public int count 
     {
-        get { return VarListHelper.GetInt32(Values.m_pValues, (int)2, 0) ; }
-        set { VarListHelper.SetInt32(Values.m_pValues, (int)2, value); }
+        get { return VarListHelper.GetInt32(Values.m_pValues, 2, 0) ; }
+        set { VarListHelper.SetInt32(Values.m_pValues, 2, value); }
     }
     
     public int job 
     {
-        get { return VarListHelper.GetInt32(Values.m_pValues, (int)3, 0) ; }
-        set { VarListHelper.SetInt32(Values.m_pValues, (int)3, value); }
+        get { return VarListHelper.GetInt32(Values.m_pValues, 3, 0) ; }
+        set { VarListHelper.SetInt32(Values.m_pValues, 3, value); }
     }
     
     public int sex 
     {
-        get { return VarListHelper.GetInt32(Values.m_pValues, (int)4, 0) ; }
-        set { VarListHelper.SetInt32(Values.m_pValues, (int)4, value); }
+        get { return VarListHelper.GetInt32(Values.m_pValues, 4, 0) ; }
+        set { VarListHelper.SetInt32(Values.m_pValues, 4, value); }
     }
     
     public static int GetFieldCount()
@@ -67,7 +67,7 @@ public class GiftHistoryRecordData : RecordData<string, GiftHistoryRecordItem>
     public override string GetKey(GameTable table, int nRow)
     {
         var result = string.Empty;
-        table.GetString(nRow, (int)0, ref result);
+        table.GetString(nRow, 0, ref result);
         return result;
     }
     
