@@ -10,14 +10,14 @@ public struct GuideRecordItem
     
     public int guideID 
     {
-        get { return VarListHelper.GetInt32(Values.m_pValues, (int)0, 0) ; }
-        set { VarListHelper.SetInt32(Values.m_pValues, (int)0, value); }
+        get { return VarListHelper.GetInt32(Values.m_pValues, 0, 0) ; }
+        set { VarListHelper.SetInt32(Values.m_pValues, 0, value); }
     }
     
     public int guideStep 
     {
-        get { return VarListHelper.GetInt32(Values.m_pValues, (int)1, 0) ; }
-        set { VarListHelper.SetInt32(Values.m_pValues, (int)1, value); }
+        get { return VarListHelper.GetInt32(Values.m_pValues, 1, 0) ; }
+        set { VarListHelper.SetInt32(Values.m_pValues, 1, value); }
     }
     
     public static int GetFieldCount()
@@ -46,7 +46,7 @@ public sealed class GuideRecordData : RecordData<int, GuideRecordItem>
     public override int GetKey(GameTable table, int nRow)
     {
         var result = 0;
-        table.GetInt(nRow, (int)0, ref result);
+        table.GetInt(nRow, 0, ref result);
         return result;
     }
 
