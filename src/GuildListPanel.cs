@@ -222,7 +222,7 @@ public class GuildListPanel : PanelLogic
             SystemText.ShowNoneSystemText(TextManager.GetString("GuildListPanel_NullGuildName"), true);
             return;
         }
-        if (mInputCreateGuildName.text.Length > (int)GameConfigManager.GetIntVal("GuildNameNum"))
+        if (mInputCreateGuildName.text.Length > GameConfigManager.GetIntVal("GuildNameNum"))
         {
             SystemText.ShowNoneSystemText(TextManager.GetString("GuildListPanel_GuildNameWarning1"), true);
             return;
