@@ -10,8 +10,8 @@ public struct GuildMutualRecordItem
     
     public int index 
     {
-        get { return VarListHelper.GetInt32(Values.m_pValues, (int)0, 0) ; }
-        set { VarListHelper.SetInt32(Values.m_pValues, (int)0, value); }
+        get { return VarListHelper.GetInt32(Values.m_pValues, 0, 0) ; }
+        set { VarListHelper.SetInt32(Values.m_pValues, 0, value); }
     }
     
     public static int GetFieldCount()
@@ -37,7 +37,7 @@ public class GuildMutualRecordData : RecordData<int, GuildMutualRecordItem>
     public override int GetKey(GameTable table, int nRow)
     {
         var result = 0;
-        table.GetInt(nRow, (int)0, ref result);
+        table.GetInt(nRow, 0, ref result);
         return result;
     }
     
