@@ -212,10 +212,10 @@ public class HangUpFinding
                 // Type 1 drops are taken without checking bag space.
                 if (item.mPickUpData.type == 1)
                 {//金币直接捡取
-                    var des = ObjectManager.mRole.mDynamicUnit.TryMove((item as MonoBehaviour).transform.position, out blocked, out outLimit, true, false);
+                    var des = ObjectManager.mRole.mDynamicUnit.TryMove(item.transform.position, out blocked, out outLimit, true, false);
                     // The reachable point must lie within pickUpDistance of the item, otherwise
                     // the role could not reach it to collect.
-                    if (MathUtils.Distance2DLessEqual(des, (item as MonoBehaviour).transform.position, pickUpDistance))
+                    if (MathUtils.Distance2DLessEqual(des, item.transform.position, pickUpDistance))
                     {
                         var temp = MathUtils.Distance2D(ObjectManager.mRole.Position, des);
                         // searchDistance is narrowed as closer items are found, so the nearest
@@ -235,8 +235,8 @@ public class HangUpFinding
                         // Other drops are only targeted when the bag has at least one free slot.
                         if (data.packageViewProp.FreePackBoxCount > 0)
                         {
-                            var des = ObjectManager.mRole.mDynamicUnit.TryMove((item as MonoBehaviour).transform.position, out blocked, out outLimit, true, false);
-                            if (MathUtils.Distance2DLessEqual(des, (item as MonoBehaviour).transform.position, pickUpDistance))
+                            var des = ObjectManager.mRole.mDynamicUnit.TryMove(item.transform.position, out blocked, out outLimit, true, false);
+                            if (MathUtils.Distance2DLessEqual(des, item.transform.position, pickUpDistance))
                             {
                                 var temp = MathUtils.Distance2D(ObjectManager.mRole.Position, des);
                                 if (temp < searchDistance)
