@@ -192,7 +192,7 @@ public class ItemInfo : ITemplate<string>
         // 250 gives 2.
         get
         {
-            return (ItemInfoType)((int)iItemType / 100);
+            return (ItemInfoType)(iItemType / 100);
         }
     }
 
