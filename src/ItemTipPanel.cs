@@ -192,7 +192,7 @@ public class ItemTipPanel : PanelLogic
 
     private void SetItemInfo(ItemInfo itemInfo)
     {
-        UIHelp.ShowOtherLevel(m_lblItemName, (int) itemInfo.iLimitLevel, false,
+        UIHelp.ShowOtherLevel(m_lblItemName, itemInfo.iLimitLevel, false,
             ObjectManager.mRole.GetColorName(itemInfo));
         curTipItem = UIManager.CreateNormalItem(itemInfo, 0, null);
         curTipItem.transform.AttachTo(m_itemPoint);
@@ -260,7 +260,7 @@ public class ItemTipPanel : PanelLogic
             }
 
 
-            UIHelp.ShowOtherLevel(m_lblDes, (int) itemInfo.iLimitLevel, false,
+            UIHelp.ShowOtherLevel(m_lblDes, itemInfo.iLimitLevel, false,
                 TextManager.GetItemDesc(itemInfo.strID + "_desc"));
         }
     }
