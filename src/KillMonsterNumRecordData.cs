@@ -11,20 +11,20 @@ public struct TplKillMonsterNumItem
     
     public int type 
     {
-        get { return VarListHelper.GetInt32(Values.m_pValues, (int)0, 0) ; }
-        set { VarListHelper.SetInt32(Values.m_pValues, (int)0, value); }
+        get { return VarListHelper.GetInt32(Values.m_pValues, 0, 0) ; }
+        set { VarListHelper.SetInt32(Values.m_pValues, 0, value); }
     }
     
     public int killMonsterNum 
     {
-        get { return VarListHelper.GetInt32(Values.m_pValues, (int)1, 0) ; }
-        set { VarListHelper.SetInt32(Values.m_pValues, (int)1, value); }
+        get { return VarListHelper.GetInt32(Values.m_pValues, 1, 0) ; }
+        set { VarListHelper.SetInt32(Values.m_pValues, 1, value); }
     }
     
     public int killBossNum 
     {
-        get { return VarListHelper.GetInt32(Values.m_pValues, (int)2, 0) ; }
-        set { VarListHelper.SetInt32(Values.m_pValues, (int)2, value); }
+        get { return VarListHelper.GetInt32(Values.m_pValues, 2, 0) ; }
+        set { VarListHelper.SetInt32(Values.m_pValues, 2, value); }
     }
 
     public static int GetFieldCount()
@@ -49,7 +49,7 @@ public class KillMonsterNumRecordData : RecordData<int, TplKillMonsterNumItem>
     public override int GetKey(GameTable table, int nRow)
     {
         var result = 0;
-        table.GetInt(nRow, (int)0, ref result);
+        table.GetInt(nRow, 0, ref result);
         return result;
     }
 
