@@ -116,7 +116,7 @@ public class LoginStageLoader : MonoBehaviour
             // scene.loadProgress clamped to 0..1 until OnGameRun hides it.
             if (loadingPanel == null && bShowLoading)
             {
-                loadingPanel = UIManager.ShowLoadingPanel(true) as LoadingPanel;
+                loadingPanel = UIManager.ShowLoadingPanel(true);
             }
 
             if (loadingPanel != null && bShowLoading)
