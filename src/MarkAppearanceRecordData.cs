@@ -10,14 +10,14 @@ public struct MarkAppearanceRecordItem
     
     public int id 
     {
-        get { return VarListHelper.GetInt32(Values.m_pValues, (int)0, 0) ; }
-        set { VarListHelper.SetInt32(Values.m_pValues, (int)0, value); }
+        get { return VarListHelper.GetInt32(Values.m_pValues, 0, 0) ; }
+        set { VarListHelper.SetInt32(Values.m_pValues, 0, value); }
     }
     
     public int skinID 
     {
-        get { return VarListHelper.GetInt32(Values.m_pValues, (int)1, 0) ; }
-        set { VarListHelper.SetInt32(Values.m_pValues, (int)1, value); }
+        get { return VarListHelper.GetInt32(Values.m_pValues, 1, 0) ; }
+        set { VarListHelper.SetInt32(Values.m_pValues, 1, value); }
     }
     
     public static int GetFieldCount()
@@ -54,7 +54,7 @@ public class MarkAppearanceRecordData : RecordData<string, MarkAppearanceRecordI
     public override string GetKey(GameTable table, int nRow)
     {
         var result = string.Empty;
-        table.GetString(nRow, (int)1, ref result);
+        table.GetString(nRow, 1, ref result);
         return result;
     }
     
