@@ -270,7 +270,7 @@ public class MarkDataView : DataViewListener
 		return power;	
 	}
 	private float GetPropRateByName(string name){
-		RoleBattleAbilityData roleData = TemplateManager.GetTemplateData<RoleBattleAbilityData>() as RoleBattleAbilityData;
+		RoleBattleAbilityData roleData = TemplateManager.GetTemplateData<RoleBattleAbilityData>();
 		if(roleData!=null && roleData.HasTemplate(name)){
 			return roleData.GetTemplate(name).rate;
 		}
