@@ -13,20 +13,20 @@ public class MAFightRecordItem
 
     public string apprenticeName
     {
-        get { return VarListHelper.GetString(Values.m_pValues, (int)0, string.Empty); }
-        set { VarListHelper.SetString(Values.m_pValues, (int)0, value); }
+        get { return VarListHelper.GetString(Values.m_pValues, 0, string.Empty); }
+        set { VarListHelper.SetString(Values.m_pValues, 0, value); }
     }
 
     public long testEndTime
     {
-        get { return VarListHelper.GetInt64(Values.m_pValues, (int)1, 0); }
-        set { VarListHelper.SetInt64(Values.m_pValues, (int)1, value); }
+        get { return VarListHelper.GetInt64(Values.m_pValues, 1, 0); }
+        set { VarListHelper.SetInt64(Values.m_pValues, 1, value); }
     }
 
     public int bGetAward
     {
-        get { return VarListHelper.GetInt32(Values.m_pValues, (int)2, 0); }
-        set { VarListHelper.SetInt32(Values.m_pValues, (int)2, value); }
+        get { return VarListHelper.GetInt32(Values.m_pValues, 2, 0); }
+        set { VarListHelper.SetInt32(Values.m_pValues, 2, value); }
     }
     public static int GetFieldCount()
     {
@@ -50,7 +50,7 @@ public class MasterApprenticeFightReccord : RecordData<string, MAFightRecordItem
     public override string GetKey(GameTable table, int nRow)
     {
         var result = string.Empty;
-        table.GetWideStr(nRow, (int)0, ref result);
+        table.GetWideStr(nRow, 0, ref result);
         return result;
     }
 
