@@ -165,7 +165,7 @@ public class MasterApprenticeItem : SubPanelLogic
                 case 0:
                     {
                         int trainerSeconds = UtilTools.IntParse(TemplateManager.GetTemplateData<GameConfigData>().GetTemplate("MATrainerTimeDown").Value, 0);
-                        long remainSeconds = (long)trainerSeconds - (UtilTools.GetTotleSeconds() - (long)this.data.apprenticeTime);
+                        long remainSeconds = (long)trainerSeconds - (UtilTools.GetTotleSeconds() - this.data.apprenticeTime);
                         if (remainSeconds > 0L)
                         {
                             TimerManager.AddTimerCount(this.data.uid + "MADelay", remainSeconds, new TimerManager.TimerManagerCountHandler(this.UpdateTrainerTimeDown), new object[]
