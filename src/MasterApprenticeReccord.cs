@@ -19,85 +19,85 @@ public class MAMemberInfoItem : IComparer<MAMemberInfoItem>
 
     public string uid
     {
-        get { return VarListHelper.GetString(Values.m_pValues, (int)0, string.Empty); }
-        set { VarListHelper.SetString(Values.m_pValues, (int)0, value); }
+        get { return VarListHelper.GetString(Values.m_pValues, 0, string.Empty); }
+        set { VarListHelper.SetString(Values.m_pValues, 0, value); }
     }
 
     public string name
     {
-        get { return VarListHelper.GetWideStr(Values.m_pValues, (int)1, string.Empty); }
-        set { VarListHelper.SetWideStr(Values.m_pValues, (int)1, value); }
+        get { return VarListHelper.GetWideStr(Values.m_pValues, 1, string.Empty); }
+        set { VarListHelper.SetWideStr(Values.m_pValues, 1, value); }
     }
 
     public int lv
     {
-        get { return VarListHelper.GetInt32(Values.m_pValues, (int)2, 0); }
-        set { VarListHelper.SetInt32(Values.m_pValues, (int)2, value); }
+        get { return VarListHelper.GetInt32(Values.m_pValues, 2, 0); }
+        set { VarListHelper.SetInt32(Values.m_pValues, 2, value); }
     }
 
     public int nation
     {
-        get { return VarListHelper.GetInt32(Values.m_pValues, (int)3, 0); }
-        set { VarListHelper.SetInt32(Values.m_pValues, (int)3, value); }
+        get { return VarListHelper.GetInt32(Values.m_pValues, 3, 0); }
+        set { VarListHelper.SetInt32(Values.m_pValues, 3, value); }
     }
 
     public int job
     {
-        get { return VarListHelper.GetInt32(Values.m_pValues, (int)4, 0); }
-        set { VarListHelper.SetInt32(Values.m_pValues, (int)4, value); }
+        get { return VarListHelper.GetInt32(Values.m_pValues, 4, 0); }
+        set { VarListHelper.SetInt32(Values.m_pValues, 4, value); }
     }
 
     public int sex
     {
-        get { return VarListHelper.GetInt32(Values.m_pValues, (int)5, 0); }
-        set { VarListHelper.SetInt32(Values.m_pValues, (int)5, value); }
+        get { return VarListHelper.GetInt32(Values.m_pValues, 5, 0); }
+        set { VarListHelper.SetInt32(Values.m_pValues, 5, value); }
     }
 
     public int fight
     {
-        get { return VarListHelper.GetInt32(Values.m_pValues, (int)6, 0); }
-        set { VarListHelper.SetInt32(Values.m_pValues, (int)6, value); }
+        get { return VarListHelper.GetInt32(Values.m_pValues, 6, 0); }
+        set { VarListHelper.SetInt32(Values.m_pValues, 6, value); }
     }
     
     public string guildName
     {
-        get { return VarListHelper.GetString(Values.m_pValues, (int)7, string.Empty); }
-        set { VarListHelper.SetString(Values.m_pValues, (int)7, value); }
+        get { return VarListHelper.GetString(Values.m_pValues, 7, string.Empty); }
+        set { VarListHelper.SetString(Values.m_pValues, 7, value); }
     }
 
     public long offline
     {
-        get { return VarListHelper.GetInt64(Values.m_pValues, (int)8, 0); }      
-        set { VarListHelper.SetInt64(Values.m_pValues, (int)8, value); }
+        get { return VarListHelper.GetInt64(Values.m_pValues, 8, 0); }      
+        set { VarListHelper.SetInt64(Values.m_pValues, 8, value); }
     }
 
     public int release
     {
-        get { return VarListHelper.GetInt32(Values.m_pValues, (int)9, 0); }
-        set { VarListHelper.SetInt32(Values.m_pValues, (int)9, value); }
+        get { return VarListHelper.GetInt32(Values.m_pValues, 9, 0); }
+        set { VarListHelper.SetInt32(Values.m_pValues, 9, value); }
     }
 
     public int bApprenticeLevel
     {
-        get { return VarListHelper.GetInt32(Values.m_pValues, (int)10, 0); }
-        set { VarListHelper.SetInt32(Values.m_pValues, (int)10, value); }
+        get { return VarListHelper.GetInt32(Values.m_pValues, 10, 0); }
+        set { VarListHelper.SetInt32(Values.m_pValues, 10, value); }
     }
 
     public int bSync
     {
-        get { return VarListHelper.GetInt32(Values.m_pValues, (int)11, 0); }
-        set { VarListHelper.SetInt32(Values.m_pValues, (int)11, value); }
+        get { return VarListHelper.GetInt32(Values.m_pValues, 11, 0); }
+        set { VarListHelper.SetInt32(Values.m_pValues, 11, value); }
     }
 
     public long apprenticeTime
     {
-        get { return VarListHelper.GetInt64(Values.m_pValues, (int)12, 0); }
-        set { VarListHelper.SetInt64(Values.m_pValues, (int)12, value); }
+        get { return VarListHelper.GetInt64(Values.m_pValues, 12, 0); }
+        set { VarListHelper.SetInt64(Values.m_pValues, 12, value); }
     }
     public int relationShip
     {
-        get { return VarListHelper.GetInt32(Values.m_pValues, (int)13, 0); }
-        set { VarListHelper.SetInt32(Values.m_pValues, (int)13, value); }
+        get { return VarListHelper.GetInt32(Values.m_pValues, 13, 0); }
+        set { VarListHelper.SetInt32(Values.m_pValues, 13, value); }
     }
     /// <summary>
     /// Rows with offline == 0 sort before all others; ties within each group are broken by fight
@@ -142,7 +142,7 @@ public class MasterApprenticeReccord : RecordData<string, MAMemberInfoItem>
     public override string GetKey(GameTable table, int nRow)
     {
         var result = string.Empty;
-        table.GetString(nRow, (int)0, ref result);
+        table.GetString(nRow, 0, ref result);
         return result;
     }
     
