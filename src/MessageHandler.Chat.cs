@@ -178,7 +178,7 @@ public partial class MessageHandler
                             PartnerMainTpl partnerMainTpl = TemplateManager.GetTemplateData<PartnerMainData>().GetPartnerDataByID(itemID);
                             tips = string.Format(TextManager.GetSysString(key),
                                 panelstr, ChatModule.GenerateVipName(viplevel, playerName),
-                                UtilsProp.GetItemColor((int)UtilsProp.GetItemInfo(partnerMainTpl.activeItemID).iColorLevel),
+                                UtilsProp.GetItemColor(UtilsProp.GetItemInfo(partnerMainTpl.activeItemID).iColorLevel),
                                 TextManager.GetNameString(partnerMainTpl.partnerName));
                             url = tips + string.Format(TextManager.GetUIString("ChatLinkAppendUrlPartner"), (int)ChatLinkType.Url, "PartnerPanel");
                             break;
