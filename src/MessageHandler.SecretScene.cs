@@ -149,7 +149,7 @@ public partial class MessageHandler
                     int type = args.GetInt32(index++);
                     // Without the broadcast panel the tip is dropped entirely, including the
                     // top-bar marker and the AddRedPacket call below.
-                    SystemText st = UIManager.GetPanelScript<SystemText>() as SystemText;
+                    SystemText st = UIManager.GetPanelScript<SystemText>();
                     if (st == null)
                     {
                         return;
@@ -209,7 +209,7 @@ public partial class MessageHandler
                     }
                     
                     // 顶层tips
-                    PlayerMainPanel pmp = UIManager.GetPanelScript<PlayerMainPanel>() as PlayerMainPanel;
+                    PlayerMainPanel pmp = UIManager.GetPanelScript<PlayerMainPanel>();
                     if (pmp != null)
                     {
                         pmp.SetRedPacketTip(true);
@@ -311,7 +311,7 @@ public partial class MessageHandler
                 }
                 if (UIManager.HasPanel<FriendPanel>())
                 {
-                    FriendPanel fp = UIManager.GetPanelScript<FriendPanel>() as FriendPanel;
+                    FriendPanel fp = UIManager.GetPanelScript<FriendPanel>();
                     // Only the marriage sub-panel uses the data, so a friend panel without it
                     // ignores the reply.
                     if (fp != null && fp.subMarriagePanel != null)
@@ -430,7 +430,7 @@ public partial class MessageHandler
 
     public static void OnLogicSecretScene(int nid, VarList args, object context)
     {
-        PlayerMainPanel main = UIManager.GetPanelScript<PlayerMainPanel>() as PlayerMainPanel;
+        PlayerMainPanel main = UIManager.GetPanelScript<PlayerMainPanel>();
         // While the main panel is missing or hidden every secret scene message is dropped,
         // including sweep results.
         if (main == null || !main.isShowing)
@@ -516,7 +516,7 @@ public partial class MessageHandler
         int index = 0;
         MessageDefine.SC_PracticeSecret type = (MessageDefine.SC_PracticeSecret)args.GetInt32(index++);
         // Type 0 is a full floor state: one boss entry, then a count of further entries.
-        if ((int)type == 0)
+        if (type == MessageDefine.SC_PracticeSecret.SC_PRACTICE_SCENE_BOSS_INFO)
         {
             string bossId = args.GetString(index++);
             int state = args.GetInt32(index++);
