@@ -829,7 +829,7 @@ public class MountPanel : PanelLogic
 
         // At max step the stars, feed bar and Prop red point are hidden. Nothing here turns them
         // on again below max step.
-        if (remoteMount.stepLevel >= (int)GameConfigManager.GetIntVal("MountMaxStep"))
+        if (remoteMount.stepLevel >= GameConfigManager.GetIntVal("MountMaxStep"))
         {
             upgradeMaxStepTip.SetActive(true);
             starsObj.SetActive(false);
