@@ -126,7 +126,7 @@ public class PartnerPanel : PanelLogic
         }
         else
         {
-            this.openIndex = (int)1;
+            this.openIndex = 1;
         }
 
         // Red-point lists must exist before GeneratePartnerItems runs, because selecting the first
@@ -154,7 +154,7 @@ public class PartnerPanel : PanelLogic
             }
             else
             {
-                btnTabAction[(int)openIndex].Invoke();
+                btnTabAction[openIndex].Invoke();
             }
         }
         // A cooldown already running when the panel opens gets no change event, so the current
@@ -770,7 +770,7 @@ public class PartnerPanel : PanelLogic
             if ((data.state != 2 && openIndex == 4) || openIndex < 0 || openIndex > 4)
                 this.btnTabAction[(int)SubPanelType.Affection].Invoke();
             else
-                this.btnTabAction[(int)openIndex].Invoke();
+                this.btnTabAction[openIndex].Invoke();
             RefreshTabsRedPoint();
         }
 
