@@ -28,7 +28,7 @@ public class PathPointBehavior : MonoBehaviour
   /// </summary>
   private void Update()
   {
-    if ((Object) this.creator != (Object) null && GameScene.mainScene != null)
+    if (this.creator != null && GameScene.mainScene != null)
     {
       Vector3 position = this.ins.transform.position;
       position.y = GameScene.mainScene.SampleHeight(this.ins.transform.position, 0, true);
@@ -38,7 +38,7 @@ public class PathPointBehavior : MonoBehaviour
 
   private void OnDestroy()
   {
-    if (!((Object) this.creator != (Object) null))
+    if (!(this.creator != null))
       return;
     this.creator.DeletePoint(this);
   }
