@@ -309,7 +309,7 @@ public class PlayerHeadInfoItem : SubPanelLogic
         {
             if (ObjectManager.mRole.npcsHeadState.ContainsKey(((CNpcObject)_obj).mNpcInfo.ID))
             {
-                SetTaskState((TaskStages)ObjectManager.mRole.npcsHeadState[((CNpcObject)_obj).mNpcInfo.ID]);
+                SetTaskState(ObjectManager.mRole.npcsHeadState[((CNpcObject)_obj).mNpcInfo.ID]);
             }
         }
 
@@ -402,7 +402,7 @@ public class PlayerHeadInfoItem : SubPanelLogic
 
             // This exclusion list must match the one in SetBorderScore. Types that never bound
             // FrontierTScore are not unbound here.
-            if (_obj is CNpcObject && ((CNpcObject)_obj).mNpcInfo != null && (((CNpcObject)_obj).mNpcInfo.Script.Equals("PetNpc") || ((CNpcObject)_obj).mNpcInfo.NpcType == 200 || ((CNpcObject)_obj).mNpcInfo.Script == "DoorNpc" || ((CNpcObject)_obj).mNpcInfo.Script == "MoveWithCGDoorNpc" || ((CNpcObject)_obj).mNpcInfo.Script == "EscortNpc" || ((CNpcObject)_obj).mNpcInfo.Script == "SafeAreaNpc"))
+            if (_obj is CNpcObject && ((CNpcObject)_obj).mNpcInfo != null && (((CNpcObject)_obj).mNpcInfo.Script.Equals("PetNpc") || ((CNpcObject)_obj).mNpcInfo.NpcType == CGameObject.NPC_FUNC || ((CNpcObject)_obj).mNpcInfo.Script == "DoorNpc" || ((CNpcObject)_obj).mNpcInfo.Script == "MoveWithCGDoorNpc" || ((CNpcObject)_obj).mNpcInfo.Script == "EscortNpc" || ((CNpcObject)_obj).mNpcInfo.Script == "SafeAreaNpc"))
             { }
             else
                 BindPropManager.UnBindProp(_obj, "FrontierTScore", FrontierTScoreChanged);
@@ -634,7 +634,7 @@ public class PlayerHeadInfoItem : SubPanelLogic
 
         // Pets, type-200 NPCs, doors, escorts and safe areas get no border score binding. OnClose
         // repeats the same test when unbinding.
-        if (_obj is CNpcObject && ((CNpcObject)_obj).mNpcInfo != null && (((CNpcObject)_obj).mNpcInfo.Script.Equals("PetNpc") || ((CNpcObject)_obj).mNpcInfo.NpcType == 200 || ((CNpcObject)_obj).mNpcInfo.Script == "DoorNpc" || ((CNpcObject)_obj).mNpcInfo.Script == "MoveWithCGDoorNpc" || ((CNpcObject)_obj).mNpcInfo.Script == "EscortNpc" || ((CNpcObject)_obj).mNpcInfo.Script == "SafeAreaNpc"))
+        if (_obj is CNpcObject && ((CNpcObject)_obj).mNpcInfo != null && (((CNpcObject)_obj).mNpcInfo.Script.Equals("PetNpc") || ((CNpcObject)_obj).mNpcInfo.NpcType == CGameObject.NPC_FUNC || ((CNpcObject)_obj).mNpcInfo.Script == "DoorNpc" || ((CNpcObject)_obj).mNpcInfo.Script == "MoveWithCGDoorNpc" || ((CNpcObject)_obj).mNpcInfo.Script == "EscortNpc" || ((CNpcObject)_obj).mNpcInfo.Script == "SafeAreaNpc"))
         { }
         else
             BindPropManager.BindProp(_obj, "FrontierTScore", FrontierTScoreChanged, true);
