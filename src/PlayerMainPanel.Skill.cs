@@ -29,7 +29,7 @@ public partial class PlayerMainPanel : PanelLogic
         // partners are ignored.
         if (minPetID.Equals(id))
         {
-            mRoleTimeDownText.text = ObjectManager.mRole.ConvertToSecondsForPartner((int)time);
+            mRoleTimeDownText.text = ObjectManager.mRole.ConvertToSecondsForPartner(time);
         }
     }
 
@@ -196,7 +196,7 @@ public partial class PlayerMainPanel : PanelLogic
         if (tipper != null)
         {
             // The cast picks the Action<int, bool> overload so null unhooks this panel.
-            tipper.SetPanelAction((System.Action<int, bool>)null);
+            tipper.SetPanelAction(null);
         }
     }
 
@@ -736,7 +736,7 @@ public partial class PlayerMainPanel : PanelLogic
         {
             // In camp battles the official skill shows only for a role with an office; elsewhere
             // it is always hidden.
-            if ((int)ObjectManager.mRole.mOfficial != 0)
+            if (ObjectManager.mRole.mOfficial != MessageDefine.ENationOfficialType.NATION_OFFICIAL_None)
             {
                 mbtnSkillAttacks[10].SetActive(true);
             }
