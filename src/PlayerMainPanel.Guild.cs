@@ -314,7 +314,7 @@ public partial class PlayerMainPanel : PanelLogic
                 // Confirming sends the team custom message with argument 4; the panel is not
                 // closed here, and the layout is restored later through CloseBossBreakPanel when
                 // GroupID changes or the scene exits.
-                GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, 4);
+                GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, (int)TeamPanel.SubMessageId.LeaveTeam);
             });
         }, UIBase.ButtonAniType.shake);
         rightTopBtnContainer.SetActive(false);
@@ -462,7 +462,7 @@ public partial class PlayerMainPanel : PanelLogic
             {
                 // The expression 1 + Level - 1 equals Level, so the reward panel gets the boss
                 // level and the current rank.
-                UIManager.CreatePanel<RankRewardPanel>(true, 1 + bossTpl.Level - 1, (int)mBossRank);
+                UIManager.CreatePanel<RankRewardPanel>(true, 1 + bossTpl.Level - 1, mBossRank);
             });
         }
     }
@@ -544,7 +544,7 @@ public partial class PlayerMainPanel : PanelLogic
                 this.BindText(btnGuideDrink.gameObject.FindChild<Text>("Text"), string.Format(TextManager.GetUIString("GuildDrinkGuide"), sulDrinkTimes, UtilTools.IntParse(TemplateManager.GetTemplateData<GameConfigData>().GetTemplate("GuildDineMaxStep").Value, 0)));
             }
         }
-        else if ((GuildActivitysState)guildInfo.dicGuildActivityState[GuildActivityMode.DINNER] == GuildActivitysState.DancesWillOpen)
+        else if (guildInfo.dicGuildActivityState[GuildActivityMode.DINNER] == GuildActivitysState.DancesWillOpen)
         {
             this.BindText(btnGuideDrink.gameObject.FindChild<Text>("Text"), TextManager.GetUIString("GuildInfoPanel_DancerNotOpen"));
         }
