@@ -493,13 +493,13 @@ public partial class PlayerMainPanel    {
             this.OnRefresh(this._taskRecordNo);
             // Types 2, 5 and 7 fetch their daily count from the server. OnDailyTaskInfoCallBack
             // then stores it for the text.
-            if (task.Type == 2|| task.Type == 5 || task.Type == 7)
+            if (task.Type == (int)TaskType.Type.QUEST_TYPE_DAILY|| task.Type == (int)TaskType.Type.QUEST_TYPE_GUILD || task.Type == (int)TaskType.Type.QUEST_TYPE_OFFER)
             {
                 ObjectManager.mRole.taskInfoCallBack.AppendCalls(this.OnDailyTaskInfoCallBack);
                 MessageHandler.OnLogicRequestDetialInfo((TaskType.Type)task.Type);
             }
             //如果该任务是阵营战 需要获取巡逻兵的数值
-            if (task.Type == 4)
+            if (task.Type == (int)TaskType.Type.QUEST_TYPE_CAMP)
             {
                 // Camp-war entries need the patrol count, which OnTaskInfoReceive22 writes into
                 // borderdailyCount.
@@ -659,7 +659,7 @@ public partial class PlayerMainPanel    {
             int totalNum = 0;
             // Type 7 takes its total from config; that reply has no total field, so only two ints
             // are read.
-            if (type == 7)
+            if (type == (int)TaskType.Type.QUEST_TYPE_OFFER)
             {
                 totalNum = GameConfigManager.GetIntVal("TeamWantedRecommend"); 
             }
@@ -799,7 +799,7 @@ public partial class PlayerMainPanel    {
                 {
                     if (ObjectManager.mRole != null && ObjectManager.mRole.mPlayerMainPanel != null)
                     {
-                        ObjectManager.mRole.mPlayerMainPanel.ShowTransferSlider((System.Action)(()=>{ MessageHandler.OnLogicLeaveGuildStation();}), true, 2f);
+                        ObjectManager.mRole.mPlayerMainPanel.ShowTransferSlider(()=>{ MessageHandler.OnLogicLeaveGuildStation();}, true, 2f);
                     }
                 });
                 return;
