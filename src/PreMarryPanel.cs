@@ -25,7 +25,7 @@ public class PreMarryPanel : PanelLogic
         this.BindButton(closeBtn, this.HideSelf, UIBase.ButtonAniType.shake, true, 0, 118);
         this.BindButton(goTask, () => {
 
-            PlayerMainPanel playerPanelScript = UIManager.GetPanelScript<PlayerMainPanel>() as PlayerMainPanel;
+            PlayerMainPanel playerPanelScript = UIManager.GetPanelScript<PlayerMainPanel>();
             if (playerPanelScript != null)
             {
                 // Every quick task with weight 7 is clicked, not just the first one found.
