@@ -371,7 +371,7 @@ public class RankPanel : PanelLogic
 		{
 			// Only the child at (job - 1) * 2 is shown. For example, job 1 shows child 0 and job 3
 			// shows child 4.
-			icons.GetChild(i).gameObject.SetActive((int)((job - 1) * 2) == i);
+			icons.GetChild(i).gameObject.SetActive((job - 1) * 2 == i);
 		}
     }
 
@@ -539,7 +539,7 @@ public class RankPanel : PanelLogic
                     info.job = args.GetInt32(localIndex++);
                     info.modelInfo.gender = args.GetInt32(localIndex++);
                     // sex mirrors the model gender read from the same column.
-                    info.sex = (int)info.modelInfo.gender;
+                    info.sex = info.modelInfo.gender;
                     info.nation = args.GetInt32(localIndex++);
                     info.power = args.GetInt32(localIndex++);
                     // The skipped column sits between power and level. level also serves as the
