@@ -15,13 +15,13 @@ namespace RedPoint
             // Four slots; a skill with template index n goes into slot n - 1, so indexes 1..4 are
             // accepted.
             this.InitChildList(4);
-            (Instance.Get<RedPointTiperManager>() as RedPointTiperManager).RegistRedPointTipper(RedPointTiperManager.RedPointTippperKind.ActiveSkillRedPointTipper, this);
+            Instance.Get<RedPointTiperManager>().RegistRedPointTipper(RedPointTiperManager.RedPointTippperKind.ActiveSkillRedPointTipper, this);
             CheckSkillDatas();
         }
 
         protected override void OnRelease()
         {
-            (Instance.Get<RedPointTiperManager>() as RedPointTiperManager).UnRegistRedPointTipper(RedPointTiperManager.RedPointTippperKind.ActiveSkillRedPointTipper);
+            Instance.Get<RedPointTiperManager>().UnRegistRedPointTipper(RedPointTiperManager.RedPointTippperKind.ActiveSkillRedPointTipper);
         }
 
         private void SkillAddCallBack(params object[] args)
