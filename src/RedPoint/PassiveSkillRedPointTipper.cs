@@ -11,7 +11,7 @@ namespace RedPoint
         protected override void OnInit()
         {
             this.funcType = CRoleObject.FuncType.Skill;
-            (Instance.Get<RedPointTiperManager>() as RedPointTiperManager).RegistRedPointTipper(RedPointTiperManager.RedPointTippperKind.PassiveSkillRedPointTipper, this);
+            Instance.Get<RedPointTiperManager>().RegistRedPointTipper(RedPointTiperManager.RedPointTippperKind.PassiveSkillRedPointTipper, this);
             AddMeridian();
         }
 
@@ -46,7 +46,7 @@ namespace RedPoint
 
         protected override void OnRelease()
         {
-            (Instance.Get<RedPointTiperManager>() as RedPointTiperManager).UnRegistRedPointTipper(RedPointTiperManager.RedPointTippperKind.PassiveSkillRedPointTipper);
+            Instance.Get<RedPointTiperManager>().UnRegistRedPointTipper(RedPointTiperManager.RedPointTippperKind.PassiveSkillRedPointTipper);
         }
     }
 }
