@@ -95,12 +95,12 @@ namespace RedPoint
             }
 
 
-            (Instance.Get<RedPointTiperManager>() as RedPointTiperManager).RegistRedPointTipper(RedPointTiperManager.RedPointTippperKind.RoleRedPointTipper, this);
+            Instance.Get<RedPointTiperManager>().RegistRedPointTipper(RedPointTiperManager.RedPointTippperKind.RoleRedPointTipper, this);
         }
 
         protected override void OnRelease()
         {
-            (Instance.Get<RedPointTiperManager>() as RedPointTiperManager).UnRegistRedPointTipper(RedPointTiperManager.RedPointTippperKind.RoleRedPointTipper);
+            Instance.Get<RedPointTiperManager>().UnRegistRedPointTipper(RedPointTiperManager.RedPointTippperKind.RoleRedPointTipper);
         }
 
         protected override void OnEvaluate()
