@@ -30,7 +30,7 @@ namespace RedPoint
 				secretTabItemRedPointTipper.SetInfo (tempDatas [index].ID ); //  秘境ID
 				this.AddChild (secretTabItemRedPointTipper, index);
 			}
-			(Instance.Get<RedPointTiperManager>() as RedPointTiperManager).RegistRedPointTipper(RedPointTiperManager.RedPointTippperKind.SecretRedPointTipper, this);
+			Instance.Get<RedPointTiperManager>().RegistRedPointTipper(RedPointTiperManager.RedPointTippperKind.SecretRedPointTipper, this);
 
 			// 手动初始化数据，解决先进入宠物任务的情况下，点开秘境界面会出现小红点
 			Dictionary<string , CloneSceneRecordItem> data =  ObjectManager.mRole.cloneSceneRecordData.GetAllData();
@@ -73,7 +73,7 @@ namespace RedPoint
 		protected override void OnRelease()
 		{
 			this.minePanelAction = null;
-			(Instance.Get<RedPointTiperManager>() as RedPointTiperManager).UnRegistRedPointTipper(RedPointTiperManager.RedPointTippperKind.SecretRedPointTipper);
+			Instance.Get<RedPointTiperManager>().UnRegistRedPointTipper(RedPointTiperManager.RedPointTippperKind.SecretRedPointTipper);
 		}
 
 
