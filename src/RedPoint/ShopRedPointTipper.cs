@@ -87,8 +87,8 @@ namespace RedPoint
 			for (int index = 0; index < _childShopCount; index++) {
 				ChildShopRedPointTipper childshop = new ChildShopRedPointTipper ();
 				childshop.SetTarget (((MessageDefine.ShopType)(index+1)));
-				childshop.Init (this, (int)index);
-				AddChild (childshop, (int)index);
+				childshop.Init (this, index);
+				AddChild (childshop, index);
 			}
             
 			Instance.Get<RedPointTiperManager>().RegistRedPointTipper(RedPointTiperManager.RedPointTippperKind.ShopRedPointTipper, this);
