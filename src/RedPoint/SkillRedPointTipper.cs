@@ -30,12 +30,12 @@ namespace RedPoint
             // Evaluated once after both children exist, so the first dot already reflects them.
             this.ForceRefresh();
 
-            (Instance.Get<RedPointTiperManager>() as RedPointTiperManager).RegistRedPointTipper(RedPointTiperManager.RedPointTippperKind.SkillRedPointTipper, this);
+            Instance.Get<RedPointTiperManager>().RegistRedPointTipper(RedPointTiperManager.RedPointTippperKind.SkillRedPointTipper, this);
         }
 
         protected override void OnRelease()
         {
-            (Instance.Get<RedPointTiperManager>() as RedPointTiperManager).UnRegistRedPointTipper(RedPointTiperManager.RedPointTippperKind.SkillRedPointTipper);
+            Instance.Get<RedPointTiperManager>().UnRegistRedPointTipper(RedPointTiperManager.RedPointTippperKind.SkillRedPointTipper);
         }
 
         protected override void OnEffectByChild(int childIndex)
