@@ -63,9 +63,9 @@ public class RoleControl : MonoBehaviour
             if (mRole != null && mRole.mDataObject != null)
             {
                 Vector3 vt = Vector3.zero;
-                vt.x = (float)(mRole.mDataObject.GetPosiX());
-                vt.y = (float)mRole.mDataObject.GetPosiY();
-                vt.z = (float)mRole.mDataObject.GetPosiZ();
+                vt.x = mRole.mDataObject.GetPosiX();
+                vt.y = mRole.mDataObject.GetPosiY();
+                vt.z = mRole.mDataObject.GetPosiZ();
                 mvRoleStepPos = vt;
 
                 mfRoleDeg = mRole.orient;
