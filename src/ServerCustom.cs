@@ -869,7 +869,7 @@ public class ServerCustom
     private static void OnShowAnswerPandel(int nid, VarList args, object context)
     {
         int argIndex = 0;
-        int subMsgId = (int)args.GetInt32(argIndex++);
+        int subMsgId = args.GetInt32(argIndex++);
         // 1 starts an answer round. 2 closes the answer panel and resumes escort, but only if the
         // panel is open.
         if (subMsgId == 1)
@@ -1310,7 +1310,7 @@ public class ServerCustom
         VarList argList = args.Clone();
         int argIndex = 0;
         COMPENSATE_SERVER_CUSTOMMSG msgIndex = (COMPENSATE_SERVER_CUSTOMMSG)(argList.GetInt32(argIndex++));
-        if ((int)msgIndex == 0)
+        if (msgIndex == COMPENSATE_SERVER_CUSTOMMSG.COMPENSATE_SC_Tip)
         {
             if (!UIManager.HasPanel<ActivityReturnPanel>() && GameSceneManager.GetSceneMode() != SceneMode.CampBattle && GameSceneManager.GetSceneMode() != SceneMode.SingleCampBattleScene)
             {
