@@ -288,7 +288,7 @@ public class SkillUsePanel : PanelLogic
             // computed but never displayed, because the text is hidden just above.
             int count = GetVipNumStringByItemID(itemId) - ObjectManager.mRole.useMeridianItem.GetUseNumById(itemId);
             
-            int packCount = (int)Instance.Get<PackageDataView>().GetPackItemCountByItemId(itemId);
+            int packCount = Instance.Get<PackageDataView>().GetPackItemCountByItemId(itemId);
             // Creates a second item icon showing the pack count. It is the entry in itemDic, which
             // pack updates toggle and relabel.
             NormalItem chlid = UIManager.CreateNormalItem(itemInfo, packCount);
@@ -302,7 +302,7 @@ public class SkillUsePanel : PanelLogic
             // changes made after the panel was built.
             useBtn.RegistGetMaxCount(() =>
             {
-                useBtn.maxCount = (int)Instance.Get<PackageDataView>().GetPackItemCountByItemId(itemId);
+                useBtn.maxCount = Instance.Get<PackageDataView>().GetPackItemCountByItemId(itemId);
             });
             useBtn.RegistPreviewEvent((int finalCount) =>
             {
@@ -357,7 +357,7 @@ public class SkillUsePanel : PanelLogic
         GameObject obj;
         if (itemDic.TryGetValue(id, out obj))
         {
-            int count = (int)Instance.Get<PackageDataView>().GetPackItemCountByItemId(id);
+            int count = Instance.Get<PackageDataView>().GetPackItemCountByItemId(id);
             Text number = FindChild<Text>(obj.gameObject, "ItemCount");
             number.text = count.ToString();
         }
@@ -381,7 +381,7 @@ public class SkillUsePanel : PanelLogic
                 obj.SetActive(false);
                 return;
             }
-            int count = (int)Instance.Get<PackageDataView>().GetPackItemCountByItemId(info.itemInfo.strID);
+            int count = Instance.Get<PackageDataView>().GetPackItemCountByItemId(info.itemInfo.strID);
             if (count > 0)
             {
                 if (!obj.activeInHierarchy)
