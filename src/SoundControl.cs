@@ -78,7 +78,7 @@ public class SoundControl : MonoBehaviour
 
     private void UpdateSoundQuality(params object[] args)
     {
-        miTotalMax = (int)SystemSetting.soundNum;
+        miTotalMax = SystemSetting.soundNum;
     }
 
     static public void PlayUIAudio(int index)
