@@ -257,7 +257,7 @@ public class SubFashionBuy : SubPanelLogic {
     {
         // Only refreshes when the changed bag slot holds one of this costume's unlock items, to
         // avoid rebuilding on unrelated bag changes.
-        PackDataViewBaseItem packitem = (Instance.Get<PackageDataView>() as PackageDataView).GetPackItemByIndex(UtilTools.IntParse(obj_index));
+        PackDataViewBaseItem packitem = Instance.Get<PackageDataView>().GetPackItemByIndex(UtilTools.IntParse(obj_index));
         if (packitem != null)
         {
 
