@@ -992,8 +992,8 @@ public class TaskDialoguePanel : PanelLogic
         {
             GameObject option_go = GameObject.Instantiate(option) as GameObject;
             options.Add(option_go);
-            option_go.FindChild("Nation" + (1 - i), (GameObject)null).SetActive(true);
-            option_go.FindChild("Nation" + i, (GameObject)null).SetActive(false);
+            option_go.FindChild("Nation" + (1 - i), null).SetActive(true);
+            option_go.FindChild("Nation" + i, null).SetActive(false);
             option_go.SetActive(true);
             option_go.GetComponentInChildren<Text>().text = "<color=#" + GameConfigManager.GetConfigDataById("TalkColor_Role") + ">" + ObjectManager.mRole.FormatDialogueText(null, ObjectManager.mRole, replaceText, _options[i]) + "</color>";
             // Copies i so each click handler captures its own option index and not the loop
