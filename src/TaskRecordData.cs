@@ -144,7 +144,7 @@ public sealed class TaskRecordData : RecordData<int, TaskRecordItem>
             if (task.Values.IsValid())
             {
                 // The task type comes from TaskManager by task number, not from the row itself.
-                if ((int)type == (int)TaskManager.GetTaskTypeById(item.Value.taskNo))
+                if ((int)type == TaskManager.GetTaskTypeById(item.Value.taskNo))
                 {
                     taskList.Add(item.Value);
                 }
