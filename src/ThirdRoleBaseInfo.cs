@@ -75,19 +75,19 @@ public class ThirdRoleBaseInfo : ThirdRoleData
             }
         }
 
-        int equipNum = args.GetInt32((int)(index + infoCount * infoLength + 1), 0);
-        int equipLength = args.GetInt32((int)(index + infoCount * infoLength + 2), 0);
+        int equipNum = args.GetInt32(index + infoCount * infoLength + 1, 0);
+        int equipLength = args.GetInt32(index + infoCount * infoLength + 2, 0);
         for (int i = 0; i < equipNum; i++)
         {
             PackDataViewEquipmentItem equipItem = new PackDataViewEquipmentItem();
             EquipItemInfo equipInfo = new EquipItemInfo();
             equipItem.uniqueId = string.Empty;
-            equipInfo.strID = args.GetString((int)(index + infoCount * infoLength + 3 + i * equipLength), string.Empty);
+            equipInfo.strID = args.GetString(index + infoCount * infoLength + 3 + i * equipLength, string.Empty);
             if (equipInfo.strID == string.Empty || equipInfo.strID == null)
             {
                 continue;
             }
-            equipInfo.iColorLevel = args.GetInt32((int)(index + infoCount * infoLength + 3 + i * equipLength + 1), 0);
+            equipInfo.iColorLevel = args.GetInt32(index + infoCount * infoLength + 3 + i * equipLength + 1, 0);
             EquipItemInfo tempEqip = UtilsProp.GetItemInfo(equipInfo.strID, equipInfo.iColorLevel) as EquipItemInfo;
             if (tempEqip != null)
             {
@@ -107,35 +107,35 @@ public class ThirdRoleBaseInfo : ThirdRoleData
                 }
             }
 
-            equipItem.strLevel = args.GetInt32((int)(index + infoCount * infoLength + 3 + i * equipLength + 4), 0);
-            string[] mountInfo = args.GetString((int)(index + infoCount * infoLength + 3 + i * equipLength + 5), string.Empty).Split(',');
+            equipItem.strLevel = args.GetInt32(index + infoCount * infoLength + 3 + i * equipLength + 4, 0);
+            string[] mountInfo = args.GetString(index + infoCount * infoLength + 3 + i * equipLength + 5, string.Empty).Split(',');
             equipItem.mountInfos = new List<ItemInfo>();
             for (int j = 0; j < 4; j++)
             {
                 equipItem.mountInfos.Add(UtilsProp.GetItemInfo(mountInfo[j], 0));
             }
-            equipItem.enchantId = args.GetString((int)(index + infoCount * infoLength + 3 + i * equipLength + 6), string.Empty);
-            equipInfo.strAddPackage = args.GetInt32((int)(index + infoCount * infoLength + 3 + i * equipLength + 2), 0);
-            equipInfo.strModifyPackage = args.GetString((int)(index + infoCount * infoLength + 3 + i * equipLength + 3), string.Empty);
+            equipItem.enchantId = args.GetString(index + infoCount * infoLength + 3 + i * equipLength + 6, string.Empty);
+            equipInfo.strAddPackage = args.GetInt32(index + infoCount * infoLength + 3 + i * equipLength + 2, 0);
+            equipInfo.strModifyPackage = args.GetString(index + infoCount * infoLength + 3 + i * equipLength + 3, string.Empty);
             equipItem.itemInfo = equipInfo;
             mRoleEquipments[equipItem.equipPos - 1] = equipItem;
         }
 
-        int refineNum = args.GetInt32((int)(index + infoCount * infoLength + 4 + equipNum * equipLength), 0);
-        int refineLength = args.GetInt32((int)(index + infoCount * infoLength + 5 + equipNum * equipLength), 0);
+        int refineNum = args.GetInt32(index + infoCount * infoLength + 4 + equipNum * equipLength, 0);
+        int refineLength = args.GetInt32(index + infoCount * infoLength + 5 + equipNum * equipLength, 0);
         for (int i = 0; i < refineNum; i++)
         {
-            int equipIndex = args.GetInt32((int)(index + infoCount * infoLength + 6 + equipNum * equipLength + i * refineLength), 0);
+            int equipIndex = args.GetInt32(index + infoCount * infoLength + 6 + equipNum * equipLength + i * refineLength, 0);
             PackDataViewEquipmentItem equipData = GetEquipmentInfoByPosition(equipIndex);
             if (equipData == null)
             {
                 continue;
             }
             equipData.refineData.Clear();
-            int refine1 = args.GetInt32((int)(index + infoCount * infoLength + 6 + equipNum * equipLength + i * refineLength + 1), 0);
-            int refine2 = args.GetInt32((int)(index + infoCount * infoLength + 6 + equipNum * equipLength + i * refineLength + 2), 0);
-            int refine3 = args.GetInt32((int)(index + infoCount * infoLength + 6 + equipNum * equipLength + i * refineLength + 3), 0);
-            int refine4 = args.GetInt32((int)(index + infoCount * infoLength + 6 + equipNum * equipLength + i * refineLength + 4), 0);
+            int refine1 = args.GetInt32(index + infoCount * infoLength + 6 + equipNum * equipLength + i * refineLength + 1, 0);
+            int refine2 = args.GetInt32(index + infoCount * infoLength + 6 + equipNum * equipLength + i * refineLength + 2, 0);
+            int refine3 = args.GetInt32(index + infoCount * infoLength + 6 + equipNum * equipLength + i * refineLength + 3, 0);
+            int refine4 = args.GetInt32(index + infoCount * infoLength + 6 + equipNum * equipLength + i * refineLength + 4, 0);
             equipData.refineData.Add(refine1);
             equipData.refineData.Add(refine2);
             equipData.refineData.Add(refine3);
