@@ -114,7 +114,7 @@ public class ThirdRolePanel : PanelLogic
         {
             // Nothing is sent when no role name is set, but the flag is still recorded, so a later
             // call with the same flag is skipped.
-            GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_SNS_DATA, (int)flag, Galletro.Client.Core.WideStr.Make(queryRoleName) as object);
+            GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_SNS_DATA, (int)flag, Galletro.Client.Core.WideStr.Make(queryRoleName));
         }
     }
 
