@@ -66,7 +66,7 @@ public static class UIHelp
 
     public static void ShowLevel(this Text text, bool suffix = false, string content = "")
     {
-        text.ShowLevel((CGameObject)ObjectManager.mRole, suffix, content);
+        text.ShowLevel(ObjectManager.mRole, suffix, content);
     }
 
     public static void ShowLevel(this Text text, IGameObject iObj, bool suffix = false, string content = "", int max = 0)
