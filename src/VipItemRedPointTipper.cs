@@ -53,7 +53,7 @@ public class VipItemRedPointTipper : RedPoint.RPTTreeNode
         // checked, bit 0 is unused.
         for (int i = 1; i <= ObjectManager.mRole.VipLevel; i++)
         {
-            int typeFlag = (int)ObjectManager.mRole.vipPickItem & (1 << (int)i);
+            int typeFlag = (int)ObjectManager.mRole.vipPickItem & (1 << i);
             if (typeFlag == 0)
             {
                 haveNotPicked = true;
