@@ -106,7 +106,7 @@ namespace pelnerio.mir.client.stacklayout
 
             // The state depends on both the activity type and the template's open level. NotOpen
             // and UnKnow both lead to the locked view.
-            GuildActivityState openStr = ObjectManager.mRole.GetActivityState((GuildActivityMode)data.Type, (int)data.OpenLv);
+            GuildActivityState openStr = ObjectManager.mRole.GetActivityState((GuildActivityMode)data.Type, data.OpenLv);
 
             if (openStr == GuildActivityState.NotOpen || openStr == GuildActivityState.UnKnow)
             {
@@ -417,7 +417,7 @@ namespace pelnerio.mir.client.stacklayout
             {
                 return;
             }
-            GuildActivityState openStr = ObjectManager.mRole.GetActivityState((GuildActivityMode)data.Type, (int)data.OpenLv);
+            GuildActivityState openStr = ObjectManager.mRole.GetActivityState((GuildActivityMode)data.Type, data.OpenLv);
 
             switch (data.Type)
             {
