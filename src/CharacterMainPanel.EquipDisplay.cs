@@ -20,12 +20,12 @@ public partial class CharacterMainPanel : PanelLogic
         // Every callback registered here must be removed in UnRegistEquipCallBacks, or it keeps
         // firing on a closed panel. Listener 609 (OnTempRefineData) is removed there as well.
         ObjectManager.mRole.equipRecordData.RegistCallback(OnGemSlotsDataChange);
-        Instance.Get<Game>().GetCore().SetMainCustomListener(601, StrengthenCallBack);
+        Instance.Get<Game>().GetCore().SetMainCustomListener(CallbackDefine.SERVER_CUSTOMMSG_EQUIP_STRENTHEN, StrengthenCallBack);
         ObjectManager.mRole.equipRecordData.RegistCallback(OnStrenghtenRefresh);
         ObjectManager.mRole.moneyData.RegistMoneyCallback(MoneyRecordData.CapitalType.CAPITAL_SMELT, OnUpdateSelmet);
         ObjectManager.mRole.AddPackDataUpdataCallBack(OnCastPackDataUpdataCallBack);
         ObjectManager.mRole.refineApplyRecordData.RegistCallback(OnRefineRecordChanged);
-        Instance.Get<Game>().GetCore().SetMainCustomListener(609, OnTempRefineData);
+        Instance.Get<Game>().GetCore().SetMainCustomListener(CallbackDefine.SERVER_CUSTOMMSG_EQUIP_BAPTISE_RESULT, OnTempRefineData);
         ObjectManager.mRole.AddPackDataUpdataCallBack(OnEquipPackDataUpdataCallBack);
         BindPropManager.BindProp(ObjectManager.mRole, "BaptiseNum", RefineNumCallBack, true);
         BindPropManager.BindProp(ObjectManager.mRole, "StrenSuitPkg", OnStrSuitCallBack, true);
@@ -38,8 +38,8 @@ public partial class CharacterMainPanel : PanelLogic
         ObjectManager.mRole.equipRecordData.UnRegistCallback(OnStrenghtenRefresh);
         ObjectManager.mRole.equipRecordData.UnRegistCallback(OnGemSlotsDataChange);
         ObjectManager.mRole.moneyData.UnRegistMoneyCallback(MoneyRecordData.CapitalType.CAPITAL_SMELT, OnUpdateSelmet);
-        Instance.Get<Game>().GetCore().RemoveMainCustomListener(601, StrengthenCallBack);
-        Instance.Get<Game>().GetCore().RemoveMainCustomListener(609, OnTempRefineData);
+        Instance.Get<Game>().GetCore().RemoveMainCustomListener(CallbackDefine.SERVER_CUSTOMMSG_EQUIP_STRENTHEN, StrengthenCallBack);
+        Instance.Get<Game>().GetCore().RemoveMainCustomListener(CallbackDefine.SERVER_CUSTOMMSG_EQUIP_BAPTISE_RESULT, OnTempRefineData);
         ObjectManager.mRole.refineApplyRecordData.UnRegistCallback(OnRefineRecordChanged);
         BindPropManager.UnBindProp(ObjectManager.mRole, "BaptiseNum", RefineNumCallBack);
         BindPropManager.UnBindProp(ObjectManager.mRole, "StrenSuitPkg", OnStrSuitCallBack);
