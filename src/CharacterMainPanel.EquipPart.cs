@@ -123,7 +123,7 @@ public partial class CharacterMainPanel : PanelLogic
 
         // Event 609 delivers refine results to OnTempRefineData; the listener is removed on every
         // hide so the part does not react while hidden.
-        Instance.Get<Game>().GetCore().RemoveMainCustomListener(609, OnTempRefineData);
+        Instance.Get<Game>().GetCore().RemoveMainCustomListener(CallbackDefine.SERVER_CUSTOMMSG_EQUIP_BAPTISE_RESULT, OnTempRefineData);
 
         ClearEnchant();
         ClearRedPoint();
