@@ -135,7 +135,7 @@ public class ForgePanel : PanelLogic
         DisplayItemsForFuse();
         // The smelt result arrives on message 602. The listener is removed in OnClose, so results
         // are only handled while the panel is open.
-        Instance.Get<Game>().GetCore().SetMainCustomListener(602, OnSucceed, null);
+        Instance.Get<Game>().GetCore().SetMainCustomListener(CallbackDefine.SERVER_CUSTOMMSG_EQUIP_SMELT, OnSucceed, null);
         ObjectManager.mRole.moneyData.RegistMoneyCallback(MoneyRecordData.CapitalType.CAPITAL_SMELT, OnUpdateMSmelt,
             true);
         BindAttribution();
@@ -164,7 +164,7 @@ public class ForgePanel : PanelLogic
             LoopScrollManager.Clear(_mLoopScrollRect);
         }
 
-        Instance.Get<Game>().GetCore().RemoveMainCustomListener(602, OnSucceed);
+        Instance.Get<Game>().GetCore().RemoveMainCustomListener(CallbackDefine.SERVER_CUSTOMMSG_EQUIP_SMELT, OnSucceed);
         ObjectManager.mRole.moneyData.UnRegistMoneyCallback(MoneyRecordData.CapitalType.CAPITAL_SMELT,
             OnUpdateMSmelt);
         UnBindAttribution();
