@@ -141,7 +141,7 @@ public class MyTeamPanel : PanelLogic
         ObjectManager.mRole.teamMemberRecordData.RegistAddMemberCallBack(AddMemeberCallBack);
         ObjectManager.mRole.teamMemberRecordData.RegistRemoveMemberCallBack(RemoveMemberCallBack);
 
-        Instance.Get<Galletro.Client.Logic.Game>().GetCore().SetMainCustomListener(24, OnCallBack);
+        Instance.Get<Galletro.Client.Logic.Game>().GetCore().SetMainCustomListener(CallbackDefine.SERVER_CUSTOMMSG_SNS_DATA, OnCallBack);
 
         // Requests team info at open. The reply is expected to reach GetTeamInfoCallBack through
         // ShowTeamInfo.
@@ -947,7 +947,7 @@ public class MyTeamPanel : PanelLogic
     {
         base.OnClose(pushSelf);
         UIManager.HideUILoadingPanel();
-        Instance.Get<Galletro.Client.Logic.Game>().GetCore().RemoveMainCustomListener(24,OnCallBack);
+        Instance.Get<Galletro.Client.Logic.Game>().GetCore().RemoveMainCustomListener(CallbackDefine.SERVER_CUSTOMMSG_SNS_DATA,OnCallBack);
         ObjectManager.mRole.teamMemberRecordData.UnRegistMemberChangeDelegateCallBack(MemberChangeCallBack);
         ObjectManager.mRole.teamMemberRecordData.UnRegistAddMemberCallBack(AddMemeberCallBack);
         ObjectManager.mRole.teamMemberRecordData.UnRegistRemoveMemberCallBack(RemoveMemberCallBack);
