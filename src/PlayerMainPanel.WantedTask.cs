@@ -186,7 +186,7 @@ public partial class PlayerMainPanel : PanelLogic
 		txtRewardContent = rewardTask.GetComponentInChildren<Text>();
 		btnRewardTask = rewardTask.GetComponent<Button>();
 		InitWantedRecord();
-		Instance.Get<Galletro.Client.Logic.Game>().GetCore().SetMainCustomListener(606, new Galletro.Client.Core.TIntCallback<Galletro.Client.Core.Util.VarList>.FnCallBack(ShowHelpWantedCallBack), null);
+		Instance.Get<Galletro.Client.Logic.Game>().GetCore().SetMainCustomListener(CallbackDefine.SERVER_CUSTOMMSG_CALLHELP, new Galletro.Client.Core.TIntCallback<Galletro.Client.Core.Util.VarList>.FnCallBack(ShowHelpWantedCallBack), null);
 		BindButton(wantedHelpBtn, () =>
 		{
 			if (!UIManager.HasPanel<SystemPrompt>())
