@@ -31,7 +31,7 @@ public class SecretCloneFirstAwardPanel : PanelLogic
     protected override void OnInit()
     {
         // Listens for custom message 418 to learn the result of the claim request.
-        Instance.Get<Game>().GetCore().SetMainCustomListener(418, OnReciveSecret);
+        Instance.Get<Game>().GetCore().SetMainCustomListener(CallbackDefine.SERVER_CUSTOMMSG_SECRET_SCENE, OnReciveSecret);
         mConfirm = GetButton("ConfirmBtn");
         mMaskClose = GetButton("MaskImg");
         mBtnText = GetText("BtnText");
@@ -83,7 +83,7 @@ public class SecretCloneFirstAwardPanel : PanelLogic
 
         // The listener is removed here, but OnInit adds it only once, so a reopened panel no
         // longer receives message 418.
-        Instance.Get<Game>().GetCore().RemoveMainCustomListener(418, OnReciveSecret);
+        Instance.Get<Game>().GetCore().RemoveMainCustomListener(CallbackDefine.SERVER_CUSTOMMSG_SECRET_SCENE, OnReciveSecret);
         mConfirm = null;
         mMaskClose = null;
         mSelectItemUIData = null;
