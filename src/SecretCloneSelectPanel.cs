@@ -140,7 +140,7 @@ public class SecretCloneSelectPanel : PanelLogic
     {
         // Message 418 carries the secret-dungeon sub-messages handled in OnReciveSecret. It is
         // removed again in OnClose.
-        Instance.Get<Game>().GetCore().SetMainCustomListener(418, OnReciveSecret);
+        Instance.Get<Game>().GetCore().SetMainCustomListener(CallbackDefine.SERVER_CUSTOMMSG_SECRET_SCENE, OnReciveSecret);
 
         mCoin = GetText("AllPanel/Top/Coin/Text");
         mMoney = GetText("AllPanel/Top/Money/Text");
@@ -233,7 +233,7 @@ public class SecretCloneSelectPanel : PanelLogic
     {
         mIsUpdateCanvus = false;
 
-        Instance.Get<Game>().GetCore().RemoveMainCustomListener(418, OnReciveSecret);
+        Instance.Get<Game>().GetCore().RemoveMainCustomListener(CallbackDefine.SERVER_CUSTOMMSG_SECRET_SCENE, OnReciveSecret);
         RecycleItems();
         if(mCurChapterLE != null)
         {
