@@ -34,13 +34,13 @@ public class ServerRedPointManager
         // Listeners are dropped before the push handler is attached, so callers must register
         // again after each Init.
         RedPointChangeCallBack.ClearCalls();
-        Instance.Get<Game>().GetCore().SetMainCustomListener(416, ServerRedPushCallBack);
+        Instance.Get<Game>().GetCore().SetMainCustomListener(CallbackDefine.SERVER_CUSTOMMSG_NEW_NOTIFY, ServerRedPushCallBack);
         InitDicEx();
     }
 
     public static void Clear()
     {
-        Instance.Get<Game>().GetCore().RemoveMainCustomListener(416, ServerRedPushCallBack);
+        Instance.Get<Game>().GetCore().RemoveMainCustomListener(CallbackDefine.SERVER_CUSTOMMSG_NEW_NOTIFY, ServerRedPushCallBack);
         RedPointChangeCallBack.ClearCalls();
     }
 
