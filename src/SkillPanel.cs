@@ -2029,7 +2029,7 @@ public class SkillPanel:PanelLogic
         PassiveSkillItem.onSelectedEvent = SelectPassiveSkillItemCallBack;
         AcupointItem.onSelectedEvent = SelectAcupointCallBack;
         BindPropManager.BindProp(ObjectManager.mRole, "Level", OnLevelChanged, false);
-        Instance.Get<Game>().GetCore().SetMainCustomListener(1410, ForgeSuccessCallBack);
+        Instance.Get<Game>().GetCore().SetMainCustomListener(CallbackDefine.SERVER_CUSTOMMSG_MERIDIAN, ForgeSuccessCallBack);
         BindPropManager.BindProp(ObjectManager.mRole, "MeridianLevel", MeridianLevelChanged);
         BindPropManager.BindProp(ObjectManager.mRole, "MeridianExp", MeridianExpChanged);
         BindPropManager.BindProp(ObjectManager.mRole, "SkillPoint", SkillPointChangeCallBack);
@@ -2055,7 +2055,7 @@ public class SkillPanel:PanelLogic
         PassiveSkillItem.onSelectedEvent = null;
         AcupointItem.onSelectedEvent = null;
         BindPropManager.UnBindProp(ObjectManager.mRole, "Level", OnLevelChanged);
-        Instance.Get<Game>().GetCore().RemoveMainCustomListener(1410, ForgeSuccessCallBack);
+        Instance.Get<Game>().GetCore().RemoveMainCustomListener(CallbackDefine.SERVER_CUSTOMMSG_MERIDIAN, ForgeSuccessCallBack);
         BindPropManager.UnBindProp(ObjectManager.mRole, "MeridianLevel", MeridianLevelChanged);
         BindPropManager.UnBindProp(ObjectManager.mRole, "MeridianExp", MeridianExpChanged);
         BindPropManager.UnBindProp(ObjectManager.mRole, "SkillPoint", SkillPointChangeCallBack);
