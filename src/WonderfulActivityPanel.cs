@@ -1440,7 +1440,7 @@ public partial class WonderfulActivityPanel : PanelLogic
         GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_SIGN_IN, (int)CTSSignInMsg.CTS_SIGN_IN_GET_FILL_SIGNIN_TIMES);
         GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_SIGN_IN, (int)CTSSignInMsg.CTS_SIGN_IN_REQUEST_VRESION_INFO);
         // Sign-in replies arrive on message 1100. The first int is an STCSignInMsg sub-id.
-        core.SetMainCustomListener(1100, SignUpInfoCallBack, null);
+        core.SetMainCustomListener(CallbackDefine.SERVER_CUSTOMMSG_SIGN_IN, SignUpInfoCallBack, null);
 
         ServerRedPointManager.RedPointRegist(SignRedCallBack);
         // The initial red dot state is read from the server red-dot table. Later changes arrive
@@ -1665,7 +1665,7 @@ public partial class WonderfulActivityPanel : PanelLogic
         RecycleCumulateAward();
         LoopScrollManager.Clear(ScrollRect);
         ServerRedPointManager.RedPointUnRegist(SignRedCallBack);
-        core.RemoveMainCustomListener(1100, SignUpInfoCallBack);
+        core.RemoveMainCustomListener(CallbackDefine.SERVER_CUSTOMMSG_SIGN_IN, SignUpInfoCallBack);
         BindPropManager.UnBindProp(ObjectManager.mRole, "VipLevel", VipLvChange);
         BindPropManager.UnBindProp(ObjectManager.mRole, "FillCheckTimes", RetroactiveCallBack);
         BindPropManager.UnBindProp(ObjectManager.mRole, "CumulativeDay", CumulativeDayCallBack);
