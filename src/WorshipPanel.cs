@@ -91,7 +91,7 @@ public class WorshipPanel : PanelLogic
 
         BindPropManager.BindProp(ObjectManager.mRole, "WorshipTimes", WorshipNumChanged, true);
 
-        Instance.Get<Game>().GetCore().SetMainCustomListener((ushort)CallbackDefine.SERVER_CUSTOMMSG_OFFICER_WORSHIP, WorshipCallBack);
+        Instance.Get<Game>().GetCore().SetMainCustomListener(CallbackDefine.SERVER_CUSTOMMSG_OFFICER_WORSHIP, WorshipCallBack);
 
         BindButton(backBtn, () =>
         {
@@ -355,7 +355,7 @@ public class WorshipPanel : PanelLogic
         // panel no longer receives updates.
         BindPropManager.UnBindProp(cNpc, "WorshipValue", BeWorshipNumChanged);
         BindPropManager.UnBindProp(ObjectManager.mRole, "WorshipTimes", WorshipNumChanged);
-        Instance.Get<Game>().GetCore().RemoveMainCustomListener((ushort)CallbackDefine.SERVER_CUSTOMMSG_OFFICER_WORSHIP, WorshipCallBack);
+        Instance.Get<Game>().GetCore().RemoveMainCustomListener(CallbackDefine.SERVER_CUSTOMMSG_OFFICER_WORSHIP, WorshipCallBack);
 
         for (int i = 0; i < normalItems.Count; i++)
         {
