@@ -269,7 +269,7 @@ public class RedPacketPanel : PanelLogic
     {
         // The world tab does not set isC2Sing, unlike the faction and guild tabs, so it does not
         // block clicks while its request is pending.
-        if ((int)curRPType != (int)SendRPType.WORLD_RED_PACKET && !isC2Sing)
+        if (curRPType != SendRPType.WORLD_RED_PACKET && !isC2Sing)
         {
             MessageHandler.OnLogicRequstRedPacketList((int)SendRPType.WORLD_RED_PACKET);
             curRPType = SendRPType.WORLD_RED_PACKET;
