@@ -190,7 +190,7 @@ public class SubMapPanel : SubPanelLogic
             }
             TimerManager.AddTimerCount("CrossMapContainersTimeDown", lastTime, RefreshCountDown);
         }
-        else if (lastTime - 1 > 0 && (int)roomState == (int)MessageDefine.RoomState.ROOM_STATE_PREPARE_ING)
+        else if (lastTime - 1 > 0 && roomState == MessageDefine.RoomState.ROOM_STATE_PREPARE_ING)
         {
             CountDownPanel countDownPanel = UIManager.GetPanelScript<CountDownPanel>();
             if (countDownPanel != null)
