@@ -957,43 +957,43 @@ public partial class MessageHandler
     //客户端的发接任务消息
     public static void OnLogicAcceptTask(TaskType.Type taskType)
     {
-        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_QUEST_MSG, 1, (int)taskType);
+        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_QUEST_MSG, TASK_CLIENT_SECOND.CLIENT_QUEST_SUB_ACCEPT, (int)taskType);
     }
 
     public static void OnLogicSubmitTask(int taskId)
     {
-        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_QUEST_MSG, 3, taskId);
+        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_QUEST_MSG, TASK_CLIENT_SECOND.CLIENT_QUEST_SUB_SUBMIT, taskId);
     }
 
     public static void OnLogicActiveTask(int taskId)
     {
-        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_QUEST_MSG, 4, taskId);
+        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_QUEST_MSG, TASK_CLIENT_SECOND.CLIENT_QUEST_SUB_ACTIVE, taskId);
     }
 
     public static void OnLogicRefreshTask(TaskType.Type type, int refreshType, int camp = 0, int taskId = 0)
     {
-        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_QUEST_MSG, 5, (int)type, refreshType, camp, taskId);
+        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_QUEST_MSG, TASK_CLIENT_SECOND.CLIENT_QUEST_SUB_REFRESH, (int)type, refreshType, camp, taskId);
     }
 
     public static void OnLogicGiveupTask(int taskId)
     {
-        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_QUEST_MSG, 9, taskId);
+        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_QUEST_MSG, TASK_CLIENT_SECOND.CLIENT_QUEST_SUB_GIVEUP, taskId);
     }
 
     public static void OnLogicAcceptFixedTask(int taskId)
     {
-        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_QUEST_MSG, 6, taskId);
+        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_QUEST_MSG, TASK_CLIENT_SECOND.CLIENT_QUEST_SUB_ACCEPT_FIXED_TASK, taskId);
     }
 
     public static void OnLogicDestoryTaskComplete(int taskId)
     {
-        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_QUEST_MSG, 12, taskId);
+        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_QUEST_MSG, TASK_CLIENT_SECOND.CLIENT_QUEST_SUB_DESTORY, taskId);
         SetLastSubmitTask(taskId);
     }
 
     public static void OnLogicTaskDialogEnd(int taskId, string npcId)
     {
-        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_QUEST_MSG, 13, taskId, npcId);
+        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_QUEST_MSG, TASK_CLIENT_SECOND.CLIENT_QUEST_SUB_DIALOGEND, taskId, npcId);
         SetLastSubmitTask(taskId);
     }
 
@@ -1001,7 +1001,7 @@ public partial class MessageHandler
     {
         // This overload sends only the item id under subcommand 14. The task id is used only for
         // the local submit guard.
-        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_QUEST_MSG, 14, itemId);
+        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_QUEST_MSG, TASK_CLIENT_SECOND.CLIENT_QUEST_SUB_GATHERITEM, itemId);
         SetLastSubmitTask(taskId);
     }
 
@@ -1010,17 +1010,17 @@ public partial class MessageHandler
     /// </summary>
     public static void OnLogicTaskGatherItem(string itemId, int taskId)
     {
-        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_QUEST_MSG, 15, itemId, taskId);
+        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_QUEST_MSG, TASK_CLIENT_SECOND.CLIENT_QUEST_SUB_USEITEM, itemId, taskId);
     }
 
     public static void OnLogicChapterEnd(int taskId)
     {
-        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_QUEST_MSG, 16, taskId);
+        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_QUEST_MSG, TASK_CLIENT_SECOND.CLIENT_QUEST_SUB_CHAPTER_END, taskId);
     }
 
     public static void OnLogicSwitchGroup(int taskId)
     {
-        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_QUEST_MSG, 17, taskId);
+        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_QUEST_MSG, TASK_CLIENT_SECOND.CLIENT_QUEST_SUB_SWITCH_GROUP, taskId);
     }
     //Q版宠物伙伴战切换阵型
     public static void TeamOfferSwitchGroup()
@@ -1030,17 +1030,17 @@ public partial class MessageHandler
 
     public static void OnLogicSwitchScene(int taskId)
     {
-        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_QUEST_MSG, 18, taskId);
+        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_QUEST_MSG, TASK_CLIENT_SECOND.CLIENT_QUEST_SUB_SWITCH_SCENE, taskId);
     }
 
     public static void OnLogicSelectCamp(int taskId)
     {
-        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_QUEST_MSG, 19, taskId);
+        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_QUEST_MSG, TASK_CLIENT_SECOND.CLIENT_QUEST_SUB_SELECT_CAMP, taskId);
     }
 
     public static void OnLogicCGDone(int taskId)
     {
-        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_QUEST_MSG, 20, taskId);
+        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_QUEST_MSG, TASK_CLIENT_SECOND.CLIENT_QUEST_SUB_CG_DONE, taskId);
     }
 
     public static void OnLogicSetAutoWalkState(int state)
@@ -1055,6 +1055,6 @@ public partial class MessageHandler
                 return;
             }
         }
-        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_QUEST_MSG, 21, state);
+        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_QUEST_MSG, TASK_CLIENT_SECOND.CLIENT_QUEST_SUB_AUTO_WALK, state);
     }
 }
