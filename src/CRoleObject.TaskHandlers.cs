@@ -531,7 +531,7 @@ public partial class CRoleObject : CGameObject
     private void OnNewMainTask(RecordMode mode, int key, TaskRecordItem data)
     {
         // Only mode 0 (a newly added record) is handled here.
-        if ((int)mode != 0)
+        if (mode != RecordMode.ADD)
             return;
 
         PlayerMainPanel avhPanel = UIManager.GetPanelScript<PlayerMainPanel>();
@@ -743,7 +743,7 @@ public partial class CRoleObject : CGameObject
                 SetStealTarget(null);
             }
             //如果护送任务完成，且未交付，则显示交付提示
-            if (task.Type == 9 && task.CriteriaType == 11)
+            if (task.Type == (int)TaskType.Type.QUEST_TYPE_ESCORT && task.CriteriaType == (int)TaskType.SubType.CRITERIA_TYPE_ESCORT)
             {
                 // Interval 0 polls every tick until UnSubmitEscort becomes nonzero. It then
                 // submits once, stops, and resets the flag.
