@@ -523,7 +523,7 @@ public class CNpcObject : CGameObject
 		{
 			return false;
 		}
-		if (cnpcobj.mNpcInfo.NpcType == 202)
+		if (cnpcobj.mNpcInfo.NpcType == NPC_SKILLNPC)
 		{
 			return true;
 		}
