@@ -168,7 +168,7 @@ public class PlayerHeadPanel : PanelLogic
             if(!heroInfos.ContainsKey(ob.mstrIdent) && !enableShowNameListID.Contains(_ob.mNpcInfo.ID))
             {
                 AddHeroInfo(ob);
-                if (_ob.mNpcInfo.NpcType == 200)//任务npc
+                if (_ob.mNpcInfo.NpcType == CGameObject.NPC_FUNC)//任务npc
                 {
                     // npcInfos is keyed by template ID, not by instance identity, so a second
                     // spawned NPC with the same ID replaces the first one's entry.
@@ -391,7 +391,7 @@ public class PlayerHeadPanel : PanelLogic
                     CNpcObject ob = heroInfos[strIdent]._obj as CNpcObject;
                     // Only type 200 NPCs were ever put in npcInfos, so only they are removed from
                     // it.
-                    if (ob.mNpcInfo.NpcType == 200 && npcInfos.ContainsKey(ob.mNpcInfo.ID))
+                    if (ob.mNpcInfo.NpcType == CGameObject.NPC_FUNC && npcInfos.ContainsKey(ob.mNpcInfo.ID))
                     {
                         npcInfos.Remove(ob.mNpcInfo.ID);
                     }
