@@ -549,7 +549,7 @@ public partial class PlayerMainPanel : PanelLogic
                 return;
             // These task kinds are never tracked here: type 10, a profession change task below its
             // show level, a camp task at stage 1, and pet activate or transfer tasks.
-            if (task.Type == 10
+            if (task.Type == (int)TaskType.Type.QUEST_TYPE_EVENT
                 || (task.Type == (int)TaskType.Type.QUEST_TYPE_PROFESSIONCHANGE 
                 && task.ShowLevel != 0 && ObjectManager.mRole.mLevel < task.ShowLevel) 
                 || (task.Type == (int)TaskType.Type.QUEST_TYPE_CAMP && data.taskStage == 1)
