@@ -568,7 +568,7 @@ public partial class PlayerMainPanel : PanelLogic
     /// </summary>
     private void SetNation(GameObject obj, int nation)
     {
-        if (nation == 1 || nation == 2)
+        if (nation == (int)ENationType.NationType_1 || nation == (int)ENationType.NationType_2)
         {
             for (int i = 0; i < obj.transform.childCount; i++)
             {
