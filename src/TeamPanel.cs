@@ -490,7 +490,7 @@ public class TeamPanel : PanelLogic
         bool condition =false;
         // Type 1 expands into sub-buttons even with a single entry. Other types expand only with
         // more than one entry. Otherwise the single entry is selected directly from index 0.
-        if(type == 1)
+        if(type == (int)TeamType.TeamSecret)
         {
             condition =  count >= 1; 
         }
