@@ -48,7 +48,7 @@ public class VersionUpdater : MonoBehaviour
         String json = null;
         string url = string.Empty;
 		url = Config.bdmConfig;
-        if (Config.configLoadFrom != 0)
+        if (Config.configLoadFrom != global::ConfigLoadFrom.Local)
         {
             url = string.Format("{0}/{1}?v={2}", url, Config.usePlatformObject ? Config.simPackageName : Application.bundleIdentifier, Config.usePlatformObject ? Config.simVersionCode : Config.packageInfo.versionCode);
         }
