@@ -496,7 +496,7 @@ public class GroupEscortPanel : PanelLogic
                 {
                     // With no team, a team is first requested on the escort team target.
                     // OnTeamCreated then sends the invite once TeamID becomes nonzero.
-                    GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, 1, GameConfigManager.GetIntVal("EscortTeamId"));
+                    GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, (int)TeamPanel.SubMessageId.CreateTeam, GameConfigManager.GetIntVal("EscortTeamId"));
                     SystemText.ShowMsgTips("GroupEscortPanel_DoNotHaveTeam",PromptType.Style.OK);
                     BindPropManager.BindProp(ObjectManager.mRole, "TeamID", OnTeamCreated, true);
                 }
