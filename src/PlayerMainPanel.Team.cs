@@ -92,7 +92,7 @@ public partial class PlayerMainPanel
 
         BindButton(cancelMatch, () =>
         {
-            GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, 17, 0, targetID);
+            GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, (int)TeamPanel.SubMessageId.CLIENT_CUSTOMMSG_TEAM_AUTO_MATCH, 0, targetID);
         });
 
         // Order of checks: no team, then not leader (teamDuty 1), then cooldown. Only the leader
@@ -129,7 +129,7 @@ public partial class PlayerMainPanel
                             else
                                 summonBtnSp.spriteName = "button1001";
                         });
-                        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, 23);
+                        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, (int)TeamPanel.SubMessageId.CLIENT_CUSTOMMSG_TEAM_CONVENE);
                     }
                 }
             }
@@ -238,7 +238,7 @@ public partial class PlayerMainPanel
         // Reached for both true and false once no check has refused. This is the only place the
         // server gets message 25 and the Lock/Free icons are updated.
         CRoleObject.followState = follow;
-        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, 25 ,follow ? 1 : 0);
+        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, (int)TeamPanel.SubMessageId.CLIENT_CUSTOMMSG_SET_TEAM_FOLLOW ,follow ? 1 : 0);
         followObj.SetActive(CRoleObject.followState);
         cancelFollowObj.SetActive(!CRoleObject.followState);
     }
@@ -409,7 +409,7 @@ public partial class PlayerMainPanel
         promptType.style = PromptType.Style.CANCEL_OK;
         promptType.callback_ok = (arg) =>
         {
-            GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, 3);
+            GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, (int)TeamPanel.SubMessageId.DestoryTeam);
         };
 
         promptPanel.UpdateContent(promptType);
@@ -550,7 +550,7 @@ public partial class PlayerMainPanel
                 {
                     SystemPrompt.ShowMsgBox("", TextManager.GetUIString("TeamOffer_LimitPeolpe"), PromptType.Style.CANCEL_OK, (arg) =>
                     {
-                        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, 17, 1, 25);//向服务器请求推荐加入队伍列表（做任务用）
+                        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, (int)TeamPanel.SubMessageId.CLIENT_CUSTOMMSG_TEAM_AUTO_MATCH, 1, 25);//向服务器请求推荐加入队伍列表（做任务用）
                     });
                 }
             }
@@ -683,7 +683,7 @@ public partial class PlayerMainPanel
         {
             SystemPrompt.ShowMsgBox("", TextManager.GetUIString("TeamPanel_ExitTeam"), PromptType.Style.CANCEL_OK, (data) =>
             {
-                GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, 4);
+                GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, (int)TeamPanel.SubMessageId.LeaveTeam);
             });
         });
 
@@ -758,7 +758,7 @@ public partial class PlayerMainPanel
     /// </summary>
     private void ClearTeamProp()
     {
-        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, 25 , 0);
+        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, (int)TeamPanel.SubMessageId.CLIENT_CUSTOMMSG_SET_TEAM_FOLLOW , 0);
         ObjectManager.mRole.teamMemberRecordData.UnMemberAdd_RemoveCallBack(TeamMemberAddCallBack);
         ObjectManager.mRole.teamMemberRecordData.UnRegistMemberPosChangedCallBack(TeamLeaderPosChanged);
         ObjectManager.mRole.teamMemberRecordData.UnRegistMemberHPChangedCallBack(TeamMemberChangeCallBack);
