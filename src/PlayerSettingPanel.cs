@@ -91,7 +91,7 @@ public class PlayerSettingPanel : PanelLogic
                     // In team mode the team is told with sub-code 4 before logout, so the message
                     // goes out while the session is still open.
                     if (GameSceneManager.GetSceneMode() == SceneMode.TeamWork)
-                        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, 4);
+                        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, (int)TeamPanel.SubMessageId.LeaveTeam);
                     PlatformUtils.instance.Logout();
                 });
         });
