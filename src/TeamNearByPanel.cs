@@ -62,7 +62,7 @@ public class TeamNearByPanel : PanelLogic
         {
             if (curSelectType == NearType.NearTeam)
             {
-                GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, 6);
+                GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, (int)TeamPanel.SubMessageId.NearbyTeam);
             }
             if (curSelectType == NearType.NearPlayer)
             {
@@ -135,7 +135,7 @@ public class TeamNearByPanel : PanelLogic
         actionList[0]();
         if (curSelectType == NearType.NearTeam)
         {
-            GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, 6);
+            GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, (int)TeamPanel.SubMessageId.NearbyTeam);
         }
         if (curSelectType == NearType.NearPlayer)
         {
@@ -307,7 +307,7 @@ public class TeamNearByPanel : PanelLogic
             // requested.
             RecycleTeamPrefabList();
             curSelectType = NearType.NearTeam;
-            GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, 6);
+            GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, (int)TeamPanel.SubMessageId.NearbyTeam);
             onekeyText.text = TextManager.GetUIString("OneKeyApply");
         };
         tabs[index] = itemTab;
