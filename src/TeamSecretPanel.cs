@@ -101,18 +101,18 @@ public class TeamSecretPanel : PanelLogic
         BindButton(createBtn, () =>
         {
             // Sub-command 1 of the team message creates a team for the current zone.
-            GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, 1, curTeamZone.ID);
+            GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, (int)TeamPanel.SubMessageId.CreateTeam, curTeamZone.ID);
         }, ButtonAniType.shake, true, 1f);
 
         BindButton(quickMatchBtn, () =>
         {
             // Sub-command 17 toggles auto-matching. The third argument 1 starts it and 0 stops it.
-            GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, 17, 1, curTeamZone.ID);
+            GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, (int)TeamPanel.SubMessageId.CLIENT_CUSTOMMSG_TEAM_AUTO_MATCH, 1, curTeamZone.ID);
         }, ButtonAniType.shake, true, 1f);
 
         BindButton(cancelMatchBtn, () =>
         {
-            GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, 17, 0, curTeamZone.ID);
+            GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, (int)TeamPanel.SubMessageId.CLIENT_CUSTOMMSG_TEAM_AUTO_MATCH, 0, curTeamZone.ID);
         }, ButtonAniType.shake, true, 1f);
 
         BindButton(myTeamBtn, () =>
@@ -157,7 +157,7 @@ public class TeamSecretPanel : PanelLogic
                         {
                             SystemPrompt.ShowMsgBox(string.Empty, TextManager.GetUIString("PeopleNotFull"), PromptType.Style.CANCEL_OK, (data) =>
                             {
-                                GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, 17, 0, curTeamZone.ID);
+                                GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_TEAM, (int)TeamPanel.SubMessageId.CLIENT_CUSTOMMSG_TEAM_AUTO_MATCH, 0, curTeamZone.ID);
                                 GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_ITEM_SCENE, 1, curTeamZone.ID);
 
                             }, null, null, null, string.Empty, string.Empty, true, 0, null, PromptType.LimitTimeType.Sure);
