@@ -174,7 +174,7 @@ public class TreatPanel : PanelLogic
                     else
                     {
                         //发送请求目标数值指令
-                        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_SNS_DATA, 9, WideStr.Make(target.Name));
+                        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_SNS_DATA, (int)MessageDefine.SNS_DATA_Em.SNS_DATA_REQUEST_FORM_RANK_LIST_PLAYER, WideStr.Make(target.Name));
 
                         insultBtn.gameObject.SetActive(true);
                         pleadBtn.gameObject.SetActive(false);
@@ -407,7 +407,7 @@ public class TreatPanel : PanelLogic
 
         // A fresh info object keeps a late reply for the previous prisoner out of the new model.
         baseInfo = new ThirdRoleBaseInfo();
-        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_SNS_DATA, 9, WideStr.Make(selectedData.Name));
+        GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_SNS_DATA, (int)MessageDefine.SNS_DATA_Em.SNS_DATA_REQUEST_FORM_RANK_LIST_PLAYER, WideStr.Make(selectedData.Name));
 
         countDown.text = string.Format(TextManager.GetString("TreatPanel_CountDown"), GetPrisonerTimer(data));
     }
