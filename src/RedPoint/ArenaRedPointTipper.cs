@@ -46,9 +46,9 @@ namespace RedPoint
 
         public void RefreshRedPoint()
         {
-            // Passes index 0 and the current flag to ara when it is set.
-            if (ara != null)
-                ara(0, fightResultTip);
+            // Passes index 0 and the current flag to panelRefreshAction when it is set.
+            if (panelRefreshAction != null)
+                panelRefreshAction(0, fightResultTip);
         }
 
         void ArenaFightResultChange(params object[] args)

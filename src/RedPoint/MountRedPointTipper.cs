@@ -59,11 +59,11 @@ namespace RedPoint
         {
             // Slot indices 0, 1 and 2 map to prop, skill and skin; the panel must read them in
             // that order.
-            if (ara != null)
+            if (panelRefreshAction != null)
             {
-                ara(0, PropRed);
-                ara(1, SkillRed);
-                ara(2, SkinRed);
+                panelRefreshAction(0, PropRed);
+                panelRefreshAction(1, SkillRed);
+                panelRefreshAction(2, SkinRed);
             }
         }
 

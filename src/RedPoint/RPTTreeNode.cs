@@ -11,7 +11,7 @@ namespace RedPoint
         private RPTTreeNode parent;
         private RPTTreeNode[] childList;
         private int index;
-        protected Action<int, bool> ara;
+        protected Action<int, bool> panelRefreshAction;
         private RedPointTiperManager.TaskInfo task;
         public Action<RedPointTiperManager.RedPointTippperKind, CRoleObject.FuncType, int, bool> powerTipAction;
         public int Index { get { return index; } }
@@ -67,7 +67,7 @@ namespace RedPoint
             UnsetListeners();
 
             parent = null;
-            ara = null;
+            panelRefreshAction = null;
             if (childList != null)
             {
                 // GetChildCount reads childList.Length, so this loop is only reached after the
@@ -111,7 +111,7 @@ namespace RedPoint
 
         public void SetPanelAction(Action<int, bool> panelAction = null)//_set_on_panel_fresh_
         {
-            ara = panelAction;
+            panelRefreshAction = panelAction;
         }
 
         public void ForceRefresh()
@@ -141,9 +141,9 @@ namespace RedPoint
             }
 
             childList[childIndex].RefreshPanel();
-            if (ara != null)
+            if (panelRefreshAction != null)
             {
-                ara(childIndex, childList[childIndex].ShowRed);
+                panelRefreshAction(childIndex, childList[childIndex].ShowRed);
             }
         }
 
