@@ -443,14 +443,14 @@ public class ActivityPanel : PanelLogic
     /// Static pool callbacks for the loop scroll: despawn returns an ActivityItem to its pool, and
     /// spawn takes one from it.
     /// </summary>
-    private static LoopScrollManager.DespawnCallBack asr = (item, index) =>
+    private static LoopScrollManager.DespawnCallBack despawnActivityItem = (item, index) =>
     {
 
         // 调用LoopScrollManager 中已经展示的sr的ReturnToPool
         UIManager.RecycleCommonUI<ActivityItem>(PoolManagerUtils.PoolKey.Prefab_ActivityItem, item.gameObject);
 
     };
-    private static LoopScrollManager.SpawnCallBack ass = () => {
+    private static LoopScrollManager.SpawnCallBack spawnActivityItem = () => {
 
         // 调用LoopScrollManager 中没有展示sr的LoadPrefab
         return UIManager.LoadCommonUIs<ActivityItem>(PoolManagerUtils.PoolKey.Prefab_ActivityItem).gameObject;
@@ -737,8 +737,8 @@ public class ActivityPanel : PanelLogic
         LoopScrollManager.Start(mLoopScrollRect, list.Count, ShowTypeActivity, (item, index) =>
         {
             activityItemList.Remove(item.gameObject);
-            asr(item, index);
-        }, ass);
+            despawnActivityItem(item, index);
+        }, spawnActivityItem);
     }
 
     private void ShowTypeActivity(GameObject item, int index, bool bRefresh = false)
