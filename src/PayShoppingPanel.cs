@@ -166,7 +166,7 @@ public class PayShoppingPanel : PanelLogic
     private Text copperText;
 
     private List<LayoutElement> firstLevels;
-    private Dictionary<string, GameObject> slp;
+    private Dictionary<string, GameObject> secondLevelByKey;
     /// <summary>
     /// These lists start empty in InitCommercePanel and are rebuilt by CreatPanel.
     /// </summary>
@@ -338,7 +338,7 @@ public class PayShoppingPanel : PanelLogic
         secondList = new List<GameObject>();
         firstList = new List<GameObject>();
         firstLevels = new List<LayoutElement>();
-        slp = new Dictionary<string, GameObject>();
+        secondLevelByKey = new Dictionary<string, GameObject>();
 
         CommerceClient[] commerce = TemplateManager.GetTemplateData<CommerceClientData>().data;
         for (int i = 0; i < commerce.Length; i++)
@@ -365,7 +365,7 @@ public class PayShoppingPanel : PanelLogic
                 });
                 _secondLevel.SetActive(true);
                 _secondLevel.transform.AttachTo(_firstLevel.FindChild("Node").transform);
-                slp.Add(i + "_" + j, _secondLevel);
+                secondLevelByKey.Add(i + "_" + j, _secondLevel);
             }
 
             _firstLevel.SetActive(true);
@@ -442,7 +442,7 @@ public class PayShoppingPanel : PanelLogic
         GameObject selectedObj = null;
         // The key is built from lastSelected, not from the data's own index. It only highlights
         // correctly when the clicked entry belongs to the open category.
-        if (slp.TryGetValue(UtilTools.StringBuilder(lastSelected, "_", _index), out selectedObj))
+        if (secondLevelByKey.TryGetValue(UtilTools.StringBuilder(lastSelected, "_", _index), out selectedObj))
         {
             SetSSelectedImg(selectedObj);
         }
