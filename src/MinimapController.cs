@@ -478,10 +478,10 @@ public class MinimapController
             activeUnits.Clear();
             if (ObjectManager.mRole != null)
             {
-                for (int i = 0; i < ObjectManager.mObjects2.Count; i++)
+                for (int i = 0; i < ObjectManager.mUnitObjects.Count; i++)
                 {
-                    int key = ObjectManager.mObjects2.mList[i];
-                    CGameObject cgo = ObjectManager.mObjects2[key];
+                    int key = ObjectManager.mUnitObjects.mList[i];
+                    CGameObject cgo = ObjectManager.mUnitObjects[key];
                     if (cgo == null)
                     {
                         continue;

@@ -30,7 +30,7 @@ public class ObjectManager
 	/// Holds only objects that had a dynamic unit when added; FindObjectsByPos scans this map, so
 	/// objects without one are never found by position.
 	/// </summary>
-	public static DictionaryEx<int, CGameObject> mObjects2 = new DictionaryEx<int, CGameObject>();
+	public static DictionaryEx<int, CGameObject> mUnitObjects = new DictionaryEx<int, CGameObject>();
 
 	/// <summary>
 	/// Filled separately by the Transform overload of AddObject; entries are dropped in
@@ -89,7 +89,7 @@ public class ObjectManager
 
 		if (o.mDynamicUnit != null)
 		{
-			mObjects2[o.miCreateID] = o;
+			mUnitObjects[o.miCreateID] = o;
 		}
 		else
 		{
@@ -134,7 +134,7 @@ public class ObjectManager
 	public static CGameObject FindObjectByName(int iCreateID)
 	{
 		CGameObject val;
-		if (mObjects2.TryGetValue(iCreateID, out val))
+		if (mUnitObjects.TryGetValue(iCreateID, out val))
 		{
 			return val;
 		}
@@ -150,7 +150,7 @@ public class ObjectManager
 		// before the next call.
 		findObjList.Clear();
 		Vector3 objPos = Vector3.zero;
-		foreach (KeyValuePair<int, CGameObject> i in mObjects2)
+		foreach (KeyValuePair<int, CGameObject> i in mUnitObjects)
 		{
 			objPos = i.Value.Position;
 			if (MathUtils.Distance2DLessEqual(pos, objPos, range))
@@ -237,7 +237,7 @@ public class ObjectManager
 		ObjAddOrRemoveChange.ClearCalls();
 		CanBeAttackObjects.Clear();
 		mObjects.Clear();
-		mObjects2.Clear();
+		mUnitObjects.Clear();
 		mObjTrans.Clear();
 		// Each listener removed here must match one added in Initialize, or handlers would be
 		// registered twice after the next Initialize.
@@ -507,7 +507,7 @@ public class ObjectManager
 			// Both maps are cleaned; the transform entry was already dropped in
 			// OnRemoveObjectBefore.
 			mObjects.Remove(sIdent);
-			mObjects2.Remove(gameObj.miCreateID);
+			mUnitObjects.Remove(gameObj.miCreateID);
 			ObjAddOrRemoveChange.ExecuteCalls(new object[] { gameObj, false });
 
 			AddOrRemoveObjForAttack(gameObj, false);
@@ -638,7 +638,7 @@ public class ObjectManager
 		}
 
 		mObjects.Clear();
-		mObjects2.Clear();
+		mUnitObjects.Clear();
 		mObjTrans.Clear();
 		// Resets the display count list; note that the counters curPlayerNum and curHDPlayerNum
 		// are not reset here.

@@ -649,7 +649,7 @@ public class SequenceControl : MonoBehaviour
     {
         loadCount++;
         // 若有相同模型的人则使用已经存在的模型
-        foreach (KeyValuePair<int, CGameObject> obj in ObjectManager.mObjects2)
+        foreach (KeyValuePair<int, CGameObject> obj in ObjectManager.mUnitObjects)
         {
             if(obj.Value.mstrModel.Equals(unit.modelPath))
             {
