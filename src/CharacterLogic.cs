@@ -3,8 +3,8 @@ using UnityEngine;
 public class CharacterLogic : MonoBehaviour {
     public Transform mCharacter;
     private Camera cam;
-    private Vector2 p1;
-    private Vector2 p2;
+    private Vector2 pressPoint;
+    private Vector2 dragPoint;
     private int clickMask = -1;
 
     private Transform m_transform;
@@ -51,26 +51,26 @@ public class CharacterLogic : MonoBehaviour {
                 Vector2 temp = Vector2.zero;
                 temp.x = Input.mousePosition.x;
                 temp.y = Input.mousePosition.y;
-                p1 = temp;
+                pressPoint = temp;
             }
             else
             {
                 // A zero vector marks a press that missed the player, which also means a hit
                 // exactly at screen corner 0,0 is treated as no drag.
-                p1 = Vector2.zero;
+                pressPoint = Vector2.zero;
             }
         }
 
         // Dragging rotates the camera only while a press that began on the player layer is held.
-        if (p1 != Vector2.zero && Input.GetMouseButton(0))
+        if (pressPoint != Vector2.zero && Input.GetMouseButton(0))
         {
             Vector2 temp = Vector2.zero;
             temp.x = Input.mousePosition.x;
             temp.y = Input.mousePosition.y;
-            p2 = temp;
+            dragPoint = temp;
             // Offset is measured from the press point, not the last frame, so holding still away
             // from it keeps turning.
-            float moveDis = p2.x - p1.x;
+            float moveDis = dragPoint.x - pressPoint.x;
 
             // Orbit speed is the pixel offset in degrees per second, e.g. 90 px gives 90 degrees
             // per second.
