@@ -581,8 +581,8 @@ public class EquipTipPanel : PanelLogic
         }
 
     }
-    private TipPanelObject tip1;
-    private TipPanelObject tip2;
+    private TipPanelObject mainTip;
+    private TipPanelObject comparisonTip;
     GameObject _mTipObj = null;
     private bool bBtnClose = false;
     private bool willHide = false;
@@ -595,21 +595,21 @@ public class EquipTipPanel : PanelLogic
     }
 
     /// <summary>
-    /// Moves tip1's background left by its own width, hides its mask and sell row, and hides the
+    /// Moves mainTip's background left by its own width, hides its mask and sell row, and hides the
     /// comparison tip if there is one.
     /// </summary>
     public void SetLeftHideBG()
     {
-        tip1.gameObject.FindChild("Mask").SetActive(false);
-        var mask = tip1._mRoot.gameObject.FindChild<RectTransform>("MaskBG");
+        mainTip.gameObject.FindChild("Mask").SetActive(false);
+        var mask = mainTip._mRoot.gameObject.FindChild<RectTransform>("MaskBG");
         Vector2 pos = new Vector2();
         pos.x = -mask.sizeDelta.x;
         pos.y = mask.anchoredPosition.y;
         mask.anchoredPosition = pos;
-        tip1._mRoot.gameObject.FindChild("MaskBG/Bottom/Sell").SetActive(false);
+        mainTip._mRoot.gameObject.FindChild("MaskBG/Bottom/Sell").SetActive(false);
 
-        if (tip2 != null)
-            tip2._mRoot.gameObject.SetActive(false);
+        if (comparisonTip != null)
+            comparisonTip._mRoot.gameObject.SetActive(false);
     }
     /// <summary>
     /// showParams: [0] is the item, [1] is the OPENTYPE, [2] is the comparison flag, and [3] is an
@@ -626,7 +626,7 @@ public class EquipTipPanel : PanelLogic
         CheckOpenType((OPENTYPE)showParams[1]);
         if (showParams[0] is PackDataViewBaseItem && (OPENTYPE)showParams[1] != OPENTYPE.CHAT)
         {
-            // The comparison tip is cloned from _mTipObj before tip1 fills it, so the clone starts
+            // The comparison tip is cloned from _mTipObj before mainTip fills it, so the clone starts
             // from the unfilled layout.
             if ((bool)showParams[2])
                 EquipmentComparison((PackDataViewBaseItem)showParams[0], (OPENTYPE)showParams[1]);
@@ -648,45 +648,45 @@ public class EquipTipPanel : PanelLogic
         {
             case OPENTYPE.PACKPANEL:
             case OPENTYPE.AUCTION:
-                tip1 = this.gameObject.AddComponent<TipPanelObject>();
-                tip1.Init(_mTipObj.transform, (PackDataViewBaseItem)showParams[0]);
+                mainTip = this.gameObject.AddComponent<TipPanelObject>();
+                mainTip.Init(_mTipObj.transform, (PackDataViewBaseItem)showParams[0]);
                 break;
             case OPENTYPE.CHARACTERPANEL:
-                tip1 = this.gameObject.AddComponent<TipPanelObject>();
-                tip1.Init(_mTipObj.transform, (PackDataViewBaseItem)showParams[0], true);
+                mainTip = this.gameObject.AddComponent<TipPanelObject>();
+                mainTip.Init(_mTipObj.transform, (PackDataViewBaseItem)showParams[0], true);
                 break;
             case OPENTYPE.MOUNT:
-                tip1 = this.gameObject.AddComponent<TipPanelObject>();
-                tip1.Init(_mTipObj.transform, (PackDataViewBaseItem)showParams[0], true);
+                mainTip = this.gameObject.AddComponent<TipPanelObject>();
+                mainTip.Init(_mTipObj.transform, (PackDataViewBaseItem)showParams[0], true);
                 break;
             case OPENTYPE.MOUNTBAG:
-                tip1 = this.gameObject.AddComponent<TipPanelObject>();
-                tip1.Init(_mTipObj.transform, (PackDataViewBaseItem)showParams[0]);
+                mainTip = this.gameObject.AddComponent<TipPanelObject>();
+                mainTip.Init(_mTipObj.transform, (PackDataViewBaseItem)showParams[0]);
                 break;
             case OPENTYPE.CHAT:
-                tip1 = this.gameObject.AddComponent<TipPanelObject>();
-                tip1.Init(_mTipObj.transform, (PackDataViewEquipmentItem)showParams[0], false, mSex);
+                mainTip = this.gameObject.AddComponent<TipPanelObject>();
+                mainTip.Init(_mTipObj.transform, (PackDataViewEquipmentItem)showParams[0], false, mSex);
                 break;
             case OPENTYPE.NORMALTIP:
-                tip1 = this.gameObject.AddComponent<TipPanelObject>();
-                tip1.Init(_mTipObj.transform, (ItemInfo)showParams[0]);
+                mainTip = this.gameObject.AddComponent<TipPanelObject>();
+                mainTip.Init(_mTipObj.transform, (ItemInfo)showParams[0]);
                 break;
         }
 
     }
 
     /// <summary>
-    /// Releases the pooled icons of both tips. tip2 exists only when a comparison was created.
+    /// Releases the pooled icons of both tips. comparisonTip exists only when a comparison was created.
     /// </summary>
     protected override void OnClose(bool pushSelf)
     {
-        if (tip1 != null)
+        if (mainTip != null)
         {
-            tip1.Destory();
+            mainTip.Destory();
         }
-        if (tip2 != null)
+        if (comparisonTip != null)
         {
-            tip2.Destory();
+            comparisonTip.Destory();
         }
         StopCoroutine(WaitForHide());
     }
@@ -735,8 +735,8 @@ public class EquipTipPanel : PanelLogic
             // The clone is placed first among its siblings, so it comes before the main tip in the
             // parent's order.
             go.transform.SetAsFirstSibling();
-            tip2 = this.gameObject.AddComponent<TipPanelObject>();
-            tip2.Init(go.transform, equip, true);
+            comparisonTip = this.gameObject.AddComponent<TipPanelObject>();
+            comparisonTip.Init(go.transform, equip, true);
         }
         else if (openType == OPENTYPE.MOUNTBAG)
         {
@@ -760,8 +760,8 @@ public class EquipTipPanel : PanelLogic
             GameObject go = GameObject.Instantiate(_mTipObj);
             go.transform.AttachTo(_mTipObj.transform.parent);
             go.transform.SetAsFirstSibling();
-            tip2 = this.gameObject.AddComponent<TipPanelObject>();
-            tip2.Init(go.transform, equip, true);
+            comparisonTip = this.gameObject.AddComponent<TipPanelObject>();
+            comparisonTip.Init(go.transform, equip, true);
         }
 
 
