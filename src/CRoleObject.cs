@@ -197,7 +197,7 @@ public partial class CRoleObject : CGameObject
 
     public bool bGuildDonate = false;
 
-    public int bGuildDonateTimes = 0;
+    public int guildDonateTimes = 0;
 
     public bool bBossDonate = false;
 

@@ -3320,7 +3320,7 @@ public class GuildInfoPanel : PanelLogic
     /// </summary>
     private void RefreshDonateTimes()
     {
-        BindText(textCurDonateTime, string.Format(TextManager.GetUIString("GuildInfoPanel_DonateTimes"), ObjectManager.mRole.bGuildDonateTimes));
+        BindText(textCurDonateTime, string.Format(TextManager.GetUIString("GuildInfoPanel_DonateTimes"), ObjectManager.mRole.guildDonateTimes));
     }
 
     /// <summary>
@@ -3439,7 +3439,7 @@ public class GuildInfoPanel : PanelLogic
         }
         int offset = (int)args[1];
         int result = varList.GetInt32(offset++);
-        ObjectManager.mRole.bGuildDonateTimes = varList.GetInt32(offset++);
+        ObjectManager.mRole.guildDonateTimes = varList.GetInt32(offset++);
         // A result of 1 means today's donation is already done.
         ObjectManager.mRole.bGuildDonate = (result == 1);
         RefreshGuildDonateItems();
