@@ -85,7 +85,7 @@ public class MountDataView : DataViewListener
 		}
 
 		if (UIManager.HasPanel<PlayerMainPanel>()) {
-			UIManager.GetPanelScript<PlayerMainPanel> ().CanShowRideBtn ();
+			UIManager.GetPanelScript<PlayerMainPanel> ().RefreshRideBtn ();
 		}
 	}
 

@@ -328,7 +328,7 @@ public partial class PlayerMainPanel : PanelLogic
         leftTabs[5].m_TabBtn.gameObject.SetActive(true);
         GameSceneManager.mSceneChanged.AppendCalls(OnExitBossScene);
         ObjectManager.mRole.CanUseQinggong(false);
-        CanShowRideBtn();
+        RefreshRideBtn();
         BindPropManager.BindProp(ObjectManager.mRole, "GroupID", OnGroupIDChange, true);
     }
 

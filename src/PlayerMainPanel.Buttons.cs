@@ -86,7 +86,7 @@ public partial class PlayerMainPanel : PanelLogic
         });
 
         BindButton(rideBtn, OnRideBtnClick);
-        CanShowRideBtn();
+        RefreshRideBtn();
 
         BindButton(returnBtn, () =>
         {
@@ -409,7 +409,7 @@ public partial class PlayerMainPanel : PanelLogic
     /// The ride button is hidden in boss hang-up scenes, when the role has no mount data, and in
     /// any scene not listed in canMountScenes.
     /// </summary>
-    public void CanShowRideBtn()
+    public void RefreshRideBtn()
     {
         bool isShow = true;
         if (GameSceneManager.bInBossHangUpSceneScene())
@@ -583,7 +583,7 @@ public partial class PlayerMainPanel : PanelLogic
         hideTopBtn.gameObject.SetActive(true);
         RightTopElem.gameObject.SetActive(true);
         ClearRoleRedPoint();
-        CanShowRideBtn();
+        RefreshRideBtn();
         if (UIManager.HasPanel<CampBattleOverPanel>())
         {
             UIManager.GetPanelScript<CampBattleOverPanel>().HideSelf();
@@ -736,7 +736,7 @@ public partial class PlayerMainPanel : PanelLogic
         CloseTakePhotoPanel(true);
         OnChangeSceneMiniMapUpdate();
         InitWantedRecord();
-        CanShowRideBtn();
+        RefreshRideBtn();
         OnChangedSceneClearSkill();
         SwitchSceneTeamOffer();
         ObjectManager.mRole.applyRecord.FriendApplyRecordChange.AppendCalls(SetFriendRequestBtnState);

@@ -54,7 +54,7 @@ public partial class PlayerMainPanel : PanelLogic
     public void EnterPracticeBoss(PracticeBossInfo[] bossInfos)
     {
         WorldBossManager.SceneSingleBossInfoCallBack.AppendCalls(PracticeSecretBossStateChangeCallBack);
-        CanShowRideBtn();
+        RefreshRideBtn();
         fightTimeRoot.SetActive(true);
         fightTimeText.text = string.Empty;
 

@@ -697,7 +697,7 @@ public partial class PlayerMainPanel
         rightTopBtnContainer.SetActive(false);
         ShowFuncActivityPreBtn(false);
         rootNode.gameObject.SetActive(true);
-        CanShowRideBtn();
+        RefreshRideBtn();
 
         hideTopBtn.gameObject.SetActive(false);
 

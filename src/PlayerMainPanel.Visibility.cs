@@ -871,7 +871,7 @@ public partial class PlayerMainPanel : PanelLogic {
         // The root nodes are always turned on whatever the flag, only the listed parts follow it.
         rootNode.gameObject.SetActive(true);
         this.LeftElem.gameObject.SetActive(visible);
-        CanShowRideBtn();
+        RefreshRideBtn();
         hideTopBtn.gameObject.SetActive(visible);
         root.SetActive(true);
         ClearRoleRedPoint();

@@ -66,7 +66,7 @@ public partial class PlayerMainPanel : PanelLogic
 		rightTopBtnContainer.SetActive(false);
 		taskContainer.SetActive(false);
 		LeftElem.gameObject.SetActive(false);
-		CanShowRideBtn();
+		RefreshRideBtn();
 		hideTopBtn.gameObject.SetActive(false);
 		SetQinggongBtnState(QinggongBtnState.NoCanUse);
 		activityPart.gameObject.SetActive(false);
@@ -138,7 +138,7 @@ public partial class PlayerMainPanel : PanelLogic
 		taskContainer.SetActive(true);
 		LeftElem.gameObject.SetActive(true);
 		ShowFuncActivityPreBtn(true);
-		CanShowRideBtn();
+		RefreshRideBtn();
 		hideTopBtn.gameObject.SetActive(true);
 		if (TimerManager.IsHaveTimer("TowerPassKey"))
 		{
@@ -591,7 +591,7 @@ public partial class PlayerMainPanel : PanelLogic
 		ShowRightBottomElem(true);
 		SetLeftFuncTabState(true);
 		ShowFuncActivityPreBtn(false);
-		CanShowRideBtn();
+		RefreshRideBtn();
 		// The camp-battle button is hidden while in world-boss mode, and ExitWorldBoss does not
 		// show it again.
 		mDicFunBtnData[FunBtnDefine.CampBattle].btn.gameObject.SetActive(false);
