@@ -45,11 +45,11 @@ namespace RedPoint
             PassiveSkillInfo info = ObjectManager.mRole.passiveSkillRecordData.GetPassiveSkillInfoByID(skill.id);
             if (info == null)
             {
-                CanUpgrade(skill, 0);
+                RefreshUpgradeRedPoint(skill, 0);
             }
             else
             {
-                CanUpgrade(info.passiveSkill, info.level);
+                RefreshUpgradeRedPoint(info.passiveSkill, info.level);
             }
         }
         /// <summary>
@@ -57,7 +57,7 @@ namespace RedPoint
         /// </summary>
         /// <param name="skill"></param>
         /// <param name="level"></param>
-        private void CanUpgrade(PassiveSkill skill, int level)
+        private void RefreshUpgradeRedPoint(PassiveSkill skill, int level)
         {
             // Key is skill ID + "00" + next level, e.g. skill 5 at level 2 looks up "5003"; a
             // missing row means the skill is at its maximum level.
