@@ -56,7 +56,7 @@ public class FriendItem : MonoBehaviour
     {
         // Rows are reused, so Init turns off widgets that another list type may have left on.
         add.gameObject.SetActive(false);
-        IsApplyFriend(false);
+        ShowApplyButtons(false);
         intimacySlider.transform.gameObject.SetActive(true);
         state.transform.gameObject.SetActive(true);
         if (hatred != null)
@@ -123,7 +123,7 @@ public class FriendItem : MonoBehaviour
     public void InitApplyFriend(int _job, int _sex, string _name, int _level, int _power, UnityAction _more, UnityAction applAction, UnityAction refuseAction)
     {
         add.gameObject.SetActive(false);
-        IsApplyFriend(true);
+        ShowApplyButtons(true);
         if (hatred != null)
             hatred.transform.gameObject.SetActive(false);
 
@@ -200,7 +200,7 @@ public class FriendItem : MonoBehaviour
     {
         recordItem = data;
         add.gameObject.SetActive(true);
-        IsApplyFriend(false);
+        ShowApplyButtons(false);
         if (hatred != null)
             hatred.transform.gameObject.SetActive(true);
         if (level != null)
@@ -329,7 +329,7 @@ public class FriendItem : MonoBehaviour
     public void InitApplyEnemy(int _job, int _sex, string _name, int _level, int _power, int _hatred, UnityAction _more)
     {
         add.gameObject.SetActive(false);
-        IsApplyFriend(false);
+        ShowApplyButtons(false);
         if (intimacySlider != null)
             intimacySlider.transform.gameObject.SetActive(false);
 
@@ -363,7 +363,7 @@ public class FriendItem : MonoBehaviour
     public void InitBlackList(int _job, int _sex, string _name, UnityAction _more)
     {
         add.gameObject.SetActive(false);
-        IsApplyFriend(false);
+        ShowApplyButtons(false);
         if (hatred != null)
             hatred.transform.gameObject.SetActive(false);
 
@@ -397,7 +397,7 @@ public class FriendItem : MonoBehaviour
         jobs.text = TextManager.GetString("CreateRole_Career_0" + _job);
     }
 
-    void IsApplyFriend(bool isApplyFriend)
+    void ShowApplyButtons(bool isApplyFriend)
     {
         apply.gameObject.SetActive(isApplyFriend);
         refuse.gameObject.SetActive(isApplyFriend);
