@@ -152,7 +152,7 @@ public class GuideStepContainer {
                     UIManager.CreatePanel<GuidePanel>();
                 }
 
-                UIManager.CallPanelFunc<GuidePanel>(OnGuidePanelOpen2, currentStep.GirlText, UtilTools.ParseVector3(currentStep.TextPosi), currentStep.Anchors);     
+                UIManager.CallPanelFunc<GuidePanel>(OnGuidePanelOpenForGirlText, currentStep.GirlText, UtilTools.ParseVector3(currentStep.TextPosi), currentStep.Anchors);     
             }
 
             //播放音效对词
@@ -224,7 +224,7 @@ public class GuideStepContainer {
         TimerManager.Destroy("GuideDelayTime");
     }
 
-    void OnGuidePanelOpen2(PanelLogic panel, params object[] args)
+    void OnGuidePanelOpenForGirlText(PanelLogic panel, params object[] args)
     {
         if (panel == null)
             return;
