@@ -736,7 +736,7 @@ public class GuideStepContainer {
         {
             UIManager.CreatePanel<GuidePanel>();
         }
-        UIManager.CallPanelFunc<GuidePanel>(OnGuidePanelOpen3);
+        UIManager.CallPanelFunc<GuidePanel>(OnGuidePanelOpenForCameraRotate);
 
         cameraScript = Instance.Get<FirstPersonCameraControl>();
 
@@ -768,7 +768,7 @@ public class GuideStepContainer {
         UIManager.CallPanelFunc<GuidePanel>(OnGuidePanelOpen5);
     }
 
-    void OnGuidePanelOpen3(PanelLogic panel, params object[] args)
+    void OnGuidePanelOpenForCameraRotate(PanelLogic panel, params object[] args)
     {
         if (panel == null)
             return;
