@@ -750,7 +750,7 @@ public class GuideStepContainer {
             UIManager.CreatePanel<GuidePanel>();
         }
 
-        UIManager.CallPanelFunc<GuidePanel>(OnGuidePanelOpen4);
+        UIManager.CallPanelFunc<GuidePanel>(OnGuidePanelOpenForCameraScale);
 
         cameraScript = Instance.Get<FirstPersonCameraControl>();
 
@@ -776,7 +776,7 @@ public class GuideStepContainer {
         (panel as GuidePanel).RotateCameraGuide();
     }
 
-    void OnGuidePanelOpen4(PanelLogic panel, params object[] args)
+    void OnGuidePanelOpenForCameraScale(PanelLogic panel, params object[] args)
     {
         if (panel == null)
             return;
