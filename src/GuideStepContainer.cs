@@ -765,7 +765,7 @@ public class GuideStepContainer {
         }
 
 
-        UIManager.CallPanelFunc<GuidePanel>(OnGuidePanelOpen5);
+        UIManager.CallPanelFunc<GuidePanel>(OnGuidePanelOpenForGuideImage);
     }
 
     void OnGuidePanelOpenForCameraRotate(PanelLogic panel, params object[] args)
@@ -784,7 +784,7 @@ public class GuideStepContainer {
         (panel as GuidePanel).ScaleCameraGuide();
     }
 
-    void OnGuidePanelOpen5(PanelLogic panel, params object[] args)
+    void OnGuidePanelOpenForGuideImage(PanelLogic panel, params object[] args)
     {
         if (panel == null)
             return;
