@@ -362,10 +362,10 @@ public partial class PlayerMainPanel : PanelLogic
     public void RegistDailyTaskInfo()
     {
         ObjectManager._mRole.taskInfoCallBack.AppendCalls(OnDailyTaskInfoReceive2);
-        ObjectManager._mRole.taskRecordData.RegistCallback(UpdateDailyTask2);
+        ObjectManager._mRole.taskRecordData.RegistCallback(UpdateDailyTaskTip);
     }
 
-    void UpdateDailyTask2(RecordMode mode, int key, TaskRecordItem data)
+    void UpdateDailyTaskTip(RecordMode mode, int key, TaskRecordItem data)
     {
         // Accepting a daily task hides the daily task tip.
         if (mode == RecordMode.ADD && data.Values.IsValid())
