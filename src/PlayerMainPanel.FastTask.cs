@@ -361,7 +361,7 @@ public partial class PlayerMainPanel : PanelLogic
 
     public void RegistDailyTaskInfo()
     {
-        ObjectManager._mRole.taskInfoCallBack.AppendCalls(OnDailyTaskInfoReceive2);
+        ObjectManager._mRole.taskInfoCallBack.AppendCalls(OnDailyTaskTipInfoReceive);
         ObjectManager._mRole.taskRecordData.RegistCallback(UpdateDailyTaskTip);
     }
 
@@ -427,7 +427,7 @@ public partial class PlayerMainPanel : PanelLogic
         }
     }
 
-    void OnDailyTaskInfoReceive2(object[] args)
+    void OnDailyTaskTipInfoReceive(object[] args)
     {
         VarList varList = args[0] as VarList;
         if (varList.GetInt32(1, 0) == (int)TaskType.Type.QUEST_TYPE_DAILY)
