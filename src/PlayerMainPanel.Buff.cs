@@ -672,7 +672,7 @@ public partial class PlayerMainPanel : PanelLogic
         UIHelp.ShowLevel(level, false, string.Empty);
         UpdateBorderlimit();
         TaskRecordItem item = new TaskRecordItem();
-        UpdateNationTask2(RecordMode.ADD, 0, item);
+        UpdateBorderTaskTip(RecordMode.ADD, 0, item);
         CheckUnLockQinggong();
         OnLevelChangedTask();
         OnPlayerLevelChanged(sceneObj);

@@ -350,13 +350,13 @@ public partial class PlayerMainPanel : PanelLogic
     public void RegistBorderTaskInfo()
     {
         ObjectManager._mRole.taskInfoCallBack.AppendCalls(OnTaskInfoReceive2);
-        ObjectManager._mRole.taskRecordData.RegistCallback(UpdateNationTask2);
+        ObjectManager._mRole.taskRecordData.RegistCallback(UpdateBorderTaskTip);
 
         MessageHandler.OnLogicRequestDetialInfo(TaskType.Type.QUEST_TYPE_CAMP);
         TaskRecordItem trItem = new TaskRecordItem();
         // An empty record is pushed through once, and since it is not a valid camp task the
         // handler returns at once.
-        UpdateNationTask2(RecordMode.ADD, 0, trItem);
+        UpdateBorderTaskTip(RecordMode.ADD, 0, trItem);
     }
 
     public void RegistDailyTaskInfo()
@@ -378,7 +378,7 @@ public partial class PlayerMainPanel : PanelLogic
         }
     }
 
-    void UpdateNationTask2(RecordMode mode, int key, TaskRecordItem data)
+    void UpdateBorderTaskTip(RecordMode mode, int key, TaskRecordItem data)
     {
         // Updates are ignored; only adds and removes of camp tasks matter here.
         if (mode == RecordMode.UPDATE) return;
