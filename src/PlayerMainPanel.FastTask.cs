@@ -349,7 +349,7 @@ public partial class PlayerMainPanel : PanelLogic
 
     public void RegistBorderTaskInfo()
     {
-        ObjectManager._mRole.taskInfoCallBack.AppendCalls(OnTaskInfoReceive2);
+        ObjectManager._mRole.taskInfoCallBack.AppendCalls(OnBorderTaskTipInfoReceive);
         ObjectManager._mRole.taskRecordData.RegistCallback(UpdateBorderTaskTip);
 
         MessageHandler.OnLogicRequestDetialInfo(TaskType.Type.QUEST_TYPE_CAMP);
@@ -444,7 +444,7 @@ public partial class PlayerMainPanel : PanelLogic
         }
     }
 
-    void OnTaskInfoReceive2(object[] args)
+    void OnBorderTaskTipInfoReceive(object[] args)
     {
         VarList varList = args[0] as VarList;
         // The second argument is the index just before the camp data; accepted and total counts
