@@ -501,9 +501,9 @@ public partial class PlayerMainPanel    {
             //如果该任务是阵营战 需要获取巡逻兵的数值
             if (task.Type == (int)TaskType.Type.QUEST_TYPE_CAMP)
             {
-                // Camp-war entries need the patrol count, which OnTaskInfoReceive22 writes into
+                // Camp-war entries need the patrol count, which OnCampTaskInfoCallBack writes into
                 // borderdailyCount.
-                ObjectManager._mRole.taskInfoCallBack.AppendCalls(this.OnTaskInfoReceive22);
+                ObjectManager._mRole.taskInfoCallBack.AppendCalls(this.OnCampTaskInfoCallBack);
                 MessageHandler.OnLogicRequestDetialInfo(TaskType.Type.QUEST_TYPE_CAMP);
             }
         }
@@ -750,7 +750,7 @@ public partial class PlayerMainPanel    {
             tipData = null;
         }
 
-        void OnTaskInfoReceive22(params object[] args)
+        void OnCampTaskInfoCallBack(params object[] args)
         {
             VarList data = args[0] as VarList;
             int index = (int)args[1];

@@ -29,7 +29,7 @@ public partial class PlayerMainPanel : PanelLogic
             }
             if (task.CriteriaType == (int)eTaskActionType.SAOTANGFUBEN)
             {
-                ObjectManager._mRole.taskInfoCallBack.RemoveCalls(OnTaskInfoReceive22);
+                ObjectManager._mRole.taskInfoCallBack.RemoveCalls(OnCampTaskInfoCallBack);
             }
 
             // The main-task row is reused, so it is only blanked. Other rows are destroyed
