@@ -230,7 +230,7 @@ public class DeadPromptPanel : PanelLogic
 		float cd2 = SkillControl.GetSkillCD(222);
 		if (cd2 > 0)
 		{
-			TimerManager.AddTimerCount("CallHelp_Sworn", SkillControl.GetSkillCD(222), OnCountDownHandler2);
+			TimerManager.AddTimerCount("CallHelp_Sworn", SkillControl.GetSkillCD(222), OnSwornCountDownHandler);
 		}
 		float cd3 = SkillControl.GetSkillCD(223);
 		if (cd3 > 0)
@@ -261,7 +261,7 @@ public class DeadPromptPanel : PanelLogic
 		}
 	}
 
-	void OnCountDownHandler2(int count, params object[] args)
+	void OnSwornCountDownHandler(int count, params object[] args)
 	{
 		if (swornCDTxt != null)
 		{
