@@ -235,7 +235,7 @@ public class DeadPromptPanel : PanelLogic
 		float cd3 = SkillControl.GetSkillCD(223);
 		if (cd3 > 0)
 		{
-			TimerManager.AddTimerCount("CallHelp_Friend", SkillControl.GetSkillCD(223), OnCountDownHandler3);
+			TimerManager.AddTimerCount("CallHelp_Friend", SkillControl.GetSkillCD(223), OnFriendCountDownHandler);
 		}
 	}
 
@@ -279,7 +279,7 @@ public class DeadPromptPanel : PanelLogic
 		}
 	}
 
-	void OnCountDownHandler3(int count, params object[] args)
+	void OnFriendCountDownHandler(int count, params object[] args)
 	{
 		if (friendCDTxt != null)
 		{
