@@ -225,7 +225,7 @@ public class DeadPromptPanel : PanelLogic
 		float cd1 = SkillControl.GetSkillCD(221);
 		if (cd1 > 0)
 		{
-			TimerManager.AddTimerCount("CallHelp_Master", SkillControl.GetSkillCD(221), OnCountDownHandler);
+			TimerManager.AddTimerCount("CallHelp_Master", SkillControl.GetSkillCD(221), OnMasterCountDownHandler);
 		}
 		float cd2 = SkillControl.GetSkillCD(222);
 		if (cd2 > 0)
@@ -243,7 +243,7 @@ public class DeadPromptPanel : PanelLogic
 	/// Each countdown tick shows the remaining time; at zero the label and button are restored and
 	/// the named timer is destroyed so it does not fire again.
 	/// </summary>
-	void OnCountDownHandler(int count, params object[] args)
+	void OnMasterCountDownHandler(int count, params object[] args)
 	{
 		if (masterCDTxt != null)
 		{
