@@ -775,7 +775,7 @@ public partial class CRoleObject : CGameObject
         if (id == 1)
         {
             activityNum = 1;
-            StartAvtivityTimeDown(ATDSDefine.CampActivity1, (int)time, ATDState.RestTime, null, OnClickCampActivity1);
+            StartAvtivityTimeDown(ATDSDefine.CampActivity1, (int)time, ATDState.RestTime, null, OnClickEscortActivity);
         }
         if (id == 2)
         {
@@ -784,7 +784,7 @@ public partial class CRoleObject : CGameObject
         }
     }
 
-    private void OnClickCampActivity1()
+    private void OnClickEscortActivity()
     {
         // Any open panel of the same kind is hidden first so the click opens a fresh one.
         EscortPanel ePanel = UIManager.GetPanelScript<EscortPanel>();
