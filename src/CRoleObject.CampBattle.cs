@@ -780,7 +780,7 @@ public partial class CRoleObject : CGameObject
         if (id == 2)
         {
             activityNum = 2;
-            StartAvtivityTimeDown(ATDSDefine.CampActivity2, (int)time, ATDState.RestTime, null, OnClickCampActivity2);
+            StartAvtivityTimeDown(ATDSDefine.CampActivity2, (int)time, ATDState.RestTime, null, OnClickSpyActivity);
         }
     }
 
@@ -793,7 +793,7 @@ public partial class CRoleObject : CGameObject
         UIManager.CreatePanel<EscortPanel>();
     }
 
-    private void OnClickCampActivity2()
+    private void OnClickSpyActivity()
     {
         SpyPanel ePanel = UIManager.GetPanelScript<SpyPanel>();
         if (ePanel != null)
