@@ -292,7 +292,7 @@ public class GuideStepContainer {
                 }
                 if (str.Length == 4)
                 {
-                    TimerManager.AddTimerRepeat(FindDynamicTimerKey + currentStep.GuideID, 0.2f, FindDynamicObject2, UtilTools.IntParse(str[0]), str[1], panel.gameObject, UtilTools.IntParse(str[2]), str[3]);
+                    TimerManager.AddTimerRepeat(FindDynamicTimerKey + currentStep.GuideID, 0.2f, FindNestedDynamicObject, UtilTools.IntParse(str[0]), str[1], panel.gameObject, UtilTools.IntParse(str[2]), str[3]);
                 }
                 break;
 
@@ -606,7 +606,7 @@ public class GuideStepContainer {
         TimerManager.Destroy(FindDynamicTimerKey + currentStep.GuideID);
     }
 
-    void FindDynamicObject2(params object[] args)
+    void FindNestedDynamicObject(params object[] args)
     {
         int find1 = (int)args[0];
         string find2 = (string)args[1];
