@@ -1140,7 +1140,7 @@ public partial class FriendPanel : PanelLogic
             case FriendPanelTab.friendApply:
                 _friendItem.InitApplyFriend(record.job, record.sex, record.name, record.level, record.power, delegate
                 {
-                    ApplyMore2(record);
+                    FriendApplyMore(record);
                 }, delegate
                 {
                     OnClickConfirmApply(record);
@@ -1300,7 +1300,7 @@ public partial class FriendPanel : PanelLogic
         HideSelf(true);
     }
 
-    void ApplyMore2(FriendRecordItem record)
+    void FriendApplyMore(FriendRecordItem record)
     {
         List<SystemBtnItem> itemlist = new List<SystemBtnItem>();
         itemlist.Add(new SystemBtnItem(TextManager.GetUIString("GuildInfoPanel_MemberSee"), OnClickLookRoleBtn));
