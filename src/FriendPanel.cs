@@ -1112,7 +1112,7 @@ public partial class FriendPanel : PanelLogic
                 _friendItem.InitFriendItem(record.job, record.sex, record.name, record.level, record.power,
                     record.intimacyLevel, record.intimacyExp, record.online == 1, record.lastTime, delegate
                 {
-                    ApplyMore(record);
+                    FriendMore(record);
                 });
                 break;
             case FriendPanelTab.enemy:
@@ -1162,7 +1162,7 @@ public partial class FriendPanel : PanelLogic
     }
 
 
-    void ApplyMore(FriendRecordItem record)
+    void FriendMore(FriendRecordItem record)
     {
         List<SystemBtnItem> itemlist = new List<SystemBtnItem>();
         itemlist.Add(new SystemBtnItem(TextManager.GetUIString("GuildInfoPanel_MemberSee"), OnClickLookRoleBtn));
