@@ -775,7 +775,7 @@ public partial class CRoleObject : CGameObject
 			break;
 		case TaskType.SubType.CRITERIA_TYPE_FRONTIER_SCORE:
 			{
-				OnToFindMonster2(url, taskVo);
+				OnToFindFrontierMonster(url, taskVo);
 			}
 			break;
 		case TaskType.SubType.CRITERIA_TYPE_PLAY_CG:

@@ -108,7 +108,7 @@ public partial class CRoleObject : CGameObject
     /// </summary>
     /// <param name="url">URL.</param>
     /// <param name="taskVo">Task vo.</param>
-	private void OnToFindMonster2(string url, Task taskVo)
+	private void OnToFindFrontierMonster(string url, Task taskVo)
 	{
 		// Unlike OnToFindMonster, this variant has no team check and no server notice. Arrival
 		// only enters hang-up.
