@@ -253,7 +253,7 @@ public partial class PlayerMainPanel : PanelLogic
         () =>
         {
             UIManager.CreatePanel<FriendPanel>();
-            UIManager.CallPanelFunc<FriendPanel>(OnFriendPanelOpen2);
+            UIManager.CallPanelFunc<FriendPanel>(OnFriendPanelOpenForGiftHistory);
             npcBtns["GiftReceive"].SetActive(false);
         }, UIBase.ButtonAniType.shake, false, false, 118);
 
@@ -427,7 +427,7 @@ public partial class PlayerMainPanel : PanelLogic
         fp.SelectRecord(FriendPanel.FriendPanelTab.friendApply);
     }
 
-    void OnFriendPanelOpen2(PanelLogic panel, object[] args)
+    void OnFriendPanelOpenForGiftHistory(PanelLogic panel, object[] args)
     {
         if (panel == null)
         {
