@@ -199,7 +199,7 @@ public partial class CRoleObject : CGameObject
         }
     }
 
-    public void OnCallSystemPrompt1(PanelLogic view, params object[] args)
+    public void OnCallMateResultPrompt(PanelLogic view, params object[] args)
     {
         SystemPrompt sp = view as SystemPrompt;
         if (sp != null)
@@ -220,7 +220,7 @@ public partial class CRoleObject : CGameObject
         if (guildMemberData.enrollmentStatus == 4 && mateResult != 0 && mGroupData != null && mGroupData.groupType != 1)
         {
             UIManager.CreatePanel<SystemPrompt>(true, new object[] { });
-            UIManager.CallPanelFunc<SystemPrompt>(OnCallSystemPrompt1);
+            UIManager.CallPanelFunc<SystemPrompt>(OnCallMateResultPrompt);
         }
     }
 
