@@ -37,7 +37,7 @@ public class QTEPanel : PanelLogic
         TimerManager.AddTimerRepeat("QTETimer", 0f, new TimerManager.TimerManagerHandler(QTETimer));
         // Runs every 0.1 s: it shakes the camera and, once the first tap has happened, raises
         // target by an amount that grows over time.
-        TimerManager.AddTimerRepeat("QTETimerReduce", 0.1f, new TimerManager.TimerManagerHandler(QTETimer2), new object[0]);
+        TimerManager.AddTimerRepeat("QTETimerReduce", 0.1f, new TimerManager.TimerManagerHandler(QTETimerReduce), new object[0]);
         reduceSpeed = 0.01f;
         btn = this.gameObject.FindChild<Button>("Button");
         this.BindButton(btn, delegate() {
@@ -60,7 +60,7 @@ public class QTEPanel : PanelLogic
         });
     }
 
-    private void QTETimer2(object[] args)
+    private void QTETimerReduce(object[] args)
     {
         if (shake != null)
         {
