@@ -473,7 +473,7 @@ public class SkillControl : MonoBehaviour
 				// server is told through the flag.
 				if (!MathUtils.Distance2DLessEqual(mRole.Position, cg.Position, info.AtkDistance))
 				{
-					bool foundDashPoint = this.GetDisplacePoint3(mRole, cg.Position, info.SprintSpacing, out position);
+					bool foundDashPoint = this.GetDisplacePoint(mRole, cg.Position, info.SprintSpacing, out position);
 					mRole.telporationPos = position;
 					if (!string.IsNullOrEmpty(info.AddEffect))
 					{
@@ -608,7 +608,7 @@ public class SkillControl : MonoBehaviour
 	/// returns the role's position and true; otherwise returns whether the movement system allows
 	/// the move. Example: 10 apart with dis 2 gives a point 8 along the line.
 	/// </summary>
-	public bool GetDisplacePoint3(CRoleObject mRole, Vector3 pos, float dis, out Vector3 point)
+	public bool GetDisplacePoint(CRoleObject mRole, Vector3 pos, float dis, out Vector3 point)
 	{
 		point = Vector3.zero;
 		if (mRole == null || mRole.mDynamicUnit == null)
