@@ -411,7 +411,7 @@ public class SkillControl : MonoBehaviour
 		}
 		else if (info.TargetType == EnumTargetType.Enemy)
 		{
-			obj = SkillDetermination.FindCanAttackObj2(distance);
+			obj = SkillDetermination.FindCanAttackObj(distance);
 		}
 		else
 		{

@@ -33,7 +33,7 @@ public class SkillDetermination
     /// The filter order counts: range, then the 90-degree forward cone, then the highest priority
     /// tier, then the nearest one. Returns null when nothing is in range.
     /// </summary>
-    public static CGameObject FindCanAttackObj2(float distance)
+    public static CGameObject FindCanAttackObj(float distance)
     {
         List<CGameObject> listGo = GetEnemyList(ObjectManager.mRole);
         listGo = GetTarsByDistance(listGo, distance);
