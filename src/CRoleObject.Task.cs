@@ -498,11 +498,11 @@ public partial class CRoleObject : CGameObject
 	//显示护送阵营光效
 	public void ShowChangeGroupEff(bool bInGroup, bool ignor = false/*忽略清除npc的Layer*/)
 	{
-		Instance.Get<EffectControl>().LoadEffectAsset("EUI_Conversion02", PlayerEffect2, true);
+		Instance.Get<EffectControl>().LoadEffectAsset("EUI_Conversion02", OnConversionEffectLoaded, true);
 		if (!ignor)
 			SpecialCullingManager.ChangeTaskNpcLayer(!bInGroup);
 	}
-	private void PlayerEffect2(object[] args)
+	private void OnConversionEffectLoaded(object[] args)
 	{
 		GameObject effectObject = args[0] as GameObject;
 		if (UIManager.GetPanelScript<PlayerMainPanel>() == null)
