@@ -317,7 +317,7 @@ public partial class PlayerMainPanel : PanelLogic
 
         if (EUI_Mission_Complete02 == null)
         {
-            Instance.Get<EffectControl>().LoadEffectAsset("EUI_Mission_Complete02", PlayerEffect2);
+            Instance.Get<EffectControl>().LoadEffectAsset("EUI_Mission_Complete02", OnMissionCompleteEffectLoaded);
         }
 
         mainTask = gameObject.FindChild("MainTask");

@@ -36,10 +36,10 @@ public partial class PlayerMainPanel
         }
         else
         {
-            // The flag is set before the asset loads so PlayerEffect2 can show the effect once it
+            // The flag is set before the asset loads so OnMissionCompleteEffectLoaded can show the effect once it
             // arrives; the sound plays only when the effect object already exists.
             needShowEffMComplete02 = true;
-            Instance.Get<EffectControl>().LoadEffectAsset("EUI_Mission_Complete02", PlayerEffect2, false);
+            Instance.Get<EffectControl>().LoadEffectAsset("EUI_Mission_Complete02", OnMissionCompleteEffectLoaded, false);
         }
     }
 
@@ -47,7 +47,7 @@ public partial class PlayerMainPanel
     /// Load callback: args[0] is the loaded effect object. It is attached under CenterElem and its
     /// visibility follows needShowEffMComplete02.
     /// </summary>
-    private void PlayerEffect2(params object[] args)
+    private void OnMissionCompleteEffectLoaded(params object[] args)
     {
         EUI_Mission_Complete02 = args[0] as GameObject;
         EUI_Mission_Complete02.transform.AttachTo(CenterElem, true);
