@@ -5,10 +5,10 @@ public class ConversionEvent : MonoBehaviour
 {
     public void OnConversionStart()
     {
-        StartCoroutine(CaptureScreenshot2());
+        StartCoroutine(CaptureScreenshot());
     }
 
-    IEnumerator CaptureScreenshot2()
+    IEnumerator CaptureScreenshot()
     {
         Texture2D screenShot = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
         // ReadPixels copies the current back buffer, so wait until rendering has finished this
