@@ -533,10 +533,10 @@ public class EnemyChallengePanel : PanelLogic
         closeBtn.gameObject.SetActive(false);
         // The wait after sending a challenge uses ChallengeAnswerTime from the config, passed to
         // the countdown as is.
-        TimerManager.AddTimerCount("ChallengeCountDown2", config.GetTemplate(1).ChallengeAnswerTime, ChallengeCountDown2);
+        TimerManager.AddTimerCount("ChallengeCountDown2", config.GetTemplate(1).ChallengeAnswerTime, SentChallengeCountDown);
     }
 
-    private void ChallengeCountDown2(int count, params object[] args)
+    private void SentChallengeCountDown(int count, params object[] args)
     {
         if (count > 0)
         {
