@@ -2724,7 +2724,7 @@ public class CGameObject :
             orient = mDataObject.GetDestOrient();
             if (mDynamicUnit != null)
             {
-                float cury = MathUtils.Rad3Deg(mDynamicUnit.rotation.eulerAngles.y);
+                float cury = MathUtils.DegToRad(mDynamicUnit.rotation.eulerAngles.y);
                 // Skips the rotation when the current yaw is already within 0.1 of the server
                 // orientation, so the unit does not re-rotate every tick.
                 if (MathUtils.FloatEquals(orient, cury, 0.1f))

@@ -279,7 +279,7 @@ public partial class CRoleObject : CGameObject
         {
             if (mVisualTrans)
             {
-                GameCommand.RequstStop(mVisualTrans.position.x, mVisualTrans.position.y, mVisualTrans.position.z, MathUtils.Rad3Deg(mVisualTrans.rotation.eulerAngles.y));
+                GameCommand.RequstStop(mVisualTrans.position.x, mVisualTrans.position.y, mVisualTrans.position.z, MathUtils.DegToRad(mVisualTrans.rotation.eulerAngles.y));
             }
             GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_ESCORT, 4);
         }, null, 0f, showPromit);
@@ -399,7 +399,7 @@ public partial class CRoleObject : CGameObject
             FindRoadTool.BreakAutoMove();
             followConvoy = false;
             GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_ESCORT, 5);
-            if (mVisualTrans) GameCommand.RequstStop(mVisualTrans.position.x, mVisualTrans.position.y, mVisualTrans.position.z, MathUtils.Rad3Deg(mVisualTrans.rotation.eulerAngles.y));
+            if (mVisualTrans) GameCommand.RequstStop(mVisualTrans.position.x, mVisualTrans.position.y, mVisualTrans.position.z, MathUtils.DegToRad(mVisualTrans.rotation.eulerAngles.y));
         }
     }
 

@@ -1151,7 +1151,7 @@ public partial class CRoleObject : CGameObject
             yControl.StopMineFixedUpdate(true);
         }
         autoControl = false;
-        GameCommand.RequstStop(mDynamicUnit.position.x, mDynamicUnit.position.y, mDynamicUnit.position.z, MathUtils.Rad3Deg(mDynamicUnit.rotation.eulerAngles.y));
+        GameCommand.RequstStop(mDynamicUnit.position.x, mDynamicUnit.position.y, mDynamicUnit.position.z, MathUtils.DegToRad(mDynamicUnit.rotation.eulerAngles.y));
         return true;
     }
 
@@ -1193,7 +1193,7 @@ public partial class CRoleObject : CGameObject
             {
                 JoyControl = false;
                 autoControl = false;
-                GameCommand.RequstStop(mDynamicUnit.position.x, mDynamicUnit.position.y, mDynamicUnit.position.z, MathUtils.Rad3Deg(mDynamicUnit.rotation.eulerAngles.y));
+                GameCommand.RequstStop(mDynamicUnit.position.x, mDynamicUnit.position.y, mDynamicUnit.position.z, MathUtils.DegToRad(mDynamicUnit.rotation.eulerAngles.y));
             }
             return true;
         }

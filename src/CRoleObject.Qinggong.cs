@@ -90,7 +90,7 @@ public partial class CRoleObject : CGameObject
             JoyControl = false;
             autoControl = false;
             //停止移动
-            GameCommand.RequstStop(mDynamicUnit.position.x, mDynamicUnit.position.y, mDynamicUnit.position.z, MathUtils.Rad3Deg(mDynamicUnit.rotation.eulerAngles.y));
+            GameCommand.RequstStop(mDynamicUnit.position.x, mDynamicUnit.position.y, mDynamicUnit.position.z, MathUtils.DegToRad(mDynamicUnit.rotation.eulerAngles.y));
         }
         return true;
     }
@@ -179,7 +179,7 @@ public partial class CRoleObject : CGameObject
 
         //告诉服务器结束轻功
         GameCommand.SendCustom(CustomHeader.CLIENT_CUSTOMMSG_USE_FLYING_SKILL, new object[] { 0/*更改轻功状态*/, 0, 0, mDynamicUnit.position.y });
-        GameCommand.RequstStop(mDynamicUnit.position.x, height, mDynamicUnit.position.z, MathUtils.Rad3Deg(mDynamicUnit.rotation.eulerAngles.y));
+        GameCommand.RequstStop(mDynamicUnit.position.x, height, mDynamicUnit.position.z, MathUtils.DegToRad(mDynamicUnit.rotation.eulerAngles.y));
     }
 
     private void EndAttackDown(params object[] args)

@@ -157,7 +157,7 @@ public class CrossSceneFindRoad : FindRoadBase, ITryCrossFindRoad
     {
         if (ObjectManager.mRole != null)
         {
-            GameCommand.RequstStop(ObjectManager.mRole.mVisualTrans.position.x, ObjectManager.mRole.mVisualTrans.position.y, ObjectManager.mRole.mVisualTrans.position.z, MathUtils.Rad3Deg(ObjectManager.mRole.mVisualTrans.rotation.eulerAngles.y));
+            GameCommand.RequstStop(ObjectManager.mRole.mVisualTrans.position.x, ObjectManager.mRole.mVisualTrans.position.y, ObjectManager.mRole.mVisualTrans.position.z, MathUtils.DegToRad(ObjectManager.mRole.mVisualTrans.rotation.eulerAngles.y));
             
             // An interruption within 2 units of the current leg goal counts as arrived and resets
             // the road state.
@@ -173,7 +173,7 @@ public class CrossSceneFindRoad : FindRoadBase, ITryCrossFindRoad
     {
         if (ObjectManager.mRole != null)
         {
-            GameCommand.RequstStop(ObjectManager.mRole.mVisualTrans.position.x, ObjectManager.mRole.mVisualTrans.position.y, ObjectManager.mRole.mVisualTrans.position.z, MathUtils.Rad3Deg(ObjectManager.mRole.mVisualTrans.rotation.eulerAngles.y));
+            GameCommand.RequstStop(ObjectManager.mRole.mVisualTrans.position.x, ObjectManager.mRole.mVisualTrans.position.y, ObjectManager.mRole.mVisualTrans.position.z, MathUtils.DegToRad(ObjectManager.mRole.mVisualTrans.rotation.eulerAngles.y));
         }
         // At a leg end, only the final scene and target within minDistance completes the trip.
         // Otherwise the route state stays, and TryCrossFindRoad continues it, e.g. after a scene
@@ -246,7 +246,7 @@ public class CrossSceneFindRoad : FindRoadBase, ITryCrossFindRoad
             FindRoadTool.FindRoadShowEffect(false);
             ObjectManager.mRole.ChangeFindRoadState((int)ERoadState.eNone);
             ObjectManager.mRole.mDynamicUnit.Stop();
-            GameCommand.RequstStop(ObjectManager.mRole.mVisualTrans.position.x, ObjectManager.mRole.mVisualTrans.position.y, ObjectManager.mRole.mVisualTrans.position.z, MathUtils.Rad3Deg(ObjectManager.mRole.mVisualTrans.rotation.eulerAngles.y));
+            GameCommand.RequstStop(ObjectManager.mRole.mVisualTrans.position.x, ObjectManager.mRole.mVisualTrans.position.y, ObjectManager.mRole.mVisualTrans.position.z, MathUtils.DegToRad(ObjectManager.mRole.mVisualTrans.rotation.eulerAngles.y));
         }
     }
 }

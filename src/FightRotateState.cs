@@ -21,7 +21,7 @@ public class FightRotateState : HangUpState
             delay = Time.realtimeSinceStartup;
             if (ObjectManager.mRole != null)
             {
-                deg = MathUtils.Rad3Deg(ObjectManager.mRole.mVisualTrans.rotation.eulerAngles.y);
+                deg = MathUtils.DegToRad(ObjectManager.mRole.mVisualTrans.rotation.eulerAngles.y);
             }
         }
     }
@@ -82,7 +82,7 @@ public class FightRotateState : HangUpState
             return;
 
         ObjectManager.mRole.mDynamicUnit.LookAt(machine.target.target.Position);
-        float dig = MathUtils.Rad3Deg(ObjectManager.mRole.mVisualTrans.rotation.eulerAngles.y);
+        float dig = MathUtils.DegToRad(ObjectManager.mRole.mVisualTrans.rotation.eulerAngles.y);
         // Stop messages go out only when the yaw changes by more than 0.5; smaller turns stay
         // local.
         if (System.Math.Abs(deg - dig) > 0.5f)

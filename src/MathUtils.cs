@@ -31,7 +31,7 @@ public static class MathUtils
     }
 
     /// <summary>An angle in degrees (a transform's yaw) as radians, the unit the server uses.</summary>
-    public static float Rad3Deg(float degrees)
+    public static float DegToRad(float degrees)
     {
         return degrees * Mathf.Deg2Rad;
     }

@@ -218,13 +218,13 @@ public class RoleControl : MonoBehaviour
 							Quaternion rot = Quaternion.Euler(v);
 							mTrans.rotation = Quaternion.Lerp(mTrans.rotation, rot, Time.deltaTime * 3);
 
-							float y = MathUtils.Rad3Deg(mTrans.rotation.eulerAngles.y);
+							float y = MathUtils.DegToRad(mTrans.rotation.eulerAngles.y);
 							// Rotating in place is reported as a stop with the new facing, but
 							// only after it has drifted more than 0.5 from the last reported
 							// angle, to avoid one message per step.
 							if (Math.Abs(mfRoleDeg - y) > 0.5f)
 							{
-								GameCommand.RequstStop(mTrans.position.x, mTrans.position.y, mTrans.position.z, MathUtils.Rad3Deg(mTrans.rotation.eulerAngles.y));
+								GameCommand.RequstStop(mTrans.position.x, mTrans.position.y, mTrans.position.z, MathUtils.DegToRad(mTrans.rotation.eulerAngles.y));
 								mfRoleDeg = y;
 							}
 						}
@@ -251,7 +251,7 @@ public class RoleControl : MonoBehaviour
                                 mRole.mDynamicUnit.Stop();
 
                             if(!mRole.mDynamicUnit.yMoveControl.CheckQingGonging())
-                                GameCommand.RequstStop(mTrans.position.x, mTrans.position.y, mTrans.position.z, MathUtils.Rad3Deg(mTrans.rotation.eulerAngles.y));
+                                GameCommand.RequstStop(mTrans.position.x, mTrans.position.y, mTrans.position.z, MathUtils.DegToRad(mTrans.rotation.eulerAngles.y));
                         }
 						mbOnMoving = false;
 					}
@@ -481,13 +481,13 @@ public class RoleControl : MonoBehaviour
 	void PathInterruptedListener(Vector3 pos)
 	{
 		Vector3 vRolePos = mTrans.position;
-		GameCommand.RequstStop(vRolePos.x, vRolePos.y, vRolePos.z, MathUtils.Rad3Deg(mTrans.rotation.eulerAngles.y));
+		GameCommand.RequstStop(vRolePos.x, vRolePos.y, vRolePos.z, MathUtils.DegToRad(mTrans.rotation.eulerAngles.y));
 	}
 
     void PathEndListener()
     {
 		Vector3 vRolePos = mTrans.position;
-		GameCommand.RequstStop(vRolePos.x, vRolePos.y, vRolePos.z, MathUtils.Rad3Deg(mTrans.rotation.eulerAngles.y));
+		GameCommand.RequstStop(vRolePos.x, vRolePos.y, vRolePos.z, MathUtils.DegToRad(mTrans.rotation.eulerAngles.y));
 		mbAutoMove = false;
         mbAutoTargetPos = Config.Vector3NULL;
 
@@ -585,7 +585,7 @@ public class RoleControl : MonoBehaviour
 			DestroyUtils.GameDestory(moCurDest);
 		}
 
-		GameCommand.RequstStop(mTrans.position.x, mTrans.position.y, mTrans.position.z, MathUtils.Rad3Deg(mTrans.rotation.eulerAngles.y));
+		GameCommand.RequstStop(mTrans.position.x, mTrans.position.y, mTrans.position.z, MathUtils.DegToRad(mTrans.rotation.eulerAngles.y));
 
 		mbAutoMove = false;
 		mbOnMoving = false;

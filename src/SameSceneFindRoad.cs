@@ -95,7 +95,7 @@ public class SameSceneFindRoad : FindRoadBase
             GameCommand.RequstStop(ObjectManager.mRole.mVisualTrans.position.x,
                                     ObjectManager.mRole.mVisualTrans.position.y,
                                     ObjectManager.mRole.mVisualTrans.position.z,
-                                    MathUtils.Rad3Deg(ObjectManager.mRole.mVisualTrans.rotation.eulerAngles.y));
+                                    MathUtils.DegToRad(ObjectManager.mRole.mVisualTrans.rotation.eulerAngles.y));
 
             // The find-road state is reset only when interrupted within 2 units of the target;
             // farther away it stays active.
@@ -116,7 +116,7 @@ public class SameSceneFindRoad : FindRoadBase
             GameCommand.RequstStop(ObjectManager.mRole.mVisualTrans.position.x,
                                     ObjectManager.mRole.mVisualTrans.position.y,
                                     ObjectManager.mRole.mVisualTrans.position.z,
-                                    MathUtils.Rad3Deg(ObjectManager.mRole.mVisualTrans.rotation.eulerAngles.y));
+                                    MathUtils.DegToRad(ObjectManager.mRole.mVisualTrans.rotation.eulerAngles.y));
         }
 
         // The callback runs before Clear, which nulls it.
@@ -167,7 +167,7 @@ public class SameSceneFindRoad : FindRoadBase
             GameCommand.RequstStop(ObjectManager.mRole.mVisualTrans.position.x,
                                     ObjectManager.mRole.mVisualTrans.position.y,
                                     ObjectManager.mRole.mVisualTrans.position.z,
-                                    MathUtils.Rad3Deg(ObjectManager.mRole.mVisualTrans.rotation.eulerAngles.y));
+                                    MathUtils.DegToRad(ObjectManager.mRole.mVisualTrans.rotation.eulerAngles.y));
         }
     }
     #endregion

@@ -135,7 +135,7 @@ public class TeleportFindRoad : FindRoadBase
             GameCommand.RequstStop(ObjectManager.mRole.mVisualTrans.position.x,
                     ObjectManager.mRole.mVisualTrans.position.y,
                     ObjectManager.mRole.mVisualTrans.position.z,
-                    MathUtils.Rad3Deg(ObjectManager.mRole.mVisualTrans.rotation.eulerAngles.y));
+                    MathUtils.DegToRad(ObjectManager.mRole.mVisualTrans.rotation.eulerAngles.y));
 
             if (mCurPos != NullVector.NULL_VECTOR3 && tempSceneTargetPos != NullVector.NULL_VECTOR3 && MathUtils.Distance2DLessEqual(mCurPos, tempSceneTargetPos, 2))
             {
@@ -154,7 +154,7 @@ public class TeleportFindRoad : FindRoadBase
             GameCommand.RequstStop(ObjectManager.mRole.mVisualTrans.position.x,
                                 ObjectManager.mRole.mVisualTrans.position.y,
                                 ObjectManager.mRole.mVisualTrans.position.z,
-                                MathUtils.Rad3Deg(ObjectManager.mRole.mVisualTrans.rotation.eulerAngles.y));
+                                MathUtils.DegToRad(ObjectManager.mRole.mVisualTrans.rotation.eulerAngles.y));
         }
 
         isMovePause = true;
@@ -236,7 +236,7 @@ public class TeleportFindRoad : FindRoadBase
             GameCommand.RequstStop(ObjectManager.mRole.mVisualTrans.position.x,
                                     ObjectManager.mRole.mVisualTrans.position.y,
                                     ObjectManager.mRole.mVisualTrans.position.z,
-                                    MathUtils.Rad3Deg(ObjectManager.mRole.mVisualTrans.rotation.eulerAngles.y));
+                                    MathUtils.DegToRad(ObjectManager.mRole.mVisualTrans.rotation.eulerAngles.y));
         }
     }
     #endregion
