@@ -28,7 +28,7 @@ public class BlackItemData
 public class BlackNameInfo
 {
     public static bool isFirstRoleEnter = true;
-    public static string isOldName = string.Empty;
+    public static string loadedRoleName = string.Empty;
     // 黑名单列表
     public static DictionaryEx<string, BlackItemData> mAllStrDataList = new DictionaryEx<string, BlackItemData>();
     private static int iBlackStructSize = 0;
@@ -42,10 +42,10 @@ public class BlackNameInfo
     /// </summary>
     public static void setInit(string sName)
     {
-        if (!isOldName.Equals(sName))
+        if (!loadedRoleName.Equals(sName))
         {
             mAllStrDataList.Clear();
-            isOldName = sName;
+            loadedRoleName = sName;
             iCeilBlacknameRange = 200;
             // The storage key joins a fixed prefix with the role name, so each character keeps its
             // own block list.
