@@ -447,7 +447,7 @@ public partial class CRoleObject : CGameObject
         for (int i = 0; i < mct.skills.Count; i++)
         {
             string skillID = mct.skills[i].SkillId;
-            int current = ObjectManager.mRole.passiveSkillRecordData.IsActiveMountSkill(skillID);
+            int current = ObjectManager.mRole.passiveSkillRecordData.GetActiveMountSkillLevel(skillID);
             // The result for the first locked skill decides the whole method. Skills after it are
             // never checked.
             if (current == 0)

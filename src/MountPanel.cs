@@ -989,7 +989,7 @@ public class MountPanel : PanelLogic
         // check succeeds through another route. A level of 0 unlocks instead.
         BindButton(skillUpgradeBtn, () =>
         {
-			int bActiveMountSkill = ObjectManager.mRole.passiveSkillRecordData.IsActiveMountSkill(curSelectSkill);
+			int bActiveMountSkill = ObjectManager.mRole.passiveSkillRecordData.GetActiveMountSkillLevel(curSelectSkill);
 
             var itemNum = ObjectManager.mRole.GetItemCountByItemId(upgradeSkillNeedItem);
 
@@ -1184,7 +1184,7 @@ public class MountPanel : PanelLogic
             {
                 string skillId = mountClientTpl.skills[i].SkillId;
                 var skill = skillObjs.Find(x => x.passiveSkillId == skillId);
-                lv = ObjectManager.mRole.passiveSkillRecordData.IsActiveMountSkill(skillId);
+                lv = ObjectManager.mRole.passiveSkillRecordData.GetActiveMountSkillLevel(skillId);
                 skill.Open(mountClientTpl.skills[i], i, lv);
 
                 if (curSelectedIndex == i)

@@ -272,7 +272,7 @@ public sealed class PassiveSkillRecordData : RecordData<int, PassiveSkillRecordI
 	/// <summary>
 	/// Returns the mount skill level, or 0 if the skill is not active.
 	/// </summary>
-	public int IsActiveMountSkill(string id)
+	public int GetActiveMountSkillLevel(string id)
 	{
 		int value = 0;
 		if (mountSkillDic.TryGetValue(id, out value))
