@@ -68,7 +68,7 @@ public class GuildItemSkill : SubPanelLogic
        {
            // The returned value is used as the current level and shown with the maximum, for
            // example 3 of 10.
-           int currLv = ObjectManager.mRole.passiveSkillRecordData.IsActiveGuildSkill(skillData.SkillID.ToString());
+           int currLv = ObjectManager.mRole.passiveSkillRecordData.GetActiveGuildSkillLevel(skillData.SkillID.ToString());
            BindText(textDesc, string.Format(TextManager.GetUIString("GuildFightTimesFormat"),currLv,skillData.MaxLevel));
            lockGo.SetActive(false);
        }

@@ -282,7 +282,7 @@ public sealed class PassiveSkillRecordData : RecordData<int, PassiveSkillRecordI
 		return value;
 	}
 
-	public int IsActiveGuildSkill(string id)
+	public int GetActiveGuildSkillLevel(string id)
 	{
 		int value = 0;
 		if (guildSkillDic.TryGetValue(id, out value))
