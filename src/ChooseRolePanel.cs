@@ -430,14 +430,14 @@ public class ChooseRolePanel : PanelLogic
             // A duplicate RoleIndex may throw or overwrite, depending on DictionaryEx.Add.
             dicRoles.Add(create.Index, create);
         }
-        dicRoles.mList.Sort(IsShowRoleCreate);
+        dicRoles.mList.Sort(CompareRoleIndex);
         UpdateLeftRoleListItems();
     }
     /// <summary>
     /// Sorts keys in ascending order when x is at least 0 and y at most 3, and otherwise puts x
     /// first.
     /// </summary>
-    private int IsShowRoleCreate(int x, int y)
+    private int CompareRoleIndex(int x, int y)
     {
         if (x >= 0 && y <= 3)
         {
