@@ -83,7 +83,7 @@ public class MysticalBookActiveRecordData : RecordData<int, MysticalBookActiveRe
             bool hasActive = false;
             for (int i = 1; i <= 5; i++)
             {
-                if (this.IsCanActive(id, i) == 1)
+                if (this.GetActiveState(id, i) == 1)
                 {
                     hasActive = true;
                     break;
@@ -97,7 +97,7 @@ public class MysticalBookActiveRecordData : RecordData<int, MysticalBookActiveRe
         /// otherwise. With activated level 2 and allowed level 4: level 2 gives 2, level 3 gives 1,
         /// level 5 gives 0.
         /// </summary>
-        public int IsCanActive(int id, int level)
+        public int GetActiveState(int id, int level)
         {
             // The activated level comes from the role's book table, so that table must be loaded
             // before this is asked.

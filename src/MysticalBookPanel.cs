@@ -834,7 +834,7 @@ public class MysticalBookPanel : PanelLogic
 
                 // Tier state: LOCK shows both lock images and no effect, NO shows the lock plus a
                 // pending effect, and UNLOCK shows the unlocked front and back effects.
-                int awakeState = ObjectManager.mRole.mysticalBookActiveData.IsCanActive(bookId, (i + 1));
+                int awakeState = ObjectManager.mRole.mysticalBookActiveData.GetActiveState(bookId, (i + 1));
 
                 GameObject state = Extensions.FindChild(gameObject, UtilTools.StringBuilder("lock0", i + 1));
                 GameObject lockState = Extensions.FindChild(gameObject, UtilTools.StringBuilder("Locked0", i + 1));

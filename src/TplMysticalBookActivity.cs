@@ -13,7 +13,7 @@ public class TplMysticalBookActivity : ITemplate<string>
 {
     public enum MysticalBookType { MYSTICAL_BOOK_ACTIVITY_BY_TASK = 1, MYSTICAL_BOOK_ACTIVITY_BY_LEVEL, MYSTICAL_BOOK_ACTIVITY_BY_ABILITY, MYSTICAL_BOOK_ACTIVITY_BY_MERIDIAN, MYSTICAL_BOOK_ACTIVITY_BY_ORANGE_EQUIPMENT }
 
-    /// <summary>Values as MysticalBookActiveRecordData.IsCanActive returns them.</summary>
+    /// <summary>Values as MysticalBookActiveRecordData.GetActiveState returns them.</summary>
     public enum ActiveType { MYSTICAL_BOOK_ACTIVE_LOCK = 0, MYSTICAL_BOOK_ACTIVE_NO = 1, MYSTICAL_BOOK_UNLOCK = 2 }
 
     [SerializeField]
