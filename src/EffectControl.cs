@@ -169,13 +169,13 @@ public class EffectControl : MonoBehaviour
         // Passes ignore as true, so these effects bypass the weight cap.
         this.LoadEffectAsset(info, delegate (object[] args)
         {
-            GameObject gameObject = args[0] as GameObject;
-            if (gameObject != null)
+            GameObject effectObj = args[0] as GameObject;
+            if (effectObj != null)
             {
-                Extensions.SetTagRecusively(gameObject, "Effect", null);
-                Extensions.SetLayerRecursively(gameObject, GameLayer.Layer_Effect, false);
-                gameObject.name = info.strName;
-                effectIns = gameObject;
+                Extensions.SetTagRecusively(effectObj, "Effect", null);
+                Extensions.SetLayerRecursively(effectObj, GameLayer.Layer_Effect, false);
+                effectObj.name = info.strName;
+                effectIns = effectObj;
                 AttachmentPoint attactPoint = this.GetAttactPoint((AttachmentPoint.Slot)info.parentT, obj.transform);
                 if (attactPoint != null)
                 {
@@ -203,29 +203,29 @@ public class EffectControl : MonoBehaviour
         EffectInfo effectInfo = this.GetEffectInfo(strEffectName);
         this.LoadEffectAsset(effectInfo, delegate (object[] args)
         {
-            GameObject gameObject = args[0] as GameObject;
-            if (gameObject != null)
+            GameObject effectObj = args[0] as GameObject;
+            if (effectObj != null)
             {
-                Extensions.SetTagRecusively(gameObject, "Effect", null);
-                Extensions.SetLayerRecursively(gameObject, GameLayer.Layer_Effect, false);
+                Extensions.SetTagRecusively(effectObj, "Effect", null);
+                Extensions.SetLayerRecursively(effectObj, GameLayer.Layer_Effect, false);
                 // A caller-given slot overrides effectInfo.parentT.
                 AttachmentPoint attactPoint = this.GetAttactPoint((AttachmentPoint.Slot)(slotInfo == AttachmentPoint.Slot.None ? effectInfo.parentT : (int)slotInfo), trans);
                 if (attactPoint != null)
                 {
-                    attactPoint.AttachEffect(gameObject);
+                    attactPoint.AttachEffect(effectObj);
                     if (callBack != null)
                     {
-                        callBack(gameObject);
+                        callBack(effectObj);
                     }
                 }
                 else
                 {
-                    EffectControl.DestroyEffect(gameObject);
+                    EffectControl.DestroyEffect(effectObj);
                     return;
                 }
                 if (cObj != null)
                 {
-                    this.AddEffectGo(cObj, strEffectName, gameObject);
+                    this.AddEffectGo(cObj, strEffectName, effectObj);
                 }
             }
         }, true);
@@ -241,17 +241,17 @@ public class EffectControl : MonoBehaviour
         EffectInfo effectInfo = this.GetEffectInfo(strEffectName);
         this.LoadEffectAsset(effectInfo, delegate (object[] args)
         {
-            GameObject gameObject = args[0] as GameObject;
-            if (gameObject != null)
+            GameObject effectObj = args[0] as GameObject;
+            if (effectObj != null)
             {
-                Extensions.SetTagRecusively(gameObject, "Effect", null);
+                Extensions.SetTagRecusively(effectObj, "Effect", null);
                 if (trans != null)
                 {
                     // An inactive target would hide the effect anyway, so it is recycled straight
                     // away.
                     if (!trans.gameObject.activeInHierarchy)
                     {
-                        EffectControl.DestroyEffect(gameObject);
+                        EffectControl.DestroyEffect(effectObj);
                         return;
                     }
                     AttachmentPoint attachmentPoint;
@@ -274,12 +274,12 @@ public class EffectControl : MonoBehaviour
                     }
                     if (attachmentPoint != null)
                     {
-                        attachmentPoint.AttachEffect(gameObject);
+                        attachmentPoint.AttachEffect(effectObj);
                     }
                     else
                     {
-                        gameObject.transform.position = trans.position;
-                        gameObject.transform.rotation = trans.rotation;
+                        effectObj.transform.position = trans.position;
+                        effectObj.transform.rotation = trans.rotation;
                     }
                 }
                 else
@@ -288,41 +288,41 @@ public class EffectControl : MonoBehaviour
                     position.x = vpos.x + effectInfo.OffsetX;
                     position.y = vpos.y + effectInfo.OffsetY;
                     position.z = vpos.z + effectInfo.OffsetZ;
-                    gameObject.transform.position = position;
+                    effectObj.transform.position = position;
                     // In this branch trans is always null, so a following effect keeps the pooled
                     // object's rotation.
                     if (effectInfo.bFollow)
                     {
                         if (trans != null)
                         {
-                            gameObject.transform.rotation = trans.rotation;
+                            effectObj.transform.rotation = trans.rotation;
                         }
                     }
                     else
                     {
-                        gameObject.transform.rotation = Quaternion.Euler(effectInfo.OffsetRX, 0f, 0f);
+                        effectObj.transform.rotation = Quaternion.Euler(effectInfo.OffsetRX, 0f, 0f);
                     }
                 }
                 if (layer != -1)
                 {
-                    Extensions.SetLayerRecursively(gameObject, layer, false);
+                    Extensions.SetLayerRecursively(effectObj, layer, false);
                 }
                 else
                 {
-                    Extensions.SetLayerRecursively(gameObject, GameLayer.Layer_Effect, false);
+                    Extensions.SetLayerRecursively(effectObj, GameLayer.Layer_Effect, false);
                 }
                 if (call != null)
                 {
-                    call(gameObject);
+                    call(effectObj);
                 }
                 // A time of 0 or less leaves any DestroyForTime component that is already there at
                 // its old value.
                 if (destroyTime > 0f)
                 {
-                    DestroyForTime destroyForTime = gameObject.GetComponent<DestroyForTime>();
+                    DestroyForTime destroyForTime = effectObj.GetComponent<DestroyForTime>();
                     if (destroyForTime == null)
                     {
-                        destroyForTime = gameObject.AddComponent<DestroyForTime>();
+                        destroyForTime = effectObj.AddComponent<DestroyForTime>();
                     }
                     destroyForTime.time = destroyTime;
                 }
@@ -339,27 +339,27 @@ public class EffectControl : MonoBehaviour
         EffectInfo info = this.GetEffectInfo(strEffectName);
         this.LoadEffectAsset(info, delegate (object[] args)
         {
-            GameObject gameObject = args[0] as GameObject;
-            if (gameObject != null)
+            GameObject effectObj = args[0] as GameObject;
+            if (effectObj != null)
             {
                 if (info == null)
                 {
-                    EffectControl.DestroyEffect(gameObject);
-                    gameObject = null;
+                    EffectControl.DestroyEffect(effectObj);
+                    effectObj = null;
                     return;
                 }
-                gameObject.SetActive(true);
+                effectObj.SetActive(true);
                 Vector3 position = Vector3.zero;
                 position.x = pos.x + info.OffsetX;
                 position.y = pos.y + info.OffsetY;
                 position.z = pos.z + info.OffsetZ;
-                gameObject.transform.position = position;
-                gameObject.transform.rotation = Quaternion.Euler(info.OffsetRX, 0f, 0f);
-                gameObject.transform.localScale = Vector3.one;
-                BezierMove bezierMove = gameObject.GetComponent<BezierMove>();
+                effectObj.transform.position = position;
+                effectObj.transform.rotation = Quaternion.Euler(info.OffsetRX, 0f, 0f);
+                effectObj.transform.localScale = Vector3.one;
+                BezierMove bezierMove = effectObj.GetComponent<BezierMove>();
                 if (bezierMove == null)
                 {
-                    bezierMove = gameObject.AddComponent<BezierMove>();
+                    bezierMove = effectObj.AddComponent<BezierMove>();
                 }
                 bezierMove.start = pos;
                 bezierMove.middle = UtilTools.GetRandomPos(new Vector3(pos.x, pos.y + 0.8f, pos.z), 8f, 10f);
@@ -383,7 +383,7 @@ public class EffectControl : MonoBehaviour
                 int distance = (int)Vector3.Distance(pos, target.Position);
                 float seconds = distance / 8f;
                 bezierMove.time = Mathf.Clamp(seconds, 1f, seconds);
-                gameObject = null;
+                effectObj = null;
             }
         }, true);
         return true;
@@ -394,15 +394,15 @@ public class EffectControl : MonoBehaviour
         EffectInfo info = this.GetEffectInfo(effectName);
         this.LoadEffectAsset(info, delegate (object[] args)
         {
-            GameObject gameObject = args[0] as GameObject;
-            if (gameObject != null)
+            GameObject effectObj = args[0] as GameObject;
+            if (effectObj != null)
             {
-                Extensions.SetTagRecusively(gameObject, "Effect", null);
-                Extensions.SetLayerRecursively(gameObject, GameLayer.Layer_Effect, false);
-                gameObject.transform.AttachTo(trf, true);
+                Extensions.SetTagRecusively(effectObj, "Effect", null);
+                Extensions.SetLayerRecursively(effectObj, GameLayer.Layer_Effect, false);
+                effectObj.transform.AttachTo(trf, true);
                 if (callBack != null)
                 {
-                    callBack(gameObject);
+                    callBack(effectObj);
                 }
             }
         }, true);
@@ -417,26 +417,26 @@ public class EffectControl : MonoBehaviour
         EffectInfo info = this.GetEffectInfo(strEffectName);
         this.LoadEffectAsset(info, delegate (object[] args)
         {
-            GameObject gameObject = args[0] as GameObject;
-            if (gameObject != null)
+            GameObject effectObj = args[0] as GameObject;
+            if (effectObj != null)
             {
-                Extensions.SetTagRecusively(gameObject, "Effect", null);
-                Extensions.SetLayerRecursively(gameObject, GameLayer.Layer_Effect, false);
-                gameObject.name = info.strName;
+                Extensions.SetTagRecusively(effectObj, "Effect", null);
+                Extensions.SetLayerRecursively(effectObj, GameLayer.Layer_Effect, false);
+                effectObj.name = info.strName;
                 if (fendTime > 0f)
                 {
-                    DestroyForTime destroyForTime = gameObject.GetComponent<DestroyForTime>();
+                    DestroyForTime destroyForTime = effectObj.GetComponent<DestroyForTime>();
                     if (destroyForTime == null)
                     {
-                        destroyForTime = gameObject.AddComponent<DestroyForTime>();
+                        destroyForTime = effectObj.AddComponent<DestroyForTime>();
                     }
                     destroyForTime.time = fendTime;
                 }
                 AttachmentPoint.Slot parentTo = (AttachmentPoint.Slot)info.parentT;
-                this.AttachEffectToObject(info, cObj, gameObject, parentTo, scaleV, deg);
-                if (callBack != null && EffectControl.mDictCastEffects.ContainsKey(gameObject))
+                this.AttachEffectToObject(info, cObj, effectObj, parentTo, scaleV, deg);
+                if (callBack != null && EffectControl.mDictCastEffects.ContainsKey(effectObj))
                 {
-                    callBack(gameObject);
+                    callBack(effectObj);
                 }
             }
         }, this.bIgnore(cObj));
@@ -749,13 +749,13 @@ public class EffectControl : MonoBehaviour
         CacheEffectObj cacheEffectObj = list.Find((CacheEffectObj x) => x.effectName == strEffectName);
         if (cacheEffectObj.effects != null && cacheEffectObj.effects.Count > 0)
         {
-            GameObject gameObject = cacheEffectObj.effects[0];
-            cacheEffectObj.effects.Remove(gameObject);
+            GameObject effectObj = cacheEffectObj.effects[0];
+            cacheEffectObj.effects.Remove(effectObj);
             if (destroy)
             {
-                EffectControl.DestroyEffect(gameObject);
+                EffectControl.DestroyEffect(effectObj);
             }
-            return gameObject;
+            return effectObj;
         }
         return null;
     }
