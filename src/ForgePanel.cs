@@ -587,9 +587,9 @@ public class ForgePanel : PanelLogic
                 }
             }
 
-            foreach (var current in rewardsByName)
+            foreach (var reward in rewardsByName)
             {
-                ObjectManager.mRole.mItemPickPanel.AddItem(current.Value);
+                ObjectManager.mRole.mItemPickPanel.AddItem(reward.Value);
             }
         }
     }
@@ -793,21 +793,21 @@ public class ForgePanel : PanelLogic
     /// </summary>
     private void SetSmeltProps(Dictionary<string, int> propList)
     {
-        foreach (var current in propList)
+        foreach (var prop in propList)
         {
             var propRow = UnityEngine.Object.Instantiate(mPropItem);
             propRow.transform.AttachTo(mPropsGrid.transform, true);
             propRow.transform.gameObject.FindChild<Text>("PropName", null).text =
-                TextManager.GetString(current.Key);
+                TextManager.GetString(prop.Key);
             // Keys containing "Rate" are stored in hundredths of a percent, so 250 shows as 2.5%.
-            if (!current.Key.Contains("Rate"))
+            if (!prop.Key.Contains("Rate"))
             {
-                propRow.transform.gameObject.FindChild<Text>("PropNum", null).text = current.Value.ToString();
+                propRow.transform.gameObject.FindChild<Text>("PropNum", null).text = prop.Value.ToString();
             }
             else
             {
                 propRow.transform.gameObject.FindChild<Text>("PropNum", null).text =
-                    $"{(float) current.Value / 100f}%";
+                    $"{(float) prop.Value / 100f}%";
             }
 
             propRow.SetActive(true);
@@ -823,19 +823,19 @@ public class ForgePanel : PanelLogic
     {
         GameObject propRow = null;
         var rowIndex = 0;
-        foreach (var current in propList)
+        foreach (var prop in propList)
         {
-            if (mForgePropList.ContainsKey(current.Key))
+            if (mForgePropList.ContainsKey(prop.Key))
             {
                 propRow = mPropsGrid.transform.GetChild(rowIndex).gameObject;
-                if (mForgePropList[current.Key] < current.Value)
+                if (mForgePropList[prop.Key] < prop.Value)
                 {
                     var upObj = propRow.transform.gameObject.FindChild("UP", null).gameObject;
                     upObj.SetActive(true);
                     var propNumObj = propRow.FindChild<Text>("PropNum", null);
-                    var tempValue = (float) mForgePropList[current.Key];
-                    var tempProp = current;
-                    DOTween.To(() => tempValue, delegate(float x) { tempValue = x; }, current.Value, 1f)
+                    var tempValue = (float) mForgePropList[prop.Key];
+                    var tempProp = prop;
+                    DOTween.To(() => tempValue, delegate(float x) { tempValue = x; }, prop.Value, 1f)
                         .OnUpdate(new TweenCallback(() =>
                         {
                             if (!tempProp.Key.Contains("Rate"))
@@ -860,7 +860,7 @@ public class ForgePanel : PanelLogic
             }
 
             propRow.transform.gameObject.FindChild<Text>("PropName", null).text =
-                TextManager.GetString(current.Key);
+                TextManager.GetString(prop.Key);
             propRow.SetActive(true);
             rowIndex++;
         }
