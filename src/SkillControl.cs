@@ -151,11 +151,11 @@ public class SkillControl : MonoBehaviour
 		{
 			SkillDataDict skillDataDict = (SkillDataDict)args[0];
 			CacheObjects.PushForeverCache(ResourceDefine.TablePath + "Skill", skillDataDict);
-			foreach (SkillInfo current in skillDataDict.skills)
+			foreach (SkillInfo skill in skillDataDict.skills)
 			{
-				if (current != null)
+				if (skill != null)
 				{
-					this.mSkills.Add(current.ID, current);
+					this.mSkills.Add(skill.ID, skill);
 				}
 			}
 		}, LoadedWeight.Low, TYPERES.ETE_ACTION);
