@@ -601,10 +601,7 @@ public class MapPanel : PanelLogic
                 // A world (x, z) position is rotated, divided by rate, then offset. For example, a
                 // rotated point of (400, 200) with rate 2 and offset (100, 50) lands at (300, 150)
                 // on the map.
-                Vector2 mapPos = posAfterCameraRotate / rate + sceneOffset;
-                Vector2 anchoredPos = new Vector2();
-                anchoredPos.x = mapPos.x;
-                anchoredPos.y = mapPos.y;
+                Vector2 anchoredPos = posAfterCameraRotate / rate + sceneOffset;
                 markObj.GetComponent<RectTransform>().anchoredPosition = anchoredPos;
                 monsterStateDic[monsterListByScene[i].NpcIndex] = markObj;
             }
@@ -655,10 +652,7 @@ public class MapPanel : PanelLogic
                     mark.SetActive(true);
                     mark.transform.AttachTo(markContainer);
                     Vector2 posAfterCameraRotate2 = MapConfigManager.GetPosAfterCameraRotate(new Vector2(point.PosX, point.PosZ));
-                    Vector2 mapPos = posAfterCameraRotate2 / rate + sceneOffset;
-                    Vector2 anchoredPos = new Vector2();
-                    anchoredPos.x = mapPos.x;
-                    anchoredPos.y = mapPos.y;
+                    Vector2 anchoredPos = posAfterCameraRotate2 / rate + sceneOffset;
                     BindButton(btn, delegate ()
                     {
                         if (lastSelectPoint == null)
@@ -698,11 +692,7 @@ public class MapPanel : PanelLogic
     {
         wantedUI.SetActive(true);
         Vector2 posAfterCameraRotate = MapConfigManager.GetPosAfterCameraRotate(new Vector2(v.x, v.z));
-        Vector2 mapPos = posAfterCameraRotate / rate + sceneOffset;
-        Vector2 anchoredPos;
-        anchoredPos = new Vector2();
-        anchoredPos.x = mapPos.x;
-        anchoredPos.y = mapPos.y;
+        Vector2 anchoredPos = posAfterCameraRotate / rate + sceneOffset;
         wantedUI.GetComponent<RectTransform>().anchoredPosition = anchoredPos;
         mBigmapController.CreateRoute(v, true);
     }
@@ -938,11 +928,7 @@ public class MapPanel : PanelLogic
         GameObject escortObj = UnityEngine.Object.Instantiate<GameObject>(escortUI);
         escortObj.SetActive(true);
         Vector2 posAfterCameraRotate = MapConfigManager.GetPosAfterCameraRotate(new Vector2(info.x, info.z));
-        Vector2 mapPos = posAfterCameraRotate / rate + sceneOffset;
-        Vector2 anchoredPos;
-        anchoredPos = new Vector2();
-        anchoredPos.x = mapPos.x;
-        anchoredPos.y = mapPos.y;
+        Vector2 anchoredPos = posAfterCameraRotate / rate + sceneOffset;
         // The marker's colour depends on whether the escort's nation matches the player's, and it
         // is set on the shared singleEscortIcon, not on the new marker.
         if (info.nation == ObjectManager.mRole.Nation)
@@ -975,11 +961,7 @@ public class MapPanel : PanelLogic
         // The y parameter is passed as the z of the world position, then mapped with the same rate
         // and offset formula.
         Vector2 posAfterCameraRotate = MapConfigManager.GetPosAfterCameraRotate(new Vector2(x, y));
-        Vector2 mapPos = posAfterCameraRotate / rate + sceneOffset;
-        Vector2 anchoredPos;
-        anchoredPos = new Vector2();
-        anchoredPos.x = mapPos.x;
-        anchoredPos.y = mapPos.y;
+        Vector2 anchoredPos = posAfterCameraRotate / rate + sceneOffset;
         singleEscortIcon.transform.AttachTo(regionMap.transform);
         singleEscortIcon.GetComponent<RectTransform>().anchoredPosition = anchoredPos;
         TimerManager.AddTimerCount("singleEscortIcon", 5f, delegate (int count, object[] args)
