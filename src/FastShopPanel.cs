@@ -223,9 +223,9 @@ public class FastShopPanel : PanelLogic
         }
         if (payGoodInfo != null)
         {
-            int leftNum = 0;
+            int leftNum = int.MaxValue;
             // A nonzero count means a total stock, so what remains is count minus sold. Otherwise
-            // a nonzero dailyBuy is a per-player daily cap. If both are zero, leftNum stays 0.
+            // a nonzero dailyBuy is a per-player daily cap. If both are zero, the good has no limit.
             if (payGoodInfo.count != 0)
             {
                 leftNum = payGoodInfo.count - payGoodInfo.sold;
