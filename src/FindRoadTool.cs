@@ -135,8 +135,8 @@ public class FindRoadTool
     }
     /// <summary>
     /// Recursively steps back from an unwalkable target toward the role by radius (5) units per
-    /// call. With no walkable point on that line this never ends, and a target at the role's
-    /// position gives a zero direction.
+    /// call; once the target is within one step of the role (or at its position) with no walkable
+    /// point found, it gives NullVector.NULL_VECTOR3.
     /// </summary>
     public static Vector3 TryMoveToTarget(Vector3 target)
     {
@@ -148,6 +148,8 @@ public class FindRoadTool
         }
         else
         {
+            if (Vector3.Distance(target, ObjectManager.mRole.Position) <= radius)
+                return NullVector.NULL_VECTOR3;
             dir = (target - ObjectManager.mRole.Position).normalized;
             tryStep = dir * radius;
             nextTarget = target - tryStep;
