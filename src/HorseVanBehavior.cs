@@ -142,12 +142,7 @@ public class HorseVanBehavior : MountBehaviour
 			// Only the dictionary entry is removed; mCacheFbxs keeps the passenger.
 			this.mfbxs.Remove(mCObj);
 			mCObj.mstrAssembleMountSkin = string.Empty;
-			if (mCObj.IsEscortLeader())
-			{
-				// Only escort leaders clear the ride flag; others keep isRideMount true after
-				// dismounting.
-				mCObj.mDynamicUnit.isRideMount = false;
-			}
+			mCObj.mDynamicUnit.isRideMount = false;
 			mCObj.mDynamicUnit.UpdateRotationX(true);
 			mCObj.ResetHeadPoint(false);
 			this.bSyncRidePos = false;
