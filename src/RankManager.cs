@@ -204,7 +204,8 @@ public class RankManager
     }
 
     /// <summary>
-    /// Despite its name, this sends the SET_ROLESCORE function code with the board name and uid.
+    /// Reads the role's entry on the board (the GET_ROLERANK read with the board name and uid);
+    /// nothing is written.
     /// </summary>
     public static bool GetGlobalScore(string rankName, string uid)
     {
@@ -213,7 +214,7 @@ public class RankManager
 
         VarList var = new VarList();
         var.AddInt((int)GlobalRankREQ.GRR_FUNC);
-        var.AddInt((int)CS_GLOBALRANK_FUNCTION.SET_ROLESCORE);
+        var.AddInt((int)CS_GLOBALRANK_FUNCTION.GET_ROLERANK);
         var.AddString(rankName);
         var.AddString(uid);
         string url = string.Concat(simple_url, rankName, "/");
