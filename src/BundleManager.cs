@@ -395,6 +395,12 @@ public class BundleManager
                                                    // bundle is neither cached nor used.
                                                    if (mainAssetInfoMap.TryGetValue(aInfo.mstrAssetName, out mainInfo))
                                                    {
+                                                       if (ab == null)
+                                                       {
+                                                           OnLoadFailed(mainInfo);
+                                                           return;
+                                                       }
+
                                                        mainInfo.mainAB = ab;
 
                                                        AddAssetBundleCache(mainInfo.mainABInfo.mstrBundleName, mainInfo.mainAB, mainInfo.mainABInfo.mstrAssetName.Contains(".bytes"));
@@ -568,6 +574,23 @@ public class BundleManager
     }
 
     /// <summary>
+    /// A bundle of the load failed: the in-flight entry is dropped and every waiting callback gets
+    /// null.
+    /// </summary>
+    static void OnLoadFailed(LoadMainAssetInfo info)
+    {
+        mainAssetInfoMap.Remove(info.mainABInfo.mstrAssetName);
+        for (int i = 0; i < info.lCallbacks.Count; i++)
+        {
+            if (info.lCallbacks[i] != null)
+            {
+                info.lCallbacks[i](null);
+            }
+        }
+        PushAssetInfoCache(info);
+    }
+
+    /// <summary>
     /// 依赖资源的AB的加载回调
     /// </summary>
     /// <param name="ab"></param>
@@ -580,6 +603,11 @@ public class BundleManager
         //资源不存在
         if (ab == null)
         {
+            LoadMainAssetInfo failedInfo = null;
+            if (mainAssetInfoMap.TryGetValue(mainAssetName, out failedInfo))
+            {
+                OnLoadFailed(failedInfo);
+            }
             return;
         }
 
