@@ -140,14 +140,12 @@ public class ResourceManagerEx : ResourceManager
                             mCacheAssets.Add(info.assetName, info);
                         }
                     }
-
-                    // Runs once per CacheAsset node, after that node's assets are added, so with
-                    // several CacheAsset nodes the preload chain can start more than once while
-                    // the maps are still filling.
-                    PreLoadAB();
                 }
             }
         }
+
+        // Runs once, after every CacheAsset node is read, also when none lists an asset.
+        PreLoadAB();
     }
     
     // 预读缓存AB
