@@ -116,6 +116,28 @@ public class StartupTests
     }
 
     [Fact]
+    public void PreloadConfigReportsReadyOnceWithSeveralListsOrNone()
+    {
+        NewRun();
+        Assert.True(Config.Init("platform"));
+        Config.mbDynamicRes = false; // as GameEntry.Init sets it for the shipped Resource mode
+        Host.ResourcesPath = Path.Combine(Path.GetTempPath(), "startup_res_" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(Path.Combine(Host.ResourcesPath, "config/xml"));
+        File.WriteAllText(Path.Combine(Host.ResourcesPath, "config/xml/none.xml"), "<CacheAsset/>");
+        File.WriteAllText(Path.Combine(Host.ResourcesPath, "config/xml/two.xml"),
+            "<CacheAsset><Asset AssetName=\"a\" Type=\"prefab\"/></CacheAsset><CacheAsset><Asset AssetName=\"b\" Type=\"prefab\"/></CacheAsset>");
+        new GameObject("GameLoader").AddComponent<LocalResourceLoader>();
+        foreach (string name in new[] { "none", "two" })
+        {
+            int ready = 0;
+            ResourceManagerEx.LoadCacheConfig("Config/XML/" + name, () => ready++);
+            for (int i = 0; i < 30; i++)
+                Host.Step(1f / 30f);
+            Assert.Equal(1, ready);
+        }
+    }
+
+    [Fact]
     public void AppUpdaterStopsAnOlderAppAtTheDownloadBox()
     {
         NewRun();
