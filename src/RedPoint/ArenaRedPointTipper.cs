@@ -35,12 +35,10 @@ namespace RedPoint
         }
 
         /// <summary>
-        /// The flag is set to true on every evaluation, so this node reports red each time it is
-        /// evaluated.
+        /// Reports the current fight result flag.
         /// </summary>
         protected override void OnEvaluate()
         {
-            SetFightResultTip(true);
             Update(fightResultTip);
         }
 
@@ -53,7 +51,8 @@ namespace RedPoint
 
         void ArenaFightResultChange(params object[] args)
         {
-            // Any change to the fight result data triggers a full re-evaluation.
+            // A change to the fight result data sets the flag and triggers a re-evaluation.
+            SetFightResultTip(true);
             ForceRefresh();
         }
 
