@@ -25,11 +25,7 @@ namespace RedPoint
         {
             ObjectManager.mRole.masterApprenticeReccord.RegistCallback(OnMARecordChange);
         }
-        /// <summary>
-        /// Unregisters the record callback whenever the node updates, so after its first Update
-        /// this node stops tracking record changes.
-        /// </summary>
-        protected override void OnUpdate(bool real)
+        protected override void UnsetListeners()
         {
             ObjectManager.mRole.masterApprenticeReccord.UnRegistCallback(OnMARecordChange);
         }
