@@ -435,6 +435,18 @@ public class TeamSecretPanel : PanelLogic
         awardList.Clear();
     }
 
+    /// <summary>
+    /// The panel is only hidden, so the zone items go back to the pool for the next open to take.
+    /// </summary>
+    protected override void OnHide()
+    {
+        base.OnHide();
+        selectItem.AttachTo(this.transform);
+        foreach (GameObject item in itemDic.Values)
+            PoolManagerUtils.PushPrefab(PoolManagerUtils.PoolKey.Prefab_TeamZone, item);
+        itemDic.Clear();
+    }
+
     protected override void OnClose(bool pushSelf)
     {
         base.OnClose(pushSelf);
