@@ -2,7 +2,7 @@ using UnityEngine;
 using Galletro.Client.Core;
 
 /// <summary>
-/// Unlocked fashion keyed by the string read from column 0.
+/// Unlocked fashion keyed by the fashion id read from column 1.
 /// </summary>
 public class FashionUnLockRecordData : RecordData<string, FashionRecordItem> {
     public FashionUnLockRecordData() {
@@ -14,7 +14,7 @@ public class FashionUnLockRecordData : RecordData<string, FashionRecordItem> {
 
     public override string GetKey(GameTable table, int nRow) {
         var ret = string.Empty;
-        table.GetString(nRow, 0, ref ret);
+        table.GetString(nRow, 1, ref ret);
         return ret;
     }
 
