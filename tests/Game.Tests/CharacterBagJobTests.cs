@@ -1,6 +1,9 @@
 // The character and bag jobs the user's way: HUD buttons, the panels' own
 // buttons and fields, on GameHarness with the default world's bag (world.json).
 using System.Linq;
+using Galletro.Client.Core;
+using Galletro.Client.Core.Util;
+using Galletro.Client.Logic;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -416,6 +419,15 @@ public class CharacterBagJobTests
         GameHarness.Click(Panel + "GetPanel/ConfirmBtn");
         Assert.True(GameHarness.StepUntil(() => Shows("MountPanel_NeedMoreItem"), 2, 5));
         Assert.DoesNotContain(GameHarness.Shared.ServerLog.Skip(before), l => l.Contains("FASHION(225)"));
+        // The server's unlock row for it (type 1, id, star 0; SM_RECORD_ADDROW): it is held, and can be worn.
+        GameServer.World world = GameHarness.Shared.Server.World;
+        int rec = world.RecordIndex("fashion_unlock_rec");
+        StoreArchive ar = StoreArchive.Load(new byte[64], 64);
+        string[] row = { "1", "Fash1021", "0" };
+        for (int i = 0; i < row.Length; i++) GameServer.World.WriteValue(ar, world.Records[rec].Value[i], row[i]);
+        ObjectID role = new ObjectID(world.PlayerId.M_nIdent, world.PlayerId.M_nSerial);
+        ((GameCore)Instance.Get<Game>().GetCore()).OnRecordAddRow(0, ref role, rec, 0, 1, LoadArchive.Load(ar.GetData(), ar.GetOffset()));
+        Assert.True(GameHarness.StepUntil(() => GameHarness.Find(Panel + "Root/Right/DetailPart/Button/EquipBtn").activeSelf && !GameHarness.Find(Panel + "Root/Right/DetailPart/Button/UnLockBtn").activeSelf, 2, 5));
         CloseWith<FashionPanel>("FashionPanel/Root/ClosedBtn");
     }
 }
