@@ -55,11 +55,13 @@ public class ChatItem : UIBase
                                                                             && (chatdata.type != ChatType.Guild_System)
                                                                             && (chatdata.type != ChatType.Team_System)
                                                                             && chatdata.name != TextManager.GetUIString("Chat_BtnSystem"));
-        // The VIP badge is only ever hidden here, never reactivated, so a reused item that hid it
-        // once keeps it hidden.
         if ((chatdata.type == ChatType.System) || (chatdata.type == ChatType.None) || (chatdata.type == ChatType.Guild_System) || (chatdata.type == ChatType.Team_System) || (chatdata.vip <= 0))
         {
             mVipLevel.transform.parent.gameObject.SetActive(false);
+        }
+        else
+        {
+            mVipLevel.transform.parent.gameObject.SetActive(true);
         }
         // Only nations 1 and 2 have camp icons, child 0 and child 1; any other value hides the
         // camp marker.
