@@ -94,6 +94,29 @@ public class SocialJobTests
     }
 
     [Fact]
+    public void AReusedChatItemShowsAVipPlayersBadge()
+    {
+        const string chat = UI + "ChatPanel/Root/BG/";
+        Open<ChatPanel>("RootNode/Root/CenterBottom/ChatContainer/Image");
+        Transform content = GameHarness.Find(chat + "UP/Scroll View/Viewport/Content").transform;
+        System.Func<string, LeftChatItem> item = text => content.GetComponentsInChildren<LeftChatItem>()
+            .FirstOrDefault(i => i.GetComponentsInChildren<Text>().Any(t => t.text != null && t.text.Contains(text)));
+        // Bai's team line with vip 0 (CHAT_PLAYER: channel, text kind 0, text, name, level, guild, icon, career, vip, time): no VIP badge.
+        GameHarness.Click(chat + "UP/ChannelList/BtnTeam");
+        JobWire.Feed(CMsgHeader.CLIENT_MSG_CHAT_PLAYER, (int)ChatType.Team, 0, WideStr.Make("plain line"), WideStr.Make("Bai"), 12, WideStr.Make(""), "", 1, 0, 0L);
+        Assert.True(GameHarness.StepUntil(() => item("plain line") != null, 3));
+        LeftChatItem reused = item("plain line");
+        Assert.False(reused.transform.Find("Content/Name/Vip").gameObject.activeSelf);
+        // Another channel puts the items back in their pool; Lan's private line with vip 3 takes Bai's item and shows the badge.
+        GameHarness.Click(chat + "UP/ChannelList/BtnPrivate");
+        JobWire.Feed(CMsgHeader.CLIENT_MSG_CHAT_PLAYER, (int)ChatType.Private, 0, WideStr.Make("vip line"), WideStr.Make("Lan"), 20, WideStr.Make(""), "", 1, 3, 0L);
+        Assert.True(GameHarness.StepUntil(() => item("vip line") != null, 3));
+        Assert.Same(reused, item("vip line"));
+        Assert.True(reused.transform.Find("Content/Name/Vip").gameObject.activeSelf);
+        CloseBy<ChatPanel>("ChatPanel/Root/BtnClose");
+    }
+
+    [Fact]
     public void FriendPanelListsFriendsSearchesAndAddsByName()
     {
         Open<FriendPanel>("friends");
