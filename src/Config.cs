@@ -517,7 +517,8 @@ public class Config
     public static void SaveLocalLoginInfo(string mstrUserName, string mstrPassword, string mstrServerName, string mstrServerIp)
     {
         PlayerPrefs.SetString(KeyUserName, mstrUserName);
-        PlayerPrefs.SetString(KeyPassword, mstrPassword);
+        // The password is not kept on the device; one saved earlier is removed.
+        PlayerPrefs.DeleteKey(KeyPassword);
         PlayerPrefs.SetString(KeyServerName, mstrServerName);
         PlayerPrefs.SetString(KeyServerIP, mstrServerIp);
     }
