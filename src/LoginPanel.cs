@@ -587,9 +587,9 @@ public class LoginPanel : PanelLogic
 
             Config.mCurServerInfo = serverInfo;
 
-            // The server and credentials are saved before the user name and password are reread
-            // from the input fields below, so the values stored are the ones held before this
-            // click.
+            // The server and user name are saved (the password is not kept) before the user name
+            // and password are reread from the input fields below, so the name stored is the one
+            // held before this click.
             Config.SaveLocalLoginInfo(mstrUserName, mstrPassword, Config.mCurServerInfo.Name, Config.mCurServerInfo.IP);
 
             LogicLogin logicLogin = Instance.Get<Game>().GetLogic<LogicLogin>(EmLogicType.EM_LOGIC_TYPE_LOGIN);
@@ -660,8 +660,8 @@ public class LoginPanel : PanelLogic
         rnBuilder.Append("&password=" + registPw.text);
         rnBuilder.Append("&repassword=" + sureRegistPw.text);
         Config.mCurServerInfo = serverInfo;
-        // The saved user name and password are the ones held before this registration. The new
-        // name and password are assigned just below.
+        // The saved user name is the one held before this registration. The new name and
+        // password are assigned just below.
         Config.SaveLocalLoginInfo(mstrUserName, mstrPassword, Config.mCurServerInfo.Name, Config.mCurServerInfo.IP);
 
         LogicLogin logicLogin = Instance.Get<Game>().GetLogic<LogicLogin>(EmLogicType.EM_LOGIC_TYPE_LOGIN);
@@ -735,8 +735,8 @@ public class LoginPanel : PanelLogic
     }
 
     /// <summary>
-    /// A saved server wins over the recommended one. The saved user name and password are also
-    /// filled into the login fields.
+    /// A saved server wins over the recommended one. The saved user name, and the password typed
+    /// earlier in this run if any, are also filled into the login fields.
     /// </summary>
     void SetLastServer()
     {
@@ -819,8 +819,8 @@ public class LoginPanel : PanelLogic
     void OnLogicGuideLogin()
     {
         PlatformUtils.loginMethod = PlatformLoginMethod.PASSWORD;
-        string mstrUserName = "wx233";
-        string mstrPassword = "wx233";
+        string mstrUserName = Config.GetStringHttpVal("GuideAccount");
+        string mstrPassword = Config.GetStringHttpVal("GuidePassword");
 
         loginName.text = mstrUserName;
         loginPw.text = mstrPassword;
