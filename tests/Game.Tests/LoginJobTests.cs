@@ -1,5 +1,6 @@
 // The login and enter-the-world jobs through the game's own panels, on GameHarness (one game per test run).
 using System.Linq;
+using UnityEngine;
 using Xunit;
 
 [Collection(GameHarness.Collection)]
@@ -14,6 +15,14 @@ public class LoginJobTests
         Assert.Contains(game.ServerLog, l => l.Contains("<- Login(2) account=\"harness\" type=1"));
         Assert.Contains(game.ServerLog, l => l.Contains("-> LoginSucceed(4)"));
         Assert.True(GameHarness.IsOpen<CreateRolePanel>() || GameHarness.IsOpen<PlayerMainPanel>());
+    }
+
+    [Fact]
+    public void TheLoginSavesTheAccountButNotItsPassword()
+    {
+        game.LogIn("harness", "secret");
+        Assert.Equal("harness", PlayerPrefs.GetString(Config.KeyUserName));
+        Assert.False(PlayerPrefs.HasKey(Config.KeyPassword));
     }
 
     [Fact]
