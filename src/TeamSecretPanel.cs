@@ -87,10 +87,9 @@ public class TeamSecretPanel : PanelLogic
 
         selectDif = gameObject.FindChild<Transform>("Tab01Selected");
 
-        // Bound in OnInit but unbound in OnClose, so after one close and reopen this binding is no
-        // longer active.
+        // Bound in OnInit and unbound in OnClose, which runs only before the panel is destroyed.
         BindPropManager.BindProp(ObjectManager.mRole, "AutoMatch", AutoMatchChanegd);
-        // The zone item pool is created once here but destroyed on every close.
+        // The zone item pool is created once here and destroyed in OnClose, before the panel is.
         PoolManagerUtils.CreatePrefabPool(PoolManagerUtils.PoolKey.Prefab_TeamZone, zoneItem, false);
 
         BindButton(closeBtn, () =>
