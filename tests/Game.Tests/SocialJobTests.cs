@@ -253,6 +253,22 @@ public class SocialJobTests
     }
 
     [Fact]
+    public void TeamZonePanelListsItsZonesOnceAfterAReopen()
+    {
+        FunctionMenu(true);
+        Open<TeamSecretPanel>("RootNode/FunctionPanel/Mid/2/TeamZone");
+        Transform zones = Panel<TeamSecretPanel>().gameObject.FindChild<Transform>("zoneItemContainer");
+        int shown = zones.Cast<Transform>().Count(t => t.gameObject.activeSelf);
+        // teamtype's two team zones.
+        Assert.Equal(2, shown);
+        CloseBy<TeamSecretPanel>("TeamSecretPanel/CloseBtn");
+        Open<TeamSecretPanel>("RootNode/FunctionPanel/Mid/2/TeamZone");
+        Assert.Equal(shown, zones.Cast<Transform>().Count(t => t.gameObject.activeSelf));
+        CloseBy<TeamSecretPanel>("TeamSecretPanel/CloseBtn");
+        FunctionMenu(false);
+    }
+
+    [Fact]
     public void GuildListIsShownAGuildIsCreatedAndItsPanelShowsIt()
     {
         JobWire.Sends("CLIENT_CUSTOMMSG_GUILD(203) [int 1, int 0]", () => ClickHud("guild"));
