@@ -76,6 +76,9 @@ public class SocialJobTests
         // An empty line is not sent.
         GameHarness.Type(chat + "Down/ChatInput/ChatInput", "");
         Assert.True(SendsNothing("CLIENT_CUSTOMMSG_CHAT(201)", () => GameHarness.Click(chat + "Down/BtnSend")));
+        // The HUD's strip takes a line at most once in pmpChatDealy whole seconds (ChatModule.CheckPmpAddTimer):
+        // an earlier test's line may still hold it.
+        GameHarness.StepUntil(() => false, SystemSetting.pmpChatDealy + 1);
         GameHarness.Type(chat + "Down/ChatInput/ChatInput", "hello team");
         JobWire.Sends("CLIENT_CUSTOMMSG_CHAT(201) [int 5, int 0, widestr \"hello team\"]", () => GameHarness.Click(chat + "Down/BtnSend"));
         // The world sends it back as a player's line (CHAT_PLAYER: channel, text kind 0, text, the role's name and level, guild, icon, career, vip, time):
