@@ -73,15 +73,16 @@ public partial class PlayerMainPanel : PanelLogic
 
     private void BindBorderButtons()
     {
+        // InitTabDic's tabs are the full rank, the CHAO camp, then the JIANG camp.
         BindButton(showJiangHuRank,
             delegate {
-                tabActions[(int)CampType.None].Invoke();
+                tabActions[2].Invoke();
             },
             UIBase.ButtonAniType.shake, true, soundIndex: SoundInGame.effectUI_1);
         
         BindButton(showChaotingRank,
             delegate {
-                tabActions[(int)CampType.None].Invoke();
+                tabActions[1].Invoke();
             },
             UIBase.ButtonAniType.shake, true, soundIndex: SoundInGame.effectUI_1);
         
