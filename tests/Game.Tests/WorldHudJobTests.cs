@@ -164,4 +164,12 @@ public class WorldHudJobTests
         Assert.Contains("USE_FLYING_SKILL(713) [int 0,", game.ServerLog.Last(l => l.Contains("USE_FLYING_SKILL(713)")));
         GameHarness.StepUntil(() => false, 0.5, 5);
     }
+
+    [Fact]
+    public void BorderCampRankButtonsAskForTheirCampsRows()
+    {
+        // The court button asks for the CHAO camp's rows (nation 2), the JiangHu button for the JIANG camp's (nation 1).
+        Assert.True(JobSent(() => GameHarness.Click(HUD + "/ShowChaotingRank"), "int 1, string \"player_nation\", int 2]"));
+        Assert.True(JobSent(() => GameHarness.Click(HUD + "/ShowJiangHuRank"), "int 1, string \"player_nation\", int 1]"));
+    }
 }
