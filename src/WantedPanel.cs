@@ -379,6 +379,7 @@ public class WantedPanel : PanelLogic
 			}
 			break;
 		// The only remaining field is the uid of the accepted bounty to drop from the local list.
+		// The rows are redrawn only while that sub panel is showing.
 		case MessageDefine.OfferRewardS2CMsg.OFFER_REWARD_SC_TASK_COMPLETE:
 			string uid = args.GetString(offset, string.Empty);
 			if(ObjectManager.mRole.myRewardItemList != null)
@@ -393,7 +394,10 @@ public class WantedPanel : PanelLogic
 						break;
 					}
 				}
-				CallbackMyReward(ObjectManager.mRole.myRewardItemList.Count);
+				if(curActivePanel == SubPanel.MyReward)
+				{
+					CallbackMyReward(ObjectManager.mRole.myRewardItemList.Count);
+				}
 			}
 			break;
 		// A reward was added to one of the player's posted bounties. The amount is added to the
@@ -442,7 +446,10 @@ public class WantedPanel : PanelLogic
 			}
 			break;
 		case MessageDefine.OfferRewardS2CMsg.OFFER_REWARD_SC_NOTICE_ISSUER_TASK_SUC:
-			CallbackMyWanted(ObjectManager.mRole.myWantedItemList.Count);
+			if(curActivePanel == SubPanel.MyWanted)
+			{
+				CallbackMyWanted(ObjectManager.mRole.myWantedItemList.Count);
+			}
 			break;
 		default:
 			break;
@@ -959,7 +966,7 @@ public class WantedPanel : PanelLogic
 
 	/// <summary>
 	/// When an offer quest already exists, the accept binding is replaced by one that resumes the
-	/// first such quest. With an empty list, the accept binding from OnInit stays in place.
+	/// first such quest. With an empty list, the button is bound to accept a new one again.
 	/// </summary>
 	void RefreshTaskState(List<TaskRecordItem> list)
 	{
@@ -975,6 +982,13 @@ public class WantedPanel : PanelLogic
 
                 HideSelf();
             });
+		}
+		else
+		{
+			BindButton(applyButton, () =>
+			{
+				MessageHandler.OnLogicAcceptTask(TaskType.Type.QUEST_TYPE_OFFER);
+			});
 		}
 	}
 
