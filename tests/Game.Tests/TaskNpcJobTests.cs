@@ -134,6 +134,13 @@ public class TaskNpcJobTests
         Assert.Equal(new[] { "B", "300", "A", "100" }, new[] {
             GameHarness.TextAt(list + "wantedItem_0/Name"), GameHarness.TextAt(list + "wantedItem_0/Award/Num"),
             GameHarness.TextAt(list + "wantedItem_1/Name"), GameHarness.TextAt(list + "wantedItem_1/Award/Num") });
+        // A taken bounty done by another (CLIENT_MSG_WANTED 4, result 2) and a posted one done (12) leave the shown list be.
+        Job.Receive(CMsgHeader.CLIENT_MSG_WANTED, 4, 2);
+        Job.Close<SystemPrompt>();
+        Assert.Equal("B", GameHarness.Find(list).transform.Find("wantedItem_0/Name")?.GetComponent<Text>().text);
+        Job.Receive(CMsgHeader.CLIENT_MSG_WANTED, 12, new WideStr("A"));
+        Job.Close<SystemPrompt>();
+        Assert.Equal("B", GameHarness.Find(list).transform.Find("wantedItem_0/Name")?.GetComponent<Text>().text);
         // A's time is out (posted at 0): its Get button takes nothing; B's is taken after the prompt.
         GameHarness.Click(list + "wantedItem_1/Get");
         Assert.False(GameHarness.IsOpen<SystemPrompt>());
