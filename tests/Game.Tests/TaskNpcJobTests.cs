@@ -157,6 +157,17 @@ public class TaskNpcJobTests
         JobWire.Sends("(264) [int 5]", () => GameHarness.Click(UI + "WantedPanel/MyReward"));
         WaitFor(() => GameHarness.Find(list).transform.Find("myRewardItem_0/Time")?.GetComponent<Text>().text == "MyWantedItem_Time_H", "the reward's time left");
         Assert.True(GameHarness.Find(UI + "PlayerMainPanel/RewardTask").activeSelf);
+        // A bounty quest (7001, QuestRecord's row added then removed): the accept button asks for a new one again (QUEST_MSG 1, 7).
+        GameServer.World world = GameHarness.Shared.Server.World;
+        int rec = world.RecordIndex("QuestRecord");
+        StoreArchive ar = StoreArchive.Load(new byte[128], 128);
+        string[] row = { "7001", "1", "0", "1", "2", "0", "", "" };
+        for (int i = 0; i < row.Length; i++) GameServer.World.WriteValue(ar, world.Records[rec].Value[i], row[i]);
+        ObjectID role = new ObjectID(world.PlayerId.M_nIdent, world.PlayerId.M_nSerial);
+        var core = (GameCore)Instance.Get<Galletro.Client.Logic.Game>().GetCore();
+        core.OnRecordAddRow(0, ref role, rec, 0, 1, LoadArchive.Load(ar.GetData(), ar.GetOffset()));
+        core.OnRecordDelRow(0, ref role, rec, 0);
+        JobWire.Sends("QUEST_MSG(801) [int 1, int 7]", () => GameHarness.Click(UI + "WantedPanel/AcceptTask"));
         GameHarness.Click(UI + "WantedPanel/CloseBtn");
     }
 
