@@ -222,6 +222,9 @@ public class ShopPvpJobTests
         const string Top = HUD + "RootNode/Root/RightTopPanel/HideRightTop/ActivityBtnContainer/GridLayerOut02/";
         Assert.True(Job.Sends(() => GameHarness.Click(HUD + "CampInfo"), "CLIENT_CUSTOMSG_NATION(509) [int 1]"));
         Assert.True(GameHarness.IsOpen<CampPanel>());
+        // The battle history (win rate, then date, camp, result of each), told twice, shows its one row once.
+        for (int n = 0; n < 2; n++) JobWire.Feed(CMsgHeader.CLIENT_MSG_CAMP_OUT_BATTEL, (int)MessageDefine.S2C_Bat_Sub_Msg.S2C_BAT_SUB_MSG_HISTORY, 0.5f, 1, "05-01", 1, 1);
+        Assert.Single(UIManager.GetPanelScript<CampPanel>().GetComponentsInChildren<Transform>(true), t => t.name.StartsWith("ResultItem("));
         GameHarness.Click(UI + "CampPanel/MaskBG/Top/CloseBG/BtnClose");
         Assert.True(GameHarness.StepUntil(() => !GameHarness.IsOpen<CampPanel>(), 2));
         // The camp battle is announced (state: battle type 1, no pop-up, preparing, 600 s to go);
