@@ -397,7 +397,7 @@ public class GuildListPanel : PanelLogic
 
         UIManager.HideUILoadingPanel(true);
         // After every refresh the first row is selected. That updates the apply-button text and
-        // the announcement, but only if the row differs from the current selection.
+        // the announcement, even if the row is already the current selection.
         if (listGuildItems.Count > 0)
         {
             //默认选中第一个
@@ -798,7 +798,8 @@ public class GuildListPanel : PanelLogic
     //选中帮会项处理
     public void OnSelectGuildItem(GuildListItem item)
     {
-        // Reselecting the current row does nothing, so the text is not rebound.
+        // Reselecting the current row keeps the selection, but the text is rebound: a refresh may
+        // have filled the row with another guild.
         if (item != curSelectGuildItem)
         {
             if (curSelectGuildItem != null)
@@ -807,18 +808,18 @@ public class GuildListPanel : PanelLogic
             }
             curSelectGuildItem = item;
             curSelectGuildItem.SetSelected(true);
+        }
 
-            var apply = curSelectGuildItem.data.apply == 1;
-            BindText(textApply, apply ? TextManager.GetString("GuildListPanel_CancelApplyJoin") : TextManager.GetString("GuildListPanel_ApplyJoin"));
+        var apply = curSelectGuildItem.data.apply == 1;
+        BindText(textApply, apply ? TextManager.GetString("GuildListPanel_CancelApplyJoin") : TextManager.GetString("GuildListPanel_ApplyJoin"));
 
-            if (string.IsNullOrEmpty(item.data.declaration))
-            {
-                BindText(textGuildAnounce, TextManager.GetUIString("GuildInfoPanel_DefaultAnounce"));
-            }
-            else
-            {
-                BindText(textGuildAnounce, item.data.declaration);
-            }
+        if (string.IsNullOrEmpty(item.data.declaration))
+        {
+            BindText(textGuildAnounce, TextManager.GetUIString("GuildInfoPanel_DefaultAnounce"));
+        }
+        else
+        {
+            BindText(textGuildAnounce, item.data.declaration);
         }
     }
 
