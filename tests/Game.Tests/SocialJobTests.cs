@@ -279,6 +279,11 @@ public class SocialJobTests
         // The default world's two guilds.
         Transform rows = Panel<GuildListPanel>().gameObject.FindChild<Transform>("BG/BGRoot/LBG/ScrollView/Viewport/RankGroup");
         Assert.True(GameHarness.StepUntil(() => rows.GetComponentsInChildren<GuildListItem>().Length == 2, 2, 5));
+        // A search refills the selected first row with Guild2: the announcement follows it.
+        GameHarness.Type(UI + "GuildListPanel/BG/BGRoot/LBG/Bottom/InputField", "Guild2");
+        GameHarness.Click(UI + "GuildListPanel/BG/BGRoot/LBG/Bottom/SearchBtn");
+        Assert.True(GameHarness.StepUntil(() => GameHarness.TextAt(UI + "GuildListPanel/BG/BGRoot/RBG/GuildAnounce") == "Lan's guild", 2, 5));
+        GameHarness.Type(UI + "GuildListPanel/BG/BGRoot/LBG/Bottom/InputField", "");
         GameHarness.Click(UI + "GuildListPanel/BG/BGRoot/RBG/CreateBtn");
         // A name longer than GuildNameNum is refused.
         GameHarness.Type(UI + "GuildListPanel/BG/CreateGuildPanel/AllPanel/InputField", "Longname");
