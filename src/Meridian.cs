@@ -221,22 +221,24 @@ public class MeridianDataView : DataViewListener {
 		base.on_view_object_table_value_changed (obj, table, nRow, nCol);
 		MeridianItem meridianData;
 		if (meridianPosItemDic.TryGetValue (int.Parse (obj.GetIdent ()), out meridianData)) {
-			// Every value change clears all packs and then rebuilds only from the changed row, so
-			// afterwards packageDic holds just that one entry.
+			// Every value change clears all packs and then rebuilds them from every row, so the
+			// changed row's old value is gone and the other rows stay.
 			meridianData.packageDic.Clear();
 			GameTable t = obj.GetTable ("random_pak_rec");
 			if(t!=null) {
-				int id = 0, pak = 0; 
+				for (int row = 0; row < t.GetRowCount(); row++) {
+					int id = 0, pak = 0; 
 				
-				obj.QueryTableInt ("random_pak_rec", nRow, 0, ref id);
-				obj.QueryTableInt ("random_pak_rec", nRow, 1, ref pak);
+					obj.QueryTableInt ("random_pak_rec", row, 0, ref id);
+					obj.QueryTableInt ("random_pak_rec", row, 1, ref pak);
 				
-				if(meridianData.packageDic.ContainsKey(pak)){
-					meridianData.packageDic[pak].Add(id);
-				}else{
-					List<int> idList = new List<int>();
-					idList.Add(id);
-					meridianData.packageDic[pak] = idList;
+					if(meridianData.packageDic.ContainsKey(pak)){
+						meridianData.packageDic[pak].Add(id);
+					}else{
+						List<int> idList = new List<int>();
+						idList.Add(id);
+						meridianData.packageDic[pak] = idList;
+					}
 				}
 				meridianItemChanged.ExecuteCalls (meridianData);
 			}
