@@ -205,9 +205,9 @@ public class Expression
 		// across threads.
 		mOpList.Clear();
 		
-		// Without '+', '*' or '/', the whole string is parsed as one number, falling back to 0. So
-		// "2^3", "5-1" and "@hp" alone are never evaluated as formulas.
-		if(strFormula.Contains('+') || strFormula.Contains('*') || strFormula.Contains('/'))
+		// Only a plain number (digits, '.', no operator or property) is parsed as one number,
+		// falling back to 0. So "2^3", "5-1" and "@hp" alone are evaluated as formulas too.
+		if(strFormula.Contains('+') || strFormula.Contains('-') || strFormula.Contains('*') || strFormula.Contains('/') || !IsAllDigitals(strFormula))
 		{	
 			//先将字符串解析为运算符
 	        ParseExpress(strFormula);
