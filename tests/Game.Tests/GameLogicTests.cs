@@ -94,6 +94,12 @@ public class GameLogicTests
     }
 
     [Fact]
+    public void SceneFormulasOfTaskTargetsEvaluateSubtractionAndPowers()
+    {
+        Assert.Equal(new[] { 101f, 8f, 7f }, new[] { "102-1", "2^3", "(1+2)*2+1" }.Select(Expression.Express));
+    }
+
+    [Fact]
     public void FrameAndTimeTriggersFireOnceWhenDue()
     {
         NewRun();
