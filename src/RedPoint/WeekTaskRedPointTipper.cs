@@ -64,6 +64,7 @@ namespace RedPoint
         protected override void UnsetListeners()
         {
             base.UnsetListeners();
+            ObjectManager.mRole.taskRecordData.UnRegistCallback(OnUpdateTask);
         }
     }
 }
