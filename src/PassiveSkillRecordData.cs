@@ -191,9 +191,9 @@ public sealed class PassiveSkillRecordData : RecordData<int, PassiveSkillRecordI
 			{
 				for (int j = 1; j <= passiveSkillInfo.level; j++)
 				{
-					// The grade key is the skill id, then "00", then the level; for skill 12 at
-					// level 3 the keys read are "12001", "12002" and "12003".
-					PassiveSkillLvUpTemplate passivitySkillGradeInfo = TemplateManager.GetTemplateData<PassiveSkillLvUpData>().GetPassivitySkillGradeInfo(UtilTools.StringBuilder(passiveSkillInfo.passiveSkill.id, "00", j));
+					// The grade key is the skill id, then the level in three digits; for skill 12 at
+					// level 3 the keys read are "12001", "12002" and "12003", and level 10 reads "12010".
+					PassiveSkillLvUpTemplate passivitySkillGradeInfo = TemplateManager.GetTemplateData<PassiveSkillLvUpData>().GetPassivitySkillGradeInfo(passiveSkillInfo.passiveSkill.id, j);
 					points += passivitySkillGradeInfo.costSkillPoint;
 				}
 			}
