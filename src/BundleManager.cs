@@ -507,7 +507,7 @@ public class BundleManager
                     }
                 }
                  
-                Instance.Get<BundleLoader>().LoadAsset(aInfo.mstrBundlePath,
+                Instance.Get<BundleLoader>().LoadAsset(Config.mbMd5 ? aInfo.mstrMd5Bundle : aInfo.mstrBundlePath,
                                                   aInfo.mstrBundleName,
                                                    (object[] para) =>
                                                    {
