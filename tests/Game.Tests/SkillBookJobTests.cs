@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Galletro.Client.Core;
+using Galletro.Client.Core.Util;
 using Galletro.Client.Logic;
 using UnityEngine;
 using UnityEngine.Headless;
@@ -77,6 +78,23 @@ public class SkillBookJobTests
         Assert.True(GameHarness.StepUntil(() => GameHarness.TextAt(panel + "passivePanelSkillLv") == "Lv 1", 3, 5));
         // At its last level the node offers no upgrade (a second learn would add its row twice).
         Assert.False(GameHarness.Find(panel + "JingMaiDes/UnMaxLevelContainer").activeSelf);
+        Job.Close<SkillPanel>();
+    }
+
+    [Fact]
+    public void PassiveTabOpensOnTheMeridianOfMostPointsPastLevelNine()
+    {
+        string panel = Open<SkillPanel>("skill");
+        // The server's row: the third meridian's last skill at level 10 (id, level, source), one point a level.
+        GameServer.World world = GameHarness.Shared.Server.World;
+        int rec = world.RecordIndex("passive_skill_rec");
+        StoreArchive ar = StoreArchive.Load(new byte[64], 64);
+        foreach (string cell in new[] { ObjectManager.mRole.job + "312", "10", "1" }) GameServer.World.WriteValue(ar, world.Records[rec].Value[0], cell);
+        ObjectID role = new ObjectID(world.PlayerId.M_nIdent, world.PlayerId.M_nSerial);
+        ((GameCore)Instance.Get<Game>().GetCore()).OnRecordAddRow(0, ref role, rec, 0, 1, LoadArchive.Load(ar.GetData(), ar.GetOffset()));
+        // Its ten points make that meridian the one the passive page opens on.
+        GameHarness.Click(panel + "RightTop/PassiveInActiveBtn");
+        Assert.True(GameHarness.Find(panel + "daiActive").activeSelf && !GameHarness.Find(panel + "renActive").activeSelf);
         Job.Close<SkillPanel>();
     }
 
