@@ -1938,10 +1938,17 @@ public class PayShoppingPanel : PanelLogic
 		curPayGoodInfo = payGoodInfo;
 		lblShopName.text = TextManager.GetNameString(payGoodInfo.strId);
 		ItemInfo itemInfo = UtilsProp.GetItemInfo(payGoodInfo.strId);
-		// Fashion items never call ShowNormalItemDetail, so the previous detail stays visible.
+		// Fashion items show the fashion part with their own price; the normal part is hidden.
 		if (itemInfo == null || itemInfo.itemType != ItemInfoType.Fashion)
 		{
 			ShowNormalItemDetail(payGoodInfo);
+		}
+		else
+		{
+			normalPart.gameObject.SetActive(false);
+			fashionPart.gameObject.SetActive(true);
+			lblShopInput.text = "1";
+			RefreshCost(payGoodInfo);
 		}
 	}
 
