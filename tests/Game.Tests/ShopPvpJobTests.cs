@@ -106,6 +106,13 @@ public class ShopPvpJobTests
         Assert.Single(GameHarness.Find(Mall + "Mid/Scroll View/Viewport/Content").transform.GetChild(0).gameObject.FindChild("ItemPoint").GetComponentsInChildren<NormalItem>());
         // The second costs 500 of the role's 100 gold: no request; the panel turns to its recharge tab.
         int sent = GameHarness.Shared.ServerLog.Count(l => l.Contains("CLIENT_CUSTOMMSG_SHOP(1002) [int 3"));
+        // Picked as a fashion (a 7xx item type) it shows the fashion part with its own price, not the first good's.
+        ItemInfo second = UtilsProp.GetItemInfo("Item9202");
+        second.iItemType = 701;
+        ExecuteClick(dear.gameObject.FindChild("Button"));
+        second.iItemType = 301;
+        Assert.Equal(LabelTool.RedString("500"), GameHarness.TextAt(Mall + "Right/ItemDetail/FashionPanel/TotalPrice/Coin/TotlePriceText"));
+        Assert.False(GameHarness.Find(Mall + "Right/ItemDetail/NormalPanel").activeSelf);
         ExecuteClick(dear.gameObject.FindChild("Button"));
         GameHarness.Click(Mall + "Right/ItemDetail/NormalPanel/ShopBuyBtn");
         Assert.True(GameHarness.Find(UI + "PayShoppingPanel/BG/CharacterBottom/RechargeTab/Select").activeInHierarchy);
