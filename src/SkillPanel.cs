@@ -2694,10 +2694,10 @@ public class SkillPanel:PanelLogic
         }
         else
         {
-            // Level-up templates are keyed as skill ID + "00" + target level, for example ID 1201
-            // going to level 3 reads "1201003".
-            passiveSkillLvUp = TemplateManager.GetTemplateData<PassiveSkillLvUpData>().GetPassivitySkillGradeInfo(UtilTools.StringBuilder(passiveSkill.id, "00",
-                level + 1));
+            // Level-up templates are keyed as skill ID + the target level in three digits, for example
+            // ID 1201 going to level 3 reads "1201003", and going to level 10 reads "1201010".
+            passiveSkillLvUp = TemplateManager.GetTemplateData<PassiveSkillLvUpData>().GetPassivitySkillGradeInfo(passiveSkill.id,
+                level + 1);
             // No template for the next level is treated the same as being at the maximum level.
             if (passiveSkillLvUp == null)
             {
@@ -2713,8 +2713,8 @@ public class SkillPanel:PanelLogic
                 PassiveSkill info = ObjectManager.mRole.GetPassivitySkill(passiveSkillLvUp.preSkillId);
                 if (pInfo == null)
                 {
-                    PassiveSkillLvUpTemplate tempTemp = TemplateManager.GetTemplateData<PassiveSkillLvUpData>().GetPassivitySkillGradeInfo(UtilTools.StringBuilder(passiveSkillLvUp.preSkillId, "00",
-                    level + 1));
+                    PassiveSkillLvUpTemplate tempTemp = TemplateManager.GetTemplateData<PassiveSkillLvUpData>().GetPassivitySkillGradeInfo(passiveSkillLvUp.preSkillId,
+                    level + 1);
                     if (tempTemp == null)
                     {
                         prevLv.text = TextManager.GetUIString("null");
@@ -2817,7 +2817,7 @@ public class SkillPanel:PanelLogic
         {
             return 0;
         }
-        PassiveSkillLvUpTemplate tt = TemplateManager.GetTemplateData<PassiveSkillLvUpData>().GetPassivitySkillGradeInfo(UtilTools.StringBuilder(skill.id, "00", lv + 1));
+        PassiveSkillLvUpTemplate tt = TemplateManager.GetTemplateData<PassiveSkillLvUpData>().GetPassivitySkillGradeInfo(skill.id, lv + 1);
         if (tt == null)
         {
             return 0;

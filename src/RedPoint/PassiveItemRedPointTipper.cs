@@ -59,9 +59,9 @@ namespace RedPoint
         /// <param name="level"></param>
         private void RefreshUpgradeRedPoint(PassiveSkill skill, int level)
         {
-            // Key is skill ID + "00" + next level, e.g. skill 5 at level 2 looks up "5003"; a
-            // missing row means the skill is at its maximum level.
-            PassiveSkillLvUpTemplate tpl = TemplateManager.GetTemplateData<PassiveSkillLvUpData>().GetPassivitySkillGradeInfo(UtilTools.StringBuilder(skill.id, "00", level + 1));
+            // Key is skill ID + the next level in three digits, e.g. skill 5 at level 2 looks up "5003"
+            // and at level 9 "5010"; a missing row means the skill is at its maximum level.
+            PassiveSkillLvUpTemplate tpl = TemplateManager.GetTemplateData<PassiveSkillLvUpData>().GetPassivitySkillGradeInfo(skill.id, level + 1);
             if (tpl != null)
             {
                 // Skills with no prerequisite skip the prerequisite-level test.
