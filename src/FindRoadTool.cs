@@ -103,9 +103,12 @@ public class FindRoadTool
             return;
         }
 
-        if (CheckRoleMove() && CheckFindPath())
+        if (CheckRoleMove())
         {
-            StartFindPath(FindType.Normal, sceneId, pos, bTransfer, distance, offset, callBack, pathFindOKCallback);
+            if (CheckFindPath())
+            {
+                StartFindPath(FindType.Normal, sceneId, pos, bTransfer, distance, offset, callBack, pathFindOKCallback);
+            }
         }
         else
         {
@@ -292,12 +295,7 @@ public class FindRoadTool
             Action action = args[5] as Action;
             bool bTransfer = (bool)args[6];
 
-            // Without a completion callback the queued request is discarded after the timer is
-            // destroyed.
-            if (action != null)
-            {
-                StartFindPath(type, sceneId, pos, bTransfer, distance, offset, action);
-            }
+            StartFindPath(type, sceneId, pos, bTransfer, distance, offset, action);
         }
     }
 
