@@ -66,4 +66,16 @@ public class SystemJobTests
         // The HUD's collect button hides when the role walks off, and only that: the UI stays on.
         Assert.True(GameHarness.Find("UIRoot/UICamera").activeSelf && GameHarness.IsOpen<PlayerMainPanel>());
     }
+
+    [Fact]
+    public void PathAskedWhileTheRoleIsHeldStartsOnceItIsFree()
+    {
+        // Held as a cut-scene holds it; a path with no arrival callback (a map click's) waits, then walks.
+        Vector3 target = ObjectManager.mRole.mDynamicUnit.position + new Vector3(-5, 0, 0);
+        ObjectManager.mRole.JoyControl = false;
+        FindRoadTool.FindPath("101", target);
+        GameHarness.StepUntil(() => false, 0.2, 5);
+        ObjectManager.mRole.JoyControl = true;
+        Assert.True(GameHarness.StepUntil(() => Vector3.Distance(ObjectManager.mRole.mDynamicUnit.position, target) < 2.5f && !FindRoadTool.isAutoMoving, 5, 5));
+    }
 }
