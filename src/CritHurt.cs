@@ -4,7 +4,7 @@ using UnityEngine;
 
 /// <summary>
 /// Floating crit number. It starts at scale zero and, after about 1.1 seconds, either destroys
-/// itself or hands itself to onFinished.
+/// itself or hands itself to onFinished; once TweenFinished1 shows it at half scale, it floats.
 /// </summary>
 public class CritHurt : MonoBehaviour
 {
@@ -99,7 +99,7 @@ public class CritHurt : MonoBehaviour
         vess.y = 0.5f;
         vess.z = 0;
         mTrans.localScale = vess;
-
+        Second = true;
     }
 
     private void Update()
