@@ -26,17 +26,17 @@ public class UIRawImage : RawImage
     }
 
     /// <summary>
-    /// One counted material per (texture, grey flag) pair, so the same texture in the same state
-    /// reuses one material.
+    /// One counted material per (texture, grey flag) pair and base material, so the same texture in
+    /// the same state on the same base reuses one material.
     /// </summary>
-    static Dictionary<Tuple<Texture, bool>, RefTextrueMaterial> maskTextureMaterials = new Dictionary<Tuple<Texture, bool>, RefTextrueMaterial>();
+    static Dictionary<Tuple<Tuple<Texture, bool>, Material>, RefTextrueMaterial> maskTextureMaterials = new Dictionary<Tuple<Tuple<Texture, bool>, Material>, RefTextrueMaterial>();
 
     /// <summary>
-    /// 根据key得到material, key包括两个属性texture/是否置灰(maskmaterial的_isGray默认是1，需要转为0表示需要置灰)
+    /// 根据key得到material, key包括texture/是否置灰及所用的material(maskmaterial的_isGray默认是1，需要转为0表示需要置灰)
     /// </summary>
     /// <param name="key"></param>
     /// <returns></returns>
-    Material GetMaskTextureMaterial(Tuple<Texture, bool> key)
+    Material GetMaskTextureMaterial(Tuple<Tuple<Texture, bool>, Material> key)
     {
         RefTextrueMaterial mat;
         if (!maskTextureMaterials.TryGetValue(key, out mat))
@@ -54,13 +54,13 @@ public class UIRawImage : RawImage
     /// </summary>
     /// <param name="key"></param>
     /// <returns></returns>
-    RefTextrueMaterial AddMaskTextureMaterial(Tuple<Texture, bool> key)
+    RefTextrueMaterial AddMaskTextureMaterial(Tuple<Tuple<Texture, bool>, Material> key)
     {
         var mat = new RefTextrueMaterial();
         // Copies normalMaterial as it is now; unlike UIImage, no UV offset is set.
         mat.mat = new Material(normalMaterial);
-        // 0 means grey to the shader, so an enabled key stores 0, as in the summary above.
-        mat.mat.SetFloat("_isGray", key.Item2 ? 0 : 1);
+        // 0 means grey to the shader, so an enabled key stores 1, as in the summary above.
+        mat.mat.SetFloat("_isGray", key.Item1.Item2 ? 1 : 0);
         maskTextureMaterials.Add(key, mat);
         return mat;
     }
@@ -69,7 +69,7 @@ public class UIRawImage : RawImage
     /// 引用计数
     /// </summary>
     /// <param name="key"></param>
-    void RemoveMaskTextureMaterial(Tuple<Texture, bool> key)
+    void RemoveMaskTextureMaterial(Tuple<Tuple<Texture, bool>, Material> key)
     {
         RefTextrueMaterial mat;
         if (maskTextureMaterials.TryGetValue(key, out mat))
@@ -99,7 +99,7 @@ public class UIRawImage : RawImage
             {
                 // Releases the old key first, since isEnabled is part of the key and changes on
                 // the next line.
-                RemoveMaskTextureMaterial(Tuple.Create(texture, isEnabled));
+                RemoveMaskTextureMaterial(Tuple.Create(Tuple.Create(texture, isEnabled), normalMaterial));
                 _enable = value;
                 ChangeMaterial();
             }
@@ -181,7 +181,7 @@ public class UIRawImage : RawImage
         {
             // Unlike UIImage, every texture in mask mode takes a shared mask material, with no
             // packing check.
-            material = GetMaskTextureMaterial(Tuple.Create(texture, isEnabled));
+            material = GetMaskTextureMaterial(Tuple.Create(Tuple.Create(texture, isEnabled), normalMaterial));
         }
         else
         {
@@ -204,6 +204,6 @@ public class UIRawImage : RawImage
     protected override void OnDestroy()
     {
         // Returns this instance's count for its current texture and grey state.
-        RemoveMaskTextureMaterial(Tuple.Create(texture, isEnabled));        
+        RemoveMaskTextureMaterial(Tuple.Create(Tuple.Create(texture, isEnabled), normalMaterial));        
     }
 }
