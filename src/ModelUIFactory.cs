@@ -918,7 +918,7 @@ public class ModelUIFactory
     /// </summary>
     public static UIModelInfo CreateUIModelWithRT(GameObject oModel, string strFileName, Vector3 scale, float rtWidth = 0, float rtheight = 0, 
         float iRotate = 180f, float fPosX = 0f, float fPosY = 0f, float fPosZ = 0f, string strShaderPath = "", bool bRepeatShader = true,
-        Vector3 vCameraPos = default(Vector3), Vector3 vCameraRot = default(Vector3))
+        Vector3 vCameraPos = default(Vector3), Vector3 vCameraRot = default(Vector3), Action<UIModelInfo> callback = null)
     {
         if (oModel == null)
         {
@@ -975,11 +975,15 @@ public class ModelUIFactory
                 uInfo.camera.targetTexture = uInfo.rtexture;
                 uInfo.camera.gameObject.SetActive(false);
                 uInfo.camera.gameObject.SetActive(true);
+                if (callback != null)
+                {
+                    callback(uInfo);
+                }
             }
         }, LoadedWeight.High, TYPERES.ETE_PREFAB);
 
         // The load is asynchronous, so this usually returns null. The info is filled in only
-        // inside the callback.
+        // inside the load's callback, which hands it to callback.
         return uInfo;
     }
 
