@@ -85,14 +85,25 @@ public class SkillBookJobTests
     public void PassiveTabOpensOnTheMeridianOfMostPointsPastLevelNine()
     {
         string panel = Open<SkillPanel>("skill");
-        // The server's row: the third meridian's last skill at level 10 (id, level, source), one point a level.
+        // The server's row: the third meridian's last skill at level 9 (id, level, source), one point a level.
         GameServer.World world = GameHarness.Shared.Server.World;
         int rec = world.RecordIndex("passive_skill_rec");
         StoreArchive ar = StoreArchive.Load(new byte[64], 64);
-        foreach (string cell in new[] { ObjectManager.mRole.job + "312", "10", "1" }) GameServer.World.WriteValue(ar, world.Records[rec].Value[0], cell);
+        foreach (string cell in new[] { ObjectManager.mRole.job + "312", "9", "1" }) GameServer.World.WriteValue(ar, world.Records[rec].Value[0], cell);
         ObjectID role = new ObjectID(world.PlayerId.M_nIdent, world.PlayerId.M_nSerial);
-        ((GameCore)Instance.Get<Game>().GetCore()).OnRecordAddRow(0, ref role, rec, 0, 1, LoadArchive.Load(ar.GetData(), ar.GetOffset()));
-        // Its ten points make that meridian the one the passive page opens on.
+        var core = (GameCore)Instance.Get<Game>().GetCore();
+        core.OnRecordAddRow(0, ref role, rec, 0, 1, LoadArchive.Load(ar.GetData(), ar.GetOffset()));
+        // At level 9 of 10 it offers its tenth, not the maximum.
+        GameHarness.Click(panel + "RightTop/PassiveInActiveBtn");
+        GameHarness.Click(panel + "DaiContainer/Meridian13/inactive");
+        Assert.Equal("Lv 9", GameHarness.TextAt(panel + "passivePanelSkillLv"));
+        Assert.True(GameHarness.Find(panel + "JingMaiDes/UnMaxLevelContainer").activeSelf);
+        Job.Close<SkillPanel>();
+        // The server raises it to level 10 (row 0, column 1): its ten points make that meridian the one the passive page opens on.
+        ar = StoreArchive.Load(new byte[64], 64);
+        ar.WriteInt16(0); ar.WriteInt8(1); GameServer.World.WriteValue(ar, world.Records[rec].Value[1], "10");
+        core.OnRecordGrid(0, ref role, rec, 1, LoadArchive.Load(ar.GetData(), ar.GetOffset()));
+        panel = Open<SkillPanel>("skill");
         GameHarness.Click(panel + "RightTop/PassiveInActiveBtn");
         Assert.True(GameHarness.Find(panel + "daiActive").activeSelf && !GameHarness.Find(panel + "renActive").activeSelf);
         Job.Close<SkillPanel>();
